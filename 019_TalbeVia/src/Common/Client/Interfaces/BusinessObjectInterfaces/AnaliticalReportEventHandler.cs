@@ -1,0 +1,4 @@
+namespace TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces
+{
+    public delegate void AnaliticalReportEventHandler(object sender, AnaliticalReportEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
+{
+    /// <summary>
+    /// The targetSize parameter is not used by the subclass shown here.
+    /// </summary>
+    public abstract class WritingContextBase
+    {
+        public abstract void WriteToStream(System.IO.Stream stream, int targetSize);
+    }
+}

@@ -1,0 +1,17 @@
+namespace TalbeVia.CommonTypes
+{
+  /// <summary>
+  /// Kind of operand in a filter condition; None is zero and so is the default value.
+  /// </summary>
+  public enum OperandType
+  {
+    None = 0,
+    Column,
+    Value,
+    Parameter,
+    CurrentDate,
+    CurrentMonth,
+    CurrentYear,
+    CurrentUser,
+  }
+}

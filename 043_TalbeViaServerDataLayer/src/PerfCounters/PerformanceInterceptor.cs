@@ -1,0 +1,60 @@
+using System.Diagnostics;
+using TalbeVia.Server.DataLayer.Interfaces;
+using Microsoft.Practices.Unity.InterceptionExtension;
+
+namespace TalbeVia.Server.DataLayer.PerfCounters
+{
+    /// <summary>
+    /// Feeds a single call logger for every intercepted call, whatever the method is.
+    /// </summary>
+    public class PerformanceInterceptor : ICallHandler
+    {
+        private ICallLogger _monitor;
+
+        public PerformanceInterceptor(ICallLogger monitor)
+            {
+            _monitor = monitor;
+            }
+
+        public IMethodReturn Invoke(IMethodInvocation input, Microsoft.Practices.Unity.InterceptionExtension.GetNextHandlerDelegate getNext)
+            {
+            _monitor.EnterMethod();
+            var sw = Stopwatch.StartNew();
+            // For a task-returning method, success here only means the task was created. The
+            // timing and error count wait for completion.
+            IMethodReturn result = getNext()(input, getNext );
+            var task = result.ReturnValue as System.Threading.Tasks.Task;
+            if ( null != task )
+            {
+                // Runs synchronously on the thread that completes the task, so the elapsed time
+                // includes no continuation scheduling delay.
+                task.ContinueWith( t => LeaveTask( t, sw ), System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously );
+            }
+            else
+            {
+                sw.Stop();
+                _monitor.LeaveMethod( sw.ElapsedTicks );
+                // Synchronous failures come back in the result instead of being thrown, so they
+                // are counted here.
+                if ( null != result.Exception )
+                {
+                    _monitor.MethodError();
+                }
+            }
+
+            return result;
+            }
+
+        private void LeaveTask( System.Threading.Tasks.Task task, Stopwatch sw )
+        {
+            sw.Stop();
+            _monitor.LeaveMethod( sw.ElapsedTicks );
+            if ( task.IsFaulted )
+            {
+                _monitor.MethodError();
+            }
+        }
+
+        public int Order { get; set; }
+    }
+}

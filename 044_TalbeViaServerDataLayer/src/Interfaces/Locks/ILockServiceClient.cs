@@ -1,0 +1,14 @@
+using System;
+
+namespace TalbeVia.Server.DataLayer.Interfaces.Locks {
+    /// <summary>
+    /// Dispose the returned object to release the locks.
+    /// </summary>
+    public interface ILockServiceClient {
+        IDisposable Lock(LockItem[] objects);
+        /// <summary>
+        /// Tells whether a lock is currently held.
+        /// </summary>
+        bool IsLocked { get; }
+    }
+}

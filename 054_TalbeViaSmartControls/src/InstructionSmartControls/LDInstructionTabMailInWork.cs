@@ -1,0 +1,224 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using TalbeVia.BusinessObjects;
+using TalbeVia.CommonTypes;
+using TalbeVia.Security.Common;
+using TalbeVia.GuiBase;
+
+namespace TalbeVia.SmartControls.InstructionSmartControls
+{
+	/// <summary>
+	/// Read-only "in work" variant of the mail tab. Its designer code only restyles and locks
+	/// inherited fields and shows btnInWork; no loading logic is added.
+	/// </summary>
+	public class LDInstructionTabMailInWork: LDInstructionTabMail
+	{
+		private IContainer components;
+
+		public LDInstructionTabMailInWork()
+		{
+			InitializeComponent();
+		}
+
+		public LDInstructionTabMailInWork(Instruction instruction) 
+            : base(instruction)
+		{
+            InitializeComponent();
+		}
+
+		/// <summary>
+		///     Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+
+			base.Dispose(disposing);
+		}
+
+		#region InitializeComponent
+
+		/// <summary>
+		///     Required method for Designer support - do not modify
+		///     the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl3)).BeginInit();
+			this.ldPanelControl3.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl4)).BeginInit();
+			this.ldPanelControl4.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl8)).BeginInit();
+			this.ldPanelControl8.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl7)).BeginInit();
+			this.ldPanelControl7.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl6)).BeginInit();
+			this.ldPanelControl6.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl9)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl10)).BeginInit();
+			this.ldPanelControl10.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl11)).BeginInit();
+			this.ldPanelControl11.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl1)).BeginInit();
+			this.ldPanelControl1.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl2)).BeginInit();
+			this.ldPanelControl2.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ReportPageGroup)).BeginInit();
+			this.ReportPageGroup.SuspendLayout();
+			((System.ComponentModel.ISupportInitialize)(this.btnComment)).BeginInit();
+			this.btnComment.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// lblSubject
+			// 
+			this.lblSubject.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblSubject.Appearance.Options.UseBackColor = true;
+			this.lblSubject.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.lblSubject.CurrentRightReadOnly = true;
+			// 
+			// lblInfo
+			// 
+			this.lblInfo.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblInfo.Appearance.Options.UseBackColor = true;
+			this.lblInfo.CurrentRightReadOnly = true;
+			this.lblInfo.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
+			this.lblInfo.LocalizationName = "";
+			this.lblInfo.ResourceName = "";
+			// 
+			// lblInitiator
+			// 
+			this.lblInitiator.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblInitiator.Appearance.Options.UseBackColor = true;
+			this.lblInitiator.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.lblInitiator.CurrentRightReadOnly = true;
+			this.lblInitiator.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
+			this.lblInitiator.LocalizationName = "lblInitiator";
+			this.lblInitiator.ResourceName = "lblInitiator";
+			this.lblInitiator.Size = new System.Drawing.Size(391, 32);
+			// 
+			// ldTask
+			// 
+			this.ldTask.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.ldTask.Appearance.Options.UseBackColor = true;
+			this.ldTask.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.ldTask.CurrentRightReadOnly = true;
+			this.ldTask.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
+			this.ldTask.LocalizationName = "ldTask";
+			this.ldTask.ResourceName = "ldTask";
+            // 
+            // lblReportReceiver
+            // 
+            this.lblReportReceiver.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+            this.lblReportReceiver.Appearance.Options.UseBackColor = true;
+            this.lblReportReceiver.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+            this.lblReportReceiver.CurrentRightReadOnly = true;
+            this.lblReportReceiver.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
+            this.lblReportReceiver.LocalizationName = "lblReportReceiver";
+            this.lblReportReceiver.ResourceName = "lblReportReceiver";
+            this.lblReportReceiver.Size = new System.Drawing.Size(391, 32);
+            // 
+            // ldExecutionDateEdit1
+            // 
+            this.ldExecutionDateEdit1.ReadOnly = true;
+            this.ldExecutionDateEdit1.ExecutionTimeVisible = false;
+			// 
+			// lblControlType
+			// 
+			this.lblControlType.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblControlType.Appearance.Options.UseBackColor = true;
+			this.lblControlType.CurrentRightReadOnly = true;
+			this.lblControlType.RightControlType = LDAdvancedInputBox.enumRightControlType.TextBox;
+			// 
+			// ldPanelControl4
+			// 
+			this.ldPanelControl4.Size = new System.Drawing.Size(391, 96);
+			// 
+			// ldPanelControl8
+			// 
+			this.ldPanelControl8.Size = new System.Drawing.Size(391, 32);
+			// 
+			// ldPanelControl7
+			// 
+			this.ldPanelControl7.Size = new System.Drawing.Size(391, 32);
+			// 
+			// ldPanelControl6
+			// 
+			this.ldPanelControl6.Size = new System.Drawing.Size(391, 32);
+			// 
+			// lblReceiver
+			// 
+			this.lblReceiver.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblReceiver.Appearance.Options.UseBackColor = true;
+			this.lblReceiver.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.lblReceiver.CurrentRightReadOnly = true;
+			this.lblReceiver.LeftImageType = LDAdvancedInputBox.enumImageControlType.None;
+			// 
+			// btnInWork
+			// 
+			this.btnInWork.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.btnInWork.Appearance.Options.UseBackColor = true;
+			this.btnInWork.LocalizationName = "lblWorker";
+			this.btnInWork.ResourceName = "lblWorker";
+			this.btnInWork.Visible = true;
+			// 
+			// lblExecAuditor
+			// 
+			this.lblExecAuditor.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+			this.lblExecAuditor.Appearance.Options.UseBackColor = true;
+			this.lblExecAuditor.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+			this.lblExecAuditor.CurrentRightReadOnly = true;
+			this.lblExecAuditor.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
+			this.lblExecAuditor.LeftImageType = LDAdvancedInputBox.enumImageControlType.None;
+			this.lblExecAuditor.LocalizationName = "lblExecAuditor";
+			this.lblExecAuditor.ResourceName = "lblExecAuditor";
+            this.lblExecAuditor.Size = new System.Drawing.Size(391, 32);
+            // 
+            // ldMemoEdit1
+            // 
+            this.ldMemoEdit1.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+            this.ldMemoEdit1.Appearance.Options.UseBackColor = true;
+            this.ldMemoEdit1.CurrentRightReadOnly = true;
+            // 
+            // ldMemoEdit2
+            // 
+            this.ldMemoEdit2.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
+            this.ldMemoEdit2.Appearance.Options.UseBackColor = true;
+            this.ldMemoEdit2.CurrentRightReadOnly = true;
+            // 
+            // LDInstructionTabMailInWork
+            // 
+            this.Name = "LDInstructionTabMailInWork";
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl3)).EndInit();
+			this.ldPanelControl3.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl4)).EndInit();
+			this.ldPanelControl4.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl8)).EndInit();
+			this.ldPanelControl8.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl7)).EndInit();
+			this.ldPanelControl7.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl6)).EndInit();
+			this.ldPanelControl6.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl9)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl10)).EndInit();
+			this.ldPanelControl10.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl11)).EndInit();
+			this.ldPanelControl11.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl1)).EndInit();
+			this.ldPanelControl1.ResumeLayout(false);
+			this.ldPanelControl1.PerformLayout();
+			((System.ComponentModel.ISupportInitialize)(this.ldPanelControl2)).EndInit();
+			this.ldPanelControl2.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.ReportPageGroup)).EndInit();
+			this.ReportPageGroup.ResumeLayout(false);
+			((System.ComponentModel.ISupportInitialize)(this.btnComment)).EndInit();
+			this.btnComment.ResumeLayout(false);
+			this.ResumeLayout(false);
+			this.PerformLayout();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,14 @@
+using TalbeVia.BusinessObjects.Interfaces;
+
+namespace TalbeVia.SmartControls.Interfaces
+{
+    /// <summary>
+    /// Where the instruction preview pane is shown, or Off to hide it.
+    /// </summary>
+    public enum InstructionListPreviewMode
+    {
+        Bottom,
+        Right,
+        Off
+    }
+}

@@ -1,0 +1,14 @@
+using GarroTor.Logic.Interface;
+
+namespace GarroTor.Logic.History
+{
+    /// <summary>
+    /// Adds no members; its undo and redo behaviour comes from HistoryItem.
+    /// </summary>
+    internal class HistoryItemInsert : HistoryItem
+    {
+        internal HistoryItemInsert(int page, IImageHandle handle) : base(page, handle)
+        {
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using GdPicture10;
+
+namespace GarroTor.Logic.Pdf
+{
+    internal class NetPdfImageViewer : Net.NetImageViewer
+    {
+        public GdPicturePDF GdPicturePdf { get; private set; }
+
+        /// <summary>
+        /// Pages count from 1, as the PDF API expects.
+        /// </summary>
+        private int _currentPage = 1;
+
+        public override int CurrentPage
+        {
+            get { return _currentPage; }
+            set { SetPage(value); }
+        }
+
+        public NetPdfImageViewer(GdViewer viewer) : base(viewer)
+        {
+        }
+
+        public NetPdfImageViewer(GdViewer viewer, GdPicturePDF gdPicturePdf) : this(viewer)
+        {
+            GdPicturePdf = gdPicturePdf;
+        }
+
+        public override void SetPage(int page)
+        {
+            // Asking for the page already shown does nothing, so redisplay needs a different page
+            // number first.
+            if (GdPicturePdf == null || page == _currentPage)
+                return;
+
+            // The previous bitmap is released before the new one is rendered; if selecting the
+            // page then fails, the viewer keeps pointing at the released image.
+            if(GdImage!=0)
+                Viewer.ReleaseGdPictureImage(GdImage);
+
+            if (GdPicturePdf.SelectPage(page) == GdPictureStatus.OK)
+            {
+				_gdImage = GdPicturePdf.RenderPageToGdPictureImageEx(NetPdfImage.RENDER_RESOLUTION, true);
+                _currentPage = page;
+                Viewer.DisplayFromGdPictureImage(_gdImage);
+            }
+        }
+
+        public override void GoFirstPage()
+        {
+            SetPage(1);
+        }
+
+        public override void GoLastPage()
+        {
+            int pageCount = GdPicturePdf.GetPageCount();
+            if (pageCount > 0)
+                SetPage(pageCount);
+        }
+
+        public override void GoNextPage()
+        {
+            int pageCount = GdPicturePdf.GetPageCount();
+            if (pageCount > _currentPage)
+                SetPage(_currentPage + 1);
+        }
+
+        public override void GoPrevPage()
+        {
+            if (_currentPage > 1)
+                SetPage(_currentPage - 1);
+        }
+    }
+}
