@@ -1,14 +1,6 @@
 namespace AxGdPicturePro5 {
 
-    [System.ComponentModel.DesignTimeVisible(true)]
-    [System.Windows.Forms.AxHost.ClsidAttribute("{98dd86c5-41ab-4f46-97da-f758ad460584}")]
-    public class AxImaging : System.Windows.Forms.AxHost {
-
-        GdPicturePro5._Imaging ocx;
-
-        AxImagingEventMulticaster eventMulticaster;
-
-        System.Windows.Forms.AxHost.ConnectionPointCookie cookie;
+    public partial class AxImaging : System.Windows.Forms.AxHost {
 
         public virtual GdPicturePro5.GdPictureStatus DrawImage(int nImageID, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
             // Every drawing method checks ocx first. It stays null until AttachInterfaces

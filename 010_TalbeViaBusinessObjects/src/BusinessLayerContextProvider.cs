@@ -7,7 +7,7 @@ using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 using log4net;
 using Talbevia.Client.CommonTypes;
 

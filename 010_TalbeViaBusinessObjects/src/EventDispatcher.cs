@@ -3,7 +3,7 @@ using System.Data;
 
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
-using TalbeVia.DataLayer.DataManager;
+using static TalbeVia.DataLayer.DataManager;
 using System.Threading;
 
 namespace TalbeVia.BusinessObjects

@@ -12,7 +12,7 @@ using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Base.SecureDataMessages;
 using TalbeVia.BusinessObjects.Base.SecureEncoding;
 using TalbeVia.BusinessObjects.Files;
-using TalbeVia.BusinessObjects.Files.MultiStreamFile;
+using static TalbeVia.BusinessObjects.Files.MultiStreamFile;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;

@@ -15,7 +15,7 @@ using TalbeVia.GuiBase;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Repository;
-using TalbeVia.DataLayer.DataManager;
+using static TalbeVia.DataLayer.DataManager;
 using TalbeVia.Common.Interfaces;
 
 namespace TalbeVia.BusinessObjects

@@ -7,7 +7,7 @@ namespace TalbeVia.BusinessObjects
     using log4net;
     using TalbeVia.BusinessObjects.Base;
     using TalbeVia.BusinessObjects.Utils;
-    using TalbeVia.Common.Interfaces.CommonTypes.Utils.DataSetTools;
+    using static TalbeVia.Common.Interfaces.CommonTypes.Utils.DataSetTools;
     using TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces;
     using TalbeVia.BusinessObjects.Interfaces;
     using TalbeVia.BusinessObjects.Interfaces.Exceptions;

@@ -4,7 +4,7 @@ using System.Linq;
 
 using log4net;
 using System.Reflection;
-using FilterManager;
+using static TalbeVia.BusinessObjects.FilterManager;
 
 using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces;
@@ -128,7 +128,7 @@ namespace TalbeVia.BusinessObjects
         return null;
       }
 
-      Filter filter = FilterManager.FilterManager.GetFilter(FilterID);
+      Filter filter = FilterManager.GetFilter(FilterID);
       if (filter != null)
         filter.Load();
       // A filter that is missing on the server or fails to load disables this structure. Later

@@ -430,7 +430,7 @@ namespace TalbeVia.BusinessObjects.Base
 		{
 			StoreResult result = base.EndStore(request);
 			// New objects are kept after a failed store, so the next save sends them again.
-			if (result == StoreResult.ResultSuccess) NewObjects.Clear();
+			if (result == StoreResult.Succeed) NewObjects.Clear();
 			return result;
 		}
 

@@ -5,7 +5,7 @@ using log4net;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 
 namespace TalbeVia.BusinessObjects.Base {

@@ -136,6 +136,14 @@ namespace TalbeVia.BusinessObjects.Base
         }
         #endregion
 
+        /// <summary>
+        /// Печатная форма объекта: результат построения отчета-шаблона, созданного для этого объекта.
+        /// </summary>
+        public virtual ITempFile CreatePrintForm(IAnaliticalReport reportTemplate)
+        {
+            return reportTemplate.Create() as ITempFile;
+        }
+
         #region Constructors
 
         protected ViewableObject(DataRow objectData)

@@ -17,12 +17,6 @@ namespace Talbevia.Client.CommonTypes
 namespace Talbevia.Client.CommonTypes.Connection
 {
     /// <summary>
-    /// Прототип метода, вызываемого по получении данных
-    /// </summary>
-    /// <param name="sender">Объект, для которого пришли данные</param>
-    public delegate void DataReceived(IRequestProcessing sender);
-
-    /// <summary>
     /// Интерфейс приемника данных запросов
     /// </summary>
     public interface IDataReceiver

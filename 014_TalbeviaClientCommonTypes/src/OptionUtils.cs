@@ -7,7 +7,7 @@ namespace Talbevia.Client.CommonTypes
 {
     public static class OptionUtils
     {
-        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         public static int GetInt(this IOptionManager mgr, string name)
         {

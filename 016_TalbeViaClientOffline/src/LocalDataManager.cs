@@ -14,7 +14,7 @@ using TalbeVia.Common.Client.Interfaces;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Data;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.DataLayer.DataManager;
+using static TalbeVia.DataLayer.DataManager;
 using TalbeVia.Offline.Common;
 using TalbeVia.Offline.Requests;
 using TalbeVia.Offline.Tools.History;

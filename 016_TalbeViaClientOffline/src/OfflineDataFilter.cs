@@ -16,7 +16,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.DataLayer;
-using TalbeVia.DataLayer.DataManager;
+using static TalbeVia.DataLayer.DataManager;
 using TalbeVia.Repository;
 using Talbevia.Client.CommonTypes;
 using Talbevia.Client.CommonTypes.Connection;
@@ -2070,7 +2070,7 @@ namespace TalbeVia.Client.Offline
 
         #region IFileStreamTransfer Members
 
-        public void ExecuteBatch(Common.Interfaces.CommonTypes.Batches.BatchRequest request, IEnumerable<StreamSource> streams, bool sync, Callback<Common.Interfaces.CommonTypes.Batches.BatchResult> callback)
+        public void ExecuteBatch(TalbeVia.Common.Interfaces.CommonTypes.Batches.BatchRequest request, IEnumerable<StreamSource> streams, bool sync, Callback<TalbeVia.Common.Interfaces.CommonTypes.Batches.BatchResult> callback)
         {
             // Batches always go to the online manager. Their contents are not routed one by one.
             _onlineDataManager.ExecuteBatch(request, streams, sync, callback);

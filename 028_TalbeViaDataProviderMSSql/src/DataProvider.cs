@@ -14,6 +14,8 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.DataProvider.MSSql

@@ -17,6 +17,7 @@ using TalbeVia.Server.Constants;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.DataProvider.Oracle
 {

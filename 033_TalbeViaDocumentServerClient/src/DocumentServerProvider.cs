@@ -68,7 +68,7 @@ namespace TalbeVia.DocumentServer.Client
                 // exceptions thrown synchronously before the task is returned.
                 _version.GetServerVersionInfo(true);
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 _log.WarnFormat("Тест на соединение с сервером не пройден: \n {0}", e);
                 return;

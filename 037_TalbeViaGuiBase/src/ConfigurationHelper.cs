@@ -9,7 +9,7 @@ using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 using System.Windows.Forms;
 using TalbeVia.Common.Client.Interfaces;
 using log4net;

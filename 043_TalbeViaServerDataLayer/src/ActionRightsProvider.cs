@@ -9,6 +9,7 @@ using TalbeVia.Repository;
 using TalbeVia.Repository.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.DataLayer
 {

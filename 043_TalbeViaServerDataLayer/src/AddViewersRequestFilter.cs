@@ -8,6 +8,7 @@ namespace TalbeVia.Server.DataLayer
     using TalbeVia.CommonTypes.Utils;
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Server.Repository.Interfaces.Extensions;
+    using TalbeVia.Repository;
     using TalbeVia.Server.DataLayer.Interfaces;
 
     using log4net;

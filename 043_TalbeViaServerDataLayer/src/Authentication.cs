@@ -13,6 +13,8 @@ using TalbeVia.Repository;
 using TalbeVia.Repository.Enums;
 using TalbeVia.Repository.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 
 namespace TalbeVia.Server.DataLayer

@@ -8,6 +8,8 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
 

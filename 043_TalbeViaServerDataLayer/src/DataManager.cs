@@ -23,6 +23,8 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.DataLayer.Transactions;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.DataLayer.Interfaces.Repository;
 using System.IO;
 using TalbeVia.Server.DataLayer.PrivateInterfaces;

@@ -162,7 +162,7 @@ namespace TalbeVia.Server.DataLayer
         /// <param name="entity">Сущность</param>
         /// <param name="constraint">Constraints</param>
         /// <returns></returns>
-        public TalbeVia.Repository.IReadQuery CreateReadQuery(TalbeVia.Repository.IEntity entity, TalbeVia.Repository.IConstraint constraint)
+        public IReadQuery CreateReadQuery(TalbeVia.Repository.IEntity entity, TalbeVia.Repository.IConstraint constraint)
         {
             throw new NotImplementedException();
         }

@@ -10,6 +10,8 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
 

@@ -7,6 +7,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
 

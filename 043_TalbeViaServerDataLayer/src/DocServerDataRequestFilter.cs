@@ -11,6 +11,7 @@ namespace TalbeVia.Server.DataLayer {
     using TalbeVia.Server.DataLayer.Interfaces;
     using TalbeVia.Server.DataLayer.Interfaces.Data;
     using TalbeVia.Server.Repository.Constraints;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Common.Interfaces.Exceptions;
     using TalbeVia.Server.DataLayer;

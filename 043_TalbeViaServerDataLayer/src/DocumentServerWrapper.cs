@@ -6,6 +6,7 @@ namespace TalbeVia.Server.DataLayer {
     using TalbeVia.DocumentServer.Client;
     using TalbeVia.Server.DataLayer.DocumentServer;
     using TalbeVia.Server.DataLayer.Interfaces;
+    using IDocumentServerProvider = TalbeVia.Server.DataLayer.Interfaces.IDocumentServerProvider;
     using TalbeVia.Repository;
     using TalbeVia.Common.Interfaces.CommonTypes.Utils;
     using TalbeVia.Server.Repository;

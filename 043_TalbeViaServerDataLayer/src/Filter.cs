@@ -13,6 +13,9 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using NotConstraint = TalbeVia.Server.Repository.Constraints.NotConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.CommonTypes;
 

@@ -11,6 +11,8 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
 using TalbeVia.Repository;

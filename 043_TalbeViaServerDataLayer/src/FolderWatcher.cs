@@ -105,7 +105,7 @@ namespace TalbeVia.Server.DataLayer
                 // therefore gives one notification, DelayTime after the last write.
                 StopTimer();
 
-                fireTask = Interfaces.CommonTypes.Utils.TimerUtils.StartOneTimeTask(DelayTime, Fire);
+                fireTask = TalbeVia.Common.Interfaces.CommonTypes.Utils.TimerUtils.StartOneTimeTask(DelayTime, Fire);
             }
             catch (Exception ex)
             {

@@ -7,9 +7,9 @@ namespace TalbeVia.Server.DataLayer
     using TalbeVia.CommonTypes.Exceptions;
     using TalbeVia.Repository;
     using TalbeVia.Server.Repository.Constraints;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Server.Repository.Interfaces.Data;
-    using TalbeVia.Server.Repository.Interfaces.DataTypes;
     using TalbeVia.Server.DataLayer.DataProvider.DocServer;
     using TalbeVia.Server.DataLayer.Interfaces;
 

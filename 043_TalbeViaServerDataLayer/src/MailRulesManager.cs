@@ -16,6 +16,8 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.DataProvider.Interface;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;
 using System.Runtime.Serialization;

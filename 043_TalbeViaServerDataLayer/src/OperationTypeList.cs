@@ -7,6 +7,7 @@ using TalbeVia.Server.Repository;
 using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 
 namespace TalbeVia.Server.DataLayer

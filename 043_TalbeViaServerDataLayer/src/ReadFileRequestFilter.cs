@@ -5,6 +5,8 @@ using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces.Data;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Queries;
 using TalbeVia.CommonTypes.Utils;

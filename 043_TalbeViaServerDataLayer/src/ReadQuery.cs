@@ -11,6 +11,7 @@ using TalbeVia.Repository;
 using CommonRepository = TalbeVia.Server.Repository;
 
 using TalbeVia.Server.Repository.Constraints;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.DataLayer.PrivateInterfaces;

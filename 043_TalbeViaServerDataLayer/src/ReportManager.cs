@@ -12,6 +12,7 @@ using TalbeVia.Server.DataLayer.Interfaces.x86;
 using TalbeVia.Server.DataLayer.PrivateInterfaces;
 using TalbeVia.Server.DataLayer.Reporting;
 using TalbeVia.Server.Repository.Constraints;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using TalbeVia.Server.Repository.Interfaces;
 
 using System.Reflection;

@@ -1,6 +1,5 @@
 using System;
 using TalbeVia.CommonTypes;
-using TalbeVia.CommonTypes.Search;
 using TalbeVia.DataProvider.Interfaces.Interfaces;
 using TalbeVia.Repository;
 using TalbeVia.Server.Constants;

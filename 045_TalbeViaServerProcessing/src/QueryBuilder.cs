@@ -15,7 +15,7 @@ namespace TalbeVia.Server.Processing
         /// </summary>
         private sealed class WriteRequestPreparer : WriteRequest
         {
-            public WriteRequestPreparer(Common.Interfaces.IObjectContainer container, IUserData user) : base(container, user)
+            public WriteRequestPreparer(IObjectContainer container, IUserData user) : base(container, user)
             {
             }
 
@@ -27,9 +27,9 @@ namespace TalbeVia.Server.Processing
             }
         }
 
-        private readonly Common.Interfaces.IObjectContainer _container;
+        private readonly IObjectContainer _container;
 
-        public QueryBuilder(Common.Interfaces.IObjectContainer container)
+        public QueryBuilder(IObjectContainer container)
         {
             _container = container;
         }

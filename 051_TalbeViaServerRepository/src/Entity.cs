@@ -22,6 +22,7 @@ namespace TalbeVia.Server.Repository
 
     using TalbeVia.Repository;
     using TalbeVia.Repository.Interfaces;
+    using Constraint = TalbeVia.Repository.Constraint;
 
     #endregion using
 

@@ -90,7 +90,7 @@ namespace XmlMerge
 							// Precise algorithm compares the shipped base with the user's copy, so
 							// only the user's edits go into the patch; if there are none, the new
 							// config is copied through unchanged and no merge runs.
-							if (!xmldiff.Compare( base_old_config, user_old_config, false, writer ))
+							if (xmldiff.Compare( base_old_config, user_old_config, false, writer ))
 							{
 								Console.WriteLine("No differences found");
 								File.Copy(new_config, output_file_name, true);

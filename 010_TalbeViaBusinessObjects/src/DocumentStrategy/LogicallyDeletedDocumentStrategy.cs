@@ -9,7 +9,7 @@ using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Common.Client.ApiInterfaces;
 using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
-using TalbeVia.BusinessObjects.Interfaces.OperationResult;
+using static TalbeVia.BusinessObjects.Interfaces.OperationResult;
 using TalbeVia.BusinessObjects.Interfaces.Events;
 using TalbeVia.BusinessObjects.Interfaces.Events.Document;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;

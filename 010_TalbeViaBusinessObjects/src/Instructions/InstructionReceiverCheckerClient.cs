@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
-using TalbeVia.BusinessObjects.Interfaces.Linq;
+using static TalbeVia.BusinessObjects.Interfaces.Linq;
 using TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces.Queries;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;

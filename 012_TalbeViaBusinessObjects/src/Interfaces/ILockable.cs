@@ -13,6 +13,10 @@ namespace TalbeVia.BusinessObjects.Interfaces
     {
         Succeed,
         UnknownFailure,
+        /// <summary>
+        /// Объект заблокирован другим пользователем.
+        /// </summary>
+        Busy,
     }
 
     public interface ILockable : IStorable

@@ -5,6 +5,7 @@ using System.Data;
 using System.Diagnostics.CodeAnalysis;
 
 using TalbeVia.Client.Core.Utils;
+using TalbeVia.CommonTypes;
 using TalbeVia.Repository;
 using TalbeVia.UserInterface.Contracts;
 

@@ -51,7 +51,7 @@ namespace TalbeVia.BusinessObjects.Utils
         /// Вызвать все обработчики в списке
         /// </summary>
         /// <param name="args"></param>
-        public void Invoke(Object[] args)
+        public void Invoke(params Object[] args)
         {
             log.Debug("Метод  Invoke");
             // The invocation list is copied under the lock and handlers run outside it. Other

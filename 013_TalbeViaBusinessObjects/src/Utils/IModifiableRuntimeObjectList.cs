@@ -8,7 +8,7 @@ using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects.Utils
 {
-	public interface IModifiableRuntimeObjectList : IModifiableList, IObjectListContent
+	public interface IModifiableRuntimeObjectList : IModifiableList, IRuntimeObjectList, IObjectListContent
 	{
 		
 		bool HasDeletedObjects { get; }

@@ -5,7 +5,7 @@ using TalbeVia.CommonTypes.Utils;
 using Talbevia.Client.CommonTypes;
 using TalbeVia.Client.Core;
 
-namespace TalbeVia.Connection
+namespace TalbeVia.Client.Core
 {
     /// <summary>Пул соединений.</summary>
     internal static class ServerPool

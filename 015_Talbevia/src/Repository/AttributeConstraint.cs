@@ -302,7 +302,7 @@ namespace TalbeVia.Repository
             log.Debug("Метод UpdateData, выход");
         }
 
-        public override Common.Interfaces.Repository.Interfaces.IConstraint Clone()
+        public override IConstraint Clone()
         {
             if (Attribute != null)
                 return new AttributeConstraint(Operation, Attribute, Value, DatabaseValue, ConstantValue);

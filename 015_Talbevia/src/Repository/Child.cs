@@ -1,14 +1,11 @@
 namespace TalbeVia.Repository
 {
 	using System.Collections;
-	using Multilinguality;
-	using Actions1;
 	using TalbeVia.CommonTypes.ServerTypes;
 	using TalbeVia.Repository.Interfaces;
 	using System.Reflection;
 	using System.Collections.Generic;
 	using log4net;
-	using NLibrary.Common.Util;
 	
 	/// <summary>
 	/// Relation from the owner entity to a list of child entities. Entity, sorting attributes and
@@ -59,7 +56,7 @@ namespace TalbeVia.Repository
 		{
 			get
 			{
-				return this.Entity != null ? NLibrary.Common.Util.InternalStringUtils.GetValue(base.Caption, this.Entity.Caption) : "";
+				return this.Entity != null ? InternalStringUtils.GetValue(base.Caption, this.Entity.Caption) : "";
 			}
 		}
 

@@ -26,7 +26,7 @@ namespace TalbeVia.Repository
             Query = query;
         }
 
-        public override Common.Interfaces.Repository.Interfaces.IConstraint Clone()
+        public override IConstraint Clone()
         {
             return new FileContentConstraint(Query);
         }

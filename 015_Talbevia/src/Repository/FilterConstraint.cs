@@ -95,7 +95,7 @@ namespace TalbeVia.Repository
         /// Attribute stays null until UpdateData or the IAttribute constructor sets it, so an
         /// unresolved constraint is cloned by name.
         /// </summary>
-        public override Common.Interfaces.Repository.Interfaces.IConstraint Clone()
+        public override IConstraint Clone()
         {
             if (this.Attribute != null)
                 return new FilterConstraint(this.Attribute, this.ID, this.IsDatabaseID);

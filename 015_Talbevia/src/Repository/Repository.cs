@@ -22,7 +22,6 @@ using TalbeVia.Common.Interfaces.Users.Adapter;
 using TalbeVia.Common.Interfaces.Users.Rights;
 using TalbeVia.Common.Interfaces.Repository.Commands;
 using TalbeVia.Common.Interfaces.SearchServer;
-using TalbeVia.Common.Interfaces.System;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes.Attributes;
@@ -225,8 +224,8 @@ namespace TalbeVia.Repository
 
         private readonly Groups _groups = new Groups();
         
-        private readonly ReadOnlyDictionary<string, IOperationRight> rights =
-            new ReadOnlyDictionary<string, IOperationRight>(new Dictionary<string, IOperationRight>());
+        private readonly TalbeVia.CommonTypes.Utils.ReadOnlyDictionary<string, IOperationRight> rights =
+            new TalbeVia.CommonTypes.Utils.ReadOnlyDictionary<string, IOperationRight>(new Dictionary<string, IOperationRight>());
 
         private GenerationRepositoryEnum _genRep = GenerationRepositoryEnum.Unknown;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using log4net;
-using DefinitionTypes = TalbeVia.Repository.Interfaces.EntityDefinitions;
+using DefinitionTypes = TalbeVia.Repository;
 using TalbeVia.Common.Interfaces.CommonTypes.Extensions;
 
 

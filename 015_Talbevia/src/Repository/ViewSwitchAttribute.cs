@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using TalbeVia.Repository.Interfaces;
-using DefinitionTypes = TalbeVia.Repository.Interfaces.EntityDefinitions;
+using DefinitionTypes = TalbeVia.Repository;
 using log4net;
 using CommonTools = TalbeVia.Common.Interfaces.CommonTypes.Utils.CommonTools;
 

@@ -271,6 +271,20 @@ namespace TalbeVia.CommonTypes {
         }
 
         /// <summary>
+        /// Проверяет, что имя узла (без приставки) - одно из ожидаемых; иначе XmlLoadingException
+        /// (перенесено из 023_TalbeVia/src/CommonTypes/XmlUtils.cs, второй копии класса)
+        /// </summary>
+        /// <param name="log">Журнал регистрации</param>
+        /// <param name="node">Проверяемый узел</param>
+        /// <param name="waitedName">Ожидаемое имя узла (без приставки)</param>
+        public static void CheckNode(ILog log, XmlNode node, params string[] waitedName) {
+            if (node == null || waitedName.All(n => node.LocalName != n)) {
+                throw new XmlLoadingException("Ожидался элемент [" +
+                    string.Join(",", waitedName) + "], получен - [" + (node != null ? node.Name : " NULL ") + "]", log);
+            }
+        }
+
+        /// <summary>
         /// Проверяет корректность загруженного XML-файла:
         /// имя корневого узла документа = waitedName
         /// </summary>

@@ -98,6 +98,14 @@ namespace TalbeVia.Repository
             internal void UpdateData(IEntity entity, Interfaces.IRepository Repository)
             {
             }
+
+            /// <summary>
+            /// The shared instance is its own copy, so ConstraintSaver still recognises it by reference.
+            /// </summary>
+            public IConstraint Clone()
+            {
+                return this;
+            }
         }
 	}
 }

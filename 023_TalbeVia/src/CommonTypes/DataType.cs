@@ -31,6 +31,11 @@ namespace TalbeVia.CommonTypes
         MultiLineString = 5,
 
         /// <summary>
+        /// Справочник
+        /// </summary>
+        Dictionary = 6,
+
+        /// <summary>
         /// Числовой
         /// </summary>
         Float = 7,

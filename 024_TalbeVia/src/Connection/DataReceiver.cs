@@ -256,7 +256,7 @@ namespace TalbeVia.Connection
 
 		public void ProcessRequestResponse(ProcessRequestResult response)
 		{
-			if (response.State == RequestStates.WithErrors)
+			if (response.State == RequestStates.CompletedWithErrors)
 				_errRequest = true;
 			// Responses are replayed through the same callbacks with the current ID, so the same
 			// state gating applies. Data goes first, then light data, then counts.

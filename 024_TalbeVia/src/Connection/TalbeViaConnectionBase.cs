@@ -715,7 +715,7 @@ namespace TalbeVia.Connection
 
                     serverResult = ((IDorvaDor)Server).CancelRequest(request.DataReceiver.ID, SessionID);
 
-                    if (serverResult != ServerResult.OK)
+                    if (serverResult != ServerResult.NoError)
                     {
                         if (throwError)
                         {

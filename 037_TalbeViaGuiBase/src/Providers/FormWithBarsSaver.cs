@@ -19,7 +19,7 @@ namespace TalbeVia.GuiBase.Providers
 
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        public FormWithBarsSaver(IFormWithBars form) : base(form)
+        public FormWithBarsSaver(IFormWithBars form) : base((IServiceProviderManagement)form)
         {
             this.form = form;
         }

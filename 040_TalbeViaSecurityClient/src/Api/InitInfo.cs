@@ -9,6 +9,7 @@ namespace TalbeVia.Security.Client.Api
 	[Flags]
 	enum InitInfoFlags
 	{
+		Zero = 0,
 		/// <summary>
 		/// The size field must be set to Marshal.SizeOf(InitInfoW), which lets the native side
 		/// check the structure layout.

@@ -12,7 +12,7 @@ namespace TalbeVia.Server.DataLayer.Plugins
     /// Adapter that exposes the internal data manager to server plugins; every write and delete
     /// here runs under the server account, not the caller's session.
     /// </summary>
-    internal class DataManager : IDataManager
+    internal class DataManager : TalbeVia.Common.ServerExtensibility.IDataManager
     {
         private readonly IDataManagerEx _dataManager;
         private readonly IQueryBuilder _queryBuilder;

@@ -1,6 +1,6 @@
 using System;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
-using TalbeViaReportingCommon;
+using TalbeVia.Reporting.Common;
 
 namespace TalbeVia.Server.DataLayer.Reporting
 {

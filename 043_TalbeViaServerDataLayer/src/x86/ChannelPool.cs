@@ -16,7 +16,7 @@ namespace TalbeVia.Server.DataLayer.x86
     EndpointAddress address;
     volatile ChannelFactory<ITalbeViaService32Channel> factory;
     readonly object factoryLock = new object();    
-    TalbeVia.CommonTypes.Utils.IObjectPool<ITalbeViaService32Channel> pool;
+    TalbeVia.Common.Interfaces.CommonTypes.Utils.IObjectPool<ITalbeViaService32Channel> pool;
 
     #region Pooling
 

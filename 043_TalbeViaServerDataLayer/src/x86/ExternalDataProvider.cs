@@ -5,7 +5,7 @@ using System.ServiceModel.Channels;
 using System.Threading;
 using log4net;
 using TalbeVia.CommonTypes;
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces.Exceptions;
 using Microsoft.Practices.Unity;
@@ -24,6 +24,8 @@ using TalbeVia.Common.Interfaces.CommonTypes.Documents;
 
 namespace TalbeVia.Server.DataLayer.x86
 {
+    using Connection = TalbeVia.Server.DataLayer.Interfaces.x86.Connection;
+
     /// <summary>
     /// Facade over the 32-bit helper process; every public member forwards to the shared Accessor,
     /// and instances are meant to come from Create so the interception policies wrap each call.

@@ -12,6 +12,8 @@ using TalbeVia.Server.DataLayer.Interfaces.x86;
 
 namespace TalbeVia.Server.DataLayer.x86
 {
+    using Connection = TalbeVia.Server.DataLayer.Interfaces.x86.Connection;
+
     /// <summary>
     /// Owns one started helper process and the channel pool connected to it; the helper is given
     /// this server's process id as its only argument.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using TalbeVia.CommonTypes;
+using TalbeVia.BusinessObjects.Interfaces.Data;
 
 namespace TalbeVia.Server.DataLayer.Interfaces
 {

@@ -19,6 +19,18 @@ namespace TalbeVia.Server.DataLayer.Interfaces
       Repository,
       //значение прилетело от cvvm репозитория (attributeEntry) и используется
       //только для создания и модификации - поведение отличается от Repository
-      ServerCode
+      ServerCode,
+      //то же, что Client, под именем, которым его проверяет SqlBuilder
+      CLIENT = Client,
+      //значение задано кодом сервера при построении запроса (AttributeEntry по умолчанию)
+      Calculated,
+      //источник значения не указан
+      Unknown,
+      //доверенный реквизит из запроса, помеченный при построении запроса записи
+      Internal,
+      //доверенный реквизит, добавленный обработчиком запроса
+      Trusted_RequestHandler,
+      //значение, взятое из локальной базы данных
+      LOCALDATABASE
    }
 }

@@ -29,7 +29,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
     {
         /// <summary>
         /// Access is checked against ACCESSBOXVIEW for this instruction id. disableLogging switches
-        /// the default logging mode to DISABLE.
+        /// the default logging mode to None.
         /// </summary>
         public GetInstructionRequest(IObjectContainer container, IUserData user, long instructionID,
             GroupAttributes groupAttributes, string[] members, bool disableLogging)
@@ -38,7 +38,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             this.instructionID = instructionID;
             this.groupAttributes = groupAttributes;
             this.members = members;
-            DefaultLoggingMode = disableLogging ? LoggingMode.DISABLE : LoggingMode.ALL;
+            DefaultLoggingMode = disableLogging ? LoggingMode.None : LoggingMode.All;
         }
 
         private long instructionID;

@@ -123,8 +123,8 @@ namespace TalbeVia.Server.Repository.Methods
         readonly SortedList<string, IDatabaseParameter> _databaseParameters =
             new SortedList<string, IDatabaseParameter>(StringComparer.CurrentCultureIgnoreCase);
 
-        readonly ReadOnlyDictionary<string, IDatabaseParameter> _map 
-            = new ReadOnlyDictionary<string, IDatabaseParameter>(new SortedList<string, IDatabaseParameter>(StringComparer.CurrentCultureIgnoreCase));
+        readonly TalbeVia.CommonTypes.Utils.ReadOnlyDictionary<string, IDatabaseParameter> _map 
+            = new TalbeVia.CommonTypes.Utils.ReadOnlyDictionary<string, IDatabaseParameter>(new SortedList<string, IDatabaseParameter>(StringComparer.CurrentCultureIgnoreCase));
 
         public string ListColumnName
         {

@@ -165,7 +165,15 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// Reusing 0x1 or 0x2, or choosing a value such as 0x3, would overlap existing bits and
         /// make combined values impossible to tell apart when they are tested with a bitwise AND.
         /// </summary>
-        AddDataOnReceive = 0x2
+        AddDataOnReceive = 0x2,
+        /// <summary>
+        /// Сервер возвращает результат частями.
+        /// </summary>
+        SplitDataResults = 0x4,
+        /// <summary>
+        /// Полученные строки сливаются с таблицей списка, а не заменяют ее.
+        /// </summary>
+        MergeData = 0x8
     };
 
     /// <summary>

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using log4net;
 using System.Reflection;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 
 namespace TalbeVia.Client.Core
 {

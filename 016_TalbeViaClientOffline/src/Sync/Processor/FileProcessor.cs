@@ -11,7 +11,7 @@ using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
 using log4net;
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 
 namespace TalbeVia.Client.Offline.Sync.Processor
 {

@@ -67,7 +67,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
             // a pending one, so it throws instead of waiting.
             if (!aDataSet.Tables.Contains(requestParams.ListName))
             {
-                throw new Common.Interfaces.Exceptions.LoggedException($"{"ProcessNamedListRequest"}: Ошибка получения данных. По запросу ID={request.ID} результат не содержит необходимой таблицы {requestParams.ListName}", log);
+                throw new TalbeVia.Common.Interfaces.Exceptions.LoggedException($"{"ProcessNamedListRequest"}: Ошибка получения данных. По запросу ID={request.ID} результат не содержит необходимой таблицы {requestParams.ListName}", log);
 
             }
             result = new SyncMethodResult()
@@ -108,7 +108,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
             // list name.
             if (!xxResult.Tables.Contains(requestParams.ObjectType))
             {
-                throw new Common.Interfaces.Exceptions.LoggedException($"{"GetObjectProcessor.Execute"}: Ошибка получения данных. По запросу ID={request.ID} результат не содержит необходимой таблицы {requestParams.ObjectType}", log);
+                throw new TalbeVia.Common.Interfaces.Exceptions.LoggedException($"{"GetObjectProcessor.Execute"}: Ошибка получения данных. По запросу ID={request.ID} результат не содержит необходимой таблицы {requestParams.ObjectType}", log);
             }
             result = new SyncMethodResult()
             {

@@ -17,7 +17,47 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Object belongs to a temporary query and may be removed automatically.
 		/// </summary>
-		RequestExecuting //использутеся временный запрос, объект является кандидатом на автоматическое удаление
+		RequestExecuting, //использутеся временный запрос, объект является кандидатом на автоматическое удаление
+		/// <summary>
+		/// Объект загружен и не изменен.
+		/// </summary>
+		Loaded = Unchanged,
+		/// <summary>
+		/// Объект изменен на клиенте.
+		/// </summary>
+		Modified = Changed,
+		/// <summary>
+		/// Объект требует перезагрузки.
+		/// </summary>
+		NeedsReload = NeedReload,
+		/// <summary>
+		/// Выполняется загрузка объекта.
+		/// </summary>
+		Loading = RequestExecuting + 1,
+		/// <summary>
+		/// Список еще не загружался.
+		/// </summary>
+		Default,
+		/// <summary>
+		/// Объект создается.
+		/// </summary>
+		Creating,
+		/// <summary>
+		/// Данные объекта совпадают с полученными от сервера.
+		/// </summary>
+		Original,
+		/// <summary>
+		/// Данные объекта получены не полностью.
+		/// </summary>
+		Uncomplete,
+		/// <summary>
+		/// Данные объекта устарели.
+		/// </summary>
+		Old,
+		/// <summary>
+		/// Объект только для чтения.
+		/// </summary>
+		ReadOnly
 	}
 
     /// <summary>
@@ -27,7 +67,13 @@ namespace TalbeVia.BusinessObjects.Interfaces
     {
         Succeed,
         ModeNotSupported,
-        UnknownFailure
+        UnknownFailure,
+        Success = Succeed,
+        Error = UnknownFailure,
+        /// <summary>
+        /// Загружать нечего.
+        /// </summary>
+        NothingToLoad
     }
 
     public enum StoreResult

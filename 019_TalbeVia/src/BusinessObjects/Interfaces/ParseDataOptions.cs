@@ -42,6 +42,61 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// Only attributes of the known objects are reloaded. Previous custom filter settings
         /// are lost.
         /// </summary>
-        FastReplace = 5
+        FastReplace = 5,
+
+        /// <summary>
+        /// Полное слияние: дочерние таблицы заменяются полученными.
+        /// </summary>
+        FullMerge = 6,
+
+        /// <summary>
+        /// Часть данных, полученная при разбиении результата запроса.
+        /// </summary>
+        Chunk = 7,
+
+        /// <summary>
+        /// Данные не разбираются.
+        /// </summary>
+        NoParse = 8,
+
+        /// <summary>
+        /// Без особых указаний.
+        /// </summary>
+        None = Default,
+
+        /// <summary>
+        /// Слияние данных.
+        /// </summary>
+        MergeData = Merge,
+
+        /// <summary>
+        /// Действие не задано: выбирается по виду данных.
+        /// </summary>
+        Undefined = 9,
+
+        /// <summary>
+        /// Данные для чтения и изменения.
+        /// </summary>
+        ReadWrite = 10,
+
+        /// <summary>
+        /// Данные только для чтения.
+        /// </summary>
+        ReadOnly = 11,
+
+        /// <summary>
+        /// Данные добавляются к имеющимся.
+        /// </summary>
+        Append = 12,
+
+        /// <summary>
+        /// Обновление имеющихся данных.
+        /// </summary>
+        Refresh = 13,
+
+        /// <summary>
+        /// При добавлении добавляются и зависимые связи.
+        /// </summary>
+        AddDependantRelationsOnAdd = 14
     }
 }

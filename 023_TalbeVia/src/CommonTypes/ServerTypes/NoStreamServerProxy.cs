@@ -11,6 +11,7 @@ using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.ClientTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Batches;
 using TalbeVia.Common.Interfaces.CommonTypes.Reports;
+using TalbeVia.Common.Interfaces.CommonTypes.ServerTypes;
 using System.Data;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel.Description;

@@ -2,6 +2,7 @@ using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.Discovery;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using Talbevia.Client.CommonTypes.Connection;
 
 namespace TalbeVia.Connection.Interfaces

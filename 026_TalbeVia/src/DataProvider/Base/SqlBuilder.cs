@@ -21,6 +21,7 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Methods;
 using log4net;
 using TalbeVia.Common.Interfaces.Exceptions;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 namespace TalbeVia.DataProvider.Base
 {    public abstract class SqlBuilder : ISqlBuilder, IJoinStructure
     {

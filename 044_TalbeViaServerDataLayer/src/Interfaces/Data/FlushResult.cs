@@ -12,7 +12,23 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Data
       /// <summary>
       /// Попытка записи данных закончилась неудачей из-за конфликтующей операции.
       /// </summary>
-      Blocked
+      Blocked,
+      /// <summary>
+      /// Те же штатные результаты под именами, которыми их возвращают писатели и обработчики.
+      /// </summary>
+      None = OK,
+      Ok = OK,
+      Default = OK,
+      Continue = OK,
+      Success = OK,
+      /// <summary>
+      /// Получатель прекратил чтение: остальные строки не передаются.
+      /// </summary>
+      FinishReader,
+      /// <summary>
+      /// Данные записаны не полностью (таблицы нет), чтение прекращается.
+      /// </summary>
+      PartialFlushed
    }
 
 }

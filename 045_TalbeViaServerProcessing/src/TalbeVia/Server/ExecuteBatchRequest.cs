@@ -16,7 +16,7 @@ using log4net;
 
 namespace TalbeVia.Server
 {
-    public class ExecuteBatchRequest : Request
+    public class ExecuteBatchRequest : Processing.Request
     {
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 

@@ -25,6 +25,18 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming
         public const short ByteArray = 10;
         public const short DateTime = 11;
 
+        // Names under which the stream parsers read the same codes.
+        public const short StringType = String;
+        public const short Int32Type = Int;
+        public const short Int16Type = Short;
+        public const short Int64Type = Long;
+        public const short ByteType = Byte;
+        public const short GuidType = Guid;
+        public const short DecimalType = Decimal;
+        public const short DoubleType = Double;
+        public const short DateTimeType = DateTime;
+        public const short BinaryArrayType = ByteArray;
+
         /// <summary>
         /// Only exact types match. Nullable types, bool and others throw here.
         /// </summary>

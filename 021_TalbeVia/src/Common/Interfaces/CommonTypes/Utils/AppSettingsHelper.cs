@@ -35,6 +35,14 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         }
 
         /// <summary>
+        /// Return string value from AppConfig for specified key, or null when it is not found
+        /// </summary>
+        public static String GetAppSettingsString(String key)
+        {
+            return GetAppSettingsString(key, null);
+        }
+
+        /// <summary>
         /// Return string value from AppConfig for specified key
         /// </summary>
         /// <param name="key">appSetting key in config file</param>

@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    /// <summary>
+    /// Книга Excel: интерфейс объекта с интерфейсом по умолчанию <see cref="_Workbook"/>.
+    /// </summary>
+    [Guid("000208DA-0000-0000-C000-000000000046")]
+    [ComImport]
+    public interface Workbook : _Workbook
+    {
+    }
+}

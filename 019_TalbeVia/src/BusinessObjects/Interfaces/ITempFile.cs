@@ -1,0 +1,9 @@
+namespace TalbeVia.BusinessObjects.Interfaces
+{
+	/// <summary>
+	/// Временный файл (например, печатная форма объекта).
+	/// </summary>
+	public interface ITempFile
+	{
+	}
+}

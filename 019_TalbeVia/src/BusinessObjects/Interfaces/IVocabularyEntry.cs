@@ -1,0 +1,9 @@
+namespace TalbeVia.BusinessObjects.Interfaces
+{
+	/// <summary>
+	/// Элемент справочника.
+	/// </summary>
+	public interface IVocabularyEntry
+	{
+	}
+}

@@ -1,0 +1,38 @@
+namespace TalbeVia.Common.Interfaces.CommonTypes
+{
+    /// <summary>
+    /// Способ рассылки поручения. Значения 1-4 - вид маршрута из SendTypeBuilder (веер/цепочка, с ответственным исполнителем или без); Type1-Type4 - их прежние имена.
+    /// </summary>
+    public enum MailSendingTypes
+    {
+        FanWithExecutive = 1,
+        Fan = 2,
+        ChainWithExecutive = 3,
+        Chain = 4,
+        Type1_FanBetweenExecutors = FanWithExecutive,
+        Type2_FanIgnoringExecutors = Fan,
+        Type3_ChainExecutorsEveryOf = ChainWithExecutive,
+        Type4_ChainCommon = Chain,
+        AllForReading,
+        Attachments,
+        ByLabel,
+        Deadline,
+        Decision,
+        Documents,
+        FanIn,
+        FanInWithBoss,
+        Incoming,
+        Link,
+        Outgoing,
+        Parallel,
+        PhasedOnecase,
+        PhasedOnecaseByAgreement,
+        PhasedParallel,
+        Report,
+        Resolutions,
+        SequentiallyIn,
+        SequentiallyInWithBoss,
+        ToExecutives,
+        ToExecutivesForControl,
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalbeVia.Common.Interfaces.Exceptions
+{
+    /// <summary>
+    /// Причина отказа в доступе, передаваемая клиенту в Data исключения
+    /// </summary>
+    public enum AccessDeniedFaultSubCodes
+    {
+        OperationNotPermitted,
+        UserBanned
+    }
+}

@@ -1,0 +1,14 @@
+namespace TalbeVia.CommonTypes
+{
+    /// <summary>
+    /// Атрибуты операции над документом
+    /// </summary>
+    public enum DocOperationAttribute
+    {
+        ID,
+        InstructionID,
+        HistoryOperParentID,
+        Notes,
+        NOTES = Notes,
+    }
+}

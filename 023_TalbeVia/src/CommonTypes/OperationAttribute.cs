@@ -1,0 +1,13 @@
+namespace TalbeVia.CommonTypes
+{
+    /// <summary>
+    /// Атрибуты операции над поручением
+    /// </summary>
+    public enum OperationAttribute
+    {
+        ID,
+        InstructionID,
+        InstructionId = InstructionID,
+        ParentOperID,
+    }
+}

@@ -1,0 +1,13 @@
+namespace TalbeVia.CommonTypes
+{
+    /// <summary>
+    /// Параметр сессии, который клиент сообщает серверу (SetSessionParams)
+    /// </summary>
+    public enum SessionParameters
+    {
+        MachineName,
+        ClientVersion,
+        PortalVersion,
+        SP_VERSION = PortalVersion,
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Threading;
+
+namespace TalbeVia.CommonTypes.Utils
+{
+	/// <summary>
+	/// Отложенные вычисления: значение, создаваемое при первом обращении, и строка для лога,
+	/// вычисляемая только при форматировании сообщения.
+	/// </summary>
+	public static class Delayed
+	{
+		public delegate object Function();
+
+		/// <summary>
+		/// Как защищается создание значения при обращении из нескольких потоков
+		/// </summary>
+		public enum ThreadSafety
+		{
+			/// <summary> Создатель может выполниться в нескольких потоках; сохраняется первое значение </summary>
+			Interlocked,
+			/// <summary> Создатель выполняется под блокировкой, не более одного раза </summary>
+			Lock,
+			/// <summary> Как Interlocked: публикуется первое созданное значение </summary>
+			PublicationOnly
+		}
+
+		/// <summary>
+		/// Значение, создаваемое при первом чтении Object; запись Object заменяет его
+		/// </summary>
+		[Serializable]
+		public class Value<T> where T : class
+		{
+			private readonly ThreadSafety _protection;
+			private readonly object _lock = new object();
+			private readonly Func<T> _creator;
+			private T _value;
+
+			public Value(ThreadSafety protection, Func<T> creator)
+			{
+				if (creator == null)
+					throw new ArgumentNullException("creator");
+				_protection = protection;
+				_creator = creator;
+			}
+
+			public T Object
+			{
+				get
+				{
+					var value = Volatile.Read(ref _value);
+					if (value != null)
+						return value;
+					if (_protection == ThreadSafety.Lock)
+					{
+						lock (_lock)
+						{
+							return _value ?? (_value = _creator());
+						}
+					}
+					value = _creator();
+					return Interlocked.CompareExchange(ref _value, value, null) ?? value;
+				}
+				set
+				{
+					lock (_lock)
+					{
+						_value = value;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Объект, чей ToString вычисляет function в момент форматирования
+		/// </summary>
+		public static object ToString(Function function)
+		{
+			return new LazyText(function);
+		}
+
+		private sealed class LazyText
+		{
+			private readonly Function _function;
+
+			public LazyText(Function function)
+			{
+				_function = function;
+			}
+
+			public override string ToString()
+			{
+				return Convert.ToString(_function());
+			}
+		}
+	}
+}

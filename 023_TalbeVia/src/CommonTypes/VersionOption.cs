@@ -1,0 +1,14 @@
+namespace TalbeVia.CommonTypes
+{
+    /// <summary>
+    /// Создавать ли новую версию объекта при сохранении
+    /// </summary>
+    public enum VersionOption
+    {
+        None,
+        NotUsed,
+        NewVersion,
+        Default,
+        UseDefault = Default,
+    }
+}

@@ -1,0 +1,10 @@
+// Пространства имен, которые подключаются директивами using, но типов из которых
+// вызывающий код не использует.
+namespace TalbeVia.GuiBase.Client.ExtentionMethods { }
+namespace TalbeVia.GuiBase.Configuration { }
+namespace TalbeVia.GuiBase.DocumentListView { }
+namespace TalbeVia.GuiBase.Forms { }
+namespace TalbeVia.GuiBase.Helpers { }
+namespace TalbeVia.GuiBase.ObjectListViewExtension { }
+namespace TalbeVia.GuiBase.Workspace { }
+namespace TalbeVia.AppCore.AppObjects { }
