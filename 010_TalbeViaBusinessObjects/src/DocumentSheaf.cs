@@ -17,6 +17,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
 using log4net;
+using ILog = log4net.ILog;
 
 namespace TalbeVia.BusinessObjects
 {

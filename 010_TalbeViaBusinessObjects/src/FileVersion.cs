@@ -37,6 +37,7 @@ using TalbeVia.CommonTypes.Types;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Security.Client.Interfaces;
 using log4net;
+using ILog = log4net.ILog;
 using TalbeVia.BusinessObjects.Interfaces.Entities;
 using File = System.IO.File;
 using PathTooLongException = System.IO.PathTooLongException;

@@ -25,6 +25,7 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
 using log4net;
+using ILog = log4net.ILog;
 
 namespace TalbeVia.BusinessObjects
 {

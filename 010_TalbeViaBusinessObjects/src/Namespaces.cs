@@ -24,3 +24,5 @@ namespace TalbeVia.Common.Media { }
 namespace TalbeVia.Common.Transformation { }
 namespace TalbeVia.Common.Types { }
 namespace TalbeVia.BusinessObjects.Instructions.InstructionPageTypes { }
+namespace TalbeVia.BusinessObjects.TalbeviaStrings { }
+namespace TalbeVia.BusinessObjects.Security { }

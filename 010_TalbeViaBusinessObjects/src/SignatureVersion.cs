@@ -97,7 +97,7 @@ namespace TalbeVia.BusinessObjects
             IAttribute objectTypeIDAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "ObjectTypeID");
             AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.EQUALS, objectTypeIDAttr, objectTypeID, false);
 
-            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Сopy, null,
+            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Copy, null,
                 ConstraintSaver.ConstraintSave(objectTypeIDConstr),null);
             DataTable t = res.Tables["OBJECTSTRUCT"];
 
@@ -152,7 +152,7 @@ namespace TalbeVia.BusinessObjects
 
             GroupConstraint andGr = new GroupConstraint(ConstraintGroups.And, objectTypeIDConstr, versionESignConstr);
             
-            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Сopy, null, 
+            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Copy, null, 
                 ConstraintSaver.ConstraintSave(andGr), null);
             DataTable t = res.Tables["OBJECTSTRUCT"];
 
@@ -198,7 +198,7 @@ namespace TalbeVia.BusinessObjects
             andGr.AddSubConstraint(objectTypeIDConstr);
             andGr.AddSubConstraint(versionESignConstr);
 
-            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Сopy, null,
+            var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Copy, null,
                 ConstraintSaver.ConstraintSave(andGr), null);
             DataTable t = res.Tables["OBJECTSTRUCT"];
 

@@ -479,7 +479,7 @@ namespace TalbeVia.BusinessObjects.Base
 		{
 			get
 			{
-				return Constraint.CreateModelKeyConstraint(ModelKey, Entity);
+				return TalbeVia.Repository.Constraint.CreateModelKeyConstraint(ModelKey, Entity);
 			}
 		}
 		#endregion

@@ -359,7 +359,7 @@ namespace TalbeVia.BusinessObjects.Base
           var listName = GetListName(table.TableName);
           if (Lists.TryGetValue(listName, out iList))
           {
-            var list = iList.Cast<IModifiableRuntimeObjectList>();
+            var list = (IModifiableRuntimeObjectList)iList;
             list.NeedsReload = false;
             if (IsListAffected(list.Name, objectData))
             {

@@ -16,6 +16,7 @@ using System.Runtime.CompilerServices;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
+using LoadModes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 using TalbeVia.Repository;
 using TalbeVia.CommonTypes.Extenders;
 using log4net.Core;

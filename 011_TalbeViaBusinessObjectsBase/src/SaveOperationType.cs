@@ -27,6 +27,11 @@ namespace TalbeVia.BusinessObjects.Base {
         /// <summary>
         /// Объект-роль не изменился, но необходимо сделать пересчет флагов состояния
         /// </summary>
-        RootUnchanged
+        RootUnchanged,
+
+        /// <summary>
+        /// Регистрация (перерегистрация) документа.
+        /// </summary>
+        Register
     }
 }

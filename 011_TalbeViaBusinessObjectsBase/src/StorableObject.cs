@@ -9,6 +9,7 @@ using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Batches;
 using TalbeVia.CommonTypes;
+using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects.Base
@@ -17,7 +18,7 @@ namespace TalbeVia.BusinessObjects.Base
 	/// Базовый класс для бизнес-объектов, которые можно сохранять и удалять:
 	/// сохранение отдельным запросом (<see cref="BeginStore"/>) или в составе пакета (<see cref="JoinToBatch"/>).
 	/// </summary>
-	public abstract class StorableObject : BusinessObject, IStorableBusinessObject
+	public abstract class StorableObject : BusinessObject, IStorableBusinessObject, IIdentifiableRuntimeBusinessObject
 	{
 		/// <summary>
 		/// Имя действия запроса на сохранение.
@@ -193,6 +194,14 @@ namespace TalbeVia.BusinessObjects.Base
 		}
 
 		/// <summary>
+		/// Режим чтения, в котором объект перечитывается (например, при блокировке для изменения).
+		/// </summary>
+		protected virtual string ReloadMode
+		{
+			get { return GroupAttributes.Full.ToString(); }
+		}
+
+		/// <summary>
 		/// Передавать ли ключ объекта при сохранении нового объекта.
 		/// </summary>
 		protected virtual bool SendModelKey
@@ -207,6 +216,7 @@ namespace TalbeVia.BusinessObjects.Base
 		public virtual IAsyncResultEx BeginStore()
 		{
 			log.Debug("Метод BeginStore, вход");
+			SaveLocally();
 			RequestWrapper request;
 			// Concurrent calls share one pending save request.
 			lock (Requests.SyncRoot)
@@ -214,16 +224,7 @@ namespace TalbeVia.BusinessObjects.Base
 				request = (RequestWrapper)Requests.GetRequestForAction(UpdateAction);
 				if (request == null)
 				{
-					IRequestBuilder builder = CreateRequest();
-					var list = ContainerList;
-					var container = list == null ? null : list.Container as IBusinessObject;
-					IActionBuilder action = builder.CreateUpdateAction(
-						container == null ? string.Empty : container.ObjectType,
-						list == null ? string.Empty : list.Name,
-						ObjectType,
-						container == null ? CompoundKey.Global : container.ModelKey,
-						false);
-					FillObjectData(action.ObjectNode, UpdateAction);
+					IRequestBuilder builder = CreateUpdateRequest(false);
 					request = new RequestWrapper(this, builder.Prepare(), DataSource);
 					SubscribeToWrapLightEvents(request);
 					Requests.AddRequestForAction(UpdateAction, request);
@@ -231,6 +232,44 @@ namespace TalbeVia.BusinessObjects.Base
 			}
 			log.Debug("Метод BeginStore, выход");
 			return request;
+		}
+
+		/// <summary>
+		/// Создает запрос на сохранение объекта в его контейнере.
+		/// </summary>
+		/// <param name="keepLock">Оставлять ли объект заблокированным после сохранения.</param>
+		protected virtual IRequestBuilder CreateUpdateRequest(bool keepLock)
+		{
+			IRequestBuilder builder = CreateRequest();
+			var list = ContainerList;
+			var container = list == null ? null : list.Container as IBusinessObject;
+			IActionBuilder action = builder.CreateUpdateAction(
+				container == null ? string.Empty : container.ObjectType,
+				list == null ? string.Empty : list.Name,
+				ObjectType,
+				container == null ? CompoundKey.Global : container.ModelKey,
+				keepLock);
+			FillObjectData(action.ObjectNode, UpdateAction);
+			return builder;
+		}
+
+		/// <summary>
+		/// Сохраняет данные объекта в локальном хранилище, если оно используется.
+		/// </summary>
+		protected void SaveLocally()
+		{
+			var list = ContainerList;
+			var container = list == null ? null : list.Container as IBusinessObject;
+			using (ILocalStorageConnection connection = DataSource.OpenLocalConnection(
+				State == ObjectState.New ? LocalAction.Create : LocalAction.Update,
+				ModelKey, ObjectType,
+				container == null ? CompoundKey.Global : container.ModelKey,
+				container == null ? string.Empty : container.ObjectType,
+				list == null ? string.Empty : list.Name))
+			{
+				if (connection != null)
+					connection.SaveObject(Attributes);
+			}
 		}
 
 		public virtual StoreResult EndStore(IAsyncResultEx request)
@@ -502,6 +541,7 @@ namespace TalbeVia.BusinessObjects.Base
 					}
 					return;
 				case SaveOperationType.Create:
+				case SaveOperationType.Register:
 					AcceptSaved(objectResult.PrimaryOperationResult);
 					break;
 				case SaveOperationType.Update:

@@ -12,3 +12,10 @@ namespace Talbevia.Client.CommonTypes.Plugins { }
 namespace Talbevia.Client.CommonTypes.ServerTypes { }
 namespace Talbevia.Client.CommonTypes.ServerTypes.Exceptions { }
 namespace Talbevia.Client.CommonTypes.Utils { }
+namespace TalbeVia.Client.CommonTypes.CachedData { }
+namespace TalbeVia.Client.CommonTypes.InitializeArguments { }
+namespace TalbeVia.Client.CommonTypes.ProcessorData { }
+namespace TalbeVia.Client.CommonTypes.ReasonForChange { }
+namespace TalbeVia.Client.CommonTypes.Schedule { }
+namespace TalbeVia.Client.CommonTypes.ScheduleKeyInfo { }
+namespace TalbeVia.Client.CommonTypes.SendLocalChangesResult { }

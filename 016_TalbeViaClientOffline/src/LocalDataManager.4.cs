@@ -15,6 +15,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.ServerTypes;
 using TalbeVia.Offline.Common;
 using TalbeVia.Offline.Tools.Helpers;
 using TalbeVia.Offline.Tools.Requests;
+using IDataManager = TalbeVia.BusinessObjects.Interfaces.Data.IDataManager;
 using TalbeVia.Repository;
 using log4net;
 using Attribute = TalbeVia.CommonTypes.Attribute;

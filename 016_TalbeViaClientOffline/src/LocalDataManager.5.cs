@@ -13,6 +13,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Offline.Common;
 using TalbeVia.Offline.Tools.Requests;
+using IDataManager = TalbeVia.BusinessObjects.Interfaces.Data.IDataManager;
 using TalbeVia.Repository;
 using TalbeVia.DataLayer;
 using TalbeVia.CommonTypes.Utils;

@@ -20,6 +20,7 @@ using Talbevia.Client.CommonTypes.Connection;
 using TalbeVia.Client.Offline.Exceptions;
 using TalbeVia.Offline.Requests;
 using TalbeVia.Offline.Tools.Requests;
+using IDataManager = TalbeVia.BusinessObjects.Interfaces.Data.IDataManager;
 using TalbeVia.Repository;
 
 namespace TalbeVia.Client.Offline

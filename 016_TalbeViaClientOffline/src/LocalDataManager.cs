@@ -19,6 +19,7 @@ using TalbeVia.Offline.Common;
 using TalbeVia.Offline.Requests;
 using TalbeVia.Offline.Tools.History;
 using TalbeVia.Offline.Tools.Requests;
+using IDataManager = TalbeVia.BusinessObjects.Interfaces.Data.IDataManager;
 using TalbeVia.Repository;
 using log4net;
 

@@ -23,3 +23,4 @@ namespace TalbeVia.Licensing { }
 namespace Talbevia.Common.Client.Interfaces { }
 namespace TalbeviaOfflineSchema { }
 namespace TalbeVia.Client.Offline.Common { }
+namespace TalbeVia.Base { }

@@ -36,3 +36,14 @@ namespace TalbeVia.Common.Client.Plugins.Processes { }
 namespace TalbeVia.Common.Client.ViewOperations { }
 namespace TalbeVia.Common.Client.Vocabulary { }
 namespace TalbeVia.VisualControls.BusinessObjectCards { }
+namespace TalbeVia.BusinessObjects.Interfaces.ExplicitContext { }
+namespace TalbeVia.BusinessObjects.Interfaces.IEntityObjectDescriptor { }
+namespace TalbeVia.BusinessObjects.Interfaces.IFilterClause { }
+namespace TalbeVia.BusinessObjects.Interfaces.LocalObjectInfo { }
+namespace TalbeVia.BusinessObjects.Interfaces.ParsedFieldWithValue { }
+namespace TalbeVia.BusinessObjects.Interfaces.SyncMethodResult { }
+namespace TalbeVia.BusinessObjects.Interfaces.FileData { }
+namespace TalbeVia.BusinessObjects.Interfaces.SummaryType { }
+namespace TalbeVia.Common.Client.ApiInterfaces.Message { }
+namespace TalbeVia.Common.Client.ApiInterfaces.OperationResult { }
+namespace TalbeVia.Common.Client.Interfaces.Structure { }

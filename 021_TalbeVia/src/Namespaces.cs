@@ -17,6 +17,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.UserControl { }
 namespace TalbeVia.Common.Interfaces.Data { }
 namespace TalbeVia.Common.Interfaces.Data.Entities { }
 namespace TalbeVia.Common.Interfaces.FieldTypes { }
+namespace TalbeVia.Common.Interfaces.Interop { }
 namespace TalbeVia.Common.Interfaces.ModelEvents { }
 namespace TalbeVia.Common.Interfaces.OperationHandler { }
 namespace TalbeVia.Common.Interfaces.SearchServer { }

@@ -20,6 +20,8 @@ using TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.DataProvider.MSSql
 {
+	using Configuration = TalbeVia.Server.Constants.Configuration;
+
 	/// <summary>
 	/// MS SQL Server data provider.
 	/// </summary>
@@ -529,7 +531,7 @@ namespace TalbeVia.DataProvider.MSSql
 				new IConstraint[]
 					{
 						new AttributeConstraint(ConstraintOperations.Equal, attribute, string.Empty),
-						new AttributeConstraint(ConstraintOperations.IsNull, attribute)
+						new AttributeConstraint(ConstraintOperations.IsNull, attribute, null)
 					});
 		}
 

@@ -21,6 +21,8 @@ using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeCons
 
 namespace TalbeVia.DataProvider.Oracle
 {
+    using Configuration = TalbeVia.Server.Constants.Configuration;
+
     /// <summary>
     /// Oracle implementation of IDataProvider. Connections are opened here and handed to the
     /// caller, which owns and disposes them. Oracle error codes are mapped to the server's own

@@ -27,7 +27,7 @@ namespace TalbeVia.FlexibleCard.Loader
 {
     public class CardLoader
     {
-        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         #region Constants
         private const string CacheFolderKey = "CardAssembliesCacheFolder";

@@ -115,7 +115,7 @@ namespace TalbeVia.GuiBase {
                 {typeof(NavBarControl),new StaticActivator<NavBarControlLocalizer>()},
 				{typeof(TreeList),new StaticActivator<TreeListLocalizer>()},
 				{typeof(TextEdit),new StaticActivator<ChildrenLocalizer>()},
-				{typeof(Panel),new StaticActivator<ChildrenLocalizer>()},
+				{typeof(System.Windows.Forms.Panel),new StaticActivator<ChildrenLocalizer>()},
 				{typeof(Splitter),new StaticActivator<ChildrenLocalizer>()},
 				{typeof(TextBoxMaskBox),new StaticActivator<ChildrenLocalizer>()},
 				{typeof(MemoEdit),new StaticActivator<ChildrenLocalizer>()},

@@ -8,3 +8,4 @@ namespace TalbeVia.GuiBase.Helpers { }
 namespace TalbeVia.GuiBase.ObjectListViewExtension { }
 namespace TalbeVia.GuiBase.Workspace { }
 namespace TalbeVia.AppCore.AppObjects { }
+namespace TalbeVia.GuiBase.Panel { }

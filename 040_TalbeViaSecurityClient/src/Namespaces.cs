@@ -4,3 +4,4 @@ namespace TalbeVia.Security.Client.Exceptions { }
 namespace TalbeVia.Security.Client.Utils { }
 namespace TalbeVia.Security.Client.Interfaces.CommonTypes { }
 namespace TalbeVia.Security.ServerError { }
+namespace TalbeVia.Security.Client.ConnectionManager { }

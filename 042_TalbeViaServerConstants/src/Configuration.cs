@@ -166,7 +166,7 @@ namespace TalbeVia.Server.Constants
         /// </summary>
         public static ICollection<long> GetTracedUsers()
         {
-            return GetTracedUsers(AppSettingsHelper.GetAppSettingsString("TracedUsers"));
+            return GetTracedUsers(AppSettingsHelper.GetAppSettingsString("TracedUsers", null));
         }
 
         /// <summary>

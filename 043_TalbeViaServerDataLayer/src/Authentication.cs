@@ -166,7 +166,7 @@ namespace TalbeVia.Server.DataLayer
 				// Opening a database connection with the given login and password proves the
 				// password. The connection is disposed at once and not used further.
 				string dbLogin = DataBaseConnection.Provider.AdjustLogin(login);
-				using (IDbConnection connection = DataBaseConnection.CreateConnection(dbLogin, password))
+				using (IDbConnection connection = DataBaseConnection.CreateConnection(dbLogin, password, false))
 				{
 					log.DebugFormat("CheckSqlLogin: connection.State {0}", connection.State);
 					if (connection.State != ConnectionState.Open)
@@ -408,7 +408,7 @@ namespace TalbeVia.Server.DataLayer
 
 			AttributeConstraint constraint =
 				new AttributeConstraint(ConstraintOperations.Equal,
-					vocObjIdAtribute, vocObjID, true);
+					vocObjIdAtribute, vocObjID, true, false);
 
 			ReadQuery userQuery = new ReadQuery(userEntity, constraint);
 			userQuery.AddAttribute("DatabaseID");

@@ -5,6 +5,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
@@ -107,7 +108,7 @@ namespace TalbeVia.Server.DataLayer
         log.DebugFormat("AcceptRequest. {0} Server account. Skipped", request);
         return false;
       }
-      if (request.Action != SQLCommand.CREATE || !(request.Query is IWriteQuery))
+      if (request.Action != DataRequest.CREATE || !(request.Query is IWriteQuery))
         return false;
       if (((IQuery)request.Query).Entity.ModelKeys.Count == 0)
       {
@@ -181,7 +182,7 @@ namespace TalbeVia.Server.DataLayer
         SecurityRequestFilter.AddConstraints(((IQuery)query).Entity, query, new HashSet<IEntity>());
       foreach (IServerAttribute key in ((IQuery)query).Entity.ModelKeys)
         query.AddAttribute(key);
-      return new DataRequest(SQLCommand.READ, (IQuery)query) {userData = request.userData };
+      return new DataRequest(DataRequest.READ, (IQuery)query) {userData = request.userData };
     }
 
 

@@ -305,12 +305,12 @@ namespace TalbeVia.Server.DataLayer
             if (Entity.ModelKeys.Count > 1)
             {
                 foreach (var IDAttr in Entity.ModelKeys)
-                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
+                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false, false));
             }
             else
             {
                 var IDAttr = Entity.SingleDatabaseKey;
-                AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
+                AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false, false));
             }
 
             log.Debug("Метод AddIDAttributeForDeleteQuery(), выход");
@@ -390,7 +390,7 @@ namespace TalbeVia.Server.DataLayer
                 // Every entry needs a non-null value here, or ToString throws.
                 var tmpValue = Val.Value.ToString();
 
-                AttributeRole role = tmpAttr.GetRole(Entity);
+                AttributeRole role = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(tmpAttr, Entity);
 
                 // Attributes that cannot be filled on the server, or whose value is not a
                 // dependency, keep the order they are met in.
@@ -399,7 +399,7 @@ namespace TalbeVia.Server.DataLayer
                     if (!OrderAttributes.Contains(tmpAttrName))
                         OrderAttributes.Add(tmpAttrName);
                 }
-                else if (!tmpValue.IsDependedAttribute())
+                else if (!StringUtils.IsDependedAttribute(tmpValue))
                 {
                     if (!OrderAttributes.Contains(tmpAttrName))
                         OrderAttributes.Add(tmpAttrName);

@@ -5,6 +5,7 @@ using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
 using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
@@ -101,7 +102,7 @@ namespace TalbeVia.Server.DataLayer
       if (request.Query.Hints.ForceRangeCheck)
       {
         // Even when forced, only delete actions or delete queries are accepted.
-        var result = request.Action == SQLCommand.DELETE || request.Query is IDeleteQuery;
+        var result = request.Action == DataRequest.DELETE || request.Query is IDeleteQuery;
         if (result) {
           log.DebugFormat("AcceptRequest. {0} hint set. Forced", request);
         }
@@ -118,7 +119,7 @@ namespace TalbeVia.Server.DataLayer
         log.DebugFormat("AcceptRequest. {0} Skipped by default", request);
         return false;
       }
-      return request.Action == SQLCommand.DELETE || request.Query is IDeleteQuery;
+      return request.Action == DataRequest.DELETE || request.Query is IDeleteQuery;
     }
 
     /// <summary>
@@ -173,7 +174,7 @@ namespace TalbeVia.Server.DataLayer
             ((IQuery)query).AddConstraint(AttributeConstraint.Equal(attr.Attribute, attr.Value));
         }
       }
-      return new DataRequest(SQLCommand.READ, (IQuery)query) {userData = request.userData };
+      return new DataRequest(DataRequest.READ, (IQuery)query) {userData = request.userData };
     }
 
     /// <summary>
@@ -272,7 +273,7 @@ namespace TalbeVia.Server.DataLayer
           delQuery.AddAttribute(key, row[key.Name]);
         }
         // Per-row requests carry no userData, so their processing below sees no user.
-        var delRequest = new DataRequest(SQLCommand.DELETE, delQuery);
+        var delRequest = new DataRequest(DataRequest.DELETE, delQuery);
         base.ProcessRequest(transaction, delRequest, wrapper, 0);
       }
       // Any cancellation during the loop aborts the whole request; rows already deleted depend on

@@ -7,6 +7,7 @@ namespace TalbeVia.Server.DataLayer {
     using TalbeVia.Server.DataLayer.DocumentServer;
     using TalbeVia.Server.DataLayer.Interfaces;
     using IDocumentServerProvider = TalbeVia.Server.DataLayer.Interfaces.IDocumentServerProvider;
+    using DocumentFileVersion = TalbeVia.Server.DataLayer.Interfaces.DocumentFileVersion;
     using TalbeVia.Repository;
     using TalbeVia.Common.Interfaces.CommonTypes.Utils;
     using TalbeVia.Server.Repository;

@@ -6,6 +6,7 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using TalbeVia.CommonTypes;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;

@@ -71,6 +71,10 @@ namespace TalbeVia.Server.DataLayer
         public ReadQuery(IEntity entity, IConstraint constraint)
             : this(null, entity, new List<IAttributeEntry<IServerAttribute>>(), constraint, new RequestContext())
         {}
+
+        public ReadQuery(IEntity entity)
+            : this(entity, (IConstraint)null)
+        {}
         #endregion
 
         #region IReadQuery interface implementation
@@ -90,6 +94,11 @@ namespace TalbeVia.Server.DataLayer
         public void AddAttribute(IServerAttribute attribute)
         {
             AddAttribute(attribute, SortModes.None, true);
+        }
+
+        public void AddAttribute(IServerAttribute attribute, SortModes sortMode)
+        {
+            AddAttribute(attribute, sortMode, true);
         }
 
         public void RemoveViewAttribute(IServerViewAttribute attribute)
@@ -323,7 +332,7 @@ namespace TalbeVia.Server.DataLayer
                 return;
             }
 
-			var groupConstraint = new GroupConstraint();
+			var groupConstraint = new GroupConstraint(ConstraintGroups.And);
             groupConstraint.AddSubConstraint(Constraint); 
             groupConstraint.AddSubConstraint(additionalConstraint);
             Constraint = groupConstraint;

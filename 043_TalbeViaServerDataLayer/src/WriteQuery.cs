@@ -358,7 +358,7 @@ namespace TalbeVia.Server.DataLayer
                     }
                 }
 
-                var role = attribute.GetRole(OriginalEntity);
+                var role = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(attribute, OriginalEntity);
 
                 // Entries that this.GetAttribute cannot resolve by name are dropped.
                 if (this.GetAttribute(attribute.Name) == null)
@@ -447,7 +447,7 @@ namespace TalbeVia.Server.DataLayer
                         }
                     }
 
-                    var attrRole = attr.GetRole(OriginalEntity);
+                    var attrRole = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(attr, OriginalEntity);
 
                     // Names ending in "$DBID" never get ExprForUpdate as a value.
                     if (attrRole.MayBeFilledOnServerForUpdate() && !string.IsNullOrEmpty(attr.ExprForUpdate) && !isDBIDAttribute && !Attributes.Contains(attr.Name))
@@ -637,7 +637,7 @@ namespace TalbeVia.Server.DataLayer
                 // Entries with a null attribute are skipped.
                 if (att != default(IAttribute))
                 {
-                    var role = att.GetRole(OriginalEntity);
+                    var role = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(att, OriginalEntity);
                     if (!role.MayBeFilledOnServerForCreation())
                     {
                         if (!OrderAttributes.Contains(att.Name))

@@ -5,6 +5,7 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Interfaces;
+using AttributeView = TalbeVia.Server.Repository.AttributeView;
 using log4net;
 
 namespace TalbeVia.Server.DataLayer

@@ -19,6 +19,13 @@ namespace TalbeVia.Server.DataLayer
 	{
 		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+		/// <summary>Значения Action: чтение, создание, изменение, удаление и вызов метода.</summary>
+		public const string READ = "READ";
+		public const string CREATE = "CREATE";
+		public const string UPDATE = "UPDATE";
+		public const string DELETE = "DELETE";
+		public const string CALL = "CALL";
+
 		public readonly string Action;
 		public readonly IQuery Query;
 		public readonly DataSet dataSet;

@@ -17,6 +17,7 @@ namespace TalbeVia.Server.DataLayer
       IList<IAttributeEntry> CalculatedAttributes { get; }
       void AddViewAttribute(IServerViewAttribute attribute);
       void AddAttribute(IServerAttribute attribute);
+      void AddAttribute(string attributeName);
       void RemoveViewAttribute(IServerViewAttribute attribute);
       void RemoveAttribute(IServerAttribute attribute);
       bool CalculateCount { get; set; }

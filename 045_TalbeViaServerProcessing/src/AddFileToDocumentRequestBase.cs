@@ -12,6 +12,8 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Repository.Constraints;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 #endregion
 

@@ -15,6 +15,8 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

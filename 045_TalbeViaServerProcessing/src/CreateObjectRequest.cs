@@ -12,8 +12,13 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Server.Repository;
+using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using Entity = TalbeVia.Server.Repository.Entity;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using Member = TalbeVia.Server.Repository.Member;
 
 namespace TalbeVia.Server.Processing
 {

@@ -15,6 +15,7 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.CommonTypes.Utils;
 using log4net;
 using System.Reflection;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

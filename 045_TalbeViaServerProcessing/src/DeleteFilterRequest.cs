@@ -22,6 +22,7 @@ namespace TalbeVia.Server.Processing
     using TalbeVia.Server.Constants;
     using TalbeVia.Repository;
     using BusinessRequest;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
     #region Delete
 

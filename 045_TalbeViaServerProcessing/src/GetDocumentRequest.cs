@@ -17,6 +17,7 @@ using TalbeVia.Server.DataLayer.Interfaces.Data;
 using TalbeVia.Server.DataLayer.Interfaces.Repository;
 using TalbeVia.Common.Interfaces.CommonTypes.Streaming;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

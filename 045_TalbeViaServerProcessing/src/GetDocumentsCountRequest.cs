@@ -9,6 +9,10 @@ using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Repository;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
 
 namespace TalbeVia.Server.Processing
 {

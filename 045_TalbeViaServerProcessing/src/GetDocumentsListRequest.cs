@@ -13,6 +13,11 @@ using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces.Repository;
 using TalbeVia.Server.Constants;
 using TalbeVia.Server.Repository;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
 
 namespace TalbeVia.Server.Processing
 {

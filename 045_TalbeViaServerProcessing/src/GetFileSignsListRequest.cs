@@ -17,6 +17,8 @@ namespace TalbeVia.Server.Processing {
     using TalbeVia.Server.Repository.Constraints;
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Repository;
+    using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 
     /// <summary>

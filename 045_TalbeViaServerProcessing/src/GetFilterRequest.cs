@@ -11,6 +11,7 @@ using TalbeVia.Server.Repository.Interfaces;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Data;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

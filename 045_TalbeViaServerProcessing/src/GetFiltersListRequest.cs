@@ -4,6 +4,7 @@ namespace TalbeVia.Server.Processing {
     using System.Xml.Serialization;
     using System.Reflection;
     using TalbeVia.Server.Repository.Interfaces;
+    using TalbeVia.Server.DataLayer;
     using TalbeVia.Server.DataLayer.Interfaces;
     using log4net;
     using TalbeVia.CommonTypes.Utils;

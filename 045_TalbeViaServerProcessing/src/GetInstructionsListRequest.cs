@@ -19,6 +19,11 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.CommonTypes.Streaming;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Extensions;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
 
 namespace TalbeVia.Server.Processing
 {

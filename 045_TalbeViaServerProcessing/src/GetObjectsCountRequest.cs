@@ -9,6 +9,7 @@ using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Server.DataLayer.Data;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.Constants;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
 
 namespace TalbeVia.Server.Processing
 {

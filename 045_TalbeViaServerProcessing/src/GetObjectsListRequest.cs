@@ -19,6 +19,8 @@ using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing
 {

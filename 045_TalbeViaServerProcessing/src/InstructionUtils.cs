@@ -22,6 +22,9 @@ using TalbeVia.Server.Processing;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Server.Processing.BusinessMethodsTypes;
 using System.Linq;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
 
 namespace TalbeVia.Server.Processing {
     /// <summary>

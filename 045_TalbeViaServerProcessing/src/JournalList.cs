@@ -12,6 +12,9 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Repository;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
 
 namespace TalbeVia.Server.Processing
 {

@@ -19,6 +19,9 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Constants;
 using TalbeVia.CommonTypes.ServerTypes;
 using LockItemConstants = TalbeVia.Server.DataLayer.Locks.LockItemConstants;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
 
 namespace TalbeVia.Server.Processing
 {

@@ -9,6 +9,8 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using log4net;
 using TalbeVia.CommonTypes.Exceptions;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing
 {

@@ -1,5 +1,6 @@
 using System;
 using TalbeVia.CommonTypes;
+using TalbeVia.CommonTypes.Search;
 using TalbeVia.DataProvider.Interfaces.Interfaces;
 using TalbeVia.Repository;
 using TalbeVia.Server.Constants;

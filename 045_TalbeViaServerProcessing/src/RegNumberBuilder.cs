@@ -14,6 +14,7 @@ using TalbeVia.Server.Repository.Constraints;
 
 using TalbeVia.Repository;
 using TalbeVia.CommonTypes.Exceptions;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

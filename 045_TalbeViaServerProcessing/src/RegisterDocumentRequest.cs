@@ -10,6 +10,7 @@ using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.Constants.Users;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

@@ -1,5 +1,6 @@
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Logging;
+using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Processing.DataValidation;
 

@@ -20,6 +20,7 @@ using System.Threading.Tasks;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

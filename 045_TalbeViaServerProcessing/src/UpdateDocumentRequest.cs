@@ -11,7 +11,7 @@ using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
 
-using DataType = TalbeVia.Repository.DataType;
+using DataType = TalbeVia.CommonTypes.DataType;
 using DocumentType = TalbeVia.CommonTypes.ServerTypes.DocumentType;
 using StateName = TalbeVia.CommonTypes.ServerTypes.StateName;
 

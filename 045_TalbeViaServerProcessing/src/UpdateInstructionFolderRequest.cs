@@ -15,6 +15,7 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.CommonConstants;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

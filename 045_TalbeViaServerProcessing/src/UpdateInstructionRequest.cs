@@ -11,6 +11,7 @@ using TalbeVia.Server.Repository.Constraints;
 using System.Collections.Generic;
 using System.Reflection;
 using TalbeVia.Server.Repository.Interfaces;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing
 {

@@ -13,6 +13,7 @@ using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 #endregion
 
 namespace TalbeVia.Server.Processing {

@@ -15,6 +15,8 @@ using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using IEntity = TalbeVia.Repository.IEntity;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 
 namespace TalbeVia.Server.Processing
 {

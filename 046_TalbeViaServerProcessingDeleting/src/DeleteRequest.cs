@@ -16,6 +16,7 @@ using System.Globalization;
 using System.Threading;
 using TalbeVia.CommonTypes;
 using TalbeVia.Server.Repository.Interfaces;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 
 namespace TalbeVia.Server.Processing.Deleting
 {

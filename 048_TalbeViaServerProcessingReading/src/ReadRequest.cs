@@ -28,6 +28,9 @@ namespace TalbeVia.Server.Processing.Reading {
 
     using log4net;
     using IAttribute = TalbeVia.Repository.IAttribute;
+    using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+    using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
     internal sealed class ReadRequest {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -13,6 +13,7 @@ using TalbeVia.Server.Processing.Instructions;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using System.Globalization;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.Writing
 {

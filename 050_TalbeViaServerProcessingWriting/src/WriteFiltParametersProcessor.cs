@@ -8,6 +8,7 @@ using log4net;
 using System.Reflection;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 
 

@@ -9,6 +9,8 @@ using log4net;
 using System.Reflection;
 using TalbeVia.CommonTypes;
 using TalbeVia.Server.Repository.Interfaces;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 
 

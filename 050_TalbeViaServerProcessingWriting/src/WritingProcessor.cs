@@ -16,6 +16,11 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using Child = TalbeVia.Server.Repository.Child;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
+using Many2ManyChild = TalbeVia.Server.Repository.Many2ManyChild;
+using One2ManyChild = TalbeVia.Server.Repository.One2ManyChild;
 
 namespace TalbeVia.Server.Processing.Writing
 {

@@ -3,6 +3,7 @@ using System.Xml;
 using System.IO;
 
 using TalbeVia.Repository;
+using TalbeVia.Repository.Constraints;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.CommonTypes.Utils;
 

@@ -23,6 +23,7 @@ namespace TalbeVia.Server.Repository
     using TalbeVia.Repository;
     using TalbeVia.Repository.Interfaces;
     using Constraint = TalbeVia.Repository.Constraint;
+    using IBuildable = TalbeVia.Server.Repository.Interfaces.IBuildable;
 
     #endregion using
 

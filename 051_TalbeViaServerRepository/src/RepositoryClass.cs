@@ -12,6 +12,7 @@ using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Repository;
 using TalbeVia.Repository.Interfaces;
 using TalbeVia.Server.Repository.Interfaces;
+using IBuildable = TalbeVia.Server.Repository.Interfaces.IBuildable;
 using log4net;
 
 namespace TalbeVia.Server.Repository

@@ -13,6 +13,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Repository;
 using TalbeVia.Repository.Interfaces;
+using Constraint = TalbeVia.Repository.Constraint;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Methods;
 using log4net;

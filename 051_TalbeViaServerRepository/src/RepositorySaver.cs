@@ -1280,7 +1280,7 @@ namespace TalbeVia.Server.Repository
 
         private void SaveXMLGroups(XmlDocument file, XmlNode newElemParent, bool forServer)
         {
-            foreach (var group in _repository.GlobalGroup)
+            foreach (Group group in _repository.GlobalGroup)
             {
                 XmlNode node = XmlUtils.AddChild(file, newElemParent, "GROUP", log);
                 XmlUtils.AddAttribute(file, node, "name", group.Name, log);

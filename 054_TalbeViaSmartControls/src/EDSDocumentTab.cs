@@ -29,7 +29,7 @@ namespace TalbeVia.SmartControls
 {
 	public sealed class EDSDocumentTab : DocumentView, IExportableListOwner
 	{
-		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 	    private const string EDSPopupMenu     = "popupMenuEDSDoc";
         private const string ViewContext      = "contextEDSView";

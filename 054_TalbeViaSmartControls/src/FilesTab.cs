@@ -234,7 +234,7 @@ namespace TalbeVia.SmartControls
         private IBar _barFiles;
         private bool _openFileActionEnabled = true;
 
-        private readonly static ILog log = LogManager.GetLogger(
+        private readonly static log4net.ILog log = LogManager.GetLogger(
                  System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         public FilesTab()

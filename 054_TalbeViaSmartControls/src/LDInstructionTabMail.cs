@@ -22,7 +22,7 @@ namespace TalbeVia.SmartControls
     using TalbeVia.BusinessObjects.Utils;
     using TalbeVia.Client.Core.Utils;
     using TalbeVia.CommonConstants;
-	using TalbeVia.CommonConstants.InstructionConstants;
+	using static TalbeVia.CommonConstants.InstructionConstants;
     using TalbeVia.CommonTypes.Utils;
     using TalbeVia.CommonTypes.Utils.InstructionCard;
     using TalbeVia.Common.Client.Interfaces.VisualControlInterfaces.AutoSearch;

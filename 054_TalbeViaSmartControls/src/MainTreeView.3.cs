@@ -11,7 +11,7 @@ using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Utils;
-using TalbeVia.CommonConstants.InstructionConstants;
+using static TalbeVia.CommonConstants.InstructionConstants;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;

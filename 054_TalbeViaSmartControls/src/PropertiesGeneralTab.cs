@@ -12,7 +12,7 @@ namespace TalbeVia.SmartControls
 
     using TalbeVia.BusinessObjects;
     using TalbeVia.BusinessObjects.Interfaces;
-    using TalbeVia.CommonConstants.InstructionConstants;
+    using static TalbeVia.CommonConstants.InstructionConstants;
     using TalbeVia.CommonTypes;
     
     using TalbeVia.BusinessObjects.Base;

@@ -34,7 +34,7 @@ namespace TalbeVia.SmartControls
 {
     public class TLDLblEditBtn : BaseFilterParameterControl
     {
-        private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
+        private static readonly log4net.ILog log = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
 
         public const int ListView = 0;
         public const int TableView = 1;

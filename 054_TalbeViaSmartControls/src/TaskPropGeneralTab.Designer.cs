@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using TalbeVia.BusinessObjects;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
-using TalbeVia.CommonConstants.InstructionConstants;
+using static TalbeVia.CommonConstants.InstructionConstants;
 using log4net;
 using System.Reflection;
 

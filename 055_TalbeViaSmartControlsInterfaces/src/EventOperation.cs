@@ -9,7 +9,7 @@ namespace TalbeVia.SmartControls.Interfaces
         /// <summary>
         /// Members take values 0 to 2 in declaration order. Reordering them changes stored values.
         /// </summary>
-        Grouping,
+        RowGrouping,
         Sorting,
         Filtering
     }

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using TalbeVia.BusinessObjects.DocumentNameRecognition;
 using System.Data;
-using TalbeVia.CommonConstants.InstructionConstants;
+using static TalbeVia.CommonConstants.InstructionConstants;
 
 namespace TalbeVia.SmartControls.Interfaces
 {

@@ -47,7 +47,7 @@ namespace TalbeVia.VisualControls
 		/// <summary>
 		/// <b>Property</b> returns the custom filter applied to the list values.
 		/// </summary>
-		[TypeConverter(typeof(CustomFilterConverter))]
+		[TypeConverter(typeof(TalbeVia.VisualControls.TypeConverters.CustomFilterConverter))]
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public ICustomFilter Filter { get; set; }

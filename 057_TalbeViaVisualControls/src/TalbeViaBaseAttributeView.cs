@@ -552,6 +552,6 @@ namespace TalbeVia.VisualControls
             return string.Format("{0}/{1}", Name, GetType().Name);
         }
 
-        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms.Design;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;

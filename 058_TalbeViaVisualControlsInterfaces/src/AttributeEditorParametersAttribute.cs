@@ -6,16 +6,16 @@ namespace TalbeVia.VisualControls.Interfaces
 	/// <summary>
 	/// Contains parameters that allows find suitable attribute editor for editing attribute cell
 	/// </summary>
-	public class AttributeEditorParametersAttribute : Attribute
+	public class AttributeEditorParametersAttribute : System.Attribute
 	{
 		/// <summary>
 		/// Arrays are kept as passed, not copied, so they can be null and callers share them. The
 		/// four lists are matched against an attribute cell to find its editor.
 		/// </summary>
 		public AttributeEditorParametersAttribute(Type[] typeAttribute,
-		                                          DataTypes[] dataTypeAttribute,
-		                                          String[] availableEntities,
-												  ObjectCategory[] disabledCategories)
+		                                          DataTypes[] dataTypeAttribute = null,
+		                                          String[] availableEntities = null,
+												  params ObjectCategory[] disabledCategories)
 		{
 		    TypeAttribute = typeAttribute;
 		    DataTypeAttribute = dataTypeAttribute;

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using FREngine;
 
@@ -10,6 +11,7 @@ namespace GarroTor
     {
         int InitLibrary(out int AResult, out object ParamsStringIn, string FullFilePath);
         int GetTalbeviaParametrs(ref int DefJournalID, ref int MaxFileSize, ref object DefJournalName);
+        long ExportDocument(string Comments, out long DocumentID, out long Params, out long JournalID, out long PageCount, out long ARes, DateTime CreateDate, bool Note, long FileSize);
         int SetMode(int DossierMode);
         void Done(ref bool ConnectFlag);
     }

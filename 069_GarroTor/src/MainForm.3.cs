@@ -162,6 +162,10 @@ namespace GarroTor
 			{
 				return this.CurrentGDPage;
 			}
+			set
+			{
+				this.CurrentGDPage = value;
+			}
 		}
 
 		/// <summary>

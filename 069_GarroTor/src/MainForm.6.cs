@@ -448,7 +448,7 @@ namespace GarroTor
             }
         }
 
-        public void InsertOperation(OperationType operationType, OperationState operationState, DateTime dt, int documentID, GarroTor.Logic.Interface.BarcodeInfo? barcode, string error)
+        public void InsertOperation(ProtocolWork.OperationType operationType, OperationState operationState, DateTime dt, int documentID, GarroTor.Logic.Interface.BarcodeInfo? barcode, string error)
        {
             log.Info("Метод InsertOperation");
             DataRow dr = protocolDataSet.Operations.NewRow();
@@ -590,12 +590,12 @@ namespace GarroTor
                 
                 // barCodesTableAdapter.Delete acts on the database only, so the row is still in
                 // the dataset and GetBarCodeByID can still read it for the log comment.
-                InsertOperation(OperationType.DeleteBarCode, OperationState.Success, DateTime.Now, IdentityId, GetBarCodeByID(barCodeId), "");
+                InsertOperation(ProtocolWork.OperationType.DeleteBarCode, OperationState.Success, DateTime.Now, IdentityId, GetBarCodeByID(barCodeId), "");
             }
             catch (Exception ex)
             {
                 log.Error(ex.Message, ex);
-                InsertOperation(OperationType.DeleteBarCode, OperationState.Error, DateTime.Now, IdentityId, GetBarCodeByID(barCodeId), ex.Message);
+                InsertOperation(ProtocolWork.OperationType.DeleteBarCode, OperationState.Error, DateTime.Now, IdentityId, GetBarCodeByID(barCodeId), ex.Message);
                 return false;
             }
             return true;
@@ -675,10 +675,10 @@ namespace GarroTor
                 // when a barcode was given. On failure only the barcode operation is logged, as an
                 // error.
                 if (newDocumnet)
-                    InsertOperation(OperationType.ScanDocument, OperationState.Success, DateTime.Now, IdentityId, barcode, "");
+                    InsertOperation(ProtocolWork.OperationType.ScanDocument, OperationState.Success, DateTime.Now, IdentityId, barcode, "");
                 
                 if (barcode != null)
-                    InsertOperation(OperationType.IdentificationBarCode, OperationState.Success, DateTime.Now, IdentityId, barcode, "");
+                    InsertOperation(ProtocolWork.OperationType.IdentificationBarCode, OperationState.Success, DateTime.Now, IdentityId, barcode, "");
                 
                 RefreshDocumentTreeList();
                 return true;
@@ -687,7 +687,7 @@ namespace GarroTor
             {
                 log.Error(ex.Message, ex);
                 if (barcode != null)
-                    InsertOperation(OperationType.IdentificationBarCode, OperationState.Error, DateTime.Now, IdentityId, barcode, ex.Message);
+                    InsertOperation(ProtocolWork.OperationType.IdentificationBarCode, OperationState.Error, DateTime.Now, IdentityId, barcode, ex.Message);
                 return false;
             }
         }

@@ -48,11 +48,6 @@ namespace GarroTor
 
         #region Делегаты
 
-        /// <summary>
-        /// Matches a (Bitmap, int) callback so a thumbnail add can be passed as a delegate, for
-        /// example to Control.Invoke.
-        /// </summary>
-        private delegate void AddThumbDelegate(Bitmap bmp, int tid);
 
        #endregion Делегаты
 

@@ -30,7 +30,7 @@ namespace GarroTor
         /// Single factory instance for the form's lifetime; image plugins are obtained through it
         /// rather than created per call.
         /// </summary>
-        private readonly ImagePlaginFactory plaginFactory = new ImagePlaginFactory();
+        private readonly ImagePlaginFactory plaginFactory;
         private readonly string _formParameters;
 
         /// <summary>
@@ -75,11 +75,8 @@ namespace GarroTor
         private FormPresenter _presenter;
 
         /// <summary>
-        /// Signature of the save callback: a window handle, a file extension and a file name. The
-        /// field below holds the instance so the delegate is not garbage collected while unmanaged
-        /// code still calls it.
+        /// Handlers of the OnSave event (the delegate type is declared in MainForm.7.cs).
         /// </summary>
-        delegate void OnSaveEventDelegate(int hwnd, string extention, string filename);
         OnSaveEventDelegate ab;
 
         /// <summary>

@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
 
 using Microsoft.Win32;
 using GarroTor.Logic;
@@ -49,7 +50,7 @@ namespace GarroTor
         /// <summary>
         /// Must be assigned before the form is shown in export mode, because ExportToBase calls it.
         /// </summary>
-        public Transmitter ImgTransmiter;
+        public ITransmitter ImgTransmiter;
         public string CurrenFileName = "";
 
         //Параметры настройки программы
@@ -274,7 +275,7 @@ namespace GarroTor
                 string FilePath = FunctionsClass.GetCurrentFileNameNode(i, DocumentTreeList);
 
                 string FilePath1 = FilePath;
-                int i1 = ImageIniParametrs.DefRid;
+                long i1 = ImageIniParametrs.DefRid;
                 long i2 = ImageIniParametrs.Parametrs;
                 long i3 = ImageIniParametrs.DefJournalId;
                 long UploadDoc = 0;

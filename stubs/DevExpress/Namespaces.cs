@@ -1,7 +1,10 @@
 // Stand-in for the DevExpress library: namespaces the code imports without using their types, each with one small type.
 namespace DevExpress.Utils.Drawing
 {
-	public enum SkinPaintState { Normal = 0, Hot = 1, Pressed = 2, Disabled = 4, Selected = 8 }
+	/// <summary>Caches pens and brushes of a painting (nothing is painted by the stand-in).</summary>
+	public class GraphicsCache
+	{
+	}
 }
 
 namespace DevExpress.Utils.Localization
@@ -97,6 +100,14 @@ namespace DevExpress.XtraEditors.Container
 {
 	/// <summary>Component that hosts editors in cells.</summary>
 	public class EditorContainer : System.Windows.Forms.Control
+	{
+	}
+}
+
+namespace DevExpress.XtraGrid.Views.BandedGrid
+{
+	/// <summary>Grid view whose columns are grouped under bands.</summary>
+	public class BandedGridView : DevExpress.XtraGrid.Views.Grid.GridView
 	{
 	}
 }

@@ -36,19 +36,19 @@ namespace GdPicture10
             return _stat;
         }
 
-        private int Add(GdImage image)
+        private int Add(StoredImage image)
         {
             Set(image != null);
-            return image == null ? 0 : GdImage.Add(image);
+            return image == null ? 0 : StoredImage.Add(image);
         }
 
         /// <summary>
         /// Runs an action on the selected page of an image; an unknown id or a failure of the
         /// action gives GenericError.
         /// </summary>
-        private GdPictureStatus On(int imageId, Action<GdImage> action)
+        private GdPictureStatus On(int imageId, Action<StoredImage> action)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null)
                 return Set(false);
             try
@@ -62,11 +62,11 @@ namespace GdPicture10
             }
         }
 
-        private GdImage Load(string fileName)
+        private StoredImage Load(string fileName)
         {
             try
             {
-                return GdImage.Load(fileName);
+                return StoredImage.Load(fileName);
             }
             catch (Exception)
             {
@@ -85,7 +85,7 @@ namespace GdPicture10
         /// </summary>
         public int TiffCreateMultiPageFromFile(string filePath)
         {
-            GdImage image = Load(filePath);
+            StoredImage image = Load(filePath);
             if (image != null)
                 image.Editable = _openForWrite;
             return Add(image);
@@ -101,7 +101,7 @@ namespace GdPicture10
         {
             try
             {
-                return Add(new GdImage { Pages = { Image.FromHbitmap(hbitmap) } });
+                return Add(new StoredImage { Pages = { Image.FromHbitmap(hbitmap) } });
             }
             catch (Exception)
             {
@@ -114,13 +114,13 @@ namespace GdPicture10
             Bitmap page = new Bitmap(width, height, bitDepth == 32 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb);
             using (Graphics g = Graphics.FromImage(page))
                 g.Clear(backColor);
-            return Add(new GdImage { Pages = { page } });
+            return Add(new StoredImage { Pages = { page } });
         }
 
         public int CreateClonedGdPictureImage(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
-            return Add(image == null ? null : new GdImage { Pages = { GdImage.Copy(image.Page) } });
+            StoredImage image = StoredImage.Get(imageId);
+            return Add(image == null ? null : new StoredImage { Pages = { StoredImage.Copy(image.Page) } });
         }
 
         /// <summary>
@@ -128,16 +128,16 @@ namespace GdPicture10
         /// </summary>
         public int CreateThumbnail(int imageId, int width, int height)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null)
                 return Add(null);
             double scale = Math.Min((double)width / image.Page.Width, (double)height / image.Page.Height);
-            return Add(new GdImage { Pages = { GdImage.ToRgb(image.Page, Math.Max(1, (int)(image.Page.Width * scale)), Math.Max(1, (int)(image.Page.Height * scale)), null) } });
+            return Add(new StoredImage { Pages = { StoredImage.ToRgb(image.Page, Math.Max(1, (int)(image.Page.Width * scale)), Math.Max(1, (int)(image.Page.Height * scale)), null) } });
         }
 
         public GdPictureStatus ReleaseGdPictureImage(int imageId)
         {
-            return Set(GdImage.Remove(imageId));
+            return Set(StoredImage.Remove(imageId));
         }
 
         /// <summary>
@@ -168,52 +168,52 @@ namespace GdPicture10
 
         public int GetWidth(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? 0 : image.Page.Width;
         }
 
         public int GetHeight(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? 0 : image.Page.Height;
         }
 
         public int GetBitDepth(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? 0 : Image.GetPixelFormatSize(image.Page.PixelFormat);
         }
 
         public float GetHorizontalResolution(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
-            return image == null ? 0 : GdImage.Dpi(image.Page.HorizontalResolution);
+            return image == null ? 0 : StoredImage.Dpi(image.Page.HorizontalResolution);
         }
 
         public float GetVerticalResolution(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
-            return image == null ? 0 : GdImage.Dpi(image.Page.VerticalResolution);
+            return image == null ? 0 : StoredImage.Dpi(image.Page.VerticalResolution);
         }
 
         public GdPictureStatus SetHorizontalResolution(int imageId, float resolution)
         {
-            return On(imageId, image => image.Page.SetResolution(resolution, GdImage.Dpi(image.Page.VerticalResolution)));
+            return On(imageId, image => image.Page.SetResolution(resolution, StoredImage.Dpi(image.Page.VerticalResolution)));
         }
 
         public GdPictureStatus SetVerticalResolution(int imageId, float resolution)
         {
-            return On(imageId, image => image.Page.SetResolution(GdImage.Dpi(image.Page.HorizontalResolution), resolution));
+            return On(imageId, image => image.Page.SetResolution(StoredImage.Dpi(image.Page.HorizontalResolution), resolution));
         }
 
         public ImageColorSpace GetImageColorSpace(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             if (image == null)
                 return ImageColorSpace.ImageColorSpaceUnknown;
@@ -231,7 +231,7 @@ namespace GdPicture10
 
         public ImageFormat GetImageFormat(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? null : image.Format;
         }
@@ -240,9 +240,17 @@ namespace GdPicture10
 
         #region processing
 
+        /// <summary>
+        /// Turns a copy, as Mono's RotateFlip fails on a 24-bit bitmap that has been drawn on.
+        /// </summary>
         public GdPictureStatus Rotate(int imageId, RotateFlipType rotation)
         {
-            return On(imageId, image => image.Page.RotateFlip(rotation));
+            return On(imageId, image =>
+            {
+                Bitmap page = StoredImage.Copy(image.Page);
+                page.RotateFlip(rotation);
+                image.Page = page;
+            });
         }
 
         /// <summary>
@@ -255,7 +263,7 @@ namespace GdPicture10
             {
                 Bitmap page = image.Page;
                 Bitmap result = new Bitmap(page.Width, page.Height, PixelFormat.Format24bppRgb);
-                GdImage.Resolution(result, page);
+                StoredImage.Resolution(result, page);
                 using (Graphics g = Graphics.FromImage(result))
                 {
                     g.Clear(backColor);
@@ -271,7 +279,7 @@ namespace GdPicture10
         {
             ImageAttributes attributes = new ImageAttributes();
             attributes.SetColorMatrix(matrix);
-            return On(imageId, image => image.Page = GdImage.ToRgb(image.Page, image.Page.Width, image.Page.Height, attributes));
+            return On(imageId, image => image.Page = StoredImage.ToRgb(image.Page, image.Page.Width, image.Page.Height, attributes));
         }
 
         /// <summary>
@@ -321,12 +329,12 @@ namespace GdPicture10
 
         public GdPictureStatus ConvertTo24BppRGB(int imageId)
         {
-            return On(imageId, image => image.Page = GdImage.Copy(image.Page, PixelFormat.Format24bppRgb));
+            return On(imageId, image => image.Page = StoredImage.Copy(image.Page, PixelFormat.Format24bppRgb));
         }
 
         public GdPictureStatus ConvertTo16BppRGB555(int imageId)
         {
-            return On(imageId, image => image.Page = GdImage.Copy(image.Page, PixelFormat.Format16bppRgb555));
+            return On(imageId, image => image.Page = StoredImage.Copy(image.Page, PixelFormat.Format16bppRgb555));
         }
 
         public GdPictureStatus ConvertTo8BppGrayScale(int imageId)
@@ -376,7 +384,7 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus FxBitonalRemoveIsolatedDots2x2(int imageId)
         {
-            GdImage found = GdImage.Get(imageId);
+            StoredImage found = StoredImage.Get(imageId);
             if (found == null || Image.GetPixelFormatSize(found.Page.PixelFormat) != 1)
                 return Set(false);
             return On(imageId, image =>
@@ -414,7 +422,7 @@ namespace GdPicture10
         /// </summary>
         public bool IsBlank(int imageId, float whitePercent = 99.5f)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (Set(image != null) != GdPictureStatus.OK)
                 return false;
             byte[,] gray = Gray.Of(image.Page);
@@ -535,21 +543,21 @@ namespace GdPicture10
 
         public bool TiffIsMultiPage(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image != null && (image.Editable || image.Pages.Count > 1);
         }
 
         public bool TiffIsEditableMultiPage(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image != null && image.Editable;
         }
 
         public int TiffGetPageCount(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? 0 : image.Pages.Count;
         }
@@ -559,14 +567,14 @@ namespace GdPicture10
         /// </summary>
         public int TiffGetCurrentPage(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             Set(image != null);
             return image == null ? 0 : image.Current + 1;
         }
 
         public GdPictureStatus TiffSelectPage(int imageId, int page)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null || page < 1 || page > image.Pages.Count)
                 return Set(false);
             image.Current = page - 1;
@@ -586,13 +594,13 @@ namespace GdPicture10
         /// </summary>
         public int TiffCreateMultiPageFromGdPictureImage(int imageId)
         {
-            GdImage image = GdImage.Get(imageId);
-            return Add(image == null ? null : new GdImage { Editable = true, Format = ImageFormat.Tiff, Pages = { GdImage.Copy(image.Page) } });
+            StoredImage image = StoredImage.Get(imageId);
+            return Add(image == null ? null : new StoredImage { Editable = true, Format = ImageFormat.Tiff, Pages = { StoredImage.Copy(image.Page) } });
         }
 
         private GdPictureStatus Insert(int imageId, int index, Bitmap page)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null || page == null || index < 0 || index > image.Pages.Count)
                 return Set(false);
             image.Pages.Insert(index, page);
@@ -603,9 +611,9 @@ namespace GdPicture10
 
         public GdPictureStatus TiffAppendPageFromGdPictureImage(int imageId, int pageImageId)
         {
-            GdImage image = GdImage.Get(imageId);
-            GdImage page = GdImage.Get(pageImageId);
-            return Insert(imageId, image == null ? -1 : image.Pages.Count, page == null ? null : GdImage.Copy(page.Page));
+            StoredImage image = StoredImage.Get(imageId);
+            StoredImage page = StoredImage.Get(pageImageId);
+            return Insert(imageId, image == null ? -1 : image.Pages.Count, page == null ? null : StoredImage.Copy(page.Page));
         }
 
         /// <summary>
@@ -613,8 +621,8 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus TiffInsertPageFromGdPictureImage(int imageId, int page, int pageImageId)
         {
-            GdImage source = GdImage.Get(pageImageId);
-            return Insert(imageId, page - 1, source == null ? null : GdImage.Copy(source.Page));
+            StoredImage source = StoredImage.Get(pageImageId);
+            return Insert(imageId, page - 1, source == null ? null : StoredImage.Copy(source.Page));
         }
 
         /// <summary>
@@ -622,7 +630,7 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus TiffInsertPageFromFile(int imageId, int page, string filePath)
         {
-            GdImage file = Load(filePath);
+            StoredImage file = Load(filePath);
             if (file == null)
                 return Set(false);
             for (int i = 1; i < file.Pages.Count; i++)
@@ -632,7 +640,7 @@ namespace GdPicture10
 
         public GdPictureStatus TiffDeletePage(int imageId, int page)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null || page < 1 || page > image.Pages.Count || image.Pages.Count == 1)
                 return Set(false);
             image.Pages[page - 1].Dispose();
@@ -647,7 +655,7 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus TiffMovePage(int imageId, int page, int destination)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null || page < 1 || page > image.Pages.Count || destination < 1 || destination > image.Pages.Count)
                 return Set(false);
             Bitmap moved = image.Pages[page - 1];
@@ -678,7 +686,7 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus Barcode1DReaderDoScan(int imageId, Barcode1DReaderScanMode scanMode)
         {
-            return Set(GdImage.Get(imageId) != null);
+            return Set(StoredImage.Get(imageId) != null);
         }
 
         public int Barcode1DReaderGetBarcodeCount()

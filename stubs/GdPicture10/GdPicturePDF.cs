@@ -60,7 +60,7 @@ namespace GdPicture10
         /// </summary>
         public GdPictureStatus AddImageFromGdPictureImage(int imageId, bool imageMask, bool drawImage)
         {
-            GdImage image = GdImage.Get(imageId);
+            StoredImage image = StoredImage.Get(imageId);
             if (image == null)
                 return Set(GdPictureStatus.GenericError);
             AddPage(image.Page);
@@ -69,7 +69,7 @@ namespace GdPicture10
 
         internal void AddPage(Bitmap page)
         {
-            _pages.Add(GdImage.Copy(page));
+            _pages.Add(StoredImage.Copy(page));
             _current = _pages.Count;
         }
 
@@ -97,10 +97,10 @@ namespace GdPicture10
                 return 0;
             }
             Bitmap page = _pages[_current - 1];
-            Bitmap result = GdImage.ToRgb(page, Math.Max(1, (int)(page.Width * dpi / GdImage.Dpi(page.HorizontalResolution))), Math.Max(1, (int)(page.Height * dpi / GdImage.Dpi(page.VerticalResolution))), null);
+            Bitmap result = StoredImage.ToRgb(page, Math.Max(1, (int)(page.Width * dpi / StoredImage.Dpi(page.HorizontalResolution))), Math.Max(1, (int)(page.Height * dpi / StoredImage.Dpi(page.VerticalResolution))), null);
             result.SetResolution(dpi, dpi);
             Set(GdPictureStatus.OK);
-            return GdImage.Add(result);
+            return StoredImage.Add(result);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace GdPicture10
                 g.DrawImage(page, (width - w) / 2, (height - h) / 2, w, h);
             }
             Set(GdPictureStatus.OK);
-            return GdImage.Add(result);
+            return StoredImage.Add(result);
         }
 
         /// <summary>
@@ -173,14 +173,14 @@ namespace GdPicture10
             {
                 Bitmap page = _pages[i];
                 int n = 3 + i * 3;
-                string w = (page.Width * 72f / GdImage.Dpi(page.HorizontalResolution)).ToString("0.##", CultureInfo.InvariantCulture);
-                string h = (page.Height * 72f / GdImage.Dpi(page.VerticalResolution)).ToString("0.##", CultureInfo.InvariantCulture);
+                string w = (page.Width * 72f / StoredImage.Dpi(page.HorizontalResolution)).ToString("0.##", CultureInfo.InvariantCulture);
+                string h = (page.Height * 72f / StoredImage.Dpi(page.VerticalResolution)).ToString("0.##", CultureInfo.InvariantCulture);
                 begin("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + w + " " + h + "] /Resources << /XObject << /Im0 " + (n + 2) + " 0 R >> >> /Contents " + (n + 1) + " 0 R >>\nendobj\n");
                 string content = "q " + w + " 0 0 " + h + " 0 0 cm /Im0 Do Q";
                 begin("<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream\nendobj\n");
                 byte[] image;
                 using (MemoryStream buffer = new MemoryStream())
-                using (Bitmap rgb = GdImage.ToRgb(page, page.Width, page.Height, null))
+                using (Bitmap rgb = StoredImage.ToRgb(page, page.Width, page.Height, null))
                 {
                     rgb.Save(buffer, jpeg, parameters);
                     image = buffer.ToArray();

@@ -26,6 +26,18 @@ namespace GdPicture10
         {
         }
 
+        /// <summary>
+        /// Colour and width of the selection rectangle; this viewer offers no selection.
+        /// </summary>
+        public Color RectBorderColor { get; set; }
+
+        public int RectBorderSize { get; set; }
+
+        /// <summary>
+        /// Whether the viewer's own context menu is offered; this viewer has none.
+        /// </summary>
+        public bool EnableMenu { get; set; }
+
         public ViewerZoomMode ZoomMode
         {
             get { return _zoomMode ?? ViewerZoomMode.ZoomMode100; }
@@ -51,14 +63,14 @@ namespace GdPicture10
         {
             get
             {
-                GdImage image = GdImage.Get(_imageId);
+                StoredImage image = StoredImage.Get(_imageId);
                 return image == null ? 0 : image.Current + 1;
             }
         }
 
         public GdPictureStatus DisplayFromGdPictureImage(int imageId)
         {
-            if (GdImage.Get(imageId) == null)
+            if (StoredImage.Get(imageId) == null)
                 return GdPictureStatus.GenericError;
             _imageId = imageId;
             Redraw();
@@ -67,12 +79,28 @@ namespace GdPicture10
 
         public GdPictureStatus DisplayPage(int page)
         {
-            GdImage image = GdImage.Get(_imageId);
+            StoredImage image = StoredImage.Get(_imageId);
             if (image == null || page < 1 || page > image.Pages.Count)
                 return GdPictureStatus.GenericError;
             image.Current = page - 1;
             Redraw();
             return GdPictureStatus.OK;
+        }
+
+        public int PageCount
+        {
+            get
+            {
+                StoredImage image = StoredImage.Get(_imageId);
+                return image == null ? 0 : image.Pages.Count;
+            }
+        }
+
+        public GdPictureStatus ReleaseGdPictureImage(int imageId)
+        {
+            if (imageId == _imageId)
+                Clear();
+            return StoredImage.Remove(imageId) ? GdPictureStatus.OK : GdPictureStatus.GenericError;
         }
 
         public void Clear()
@@ -83,7 +111,7 @@ namespace GdPicture10
 
         private double CurrentZoom()
         {
-            GdImage image = GdImage.Get(_imageId);
+            StoredImage image = StoredImage.Get(_imageId);
             if (image == null)
                 return _zoom;
             Size page = image.Page.Size;
@@ -107,7 +135,7 @@ namespace GdPicture10
 
         private void Redraw()
         {
-            GdImage image = GdImage.Get(_imageId);
+            StoredImage image = StoredImage.Get(_imageId);
             double zoom = CurrentZoom();
             AutoScrollMinSize = image == null || _zoomMode == ViewerZoomMode.ZoomModeFitToViewer || _zoomMode == ViewerZoomMode.ZoomModeToViewer
                 ? Size.Empty
@@ -127,7 +155,7 @@ namespace GdPicture10
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            GdImage image = GdImage.Get(_imageId);
+            StoredImage image = StoredImage.Get(_imageId);
             if (image == null)
                 return;
             double zoom = CurrentZoom();

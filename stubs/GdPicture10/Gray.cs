@@ -14,7 +14,7 @@ namespace GdPicture10
         {
             int w = page.Width, h = page.Height;
             byte[,] gray = new byte[w, h];
-            using (Bitmap argb = GdImage.Copy(page, PixelFormat.Format32bppArgb))
+            using (Bitmap argb = StoredImage.Copy(page, PixelFormat.Format32bppArgb))
             {
                 BitmapData data = argb.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
                 byte[] row = new byte[w * 4];
@@ -38,7 +38,7 @@ namespace GdPicture10
             int w = gray.GetLength(0), h = gray.GetLength(1);
             PixelFormat format = bitonal ? PixelFormat.Format1bppIndexed : PixelFormat.Format8bppIndexed;
             Bitmap page = new Bitmap(w, h, format);
-            GdImage.Resolution(page, like);
+            StoredImage.Resolution(page, like);
             ColorPalette palette = page.Palette;
             for (int i = 0; i < palette.Entries.Length; i++)
             {

@@ -1,10 +1,10 @@
-// Stand-in for GdPicture10.LicenseManager: the stand-in library needs no key, so a key is only accepted.
+// Stand-in for GdPicture10.LicenseManager: the stand-in library has no licensing of its own.
 namespace GdPicture10
 {
     public class LicenseManager
     {
         /// <summary>
-        /// Accepts the key the program registers; nothing is checked or stored.
+        /// Takes the key the program registers; the stand-in does not use it.
         /// </summary>
         public void RegisterKEY(string key)
         {

@@ -20,6 +20,7 @@ using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Repository;
 using log4net;
+using ILog = log4net.ILog;
 using TalbeVia.GuiBase;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.DocOperations;

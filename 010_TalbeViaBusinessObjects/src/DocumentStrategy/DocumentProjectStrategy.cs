@@ -16,7 +16,7 @@ using System.Collections.Generic;
 using TalbeVia.BusinessObjects.Import;
 using System.Data;
 using CompoundKey = TalbeVia.CommonTypes.CompoundKey;
-using Repository = TalbeVia.Common.Client.Interfaces.Repository;
+using Repository = TalbeVia.Repository;
 using ParseDataOptions = TalbeVia.BusinessObjects.Interfaces.ParseDataOptions;
 using Task = System.Threading.Tasks.Task;
 using ClientCore = TalbeVia.Client.Core;

@@ -14,6 +14,7 @@ using TalbeVia.BusinessObjects.Interfaces.Events;
 using TalbeVia.BusinessObjects.Interfaces.Events.Document;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 using log4net;
+using ILog = log4net.ILog;
 using TalbeVia.CommonTypes.Enums;
 using TalbeVia.BusinessObjects.Utils;
 

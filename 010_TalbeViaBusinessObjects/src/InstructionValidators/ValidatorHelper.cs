@@ -91,7 +91,7 @@ namespace TalbeVia.BusinessObjects.InstructionValidators
 
         public bool SecurityEnabled()
         {
-            return Security.Client.SecurityContext.Current.Enabled;
+            return TalbeVia.Security.Client.SecurityContext.Current.Enabled;
         }
 
         public ICollection<int> CheckUsersForConfidential(ICollection<int> users)

@@ -18,6 +18,7 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 
 using log4net;
+using ILog = log4net.ILog;
 
 using Microsoft.Win32.SafeHandles;
 using TalbeVia.Common.Client.ApiInterfaces;

@@ -46,7 +46,7 @@ namespace TalbeVia.BusinessObjects.Utils
         /// <remarks>
         /// Создаемая колонка не является ExtendedProperty. 
         /// </remarks>
-        public static Boolean AddMemberColumn(DataTable table, ISimpleDataMember member, bool replaceReferenceName)
+        public static Boolean AddMemberColumn(DataTable table, ISimpleDataMember member, bool replaceReferenceName = false)
         {
             String columnName = GetColumnName(member, replaceReferenceName);
             // An existing column of that name is kept as is, even if its type differs; false tells
@@ -63,7 +63,7 @@ namespace TalbeVia.BusinessObjects.Utils
         /// The value is converted to the column's type before storing. The column must already
         /// exist, because it is not added here.
         /// </summary>
-        public static void SetRowValue(DataRow row, String columnName, Object value)
+        public static void SetRowValue(this DataRow row, String columnName, Object value)
         {
             DataColumn column = row.Table.Columns[columnName];
             row[column] = DataSetTools.ConvertToColumnType(value, column);

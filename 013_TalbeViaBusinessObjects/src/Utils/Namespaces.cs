@@ -10,3 +10,4 @@ namespace TalbeVia.BusinessObjects.Utils.Notifications { }
 namespace TalbeVia.BusinessObjects.Utils.Offline { }
 namespace TalbeVia.BusinessObjects.Utils.StateStrategies { }
 namespace TalbeVia.BusinessObjects.Utils.Utils { }
+namespace TalbeVia.BusinessObjects.Utils.ResolutionCompletedEventArgs { }

@@ -26,7 +26,15 @@ namespace Talbevia.Client.CommonTypes.Connection
         /// <summary>
         /// Запрос отвергнут сервером
         /// </summary>
-        Canceled
+        Canceled,
+        /// <summary>
+        /// Запрос принят сервером и выполняется (имя, под которым состояние ведёт DataReceiver)
+        /// </summary>
+        Accepted = InProgress,
+        /// <summary>
+        /// Данные по запросу получены (имя, под которым состояние ведёт DataReceiver)
+        /// </summary>
+        Processed = Completed
     }
     /// <summary>
     /// Интерфейс для обработки запросов

@@ -59,6 +59,14 @@ namespace TalbeVia.CommonTypes
         }
 
         /// <summary>
+        /// Ключ пуст: нет частей, или все части - пустой идентификатор (0, Guid.Empty)
+        /// </summary>
+        public bool IsEmpty
+        {
+            get { return Array.TrueForAll(keys, k => GuidHelper.GetGuid(k) == Guid.Empty); }
+        }
+
+        /// <summary>
         /// Часть ключа в том виде, в каком она задана
         /// </summary>
         public object this[int index]
@@ -189,7 +197,7 @@ namespace TalbeVia.CommonTypes
             return new CompoundKey(key);
         }
 
-        public static explicit operator CompoundKey(Guid key)
+        public static implicit operator CompoundKey(Guid key)
         {
             return new CompoundKey(key);
         }

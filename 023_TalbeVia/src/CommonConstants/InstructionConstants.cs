@@ -255,6 +255,16 @@ namespace TalbeVia.CommonConstants
         }
 
         /// <summary>
+        /// Вид страницы карточки поручения: контроль, написание, соисполнение
+        /// </summary>
+        public enum MailPageType
+        {
+            Control,
+            Write,
+            Coexec
+        }
+
+        /// <summary>
         /// Типы папок переписки
         /// </summary>
         public enum FolderClass

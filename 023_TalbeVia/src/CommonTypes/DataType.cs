@@ -39,10 +39,18 @@ namespace TalbeVia.CommonTypes
         /// Числовой
         /// </summary>
         Float = 7,
+        Double = Float,
 
         /// <summary>
         /// Дата-время
         /// </summary>
-        DateTime = 8
+        DateTime = 8,
+
+        // Prefixed names of the same types (filter conditions).
+        DtString = String,
+        DtDate = Date,
+        DtTime = Time,
+        DtDateTime = DateTime,
+        DtDouble = Double
     }
 }

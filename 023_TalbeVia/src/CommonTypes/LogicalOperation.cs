@@ -8,5 +8,6 @@ namespace TalbeVia.CommonTypes
     None = 0,
     And,
     Or,
+    Disjunction = Or,
   }
 }

@@ -93,4 +93,36 @@ namespace TalbeVia.CommonTypes
         {
         }
     }
+
+    /// <summary>
+    /// Параметр со списком значений, которые выбираются запросом Condition
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class ReportParameterComboBox : ReportParameter
+    {
+        public ReportParameterComboBox(int id, string parameterName)
+            : base(id, parameterName, ReportControlNameConstants.ComboBox)
+        {
+        }
+
+        [DataMember]
+        public string Condition { get; set; }
+    }
+
+    /// <summary>
+    /// Параметр, значение которого выбирается в окне по запросу Condition
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    public class ReportParameterEditButton : ReportParameter
+    {
+        public ReportParameterEditButton(int id, string parameterName)
+            : base(id, parameterName, ReportControlNameConstants.EditButton)
+        {
+        }
+
+        [DataMember]
+        public string Condition { get; set; }
+    }
 }

@@ -17,6 +17,8 @@ namespace TalbeVia.CommonTypes
     [Serializable]
     [DataContract]
     [KnownType(typeof(SpecialReportParameter))]
+    [KnownType(typeof(ReportParameterComboBox))]
+    [KnownType(typeof(ReportParameterEditButton))]
     public class ReportParameters : IReportParametersRuntime, IEnumerable<ReportParameter>
     {
         public const int UserIDParameterIndex = -1;
@@ -56,6 +58,12 @@ namespace TalbeVia.CommonTypes
         public int Count
         {
             get { return _parameters.Count; }
+        }
+
+        /// <summary> Параметр по порядковому номеру в наборе </summary>
+        public ReportParameter this[int index]
+        {
+            get { return _parameters[index]; }
         }
 
         [DataMember]

@@ -341,10 +341,10 @@ namespace TalbeVia.Server.DataLayer.Reporting {
 			CheckDisposed();
 			var info = new InitInfo() {
 				WaitingTimeout = AppSettingsHelper.GetAppSettingsTimeSpan(ReportingWatingTimeout, DefaultTimeout),
-				Database = AppSettingsHelper.GetAppSettingsString("Database"),
-				ServerLogin = AppSettingsHelper.GetAppSettingsString("ServerLogin"),
-				ServerPassword = AppSettingsHelper.GetAppSettingsString("ServerPassword"),
-				WindowsAuthentication = AppSettingsHelper.GetAppSettingsBool("ServerWindowsAuthentication"),
+				Database = AppSettingsHelper.GetAppSettingsString("Database", null),
+				ServerLogin = AppSettingsHelper.GetAppSettingsString("ServerLogin", null),
+				ServerPassword = AppSettingsHelper.GetAppSettingsString("ServerPassword", null),
+				WindowsAuthentication = AppSettingsHelper.GetAppSettingsBool("ServerWindowsAuthentication", false),
 			};
 
 			// A failed reachability check throws only when the service was reachable last time.

@@ -323,7 +323,7 @@ namespace TalbeVia.Server.DataLayer.x86
             var loggingPolicy = interception.AddPolicy("Logging");
             loggingPolicy.AddMatchingRule(new AlwaysMatchingRule());
             loggingPolicy.AddCallHandler<PerformanceInterceptor>(new InjectionConstructor(
-                new InjectionParameter<ICallLogger>(new ExternalMethodLogger(TalbeVia.Server.DataLayer.PerfCounters.PerformanceMonitor.Instance))
+                new InjectionParameter<ICallLogger>(new ExternalMethodLogger(TalbeVia.Server.DataLayer.PerformanceMonitor.Instance))
                 ));
             
             container.RegisterType<IExternalDataService, ExternalDataProvider>(new Interceptor<InterfaceInterceptor>(), 

@@ -14,6 +14,8 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.Batches
 {

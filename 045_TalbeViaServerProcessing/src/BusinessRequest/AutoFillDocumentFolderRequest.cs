@@ -11,6 +11,9 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using log4net;
 using System.Reflection;
+using FilterConstraint = TalbeVia.Server.Repository.Constraints.FilterConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -4,6 +4,8 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Constraints;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

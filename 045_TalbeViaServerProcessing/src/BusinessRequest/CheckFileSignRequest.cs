@@ -15,6 +15,7 @@ using TalbeVia.Server.Subsystems;
 using log4net;
 using TalbeVia.DataProvider.Interface;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

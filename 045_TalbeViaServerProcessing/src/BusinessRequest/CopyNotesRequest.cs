@@ -9,6 +9,7 @@ using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Repository;
 using System.Reflection;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -12,6 +12,8 @@ using TalbeVia.Server.Repository.Interfaces;
 using System.Data;
 using log4net;
 using TalbeVia.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -19,6 +19,7 @@ using TalbeVia.Repository;
 using TalbeVia.CommonConstants;
 using TalbeVia.Common.Interfaces.Exceptions;
 using System.Reflection;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

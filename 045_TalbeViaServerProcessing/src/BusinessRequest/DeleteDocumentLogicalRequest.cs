@@ -11,6 +11,8 @@ using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Repository;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

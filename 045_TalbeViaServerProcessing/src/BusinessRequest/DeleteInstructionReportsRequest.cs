@@ -6,6 +6,8 @@ using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Versions;
 using TalbeVia.Server.Repository.Constraints;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

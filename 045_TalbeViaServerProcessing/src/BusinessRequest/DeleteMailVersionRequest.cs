@@ -10,6 +10,8 @@ using TalbeVia.Repository;
 using TalbeVia.Repository.Interfaces;
 using log4net;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -9,6 +9,8 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

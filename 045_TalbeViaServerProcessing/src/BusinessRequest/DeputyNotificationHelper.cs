@@ -14,6 +14,7 @@ using TalbeVia.Server.Processing.Instructions;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -10,6 +10,8 @@ using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

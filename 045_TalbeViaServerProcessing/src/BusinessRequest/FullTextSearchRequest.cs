@@ -13,6 +13,9 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -22,6 +22,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest {
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Repository;
     using TalbeVia.CommonTypes.Utils;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+    using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 
     /// <summary>

@@ -18,6 +18,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest {
     using TalbeVia.Server.Repository.Constraints;
     using TalbeVia.Server.Repository.Interfaces;
     using TalbeVia.Repository;
+    using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
     //запрашивает список документов (закладок и проектов), которые лежат в заданной папке
     //если папка не задана, то грузит все документы

@@ -11,6 +11,7 @@ using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces.Data;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

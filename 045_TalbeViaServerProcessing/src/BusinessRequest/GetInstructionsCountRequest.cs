@@ -15,6 +15,10 @@ using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Constants;
 using log4net;
 using IChild = TalbeVia.Repository.IChild;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
+using Many2ManyChild = TalbeVia.Server.Repository.Many2ManyChild;
 
 namespace TalbeVia.Server.Processing.BusinessRequest {
     ///<summary>

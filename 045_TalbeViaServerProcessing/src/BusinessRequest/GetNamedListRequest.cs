@@ -21,7 +21,10 @@ using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Repository;
 using TalbeVia.Server.Constants;
 using TalbeVia.Server.Processing.ListCache;
-using Constraint = TalbeVia.Server.Repository.Constraint;
+using Constraint = TalbeVia.Repository.Constraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using ConstraintLoader = TalbeVia.Server.Repository.ConstraintLoader;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

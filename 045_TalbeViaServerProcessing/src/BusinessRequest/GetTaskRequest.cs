@@ -9,6 +9,7 @@ using TalbeVia.Server.DataLayer.Data;
 using TalbeVia.Server.DataLayer.Interfaces.Data;
 using TalbeVia.Server.Repository.Constraints;
 using System.Data;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -13,6 +13,7 @@ using System.Reflection;
 using AccessDeniedException = TalbeVia.Common.Interfaces.Exceptions.AccessDeniedException;
 using LockException = TalbeVia.Common.Interfaces.Exceptions.LockException;
 using DataSetTools = TalbeVia.Common.Interfaces.CommonTypes.Utils.DataSetTools;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -15,6 +15,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
     using TalbeVia.Repository;
     using log4net;
     using RepositoryEntityNames = Constants.RepositoryEntityNames;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
     /// <summary>
     /// Запрос на обновление содержимого файлового постредства по ID версии документа

@@ -13,6 +13,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest
     using System.Collections.Generic;
     using System.Data;
     using System.Reflection;
+    using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+    using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
     /// <summary>
     /// Records one electronic signing of a document. It creates or completes the operation, stores

@@ -14,6 +14,8 @@ using log4net;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository.Interfaces;
 using StateName = TalbeVia.CommonTypes.ServerTypes.StateName;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -7,6 +7,8 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Constraints;
 using log4net;
 using TalbeVia.Repository;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -6,6 +6,8 @@ using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.CommonConstants;
 using TalbeVia.Server.Constants;
 using TalbeVia.Server.Processing;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

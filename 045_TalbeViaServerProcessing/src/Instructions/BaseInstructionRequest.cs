@@ -13,6 +13,8 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Server.Repository.Constraints;
 using log4net;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.Instructions
 {

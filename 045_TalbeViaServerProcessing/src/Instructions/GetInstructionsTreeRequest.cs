@@ -10,6 +10,8 @@ using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
 using System.Reflection;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 
 namespace TalbeVia.Server.Processing.Instructions
 {

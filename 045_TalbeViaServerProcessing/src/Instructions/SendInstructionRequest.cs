@@ -6,7 +6,7 @@ using System.Text;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.CommonTypes.Utils.CommonUtils;
+using static TalbeVia.CommonTypes.Utils.CommonUtils;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
@@ -19,6 +19,7 @@ using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Repository;
 using DataRow = System.Data.DataRow;
 using TalbeVia.Server.DataLayer.SimpleData;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.Instructions
 {

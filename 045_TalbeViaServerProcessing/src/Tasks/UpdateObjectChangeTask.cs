@@ -16,6 +16,8 @@ using TalbeVia.Server.Repository.Constraints;
 using log4net;
 using ConstraintGroups = TalbeVia.Repository.ConstraintGroups;
 using ConstraintOperations = TalbeVia.Repository.ConstraintOperations;
+using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 
 namespace TalbeVia.Server.Processing.Tasks
 {

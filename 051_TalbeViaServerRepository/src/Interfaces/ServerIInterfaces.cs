@@ -60,6 +60,7 @@ namespace TalbeVia.Server.Repository.Interfaces
     {
         IServerMany2ManyChild SourceChild { get; }
         IServerAttribute SourceAttribute { get; }
+        Boolean IsSourceAttributeModelOrDataBasePK { get; }
 
     }
 
@@ -124,6 +125,7 @@ namespace TalbeVia.Server.Repository.Interfaces
         IList<ServerSortEntry> DefaultSorting { get; }
 
         IServerAttribute GetAttributeByColumnName(String columnName);
+        Boolean IsSuccessorOf(String entityName);
 
         Boolean LimitLists { get; }
 

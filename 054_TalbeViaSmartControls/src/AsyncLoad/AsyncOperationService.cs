@@ -201,7 +201,7 @@ namespace TalbeVia.SmartControls.AsyncLoad
         private IBusinessLayerContext _context;
         private IAsyncEventSink _owner;
 
-        private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private static readonly AsyncOperationOptions _none = new AsyncOperationOptions( BlockMode.NONE, BlockMode.NONE );
 
         //----------------------------

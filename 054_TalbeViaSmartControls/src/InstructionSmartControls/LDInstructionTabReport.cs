@@ -9,7 +9,7 @@ using DevExpress.XtraSpellChecker;
 using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonConstants;
-using TalbeVia.CommonConstants.InstructionConstants;
+using static TalbeVia.CommonConstants.InstructionConstants;
 using TalbeVia.CommonResources;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;

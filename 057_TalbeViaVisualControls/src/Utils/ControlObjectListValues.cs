@@ -15,7 +15,7 @@ namespace TalbeVia.VisualControls.Utils
     /// <summary>
     /// Обертка-адаптер для простого получения элементов списка на основе условия и элемента, к-й соответствует объекту
     /// </summary> 
-    internal class ControlObjectListValues: IControlValueList
+    internal class ControlObjectListValues: IControlValueList, IEnumerable<AttributeValue>
     {
         private readonly IObjectList _objectList;
         private readonly string _infoField;

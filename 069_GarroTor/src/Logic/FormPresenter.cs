@@ -18,6 +18,8 @@ using System.Linq;
 
 namespace GarroTor.Logic
 {
+    using FileMode = GarroTor.Logic.Interface.FileMode;
+    using OperationType = GarroTor.ProtocolWork.OperationType;
     /// <summary>
     /// Класс для выполнения бизнес-логики 
     /// </summary>
@@ -297,7 +299,7 @@ namespace GarroTor.Logic
                 // The mode combines four independent flags, one from each pair: batch or
                 // standalone, read-only or full, viewer or editor, and pdf or image.
                 return (IsBatch ? WorkModes.Batch : WorkModes.Standalone)
-                        | (IsReadonly ? WorkModes.ReadOnly : WorkModes.FullFeatured)
+                        | (IsReadonly ? WorkModes.Readonly : WorkModes.FullFeatured)
                         | (IsViewer ? WorkModes.Viewer : WorkModes.Editor)
                         | ((ImageType == FileType.Pdf) ? WorkModes.Pdf : WorkModes.Image);
             }

@@ -9,15 +9,9 @@ namespace DevExpress.Data
 
 	public class SelectionChangedEventArgs : EventArgs
 	{
-		public SelectionChangedEventArgs() : this(CollectionChangeAction.Refresh, -1) { }
-		public SelectionChangedEventArgs(CollectionChangeAction action, int controllerRow) { Action = action; ControllerRow = controllerRow; }
+		public SelectionChangedEventArgs() : this(CollectionChangeAction.Refresh) { }
+		public SelectionChangedEventArgs(CollectionChangeAction action) { Action = action; }
 		public CollectionChangeAction Action { get; }
-		public int ControllerRow { get; }
 	}
 	public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
-}
-
-namespace DevExpress.Data
-{
-	public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
 }

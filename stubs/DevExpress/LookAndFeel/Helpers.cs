@@ -3,6 +3,11 @@ using System.Drawing;
 
 namespace DevExpress.LookAndFeel.Helpers
 {
+	/// <summary>Look and feel of a container control.</summary>
+	public class ContainerUserLookAndFeel : UserLookAndFeel
+	{
+	}
+
 	public static class LookAndFeelHelper
 	{
 		/// <summary>The colour as the look and feel shows it; without skins that is the colour itself.</summary>

@@ -20,18 +20,16 @@ namespace DevExpress.LookAndFeel
 		public LookAndFeelStyle Style { get { return _style; } set { _style = value; OnStyleChanged(); } }
 		public string SkinName { get { return _skinName; } set { _skinName = value; OnStyleChanged(); } }
 		public bool UseDefaultLookAndFeel { get { return _useDefault; } set { _useDefault = value; OnStyleChanged(); } }
-		public bool UseWindowsXPTheme { get; set; }
 
 		/// <summary>The settings in force: this one, or Default when UseDefaultLookAndFeel.</summary>
 		public UserLookAndFeel ActiveLookAndFeel { get { return UseDefaultLookAndFeel && this != Default ? Default : this; } }
 		public string ActiveSkinName { get { return ActiveLookAndFeel.SkinName; } }
-		public LookAndFeelStyle ActiveStyle { get { return ActiveLookAndFeel.Style; } }
 
 		public void SetSkinStyle(string skinName) { SetStyle(LookAndFeelStyle.Skin, false, false, skinName); }
 
 		public void SetStyle(LookAndFeelStyle style, bool useWindowsXPTheme, bool useDefaultLookAndFeel, string skinName)
 		{
-			_style = style; UseWindowsXPTheme = useWindowsXPTheme; _useDefault = useDefaultLookAndFeel; _skinName = skinName;
+			_style = style; _useDefault = useDefaultLookAndFeel; _skinName = skinName;
 			OnStyleChanged();
 		}
 

@@ -23,9 +23,8 @@ namespace DevExpress.Skins
 
 		public static SkinManager Default { get; } = new SkinManager();
 
-		public static bool AllowFormSkins { get; private set; }
-
-		public static void EnableFormSkins() { AllowFormSkins = true; }
+		/// <summary>Lets forms take the skin; forms are drawn by the system here.</summary>
+		public static void EnableFormSkins() { }
 
 		public IEnumerable<SkinContainer> Skins { get { return _skins; } }
 

@@ -58,7 +58,6 @@ namespace DevExpress.Utils
 		public Color BorderColor { get { return _borderColor; } set { _borderColor = value; Options.UseBorderColor = true; OnChanged(); } }
 		public Font Font { get { return _font; } set { _font = value; Options.UseFont = value != null; OnChanged(); } }
 		public Image Image { get { return _image; } set { _image = value; Options.UseImage = value != null; OnChanged(); } }
-		public System.Drawing.Drawing2D.LinearGradientMode GradientMode { get; set; }
 		public ContentAlignment ImageAlign { get; set; } = ContentAlignment.MiddleLeft;
 
 		public void Assign(AppearanceObject source)
@@ -68,7 +67,6 @@ namespace DevExpress.Utils
 			OnChanged();
 		}
 
-		public Font GetFont() { return _font ?? SystemFonts.DefaultFont; }
 
 		/// <summary>Copies the values in force onto a control.</summary>
 		public void ApplyTo(System.Windows.Forms.Control control)

@@ -65,7 +65,6 @@ namespace DevExpress.Utils
 
 		public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
 
-		public static ToolTipController DefaultController { get; } = new ToolTipController();
 
 		public bool Active { get { return _toolTip.Active; } set { _toolTip.Active = value; } }
 		public int InitialDelay { get { return _toolTip.InitialDelay; } set { _toolTip.InitialDelay = value; } }
@@ -73,14 +72,15 @@ namespace DevExpress.Utils
 
 		public void SetToolTip(Control control, string text) { _toolTip.SetToolTip(control, text); }
 
-		public void ShowHint(string text, Point screenPoint) { HideHint(); _hintOwner = Form.ActiveForm; if (_hintOwner != null) _toolTip.Show(text, _hintOwner, _hintOwner.PointToClient(screenPoint), _toolTip.AutoPopDelay); }
 
-		public void HideHint() { if (_hintOwner != null) _toolTip.Hide(_hintOwner); _hintOwner = null; }
+		/// <summary>Shows the tips of a control: on hover the handlers are asked for the tip of the mouse point.</summary>
+		internal void Attach(Control control)
+		{
+			control.MouseHover += (s, e) => ShowTipFor(control, control.PointToClient(Cursor.Position));
+			control.MouseLeave += (s, e) => _toolTip.Hide(control);
+		}
 
-		private Form _hintOwner;
-
-		/// <summary>Asks the handlers for the tip of a point of a control and shows it.</summary>
-		public void ShowTipFor(Control control, Point point)
+		private void ShowTipFor(Control control, Point point)
 		{
 			var e = new ToolTipControllerGetActiveObjectInfoEventArgs(control, point);
 			GetActiveObjectInfo?.Invoke(this, e);
@@ -127,15 +127,21 @@ namespace DevExpress.Utils
 		public List<BaseToolTipItem> Items { get; } = new List<BaseToolTipItem>();
 	}
 
+	/// <summary>The plain tool tips of the controls.</summary>
+	internal static class ToolTips
+	{
+		private static readonly ToolTip Shared = new ToolTip();
+
+		public static string Get(Control control) { return Shared.GetToolTip(control); }
+
+		public static void Set(Control control, string text) { Shared.SetToolTip(control, text); }
+	}
+
 	/// <summary>Mouse arguments that a handler can mark handled.</summary>
 	public class DXMouseEventArgs : MouseEventArgs
 	{
 		public DXMouseEventArgs(MouseButtons buttons, int clicks, int x, int y, int delta) : base(buttons, clicks, x, y, delta) { }
 		public bool Handled { get; set; }
 
-		public static DXMouseEventArgs GetMouseArgs(MouseEventArgs e)
-		{
-			return e as DXMouseEventArgs ?? new DXMouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta);
-		}
 	}
 }

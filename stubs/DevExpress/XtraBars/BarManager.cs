@@ -16,7 +16,6 @@ namespace DevExpress.XtraBars
 		public bool DrawDragBorder { get; set; } = true;
 		public bool UseWholeRow { get; set; }
 		public bool MultiLine { get; set; }
-		public bool DrawSizeGrip { get; set; }
 		public bool DisableClose { get; set; }
 		public bool DisableCustomization { get; set; }
 	}
@@ -72,7 +71,7 @@ namespace DevExpress.XtraBars
 	{
 		private int _initCount;
 		private Control _form;
-		private readonly Dictionary<Control, PopupMenu> _contextMenus = new Dictionary<Control, PopupMenu>();
+		private readonly Dictionary<Control, PopupMenuBase> _contextMenus = new Dictionary<Control, PopupMenuBase>();
 
 		public BarManager() { Items = new BarManagerItems(this); Bars = new Bars(this); }
 		public BarManager(IContainer container) : this() { container?.Add(this); }
@@ -155,7 +154,7 @@ namespace DevExpress.XtraBars
 		void ISupportInitialize.EndInit() { EndUpdate(); }
 
 		/// <summary>Shows the menu when the control is right-clicked.</summary>
-		public void SetPopupContextMenu(Control control, PopupMenu menu)
+		public void SetPopupContextMenu(Control control, PopupMenuBase menu)
 		{
 			if (control == null) return;
 			if (!_contextMenus.ContainsKey(control)) control.MouseUp += OnContextMouseUp;
@@ -163,17 +162,11 @@ namespace DevExpress.XtraBars
 			else _contextMenus[control] = menu;
 		}
 
-		public PopupMenu GetPopupContextMenu(Control control)
-		{
-			PopupMenu menu;
-			return control != null && _contextMenus.TryGetValue(control, out menu) ? menu : null;
-		}
-
 		public void SetBarPopupMenu(Bar bar, PopupMenu menu) { if (bar != null) bar.PopupMenu = menu; }
 
 		private void OnContextMouseUp(object sender, MouseEventArgs e)
 		{
-			PopupMenu menu;
+			PopupMenuBase menu;
 			var control = (Control)sender;
 			if (e.Button == MouseButtons.Right && _contextMenus.TryGetValue(control, out menu)) menu.ShowPopup(control.PointToScreen(e.Location));
 		}
@@ -223,7 +216,6 @@ namespace DevExpress.XtraBars
 		public int DockRow { get; set; }
 		public BarDockStyle DockStyle { get; set; } = BarDockStyle.Top;
 		public BarCanDockStyle CanDockStyle { get; set; } = BarCanDockStyle.All;
-		public Point FloatLocation { get; set; }
 		public int Offset { get; set; }
 		public BarOptions OptionsBar { get; } = new BarOptions();
 		public BarItemLinkCollection ItemLinks { get; }
@@ -237,7 +229,6 @@ namespace DevExpress.XtraBars
 		}
 
 		public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
 
 		public bool IsMainMenu { get { return Manager != null && Manager.MainMenu == this; } }
 		public bool IsStatusBar { get { return Manager != null && Manager.StatusBar == this; } }
@@ -288,19 +279,16 @@ namespace DevExpress.XtraBars
 	}
 
 	/// <summary>Context menu built from item links.</summary>
-	public class PopupMenu : Component, BarLinksHolder, ISupportInitialize
+	public class PopupMenuBase : Component, BarLinksHolder, ISupportInitialize
 	{
 		private readonly ContextMenuStrip _strip = new ContextMenuStrip();
 
-		public PopupMenu()
+		protected PopupMenuBase()
 		{
 			ItemLinks = new BarItemLinkCollection();
 			LinksPersistInfo = new LinksInfo(ItemLinks);
 			_strip.Closed += (s, e) => CloseUp?.Invoke(this, EventArgs.Empty);
 		}
-
-		public PopupMenu(IContainer container) : this() { container?.Add(this); }
-		public PopupMenu(BarManager manager) : this() { Manager = manager; }
 
 		public event CancelEventHandler BeforePopup;
 		public event EventHandler Popup;
@@ -321,7 +309,6 @@ namespace DevExpress.XtraBars
 		public bool Visible { get { return _strip.Visible; } }
 
 		public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
 
 		/// <summary>Raises BeforePopup, builds the menu from the links and shows it at a screen point.</summary>
 		public void ShowPopup(Point screenPoint)
@@ -349,8 +336,15 @@ namespace DevExpress.XtraBars
 		}
 	}
 
+	public class PopupMenu : PopupMenuBase
+	{
+		public PopupMenu() { }
+		public PopupMenu(IContainer container) { container?.Add(this); }
+		public PopupMenu(BarManager manager) { Manager = manager; }
+	}
+
 	/// <summary>Panel shown as a drop-down.</summary>
-	public class PopupControlContainer : Panel
+	public class PopupControlContainer : Panel, ISupportInitialize
 	{
 		private ToolStripDropDown _dropDown;
 		private DevExpress.XtraEditors.Controls.BorderStyles _borderStyle;
@@ -387,5 +381,8 @@ namespace DevExpress.XtraBars
 		}
 
 		public void HidePopup() { _dropDown?.Close(); }
+
+		void ISupportInitialize.BeginInit() { }
+		void ISupportInitialize.EndInit() { }
 	}
 }

@@ -62,7 +62,6 @@ namespace DevExpress.XtraBars
 		private bool _changedWhileUpdating;
 
 		public event ItemClickEventHandler ItemClick;
-		public event ItemClickEventHandler ItemDoubleClick;
 
 		/// <summary>Raised when a shown property changes, so that links redraw.</summary>
 		internal event EventHandler Changed;
@@ -85,7 +84,6 @@ namespace DevExpress.XtraBars
 		public int LargeImageIndex { get; set; } = -1;
 		public int ImageIndexDisabled { get; set; } = -1;
 		public BarManagerCategory Category { get; set; }
-		public int LargeWidth { get; set; }
 		public DevExpress.XtraBars.Ribbon.RibbonItemStyles RibbonStyle { get; set; }
 		public List<BarItemLink> Links { get; } = new List<BarItemLink>();
 
@@ -99,6 +97,9 @@ namespace DevExpress.XtraBars
 
 		public void PerformClick() { OnClick(Links.FirstOrDefault()); }
 
+		/// <summary>Makes a link of this item in the holder.</summary>
+		protected internal virtual BarItemLink CreateLink(BarItemLinkCollection holder) { return new BarItemLink(this, holder); }
+
 		/// <summary>Raises ItemClick on the item and on its manager.</summary>
 		protected internal virtual void OnClick(BarItemLink link)
 		{
@@ -107,8 +108,6 @@ namespace DevExpress.XtraBars
 			ItemClick?.Invoke(this, e);
 			Manager?.RaiseItemClick(e);
 		}
-
-		internal void OnDoubleClick(BarItemLink link) { ItemDoubleClick?.Invoke(this, new ItemClickEventArgs(this, link)); }
 
 		public void BeginUpdate() { _updateCount++; }
 
@@ -128,7 +127,6 @@ namespace DevExpress.XtraBars
 		{
 			ToolStripItem item = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
 			item.Click += (s, e) => OnClick(link);
-			item.DoubleClick += (s, e) => OnDoubleClick(link);
 			return item;
 		}
 
@@ -159,11 +157,8 @@ namespace DevExpress.XtraBars
 	{
 		private bool _down;
 
-		public event ItemClickEventHandler DownChanged;
-
 		public virtual BarButtonStyle ButtonStyle { get; set; }
 		public int GroupIndex { get; set; }
-		public bool AllowAllUp { get; set; }
 
 		public bool Down
 		{
@@ -180,12 +175,12 @@ namespace DevExpress.XtraBars
 			}
 		}
 
-		protected virtual void OnDownChanged() { DownChanged?.Invoke(this, new ItemClickEventArgs(this, null)); }
+		protected virtual void OnDownChanged() { }
 
 		protected internal override void OnClick(BarItemLink link)
 		{
 			if (!Enabled) return;
-			if (ButtonStyle == BarButtonStyle.Check || ButtonStyle == BarButtonStyle.CheckDropDown) Down = GroupIndex != 0 && !AllowAllUp ? true : !Down;
+			if (ButtonStyle == BarButtonStyle.Check || ButtonStyle == BarButtonStyle.CheckDropDown) Down = GroupIndex != 0 ? true : !Down;
 			base.OnClick(link);
 		}
 
@@ -206,12 +201,13 @@ namespace DevExpress.XtraBars
 		public BarButtonItem(BarManager manager, string caption) { Manager = manager; Caption = caption; }
 		public BarButtonItem(BarManager manager, string caption, int imageIndex) : this(manager, caption) { ImageIndex = imageIndex; }
 
-		public bool ActAsDropDown { get; set; }
 		public PopupMenu DropDownControl { get; set; }
+
+		protected internal override BarItemLink CreateLink(BarItemLinkCollection holder) { return new BarButtonItemLink(this, holder); }
 
 		protected internal override void OnClick(BarItemLink link)
 		{
-			if (Enabled && DropDownControl != null && (ActAsDropDown || ButtonStyle == BarButtonStyle.DropDown)) DropDownControl.ShowPopup(Cursor.Position);
+			if (Enabled && DropDownControl != null && ButtonStyle == BarButtonStyle.DropDown) DropDownControl.ShowPopup(Cursor.Position);
 			base.OnClick(link);
 		}
 	}
@@ -229,6 +225,8 @@ namespace DevExpress.XtraBars
 
 		public bool Checked { get { return Down; } set { Down = value; } }
 
+		protected internal override BarItemLink CreateLink(BarItemLinkCollection holder) { return new BarCheckItemLink(this, holder); }
+
 		protected override void OnDownChanged()
 		{
 			base.OnDownChanged();
@@ -239,7 +237,6 @@ namespace DevExpress.XtraBars
 	/// <summary>Text item.</summary>
 	public class BarStaticItem : BarItem
 	{
-		public StringAlignment TextAlignment { get; set; }
 		public bool AutoSize { get; set; } = true;
 		public int Width { get; set; }
 
@@ -285,7 +282,7 @@ namespace DevExpress.XtraBars
 		private bool _beginGroup;
 		private bool _visible = true;
 
-		internal BarItemLink(BarItem item, BarItemLinkCollection holder) { Item = item; Holder = holder; }
+		protected internal BarItemLink(BarItem item, BarItemLinkCollection holder) { Item = item; Holder = holder; }
 
 		public BarItem Item { get; }
 		public BarItemLinkCollection Holder { get; internal set; }
@@ -293,13 +290,32 @@ namespace DevExpress.XtraBars
 		public int ImageIndex { get; set; } = -1;
 		public BarLinkUserDefines UserDefine { get; set; }
 		public string UserCaption { get; set; }
-		public string Caption { get { return (UserDefine & BarLinkUserDefines.Caption) != 0 ? UserCaption : Item.Caption; } }
+		/// <summary>The item's caption, or the link's own once one is set.</summary>
+		public string Caption
+		{
+			get { return (UserDefine & BarLinkUserDefines.Caption) != 0 ? UserCaption : Item.Caption; }
+			set { UserCaption = value; UserDefine |= BarLinkUserDefines.Caption; Holder?.OnChanged(); }
+		}
 
 		/// <summary>Removes the link from its holder.</summary>
 		public void Dispose() { Holder?.Remove(this); }
 		public bool BeginGroup { get { return _beginGroup; } set { _beginGroup = value; Holder?.OnChanged(); } }
 		public bool Visible { get { return _visible; } set { _visible = value; Holder?.OnChanged(); } }
 		public object Data { get; set; }
+	}
+
+	public class BarButtonItemLink : BarItemLink
+	{
+		protected internal BarButtonItemLink(BarItem item, BarItemLinkCollection holder) : base(item, holder) { }
+
+		public new BarButtonItem Item { get { return (BarButtonItem)base.Item; } }
+	}
+
+	public class BarCheckItemLink : BarItemLink
+	{
+		protected internal BarCheckItemLink(BarItem item, BarItemLinkCollection holder) : base(item, holder) { }
+
+		public new BarCheckItem Item { get { return (BarCheckItem)base.Item; } }
 	}
 
 	/// <summary>The links of a bar, menu, sub-menu or ribbon group; raises Changed so that the owner rebuilds.</summary>
@@ -318,7 +334,7 @@ namespace DevExpress.XtraBars
 
 		public BarItemLink Insert(int index, BarItem item)
 		{
-			var link = new BarItemLink(item, this);
+			var link = item.CreateLink(this);
 			_links.Insert(index, link);
 			item.Links.Add(link);
 			item.Changed += OnItemChanged;
@@ -444,7 +460,6 @@ namespace DevExpress.XtraBars
 		public void ClearLinks() { ItemLinks.Clear(); }
 
 		public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
-		public void AddItems(BarItem[] items) { foreach (var i in items) ItemLinks.Add(i); }
 
 		internal override ToolStripItem CreateStripItem(BarItemLink link, bool inMenu)
 		{

@@ -19,8 +19,7 @@ namespace DevExpress.XtraEditors
 		void ISupportInitialize.EndInit() { }
 
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
-		public string ToolTip { get; set; }
-		public ToolTipController ToolTipController { get; set; }
+		public string ToolTip { get { return ToolTips.Get(this); } set { ToolTips.Set(this, value); } }
 		public SuperToolTip SuperTip { get; set; }
 		public IStyleController StyleController { get; set; }
 		public string ToolTipTitle { get; set; }
@@ -106,7 +105,6 @@ namespace DevExpress.XtraEditors
 			set { _properties.BorderStyle = value; var box = InnerControl as TextBoxBase; if (box != null) box.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
 		}
 
-		public virtual string EditorTypeName { get { return GetType().Name; } }
 
 		public bool IsModified { get; set; }
 
@@ -120,15 +118,13 @@ namespace DevExpress.XtraEditors
 				if (Equals(_editValue, value)) return;
 				var changing = new ChangingEventArgs(_editValue, value);
 				EditValueChanging?.Invoke(this, changing);
-				if (changing.Cancel) { ShowValue(); return; }
+				if (changing.Cancel) { ShowEditValue(); return; }
 				_editValue = changing.NewValue;
 				IsModified = true;
-				ShowValue();
+				ShowEditValue();
 				OnEditValueChanged();
 			}
 		}
-
-		public object OldEditValue { get; private set; }
 
 		public override string Text
 		{
@@ -140,26 +136,33 @@ namespace DevExpress.XtraEditors
 
 		protected virtual Control CreateInnerControl() { return null; }
 
+		/// <summary>Takes the value entered in the inner control.</summary>
+		protected virtual void ParseEditorValue() { }
+
 		protected virtual void OnEditValueChanged()
 		{
 			EditValueChanged?.Invoke(this, EventArgs.Empty);
 			_properties.RaiseEditValueChanged(this);
 		}
 
-		/// <summary>Puts EditValue into the inner control.</summary>
+		/// <summary>Puts EditValue into the inner control (changes made there meanwhile are not taken back).</summary>
+		protected void ShowEditValue()
+		{
+			_syncing = true;
+			try { ShowValue(); }
+			finally { _syncing = false; }
+		}
+
+		/// <summary>Shows EditValue in the inner control.</summary>
 		protected virtual void ShowValue()
 		{
-			if (InnerControl == null) return;
-			_syncing = true;
-			try { InnerControl.Text = _properties.GetDisplayText(_editValue); }
-			finally { _syncing = false; }
+			if (InnerControl != null) InnerControl.Text = _properties.GetDisplayText(_editValue);
 		}
 
 		/// <summary>Takes a value the user entered in the inner control.</summary>
 		protected void TakeValue(object value)
 		{
 			if (_syncing) return;
-			OldEditValue = _editValue;
 			EditValue = value;
 		}
 

@@ -21,11 +21,16 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		public EditorButton() { }
 		public EditorButton(ButtonPredefines kind) { Kind = kind; }
+		public EditorButton(ButtonPredefines kind, Image image, SuperToolTip superTip) { Kind = kind; Image = image; }
+		public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, HorzAlignment imageAlignment, Image image)
+		{
+			Kind = kind; Caption = caption; Width = width; Enabled = enabled; Visible = visible; Image = image;
+		}
 		public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft,
 			ImageLocation imageLocation, Image image, KeyShortcut shortcut, SerializableAppearanceObject appearance,
 			string toolTip, object tag, SuperToolTip superTip, bool enableImageTransparency)
 		{
-			Kind = kind; Caption = caption; Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft;
+			Kind = kind; Caption = caption; Width = width; Enabled = enabled; Visible = visible;
 			Image = image; Shortcut = shortcut; ToolTip = toolTip; Tag = tag;
 		}
 
@@ -34,7 +39,6 @@ namespace DevExpress.XtraEditors.Controls
 		public int Width { get; set; } = -1;
 		public bool Enabled { get; set; } = true;
 		public bool Visible { get; set; } = true;
-		public bool IsLeft { get; set; }
 		public Image Image { get; set; }
 		public KeyShortcut Shortcut { get; set; }
 		public string ToolTip { get; set; }
@@ -70,7 +74,7 @@ namespace DevExpress.XtraEditors.Controls
 
 		public object this[int index] { get { return List[index]; } set { List[index] = value; } }
 		public int Add(object item) { return List.Add(item); }
-		public void AddRange(object[] items) { BeginUpdate(); foreach (var i in items) List.Add(i); EndUpdate(); }
+		public void AddRange(ICollection items) { BeginUpdate(); foreach (var i in items) List.Add(i); EndUpdate(); }
 		public void Insert(int index, object item) { List.Insert(index, item); }
 		public void Remove(object item) { List.Remove(item); }
 		public bool Contains(object item) { return List.Contains(item); }
@@ -152,8 +156,7 @@ namespace DevExpress.XtraEditors.Controls
 
 	public class ChangingEventArgs : CancelEventArgs
 	{
-		public ChangingEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
-		public object OldValue { get; }
+		public ChangingEventArgs(object oldValue, object newValue) { NewValue = newValue; }
 		public object NewValue { get; set; }
 	}
 	public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);

@@ -54,7 +54,7 @@ namespace DevExpress.XtraEditors
 
 		public LineLocation LineLocation { get; set; }
 		public bool AllowHtmlString { get; set; }
-		public string ToolTip { get; set; }
+		public string ToolTip { get { return ToolTips.Get(this); } set { ToolTips.Set(this, value); } }
 
 		/// <summary>Where the image stands beside the text.</summary>
 		public ImageAlignToText ImageAlignToText
@@ -81,6 +81,7 @@ namespace DevExpress.XtraEditors
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			if (Appearance.Options.UseTextOptions) TextAlign = Appearance.TextOptions.ToContentAlignment();
 			if (Image != null && TextImageRelation != TextImageRelation.Overlay)
 			{
 				e.Graphics.Clear(BackColor);
@@ -148,8 +149,7 @@ namespace DevExpress.XtraEditors
 			int imageWidth = Image != null ? Image.Width + ImageToTextIndent : 0;
 			return new Size(text.Width + imageWidth + 16, Math.Max(text.Height, Image != null ? Image.Height : 0) + 10);
 		}
-		public string ToolTip { get; set; }
-		public ToolTipController ToolTipController { get; set; }
+		public string ToolTip { get { return ToolTips.Get(this); } set { ToolTips.Set(this, value); } }
 		public SuperToolTip SuperTip { get; set; }
 
 		void ISupportInitialize.BeginInit() { }
@@ -223,7 +223,6 @@ namespace DevExpress.XtraEditors
 			set { _borderStyle = value; base.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : value == BorderStyles.Style3D ? System.Windows.Forms.BorderStyle.Fixed3D : System.Windows.Forms.BorderStyle.FixedSingle; }
 		}
 
-		public Image ContentImage { get { return BackgroundImage; } set { BackgroundImage = value; } }
 
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { }
@@ -275,13 +274,15 @@ namespace DevExpress.XtraEditors
 	/// <summary>User control with look-and-feel settings.</summary>
 	public class XtraUserControl : UserControl
 	{
+		private readonly DevExpress.LookAndFeel.Helpers.ContainerUserLookAndFeel _lookAndFeel = new DevExpress.LookAndFeel.Helpers.ContainerUserLookAndFeel();
+
 		public XtraUserControl()
 		{
 			Appearance.Changed += (s, e) => Appearance.ApplyTo(this);
 		}
 
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+		public virtual DevExpress.LookAndFeel.Helpers.ContainerUserLookAndFeel LookAndFeel { get { return _lookAndFeel; } }
 	}
 
 	public class SplitGroupPanelCollapsedEventArgs : EventArgs
@@ -335,7 +336,6 @@ namespace DevExpress.XtraEditors
 		}
 
 		public event SplitGroupPanelCollapsedEventHandler SplitGroupPanelCollapsed;
-		public event EventHandler SplitterPositionChanged;
 		public event EventHandler SplitterMoved;
 
 		public SplitGroupPanel Panel1 { get; }
@@ -355,7 +355,6 @@ namespace DevExpress.XtraEditors
 				if (_position == value) return;
 				_position = Math.Max(0, value);
 				PerformLayout();
-				SplitterPositionChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 

@@ -47,9 +47,12 @@ namespace DevExpress.XtraEditors
 
 		public int SelectionStart { get { return MaskBox != null ? MaskBox.SelectionStart : 0; } set { if (MaskBox != null) MaskBox.SelectionStart = value; } }
 		public int SelectionLength { get { return MaskBox != null ? MaskBox.SelectionLength : 0; } set { if (MaskBox != null) MaskBox.SelectionLength = value; } }
-		public string SelectedText { get { return MaskBox != null ? MaskBox.SelectedText : string.Empty; } set { if (MaskBox != null) MaskBox.SelectedText = value; } }
 
 		public override void SelectAll() { MaskBox?.SelectAll(); }
+
+		public void DeselectAll() { MaskBox?.DeselectAll(); }
+
+		public void Select(int start, int length) { MaskBox?.Select(start, length); }
 
 		public void ScrollToCaret() { MaskBox?.ScrollToCaret(); }
 
@@ -69,7 +72,6 @@ namespace DevExpress.XtraEditors
 			box.ReadOnly = Properties.ReadOnly;
 			box.HideSelection = Properties.HideSelection;
 			box.MaxLength = Properties.MaxLength > 0 ? Properties.MaxLength : 32767;
-			if (Properties.PasswordChar != '\0') box.PasswordChar = Properties.PasswordChar;
 		}
 
 		protected override void OnValidating(CancelEventArgs e)
@@ -229,7 +231,7 @@ namespace DevExpress.XtraEditors
 				if (!args.Handled) { e.DrawBackground(); TextRenderer.DrawText(e.Graphics, box.GetItemText(box.Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter); }
 			};
 			box.TextChanged += (s, e) => { if (box.SelectedIndex < 0 && box.DropDownStyle == ComboBoxStyle.DropDown) TakeValue(box.Text); };
-			box.DropDown += (s, e) => { if (!Properties.RaiseQueryPopUp(this)) BeginInvoke((Action)(() => box.DroppedDown = false)); else IsPopupOpen = true; };
+			box.DropDown += (s, e) => IsPopupOpen = true;
 			box.DropDownClosed += (s, e) => ClosePopup();
 		}
 
@@ -266,7 +268,7 @@ namespace DevExpress.XtraEditors
 		protected override void ShowValue()
 		{
 			var box = Box;
-			int index = box.Items.IndexOf(EditValue);
+			int index = EditValue == null ? -1 : box.Items.IndexOf(EditValue);
 			if (index >= 0) box.SelectedIndex = index;
 			else { box.SelectedIndex = -1; box.Text = Properties.GetDisplayText(EditValue); }
 		}
@@ -282,7 +284,7 @@ namespace DevExpress.XtraEditors
 			foreach (object item in Properties.Items) box.Items.Add(item);
 			box.Sorted = Properties.Sorted;
 			box.EndUpdate();
-			ShowValue();
+			ShowEditValue();
 		}
 	}
 
@@ -381,7 +383,7 @@ namespace DevExpress.XtraEditors
 			box.DisplayMember = Properties.DisplayMember;
 			box.ValueMember = Properties.ValueMember;
 			box.DataSource = Properties.DataSource;
-			ShowValue();
+			ShowEditValue();
 		}
 	}
 
@@ -390,8 +392,13 @@ namespace DevExpress.XtraEditors
 	{
 		public DateEdit()
 		{
+			((DateTimePicker)InnerControl).ValueChanged += (s, e) => ParseEditorValue();
+		}
+
+		protected override void ParseEditorValue()
+		{
 			var picker = (DateTimePicker)InnerControl;
-			picker.ValueChanged += (s, e) => TakeValue(picker.Checked ? (object)picker.Value : null);
+			TakeValue(picker.Checked ? (object)picker.Value : null);
 		}
 
 		public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
@@ -498,11 +505,9 @@ namespace DevExpress.XtraEditors
 			var box = (CheckBox)InnerControl;
 			box.CheckedChanged += (s, e) => { TakeValue(box.CheckState == CheckState.Indeterminate && Properties.AllowGrayed ? Properties.ValueGrayed : box.Checked ? Properties.ValueChecked : Properties.ValueUnchecked); CheckedChanged?.Invoke(this, e); Properties.RaiseCheckedChanged(this); };
 			box.Click += (s, e) => Properties.RaiseClick(this);
-			box.CheckStateChanged += (s, e) => CheckStateChanged?.Invoke(this, e);
 		}
 
 		public event EventHandler CheckedChanged;
-		public event EventHandler CheckStateChanged;
 
 		public new RepositoryItemCheckEdit Properties { get { return (RepositoryItemCheckEdit)base.Properties; } }
 
@@ -597,13 +602,9 @@ namespace DevExpress.XtraEditors
 		public TrackBarControl()
 		{
 			var bar = (TrackBar)InnerControl;
-			bar.ValueChanged += (s, e) => { TakeValue(bar.Value); ValueChanged?.Invoke(this, e); };
-			bar.Scroll += (s, e) => Scroll?.Invoke(this, e);
+			bar.ValueChanged += (s, e) => TakeValue(bar.Value);
 			EditValue = 0;
 		}
-
-		public event EventHandler ValueChanged;
-		public event EventHandler Scroll;
 
 		public new RepositoryItemTrackBar Properties { get { return (RepositoryItemTrackBar)base.Properties; } }
 
@@ -626,9 +627,6 @@ namespace DevExpress.XtraEditors
 			var bar = (TrackBar)InnerControl;
 			bar.Minimum = Properties.Minimum;
 			bar.Maximum = Math.Max(Properties.Minimum, Properties.Maximum);
-			bar.SmallChange = Properties.SmallChange;
-			bar.LargeChange = Properties.LargeChange;
-			bar.TickStyle = Properties.TickStyle;
 			bar.Enabled = Enabled && !Properties.ReadOnly;
 		}
 	}

@@ -42,7 +42,6 @@ namespace DevExpress.XtraEditors.Repository
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
 		public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 		public FormatInfo DisplayFormat { get; } = new FormatInfo();
 		public FormatInfo EditFormat { get; } = new FormatInfo();
@@ -101,9 +100,7 @@ namespace DevExpress.XtraEditors.Repository
 		public int MaxLength { get { return _maxLength; } set { _maxLength = value; OnPropertiesChanged(); } }
 		public bool ValidateOnEnterKey { get; set; }
 		public DefaultBoolean AllowNullInput { get; set; }
-		public char PasswordChar { get; set; }
 		public bool HideSelection { get; set; } = true;
-		public CharacterCasing CharacterCasing { get; set; }
 
 		public override BaseEdit CreateEditor() { return new TextEdit(); }
 	}
@@ -138,12 +135,10 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		public event CloseUpEventHandler CloseUp;
 		public event ClosedEventHandler Closed;
-		public event CancelEventHandler QueryPopUp;
 
 		public ShowDropDown ShowDropDown { get; set; }
 		public PopupBorderStyles PopupBorderStyle { get; set; }
 
-		internal bool RaiseQueryPopUp(object sender) { var e = new CancelEventArgs(); QueryPopUp?.Invoke(sender, e); return !e.Cancel; }
 		internal void RaiseCloseUp(object sender, CloseUpEventArgs e) { CloseUp?.Invoke(sender, e); Closed?.Invoke(sender, new ClosedEventArgs(PopupCloseMode.Normal)); }
 	}
 
@@ -158,7 +153,6 @@ namespace DevExpress.XtraEditors.Repository
 
 		public ComboBoxItemCollection Items { get { return _items ?? (_items = CreateItems()); } }
 		public bool AutoComplete { get; set; } = true;
-		public int DropDownRows { get; set; } = 7;
 		public bool Sorted { get; set; }
 
 		public event EventHandler SelectedValueChanged;
@@ -272,9 +266,6 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		public int Minimum { get; set; }
 		public int Maximum { get; set; } = 10;
-		public int SmallChange { get; set; } = 1;
-		public int LargeChange { get; set; } = 5;
-		public TickStyle TickStyle { get; set; } = TickStyle.BottomRight;
 	}
 
 	public class RepositoryItemProgressBar : RepositoryItem

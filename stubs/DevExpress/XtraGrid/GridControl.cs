@@ -17,7 +17,6 @@ namespace DevExpress.XtraGrid
 	/// <summary>A level of the grid's view tree.</summary>
 	public class GridLevelNode
 	{
-		public BaseView LevelTemplate { get; set; }
 		public string RelationName { get; set; }
 		public GridLevelNodeCollection Nodes { get; } = new GridLevelNodeCollection();
 	}
@@ -78,7 +77,6 @@ namespace DevExpress.XtraGrid
 
 		public const int InvalidRowHandle = -2147483648;
 		public const int AutoFilterRowHandle = -999997;
-		public const int NewItemRowHandle = -2147483647;
 
 		public ViewCollection ViewCollection { get; } = new ViewCollection();
 		public ViewCollection Views { get { return ViewCollection; } }
@@ -86,9 +84,15 @@ namespace DevExpress.XtraGrid
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 		public string DataMember { get; set; }
-		public bool UseEmbeddedNavigator { get; set; }
+
+		private DevExpress.Utils.ToolTipController _toolTipController;
+
+		public DevExpress.Utils.ToolTipController ToolTipController
+		{
+			get { return _toolTipController; }
+			set { _toolTipController = value; value?.Attach(Grid); }
+		}
 		public Control EmbeddedNavigator { get { return this; } }
-		public bool ShowOnlyPredefinedDetails { get; set; }
 
 		public BaseView MainView
 		{
@@ -121,7 +125,6 @@ namespace DevExpress.XtraGrid
 			set { _dataSource = value; _mainView?.Attach(); }
 		}
 
-		public void RefreshDataSource() { _mainView?.Attach(); }
 
 		public void BeginUpdate() { _mainView?.BeginUpdate(); }
 		public void EndUpdate() { _mainView?.EndUpdate(); }
@@ -130,6 +133,13 @@ namespace DevExpress.XtraGrid
 
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { _mainView?.Attach(); }
+
+		/// <summary>Options set on the view after it was attached take effect when the grid is shown.</summary>
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			_mainView?.Attach();
+		}
 
 		string[] DevExpress.XtraPrinting.IPrintable.GetPrintHeaders()
 		{
@@ -150,12 +160,11 @@ namespace DevExpress.XtraGrid
 		public GridGroupSummaryItem() { }
 		public GridGroupSummaryItem(DevExpress.Data.SummaryItemType summaryType, string fieldName, DevExpress.XtraGrid.Columns.GridColumn showInColumn, string displayFormat)
 		{
-			SummaryType = summaryType; FieldName = fieldName; ShowInGroupColumnFooter = showInColumn; DisplayFormat = displayFormat;
+			SummaryType = summaryType; FieldName = fieldName; DisplayFormat = displayFormat;
 		}
 		public DevExpress.Data.SummaryItemType SummaryType { get; set; }
 		public string FieldName { get; set; }
 		public string DisplayFormat { get; set; }
-		public DevExpress.XtraGrid.Columns.GridColumn ShowInGroupColumnFooter { get; set; }
 	}
 }
 
@@ -180,7 +189,6 @@ namespace DevExpress.XtraGrid.Columns
 		public bool AllowMove { get; set; } = true;
 		public bool AllowSize { get; set; } = true;
 		public bool ShowInCustomizationForm { get; set; } = true;
-		public bool FixedWidth { get; set; }
 		public bool ShowCaption { get; set; } = true;
 	}
 
@@ -192,7 +200,6 @@ namespace DevExpress.XtraGrid.Columns
 	public class OptionsColumnFilter
 	{
 		public bool AllowFilter { get; set; } = true;
-		public bool AllowAutoFilter { get; set; } = true;
 	}
 
 	/// <summary>A column of a grid view: caption and the field whose value it shows.</summary>
@@ -219,15 +226,10 @@ namespace DevExpress.XtraGrid.Columns
 		public int SortIndex { get; set; } = -1;
 		public int GroupIndex { get; set; } = -1;
 		public int MinWidth { get; set; }
-		public int AbsoluteIndex { get { return View == null ? -1 : View.Columns.IndexOf(this); } }
 		public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
 		public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
-		public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
 		public object Tag { get; set; }
 		public string ToolTip { get; set; }
-		public DevExpress.Data.UnboundColumnType UnboundType { get; set; }
-		public Type ColumnType { get; internal set; } = typeof(object);
 
 		public string Caption { get { return _caption; } set { _caption = value; View?.Attach(); } }
 		public int Width { get { return _width; } set { _width = value; View?.Attach(); } }
@@ -288,8 +290,6 @@ namespace DevExpress.XtraGrid.Columns
 		public int Add(GridColumn column) { return List.Add(column); }
 		public void AddRange(GridColumn[] columns) { foreach (var c in columns) List.Add(c); }
 		public GridColumn AddField(string fieldName) { var c = new GridColumn { FieldName = fieldName, Caption = fieldName }; List.Add(c); return c; }
-		public GridColumn AddVisible(string fieldName) { var c = AddField(fieldName); c.Visible = true; return c; }
-		public GridColumn AddVisible(string fieldName, string caption) { var c = AddVisible(fieldName); c.Caption = caption; return c; }
 		public int IndexOf(GridColumn column) { return List.IndexOf(column); }
 		public void Remove(GridColumn column) { List.Remove(column); }
 		public void Insert(int index, GridColumn column) { List.Insert(index, column); }

@@ -34,7 +34,6 @@ namespace DevExpress.XtraLayout
 		private DevExpress.XtraLayout.Utils.LayoutVisibility _visibility;
 
 		public DevExpress.XtraLayout.Utils.LayoutVisibility Visibility { get { return _visibility; } set { _visibility = value; Owner?.PerformLayout(); } }
-		public AppearanceObject AppearanceItemCaption { get; } = new AppearanceObject();
 
 		public Point Location { get { return _location; } set { _location = value; Owner?.PerformLayout(); } }
 		public Size Size { get { return _size; } set { _size = value; Owner?.PerformLayout(); } }
@@ -61,8 +60,6 @@ namespace DevExpress.XtraLayout
 		public Locations TextLocation { get; set; }
 		public ContentAlignment ControlAlignment { get; set; }
 		public DevExpress.XtraLayout.Utils.Padding Padding { get; set; }
-		public DevExpress.XtraLayout.Utils.Padding Spacing { get; set; }
-		public DevExpress.XtraLayout.Utils.LayoutVisibility ControlVisibility { get; set; }
 	}
 
 	public class EmptySpaceItem : LayoutControlItem
@@ -122,6 +119,19 @@ namespace DevExpress.XtraLayout
 
 		public OptionsCustomizationForm OptionsCustomizationForm { get; } = new OptionsCustomizationForm();
 		public bool AllowCustomizationMenu { get; set; } = true;
+
+		/// <summary>All items of the layout, groups included.</summary>
+		public List<BaseLayoutItem> Items
+		{
+			get
+			{
+				var result = new List<BaseLayoutItem>();
+				Action<LayoutControlGroup> walk = null;
+				walk = g => { foreach (BaseLayoutItem i in g.Items) { result.Add(i); var sub = i as LayoutControlGroup; if (sub != null) walk(sub); } };
+				if (_root != null) walk(_root);
+				return result;
+			}
+		}
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
 

@@ -31,11 +31,16 @@ namespace DevExpress.XtraNavBar
 		public NavBarGroupStyle GroupStyle { get; set; }
 		public int GroupClientHeight { get; set; }
 		public bool Expanded { get; set; }
-		public Image SmallImage { get; set; }
-		public Image LargeImage { get; set; }
 		public NavBarGroupControlContainer ControlContainer { get; set; }
 		public string Caption { get { return _caption; } set { _caption = value; NavBar?.Rebuild(); } }
 		public bool Visible { get { return _visible; } set { _visible = value; NavBar?.Rebuild(); } }
+	}
+
+	/// <summary>An item of the navigation bar.</summary>
+	public class NavBarItem : Component
+	{
+		public string Name { get; set; }
+		public string Caption { get; set; }
 	}
 
 	public class NavGroupCollection : CollectionBase
@@ -86,6 +91,7 @@ namespace DevExpress.XtraNavBar
 		public event NavBarGroupEventHandler ActiveGroupChanged;
 
 		public NavGroupCollection Groups { get; }
+		public System.Collections.Generic.List<NavBarItem> Items { get; } = new System.Collections.Generic.List<NavBarItem>();
 		public OptionsNavPane OptionsNavPane { get; } = new OptionsNavPane();
 		public NavBarViewKind PaintStyleKind { get; set; }
 		public bool StoreDefaultPaintStyleName { get; set; }
@@ -118,7 +124,7 @@ namespace DevExpress.XtraNavBar
 			foreach (var group in visible)
 			{
 				var g = group;
-				var button = new Button { Text = group.Caption, Image = group.SmallImage, Width = Math.Max(50, Width - 6), Height = 26, TextAlign = ContentAlignment.MiddleLeft, ImageAlign = ContentAlignment.MiddleLeft, TextImageRelation = TextImageRelation.ImageBeforeText, FlatStyle = g == _activeGroup ? FlatStyle.Flat : FlatStyle.Standard };
+				var button = new Button { Text = group.Caption, Width = Math.Max(50, Width - 6), Height = 26, TextAlign = ContentAlignment.MiddleLeft, ImageAlign = ContentAlignment.MiddleLeft, TextImageRelation = TextImageRelation.ImageBeforeText, FlatStyle = g == _activeGroup ? FlatStyle.Flat : FlatStyle.Standard };
 				button.Click += (s, e) => ActiveGroup = g;
 				_buttons.Controls.Add(button);
 			}

@@ -56,13 +56,12 @@ namespace DevExpress.XtraPrinting
 		public IPrintable Component { get; set; }
 		public bool Landscape { get; set; }
 		public PaperKind PaperKind { get; set; } = PaperKind.A4;
-		public Margins Margins { get; set; } = new Margins(50, 50, 50, 50);
 		public PrintingSystem PrintingSystem { get; set; }
 		public PrintingSystem PrintingSystemBase { get; set; }
 
 		public void CreateDocument() { }
 
-		public void ShowPreview() { TableExport.ShowPreview(Component, Landscape, PaperKind, Margins); }
+		public void ShowPreview() { TableExport.ShowPreview(Component, Landscape, PaperKind); }
 
 		public void ExportToXls(string path) { TableExport.Export(Component, ExportTarget.Xls, path); }
 		public void ExportToXlsx(string path) { TableExport.Export(Component, ExportTarget.Xlsx, path); }
@@ -71,7 +70,7 @@ namespace DevExpress.XtraPrinting
 	}
 
 	/// <summary>Writes a table to a file or shows it in a print preview.</summary>
-	public static class TableExport
+	internal static class TableExport
 	{
 		public static void Export(IPrintable source, ExportTarget target, string path)
 		{
@@ -89,7 +88,7 @@ namespace DevExpress.XtraPrinting
 			}
 		}
 
-		public static void ShowPreview(IPrintable source, bool landscape, PaperKind paperKind, Margins margins)
+		public static void ShowPreview(IPrintable source, bool landscape, PaperKind paperKind)
 		{
 			var headers = source.GetPrintHeaders();
 			var rows = source.GetPrintRows().ToList();
@@ -97,7 +96,7 @@ namespace DevExpress.XtraPrinting
 			using (var document = new PrintDocument())
 			{
 				document.DefaultPageSettings.Landscape = landscape;
-				document.DefaultPageSettings.Margins = margins;
+				document.DefaultPageSettings.Margins = new Margins(50, 50, 50, 50);
 				foreach (PaperSize size in document.PrinterSettings.PaperSizes) if (size.Kind == paperKind) document.DefaultPageSettings.PaperSize = size;
 				document.BeginPrint += (s, e) => next = 0;
 				document.PrintPage += (s, e) =>

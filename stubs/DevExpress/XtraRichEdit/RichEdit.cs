@@ -222,7 +222,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 	{
 		internal Hyperlink(DocumentRange range) { Range = range; }
 		public DocumentRange Range { get; }
-		public string NavigateUri { get; set; }
 		public string ToolTip { get; set; }
 	}
 
@@ -239,8 +238,6 @@ namespace DevExpress.XtraRichEdit.API.Native
 		internal DocumentRange Range { get; }
 		public Color? ForeColor { get; set; }
 		public Color? BackColor { get; set; }
-		public string FontName { get; set; }
-		public float? FontSize { get; set; }
 		public bool? Bold { get; set; }
 		public bool? Italic { get; set; }
 	}

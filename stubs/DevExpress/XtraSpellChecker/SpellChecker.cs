@@ -24,7 +24,6 @@ namespace DevExpress.XtraSpellChecker
 		public string AlphabetPath { get; set; }
 		public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
 		public bool Loaded { get; private set; }
-		public int WordCount { get { return _words.Count; } }
 
 		public bool Contains(string word) { return _words.Contains(word); }
 
@@ -99,14 +98,10 @@ namespace DevExpress.XtraSpellChecker
 	public class CheckAsYouTypeOptions
 	{
 		public int SuggestionCount { get; set; } = 5;
-		public bool CheckControlsInParentContainer { get; set; }
 	}
 
 	public class OptionsSpelling
 	{
-		public DevExpress.Utils.DefaultBoolean IgnoreUpperCaseWords { get; set; }
-		public DevExpress.Utils.DefaultBoolean IgnoreWordsWithNumbers { get; set; }
-		public DevExpress.Utils.DefaultBoolean IgnoreUri { get; set; }
 	}
 
 	/// <summary>Finds words of a text that no dictionary knows and offers close words in the text box's context menu.</summary>
@@ -124,7 +119,6 @@ namespace DevExpress.XtraSpellChecker
 		public CheckAsYouTypeOptions CheckAsYouTypeOptions { get; } = new CheckAsYouTypeOptions();
 		public OptionsSpelling OptionsSpelling { get; } = new OptionsSpelling();
 		public CultureInfo Culture { get; set; } = CultureInfo.CurrentCulture;
-		public Control ParentContainer { get; set; }
 
 		/// <summary>The misspelled words found by the last check.</summary>
 		public List<string> Errors { get; } = new List<string>();

@@ -20,9 +20,7 @@ namespace DevExpress.XtraTab
 
 		public XtraTabControl TabControl { get; internal set; }
 		public Image Image { get; set; }
-		public string Tooltip { get; set; }
 		public PageAppearance Appearance { get; } = new PageAppearance();
-		public bool PageEnabled { get { return Enabled; } set { Enabled = value; } }
 
 		public override string Text { get { return _text; } set { _text = value ?? string.Empty; TabControl?.ShowPages(); } }
 
@@ -33,8 +31,6 @@ namespace DevExpress.XtraTab
 	public class PageAppearance
 	{
 		public AppearanceObject Header { get; } = new AppearanceObject();
-		public AppearanceObject HeaderActive { get; } = new AppearanceObject();
-		public AppearanceObject PageClient { get; } = new AppearanceObject();
 	}
 
 	/// <summary>Pages of a tab control.</summary>
@@ -62,22 +58,7 @@ namespace DevExpress.XtraTab
 		protected override void OnClearComplete() { TabControl.ShowPages(); }
 	}
 
-	public class TabPageChangedEventArgs : EventArgs
-	{
-		public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
-		public XtraTabPage PrevPage { get; }
-		public XtraTabPage Page { get; }
-	}
-	public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
-
-	public class TabPageChangingEventArgs : TabPageChangedEventArgs
-	{
-		public TabPageChangingEventArgs(XtraTabPage prevPage, XtraTabPage page) : base(prevPage, page) { }
-		public bool Cancel { get; set; }
-	}
-	public delegate void TabPageChangingEventHandler(object sender, TabPageChangingEventArgs e);
-
-	/// <summary>Tab strip on top; the selected page fills the rest. Raises SelectedPageChanging/Changed.</summary>
+	/// <summary>Tab strip on top; the selected page fills the rest.</summary>
 	public class XtraTabControl : Control, ISupportInitialize
 	{
 		private readonly TabControl _strip = new TabControl { Dock = DockStyle.Top, Height = 22 };
@@ -93,16 +74,12 @@ namespace DevExpress.XtraTab
 			_strip.SelectedIndexChanged += (s, e) => { if (!_showing && _strip.SelectedTab != null) SelectedTabPage = (XtraTabPage)_strip.SelectedTab.Tag; };
 		}
 
-		public event TabPageChangedEventHandler SelectedPageChanged;
-		public event TabPageChangingEventHandler SelectedPageChanging;
-
 		public virtual XtraTabPageCollection TabPages { get { return _pages ?? (_pages = CreateTabCollection()); } }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
 		public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
 		public DefaultBoolean MultiLine { get { return _strip.Multiline ? DefaultBoolean.True : DefaultBoolean.False; } set { _strip.Multiline = value == DefaultBoolean.True; } }
 
-		public DefaultBoolean ShowTabHeader { get { return _strip.Visible ? DefaultBoolean.True : DefaultBoolean.False; } set { _strip.Visible = value != DefaultBoolean.False; } }
 
 		public virtual XtraTabPage SelectedTabPage
 		{
@@ -110,13 +87,8 @@ namespace DevExpress.XtraTab
 			set
 			{
 				if (_selected == value) return;
-				var changing = new TabPageChangingEventArgs(_selected, value);
-				SelectedPageChanging?.Invoke(this, changing);
-				if (changing.Cancel) { ShowPages(); return; }
-				var previous = _selected;
 				_selected = value;
 				ShowPages();
-				SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(previous, value));
 			}
 		}
 
@@ -147,7 +119,7 @@ namespace DevExpress.XtraTab
 				foreach (XtraTabPage page in TabPages)
 				{
 					if (!page.PageVisible) continue;
-					var tab = new TabPage(page.Text) { Tag = page, ToolTipText = page.Tooltip };
+					var tab = new TabPage(page.Text) { Tag = page };
 					_strip.TabPages.Add(tab);
 					if (page == _selected) _strip.SelectedTab = tab;
 				}

@@ -15,7 +15,7 @@ namespace DevExpress.XtraTreeList.Nodes
 		private bool _expanded;
 		private bool _visible = true;
 		private CheckState _checkState;
-		private int _imageIndex = -1, _selectImageIndex = -1, _stateImageIndex = -1;
+		private int _imageIndex = -1, _selectImageIndex = -1;
 
 		public TreeListNode(int id, TreeListNodes owner)
 		{
@@ -34,9 +34,7 @@ namespace DevExpress.XtraTreeList.Nodes
 		public int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
 		public bool Focused { get { return TreeList.FocusedNode == this; } }
 		public bool Selected { get { return TreeList.Selection.Contains(this); } set { if (value) TreeList.Selection.Add(this); else TreeList.Selection.Remove(this); } }
-		public TreeListNode RootNode { get { return ParentNode == null ? this : ParentNode.RootNode; } }
 		public TreeListNode FirstNode { get { return Nodes.FirstNode; } }
-		public TreeListNode LastNode { get { return Nodes.LastNode; } }
 		public TreeListNode NextNode { get { int i = Owner.IndexOf(this); return i + 1 < Owner.Count ? Owner[i + 1] : null; } }
 		public TreeListNode PrevNode { get { int i = Owner.IndexOf(this); return i > 0 ? Owner[i - 1] : null; } }
 
@@ -49,7 +47,6 @@ namespace DevExpress.XtraTreeList.Nodes
 			set
 			{
 				if (_expanded == value) return;
-				if (value && !TreeList.RaiseBeforeExpand(this)) return;
 				_expanded = value;
 				if (ViewNode != null) { if (value) ViewNode.Expand(); else ViewNode.Collapse(); }
 				TreeList.RaiseAfterExpandCollapse(this, value);
@@ -63,7 +60,6 @@ namespace DevExpress.XtraTreeList.Nodes
 
 		public int ImageIndex { get { return _imageIndex; } set { _imageIndex = value; TreeList.RefreshNode(this, false); } }
 		public int SelectImageIndex { get { return _selectImageIndex; } set { _selectImageIndex = value; TreeList.RefreshNode(this, false); } }
-		public int StateImageIndex { get { return _stateImageIndex; } set { _stateImageIndex = value; TreeList.RefreshNode(this, false); } }
 
 		public object this[object columnId] { get { return GetValue(columnId); } set { SetValue(columnId, value); } }
 
@@ -128,7 +124,6 @@ namespace DevExpress.XtraTreeList.Nodes
 		public int Count { get { return _nodes.Count; } }
 		public TreeListNode this[int index] { get { return _nodes[index]; } }
 		public TreeListNode FirstNode { get { return _nodes.Count > 0 ? _nodes[0] : null; } }
-		public TreeListNode LastNode { get { return _nodes.Count > 0 ? _nodes[_nodes.Count - 1] : null; } }
 
 		public TreeListNode Add(object nodeData) { return TreeList.AppendNode(nodeData, ParentNode); }
 		public TreeListNode Add(object[] nodeData) { return TreeList.AppendNode(nodeData, ParentNode); }
@@ -156,25 +151,20 @@ namespace DevExpress.XtraTreeList.Nodes
 
 		public void DoOperation(TreeListOperation operation) { DoLocalOperation(operation, _treeList.Nodes); }
 
-		public void DoOperation(Action<TreeListNode> operation) { Walk(_treeList.Nodes, operation, null); }
+		public void DoOperation(Action<TreeListNode> operation) { Walk(_treeList.Nodes, operation); }
 
 		public void DoLocalOperation(TreeListOperation operation, TreeListNodes nodes)
 		{
-			Walk(nodes, operation.Execute, operation);
-			operation.FinalizeOperation();
+			Walk(nodes, operation.Execute);
 		}
 
-		public void DoLocalOperation(Action<TreeListNode> operation, TreeListNodes nodes) { Walk(nodes, operation, null); }
-
-		private static bool Walk(TreeListNodes nodes, Action<TreeListNode> action, TreeListOperation operation)
+		private static void Walk(TreeListNodes nodes, Action<TreeListNode> action)
 		{
 			foreach (TreeListNode node in new List<TreeListNode>(Cast(nodes)))
 			{
-				if (operation != null && !operation.CanContinueIteration(node)) return false;
 				action(node);
-				if ((operation == null || operation.NeedsVisitChildren(node)) && !Walk(node.Nodes, action, operation)) return false;
+				Walk(node.Nodes, action);
 			}
-			return true;
 		}
 
 		private static IEnumerable<TreeListNode> Cast(TreeListNodes nodes) { foreach (TreeListNode n in nodes) yield return n; }
@@ -189,8 +179,5 @@ namespace DevExpress.XtraTreeList.Nodes.Operations
 	public abstract class TreeListOperation
 	{
 		public abstract void Execute(TreeListNode node);
-		public virtual bool NeedsVisitChildren(TreeListNode node) { return true; }
-		public virtual bool CanContinueIteration(TreeListNode node) { return true; }
-		public virtual void FinalizeOperation() { }
 	}
 }

@@ -32,7 +32,6 @@ namespace DevExpress.XtraTreeList
 		public bool AutoWidth { get; set; } = true;
 		public bool ShowRoot { get; set; } = true;
 		public bool ShowButtons { get; set; } = true;
-		public bool ShowCheckBoxes { get; set; }
 	}
 
 	public class TreeListOptionsMenu
@@ -47,9 +46,6 @@ namespace DevExpress.XtraTreeList
 		public bool ShowEditorOnMouseUp { get; set; }
 		public bool MoveOnEdit { get; set; } = true;
 		public bool AllowExpandOnDblClick { get; set; } = true;
-		public bool EnableFiltering { get; set; }
-		public bool AutoChangeParent { get; set; } = true;
-		public bool ImmediateEditor { get; set; } = true;
 		public bool KeepSelectedOnClick { get; set; } = true;
 		public bool ShowToolTips { get; set; } = true;
 	}
@@ -67,7 +63,6 @@ namespace DevExpress.XtraTreeList
 		public AppearanceObject FocusedCell { get; } = new AppearanceObject();
 		public AppearanceObject FocusedRow { get; } = new AppearanceObject();
 		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-		public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
 		public AppearanceObject Row { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
 		public AppearanceObject HorzLine { get; } = new AppearanceObject();
@@ -113,9 +108,9 @@ namespace DevExpress.XtraTreeList
 			NodesIterator = new TreeListNodesIterator(this);
 			Controls.Add(_view);
 			_view.AfterSelect += (s, e) => { if (e.Node != null) FocusedNode = (TreeListNode)e.Node.Tag; };
-			_view.BeforeExpand += (s, e) => { var n = (TreeListNode)e.Node.Tag; if (!n.Expanded) { e.Cancel = !RaiseBeforeExpand(n); if (!e.Cancel) n.Expanded = true; } };
+			_view.AfterExpand += (s, e) => ((TreeListNode)e.Node.Tag).Expanded = true;
 			_view.AfterCollapse += (s, e) => ((TreeListNode)e.Node.Tag).Expanded = false;
-			_view.AfterCheck += (s, e) => { var n = (TreeListNode)e.Node.Tag; if (n.Checked != e.Node.Checked) { n.Checked = e.Node.Checked; AfterCheckNode?.Invoke(this, new NodeEventArgs(n)); } };
+			_view.AfterCheck += (s, e) => ((TreeListNode)e.Node.Tag).Checked = e.Node.Checked;
 			_view.ItemDrag += (s, e) => OnItemDrag(e);
 			_view.DrawNode += OnDrawNode;
 			_view.NodeMouseClick += (s, e) => { if (e.Button == MouseButtons.Right) _view.SelectedNode = e.Node; };
@@ -137,12 +132,9 @@ namespace DevExpress.XtraTreeList
 		}
 
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
-		public event BeforeFocusNodeEventHandler BeforeFocusNode;
 		public event NodeEventHandler AfterFocusNode;
 		public event NodeEventHandler AfterExpand;
 		public event NodeEventHandler AfterCollapse;
-		public event NodeEventHandler AfterCheckNode;
-		public event BeforeExpandEventHandler BeforeExpand;
 		public event EventHandler SelectionChanged;
 		public event CellValueChangedEventHandler CellValueChanged;
 		private CustomDrawNodeCellEventHandler _customDrawNodeCell;
@@ -155,7 +147,6 @@ namespace DevExpress.XtraTreeList
 		}
 		public event GetCustomNodeCellStyleEventHandler NodeCellStyle;
 		public event GetStateImageEventHandler GetStateImage;
-		public event GetStateImageEventHandler GetSelectImage;
 		public event CancelEventHandler ShowingEditor;
 		public event EventHandler HiddenEditor;
 		public event EventHandler NodesReloaded;
@@ -178,12 +169,16 @@ namespace DevExpress.XtraTreeList
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public BorderStyles BorderStyle { get; set; }
 		public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
-		public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
 		public string KeyFieldName { get; set; } = "ID";
 		public string ParentFieldName { get; set; } = "ParentID";
-		public object RootValue { get; set; } = 0;
 		public string DataMember { get; set; }
-		public ToolTipController ToolTipController { get; set; }
+		private ToolTipController _toolTipController;
+
+		public ToolTipController ToolTipController
+		{
+			get { return _toolTipController; }
+			set { _toolTipController = value; value?.Attach(_view); }
+		}
 		public TreeListColumn FocusedColumn { get; set; }
 
 		public object StateImageList { get { return _stateImageList; } set { _stateImageList = value; _view.StateImageList = ToImageList(value); } }
@@ -206,9 +201,6 @@ namespace DevExpress.XtraTreeList
 			set
 			{
 				if (_focusedNode == value) return;
-				var before = new BeforeFocusNodeEventArgs(_focusedNode, value);
-				BeforeFocusNode?.Invoke(this, before);
-				if (!before.CanFocus) { if (_focusedNode?.ViewNode != null) _view.SelectedNode = _focusedNode.ViewNode; return; }
 				var old = _focusedNode;
 				_focusedNode = value;
 				if (value?.ViewNode != null && _view.SelectedNode != value.ViewNode) _view.SelectedNode = value.ViewNode;
@@ -285,7 +277,6 @@ namespace DevExpress.XtraTreeList
 			if (node.ViewNode != null) { node.ViewNode.Remove(); viewOwner.Insert(Math.Min(owner.IndexOf(node), viewOwner.Count), node.ViewNode); }
 		}
 
-		public int GetNodeIndex(TreeListNode node) { return node?.Owner == null ? -1 : node.Owner.IndexOf(node); }
 
 		public TreeListNode FindNodeByID(int id)
 		{
@@ -301,7 +292,6 @@ namespace DevExpress.XtraTreeList
 			return found;
 		}
 
-		public TreeListNode FindNodeByKeyID(object keyId) { return FindNodeByFieldValue(KeyFieldName, keyId); }
 
 		public void ExpandAll() { _view.BeginUpdate(); foreach (TreeListNode n in Nodes) n.ExpandAll(); _view.EndUpdate(); }
 
@@ -319,7 +309,6 @@ namespace DevExpress.XtraTreeList
 
 		public void EndSort() { EndUpdate(); SortNodes(); }
 
-		public void RefreshDataSource() { LoadDataSource(); }
 
 		public void ForceInitialize() { RefreshAll(); }
 
@@ -364,13 +353,9 @@ namespace DevExpress.XtraTreeList
 
 		public void PostEditor() { }
 
-		public void CloseEditor() { }
 
-		public void ShowEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); }
 
-		public void HideEditor() { HiddenEditor?.Invoke(this, EventArgs.Empty); }
 
-		public void MakeNodeVisible(TreeListNode node) { node?.ViewNode?.EnsureVisible(); }
 
 		public TreeListColumn GetSortColumn(int index) { return Columns.Cast<TreeListColumn>().Where(c => c.SortOrder != SortOrder.None).Skip(index).FirstOrDefault(); }
 
@@ -411,13 +396,6 @@ namespace DevExpress.XtraTreeList
 		void ISupportInitialize.BeginInit() { BeginUpdate(); }
 		void ISupportInitialize.EndInit() { EndUpdate(); RefreshAll(); }
 
-		internal bool RaiseBeforeExpand(TreeListNode node)
-		{
-			var e = new BeforeExpandEventArgs(node);
-			BeforeExpand?.Invoke(this, e);
-			return e.CanExpand;
-		}
-
 		internal void RaiseAfterExpandCollapse(TreeListNode node, bool expanded) { (expanded ? AfterExpand : AfterCollapse)?.Invoke(this, new NodeEventArgs(node)); }
 
 		internal void RaiseSelectionChanged() { SelectionChanged?.Invoke(this, EventArgs.Empty); }
@@ -434,13 +412,11 @@ namespace DevExpress.XtraTreeList
 			if (view == null) return;
 			view.Text = NodeText(node);
 			view.Checked = node.Checked;
-			var state = new GetStateImageEventArgs(node, node.StateImageIndex);
+			var state = new GetStateImageEventArgs(node, -1);
 			GetStateImage?.Invoke(this, state);
 			view.StateImageIndex = state.NodeImageIndex;
-			var select = new GetStateImageEventArgs(node, node.ImageIndex);
-			GetSelectImage?.Invoke(this, select);
-			view.ImageIndex = select.NodeImageIndex;
-			view.SelectedImageIndex = node.SelectImageIndex >= 0 ? node.SelectImageIndex : select.NodeImageIndex;
+			view.ImageIndex = node.ImageIndex;
+			view.SelectedImageIndex = node.SelectImageIndex >= 0 ? node.SelectImageIndex : node.ImageIndex;
 			var column = VisibleColumns().FirstOrDefault();
 			if (column == null) return;
 			var appearance = new AppearanceObject();
@@ -565,6 +541,14 @@ namespace DevExpress.XtraTreeList
 		}
 	}
 
+	/// <summary>The cell a tool tip belongs to.</summary>
+	public class TreeListCellToolTipInfo
+	{
+		public TreeListCellToolTipInfo(TreeListNode node, TreeListColumn column, object cellInfo) { Node = node; Column = column; }
+		public TreeListNode Node { get; }
+		public TreeListColumn Column { get; }
+	}
+
 	public class TreeListHitInfo
 	{
 		public TreeListHitInfo(TreeListNode node, TreeListColumn column, HitInfoType hitInfoType) { Node = node; Column = column; HitInfoType = hitInfoType; }
@@ -582,25 +566,9 @@ namespace DevExpress.XtraTreeList
 
 	public class FocusedNodeChangedEventArgs : NodeEventArgs
 	{
-		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
-		public TreeListNode OldNode { get; }
+		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { }
 	}
 	public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
-
-	public class BeforeFocusNodeEventArgs : NodeEventArgs
-	{
-		public BeforeFocusNodeEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
-		public TreeListNode OldNode { get; }
-		public bool CanFocus { get; set; } = true;
-	}
-	public delegate void BeforeFocusNodeEventHandler(object sender, BeforeFocusNodeEventArgs e);
-
-	public class BeforeExpandEventArgs : NodeEventArgs
-	{
-		public BeforeExpandEventArgs(TreeListNode node) : base(node) { }
-		public bool CanExpand { get; set; } = true;
-	}
-	public delegate void BeforeExpandEventHandler(object sender, BeforeExpandEventArgs e);
 
 	public class CellValueChangedEventArgs : NodeEventArgs
 	{
@@ -679,15 +647,12 @@ namespace DevExpress.XtraTreeList.Columns
 		public string FieldName { get; set; } = string.Empty;
 		public int Width { get; set; } = 75;
 		public int MinWidth { get; set; }
-		public int AbsoluteIndex { get { return TreeList == null ? -1 : TreeList.Columns.IndexOf(this); } }
 		public FixedStyle Fixed { get; set; }
 		public RepositoryItem ColumnEdit { get; set; }
 		public FormatInfo Format { get; } = new FormatInfo();
 		public SortOrder SortOrder { get; set; }
 		public int SortIndex { get; set; } = -1;
 		public TreeListOptionsColumn OptionsColumn { get; } = new TreeListOptionsColumn();
-		public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
-		public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
 		public object Tag { get; set; }
 		public string Caption { get { return _caption; } set { _caption = value; } }
 

@@ -117,7 +117,7 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// <summary>
         /// Преобразует общие (для модуляи манежов) исключения к конкретным типым 
         /// </summary>
-        public static Exception TranslateCommonErrors(Exception source)
+        public static Exception TranslateCommonErrors(this Exception source)
         {
             // Извинение используем логирующие обертки над исключениями.
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using TalbeVia.CommonConstants.System;
 using TalbeVia.Common.Interfaces.Repository.Interfaces;
 using TalbeVia.Repository.Interfaces;
 

@@ -35,6 +35,8 @@ namespace TalbeVia.Repository
         string Column { get; }
         DataTypes Type { get; }
         bool Calculated { get; }
+        int VisibleIndex { get; }
+        int DefaultWidth { get; }
     }
 
     /// <summary>
@@ -44,8 +46,7 @@ namespace TalbeVia.Repository
     {
         int Length { get; }
         int AutoSearchIndex { get; }
-        int VisibleIndex { get; }
-        int DefaultWidth { get; }
+        new int VisibleIndex { get; }
         IDictionary<int, EnumValue> EnumValues { get; }
         bool ModelPrimaryKey { get; }
         bool DatabasePrimaryKey { get; }
@@ -93,8 +94,6 @@ namespace TalbeVia.Repository
     public interface IViewAttribute : ISimpleDataMember
     {
         ICollection<ISimpleDataMember> DependOnAttributes { get; }
-        int VisibleIndex { get; }
-        int DefaultWidth { get; }
     }
 
     /// <summary>

@@ -62,6 +62,15 @@ namespace TalbeVia.Repository
         Guid = GUID,
         UID = GUID,
         Uid = GUID,
+        NotSpecified = Unknown,
+        @string = String,
+        smallint = Integer,
+        AttributString = String,
+        AttributNumeric = Integer,
+        AttributMemo = Text,
+        AttributHtml = Text,
+        Memo = Text,
+        LongString = LONGTEXT,
     }
 
     /// <summary>
@@ -99,6 +108,10 @@ namespace TalbeVia.Repository
         Descending,
         Asc = Ascending,
         Desc = Descending,
+        ASC = Ascending,
+        SortNone = None,
+        SortAscending = Ascending,
+        SortDescending = Descending,
     }
 
     /// <summary>
@@ -121,7 +134,30 @@ namespace TalbeVia.Repository
         Contains,
         StartsWith,
         StartsTheLine,
+        ContainsInSet,
+        CONTAINS_LIKE,
+        NOT_CONTAINS_LIKE,
+        EG,
+        EG_NOT,
+
         NotIsNull = IsNotNull,
+        NotNull = IsNotNull,
+        Eq = Equal,
+        EQ = Equal,
+        Equals = Equal,
+        Unequal = NotEqual,
+        NEQ = NotEqual,
+        LessThan = Less,
+        LESS = Less,
+        More = Great,
+        GREATER = Great,
+        GreaterOrEqualsThan = NotLess,
+        GREATER_OR_EQ = NotLess,
+        LessEquals = NotGreat,
+        LESS_OR_EQ = NotGreat,
+        InList = In,
+        CONTAINS = Contains,
+        STARTS_WITH = StartsWith,
     }
 
     /// <summary>
@@ -133,6 +169,8 @@ namespace TalbeVia.Repository
         Or,
         AND = And,
         OR = Or,
+        Conjunction = And,
+        Disjunction = Or,
     }
 
     /// <summary>
@@ -143,6 +181,11 @@ namespace TalbeVia.Repository
         None = 0,
         Prior,
         DoNotUse,
+        Preload,
+        PreloadOrderBy,
+        AlwaysLazy,
+        FromIDs,
+        Never,
     }
 
     /// <summary>
@@ -152,6 +195,8 @@ namespace TalbeVia.Repository
     {
         Default = 0,
         NotDefined,
+        Full,
+        Predefined,
     }
 
     /// <summary>
@@ -160,14 +205,37 @@ namespace TalbeVia.Repository
     public enum ObjectCategory
     {
         Catalog = 0,
+        Enumeration,
+        Tree,
+        Child,
+        Reference,
+        Files,
+        Hierarchy,
+        Lookup,
     }
+}
 
+namespace TalbeVia.CommonConstants.System
+{
     /// <summary>
-    /// Для чего сгенерирован репозиторий.
+    /// Поколение репозитория: по нему выбирается способ построения запросов и загрузки модулей.
     /// </summary>
     public enum GenerationRepositoryEnum
     {
         Unknown = 0,
+        oldgeneration,
+        newgeneration,
+        both,
         GenerationClient,
+        ForView,
+        ForLujkov,
+        DBGeneration,
+        MetaObjectGeneration,
+
+        Undefined = Unknown,
+        Old = oldgeneration,
+        OldVersion = oldgeneration,
+        v2 = newgeneration,
+        NewVersion = newgeneration,
     }
 }

@@ -1,5 +1,6 @@
 using TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces;
 using TalbeVia.CommonTypes;
+using TalbeVia.Common.Interfaces.CommonTypes.Reports;
 
 namespace TalbeVia.BusinessObjects.Interfaces
 {

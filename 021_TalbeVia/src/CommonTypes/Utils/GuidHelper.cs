@@ -102,6 +102,13 @@ namespace TalbeVia.CommonTypes.Utils
             return Guid.Empty;
         }
 
+        /// <summary> Записывает 16 байт идентификатора (Guid.ToByteArray) в поток </summary>
+        public static void WriteGuidToStream(System.IO.Stream stream, Guid value)
+        {
+            byte[] bytes = value.ToByteArray();
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
         public static bool IsGuid(string value)
         {
             Guid guid;
@@ -153,6 +160,36 @@ namespace TalbeVia.CommonTypes.Utils
         public static decimal ConvertToDecimal(object value)
         {
             return ConvertToLong(value);
+        }
+
+        /// <summary>
+        /// Десятичная запись числа идентификатора, заданного строкой GUID или числа
+        /// </summary>
+        public static string ConvertToBinHex(string value)
+        {
+            return ConvertToDecimal(value).ToString(CultureInfo.InvariantCulture);
+        }
+
+        public static decimal ConvertStringToDecimal(string value)
+        {
+            return ConvertToDecimal(value);
+        }
+
+        /// <summary>
+        /// Десятичная запись идентификатора; пустой идентификатор - пустая строка
+        /// </summary>
+        public static string GetStringValueFromGuid(object value)
+        {
+            Guid guid = GetGuid(value);
+            return guid == Guid.Empty ? string.Empty : ConvertToDecimal(guid).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Идентификатор в виде, в котором он хранится в базе (RAW(16)): байты GUID шестнадцатеричными цифрами
+        /// </summary>
+        public static string GetSQLString(object value)
+        {
+            return BitConverter.ToString(GetGuid(value).ToByteArray()).Replace("-", string.Empty);
         }
 
         /// <summary>

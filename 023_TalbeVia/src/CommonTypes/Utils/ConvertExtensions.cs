@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 
 namespace TalbeVia.CommonTypes.Utils
@@ -12,6 +15,11 @@ namespace TalbeVia.CommonTypes.Utils
 			return CommonTools.ConvertTo<T>(value);
 		}
 
+		public static object ConvertTo(this object value, System.Type targetType)
+		{
+			return CommonTools.ConvertTo(value, targetType);
+		}
+
 		public static long ConvertToLong(this object value)
 		{
 			return CommonTools.ConvertToLong(value);
@@ -20,6 +28,49 @@ namespace TalbeVia.CommonTypes.Utils
 		public static int ConvertToInt(this object value)
 		{
 			return CommonTools.ConvertTo<int>(value);
+		}
+
+		/// <summary>
+		/// Приведение объекта целиком к T (как CommonUtils.Cast); null - InvalidCastException
+		/// </summary>
+		public static T Cast<T>(this object obj) where T : class
+		{
+			return CommonTools.Cast<T>(obj);
+		}
+
+		public static T Cast<T>(this object obj, bool allowNull) where T : class
+		{
+			return CommonTools.Cast<T>(obj, allowNull);
+		}
+
+		/// <summary>
+		/// Для коллекций - то же, что Enumerable.Cast: без этого Cast(object) выше перехватил бы
+		/// приведение элементов коллекции в коде этого пространства имён
+		/// </summary>
+		public static IEnumerable<TResult> Cast<TResult>(this ICollection source)
+		{
+			return Enumerable.Cast<TResult>(source);
+		}
+
+		public static System.Guid GetGuid(this object value)
+		{
+			return GuidHelper.GetGuid(value);
+		}
+
+		/// <summary> Ключ нового, ещё не сохранённого объекта (GuidHelper.IsNewObjectID) </summary>
+		public static bool IsNewObjectID(this CompoundKey key)
+		{
+			return GuidHelper.IsNewObjectID(key);
+		}
+
+		public static bool IsNullValue(this object value)
+		{
+			return CommonTools.IsNullValue(value, ValueCompareOptions.Default);
+		}
+
+		public static bool IsNullValue(this object value, ValueCompareOptions options)
+		{
+			return CommonTools.IsNullValue(value, options);
 		}
 	}
 }

@@ -21,7 +21,15 @@ namespace TalbeVia.CommonTypes.Utils
 			/// <summary> Создатель выполняется под блокировкой, не более одного раза </summary>
 			Lock,
 			/// <summary> Как Interlocked: публикуется первое созданное значение </summary>
-			PublicationOnly
+			PublicationOnly,
+			/// <summary> Потокобезопасный способ по умолчанию - Interlocked </summary>
+			Safe = Interlocked,
+			/// <summary> Без защиты: значение создаётся при первом чтении в любом потоке </summary>
+			None = 3,
+			/// <summary> У каждого потока своё значение </summary>
+			PerThread = 4,
+			/// <summary> Потокобезопасность обязательна: создатель выполняется под блокировкой один раз </summary>
+			Required = Lock
 		}
 
 		/// <summary>
@@ -32,8 +40,33 @@ namespace TalbeVia.CommonTypes.Utils
 		{
 			private readonly ThreadSafety _protection;
 			private readonly object _lock = new object();
-			private readonly Func<T> _creator;
+			private Func<T> _creator;
 			private T _value;
+			[NonSerialized]
+			private ThreadLocal<T> _perThread;
+
+			/// <summary>
+			/// Значение; если его ещё нет, оно создаётся переданным создателем (а не заданным в конструкторе)
+			/// </summary>
+			public T GetObject(Func<T> creator)
+			{
+				if (_protection == ThreadSafety.PerThread)
+					return _perThread.Value ?? (_perThread.Value = creator());
+				var value = Volatile.Read(ref _value);
+				if (value != null)
+					return value;
+				if (_protection == ThreadSafety.None)
+					return _value = creator();
+				if (_protection == ThreadSafety.Lock)
+				{
+					lock (_lock)
+					{
+						return _value ?? (_value = creator());
+					}
+				}
+				value = creator();
+				return Interlocked.CompareExchange(ref _value, value, null) ?? value;
+			}
 
 			public Value(ThreadSafety protection, Func<T> creator)
 			{
@@ -41,27 +74,36 @@ namespace TalbeVia.CommonTypes.Utils
 					throw new ArgumentNullException("creator");
 				_protection = protection;
 				_creator = creator;
+				if (protection == ThreadSafety.PerThread)
+					_perThread = new ThreadLocal<T>();
+			}
+
+			/// <summary>
+			/// Заменяет создателя значения; при reset убирает созданное значение и возвращает его (иначе null)
+			/// </summary>
+			public T SetCreatingMethod(Func<T> creator, bool reset)
+			{
+				lock (_lock)
+				{
+					_creator = creator;
+					if (!reset)
+						return null;
+					var old = _value;
+					_value = null;
+					return old;
+				}
 			}
 
 			public T Object
 			{
-				get
-				{
-					var value = Volatile.Read(ref _value);
-					if (value != null)
-						return value;
-					if (_protection == ThreadSafety.Lock)
-					{
-						lock (_lock)
-						{
-							return _value ?? (_value = _creator());
-						}
-					}
-					value = _creator();
-					return Interlocked.CompareExchange(ref _value, value, null) ?? value;
-				}
+				get { return GetObject(_creator); }
 				set
 				{
+					if (_protection == ThreadSafety.PerThread)
+					{
+						_perThread.Value = value;
+						return;
+					}
 					lock (_lock)
 					{
 						_value = value;

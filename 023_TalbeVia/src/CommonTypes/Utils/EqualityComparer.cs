@@ -23,8 +23,8 @@ namespace TalbeVia.CommonTypes.Utils
 			if (listX == null || listY == null || x is string || y is string)
 				return false;
 
-			var itemsX = listX.Cast<object>().ToArray();
-			var itemsY = listY.Cast<object>().ToArray();
+			var itemsX = Enumerable.Cast<object>(listX).ToArray();
+			var itemsY = Enumerable.Cast<object>(listY).ToArray();
 			if (itemsX.Length != itemsY.Length)
 				return false;
 			for (int i = 0; i < itemsX.Length; i++)

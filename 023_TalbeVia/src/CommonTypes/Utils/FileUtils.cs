@@ -34,6 +34,12 @@ namespace TalbeVia.CommonTypes.Utils
 			}
 		}
 
+		/// <summary> Папка для файлов, открытых на редактирование (внутри временной папки) </summary>
+		public static string EditedFilesPath
+		{
+			get { return Directory.CreateDirectory(Path.Combine(TempPath, "Edited")).FullName; }
+		}
+
 		/// <summary>
 		/// Первая папка для временных файлов с путём не длиннее maxPathLen (0 - без ограничения),
 		/// в которую удаётся записать файл; null, если такой нет

@@ -31,7 +31,7 @@ namespace TalbeVia.CommonTypes.Utils
 
 		public ICollection<Tc> Values
 		{
-			get { return Source.Values.Cast<Tc>().ToList(); }
+			get { return Enumerable.Cast<Tc>(Source.Values).ToList(); }
 		}
 
 		public int Count

@@ -19,7 +19,7 @@ namespace TalbeVia.CommonTypes.Utils
 			return new DateTime(value.Ticks - value.Ticks % TimeSpan.TicksPerMinute, value.Kind);
 		}
 
-		public static TimeSpan Max(TimeSpan x, TimeSpan y)
+		public static TimeSpan Max(this TimeSpan x, TimeSpan y)
 		{
 			return x >= y ? x : y;
 		}

@@ -373,7 +373,7 @@ namespace TalbeVia.DataProvider.Base
             var selected = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var attr in sourceQuery.Attributes)
             {
-                if (attr.SortMode != SortModes.Нет && selected.Add(attr.Attribute.Name))
+                if (attr.SortMode != SortModes.None && selected.Add(attr.Attribute.Name))
                 {
                     if (sel != null && String.Compare(attr.Attribute.Name, sel.Name, StringComparison.OrdinalIgnoreCase) == 0)
                     {
@@ -397,7 +397,7 @@ namespace TalbeVia.DataProvider.Base
             {
                 foreach (var extra in sourceQuery.Attributes)
                 {
-                    readQuery.AddAttribute(extra.Attribute, SortModes.Нет, false);
+                    readQuery.AddAttribute(extra.Attribute, SortModes.None, false);
                 }
             }
 
@@ -998,18 +998,18 @@ namespace TalbeVia.DataProvider.Base
         {
             switch (attribute.PhysicalType)
             {
-                case DataTypes.Строка:
-                case DataTypes.ИдентификаторОбъекта:
-                case DataTypes.Файл:
+                case DataTypes.String:
+                case DataTypes.ID:
+                case DataTypes.Blob:
                     return "''";
-                case DataTypes.Наименование:
-                case DataTypes.Дата:
-                case DataTypes.Числовой:
-                case DataTypes.ДатаВремя:
-                case DataTypes.Перечисление:
+                case DataTypes.Text:
+                case DataTypes.Date:
+                case DataTypes.Numeric:
+                case DataTypes.DateTime:
+                case DataTypes.Enum:
                 case DataTypes.Bool:
-                case DataTypes.Идентификатор:
-                case DataTypes.ИдентификаторОбъектаСтрокового:
+                case DataTypes.Guid:
+                case DataTypes.Str32:
                     return "NULL";
                 default:
                     return "''";
@@ -1358,7 +1358,7 @@ namespace TalbeVia.DataProvider.Base
                         }
                     }
 
-                    if (attrEntry.SortMode != SortModes.Нет)
+                    if (attrEntry.SortMode != SortModes.None)
                     {
                         string column;
                         if (attrEntry.IncludeInResult)

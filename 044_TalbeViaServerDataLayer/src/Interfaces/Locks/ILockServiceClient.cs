@@ -5,7 +5,7 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Locks {
     /// Dispose the returned object to release the locks.
     /// </summary>
     public interface ILockServiceClient {
-        IDisposable Lock(LockItem[] objects);
+        IDisposable Lock(params LockItem[] objects);
         /// <summary>
         /// Tells whether a lock is currently held.
         /// </summary>

@@ -73,7 +73,7 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Locks
 		{
 			// All parts of the compound key form a single lock item, so the key is locked as one
 			// unit.
-			LockItem lockItem = new LockItem(type, id.ToArray());
+			LockItem lockItem = new LockItem(type, CommonTools.ToArray<long>(id));
 			return lockService.Lock(new[] {lockItem});
 		}
 

@@ -13,7 +13,7 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Locks
         /// </summary>
         /// <param name="lockType">тип блокировки</param>
         /// <param name="keys">Ключ объекта</param>
-        public LockItem(LockType lockType, long[] keys)
+        public LockItem(LockType lockType, params long[] keys)
         {
             // A null key becomes an empty array, so ObjectKey is never null.
             _objectKey = keys ?? (new long[0]);

@@ -15,6 +15,7 @@ using Microsoft.Practices.EnterpriseLibrary.Caching.Expirations;
 using TalbeVia.Web.BusinessLogic.Utils;
 using TalbeVia.CommonTypes.Lib;
 using TalbeVia.CommonTypes.Utils;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 
 namespace BraleMex.DataAdapter
 {

@@ -15,6 +15,8 @@ using TalbeVia.WebServices.Server.Interfaces;
 using BraleMex.DataAdapter;
 using BraleMex.Instructions;
 using BraleMex.Utils;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
+using InstructionType = TalbeVia.CommonTypes.ServerTypes.InstructionType;
 
 namespace BraleMex.Folders
 {

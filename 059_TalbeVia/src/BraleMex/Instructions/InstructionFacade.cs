@@ -23,6 +23,9 @@ using System.Reflection;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Web.BusinessLogic.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
+using InstructionType = TalbeVia.CommonTypes.ServerTypes.InstructionType;
+using ConstraintGroups = TalbeVia.Repository.ConstraintGroups;
 
 namespace BraleMex.Instructions
 {

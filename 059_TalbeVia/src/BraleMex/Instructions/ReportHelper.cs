@@ -6,6 +6,7 @@ using TalbeVia.Web.BusinessLogic.Utils;
 
 using TalbeVia.WebServices.Server.Classes;
 using TalbeVia.WebServices.Server.Interfaces;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 
 namespace BraleMex.Instructions
 {

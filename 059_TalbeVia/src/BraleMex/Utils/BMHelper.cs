@@ -30,6 +30,9 @@ using Type = TalbeVia.WebServices.Server.Interfaces.Type;
 using GroupAttributes = TalbeVia.WebServices.Server.Interfaces.GroupAttributes;
 using InstructionType = TalbeVia.WebServices.Server.Interfaces.InstructionType;
 using JournalType = TalbeVia.WebServices.Server.Interfaces.JournalType;
+using IClientRepositoryManager = Talbevia.Client.CommonTypes.IClientRepositoryManager;
+using ConstraintGroups = TalbeVia.Repository.ConstraintGroups;
+using RepositorySynchronizer = Talbevia.Client.CommonTypes.RepositorySynchronizer;
 using System.Reflection;
 
 namespace BraleMex.Utils
@@ -1848,7 +1851,7 @@ namespace BraleMex.Utils
         /// path outside the lock needs the last load to have succeeded, the repository to be
         /// non-empty, and the refresh time not yet reached.
         /// </summary>
-        public static void EnsureRepository(ITalbeViaConnection connection)
+        public static void EnsureRepository(this ITalbeViaConnection connection)
         {
             if (_loadState && !WebRepositoryManager.IsEmpty && DateTime.UtcNow < repoRefreshUtcTime)
             {
@@ -1929,7 +1932,7 @@ namespace BraleMex.Utils
         }
 
 
-        public static DataSet GetCurrentUser(ITalbeViaConnection connection, TalbeVia.CommonTypes.ServerTypes.GroupAttributes group)
+        public static DataSet GetCurrentUser(this ITalbeViaConnection connection, TalbeVia.CommonTypes.ServerTypes.GroupAttributes group)
         {
             return connection.Server.GetObjectsListData(connection.SessionID, "CURRENTUSER", -1, -1, group, null, null, null, GetListOptions.Default);
         }
@@ -1938,7 +1941,7 @@ namespace BraleMex.Utils
         /// Id of the session's user, cached per session under a short expiration. Only a cached int
         /// counts as a hit.
         /// </summary>
-        public static int GetCurrentUser(ITalbeViaConnection connection)
+        public static int GetCurrentUser(this ITalbeViaConnection connection)
         {
             String userKey = CacheHelper.GetUserKey(connection.SessionID);
 
@@ -1956,7 +1959,7 @@ namespace BraleMex.Utils
             return ret;
         }
 
-        internal static UserInfo GetCurrentUserInfo(ITalbeViaConnection connection)
+        internal static UserInfo GetCurrentUserInfo(this ITalbeViaConnection connection)
         {
             int currentUserId = GetCurrentUser(connection);
             return GetUserInfo(connection, currentUserId);
@@ -2056,7 +2059,7 @@ namespace BraleMex.Utils
         /// User info is cached under the default expiration. A cached entry is reused only while
         /// IsValid holds, and otherwise it is rebuilt from the server.
         /// </summary>
-        internal static UserInfo GetUserInfo(ITalbeViaConnection connection, int userId)
+        internal static UserInfo GetUserInfo(this ITalbeViaConnection connection, int userId)
         {
             ICacheManager cm = CacheHelper.CacheManager;
             string key = CacheHelper.GetUserInfoKey(userId);
@@ -2123,7 +2126,7 @@ namespace BraleMex.Utils
         /// Member info is cached under the default expiration. Unlike user info, a cached entry is
         /// used without a validity check.
         /// </summary>
-        internal static LDMemberInfo GetMemberInfo(ITalbeViaConnection connection, int objectId)
+        internal static LDMemberInfo GetMemberInfo(this ITalbeViaConnection connection, int objectId)
         {
             ICacheManager cm = CacheHelper.CacheManager;
             string key = CacheHelper.GetMemberInfoKey(objectId);
@@ -2227,7 +2230,7 @@ namespace BraleMex.Utils
         /// <param name="userId"></param>
         /// <param name="roleId"></param>
         /// <returns></returns>
-        public static bool IsUserInRoleDirect(ITalbeViaConnection connection, int userId, int roleId)
+        public static bool IsUserInRoleDirect(this ITalbeViaConnection connection, int userId, int roleId)
         {
             EnsureRepository(connection);
 
@@ -2320,7 +2323,7 @@ namespace BraleMex.Utils
         /// DatabaseID of the first OPERTYPE with the given name. Throws InternalServerException
         /// when there is none.
         /// </summary>
-        public static int GetOperTypeID(ITalbeViaConnection connection, String operTypeName)
+        public static int GetOperTypeID(this ITalbeViaConnection connection, String operTypeName)
         {
             GroupConstraintBuilder builderOperType = GroupConstraintBuilder.CreateGroupAND("OPERTYPE");
             builderOperType.AddEqualConstraint("Name", operTypeName);

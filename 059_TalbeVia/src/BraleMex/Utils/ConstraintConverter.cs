@@ -6,6 +6,7 @@ using TalbeVia.CommonTypes.Utils;
 using log4net;
 using TalbeVia.Web.BusinessLogic.Exceptions.Documents;
 using TalbeVia.Web.BusinessLogic.Instructions;
+using ConstraintGroups = TalbeVia.WebServices.Server.Interfaces.ConstraintGroups;
 
 namespace BraleMex.Utils 
 {

@@ -55,7 +55,7 @@ namespace GarroTor.Logic.Net
         protected Dictionary<FileType, Type> GetOperationMap(FileMode mode) {
             switch (mode) {
 
-                case FileMode.Fast:
+                case FileMode.Fastest:
                     return _fastOperationMap;
 
                 default:

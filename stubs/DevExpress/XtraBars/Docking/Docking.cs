@@ -32,14 +32,10 @@ namespace DevExpress.XtraBars.Docking
 			Appearance.Changed += (s, e) => Appearance.ApplyTo(this);
 		}
 
-		public event EventHandler VisibilityChanged;
-
 		public DockManager DockManager { get; internal set; }
 		public Guid ID { get; set; } = Guid.NewGuid();
 		public Size OriginalSize { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
-		public Point FloatLocation { get; set; }
-		public Size FloatSize { get; set; }
 
 		public ControlContainer ControlContainer
 		{
@@ -71,7 +67,6 @@ namespace DevExpress.XtraBars.Docking
 				if (_visibility == value) return;
 				_visibility = value;
 				Visible = value != DockVisibility.Hidden;
-				VisibilityChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
@@ -108,6 +103,7 @@ namespace DevExpress.XtraBars.Docking
 
 		public DockManager() { RootPanels = new DockPanelCollection(this); }
 		public DockManager(IContainer container) : this() { container?.Add(this); }
+		public DockManager(ContainerControl form) : this() { Form = form; }
 
 		public DockPanelCollection RootPanels { get; }
 		public List<string> TopZIndexControls { get; } = new List<string>();

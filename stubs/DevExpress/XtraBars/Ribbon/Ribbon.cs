@@ -55,21 +55,15 @@ namespace DevExpress.XtraBars.Ribbon
 		public RibbonPageGroup() { ItemLinks.Changed += (s, e) => OnChanged(); }
 		public RibbonPageGroup(string text) : this() { _text = text; }
 
-		public event EventHandler CaptionButtonClick;
-
 		internal event EventHandler Changed;
 
 		public string Name { get; set; }
 		public object Tag { get; set; }
 		public RibbonControl Ribbon { get { return Page?.Ribbon; } }
-		public bool ShowCaptionButton { get; set; }
-		public bool AllowTextClipping { get; set; }
 		public RibbonPage Page { get; internal set; }
 		public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
 		public string Text { get { return _text; } set { _text = value; OnChanged(); } }
 		public bool Visible { get { return _visible; } set { _visible = value; OnChanged(); } }
-
-		internal void RaiseCaptionButtonClick() { CaptionButtonClick?.Invoke(this, EventArgs.Empty); }
 
 		private void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 	}
@@ -216,7 +210,6 @@ namespace DevExpress.XtraBars.Ribbon
 			if (Manager.Form == null && Parent != null) Manager.Form = Parent;
 		}
 
-		public event EventHandler SelectedPageChanged;
 		public event ItemClickEventHandler ItemClick
 		{
 			add { Manager.ItemClick += value; }
@@ -230,14 +223,9 @@ namespace DevExpress.XtraBars.Ribbon
 		public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
 		public RibbonQuickAccessToolbar Toolbar { get; }
 		public RibbonStatusBar StatusBar { get; set; }
-		public object ApplicationButtonDropDownControl { get; set; }
-		public string ApplicationButtonText { get; set; }
-		public Image ApplicationIcon { get; set; }
 		public object Images { get { return Manager.Images; } set { Manager.Images = value; } }
 		public object LargeImages { get { return Manager.LargeImages; } set { Manager.LargeImages = value; } }
 		public int MaxItemId { get { return Manager.MaxItemId; } set { Manager.MaxItemId = value; } }
-		public bool ShowToolbarCustomizeItem { get; set; } = true;
-		public bool ShowPageHeadersMode { get; set; }
 		public bool Minimized { get; set; }
 
 		public RibbonQuickAccessToolbarLocation ToolbarLocation
@@ -264,11 +252,10 @@ namespace DevExpress.XtraBars.Ribbon
 				if (_selectedPage == value) return;
 				_selectedPage = value;
 				ShowGroups();
-				SelectedPageChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
 
-		public void SetPopupContextMenu(Control control, PopupMenu menu) { Manager.SetPopupContextMenu(control, menu); }
+		public void SetPopupContextMenu(Control control, PopupMenuBase menu) { Manager.SetPopupContextMenu(control, menu); }
 
 		void ISupportInitialize.BeginInit() { _initCount++; }
 		void ISupportInitialize.EndInit() { if (--_initCount <= 0) { _initCount = 0; Rebuild(); } }
@@ -308,11 +295,6 @@ namespace DevExpress.XtraBars.Ribbon
 				group.ItemLinks.Fill(strip.Items, false);
 				foreach (ToolStripItem item in strip.Items) { item.TextImageRelation = TextImageRelation.ImageAboveText; }
 				box.Controls.Add(strip);
-				if (group.ShowCaptionButton)
-				{
-					var g = group;
-					box.DoubleClick += (s, e) => g.RaiseCaptionButtonClick();
-				}
 				_groupsPanel.Controls.Add(box);
 			}
 		}
@@ -336,7 +318,6 @@ namespace DevExpress.XtraBars.Ribbon
 	{
 		public RibbonControl Ribbon { get; set; }
 		public RibbonStatusBar StatusBar { get; set; }
-		public bool AllowFormGlass { get; set; }
 	}
 
 	/// <summary>Drop-down of a gallery; shown like a popup menu.</summary>
@@ -352,6 +333,5 @@ namespace DevExpress.XtraBars.Ribbon
 		public ApplicationMenu() { }
 		public ApplicationMenu(IContainer container) : base(container) { }
 
-		public bool ShowRightPane { get; set; }
 	}
 }

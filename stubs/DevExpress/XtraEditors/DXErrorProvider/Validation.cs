@@ -38,7 +38,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 			_rules[control] = rule;
 		}
 
-		public ValidationRule GetValidationRule(Control control) { ValidationRule rule; return _rules.TryGetValue(control, out rule) ? rule : null; }
 
 		public void SetIconAlignment(Control control, ErrorIconAlignment alignment) { _errors.SetIconAlignment(control, alignment); }
 
@@ -60,7 +59,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 			return valid;
 		}
 
-		public void RemoveControlError(Control control) { _errors.SetError(control, string.Empty); }
 
 		void ISupportInitialize.BeginInit() { }
 		void ISupportInitialize.EndInit() { }

@@ -23,16 +23,13 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		public BaseView() { }
 
-		public GridControl GridControl { get; internal set; }
+		public GridControl GridControl { get; set; }
 		public string Name { get; set; }
 		public string ViewCaption { get; set; }
-		public string LevelName { get; set; }
 		public BaseView ParentView { get { return null; } }
 
 		public virtual int RowCount { get { return 0; } }
-		public bool IsDetailView { get { return false; } }
 		public object DataSource { get { return GridControl?.DataSource; } }
-		public bool IsFocusedView { get { return GridControl != null && GridControl.FocusedView == this; } }
 
 		protected bool IsUpdating { get { return _updateCount > 0; } }
 
@@ -47,7 +44,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		public virtual void RefreshData() { Attach(); }
 
-		public void LayoutChanged() { Attach(); }
 
 		/// <summary>Shows the grid's data source with this view's settings.</summary>
 		internal virtual void Attach() { }
@@ -56,7 +52,7 @@ namespace DevExpress.XtraGrid.Views.Base
 	/// <summary>A view with columns and rows.</summary>
 	public class ColumnView : BaseView
 	{
-		private int _focusedRowHandle = GridControlConsts.InvalidRowHandle;
+		private int _focusedRowHandle = GridControl.InvalidRowHandle;
 		private bool _binding;
 		private readonly Dictionary<string, object> _unboundValues = new Dictionary<string, object>();
 
@@ -67,7 +63,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		}
 
 		public event FocusedRowChangedEventHandler FocusedRowChanged;
-		public event FocusedColumnChangedEventHandler FocusedColumnChanged;
 		public event CellValueChangedEventHandler CellValueChanged;
 		public event CellValueChangedEventHandler CellValueChanging;
 		public event DevExpress.Data.SelectionChangedEventHandler SelectionChanged;
@@ -75,12 +70,31 @@ namespace DevExpress.XtraGrid.Views.Base
 		public event RowFilterEventHandler CustomRowFilter;
 		public event InitNewRowEventHandler InitNewRow;
 		public event CancelEventHandler ShowingEditor;
-		public event EventHandler ColumnFilterChanged;
-		public event EventHandler DataSourceChanged;
+		public event DragObjectStartEventHandler DragObjectStart;
+		public event DragObjectDropEventHandler DragObjectDrop;
+
+		/// <summary>Column header drags of the grid: start on header mouse-down, drop when the column's place changed.</summary>
+		protected void HookColumnDrag(DataGridView grid)
+		{
+			grid.AllowUserToOrderColumns = true;
+			grid.CellMouseDown += (s, e) =>
+			{
+				if (e.RowIndex != -1 || e.ColumnIndex < 0) return;
+				var column = grid.Columns[e.ColumnIndex].Tag as GridColumn;
+				var args = new DragObjectStartEventArgs(column);
+				DragObjectStart?.Invoke(this, args);
+				grid.AllowUserToOrderColumns = args.Allow;
+			};
+			grid.ColumnDisplayIndexChanged += (s, e) =>
+			{
+				var column = e.Column.Tag as GridColumn;
+				if (column == null || _binding) return;
+				DragObjectDrop?.Invoke(this, new DragObjectDropEventArgs(column, e.Column.DisplayIndex));
+			};
+		}
 
 		public GridColumnCollection Columns { get; }
 		public GridColumn FocusedColumn { get; set; }
-		public string ActiveFilterString { get; set; } = string.Empty;
 		public GridColumnSortInfoCollection SortInfo { get; } = new GridColumnSortInfoCollection();
 
 		public List<GridColumn> VisibleColumns { get { return Columns.Cast<GridColumn>().Where(c => c.Visible).OrderBy(c => c.VisibleIndex).ToList(); } }
@@ -89,7 +103,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		protected DataGridView Grid { get { return GridControl?.Grid; } }
 
-		public override int RowCount { get { return Grid == null ? 0 : Grid.Rows.Cast<DataGridViewRow>().Count(r => r.Visible); } }
+		public override int RowCount { get { return Grid == null ? 0 : Grid.Rows.Cast<DataGridViewRow>().Count(r => r.Visible && !r.IsNewRow); } }
 		public int DataRowCount { get { return RowCount; } }
 		public int SelectedRowsCount { get { return Grid == null ? 0 : Grid.SelectedRows.Count; } }
 
@@ -111,20 +125,17 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		protected virtual bool IsMultiSelect { get { return false; } }
 
-		public bool IsValidRowHandle(int rowHandle) { return Grid != null && rowHandle >= 0 && rowHandle < Grid.Rows.Count; }
+		public bool IsValidRowHandle(int rowHandle) { return Grid != null && rowHandle >= 0 && rowHandle < Grid.Rows.Count && !Grid.Rows[rowHandle].IsNewRow; }
 		public bool IsDataRow(int rowHandle) { return IsValidRowHandle(rowHandle); }
 		public bool IsGroupRow(int rowHandle) { return false; }
-		public bool IsNewItemRow(int rowHandle) { return false; }
 
 		public object GetRow(int rowHandle) { return IsValidRowHandle(rowHandle) ? Grid.Rows[rowHandle].DataBoundItem : null; }
 		public DataRow GetDataRow(int rowHandle) { return (GetRow(rowHandle) as DataRowView)?.Row; }
 		public object GetFocusedRow() { return GetRow(FocusedRowHandle); }
 		public DataRow GetFocusedDataRow() { return GetDataRow(FocusedRowHandle); }
-		public int GetDataSourceRowIndex(int rowHandle) { return rowHandle; }
 		public int ViewRowHandleToDataSourceIndex(int rowHandle) { return rowHandle; }
 		public int GetDataRowHandleByGroupRowHandle(int groupRowHandle) { return groupRowHandle; }
 		public int GetRowHandle(int dataSourceIndex) { return dataSourceIndex; }
-		public int GetVisibleRowHandle(int rowVisibleIndex) { return rowVisibleIndex; }
 
 		public int[] GetSelectedRows()
 		{
@@ -138,7 +149,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public void SelectRows(int startRowHandle, int endRowHandle) { for (int i = Math.Min(startRowHandle, endRowHandle); i <= Math.Max(startRowHandle, endRowHandle); i++) SelectRow(i); }
 		public void SelectAll() { Grid?.SelectAll(); }
 		public void ClearSelection() { Grid?.ClearSelection(); }
-		public bool IsRowSelected(int rowHandle) { return IsValidRowHandle(rowHandle) && Grid.Rows[rowHandle].Selected; }
 
 		public void MoveFirst() { FocusedRowHandle = 0; }
 		public void MoveLast() { FocusedRowHandle = RowCount - 1; }
@@ -158,8 +168,6 @@ namespace DevExpress.XtraGrid.Views.Base
 			return _unboundValues.TryGetValue(UnboundKey(item, fieldName), out value) ? value : null;
 		}
 
-		public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(FocusedRowHandle, column); }
-		public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(FocusedRowHandle, fieldName); }
 
 		public string GetRowCellDisplayText(int rowHandle, GridColumn column)
 		{
@@ -182,17 +190,9 @@ namespace DevExpress.XtraGrid.Views.Base
 			CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
 		}
 
-		public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(FocusedRowHandle, column, value); }
 
 		public void PostEditor() { Grid?.EndEdit(); }
-		public void CloseEditor() { Grid?.EndEdit(); }
-		public bool UpdateCurrentRow() { Grid?.EndEdit(); return true; }
-		public void ShowEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); if (!e.Cancel) Grid?.BeginEdit(true); }
-		public void HideEditor() { Grid?.CancelEdit(); }
-		public void RefreshRow(int rowHandle) { if (IsValidRowHandle(rowHandle)) Grid.InvalidateRow(rowHandle); }
 		public void BestFitColumns() { Grid?.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells); }
-		public void ClearSorting() { foreach (GridColumn c in Columns) c.SortOrder = DevExpress.Data.ColumnSortOrder.None; SortInfo.Clear(); Attach(); }
-		public void ClearColumnsFilter() { ActiveFilterString = string.Empty; ApplyFilter(); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
 
 		/// <summary>Adds a column for each property of the data source's items.</summary>
 		public void PopulateColumns()
@@ -202,7 +202,7 @@ namespace DevExpress.XtraGrid.Views.Base
 			if (props == null) return;
 			BeginUpdate();
 			foreach (PropertyDescriptor p in props)
-				if (Columns.ColumnByFieldName(p.Name) == null) { var c = Columns.AddField(p.Name); c.Visible = true; c.ColumnType = p.PropertyType; }
+				if (Columns.ColumnByFieldName(p.Name) == null) { var c = Columns.AddField(p.Name); c.Visible = true; }
 			EndUpdate();
 		}
 
@@ -225,8 +225,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		protected void RaiseSelectionChanged() { SelectionChanged?.Invoke(this, new DevExpress.Data.SelectionChangedEventArgs()); }
 
-		protected void RaiseFocusedColumnChanged(GridColumn previous, GridColumn focused) { FocusedColumnChanged?.Invoke(this, new FocusedColumnChangedEventArgs(previous, focused)); }
-
 		internal override void Attach()
 		{
 			var grid = Grid;
@@ -246,7 +244,6 @@ namespace DevExpress.XtraGrid.Views.Base
 				{
 					grid.DataSource = GridControl.DataSource;
 					if (!string.IsNullOrEmpty(GridControl.DataMember)) grid.DataMember = GridControl.DataMember;
-					DataSourceChanged?.Invoke(this, EventArgs.Empty);
 				}
 				ApplyFilter();
 				OnAttached(grid);
@@ -254,7 +251,7 @@ namespace DevExpress.XtraGrid.Views.Base
 				grid.ResumeLayout();
 			}
 			finally { _binding = false; }
-			int rowHandle = grid.CurrentRow != null ? grid.CurrentRow.Index : GridControlConsts.InvalidRowHandle;
+			int rowHandle = grid.CurrentRow != null ? grid.CurrentRow.Index : GridControl.InvalidRowHandle;
 			SetFocusedRow(rowHandle);
 		}
 
@@ -352,10 +349,32 @@ namespace DevExpress.XtraGrid.Views.Base
 		private static string UnboundKey(object item, string fieldName) { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(item) + "\u0001" + fieldName; }
 	}
 
-	public static class GridControlConsts
+	public class CustomColumnDisplayTextEventArgs : EventArgs
 	{
-		public const int InvalidRowHandle = -2147483648;
+		public CustomColumnDisplayTextEventArgs(GridColumn column, object value, string displayText, int listSourceRowIndex) { Column = column; Value = value; DisplayText = displayText; ListSourceRowIndex = listSourceRowIndex; }
+		public GridColumn Column { get; }
+		public object Value { get; }
+		public string DisplayText { get; set; }
+		public int ListSourceRowIndex { get; }
 	}
+
+	/// <summary>A column header begins to be dragged.</summary>
+	public class DragObjectStartEventArgs : EventArgs
+	{
+		public DragObjectStartEventArgs(object dragObject) { DragObject = dragObject; }
+		public object DragObject { get; }
+		public bool Allow { get; set; } = true;
+	}
+	public delegate void DragObjectStartEventHandler(object sender, DragObjectStartEventArgs e);
+
+	/// <summary>A dragged column header was dropped at a new place.</summary>
+	public class DragObjectDropEventArgs : EventArgs
+	{
+		public DragObjectDropEventArgs(object dragObject, object dropInfo) { DragObject = dragObject; DropInfo = dropInfo; }
+		public object DragObject { get; }
+		public object DropInfo { get; }
+	}
+	public delegate void DragObjectDropEventHandler(object sender, DragObjectDropEventArgs e);
 
 	public class FocusedRowChangedEventArgs : EventArgs
 	{
@@ -364,14 +383,6 @@ namespace DevExpress.XtraGrid.Views.Base
 		public int FocusedRowHandle { get; }
 	}
 	public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
-
-	public class FocusedColumnChangedEventArgs : EventArgs
-	{
-		public FocusedColumnChangedEventArgs(GridColumn prevFocusedColumn, GridColumn focusedColumn) { PrevFocusedColumn = prevFocusedColumn; FocusedColumn = focusedColumn; }
-		public GridColumn PrevFocusedColumn { get; }
-		public GridColumn FocusedColumn { get; }
-	}
-	public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
 
 	public class CellValueChangedEventArgs : EventArgs
 	{

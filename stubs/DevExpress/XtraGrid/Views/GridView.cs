@@ -28,13 +28,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool RowAutoHeight { get; set; }
 		public bool AutoCalcPreviewLineCount { get; set; }
 		public bool ShowColumnHeaders { get; set; } = true;
-		public bool ShowAutoFilterRow { get; set; }
-		public bool ShowFooter { get; set; }
-		public bool ColumnAutoWidth { get; set; } = true;
-		public bool ShowHorizontalLines { get; set; } = true;
-		public bool ShowVerticalLines { get; set; } = true;
-		public bool EnableAppearanceEvenRow { get; set; }
-		public bool EnableAppearanceOddRow { get; set; }
 		public GroupFooterShowMode GroupFooterShowMode { get; set; }
 	}
 
@@ -66,7 +59,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public bool AllowSort { get; set; } = true;
 		public bool AllowQuickHideColumns { get; set; } = true;
 		public bool AllowColumnMoving { get; set; } = true;
-		public bool AllowColumnResizing { get; set; } = true;
 	}
 
 	public class GridOptionsMenu
@@ -84,7 +76,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 	public class GridOptionsNavigation
 	{
 		public bool AutoMoveRowFocus { get; set; } = true;
-		public bool EnterMoveNextColumn { get; set; }
 	}
 
 	public class GridOptionsFilter
@@ -133,11 +124,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public AppearanceObject FocusedRow { get; } = new AppearanceObject();
 		public AppearanceObject FocusedCell { get; } = new AppearanceObject();
 		public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-		public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
 		public AppearanceObject Empty { get; } = new AppearanceObject();
 		public AppearanceObject GroupPanel { get; } = new AppearanceObject();
-		public AppearanceObject EvenRow { get; } = new AppearanceObject();
-		public AppearanceObject OddRow { get; } = new AppearanceObject();
 	}
 
 	/// <summary>Rows and columns as a table; raises row, cell, menu and drawing events.</summary>
@@ -234,7 +222,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			var grid = Grid;
 			if (grid == null) return info;
 			var hit = grid.HitTest(point.X, point.Y);
-			info.RowHandle = hit.RowIndex >= 0 ? hit.RowIndex : GridControlConsts.InvalidRowHandle;
+			info.RowHandle = hit.RowIndex >= 0 ? hit.RowIndex : GridControl.InvalidRowHandle;
 			info.Column = hit.ColumnIndex >= 0 ? grid.Columns[hit.ColumnIndex].Tag as GridColumn : null;
 			info.HitTest = hit.Type == DataGridViewHitTestType.Cell ? GridHitTest.RowCell
 				: hit.Type == DataGridViewHitTestType.ColumnHeader ? GridHitTest.Column
@@ -278,7 +266,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		public void ExpandAllGroups() { }
 		public void CollapseAllGroups() { }
-		public void ShowCustomization() { }
 
 		protected override void OnAttached(DataGridView grid)
 		{
@@ -290,18 +277,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 			grid.RowHeadersVisible = OptionsView.ShowIndicator;
 			grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
 			grid.SelectionMode = FocusRectStyle == DrawFocusRectStyle.CellFocus && !OptionsSelection.MultiSelect ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.FullRowSelect;
-			grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
 			if (RowHeight > 0) grid.RowTemplate.Height = RowHeight;
 			if (Appearance.Row.Options.UseBackColor) grid.DefaultCellStyle.BackColor = Appearance.Row.BackColor;
 			if (Appearance.HorzLine.Options.UseBackColor) grid.GridColor = Appearance.HorzLine.BackColor;
 			if (_attached == grid) return;
 			_attached = grid;
+			HookColumnDrag(grid);
 			grid.CurrentCellChanged += (s, e) =>
 			{
 				if (GridControl?.MainView != this) return;
-				SetFocusedRow(grid.CurrentRow != null ? grid.CurrentRow.Index : GridControlConsts.InvalidRowHandle);
+				SetFocusedRow(grid.CurrentRow != null ? grid.CurrentRow.Index : GridControl.InvalidRowHandle);
 				var column = grid.CurrentCell != null ? grid.Columns[grid.CurrentCell.ColumnIndex].Tag as GridColumn : null;
-				if (column != FocusedColumn) { var previous = FocusedColumn; FocusedColumn = column; RaiseFocusedColumnChanged(previous, column); }
+				FocusedColumn = column;
 			};
 			grid.SelectionChanged += (s, e) => { if (GridControl?.MainView == this) RaiseSelectionChanged(); };
 			grid.CellMouseClick += (s, e) =>
@@ -458,13 +445,12 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 	/// <summary>What lies under a point of a grid view.</summary>
 	public class GridHitInfo
 	{
-		public GridHitInfo() { RowHandle = DevExpress.XtraGrid.Views.Base.GridControlConsts.InvalidRowHandle; }
+		public GridHitInfo() { RowHandle = DevExpress.XtraGrid.GridControl.InvalidRowHandle; }
 		public int RowHandle { get; set; }
 		public GridColumn Column { get; set; }
 		public GridHitTest HitTest { get; set; }
 		public bool InRow { get { return RowHandle >= 0; } }
 		public bool InRowCell { get { return InRow && Column != null; } }
-		public bool InColumn { get { return HitTest == GridHitTest.Column; } }
 		public bool IsValid { get { return HitTest != GridHitTest.None; } }
 	}
 }

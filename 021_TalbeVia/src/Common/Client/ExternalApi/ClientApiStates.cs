@@ -33,6 +33,31 @@ namespace TalbeVia.Common.Client.ExternalApi
         ///<summary>
         /// Выход из приложения
         ///</summary>
-        Closing
+        Closing,
+
+        ///<summary>
+        /// Нет связи с клиентом
+        ///</summary>
+        CommunicationFailed,
+
+        ///<summary>
+        /// Подключение без авторизации разрешено
+        ///</summary>
+        PublicConnection,
+
+        ///<summary>
+        /// Подключение запрещено
+        ///</summary>
+        ForbidConnection,
+
+        ///<summary>
+        /// Клиент запущен без интерфейса
+        ///</summary>
+        NoUi,
+
+        ///<summary>
+        /// Состояние еще определяется
+        ///</summary>
+        CalcPending
     }
 }

@@ -46,6 +46,21 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         {
         }
 
+        private string _messagePrefix;
+
+        /// <summary>
+        /// Текст, который ставится перед сообщением (например, имя метода, где перехвачена ошибка)
+        /// </summary>
+        public void SetMessagePrefix(string prefix)
+        {
+            _messagePrefix = prefix;
+        }
+
+        public override string Message
+        {
+            get { return _messagePrefix + base.Message; }
+        }
+
         private void Write(ILog log, ErrorSeverity errorSeverity)
         {
             if (log == null)

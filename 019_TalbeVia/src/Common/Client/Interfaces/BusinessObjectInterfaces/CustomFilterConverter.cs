@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using TalbeVia.Common.Interfaces.Repository.Interfaces;
 using TalbeVia.Repository;
+using MemberConverter = TalbeVia.Common.Interfaces.Repository.Interfaces.MemberConverter;
 
 namespace TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces
 {

@@ -185,7 +185,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
         }
 
         /// <summary> Ключ строки: значения первичного ключа таблицы, а без него - столбца ID </summary>
-        public static CompoundKey ExtractKey(DataRow row) {
+        public static CompoundKey ExtractKey(this DataRow row) {
             var columns = row.Table.PrimaryKey;
             return columns.Length == 0
                 ? new CompoundKey(row["ID"])
@@ -267,11 +267,11 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             return (T)obj;
         }
 
-        public static TResult CastDown<TResult, TSource>(TSource obj) where TResult : class, TSource {
+        public static TResult CastDown<TResult, TSource>(this TSource obj) where TResult : class, TSource {
             return Cast<TResult>(obj);
         }
 
-        public static TResult CastDown<TResult, TSource>(TSource obj, bool allowNull) where TResult : class, TSource {
+        public static TResult CastDown<TResult, TSource>(this TSource obj, bool allowNull) where TResult : class, TSource {
             return Cast<TResult>(obj, allowNull);
         }
 
@@ -310,6 +310,10 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
         }
 
         public static void AddAll<T>(this ICollection<T> target, IEnumerable<T> items) {
+            foreach (var item in items) target.Add(item);
+        }
+
+        public static void AddAll<T>(this ICollection<T> target, params T[] items) {
             foreach (var item in items) target.Add(item);
         }
 

@@ -140,7 +140,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             return ConvertTo(data, columnType);
         }
 
-        public static object ConvertToColumnType(object data, DataColumn srcColumn) {
+        public static object ConvertToColumnType(this object data, DataColumn srcColumn) {
             if (data == null || Convert.IsDBNull(data) || srcColumn == null) {
                 return Convert.DBNull;
             }
@@ -152,7 +152,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
         /// String and byte[] are listed explicitly because Activator cannot create them without
         /// arguments. Other value types get their zero value from Activator.
         /// </summary>
-        public static object GetNotNullDefault(Type dataType) {
+        public static object GetNotNullDefault(this Type dataType) {
             if (dataType == typeof(long)) return 0L;
             if (dataType == typeof(Guid)) return Guid.Empty;
             if (dataType == typeof(int)) return 0;

@@ -10,6 +10,7 @@ using TalbeVia.CommonTypes.ServerTypes;
 using System.Data;
 using TalbeVia.Web.BusinessLogic.Utils;
 using TalbeVia.WebServices.Server.Interfaces;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 
 namespace TalbeVia.Web.BusinessLogic.Instructions
 {

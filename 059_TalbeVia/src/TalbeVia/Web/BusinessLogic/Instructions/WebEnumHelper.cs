@@ -6,12 +6,13 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
 using TalbeVia.WebServices.Server.Interfaces;
 using System.Data;
+using InstructionType = TalbeVia.CommonTypes.ServerTypes.InstructionType;
 
 namespace TalbeVia.Web.BusinessLogic.Instructions
 {
 	public static class WebEnumHelper
 	{
-		public static InstructionKind DetectMailType(DataRow dr)
+		public static InstructionKind DetectMailType(this DataRow dr)
 		{
 			// Instruction type 132 maps to Report before UseControl is read, so a report is never
 			// classed as Task even when control is set.

@@ -6,6 +6,7 @@ using TalbeVia.Common.Interfaces.Exceptions;
 using log4net;
 using System.Threading;
 using TalbeVia.WebServices.Server.Interfaces;
+using FileInfo = System.IO.FileInfo;
 
 namespace TalbeVia.Web.BusinessLogic.Utils
 {

@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.CommonTypes.Utils.Delayed;
+using static TalbeVia.CommonTypes.Utils.Delayed;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 

@@ -9,9 +9,9 @@ namespace GdPicture10
     /// <summary>
     /// One open image: one or more pages, of which one is selected. Ids start at 1; 0 means none.
     /// </summary>
-    internal sealed class GdImage
+    internal sealed class StoredImage
     {
-        private static readonly Dictionary<int, GdImage> images = new Dictionary<int, GdImage>();
+        private static readonly Dictionary<int, StoredImage> images = new Dictionary<int, StoredImage>();
         private static int lastId;
 
         internal readonly List<Bitmap> Pages = new List<Bitmap>();
@@ -41,7 +41,7 @@ namespace GdPicture10
             }
         }
 
-        internal static int Add(GdImage image)
+        internal static int Add(StoredImage image)
         {
             lock (images)
             {
@@ -52,16 +52,16 @@ namespace GdPicture10
 
         internal static int Add(Bitmap page)
         {
-            GdImage image = new GdImage();
+            StoredImage image = new StoredImage();
             image.Pages.Add(page);
             return Add(image);
         }
 
-        internal static GdImage Get(int id)
+        internal static StoredImage Get(int id)
         {
             lock (images)
             {
-                GdImage image;
+                StoredImage image;
                 images.TryGetValue(id, out image);
                 return image;
             }
@@ -69,7 +69,7 @@ namespace GdPicture10
 
         internal static bool Remove(int id)
         {
-            GdImage image;
+            StoredImage image;
             lock (images)
             {
                 if (!images.TryGetValue(id, out image))
@@ -85,9 +85,9 @@ namespace GdPicture10
         /// Reads every page (TIFF frame) of a file into memory, keeping pixel format and
         /// resolution, so the file is not held open.
         /// </summary>
-        internal static GdImage Load(string fileName)
+        internal static StoredImage Load(string fileName)
         {
-            GdImage image = new GdImage();
+            StoredImage image = new StoredImage();
             using (MemoryStream stream = new MemoryStream(File.ReadAllBytes(fileName)))
             using (Bitmap file = new Bitmap(stream))
             {

@@ -1,0 +1,9 @@
+namespace TalbeVia.VisualControls.Interfaces.AttributeControlTypes
+{
+    /// <summary>
+    /// Marks an attribute control shown as a addressee box (TalbeViaAddresseeBox); the values converter picks the kind of displayed values by it.
+    /// </summary>
+    public interface IAddresseeBox
+    {
+    }
+}

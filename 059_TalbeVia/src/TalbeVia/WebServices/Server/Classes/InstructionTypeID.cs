@@ -1,0 +1,11 @@
+namespace TalbeVia.WebServices.Server.Classes
+{
+    /// <summary>
+    /// Идентификаторы видов поручений (InstructionTypeID)
+    /// </summary>
+    public enum InstructionTypeID
+    {
+        /// <summary> Отчет об исполнении </summary>
+        Report = 132,
+    }
+}

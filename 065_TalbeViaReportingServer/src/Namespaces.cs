@@ -1,0 +1,3 @@
+// Пространства имен, которые подключаются директивами using, но типов из которых
+// вызывающий код не использует.
+namespace TalbeVia.Reporting.Server.ReportRendering { }
