@@ -6,6 +6,7 @@ using System.Reflection;
 using Talbevia.Client.CommonTypes;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Exceptions;
+using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.FlexibleCardConverter.BusinessLogic.Interfaces;
 using TalbeVia.GuiBase;
 using log4net;

@@ -26,3 +26,4 @@ namespace TalbeVia.Common.Types { }
 namespace TalbeVia.BusinessObjects.Instructions.InstructionPageTypes { }
 namespace TalbeVia.BusinessObjects.TalbeviaStrings { }
 namespace TalbeVia.BusinessObjects.Security { }
+namespace TalbeVia.BusinessObjects.Registry { }

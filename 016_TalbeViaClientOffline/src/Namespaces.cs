@@ -23,4 +23,3 @@ namespace TalbeVia.Licensing { }
 namespace Talbevia.Common.Client.Interfaces { }
 namespace TalbeviaOfflineSchema { }
 namespace TalbeVia.Client.Offline.Common { }
-namespace TalbeVia.Base { }

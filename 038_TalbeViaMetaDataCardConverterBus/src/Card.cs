@@ -10,6 +10,9 @@ using System.Reflection;
 using System.Linq;
 using System.Data;
 using IEntity = TalbeVia.Repository.IEntity;
+using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
+using Entity = TalbeVia.Server.Repository.Entity;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 {

@@ -205,7 +205,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             
             // Only Oracle outer joins are reported; inner joins are symmetric, so swapping them is
             // harmless.
-            if (Processor.DataProvider == DataProvider.Oracle && !IsInner)
+            if (Processor.DataProvider == Processor.DataProviderEnum.Oracle && !IsInner)
             {
                 // An ID=ID right join only warns, not an error; the comparison ignores case.
                 if (LeftColumn.ToUpper() == "ID" && RightColumn.ToUpper() == "ID")

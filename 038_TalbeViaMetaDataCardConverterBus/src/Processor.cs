@@ -15,6 +15,9 @@ using TalbeVia.CommonConstants.System;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Interfaces;
+using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
+using LinkedAttribute = TalbeVia.Server.Repository.LinkedAttribute;
+using AttributeBuilder = TalbeVia.Server.Repository.AttributeBuilder;
 using log4net;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic

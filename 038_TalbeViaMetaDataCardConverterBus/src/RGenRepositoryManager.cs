@@ -10,6 +10,7 @@ using System.Xml;
 using TalbeVia.Repository;
 using TalbeVia.Repository.Interfaces;
 using TalbeVia.Server.Repository;
+using RepositoryClass = TalbeVia.Server.Repository.RepositoryClass;
 using log4net;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic

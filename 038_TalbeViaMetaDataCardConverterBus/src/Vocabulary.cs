@@ -7,6 +7,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
     using log4net;
     using TalbeVia.Repository;
     using TalbeVia.Server.Repository;
+    using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
 
     /// <summary>
     /// A reference book row from LDObjectType, registered in the repository as an entity whose

@@ -8,5 +8,6 @@ namespace TalbeVia.Server.Constants
         Undefined = 0,
         Mail = 1,
         Documents = 2,
+        DOCUMENTLIST = Documents,
     }
 }

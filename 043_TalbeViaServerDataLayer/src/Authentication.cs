@@ -408,7 +408,7 @@ namespace TalbeVia.Server.DataLayer
 
 			AttributeConstraint constraint =
 				new AttributeConstraint(ConstraintOperations.Equal,
-					vocObjIdAtribute, vocObjID, true, false);
+					vocObjIdAtribute, vocObjID, true);
 
 			ReadQuery userQuery = new ReadQuery(userEntity, constraint);
 			userQuery.AddAttribute("DatabaseID");

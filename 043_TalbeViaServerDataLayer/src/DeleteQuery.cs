@@ -49,6 +49,10 @@ namespace TalbeVia.Server.DataLayer
         {
         }
 
+        public DeleteQuery(IServerEntity entity) : this(entity, (IConstraint)null)
+        {
+        }
+
         public IQueryHints Hints { get { return _hints; } }
         public IRequestContext RequestContext { get { return _requestContext; } }
 
@@ -305,12 +309,12 @@ namespace TalbeVia.Server.DataLayer
             if (Entity.ModelKeys.Count > 1)
             {
                 foreach (var IDAttr in Entity.ModelKeys)
-                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false, false));
+                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
             }
             else
             {
                 var IDAttr = Entity.SingleDatabaseKey;
-                AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false, false));
+                AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
             }
 
             log.Debug("Метод AddIDAttributeForDeleteQuery(), выход");
@@ -406,7 +410,7 @@ namespace TalbeVia.Server.DataLayer
                 }
                 else
                 {
-                    var attribute = tmpValue.ExtractAttribute();
+                    var attribute = StringUtils.ExtractAttribute(tmpValue);
 
                     // The attribute referred to must itself be in Attributes, otherwise a
                     // ServerException reports the bad dependency. The dependent name is then moved

@@ -5,7 +5,7 @@ using TalbeVia.Server.DataLayer.Interfaces;
 
 namespace TalbeVia.Server.DataLayer
 {
-    public class RequestContext : IRequestContext
+    public class RequestContext : IRequestContext, IDisposable
     {
         private readonly Dictionary<string, object> _variables = new Dictionary<string, object>();
         private readonly Dictionary<Type, object> _data = new Dictionary<Type, object>();

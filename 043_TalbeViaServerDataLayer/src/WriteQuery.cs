@@ -51,6 +51,11 @@ namespace TalbeVia.Server.DataLayer
         {            
         }
 
+        public WriteQuery(IServerEntity entity)
+            : this(entity, (IConstraint)null)
+        {
+        }
+
         public WriteQuery(IServerEntity entity, string table, IConstraint constraint,
             IRequestContext requestContext)
         {

@@ -10,6 +10,7 @@ using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer;
+using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Interfaces;

@@ -98,7 +98,7 @@ namespace TalbeVia.Server.Processing
             if (entity.IsSuccessorOf("OBJECT"))
             {
                 log.InfoFormat("DeleteObjectRequest. Наследник объекта {0} заменен на OBJECT", entity.Name);
-                entity = Container.DataManager.GetEntity("OBJECT");
+                entity = Container.DataManager.RepositoryManager.GetEntity("OBJECT");
                 Request.ObjectLock(Container.DataManager, _objectId, entity, User, transaction);
             }
 

@@ -20,6 +20,7 @@ using log4net;
 using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
+using Many2ManyChild = TalbeVia.Server.Repository.Many2ManyChild;
 
 #endregion
 

@@ -50,7 +50,7 @@ namespace TalbeVia.Server.Repository
             get { return owner; }
         }
 
-        protected void SetCaption(string value)
+        internal void SetCaption(string value)
         {
             caption = value;
         }

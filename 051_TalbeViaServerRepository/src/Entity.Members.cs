@@ -6,14 +6,6 @@ namespace TalbeVia.Server.Repository
     public sealed partial class Entity
     {
         /// <summary>
-        /// Наследует ли сущность сущность с указанным именем; неизвестное имя даёт false.
-        /// </summary>
-        public bool IsSuccessorOf(string entityName)
-        {
-            return IsSuccessorOf(Repository.GetEntity(entityName));
-        }
-
-        /// <summary>
         /// Добавляет члены родителя. Член с уже занятым именем заменяется только тогда, когда
         /// сущность нового члена наследует сущность прежнего или IsPredecessorOf ставит её первой,
         /// так что остаётся самое производное определение либо определение из родителя, указанного

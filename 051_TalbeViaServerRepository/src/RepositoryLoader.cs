@@ -1390,8 +1390,8 @@ namespace TalbeVia.Server.Repository
                         XmlUtils.GetRequiredAttribute(node, "fieldName", log),
                         XmlUtils.GetAttribute(node, "caption", log),
                         XmlUtils.GetIntAttribute(node, "visibleIndex", -1, log),
-                        XmlUtils.GetDefaultAttribute<string>(node, "createRole", null, log),
-                        XmlUtils.GetDefaultAttribute<string>(node, "updateRole", null, log)
+                        XmlUtils.GetDefaultAttribute(node, "createRole", null, log),
+                        XmlUtils.GetDefaultAttribute(node, "updateRole", null, log)
                         );
                 }
             }

@@ -30,7 +30,7 @@ namespace TalbeVia.Server.Security
 
         public LicencesManager(IDataManagerEx dataManager)
         {
-            this.connection = new LicenseManagerFixedConnection();
+            this.connection = new LicenseManagerComConnection(dataManager);
         }
 
         #endregion

@@ -33,7 +33,7 @@ namespace TalbeVia.WebService
     [WebService(Namespace = "http://docflow.example/webservice", Description = "Веб-сервис предоставляет методы, для выполнения базовых функций в системе документооборота TalbeVia. \r\nДанный сервис совместим с версией 3.0.2. Веб-методы сервиса вызывают бизнес-методы сервера приложений TalbeVia. \r\nИспользуйте, пожалуйста, данный сервис вместо LDService.")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1, EmitConformanceClaims = true)]
     [System.ComponentModel.ToolboxItem(false)]
-    public class BMService : WebService
+    public class BMService : System.Web.Services.WebService
     {
         /// <summary>
         /// There is one static logger for the class, named after the declaring type and shared by

@@ -16,6 +16,7 @@ using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Utils;
 using BraleMex.Utils;
 using TalbeVia.Repository;
+using ITalbeViaConnection = TalbeVia.Web.BusinessLogic.ITalbeViaConnection;
 
 namespace TalbeVia.WebService
 {

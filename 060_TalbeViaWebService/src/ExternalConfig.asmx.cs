@@ -12,7 +12,7 @@ namespace TalbeVia.WebService
     [System.ComponentModel.ToolboxItem(false)]
     [WebServiceBinding(Name = "ExternalConfigSoap12", Namespace = "http://schemas.contentserver.example/ContentServer/ExternalConfig/ws/201008")]
     [WebServiceBinding(Name = "ExternalConfigSoap", Namespace = "http://schemas.contentserver.example/ContentServer/ExternalConfig/ws/201008")]
-    public class ExternalConfig : WebService, IExternalConfigSoap12
+    public class ExternalConfig : System.Web.Services.WebService, IExternalConfigSoap12
     {
         /// <summary>
         /// One manager is built once per application domain from the default file path and shared

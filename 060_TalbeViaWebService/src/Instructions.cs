@@ -54,7 +54,7 @@ namespace TalbeVia.WebService
         Namespace = "http://schemas.talbevia.example/ContentServer/Instructions/ws/201008")]
     [System.Web.Services.WebServiceBinding(Name = "InstructionsSOAP12",
         Namespace = "http://schemas.talbevia.example/ContentServer/Instructions/ws/201008")]
-    public class Instructions : WebService, IInstructionsSOAP12
+    public class Instructions : System.Web.Services.WebService, IInstructionsSOAP12
     {
         /// <summary>
         /// Every web method below follows one pattern. It writes an Info entry log and works inside

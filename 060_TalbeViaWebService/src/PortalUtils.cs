@@ -14,6 +14,7 @@ using log4net;
 using System.Collections.Generic;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.CommonTypes;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
 namespace TalbeVia.WebService
 {

@@ -17,6 +17,7 @@ using TalbeVia.Server.PrivateConfiguration;
 using log4net;
 
 namespace TalbeVia.Server {
+	using Configuration = TalbeVia.Server.Constants.Configuration;
 	internal class SessionManager : ISessionManager, IDisposable {
 		private static readonly ILog log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 		private const string AttrID = "ID";

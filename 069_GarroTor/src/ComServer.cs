@@ -52,7 +52,7 @@ namespace GarroTor
 
         #region Class Factory Registration
 
-        public static void RegisterCreatables(Type[] types)
+        public static void RegisterCreatables(params Type[] types)
         {
             RegistrationServices regSvc = new RegistrationServices();
             if (_factoryList == null)

@@ -638,7 +638,7 @@ namespace GarroTor
             if (_presenter.IsModified)
             {
             
-                    result = WindowManager.GetMessage(Logic.Message.ConfirmSaveChanges,
+                    result = WindowManager.GetMessage(Logic.OCR.Message.ConfirmSaveChanges,
                                                                   _presenter.GetFileNameForSaving());
                     // Choosing Yes with a failed save turns the result into Cancel, so callers
                     // such as FormClosing keep the form open.
@@ -662,7 +662,7 @@ namespace GarroTor
             if (_presenter.IsModified)
             {
 
-                result = WindowManager.GetMessage(Logic.Message.NotSavedSuccessfully,_presenter.FileName);
+                result = WindowManager.GetMessage(Logic.OCR.Message.NotSavedSuccessfully,_presenter.FileName);
                     if ((result == DialogResult.OK) && (!OnSaveBtnItemClick()))
                         result = DialogResult.Cancel;
                 

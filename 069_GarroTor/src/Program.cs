@@ -9,7 +9,7 @@ namespace GarroTor
     internal static class Program
     {
         private const int WAIT_FORM_TIMEOUT_SEC = 90;
-        private static readonly ILog log = LogManager.GetLogger("FenreMexLogRepository",
+        private static ILog log => LogManager.GetLogger("FenreMexLogRepository",
            System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         public static MainForm MainFormInstance

@@ -11,17 +11,17 @@ namespace GarroTor.ProtocolDataSetTableAdapters
     /// </summary>
     public abstract class ProtocolTableAdapter : Component
     {
+        private readonly string _table;
         private readonly string _key;
+        private readonly string[] _columns;
+        private OleDbDataAdapter _adapter;
+        private OleDbConnection _connection;
 
         protected ProtocolTableAdapter(string table, string key, params string[] columns)
         {
+            _table = table;
             _key = key;
-            Adapter = new OleDbDataAdapter { SelectCommand = new OleDbCommand("SELECT * FROM " + table) };
-            Adapter.InsertCommand = Command("INSERT INTO " + table + " (" + string.Join(", ", columns.Select(c => "[" + c + "]")) +
-                ") VALUES (" + string.Join(", ", columns.Select(c => "?")) + ")", columns);
-            Adapter.UpdateCommand = Command("UPDATE " + table + " SET " + string.Join(", ", columns.Select(c => "[" + c + "] = ?")) +
-                " WHERE [" + key + "] = ?", columns.Concat(new[] { key }).ToArray());
-            Adapter.DeleteCommand = Command("DELETE FROM " + table + " WHERE [" + key + "] = ?", key);
+            _columns = columns;
             ClearBeforeFill = true;
         }
 
@@ -33,18 +33,44 @@ namespace GarroTor.ProtocolDataSetTableAdapters
             return command;
         }
 
-        public OleDbDataAdapter Adapter { get; private set; }
+        /// <summary>
+        /// Адаптер с командами выборки, вставки, изменения и удаления; создается при первом обращении.
+        /// </summary>
+        public OleDbDataAdapter Adapter
+        {
+            get
+            {
+                if (_adapter == null)
+                {
+                    _adapter = new OleDbDataAdapter { SelectCommand = new OleDbCommand("SELECT * FROM " + _table) };
+                    _adapter.InsertCommand = Command("INSERT INTO " + _table + " (" + string.Join(", ", _columns.Select(c => "[" + c + "]")) +
+                        ") VALUES (" + string.Join(", ", _columns.Select(c => "?")) + ")", _columns);
+                    _adapter.UpdateCommand = Command("UPDATE " + _table + " SET " + string.Join(", ", _columns.Select(c => "[" + c + "] = ?")) +
+                        " WHERE [" + _key + "] = ?", _columns.Concat(new[] { _key }).ToArray());
+                    _adapter.DeleteCommand = Command("DELETE FROM " + _table + " WHERE [" + _key + "] = ?", _key);
+                    SetConnection(_connection);
+                }
+                return _adapter;
+            }
+        }
 
         public OleDbConnection Connection
         {
-            get { return Adapter.SelectCommand.Connection; }
+            get { return _connection; }
             set
             {
-                Adapter.SelectCommand.Connection = value;
-                Adapter.InsertCommand.Connection = value;
-                Adapter.UpdateCommand.Connection = value;
-                Adapter.DeleteCommand.Connection = value;
+                _connection = value;
+                if (_adapter != null)
+                    SetConnection(value);
             }
+        }
+
+        private void SetConnection(OleDbConnection connection)
+        {
+            _adapter.SelectCommand.Connection = connection;
+            _adapter.InsertCommand.Connection = connection;
+            _adapter.UpdateCommand.Connection = connection;
+            _adapter.DeleteCommand.Connection = connection;
         }
 
         public bool ClearBeforeFill { get; set; }

@@ -134,7 +134,7 @@ namespace GarroTor
         private void WarnInternal(object state)
         {
             log.Debug("WarnInternal. Started");
-            var tsc = state.Cast<TaskCompletionSource<bool>>();
+            var tsc = CommonTools.Cast<TaskCompletionSource<bool>>(state);
             try
             {
                 // The form is created, initialized and disposed only to warm up the libraries; a
@@ -162,7 +162,7 @@ namespace GarroTor
                 {
                     // Each waiter is resolved with an empty, not-completed result after 60
                     // seconds, so callers must poll again with CheckLastScan.
-                    Task.Factory.StartNewDelayed(60 * 1000, () =>
+                    System.Threading.Tasks.Task.Factory.StartNewDelayed(60 * 1000, () =>
                     {
                         if (tsc.TrySetResult(new ScanResult())) {
                             log.InfoFormat("ScanTempResult. Completed by timer");

@@ -10,14 +10,14 @@ namespace GarroTor
     public enum WorkModes
     {
         /// <summary>
-        /// Each base mode takes its own bit so they can be combined without overlap.
-        /// </summary>
-        /// <summary>
         /// Пустые флаги: одиночный режим, полный доступ, редактор.
         /// </summary>
         Standalone = 0,
         FullFeatured = 0,
         Editor = 0,
+        /// <summary>
+        /// Each base mode takes its own bit so they can be combined without overlap.
+        /// </summary>
         Image = 1,
         Pdf = 1 << 1,
         Batch = 1 << 2,

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 using log4net;
 using System.Reflection;
 

@@ -126,7 +126,7 @@ namespace TalbeVia.BusinessObjects.Utils
 		/// and the unversioned Word.Application key also exists.
 		/// </summary>
 		public static Boolean IsInstalled() {
-			RegistryKey rootKey = Registry.ClassesRoot;
+			RegistryKey rootKey = Microsoft.Win32.Registry.ClassesRoot;
 
 			RegistryKey key12 = rootKey.OpenSubKey("Word.Application.12");
 			RegistryKey key14 = rootKey.OpenSubKey("Word.Application.14");

@@ -129,7 +129,7 @@ namespace TalbeVia.BusinessObjects.Utils
 		/// Excel.Application key.
 		/// </summary>
 		public static Boolean IsInstalled() {
-			RegistryKey rootKey = Registry.ClassesRoot;
+			RegistryKey rootKey = Microsoft.Win32.Registry.ClassesRoot;
 
 			RegistryKey key12 = rootKey.OpenSubKey("Excel.Application.12");
 			RegistryKey key14 = rootKey.OpenSubKey("Excel.Application.14");

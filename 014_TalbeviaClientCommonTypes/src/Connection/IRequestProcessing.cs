@@ -34,7 +34,15 @@ namespace Talbevia.Client.CommonTypes.Connection
         /// <summary>
         /// Данные по запросу получены (имя, под которым состояние ведёт DataReceiver)
         /// </summary>
-        Processed = Completed
+        Processed = Completed,
+        /// <summary>
+        /// Запрос еще не запускался (имя, под которым состояние ведёт загрузчик карточек)
+        /// </summary>
+        NotProcessedYet = Created,
+        /// <summary>
+        /// Запрос завершен (имя, под которым состояние ведёт загрузчик карточек)
+        /// </summary>
+        Complited = Completed
     }
     /// <summary>
     /// Интерфейс для обработки запросов

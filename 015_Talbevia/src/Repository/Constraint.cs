@@ -78,7 +78,7 @@ namespace TalbeVia.Repository
             if (attrs.Count == 0) return null;
             else
             {
-                GroupConstraint groupC = new GroupConstraint(ConstraintGroups.And);
+                GroupConstraint groupC = new GroupConstraint();
                 int i = 0;
                 foreach (IAttribute attr in attrs)
                 {

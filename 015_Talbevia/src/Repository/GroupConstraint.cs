@@ -21,6 +21,14 @@ namespace TalbeVia.Repository
         private readonly IList<IConstraint> subConstraints = new List<IConstraint>();
         private ConstraintGroups groupType;
 
+        /// <summary>
+        /// Пустая группа AND; подограничения добавляются через AddSubConstraint.
+        /// </summary>
+        public GroupConstraint()
+            : this(ConstraintGroups.And)
+        {
+        }
+
         public GroupConstraint(ConstraintGroups groupType, params IConstraint[] constraints)
         {
             log.Debug("Конструктор, вход");

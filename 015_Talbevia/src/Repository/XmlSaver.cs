@@ -11,6 +11,7 @@ using log4net;
 using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Additional;
 
 namespace TalbeVia.Repository

@@ -255,16 +255,6 @@ namespace TalbeVia.CommonConstants
         }
 
         /// <summary>
-        /// Вид страницы карточки поручения: контроль, написание, соисполнение
-        /// </summary>
-        public enum MailPageType
-        {
-            Control,
-            Write,
-            Coexec
-        }
-
-        /// <summary>
         /// Типы папок переписки
         /// </summary>
         public enum FolderClass
@@ -409,7 +399,7 @@ namespace TalbeVia.CommonConstants
         /// <summary>
         /// Типы страниц переписки
         /// </summary>
-        public enum MailPageType { MailActive, MailActiveReplace, MailComplete, MailInWork, MailInWorkReplace, MailProject, MailRepeat, MailChainRepeat, MessageActive, MessageActiveReplace, MessageProject, MessageProjectInfo, MessageApproved, ReportProject, ReportComplete, Unknown }
+        public enum MailPageType { MailActive, MailActiveReplace, MailComplete, MailInWork, MailInWorkReplace, MailProject, MailRepeat, MailChainRepeat, MessageActive, MessageActiveReplace, MessageProject, MessageProjectInfo, MessageApproved, ReportProject, ReportComplete, Unknown, Undefined, Control, Write, Coexec, Info, Report, Attachment, tasks, notifications, ReportDraft, ReportFinal, BlankFormPage, TaskItemControl, ReportItemControl, NotificationItemControl, ItemControlMultiFormat, ReceivedTaskItemControl, ReceivedMessageItemControl, ReceivedTaskLeadersPage, ReceivedMessageLeadersPage, RegistryDispatchedTasksItemControl, RewiewDispatchedTasksItemControl, RegistryDispatchedTasksReceiversListItemControl, RewiewDispatchedTasksReceiversListItemControl, DispatchedTaskListItemPage, DispatchedMessageListItemPage }
         /// <summary>
         /// Состояния поручения ЕИРС
         /// </summary>

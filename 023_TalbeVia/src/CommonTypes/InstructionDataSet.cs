@@ -52,6 +52,16 @@ namespace TalbeVia.CommonTypes
 			get { return (MarkandsDataTable)Tables["Markands"]; }
 		}
 
+		/// <summary>
+		/// Записывает исходное поручение родителем каждой строки поручений (так сервер находит
+		/// поручение, к которому относится отчет).
+		/// </summary>
+		public void SetOriginalInstructionID(long instructionId)
+		{
+			foreach (InstructionsRow row in Instructions)
+				row.F_ParentID = instructionId;
+		}
+
 		/// <summary> Таблица набора со строками типа TRow </summary>
 		public abstract class TypedTable<TRow> : DataTable, IEnumerable<TRow> where TRow : DataRow
 		{

@@ -5,7 +5,6 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Interfaces.MetaData;
 using TalbeVia.Client.Core;
-using TalbeVia.GuiBase;
 using TalbeVia.Designer.Interfaces;
 
 namespace TalbeVia.Designer.DataLayer

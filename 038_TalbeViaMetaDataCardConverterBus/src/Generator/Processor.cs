@@ -13,6 +13,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Generator
     using TalbeVia.Common.Interfaces.Exceptions;
     using TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces;
     using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas;
+    using TalbeVia.Server.Repository;
 
     /// <summary>
     /// Процессор для запуска операций репозитория.

@@ -14,6 +14,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces
         MetadataBasic = 0x08,
         MetadataAdvanced = 0x10,
         RepositoryBasic = 0x20,
-        RepositoryAdvanced = 0x40
+        RepositoryAdvanced = 0x40,
+        None = 0,
+        /// <summary>Basic checks of the database schema and the metadata.</summary>
+        MetaData = DatabaseBasic | MetadataBasic,
+        /// <summary>Advanced checks of the database schema and the metadata.</summary>
+        GlobalMeta = DatabaseAdvanced | MetadataAdvanced,
+        Repository = RepositoryBasic,
+        GlobalRepository = RepositoryAdvanced
     }
 }

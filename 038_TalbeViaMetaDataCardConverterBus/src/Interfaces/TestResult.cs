@@ -14,12 +14,12 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces
         /// Attribite test result
         /// </summary>
         public static TestResult AttributeTestResult(string testID, Severity severity, string tableName,
-            string columnName, string entityName, string attributeName, string text, string detailedDescription)
+            string columnName, string entityName, string attributeName, string text, string detailedMessage)
         {
             // Attribute results keep IsMethodCheck at its default of false. The private
             // constructor never sets it, so the kind of result depends only on which factory is
             // called.
-            return new TestResult(testID, severity, tableName, columnName, entityName, attributeName, text, detailedDescription);
+            return new TestResult(testID, severity, tableName, columnName, entityName, attributeName, text, detailedMessage);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using TalbeVia.MetaData.CardConverter.BusinessLogic;
 using TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces;
-using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
+using static TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
 
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests

@@ -1,8 +1,8 @@
 using System.Linq;
 
 using TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces;
-using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.DatabaseSchema;
-using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
+using static TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.DatabaseSchema;
+using static TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
 {

@@ -1,5 +1,5 @@
 using TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces;
-using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
+using static TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
 {

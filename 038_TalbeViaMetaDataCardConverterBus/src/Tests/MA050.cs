@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces;
-using TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
+using static TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas.MetadataModel;
 
 // ReSharper disable once CheckNamespace
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests

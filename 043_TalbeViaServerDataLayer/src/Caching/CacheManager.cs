@@ -6,6 +6,7 @@ using System.Threading;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Server.DataLayer.Interfaces;
+using TalbeVia.Server.Repository;
 using TalbeVia.Server.DataLayer.Interfaces.Exceptions;
 using log4net;
 

@@ -35,7 +35,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
 		{
 			log.Debug("Execute: вход");
 
-			var objectEsignEntity = Container.DataManager.GetEntity("OBJECTESIGN");
+			var objectEsignEntity = Container.DataManager.RepositoryManager.GetEntity("OBJECTESIGN");
 			if (objectEsignEntity == null)
 			{
 				throw new RepositoryException("Не найдена сущность OBJECTESIGN", log);

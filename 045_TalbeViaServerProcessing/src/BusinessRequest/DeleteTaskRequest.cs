@@ -5,6 +5,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.Server.DataLayer;
+using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Repository;

@@ -80,7 +80,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
         /// </summary>
         IEnumerable<long> GetDocumentList(long[] versionIDs)
         {
-            IServerEntity versionEntity = Container.DataManager.GetEntity("VERSION");
+            IServerEntity versionEntity = Container.DataManager.RepositoryManager.GetEntity("VERSION");
             if (versionEntity == null)
             {
                 throw new RepositoryException(log, "Сущность {0} не найдена", "VERSION");
@@ -107,7 +107,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
         /// </summary>
         long[] GetFilesForVersions(long[] versionIDs)
         {
-            IServerEntity versionEntity = Container.DataManager.GetEntity("VERSION");
+            IServerEntity versionEntity = Container.DataManager.RepositoryManager.GetEntity("VERSION");
             if (versionEntity == null)
             {
                 throw new RepositoryException(log, "Сущность {0} не найдена", "VERSION");

@@ -48,6 +48,14 @@ namespace TalbeVia.Server.Repository.Constraints
         {
         }
         /// <summary>
+        /// constantValue defaults to false.
+        /// </summary>
+        public AttributeConstraint(ConstraintOperations operation, IAttribute attribute, object value, bool databaseValue)
+            :
+            this(operation, attribute, value, databaseValue, false)
+        {
+        }
+        /// <summary>
         /// The name is read from attribute.Name before anything is stored, so a null attribute
         /// fails here.
         /// </summary>

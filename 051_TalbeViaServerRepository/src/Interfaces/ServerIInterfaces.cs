@@ -125,7 +125,6 @@ namespace TalbeVia.Server.Repository.Interfaces
         IList<ServerSortEntry> DefaultSorting { get; }
 
         IServerAttribute GetAttributeByColumnName(String columnName);
-        Boolean IsSuccessorOf(String entityName);
 
         Boolean LimitLists { get; }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GarroTor.Logic.Interface;
 
-namespace GarroTor.Logic
+namespace GarroTor.Logic.OCR
 {
     /// <summary>
     /// Номера сообщений, которые вызываются по имени.
@@ -14,7 +14,10 @@ namespace GarroTor.Logic
         public const int ConfirmSaveChanges = 39;
         public const int NotSavedSuccessfully = 40;
     }
+}
 
+namespace GarroTor.Logic
+{
     /// <summary>
     /// Менеджер для отображения диалоговых окон: сообщения по номеру и выбор формата файла.
     /// </summary>
@@ -61,9 +64,9 @@ namespace GarroTor.Logic
             { 35, new MessageInfo(StringConsts.cScanerNoFound, MessageBoxButtons.OK, MessageBoxIcon.Warning) },
             { 36, new MessageInfo(StringConsts.cScanerNotReady, MessageBoxButtons.OK, MessageBoxIcon.Warning) },
             { 37, new MessageInfo(StringConsts.cDelNPage, MessageBoxButtons.YesNo, MessageBoxIcon.Question) },
-            { Message.msgid_FREngineNotInstalled, new MessageInfo(StringConsts.cNotFoundFineReader, MessageBoxButtons.OK, MessageBoxIcon.Error) },
-            { Message.ConfirmSaveChanges, new MessageInfo(StringConsts.cConfirmSaveChangesInDocument, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) },
-            { Message.NotSavedSuccessfully, new MessageInfo(StringConsts.cConfirmBeforeRecognize, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) }
+            { OCR.Message.msgid_FREngineNotInstalled, new MessageInfo(StringConsts.cNotFoundFineReader, MessageBoxButtons.OK, MessageBoxIcon.Error) },
+            { OCR.Message.ConfirmSaveChanges, new MessageInfo(StringConsts.cConfirmSaveChangesInDocument, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) },
+            { OCR.Message.NotSavedSuccessfully, new MessageInfo(StringConsts.cConfirmBeforeRecognize, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) }
         };
 
         /// <summary>

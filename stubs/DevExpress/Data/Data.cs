@@ -7,6 +7,15 @@ namespace DevExpress.Data
 	public enum ColumnSortOrder { None, Ascending, Descending }
 	public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
 
+	/// <summary>A list whose rows have detail lists (master-detail in the grids).</summary>
+	public interface IRelationList
+	{
+		int RelationCount { get; }
+		string GetRelationName(int index, int relationIndex);
+		System.Collections.IList GetDetailList(int index, int relationIndex);
+		bool IsMasterRowEmpty(int index, int relationIndex);
+	}
+
 	public class SelectionChangedEventArgs : EventArgs
 	{
 		public SelectionChangedEventArgs() : this(CollectionChangeAction.Refresh) { }

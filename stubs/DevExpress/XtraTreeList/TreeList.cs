@@ -110,7 +110,12 @@ namespace DevExpress.XtraTreeList
 			_view.AfterSelect += (s, e) => { if (e.Node != null) FocusedNode = (TreeListNode)e.Node.Tag; };
 			_view.AfterExpand += (s, e) => ((TreeListNode)e.Node.Tag).Expanded = true;
 			_view.AfterCollapse += (s, e) => ((TreeListNode)e.Node.Tag).Expanded = false;
-			_view.AfterCheck += (s, e) => ((TreeListNode)e.Node.Tag).Checked = e.Node.Checked;
+			_view.AfterCheck += (s, e) =>
+			{
+				var node = (TreeListNode)e.Node.Tag;
+				node.Checked = e.Node.Checked;
+				AfterCheckNode?.Invoke(this, new NodeEventArgs(node));
+			};
 			_view.ItemDrag += (s, e) => OnItemDrag(e);
 			_view.DrawNode += OnDrawNode;
 			_view.NodeMouseClick += (s, e) => { if (e.Button == MouseButtons.Right) _view.SelectedNode = e.Node; };
@@ -135,6 +140,7 @@ namespace DevExpress.XtraTreeList
 		public event NodeEventHandler AfterFocusNode;
 		public event NodeEventHandler AfterExpand;
 		public event NodeEventHandler AfterCollapse;
+		public event NodeEventHandler AfterCheckNode;
 		public event EventHandler SelectionChanged;
 		public event CellValueChangedEventHandler CellValueChanged;
 		private CustomDrawNodeCellEventHandler _customDrawNodeCell;

@@ -18,6 +18,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.ServerTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Streaming;
 using TalbeVia.Common.Interfaces.CommonTypes.Streaming.Reading;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Connection;
 

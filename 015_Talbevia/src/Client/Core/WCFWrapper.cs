@@ -3,6 +3,7 @@ using System.Reflection;
 using System.ServiceModel;
 using log4net;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.Client.Core
 {

@@ -36,7 +36,7 @@ namespace TalbeVia.Repository
         ConstraintOperations Operation { get; }
         IAttribute Attribute { get; }
         string AttributeName { get; }
-        object Value { get; }
+        object Value { get; set; }
         bool ConstantValue { get; }
         bool DatabaseValue { get; }
     }

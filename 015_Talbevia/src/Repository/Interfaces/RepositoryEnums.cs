@@ -82,6 +82,9 @@ namespace TalbeVia.Repository
         Default = 0,
         /// <summary>Integer отображается в decimal, а не в Int64.</summary>
         IntAsDecimal = 1,
+        PreferNativeTypes = 2,
+        BackwardsCompatible = 4,
+        AllowSpecialDate = 8,
     }
 
     /// <summary>
@@ -158,6 +161,17 @@ namespace TalbeVia.Repository
         InList = In,
         CONTAINS = Contains,
         STARTS_WITH = StartsWith,
+        EQUAL = Equal,
+        EQUALS = Equal,
+        EqualTo = Equal,
+        LessEqual = NotGreat,
+        MoreEqual = NotLess,
+        GreaterEqual = NotLess,
+        GreaterThanEqual = NotLess,
+        InTags = In,
+        InSubquery = InQuery,
+        // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
+        AND = Equal,
     }
 
     /// <summary>
@@ -197,6 +211,7 @@ namespace TalbeVia.Repository
         NotDefined,
         Full,
         Predefined,
+        AllData,
     }
 
     /// <summary>

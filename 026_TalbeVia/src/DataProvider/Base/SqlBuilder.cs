@@ -22,6 +22,7 @@ using TalbeVia.Server.Repository.Methods;
 using log4net;
 using TalbeVia.Common.Interfaces.Exceptions;
 using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
+using Constraint = TalbeVia.Repository.Constraint;
 namespace TalbeVia.DataProvider.Base
 {    public abstract class SqlBuilder : ISqlBuilder, IJoinStructure
     {
@@ -1369,7 +1370,7 @@ namespace TalbeVia.DataProvider.Base
                         {
                             column = GetColumnEntry(att, entryAlias);
                         }
-                        if (attrEntry.SortMode == SortModes.УбыванияЗначения)
+                        if (attrEntry.SortMode == SortModes.Descending)
                         {
                             column += " DESC";
                         }
@@ -1801,7 +1802,7 @@ namespace TalbeVia.DataProvider.Base
         private string MakeInFunctionConstraintEQUAL(IInFunctionConstraint constraint)
         {
             var att = AdjustAttributeInConstraint(constraint.Attribute.Cast<IServerAttribute>(), true);
-            const ConstraintOperations operation1 = ConstraintOperations.Равно;
+            const ConstraintOperations operation1 = ConstraintOperations.Equal;
             var attributeSql = GetAttributeColumnSql(att);
             var funcSql1 = BuildMethodCall((IDatabaseMethod)constraint.Function, (IDictionary<string, object>)constraint.ParameterValues, true);
 
@@ -1892,7 +1893,7 @@ namespace TalbeVia.DataProvider.Base
                         var prm = Provider.CreateParameter(_command, dbp.Name, dataType, 0, null);
                         prm.Direction = dbp.Direction;
                         entry.Value.Text = _sqlVendorHelper.GetParameterInsertion(prm.ParameterName);
-                        if (entry.Value.Type == DataTypes.Строка)
+                        if (entry.Value.Type == DataTypes.String)
                         {
                             prm.Size = OutStringLength;
                         }
@@ -2008,7 +2009,7 @@ namespace TalbeVia.DataProvider.Base
                 {
                     if (constraingSql != string.Empty)
                     {
-                        constraingSql += (constraint.GroupType == ConstraintGroups.ИЛИ ? " OR " : " AND ") + ruleText;
+                        constraingSql += (constraint.GroupType == ConstraintGroups.Or ? " OR " : " AND ") + ruleText;
                     }
                     else
                     {
@@ -2185,32 +2186,32 @@ namespace TalbeVia.DataProvider.Base
 
             switch (operation)
             {
-                case ConstraintOperations.ЕщеНеЗаполнено:
+                case ConstraintOperations.IsNull:
                     return "IS NULL";
-                case ConstraintOperations.ЗаполненоВоВремя:
+                case ConstraintOperations.IsNotNull:
                     return "IS NOT NULL";
-                case ConstraintOperations.Равно:
+                case ConstraintOperations.Equal:
                     return "=";
-                case ConstraintOperations.Большее:
+                case ConstraintOperations.Great:
                     return ">";
-                case ConstraintOperations.В:
+                case ConstraintOperations.In:
                     return "IN";
-                case ConstraintOperations.ВПодзапросе:
+                case ConstraintOperations.InQuery:
                     log.Debug("Метод ProcessRequest(), выход");
                     throw new NotImplementedException("Ограничение с подзапросом пока не реализовано");
-                case ConstraintOperations.Меньшее:
+                case ConstraintOperations.Less:
                     return "<";
-                case ConstraintOperations.Подобно:
-                case ConstraintOperations.Содержит:
-                case ConstraintOperations.НачинаетсяС:
+                case ConstraintOperations.Like:
+                case ConstraintOperations.Contains:
+                case ConstraintOperations.StartsTheLine:
                     return "LIKE";
-                case ConstraintOperations.НеПодобно:
+                case ConstraintOperations.NotLike:
                     return "NOT LIKE";
-                case ConstraintOperations.НеРавно:
+                case ConstraintOperations.NotEqual:
                     return "<>";
-                case ConstraintOperations.МеньшееРавно:
+                case ConstraintOperations.NotGreat:
                     return "<=";
-                case ConstraintOperations.БольшееРавно:
+                case ConstraintOperations.NotLess:
                     return ">=";
                 default:
                     log.Error("Неизвестная операция " + operation);
@@ -3689,7 +3690,7 @@ namespace TalbeVia.DataProvider.Base
             private bool TryParse(string text, IServerAttribute attribute, DataTypes dataTypes, out object parameterValue)
             {
                 int ivalue;
-                if (dataTypes == DataTypes.Перечисление
+                if (dataTypes == DataTypes.Enum
                     && attribute.TryParseEnumValue(text, out ivalue))
                 {
                     parameterValue = ivalue;
@@ -3801,8 +3802,8 @@ namespace TalbeVia.DataProvider.Base
                 {
                     parent.Provider.CreateParameter(parent.Command, parameter, (DataTypes)DefaultOutStringLength, array);
                 }
-                else if (attribute.PhysicalType == DataTypes.Числовой
-                  || attribute.PhysicalType == DataTypes.Идентификатор)
+                else if (attribute.PhysicalType == DataTypes.Numeric
+                  || attribute.PhysicalType == DataTypes.Guid)
                 {
                     parent.Provider.CreateParameter(parent.Command, parameter, attribute.PhysicalType, array);
                 }
@@ -4009,7 +4010,7 @@ namespace TalbeVia.DataProvider.Base
                     _attributeSql = format;
                 }
 
-                if (operation == ConstraintOperations.ЕщеНеЗаполнено || operation == ConstraintOperations.ЗаполненоВоВремя)
+                if (operation == ConstraintOperations.IsNull || operation == ConstraintOperations.IsNotNull)
                 {
                     log.Debug("Метод MakeAttributeConstraintSql(), выход");
                     return AddSpace(InvolveInBracket(_attributeSql)) + OperationSql(operation);
@@ -4046,7 +4047,7 @@ namespace TalbeVia.DataProvider.Base
                             resolved = ResolveFutureValue(current);
                         }
                         value = resolved;
-                        operation = ConstraintOperations.Равно;
+                        operation = ConstraintOperations.Equal;
                     }
                     else
                     {
@@ -4072,7 +4073,7 @@ namespace TalbeVia.DataProvider.Base
                     || resolved is ICollection))
                 {
                     valueSqlString = owner.ValueSql(resolved, _type);
-                    if (operation == ConstraintOperations.В && valueSqlString.Trim()[0] != '(')
+                    if (operation == ConstraintOperations.In && valueSqlString.Trim()[0] != '(')
                     {
                         valueSqlString = InvolveInBracket(valueSqlString);
                     }
@@ -4088,7 +4089,7 @@ namespace TalbeVia.DataProvider.Base
 
             private object AdjustValueForOperation(object value, ConstraintOperations operation)
             {
-                if (operation == ConstraintOperations.Содержит)
+                if (operation == ConstraintOperations.Contains)
                 {
                     var result = '%' + (string)value + '%';
                     if (result.Length == 2)
@@ -4098,7 +4099,7 @@ namespace TalbeVia.DataProvider.Base
                     return result;
                 }
 
-                if (operation == ConstraintOperations.НачинаетсяС)
+                if (operation == ConstraintOperations.StartsTheLine)
                 {
                     var result = ((string)value) + '%';
                     if (result.Length == 1)

@@ -1926,7 +1926,7 @@ namespace BraleMex.Utils
             }
 
             RepositorySynchronizer syncRepo = new RepositorySynchronizer(repositoryManager, server);
-            bool res = syncRepo.Synchronize(connection.SessionID);
+            bool res = syncRepo.Synchronize(connection.SessionID, null);
 
             return res;
         }

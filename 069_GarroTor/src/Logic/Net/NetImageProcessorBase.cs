@@ -18,7 +18,7 @@ namespace GarroTor.Logic.Net
     /// <summary>
     /// Класс реализации операции с изображением, базовый (только чтение)
     /// </summary>
-    public abstract class NetImageProcessorBase : IImageProcessing
+    public abstract class NetImageProcessorBase : IImageProcessing, INavigator
     {
         #region Поля
 

@@ -1,6 +1,10 @@
 using System;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository;
+using RepositoryClass = TalbeVia.Server.Repository.RepositoryClass;
+using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
+using Entity = TalbeVia.Server.Repository.Entity;
 
 namespace TalbeVia.CardConverter.RepositoryPatcher
 {

@@ -1,6 +1,8 @@
 using System;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository;
+using RepositoryClass = TalbeVia.Server.Repository.RepositoryClass;
+using Entity = TalbeVia.Server.Repository.Entity;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.MetaData.CardConverter.BusinessLogic;
 

@@ -3,6 +3,11 @@ using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.MetaData.CardConverter.BusinessLogic;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository;
+using RepositoryClass = TalbeVia.Server.Repository.RepositoryClass;
+using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
+using Entity = TalbeVia.Server.Repository.Entity;
+using LinkedAttribute = TalbeVia.Server.Repository.LinkedAttribute;
 using TalbeVia.Server.Repository.Interfaces;
 
 namespace TalbeVia.Extensions.GARRETRA

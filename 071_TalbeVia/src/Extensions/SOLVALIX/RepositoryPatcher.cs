@@ -1,4 +1,5 @@
 using TalbeVia.Server.Repository;
+using Entity = TalbeVia.Server.Repository.Entity;
 using TalbeVia.Repository;
 using TalbeVia.Server.Repository.Interfaces;
 

@@ -206,6 +206,15 @@ namespace DevExpress.XtraGrid.Views.Base
 			EndUpdate();
 		}
 
+		/// <summary>Adds a column for each property of the given data source's items (a DataTable gives its columns).</summary>
+		public void PopulateColumns(object dataSource)
+		{
+			BeginUpdate();
+			foreach (PropertyDescriptor p in ListBindingHelper.GetListItemProperties(dataSource))
+				if (Columns.ColumnByFieldName(p.Name) == null) { var c = Columns.AddField(p.Name); c.Visible = true; }
+			EndUpdate();
+		}
+
 		internal void RaiseInitNewRow(int rowHandle) { InitNewRow?.Invoke(this, new InitNewRowEventArgs(rowHandle)); }
 
 		internal int RaiseCustomColumnSort(GridColumn column, object value1, object value2, int listIndex1, int listIndex2)

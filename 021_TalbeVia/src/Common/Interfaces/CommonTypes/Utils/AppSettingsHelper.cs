@@ -35,6 +35,14 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         }
 
         /// <summary>
+        /// Return int value from AppConfig for specified key, or 0 when it is not found
+        /// </summary>
+        public static Int32 GetAppSettingsInt(String key)
+        {
+            return GetAppSettingsInt(key, 0);
+        }
+
+        /// <summary>
         /// Return string value from AppConfig for specified key, or null when it is not found
         /// </summary>
         public static String GetAppSettingsString(String key)
@@ -83,6 +91,14 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         {
             Boolean retVal = NameValueSettingsHelper.GetBool(ConfigurationManager.AppSettings, key, defaultValue);
             return retVal;
+        }
+
+        /// <summary>
+        /// Return bool value from AppConfig for specified key, or false when it is not found
+        /// </summary>
+        public static Boolean GetAppSettingsBool(String key)
+        {
+            return GetAppSettingsBool(key, false);
         }
 
 
