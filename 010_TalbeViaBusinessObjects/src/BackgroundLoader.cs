@@ -259,7 +259,7 @@ namespace TalbeVia.BusinessObjects
 				// initial load runs anyway, unless stop is signalled.
 				var exitTime = DateTime.UtcNow.AddSeconds(30);
 
-				while (_businessContext.ExecutionStage != ExecutionStage.Normal && DateTime.UtcNow < exitTime)
+				while (_businessContext.ExecutionStage != ExecutionStage.Regular && DateTime.UtcNow < exitTime)
 				{
 					if (_stopEvent.WaitOne(TimeSpan.FromSeconds(1)))
 					{

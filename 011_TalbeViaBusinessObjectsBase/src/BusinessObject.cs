@@ -1298,7 +1298,7 @@ namespace TalbeVia.BusinessObjects.Base
 			if (vocabulary == null)
 				return null;
 			// Если мы в процессе загрузки, то вызов this[string,,] не вызовет загрузку объекта словаря
-			if(Context.ExecutionStage == ExecutionStage.Initializing)
+			if(Context.ExecutionStage == ExecutionStage.Initialization)
 				return (vocabulariesContainer)[vocabulary.Name];
 			return vocabulariesContainer.GetListDirect(vocabulary.Name);
 		}

@@ -316,7 +316,7 @@ namespace TalbeVia.BusinessObjects.Base
             // included, for RefreshedObjectIds.
             List<long> checkedIds = ids.Select(i => (long)i).Distinct().ToList();
             // Ключи новых (несохранённых) объектов
-            List<long> newIds = checkedIds.Where(GuidHelper.IsNewObjectID).ToList();
+            List<long> newIds = checkedIds.Where(i => GuidHelper.IsNewObjectID(i)).ToList();
             if (newIds.Count > 0)
             {
                 checkedIds = checkedIds.Where(i => !GuidHelper.IsNewObjectID(i)).ToList();
@@ -744,6 +744,15 @@ namespace TalbeVia.BusinessObjects.Base
 			{
 				CallAsync(asyncCallback, asyncState, null, isOwner);
 			}
+		}
+
+		/// <summary>
+		/// Сообщить вызывающему о завершении загрузки списка (если обработчик задан)
+		/// </summary>
+		private void CallAsync(EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState, Exception error, bool isOwner)
+		{
+			if (asyncCallback != null)
+				asyncCallback(this, new AsyncLoadEventArgs(isOwner, asyncState, error));
 		}
 
 		protected void LoadListAsync(IModifiableRuntimeObjectList list, ServerTypes.GroupAttributes loadMode, ILoadOptions options, EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState)
@@ -1509,7 +1518,7 @@ namespace TalbeVia.BusinessObjects.Base
 				return;
 			// BeginChange and EndChange surround the update, so list subscribers see one batched
 			// change.
-			tableContent.SmartUpdateTable(objectData, oldID, addRow, () => list.BeginChange(false), () => list.EndChange(false));
+			DataMergeHelper.SmartUpdateTable(tableContent, objectData, oldID, addRow, () => list.BeginChange(false), () => list.EndChange(false));
 		}
 
 		public void InvalidateListItems(string listName, params CompoundKey[] ids)

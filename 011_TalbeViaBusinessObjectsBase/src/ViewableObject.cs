@@ -529,7 +529,7 @@ namespace TalbeVia.BusinessObjects.Base
         protected override void OnLightDataReceived(object sender, DataEventArgs e)
         {
             log.Debug("Метод OnLightDataReceived, вход");
-            string requestAction = (Requests.GetRequestAction(e.SourceID));
+            string requestAction = (Requests.GetRequestAction((Guid)e.SourceID));
             // Lock and unlock replies do not open a change block, so locking alone raises neither
             // Changing nor Changed.
             if (requestAction != "LOCK" && requestAction != "UNLOCK")

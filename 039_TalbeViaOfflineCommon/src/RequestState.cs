@@ -10,6 +10,8 @@ namespace TalbeVia.Offline.Common
         Completed,
         CompletedWithErrors,
         WaitingForFiles,
-        NotFound
+        NotFound,
+        Waiting,
+        CompletedWithError = CompletedWithErrors
     }
 }

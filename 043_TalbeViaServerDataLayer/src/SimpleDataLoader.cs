@@ -378,7 +378,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query"></param>
 		/// <param name="user"></param>
 		/// <returns></returns>
-		public static CallResult CallMethod (IDataManager dataManager, CallQuery query, IUserData user)
+		public static CallResult CallMethod (IDataManager dataManager, CallQuery query, IUserData user = null)
 		{
 			log.Debug("CallMethod, вход");
 

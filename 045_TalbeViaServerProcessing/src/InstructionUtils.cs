@@ -27,6 +27,8 @@ using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeCons
 using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstraint;
 
 namespace TalbeVia.Server.Processing {
+    using Configuration = TalbeVia.Server.Constants.Configuration;
+
     /// <summary>
     /// Static helpers for instruction folders: finding a folder's root and type, checking and
     /// writing folder links, refreshing shared-inbox views, and running forwarding rules. Fixed
@@ -534,6 +536,8 @@ namespace TalbeVia.Server.Processing {
             TypesNotMatch,
             ExistsInFolder,
             ExistsInBranch,
+            Allow = Allowed,
+            OK = Allowed,
         }
 
         public enum CheckExistenceFlag {

@@ -22,7 +22,18 @@ namespace TalbeVia.Server.Processing
         Error = 1,
         Success = 2,
         All = Error | Success,
-        Default = All
+        Default = All,
+        ClientRequest = All
+    }
+
+    /// <summary>
+    /// Состояние запроса, записываемое в журнал операций (stateID, те же коды, что у OperationStateTypes).
+    /// </summary>
+    public enum ReqStates
+    {
+        Start = 1,
+        Success = 2,
+        Error = 4
     }
 
     /// <summary>

@@ -230,6 +230,11 @@ namespace TalbeVia.Server.Processing
                 null, requestContext, true);
         }
 
+        protected void ExecSubRequest(IServerEntity parentEntity, IServerChild child, DataSet parentData)
+        {
+            this.ExecSubRequest(parentEntity, child, parentData, (IRequestContext)null);
+        }
+
         protected void ExecSubRequest(IServerEntity parentEntity, IServerChild child, DataSet parentData,
             IDataWriter requestDataWriter, IRequestContext requestContext)
         {

@@ -24,6 +24,8 @@ using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeCons
 
 namespace TalbeVia.Server.Processing
 {
+  using Configuration = TalbeVia.Server.Constants.Configuration;
+
   ///<summary>Запрос пользователя.</summary>
   public abstract class Request : IRequest
   {
@@ -527,6 +529,22 @@ namespace TalbeVia.Server.Processing
     }
 
     /// <summary>
+    /// Блокировка объекта вне транзакции
+    /// </summary>
+    public static bool ObjectLock(IDataManagerEx dataManager, long objectId, IServerEntity entity, IUserData userData)
+    {
+      return ObjectLock(dataManager, objectId, entity, userData, null);
+    }
+
+    /// <summary>
+    /// Снятие блокировки с объекта вне транзакции
+    /// </summary>
+    public static bool ObjectUnlock(IDataManagerEx dataManager, bool alreadyWasLocked, long objectId, IUserData userData)
+    {
+      return ObjectUnlock(dataManager, alreadyWasLocked, objectId, userData, null);
+    }
+
+    /// <summary>
     /// Блокировка объекта
     /// </summary>
     public static bool ObjectLock(IDataManagerEx dataManager, long objectId, IServerEntity entity, IUserData userData, ITransactionEntry transaction)
@@ -712,9 +730,10 @@ namespace TalbeVia.Server.Processing
       // hand-off. A hand-off can come three ways: as the Response object, as a thrown
       // TransferRequestException, or wrapped inside another exception. All three are handled the
       // same way.
+      bool wasPrototype;
       do
       {
-        bool wasPrototype = false;
+        wasPrototype = false;
 
         request.Container = objectContainer;
         LoggingMode logMode = request.DefaultLoggingMode;

@@ -135,6 +135,14 @@ namespace TalbeVia.Server.Processing
         /// <param name="strAttributes">Параметры, указанные в строке</param>
         /// <param name="reqAttributes">параметры, указанные в URI</param>
         /// <param name="trustedAttributes">Атрибуты, которым можно не проверять контролепригодность.</param>
+        /// <summary>
+        /// Построение запроса обновления по параметрам, указанным в URI
+        /// </summary>
+        public void BuildUpdateQuery(WriteQuery query, IDictionary<string, object> reqAttributes)
+        {
+            BuildUpdateQuery(query, null, reqAttributes);
+        }
+
         public void BuildUpdateQuery(WriteQuery query, IDictionary<string, object> strAttributes, IDictionary<string, object> reqAttributes, ICollection<string> trustedAttributes = null)
         {
             _forCreate = false;

@@ -23,6 +23,9 @@ using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeCons
 
 namespace TalbeVia.Server.Security
 {
+    // IsSuccessorOf stands in TalbeVia.Repository too: the server form is found first from here.
+    using TalbeVia.Server.Repository;
+
     public sealed class RightChecker : IRightChecker
     {
         #region Static Fields

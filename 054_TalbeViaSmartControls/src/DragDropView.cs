@@ -257,7 +257,7 @@ namespace TalbeVia.SmartControls
             if (_showDropMenu)
             {
                 // This replaces the drag cursor while the menu is open.
-                Cursor.Current = Cursors.Arrow;
+                Cursor.Current = System.Windows.Forms.Cursors.Arrow;
                 // The menu is reused for every drop, so earlier items are removed first.
                 popupMenu.ItemLinks.Clear();
                 var menuBuilder = new MenuBuilder(popupMenu);

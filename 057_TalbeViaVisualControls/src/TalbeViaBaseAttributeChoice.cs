@@ -272,7 +272,7 @@ namespace TalbeVia.VisualControls
 		/// <param name="controller"></param>
 		private static IList<AttributeValue> GetValuesFromObjectList(bool applyFilter, string infoField, IObjectList list, ICustomFilter customFilter, IController controller)
 		{
-			var availableValues = applyFilter ? controller.FromObjectList(list, customFilter, infoField) : controller.FromObjectList(list, infoField);
+			var availableValues = applyFilter ? ((IValuesConverter)controller).FromObjectList(list, customFilter, infoField) : ((IValuesConverter)controller).FromObjectList(list, infoField);
 			return availableValues;
 		}
 
@@ -298,11 +298,11 @@ namespace TalbeVia.VisualControls
 			if (applyFilter)
 			{
 				// Filter is passed as it stands, including when it is null.
-				Controller.FromObjectListAsync(ObjectListValues, Filter, asyncCallback, asyncState);
+				((IValuesConverter)Controller).FromObjectListAsync(ObjectListValues, Filter, asyncCallback, asyncState);
 				return;
 			}
 
-			Controller.FromObjectListAsync(ObjectListValues, asyncCallback, asyncState);
+			((IValuesConverter)Controller).FromObjectListAsync(ObjectListValues, asyncCallback, asyncState);
 		}
 
 		/// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
+using System.ComponentModel.Design;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using TalbeVia.CommonTypes.Utils;

@@ -190,7 +190,7 @@ namespace TalbeVia.Server {
 			// fail, the partition keeps its old stamp until the next call.
 			for (int i = 0; i < 3; i++) {
 				try {
-					SimpleDataLoader.UpdateData(DataManager, query, null);
+					SimpleDataLoader.UpdateData(DataManager, query, (IUserData)null);
 				} catch (Exception ex) {
 					log.Debug("Метод SaveStampPartition, При обновлении штампов возникло исключение", ex);
 					continue;

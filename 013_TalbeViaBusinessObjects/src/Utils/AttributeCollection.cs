@@ -645,7 +645,7 @@ namespace TalbeVia.BusinessObjects.Utils
                 return;
             }
 
-            var column = sourceRow.Table.Columns.Add(name, attribute.GetColumnType());
+            var column = sourceRow.Table.Columns.Add(name, DataSetTools.GetColumnType(attribute));
             sourceRow[name] = value.ConvertToColumnType(column);
         }
 

@@ -180,7 +180,7 @@ namespace TalbeVia.BusinessObjects.Utils
                     attribName,
                     new AttributeInfo(
                         attribCaption,
-                        attribute.Type.ToType(),
+                        DataTypesConverter.ToType(attribute.Type),
                         attribFormat,
                         visibleIndex,
                         attribName,

@@ -8,5 +8,8 @@ namespace TalbeVia.CommonTypes
     Granted,
     NoMatch,
     Denied,
+    Allowed = Granted,
+    NotFound = NoMatch,
+    Prohibited = Denied,
   }
 }

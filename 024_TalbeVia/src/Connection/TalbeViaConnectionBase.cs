@@ -198,11 +198,11 @@ namespace TalbeVia.Connection
             {
                 if (data.IsWindowsAuthentication)
                 {
-                    securityTokenContainer = STSClient.GetTokenByWindowsAuth(data, wcfUri, v);
+                    securityTokenContainer = STSClient.GetTokenByWindowsAuth(data, wcfUri, v, null);
                 }
                 else
                 {
-                    securityTokenContainer = STSClient.GetTokenByUserNameAuth(data, wcfUri, v);
+                    securityTokenContainer = STSClient.GetTokenByUserNameAuth(data, wcfUri, v, null);
                 }
             }
             catch (MessageSecurityException)

@@ -170,6 +170,14 @@ namespace TalbeVia.Repository
         GreaterThanEqual = NotLess,
         InTags = In,
         InSubquery = InQuery,
+        Neq = NotEqual,
+        Greater = Great,
+        GreaterThan = Great,
+        GreaterEq = NotLess,
+        GreaterThanOrEqual = NotLess,
+        LessEq = NotGreat,
+        LessThanOrEqual = NotGreat,
+        IN = In,
         // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
         AND = Equal,
     }

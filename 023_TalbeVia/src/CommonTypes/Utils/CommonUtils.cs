@@ -491,7 +491,7 @@ namespace TalbeVia.CommonTypes.Utils
 			return oldTools.TryConvertTo(text, type, out parameterValue);
 		}
 
-		public static void CopyStream(Stream source, Stream target)
+		public static void CopyStream(this Stream source, Stream target)
 		{
 			source.CopyTo(target);
 		}

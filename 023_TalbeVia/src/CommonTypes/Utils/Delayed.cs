@@ -29,7 +29,9 @@ namespace TalbeVia.CommonTypes.Utils
 			/// <summary> У каждого потока своё значение </summary>
 			PerThread = 4,
 			/// <summary> Потокобезопасность обязательна: создатель выполняется под блокировкой один раз </summary>
-			Required = Lock
+			Required = Lock,
+			/// <summary> Создатель вызывается только для первого обращения: под блокировкой, один раз </summary>
+			ConstructorCalledByOnlyFirst = Lock
 		}
 
 		/// <summary>

@@ -1,0 +1,11 @@
+using System;
+
+namespace TalbeVia.Connection
+{
+    /// <summary>
+    /// Соединение с сервером, которое закрывается при освобождении (using).
+    /// </summary>
+    public interface IDisposableTalbeViaConnection : ITalbeViaConnection, IDisposable
+    {
+    }
+}
