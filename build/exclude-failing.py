@@ -27,9 +27,14 @@ def save(part, entries):
     out += ['  </ItemGroup>', '</Project>', '']
     open(p, 'w').write('\n'.join(out))
 if '--fresh' in args:
-    import glob
-    for p in glob.glob('build/exclude/*.props'):
-        save(os.path.basename(p)[:3], [e for e in load(os.path.basename(p)[:3]) if e[0].startswith('duplicate of')])
+    # Only the parts this project compiles: its Compile Include folders, less those its Exclude names.
+    text = open(proj).read()
+    inc = re.findall(r'Compile Include="\$\(Root\)(\d\d\d)_', text) + (['0*'] if 'Include="$(Root)0*/' in text else [])
+    skip = re.findall(r'\$\(Root\)(\d\d\d)_\*/\*\*', text)
+    for p in sorted(os.listdir('build/exclude')):
+        part = p[:3]
+        if ('0*' in inc or part in inc) and part not in skip:
+            save(part, [e for e in load(part) if e[0].startswith('duplicate of')])
 if '--reset' in args:
     for part in args[args.index('--reset') + 1:]:
         if part.startswith('--'): break

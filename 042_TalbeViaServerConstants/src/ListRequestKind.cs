@@ -9,5 +9,7 @@ namespace TalbeVia.Server.Constants
         Mail = 1,
         Documents = 2,
         DOCUMENTLIST = Documents,
+        LimitUserMailRows = Mail,
+        LimitUserDocRows = Documents,
     }
 }

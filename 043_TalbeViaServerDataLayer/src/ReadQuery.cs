@@ -52,7 +52,7 @@ namespace TalbeVia.Server.DataLayer
             : this(null, entity, attributes, constraint, requestContext)
         {}
 
-        public ReadQuery(IEntity entity, IList<IAttributeEntry<IServerAttribute>> attributes, IConstraint constraint)
+        public ReadQuery(IEntity entity, IList<IAttributeEntry<IServerAttribute>> attributes, IConstraint constraint = null)
             : this(null, entity, attributes, constraint, new RequestContext())
         {}
 

@@ -468,6 +468,122 @@ namespace TalbeVia.Server.DataLayer
 			log.Debug("Метод CheckAttributesForUpdateQuery(), выход");
 		}
 
+        /// <summary>
+        /// Rebuilds Attributes for a create, by the same rules as CheckAttributesForUpdateQuery but
+        /// with the creation roles and ExprForCreation. A null trustedAttributes is treated as empty.
+        /// </summary>
+        public void CheckAttributesForCreateQuery(IDictionary<string, object> reqAttributes,
+            ICollection<string> trustedAttributes)
+        {
+            if (trustedAttributes == null)
+            {
+                trustedAttributes = new List<string>();
+            }
+
+            log.Debug("Метод CheckAttributesForCreateQuery(), вход");
+
+            var validatedAttributes = new AttributeCollection();
+            foreach (var attr in Attributes)
+            {
+                var entry = attr;
+                var value = attr.Value;
+
+                var attribute = entry.Attribute;
+                var linkedAttribute = attribute as IServerLinkedAttribute;
+                if (linkedAttribute != null && linkedAttribute.SourceAttribute.ModelPrimaryKey)
+                {
+                    attribute = linkedAttribute.SourceReference;
+                    entry = new AttributeEntry<IServerAttribute>(attribute, SortModes.ASC, true, value, entry.Source);
+                    if (Attributes.Contains(attribute.Name))
+                    {
+                        continue;
+                    }
+                }
+
+                var role = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(attribute, OriginalEntity);
+
+                if (this.GetAttribute(attribute.Name) == null)
+                {
+                    continue;
+                }
+
+                if (reqAttributes != null && reqAttributes.ContainsKey(attribute.Name))
+                {
+                    // реквизит задан в запросе, оставляем
+                    continue;
+                }
+
+                if (role.IsFillOnServerForCreation() && !string.IsNullOrEmpty(attribute.ExprForCreation))
+                {
+                    // реквизит заполнит сервер
+                    continue;
+                }
+
+                if (role.IsCheckOnServerForCreation() && !string.IsNullOrEmpty(attribute.ExprForCreation))
+                {
+                    if( value is decimal ){
+                        if( (decimal)value < 0 ) continue;
+                    } else if ( value is Int32){
+                        if ( (Int32)value < 0) continue;
+                    } else if ( value is Guid) {
+                        if (GuidHelper.ConvertStringToDecimal(value.ToString()) < 0) continue;
+                    }
+                }
+                else if (role.IsUnusedForCreation())
+                {
+                    continue;
+                }
+
+                validatedAttributes.Add(entry);
+            }
+
+            ((ICollection<IAttributeEntry<IServerAttribute>>)Attributes).Clear();
+
+            foreach (var attr in validatedAttributes)
+            {
+                if (!Attributes.Contains(attr.Attribute.Name))
+                {
+                    ((ICollection<IAttributeEntry<IServerAttribute>>)Attributes).Add(attr);
+                }
+            }
+
+            foreach (var entity in Entities)
+            {
+                foreach (var attr in entity.ServerAttributes)
+                {
+                    var attrName = attr.Name;
+                    var resIndexOf = attrName.Length - "$DBID".Length;
+                    var isDBIDAttribute = false;
+                    if (resIndexOf > 0)
+                    {
+                        isDBIDAttribute = string.Compare(attrName.Substring(resIndexOf, "$DBID".Length), "$DBID") == 0;
+                    }
+
+                    if (reqAttributes != null && reqAttributes.ContainsKey(attr.Name) && !Attributes.Contains(attr.Name))
+                    {
+                        if (trustedAttributes.Contains(attr.Name))
+                        {
+                            this.AddTrustedAttribute(attr, reqAttributes[attr.Name], ValueSource.Internal);
+                        }
+                        else
+                        {
+                            this.AddAttribute(attr, reqAttributes[attr.Name]);
+                        }
+                    }
+
+                    var attrRole = TalbeVia.Server.Repository.IRepositoryManagerExtender.GetRole(attr, OriginalEntity);
+
+                    if (attrRole.MayBeFilledOnServerForCreation() && !string.IsNullOrEmpty(attr.ExprForCreation) && !isDBIDAttribute && !Attributes.Contains(attr.Name))
+                    {
+                        // значение по умолчанию из репозитория (ExprForCreation) заполняет сервер
+                        this.AddTrustedAttribute(attr, attr.ExprForCreation);
+                    }
+                }
+            }
+
+            log.Debug("Метод CheckAttributesForCreateQuery(), выход");
+        }
+
 		#region Служебные методы для запросов на создание
 
 		// Добавляет в запрос аттрибут ID + Отверт на случай если его нет + добавляет 

@@ -21,7 +21,9 @@ namespace TalbeVia.Server.DataLayer
       Succeeded = 2,//выполнена
       Rejected = 3,//отвергнута
       Failed = 4,//не выполнена
-      Canceled = 5//отменена
+      Canceled = 5,//отменена
+      Start = Executing,
+      Success = Succeeded
    }
 
 }

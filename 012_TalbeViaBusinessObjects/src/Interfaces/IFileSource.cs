@@ -165,6 +165,9 @@ namespace TalbeVia.BusinessObjects.Interfaces
 	{
 		StartWith,
 		Contains,
+		Deny,
+		LineStart = StartWith,
+		StartsWith = StartWith,
 	}
 
 	/// <summary>

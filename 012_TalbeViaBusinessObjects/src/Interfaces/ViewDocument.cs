@@ -69,7 +69,17 @@ namespace TalbeVia.BusinessObjects.Interfaces
     {
         Accept,
         Reject,
-        NotApplicable
+        NotApplicable,
+
+        Allow = Accept,
+        Pass = Accept,
+        OK = Accept,
+        Forbid = Reject,
+        NotAllow = Reject,
+        NotPass = Reject,
+        NotOK = Reject,
+        Illegal = Reject,
+        VocabularyListNameNotPass = NotApplicable
     }
 
     public interface IAutoSearchFilter

@@ -10,6 +10,7 @@ namespace TalbeVia.Designer.DataLayer
     {
         private readonly TypeConverter memberConverter = new TalbeVia.Repository.MemberConverter();
         private readonly TypeConverter childConverter = new TalbeVia.Repository.ChildConverter();
+        private readonly TypeConverter customFilterConverter = new TalbeVia.VisualControls.TypeConverters.CustomFilterConverter();
 
         public TypeConverter MemberConverter
         {
@@ -19,6 +20,11 @@ namespace TalbeVia.Designer.DataLayer
         public TypeConverter ChildConverter
         {
             get { return childConverter; }
+        }
+
+        public TypeConverter CustomFilterConverter
+        {
+            get { return customFilterConverter; }
         }
     }
 }

@@ -1,3 +1,6 @@
+// The programs under test write to the process's console and current directory: no test runs beside another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TalbeVia.Tests.Tools
 {
     using System;

@@ -44,6 +44,12 @@ namespace TalbeVia.Repository
         Money,
         Lob,
         Image,
+        Complex,
+        // ссылка на объект (значение - GUID), XML-текст, метка времени (сервер заполняет сам), сущность
+        Reference,
+        Xml,
+        TimeStamp,
+        Entity,
 
         // не определённый тип: выводится из описания атрибута
         Default = Unknown,
@@ -71,6 +77,8 @@ namespace TalbeVia.Repository
         AttributHtml = Text,
         Memo = Text,
         LongString = LONGTEXT,
+        Boolean = Bool,
+        Dataset = DataSet,
     }
 
     /// <summary>
@@ -178,6 +186,8 @@ namespace TalbeVia.Repository
         LessEq = NotGreat,
         LessThanOrEqual = NotGreat,
         IN = In,
+        // ключ входит в список значений (пустой список не выбирает ничего)
+        AnyNull = In,
         // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
         AND = Equal,
     }
@@ -193,6 +203,8 @@ namespace TalbeVia.Repository
         OR = Or,
         Conjunction = And,
         Disjunction = Or,
+        OrGroup = Or,
+        AndGroup = And,
     }
 
     /// <summary>
@@ -208,6 +220,15 @@ namespace TalbeVia.Repository
         AlwaysLazy,
         FromIDs,
         Never,
+        Not,
+        Forbidden,
+        Yes,
+        ListEntries,
+        ListEntryValues,
+        ListEntryProperties,
+
+        // режим не задан
+        Default = None,
     }
 
     /// <summary>

@@ -135,7 +135,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="args">Параметры запроса</param>
 		///<returns>  Список просиходит из коллекции LoadedData </returns>
 		/// <exception cref="ArgumentNullException">Входной параметр равен null.</exception>
-		IList<IDataRow> SelectMembers(string members, string query, params object[] args);
+		IList<IDataRow> SelectMembers(string members, string query = null, params object[] args);
 
 		///<summary>
 		/// Возвращает список значений одного поля по критерию
@@ -145,7 +145,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="args">Параметры</param>
 		///<returns> Перечень значений поля </returns>
 		/// <exception cref="ArgumentNullException">Входной параметр равен null.</exception>
-		IEnumerable<T> SelectMember<T>(string member, string query, params object[] args);
+		IEnumerable<T> SelectMember<T>(string member, string query = null, params object[] args);
 
 		///<summary>
 		/// Возвращает список значений одного поля по критерию

@@ -97,6 +97,11 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// <summary>
         /// При добавлении добавляются и зависимые связи.
         /// </summary>
-        AddDependantRelationsOnAdd = 14
+        AddDependantRelationsOnAdd = 14,
+
+        /// <summary>
+        /// Данные устанавливаются как есть (поведение по умолчанию).
+        /// </summary>
+        Set = Default
     }
 }

@@ -396,5 +396,13 @@ namespace TalbeVia.CommonTypes.Utils
 			return !string.IsNullOrEmpty(text);
 		}
 
+		/// <summary>
+		/// Читает дату из текста так же, как CommonUtils.StringToDate.
+		/// </summary>
+		public static DateTime StringToDate(this string value)
+		{
+			return CommonUtils.StringToDate(value);
+		}
+
 	}
 }

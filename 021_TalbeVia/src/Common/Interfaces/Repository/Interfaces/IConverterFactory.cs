@@ -10,5 +10,7 @@ namespace TalbeVia.Common.Interfaces.Repository.Interfaces
         TypeConverter MemberConverter { get; }
 
         TypeConverter ChildConverter { get; }
+
+        TypeConverter CustomFilterConverter { get; }
     }
 }

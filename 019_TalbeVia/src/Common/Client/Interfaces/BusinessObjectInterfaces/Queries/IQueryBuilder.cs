@@ -21,7 +21,7 @@ namespace TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces.Queries
         /// <summary>
         /// Returns only the named members of each row instead of whole objects.
         /// </summary>
-        IList<IDataRow> SelectMembers(string[] members);
+        IList<IDataRow> SelectMembers(params string[] members);
 
         IQueryBuilder Op(IConstraint constraint);
         IQueryBuilder Op(string name, string op, object value);
