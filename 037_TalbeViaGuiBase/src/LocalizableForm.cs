@@ -13,6 +13,7 @@ namespace TalbeVia.GuiBase
     public class LocalizableForm : Form, ILocalizableForm, IServiceProviderManagement
     {
         private readonly ServiceProviderCollection _providers = new ServiceProviderCollection();
+        private bool _initialized;
 
         public LocalizableForm()
         {
@@ -104,8 +105,20 @@ namespace TalbeVia.GuiBase
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
-            _providers.OnFormInitialized();
+            InitializeForm();
             base.OnLoad(e);
+        }
+
+        /// <summary>
+        /// Инициализирует провайдеры формы (один раз); наследник вызывает его сразу после
+        /// InitializeComponent, если форма нужна готовой ещё до показа.
+        /// </summary>
+        protected void InitializeForm()
+        {
+            if (_initialized)
+                return;
+            _initialized = true;
+            _providers.OnFormInitialized();
         }
 
         protected override void Dispose(bool disposing)

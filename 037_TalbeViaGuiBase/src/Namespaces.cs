@@ -9,3 +9,8 @@ namespace TalbeVia.GuiBase.ObjectListViewExtension { }
 namespace TalbeVia.GuiBase.Workspace { }
 namespace TalbeVia.AppCore.AppObjects { }
 namespace TalbeVia.GuiBase.Panel { }
+namespace TalbeVia.CommonTypes.Loggers { }
+namespace TalbeVia.CommonTypes.Session { }
+namespace TalbeVia.CommonTypes.Storages.FileSystem { }
+namespace TalbeVia.Common.Interfaces.CommandQueue { }
+namespace TalbeVia.Common.Interfaces.CommonTypes.Threading { }

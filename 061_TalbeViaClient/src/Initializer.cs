@@ -309,12 +309,12 @@ namespace TalbeVia.Client
 				DaysLeft = daysLeft
 			};
 			form.ShowDialog(_splashForm);
-			// An unchecked "show next time" box maps to Never.
+			// An unchecked "show next time" box maps to Ignore.
 			if (!form.ShowNextTime)
 			{
-				return MessageDisplayModes.Never;
+				return MessageDisplayModes.Ignore;
 			}
-			return MessageDisplayModes.Always;
+			return MessageDisplayModes.Display;
 		}
 
 		private bool CreateMainWindowSync()
@@ -334,7 +334,7 @@ namespace TalbeVia.Client
 				_splashForm.SetMessage("strInitializingMainTree");
 				mainWindow.CreateControl();
 				mainWindow.InitializeMainForm();
-				SessionContext.CurrentContext.ExecutionStage = ExecutionStage.Gui;
+				SessionContext.CurrentContext.ExecutionStage = ExecutionStage.Regular;
 				Log.Info("CreateMainWindowSync. Exit on success");
 				return true;
 			}

@@ -95,7 +95,7 @@ namespace TalbeVia.Client
                 // _log is null if Setup failed before the logger was created.
                 if (_log != null) _log.Error(@"Метод Main, ошибка", e);
 
-                ResourceMessageBox.ShowError(null, e.Message);
+                ResourceMessageBox.ShowError((IWin32Window)null, e.Message);
 
                 Application.Exit();
             }

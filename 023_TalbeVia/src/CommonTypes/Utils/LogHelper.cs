@@ -19,10 +19,13 @@ namespace TalbeVia.CommonTypes.Utils
 		/// </summary>
 		public static IPeriodicTimerTask CreateFlushLogTask()
 		{
-			return TimerUtils.StartPeriodicTask(FlushPeriod, FlushLog);
+			return TimerUtils.StartPeriodicTask(FlushPeriod, Flush);
 		}
 
-		private static void FlushLog()
+		/// <summary>
+		/// Сбрасывает буферизующие приложения журнала сейчас же
+		/// </summary>
+		public static void Flush()
 		{
 			foreach (var appender in LogManager.GetRepository().GetAppenders())
 			{

@@ -377,6 +377,15 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             return source;
         }
 
+        /// <summary>
+        /// Отмечает ошибку задачи как обработанную, чтобы она не считалась незамеченной; возвращает
+        /// ту же задачу
+        /// </summary>
+        public static Task IgnoreExceptions(this Task task) {
+            task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+            return task;
+        }
+
         /// <summary> Задача, завершающаяся через delay </summary>
         public static Task Delayed(TimeSpan delay) {
             return Task.Delay(delay);
