@@ -13,6 +13,7 @@ using IEntity = TalbeVia.Repository.IEntity;
 using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
 using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 using Entity = TalbeVia.Server.Repository.Entity;
+using ViewAttribute = TalbeVia.Server.Repository.ViewAttribute;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 {
@@ -387,7 +388,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                                 columnName = BuildUniqueEntityFieldAlias(columnName);
                                 entityAttributes.Add(columnName);
                                 ReferenceAttribute reference = entity.AddReference(columnName, "LinkedFields", column.Name, fromAlias, false, false, true, false, null, null, null, "Optional", "Optional", Processor.entitiesByTable[column.ReferenceTo].Name, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
-                                reference.AddLinkedAttribute(column.Name, "LinkedFields", "ID", SortModes.Off, null, null, 0, null, null, null, null, null, VisibleIndex, AutoSearchIndex);
+                                reference.AddLinkedAttribute(column.Name, "LinkedFields", "ID", SortModes.None, null, null, 0, null, null, null, null, null, VisibleIndex, AutoSearchIndex);
 
                                 ReferenceRecord rr = new ReferenceRecord();
                                 rr.path = table.Name + "." + column.UName + "-ID.";
@@ -411,9 +412,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                                 }
                                 if (column.UName != "ID")
                                 {
-                                    entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, fromAlias, false, false, false, null, null, null, "Optional", "Optional", SortModes.Off, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                    entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, fromAlias, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                                 } else {
-                                    entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, fromAlias, false, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.Off, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                    entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, fromAlias, false, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.None, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                                 }
                             }
                         }
@@ -512,7 +513,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             columnName = BuildUniqueEntityFieldAlias(columnName);
                             entityAttributes.Add(columnName);
                             ReferenceAttribute reference = entity.AddReference(columnName, "LinkedFields", column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, true, false, null, null, null, "Optional", "Optional", Processor.entitiesByTable[c.ReferenceTo].Name, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
-                            reference.AddLinkedAttribute(column.Name, "LinkedFields", "ID", SortModes.Off, null, null, 0, null, null, null, null, null, VisibleIndex,AutoSearchIndex);
+                            reference.AddLinkedAttribute(column.Name, "LinkedFields", "ID", SortModes.None, null, null, 0, null, null, null, null, null, VisibleIndex,AutoSearchIndex);
 
                             ReferenceRecord rr1 = new ReferenceRecord();
                             rr1.path = path;
@@ -536,19 +537,19 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             // status.
                             if (fieldName.ToUpper() != "ID")
                             {
-                                entity.AddAttribute(fieldName, columnEntry.RepoDataType, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, null, null, "Optional", "Optional", SortModes.Off, columnEntry.Caption, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                entity.AddAttribute(fieldName, columnEntry.RepoDataType, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, null, null, "Optional", "Optional", SortModes.None, columnEntry.Caption, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                             }
                             else {
-                                entity.AddAttribute(fieldName, columnEntry.RepoDataType, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.Off, columnEntry.Caption, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                entity.AddAttribute(fieldName, columnEntry.RepoDataType, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.None, columnEntry.Caption, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                             }
                         }
                         else {
                             if (fieldName.ToUpper() != "ID")
                             {
-                                entity.AddAttribute(fieldName, DataTypes.String, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, null, null, "Optional", "Optional", SortModes.Off, null, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                entity.AddAttribute(fieldName, DataTypes.String, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                             }
                             else {
-                                entity.AddAttribute(fieldName, DataTypes.String, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, "%ParentID%","%ParentID%", "ServerOnly", "ServerOnly", SortModes.Off, null, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                                entity.AddAttribute(fieldName, DataTypes.String, fieldDisplayGroup, column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, false, null, "%ParentID%","%ParentID%", "ServerOnly", "ServerOnly", SortModes.None, null, null, column.Width, column.Formula, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                             }
                         }
                     }
@@ -585,7 +586,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                     }
                     // The linked attribute is attached to the reference's own object, which may
                     // belong to an ancestor's entity.
-                    rr.reference.AddLinkedAttribute(fieldName, fieldDisplayGroup, attr.Name, SortModes.Off, columnEntry == null ? null : columnEntry.Caption, null, column.Width, column.Formula, null, null, null, null, column.VisibleIndex.ToString(), AutoSearchIndex);
+                    rr.reference.AddLinkedAttribute(fieldName, fieldDisplayGroup, attr.Name, SortModes.None, columnEntry == null ? null : columnEntry.Caption, null, column.Width, column.Formula, null, null, null, null, column.VisibleIndex.ToString(), AutoSearchIndex);
                 }
             }
         }
@@ -663,8 +664,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                         // reserved in entityAttributes.
                         if (table.PKeyColumns.Count == 1 && !Parent.table.PKeyColumns.Contains(column.UName))
                         {
-                            entity.AddAttribute(name: "DatabaseID", datatype: column.RepoDataType, styleId: "Unused", column: column.Name, join: this.table.Name, isKey: false,usedInView:true, isParent: false, controlType: null, validate: null, defaultValue: null, GuestEditStatus: "Unused", AdminEditStatus: "Unused", sort: SortModes.Off, caption: column.Caption, action: null, width: 0, formula: null, VisibleIndex: VisibleIndex, valueLength: column.Length.ToString(), KeyNumber: KeyNumber, ParentFieldName: ParentFieldName, listDataType: DataTypes.String, AutoSearchIndex: AutoSearchIndex);
-                            entity.AddAttribute(name: "ID", datatype: column.RepoDataType, styleId: "Minimal", column: column.Name, join: table.Name, isKey: true, usedInView: false, isParent: false, controlType: null, validate: null, defaultValue: "%ParentID%", GuestEditStatus: "ServerOnly", AdminEditStatus: "ServerOnly", sort: SortModes.Off, caption: column.Caption, action: null, width: 0, formula: null, VisibleIndex: VisibleIndex, valueLength: column.Length.ToString(), KeyNumber: KeyNumber, ParentFieldName: ParentFieldName, listDataType: DataTypes.String, AutoSearchIndex: AutoSearchIndex);
+                            entity.AddAttribute(name: "DatabaseID", datatype: column.RepoDataType, styleId: "Unused", column: column.Name, join: this.table.Name, isKey: false,usedInView:true, isParent: false, controlType: null, validate: null, defaultValue: null, GuestEditStatus: "Unused", AdminEditStatus: "Unused", sort: SortModes.None, caption: column.Caption, action: null, width: 0, formula: null, VisibleIndex: VisibleIndex, valueLength: column.Length.ToString(), KeyNumber: KeyNumber, ParentFieldName: ParentFieldName, listDataType: DataTypes.String, AutoSearchIndex: AutoSearchIndex);
+                            entity.AddAttribute(name: "ID", datatype: column.RepoDataType, styleId: "Minimal", column: column.Name, join: table.Name, isKey: true, usedInView: false, isParent: false, controlType: null, validate: null, defaultValue: "%ParentID%", GuestEditStatus: "ServerOnly", AdminEditStatus: "ServerOnly", sort: SortModes.None, caption: column.Caption, action: null, width: 0, formula: null, VisibleIndex: VisibleIndex, valueLength: column.Length.ToString(), KeyNumber: KeyNumber, ParentFieldName: ParentFieldName, listDataType: DataTypes.String, AutoSearchIndex: AutoSearchIndex);
                         }
                     }
                     else {
@@ -709,7 +710,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             IServerEntity refEntity = Processor.entitiesByTable[column.ReferenceTo];
                             // The linked attribute points at the referenced entity's model key
                             // name, and the recorded path uses that name as well.
-                            reference.AddLinkedAttribute(column.Name, "LinkedFields", refEntity.SingleModelKey.Name, SortModes.Off, null, null, 0, null, null, null, null, null, "-1","-1");
+                            reference.AddLinkedAttribute(column.Name, "LinkedFields", refEntity.SingleModelKey.Name, SortModes.None, null, null, 0, null, null, null, null, null, "-1","-1");
 
                             ReferenceRecord rr = new ReferenceRecord();
                             rr.path = this.table.Name + "." + column.UName + '-' + refEntity.SingleModelKey.Name + '.';
@@ -729,7 +730,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                                     log.Warn("Поле '" + column.UName + "' сущности '" + entity.Name + "' таблицы '" + column.Owner.Name + "' похоже на ссылку, но не ссылка");
                                 }
                             }
-                            entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, this.table.Name, false, false, false, null, null, null, "Optional", "Optional", SortModes.Off, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
+                            entity.AddAttribute(column.Name, column.RepoDataType, "ListItem", column.Name, this.table.Name, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, column.Caption, null, 0, null, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                         }
                     }
                 }

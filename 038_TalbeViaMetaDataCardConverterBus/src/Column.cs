@@ -52,40 +52,40 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             switch (DataType)
             {
                 case "Integer":
-                    RepoDataType = DataTypes.datInteger;
+                    RepoDataType = DataTypes.Integer;
                     break;
 
                 case "String":
-                    RepoDataType = DataTypes.datString;
+                    RepoDataType = DataTypes.String;
                     // Length is read only for string types; all other types keep 0.
                     Length       = Convert.ToInt32(reader.GetValue(reader.GetOrdinal("Length")));
                     break;
 
                 case "Date":
-                    RepoDataType = DataTypes.datDate;
+                    RepoDataType = DataTypes.Date;
                     break;
 
                 case "Time":
-                    RepoDataType = DataTypes.datTime;
+                    RepoDataType = DataTypes.Time;
                     break;
 
                 case "Float":
-                    RepoDataType = DataTypes.datFloat;
+                    RepoDataType = DataTypes.Float;
                     break;
 
                 case "DateTime":
-                    RepoDataType = DataTypes.datDateTime;
+                    RepoDataType = DataTypes.DateTime;
                     break;
 
                 case "Multi line string":
-                    RepoDataType = DataTypes.datText;
+                    RepoDataType = DataTypes.Text;
                     Length       = Convert.ToInt32(reader.GetValue(reader.GetOrdinal("Length")));
                     break;
 
                 // Unknown types still produce a column, marked datUnsupported.
                 default:
                     log.Error("Неизвестный тип данных '" + DataType + "'");
-                    RepoDataType = DataTypes.datUnsupported;
+                    RepoDataType = DataTypes.Unknown;
                     break;
             }
         }

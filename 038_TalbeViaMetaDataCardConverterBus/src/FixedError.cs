@@ -14,6 +14,11 @@ using TalbeVia.Common.Utility;
 using TalbeVia.Server.Repository;
 using HB = TalbeVia.Server.Repository.Constants.HandBook;
 using Attribute = TalbeVia.Server.Repository.Attribute;
+using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
+using LinkedAttribute = TalbeVia.Server.Repository.LinkedAttribute;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
+using AttributeBuilder = TalbeVia.Server.Repository.ServerRepositoryExtensions;
+using Constraint = TalbeVia.Repository.Constraint;
 using Devart.Data.Oracle;
 using TalbeVia.Server.Repository.SqlStoring.Factory;
 using TalbeVia.Repository;
@@ -497,7 +502,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
 
             // ID is the key that every addVoc join below matches on.
-            entity.AddAttribute("ID", DataTypes.Long, "Minimal", "ID", String.Empty, true, true, false, null, null, null, "Optional", "Optional", SortModes.PriorityOnly, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+            entity.AddAttribute("ID", DataTypes.Long, "Minimal", "ID", String.Empty, true, true, false, null, null, null, "Optional", "Optional", SortModes.Ascending, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
 
             entity.AddAttribute("NameOL", DataTypes.String, "Minimal", "NameOL", String.Empty, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;

@@ -18,6 +18,10 @@ using TalbeVia.Server.Repository.Interfaces;
 using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
 using LinkedAttribute = TalbeVia.Server.Repository.LinkedAttribute;
 using AttributeBuilder = TalbeVia.Server.Repository.AttributeBuilder;
+using Entity = TalbeVia.Server.Repository.Entity;
+using ViewAttribute = TalbeVia.Server.Repository.ViewAttribute;
+using Many2ManyChild = TalbeVia.Server.Repository.Many2ManyChild;
+using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 using log4net;
 
 namespace TalbeVia.MetaData.CardConverter.BusinessLogic
@@ -255,7 +259,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             string displayLabel = opject.DisplayLabel;
                             if (!string.IsNullOrEmpty(displayLabel))
                             {
-                                entity.Caption = displayLabel;
+                                ((Entity)entity).Caption = displayLabel;
                             }
                         }
                     }
@@ -265,7 +269,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                         string displayLabel = table.DisplayLabel;
                         if (!string.IsNullOrEmpty(displayLabel))
                         {
-                            entity.Caption = displayLabel;
+                            ((Entity)entity).Caption = displayLabel;
                         }
                     }
                 }
@@ -762,7 +766,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             // Each stage is followed by ReplaceModule and UpdateData so the next stage can find
             // the entities added by the previous one.
-            RGenRepositoryManager.InternalInstance.Repository.AddModule(module, GenerationRepositoryEnum.View);
+            RGenRepositoryManager.InternalInstance.Repository.AddModule(module, GenerationRepositoryEnum.ForView);
             foreach (Vocabulary vocabulary in vocabularies)
             {
                 vocabulary.AddToRepository(module);
@@ -803,7 +807,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
         {
             var module = new RepositoryModule("FlexCards");
 
-            RGenRepositoryManager.InternalInstance.Repository.AddModule(module, GenerationRepositoryEnum.Metadata);
+            RGenRepositoryManager.InternalInstance.Repository.AddModule(module, GenerationRepositoryEnum.ForLujkov);
             foreach (Vocabulary vocabulary in vocabularies)
             {
                 vocabulary.AddToRepository(module);

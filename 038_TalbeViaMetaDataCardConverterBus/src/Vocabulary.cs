@@ -92,7 +92,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             }
 
             var entity = module.AddEntity(Name.ToUpper(), false, table.Name, null, null, "VOCABULARY", Name.ToUpper(), Caption, Category.ToString(), Name, false, false, 0, false);
-            entity.RightConstraint = TalbeVia.Server.Repository.Constraint.EmptyConstraint;
+            entity.RightConstraint = TalbeVia.Repository.Constraint.EmptyConstraint;
             // The entity is recorded before its attributes are added, so later vocabularies on the
             // same table are skipped.
             Processor.entitiesByTable.Add(table, entity);

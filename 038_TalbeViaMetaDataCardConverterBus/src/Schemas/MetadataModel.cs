@@ -20,6 +20,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas
         private readonly LD30DetailAttributeDataTable _tableLD30DetailAttribute;
         private readonly LD30LinkedAttributeDataTable _tableLD30LinkedAttribute;
         private readonly LD30ReplacedColumnDataTable _tableLD30ReplacedColumn;
+        private readonly LDOPTIONDataTable _tableLDOPTION;
+        private readonly LDOBJECTDataTable _tableLDOBJECT;
+        private readonly DataTable _tableLD3Method;
+        private readonly DataTable _tableLD3MethodParameter;
+        private readonly DataTable _tableLD3Overlay;
+        private readonly DataTable _tableLDOPERTYPE;
+        private readonly DataTable _tableLDRIGHT;
 
         public MetadataModel()
         {
@@ -45,6 +52,52 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas
             Tables.Add(_tableLD30LinkedAttribute);
             _tableLD30ReplacedColumn = new LD30ReplacedColumnDataTable();
             Tables.Add(_tableLD30ReplacedColumn);
+            _tableLDOPTION = new LDOPTIONDataTable();
+            Tables.Add(_tableLDOPTION);
+            _tableLDOBJECT = new LDOBJECTDataTable();
+            Tables.Add(_tableLDOBJECT);
+            // Methods, their parameters, overlays, operation types and rights are carried over as
+            // the database gives them: the adapter's fill adds their columns.
+            _tableLD3Method = Tables.Add("LD3Method");
+            _tableLD3MethodParameter = Tables.Add("LD3MethodParameter");
+            _tableLD3Overlay = Tables.Add("LD3Overlay");
+            _tableLDOPERTYPE = Tables.Add("LDOPERTYPE");
+            _tableLDRIGHT = Tables.Add("LDRIGHT");
+        }
+
+        public LDOPTIONDataTable LDOPTION
+        {
+            get { return _tableLDOPTION; }
+        }
+
+        public LDOBJECTDataTable LDOBJECT
+        {
+            get { return _tableLDOBJECT; }
+        }
+
+        public DataTable LD3Method
+        {
+            get { return _tableLD3Method; }
+        }
+
+        public DataTable LD3MethodParameter
+        {
+            get { return _tableLD3MethodParameter; }
+        }
+
+        public DataTable LD3Overlay
+        {
+            get { return _tableLD3Overlay; }
+        }
+
+        public DataTable LDOPERTYPE
+        {
+            get { return _tableLDOPERTYPE; }
+        }
+
+        public DataTable LDRIGHT
+        {
+            get { return _tableLDRIGHT; }
         }
 
         public LDOBJECTTYPEDataTable LDOBJECTTYPE
@@ -147,6 +200,14 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas
             public DataColumn ObjTpCategoryIDColumn
             {
                 get { return Columns["ObjTpCategoryID"]; }
+            }
+
+            /// <summary>
+            /// The object type's UID; only a provider that stores one adds this column.
+            /// </summary>
+            public DataColumn UIDColumn
+            {
+                get { return Columns["UID"]; }
             }
 
             public LDOBJECTTYPERow NewLDOBJECTTYPERow()
@@ -1402,6 +1463,78 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Schemas
             {
                 get { return (int)this["ColumnID"]; }
                 set { this["ColumnID"] = value; }
+            }
+        }
+
+        /// <summary>
+        /// Named options of the metadata; the generator keeps its own ones under names starting with Repo30.
+        /// </summary>
+        [Serializable]
+        public partial class LDOPTIONDataTable : TypedTableBase<LDOPTIONRow>
+        {
+            public LDOPTIONDataTable()
+            {
+                TableName = "LDOPTION";
+                Columns.Add(new DataColumn("Name", typeof(string)) { AllowDBNull = false });
+                Columns.Add(new DataColumn("Value", typeof(string)) { AllowDBNull = true });
+                PrimaryKey = new[] { NameColumn };
+            }
+
+            public DataColumn NameColumn
+            {
+                get { return Columns["Name"]; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new LDOPTIONDataTable();
+            }
+
+            protected override DataRow NewRowFromBuilder(DataRowBuilder builder)
+            {
+                return new LDOPTIONRow(builder);
+            }
+
+            protected override Type GetRowType()
+            {
+                return typeof(LDOPTIONRow);
+            }
+        }
+
+        public partial class LDOPTIONRow : DataRow
+        {
+            internal LDOPTIONRow(DataRowBuilder builder) : base(builder)
+            {
+            }
+
+            public string Name
+            {
+                get { return (string)this["Name"]; }
+                set { this["Name"] = value; }
+            }
+        }
+
+        /// <summary>
+        /// Objects of the metadata, keyed by their UID.
+        /// </summary>
+        [Serializable]
+        public partial class LDOBJECTDataTable : TypedTableBase<DataRow>
+        {
+            public LDOBJECTDataTable()
+            {
+                TableName = "LDOBJECT";
+                Columns.Add(new DataColumn("UID", typeof(string)) { AllowDBNull = false });
+                PrimaryKey = new[] { UIDColumn };
+            }
+
+            public DataColumn UIDColumn
+            {
+                get { return Columns["UID"]; }
+            }
+
+            protected override DataTable CreateInstance()
+            {
+                return new LDOBJECTDataTable();
             }
         }
     }

@@ -87,7 +87,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
 				// A Char metadata column stored as DateTime in the database is accepted without a
 				// report.
 				if (dbColumn.DataTypeName == DataTypes.DateTime.ToString() &&
-					dataType == DataTypes.Char)
+					dataType == DataTypes.String)
 					continue;
 
 				// The enum name is compared with the database type name as an exact,
@@ -108,13 +108,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
 				case 1:
 					return DataTypes.Integer;
 				case 2:
-					return DataTypes.Char;
+					return DataTypes.String;
 				case 3:
 					return DataTypes.Date;
 				case 4:
 					return DataTypes.Date;
 				case 5:
-					return DataTypes.Char;
+					return DataTypes.String;
 				case 7:
 					return DataTypes.Long;
 				case 8:

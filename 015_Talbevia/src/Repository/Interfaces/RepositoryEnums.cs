@@ -256,6 +256,8 @@ namespace TalbeVia.Repository
         Files,
         Hierarchy,
         Lookup,
+        // категория не задана
+        None = -1,
     }
 }
 

@@ -505,7 +505,7 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                         row.ColumnName = COLUMN_NAME;
                         var DATA_TYPE = reader.GetString(3);
                         var dataType = SqlToRepositoryType(DATA_TYPE);
-                        if (dataType == DataTypes.NONE)
+                        if (dataType == DataTypes.Unknown)
                         {
                             log.WarnFormat("FillColumns: столбец неопознанного типа `{2}`. table `{0}`, column `{1}`", row.TableName, COLUMN_NAME, DATA_TYPE);
                         }
@@ -551,23 +551,23 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                     return DataTypes.BINARY;
                 case "float":
                 case "real":
-                    return DataTypes.FLOAT;
+                    return DataTypes.Float;
                 case "date":
                 case "datetime":
-                    return DataTypes.DATETIME;
+                    return DataTypes.DateTime;
                 case "char":
                 case "nchar":
                 case "varchar":
                 case "nvarchar":
-                    return DataTypes.VARCHAR;
+                    return DataTypes.String;
                 case "text":
                 case "ntext":
-                    return DataTypes.VARCHAR;
+                    return DataTypes.String;
                 case "binary":
                 case "varbinary":
-                    return DataTypes.VARBINARY;
+                    return DataTypes.ByteArray;
                 case "image":
-                    return DataTypes.VARBINARY;
+                    return DataTypes.ByteArray;
                 case "decimal":
                 case "money":
                 case "bit":
@@ -575,10 +575,10 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                     return DataTypes.INT;
                 case "datetime2":
                 case "smalldatetime":
-                    return DataTypes.DATETIME;
+                    return DataTypes.DateTime;
                 default:
                     log.WarnFormat("SqlToRepositoryType: неподдерживаемый тип: {0}", sqlTypeName);
-                    return DataTypes.NONE;
+                    return DataTypes.Unknown;
             }
         }
 
@@ -687,7 +687,7 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                         PARAMETER_MODE = SqlToParameterDirection(PARAMETER_MODE);
                         var DATA_TYPE = reader.GetString(5);
                         var dataType = SqlToRepositoryType(DATA_TYPE);
-                        if (dataType == DataTypes.NONE)
+                        if (dataType == DataTypes.Unknown)
                         {
                             log.WarnFormat("FillParameters: параметр неопознанного типа `{2}`. routine `{0}`, parameter `{1}`", SPECIFIC_NAME, PARAMETER_NAME, DATA_TYPE);
                         }

@@ -119,7 +119,7 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
                 {
                     // Widens the stored type of Period. Only the type is changed; the other
                     // settings of the attribute are left as they are.
-                    attr.SetAttributeType(DataTypes.LongInteger);
+                    attr.SetAttributeType(DataTypes.Long);
                 }
 
             }
