@@ -80,6 +80,12 @@ namespace Talbevia.Client.CommonTypes
         NoConnection, 
         
         // Неопределенная ошибка
-        Unspecified
+        Unspecified,
+
+        // Ошибка сервера
+        ServerFailure,
+
+        // Авторизация на сервере потеряна
+        AuthorizationLost
     }
 }

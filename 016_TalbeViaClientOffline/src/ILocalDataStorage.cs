@@ -43,10 +43,10 @@ namespace TalbeVia.Client.Offline
         /// <summary>
         /// skip and count page through the rows.
         /// </summary>
-        DataSet GetObjectList(string objectType, string[] members, IConstraint constraint, int skip, int count);
-        DataSet GetNamedList(CompoundKey objectId, string objectType, string listName, IConstraint listConstraint, string[] members);
-        void AddToList(CompoundKey objectId, string objectType, string listName, CompoundKey[] list);
-        void DeleteFromList(CompoundKey objectId, string objectType, string listName, CompoundKey[] list);
+        DataSet GetObjectList(string objectType, string[] members, IConstraint constraint, int skip = -1, int count = -1);
+        DataSet GetNamedList(CompoundKey objectId, string objectType, string listName, IConstraint listConstraint, params string[] members);
+        void AddToList(CompoundKey objectId, string objectType, string listName, params CompoundKey[] list);
+        void DeleteFromList(CompoundKey objectId, string objectType, string listName, params CompoundKey[] list);
         void SaveObject(CompoundKey id, string type, IAttributeCollection data);
         void SaveObject(CompoundKey id, string type, DataRow data);
         /// <summary>

@@ -15,7 +15,7 @@ namespace TalbeVia.Client.Offline
         /// <summary>
         /// AllowIncreaseRunTime lets nextRun move an existing item to a later time.
         /// </summary>
-        void SetItem(ScheduleKey key, SyncActions action, DateTime nextRun, SetItemOptions options);
+        void SetItem(ScheduleKey key, SyncActions action, DateTime nextRun, SetItemOptions options = SetItemOptions.Default);
         /// <summary>
         /// Returns the IDs of the requests created for the item.
         /// </summary>

@@ -578,7 +578,7 @@ namespace TalbeVia.Client.Offline
 
             // The last update time comes from the header read before the local changes above.
             var lastUpdateTime = LocalDataManagerHelper.GetLastUpdateTime(documentHeader);
-            var request = new MoveDocumentToArchiveRequest(CommonUtils.ConvertTo<int>(documentID), lastUpdateTime, checkActiveInstruction);
+            var request = new MoveDocumentToArchiveRequest(CommonUtils.ConvertTo<int>(documentID), lastUpdateTime, checkActiveInstruction, null);
             var r = new ObjectDataRequest();
             r.ID = CommonUtils.ConvertTo<int>(documentID);
             r.ObjectType = archiveDocumentEntityName;

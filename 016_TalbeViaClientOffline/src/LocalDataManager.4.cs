@@ -18,7 +18,6 @@ using TalbeVia.Offline.Tools.Requests;
 using IDataManager = TalbeVia.BusinessObjects.Interfaces.Data.IDataManager;
 using TalbeVia.Repository;
 using log4net;
-using Attribute = TalbeVia.CommonTypes.Attribute;
 using FileData = TalbeVia.BusinessObjects.Interfaces.FileData;
 using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 

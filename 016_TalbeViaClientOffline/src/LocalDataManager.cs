@@ -29,7 +29,7 @@ namespace TalbeVia.Client.Offline
     {
         private const string passwordSalt = "PASSWORD-SALT-PLACEHOLDER";
 
-        private readonly CommonTypes.ISynchronizationContext _syncContext;
+        private readonly TalbeVia.CommonTypes.ISynchronizationContext _syncContext;
         private readonly IServiceState _serviceState;
         private readonly IDataLayerEventSink _eventDispatcher;
 
@@ -38,7 +38,7 @@ namespace TalbeVia.Client.Offline
         {
             // A context that already implements ISynchronizationContext is used directly; any
             // other one is wrapped in SynchContext.
-            _syncContext = context as CommonTypes.ISynchronizationContext;
+            _syncContext = context as TalbeVia.CommonTypes.ISynchronizationContext;
 
             if (_syncContext == null)
             {
@@ -540,7 +540,7 @@ namespace TalbeVia.Client.Offline
         /// <summary>
         /// получить контекст синхронизации
         /// </summary>
-        public CommonTypes.ISynchronizationContext SyncronizationContext
+        public TalbeVia.CommonTypes.ISynchronizationContext SyncronizationContext
         {
             get { return _syncContext; }
         }

@@ -23,3 +23,8 @@ namespace TalbeVia.Licensing { }
 namespace Talbevia.Common.Client.Interfaces { }
 namespace TalbeviaOfflineSchema { }
 namespace TalbeVia.Client.Offline.Common { }
+namespace TalbeVia.CommonTypes.Local.Constants { }
+namespace TalbeVia.CommonTypes.Local.Constraints { }
+namespace TalbeVia.CommonTypes.Data { }
+namespace TalbeVia.Common.Interfaces.CommonTypes.Entity { }
+namespace TalbeVia.Common.Interfaces.Services { }

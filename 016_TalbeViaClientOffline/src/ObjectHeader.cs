@@ -10,6 +10,14 @@ namespace TalbeVia.Client.Offline
     public class ObjectHeader
     {
         /// <summary>
+        /// Имена полей заголовка в локальном хранилище.
+        /// </summary>
+        public const string KEY_LOCAL_STATUS = "LocalStatus";
+        public const string KEY_SYNC_MODE = "SyncMode";
+        public const string KEY_LAST_SYNC_TIME = "LastSyncTime";
+        public const string KEY_S_LAST_UPDATE_TIME = "ServerLastUpdateTime";
+
+        /// <summary>
         /// Составной ключ объекта
         /// </summary>
         public CompoundKey Key { get; set; }

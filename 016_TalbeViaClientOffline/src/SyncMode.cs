@@ -13,7 +13,17 @@ namespace TalbeVia.Client.Offline
         Completed,
         Canceling,
         Canceled,
-        Checking
+        Checking,
+        /// <summary>
+        /// Запрос подготовлен к выполнению.
+        /// </summary>
+        Prepared,
+        /// <summary>
+        /// Запрос собран и ждет отправки.
+        /// </summary>
+        Compiled,
+        New = Pending,
+        None = Pending
     }
 
     /// <summary>
@@ -50,10 +60,32 @@ namespace TalbeVia.Client.Offline
         DocumentHeader
     }
 
+    /// <summary>
+    /// Режим синхронизации сущности или списка (поле SyncMode таблиц Entity и Attribute): при
+    /// значении больше нуля их объекты держатся в локальном хранилище, 0 - не держатся.
+    /// </summary>
+    public enum SyncMode
+    {
+        Online = 1
+    }
+
+    /// <summary>
+    /// Состояние задачи планировщика (поле Status таблицы Scheduler): 0 - задача не выполняется,
+    /// предыдущий запуск завершен и она ждет следующего; иначе - номер выполняемого этапа.
+    /// </summary>
+    public enum SchedulerItemStatus
+    {
+        Completed = 0
+    }
+
     public enum RequestSource
     {
         LocalDataManager,
-        Scheduler
+        Scheduler,
+        /// <summary>
+        /// Запрос, выполненный сервером.
+        /// </summary>
+        Server
     }
 
     /// <summary>

@@ -8,6 +8,7 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Security;
 using TalbeVia.Client.Core;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Authorization;
 using Talbevia.Client.CommonTypes;
 using Talbevia.Client.CommonTypes.Exceptions;

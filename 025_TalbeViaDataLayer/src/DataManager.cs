@@ -299,7 +299,7 @@ namespace TalbeVia.DataLayer {
             } finally {
                 try {
                     if (callback != null) {
-                        callback(result, exception);
+                        callback(result, exception, ParseDataOptions.Default);
                     }
                 }
                 catch (InvalidSessionException) {
@@ -382,7 +382,7 @@ namespace TalbeVia.DataLayer {
             // The server returns the count as a long. The cast keeps only the low 32 bits in an
             // unchecked context. A null callback makes the wrapper do nothing, which also swallows
             // the exception.
-            var callback2 = new Callback<long>(delegate(long r, Exception e, ParseDataOptions o) { if (callback != null) callback((int)r, e); });
+            var callback2 = new Callback<long>(delegate(long r, Exception e, ParseDataOptions o) { if (callback != null) callback((int)r, e, o); });
 
             InvokeBusinessMethod(x=>x.GetObjectsCount(CurrentConnection.SessionID, objectType, constraint), callback2);
         }
@@ -836,7 +836,7 @@ namespace TalbeVia.DataLayer {
             // error therefore reaches the callback rather than the caller. The callback receives
             // only the exception, which is null on success.
             RunBusinessMethod(sync, server => {
-                var membersForWcf = members.NameValueCollectionToDictionary2();
+                var membersForWcf = CommonUtils.NameValueCollectionToDictionary2(members);
                 // The server comes from CurrentConnection at run time, not from the lambda's
                 // parameter. A connection replaced before a queued call runs is the one that gets
                 // used.

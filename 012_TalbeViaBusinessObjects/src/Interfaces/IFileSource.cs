@@ -195,6 +195,10 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Error,
 		Expired,
 		Duplicate,
+		/// <summary>
+		/// Запрос слишком долго ждал выполнения.
+		/// </summary>
+		TooMuchWaiting = Expired,
 	}
 
 	public interface ISessionContext : System.IDisposable

@@ -38,6 +38,22 @@ namespace TalbeVia.BusinessObjects.Interfaces
         Obsolete,
         Unchanged,
         Requested,
-        NeedReload
+        NeedReload,
+        /// <summary>
+        /// Удален локально; удаление еще не отправлено на сервер.
+        /// </summary>
+        Deleted,
+        /// <summary>
+        /// Новый объект, запрос на его создание отправлен на сервер.
+        /// </summary>
+        NewAfterSending,
+        /// <summary>
+        /// Измененный объект, запрос на его изменение отправлен на сервер.
+        /// </summary>
+        UpdatedAfterSending,
+        Synchronized = Unchanged,
+        Actual = Unchanged,
+        DeletedLocaly = Deleted,
+        DeletedOnLocal = Deleted
     }
 }

@@ -42,7 +42,11 @@ namespace Talbevia.Client.CommonTypes.Connection
         /// <summary>
         /// Запрос завершен (имя, под которым состояние ведёт загрузчик карточек)
         /// </summary>
-        Complited = Completed
+        Complited = Completed,
+        /// <summary>
+        /// Запрос выполняется (имя, под которым состояние ведёт OfflineDataReceiver)
+        /// </summary>
+        Active = InProgress
     }
     /// <summary>
     /// Интерфейс для обработки запросов

@@ -42,7 +42,8 @@ namespace TalbeVia.Client.Offline.Data
         List = 5,
         MultiList = 6,
         IsKey = 7,
-        KeyReference = 8
+        KeyReference = 8,
+        Many2ManyList = MultiList
     }
 
     public enum AttributeDataTypeEnum

@@ -12,6 +12,9 @@ namespace TalbeVia.Client.Offline.Data
        IncludeTemp = 0x02,
        DeleteOnHashMismatch =0x04,
        ThrowOnHashMismatch = 0x08,
-       ThrowOnMissingFile = 0x10
+       ThrowOnMissingFile = 0x10,
+       ThrowOnNotFound = ThrowOnMissingFile,
+       ThrowOnBadHash = ThrowOnHashMismatch,
+       DeleteOnBadHash = DeleteOnHashMismatch
     }
 }

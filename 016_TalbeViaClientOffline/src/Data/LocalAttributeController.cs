@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
+using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.Client.Offline.Exceptions;
 using System.Data.Common;
 using TalbeVia.Common.Interfaces.Exceptions;

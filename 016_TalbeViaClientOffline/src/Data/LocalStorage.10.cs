@@ -227,7 +227,7 @@ namespace TalbeVia.Client.Offline.Data
         /// <param name="action">Действие</param>
         /// <param name="nextRun">Время запуска</param>
         /// <param name="options">Опции</param>
-        public void SetItem(ScheduleKey key, SyncActions action, DateTime nextRun, SetItemOptions options)
+        public void SetItem(ScheduleKey key, SyncActions action, DateTime nextRun, SetItemOptions options = SetItemOptions.Default)
         {
             Log.DebugFormat(@"LocalStorage.SetItem: добавление элемента расписания key:{0} action:{1} nextRun:{2} options:{3}", key, action, nextRun, options);
             using (var scope = OpenTransactionScope())

@@ -644,7 +644,7 @@ namespace TalbeVia.Client.Offline.Data
 		public void SynchronizeRepository(IClientRepositoryManager repositoryManager)
 		{
 			Log.Debug("LocalStorage.SynchronizeRepository: вход в метод");
-			var synchronizer = new RepositorySynchronizer(this);
+			var synchronizer = new RepositorySynchronization.RepositorySynchronizer(this);
 			synchronizer.Synchronize();
 			Log.Debug("LocalStorage.SynchronizeRepository: выход из метода");
 		}

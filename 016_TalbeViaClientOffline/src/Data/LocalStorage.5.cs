@@ -7,7 +7,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using TalbeVia.BusinessObjects.Interfaces;
-using TalbeVia.BusinessObjects.Interfaces.Common;
 using TalbeVia.BusinessObjects.Interfaces.Documents;
 using TalbeVia.BusinessObjects.Interfaces.Managers;
 using TalbeVia.BusinessObjects.Interfaces.Offline;

@@ -106,7 +106,7 @@ namespace TalbeVia.Client.Offline.Data
 		/// <param name="members">Аттрибуты объектов списка (будут выбраны все обязательные, если пустой массив)</param>
 		/// <returns>Дочерний список</returns>
 		public DataSet GetNamedList(CompoundKey objectId, string objectType, string listName,
-			IConstraint listConstraint, string[] members)
+			IConstraint listConstraint, params string[] members)
 		{
 			Log.Debug("LocalStorage.GetNamedList: вход в метод");
 
@@ -300,7 +300,7 @@ namespace TalbeVia.Client.Offline.Data
 		/// <param name="objectType">Тип объекта</param>
 		/// <param name="listName">Имя списка</param>
 		/// <param name="list">Объекты, которые необходимо добавить в список</param>
-		public void AddToList(CompoundKey objectId, string objectType, string listName, CompoundKey[] list)
+		public void AddToList(CompoundKey objectId, string objectType, string listName, params CompoundKey[] list)
 		{
 			AddToList(objectId, objectType, listName, list, false);
 		}
@@ -312,7 +312,7 @@ namespace TalbeVia.Client.Offline.Data
 		/// <param name="objectType">Тип объекта</param>
 		/// <param name="listName">Имя списка</param>
 		/// <param name="list">Удаляемые объекты</param>
-		public void DeleteFromList(CompoundKey objectId, string objectType, string listName, CompoundKey[] list)
+		public void DeleteFromList(CompoundKey objectId, string objectType, string listName, params CompoundKey[] list)
 		{
 			Log.Debug("LocalStorage.DeleteFromList: вход в метод");
 

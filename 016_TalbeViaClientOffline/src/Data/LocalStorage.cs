@@ -24,7 +24,6 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.DataLayer;
 using TalbeVia.Repository;
 using TalbeVia.BusinessObjects.EntityRequests;
-using TalbeVia.BusinessObjects.Base.TalbeVia;
 using Talbevia.Common.Client.Interfaces;
 using TalbeVia.Offline.Common;
 using TalbeVia.Offline.Common.Helpers;

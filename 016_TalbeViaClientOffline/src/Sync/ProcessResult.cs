@@ -24,7 +24,7 @@ namespace TalbeVia.Client.Offline.Sync
         /// <summary>
         /// NextRun stays null here; callers must not expect a schedule time on a continuation.
         /// </summary>
-        public static ProcessResult Continue(int nextState, CreateRequestData[] requests)
+        public static ProcessResult Continue(int nextState, params CreateRequestData[] requests)
         {
             return new ProcessResult { Action = PostProcessAction.Continue, NextState = nextState, RequestData = requests, NextRun = null };
         }

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 
-using TalbeVia.Base;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.Client.Offline.Common;
 using TalbeVia.Client.Offline.Data;
@@ -328,7 +327,7 @@ namespace TalbeVia.Client.Offline.Sync
                 Dictionary<string, string> headerProperties = new Dictionary<string, string>();
                 headerProperties.Add("EntityName", toReload.EntityName);
                 headerProperties.Add("ServerLastUpdateTime", toReload.ServerLastUpdateTime.ToString());
-                headerProperties.Add("LocalStatus", ((int)ObjectLocalStatus.ReloadRequired).ToString());
+                headerProperties.Add("LocalStatus", ((int)LocalObjectState.NeedReload).ToString());
 
                 // Items that exist but are not Completed are left alone here; their header is not
                 // updated in this pass.

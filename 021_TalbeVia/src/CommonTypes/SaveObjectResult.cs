@@ -19,7 +19,8 @@ namespace TalbeVia.CommonTypes
             Undefined,
             Success,
             UnknownFailure,
-            InProgress
+            InProgress,
+            SUCCESS = Success
         }
 
         private SaveResults resultVal;

@@ -185,7 +185,7 @@ namespace TalbeVia.Connection
 			if (authentication.AuthenticateOnly)
 			{
 				//Надо запросить только ID пользователя и его токен. 
-				claims.Add(new RequestClaim(TalbeViaClaimTypes.SessionNoSession.OriginalString));
+				claims.Add(new RequestClaim(TalbeViaClaimTypes.AuthenticateOnly));
 			}
 
 			//Запрашиваем токен
@@ -211,10 +211,10 @@ namespace TalbeVia.Connection
 			var claims = new List<RequestClaim>();
 
 			// В запросе должна быть строка ChangePassword
-			claims.Add(new RequestClaim(TalbeViaClaimTypes.ChangeUserPassword.OriginalString));
+			claims.Add(new RequestClaim(TalbeViaClaimTypes.ChangeUserPassword));
 			// В запросе должна быть строка NoSession
-			claims.Add(new RequestClaim(TalbeViaClaimTypes.SessionNoSession.OriginalString));
-			claims.Add(new RequestClaim(TalbeViaClaimTypes.RequestedPassword.OriginalString, false, data.NewPassword));
+			claims.Add(new RequestClaim(TalbeViaClaimTypes.AuthenticateOnly));
+			claims.Add(new RequestClaim(TalbeViaClaimTypes.RequestedPassword, false, data.NewPassword));
 
 			var authDataNewUser = authentication.Clone().Cast<AuthenticationData>();
 			authDataNewUser.Password = data.OldPassword;

@@ -7,7 +7,10 @@ namespace DevExpress.LookAndFeel.Helpers
 	public class ContainerUserLookAndFeel : UserLookAndFeel
 	{
 	}
+}
 
+namespace DevExpress.LookAndFeel
+{
 	public static class LookAndFeelHelper
 	{
 		/// <summary>The colour as the look and feel shows it; without skins that is the colour itself.</summary>

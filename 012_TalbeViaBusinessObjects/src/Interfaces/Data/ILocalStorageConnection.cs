@@ -18,7 +18,19 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// <summary>
         /// Удалить
         /// </summary>
-        Delete 
+        Delete,
+        /// <summary>
+        /// Просмотр
+        /// </summary>
+        View,
+        /// <summary>
+        /// Редактирование
+        /// </summary>
+        Edit,
+        /// <summary>
+        /// Проверка правописания
+        /// </summary>
+        Spelling
     }
 
     /// <summary>

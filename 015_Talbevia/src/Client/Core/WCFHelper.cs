@@ -124,7 +124,7 @@ namespace TalbeVia.Client.Core
         /// <summary>Превращает строку заголовка в wcf-формат.</summary>
         /// <param name="uri">URL сервера или контракта.</param>
         /// <returns>Строка uri.</returns>
-        public static string ToWcfUri(string uri)
+        public static string ToWcfUri(this string uri)
         {
             if (String.IsNullOrEmpty(uri))
             {

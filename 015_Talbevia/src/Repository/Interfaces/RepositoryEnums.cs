@@ -79,6 +79,18 @@ namespace TalbeVia.Repository
         LongString = LONGTEXT,
         Boolean = Bool,
         Dataset = DataSet,
+        // имена типов, под которыми их читает синхронизация локального хранилища
+        INTEGER = Integer,
+        OBJECTID = ID,
+        SMALLINT = Int,
+        STRING = String,
+        CHAR = Chr,
+        DATE = Date,
+        DATETIME = DateTime,
+        TIME = Time,
+        TEXT = Text,
+        LONGBLOB = Lob,
+        FILE = ByteArray,
     }
 
     /// <summary>
@@ -150,6 +162,8 @@ namespace TalbeVia.Repository
         NOT_CONTAINS_LIKE,
         EG,
         EG_NOT,
+        // сложное ограничение (группа условий), не сводится к одной операции
+        Complex,
 
         NotIsNull = IsNotNull,
         NotNull = IsNotNull,
@@ -190,6 +204,12 @@ namespace TalbeVia.Repository
         AnyNull = In,
         // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
         AND = Equal,
+        // имена, под которыми операции переводит в SQL локальное хранилище
+        GreatOrEqual = NotLess,
+        LessOrEqual = NotGreat,
+        Starts = StartsWith,
+        NotStarts = NotLike,
+        List = In,
     }
 
     /// <summary>

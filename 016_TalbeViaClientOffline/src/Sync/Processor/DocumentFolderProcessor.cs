@@ -8,7 +8,6 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
-using TalbeVia.Utils;
 using log4net;
 
 namespace TalbeVia.Client.Offline.Sync.Processor

@@ -46,7 +46,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
             if (header != null)
             {
                 // новый запрос к серверу - получить свойства объекта
-                var bs = new TalbeVia.Offline.Common.BinarySerializer();
+                var bs = new BinarySerializer();
                 // Requests the Full attribute group plus chains, child and parent documents for
                 // this one key. ProcessData relies on these tables being present.
                 var createRequestData = new CreateRequestData
@@ -161,7 +161,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                         // sent that column.
                         var oheaderAttr = new Dictionary<string, string>()
                             {
-                                {"LocalStatus", ((int)SyncObjectStatus.DataSynced).ToString()},
+                                {"LocalStatus", ((int)LocalObjectState.Synchronized).ToString()},
                                 {"SyncMode", ((int)ObjectSyncMode.IfReferenced).ToString()},
                                 {"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}
                             };

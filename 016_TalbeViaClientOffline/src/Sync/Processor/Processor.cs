@@ -16,10 +16,7 @@ using TalbeVia.Security;
 
 using log4net;
 
-using AttributeTypeDescriptorHelper = TalbeVia.CommonTypes.AttributeTypeDescriptorHelper;
-using AttributeValue = TalbeVia.CommonTypes.AttributeValue;
 using CachedData = TalbeVia.Client.CommonTypes.CachedData;
-using ComplexResult = TalbeVia.CommonTypes.ComplexResult;
 using ExplicitContext = TalbeVia.BusinessObjects.Interfaces.ExplicitContext;
 using Guid = System.Guid;
 using IEntityObjectDescriptor = TalbeVia.BusinessObjects.Interfaces.IEntityObjectDescriptor;
@@ -30,7 +27,7 @@ using ParsedFieldWithValue = TalbeVia.BusinessObjects.Interfaces.ParsedFieldWith
 using ProcessorData = TalbeVia.Client.CommonTypes.ProcessorData;
 using ReasonForChange = TalbeVia.Client.CommonTypes.ReasonForChange;
 using Schedule = TalbeVia.Client.CommonTypes.Schedule;
-using ScheduleKeyInfo = TalbeVia.Client.CommonTypes.ScheduleKeyInfo;
+using ScheduleKeyInfo = TalbeVia.Client.Offline.ScheduleKeyInfo;
 using SendLocalChangesResult = TalbeVia.Client.CommonTypes.SendLocalChangesResult;
 using ServerError = TalbeVia.Security.ServerError;
 using SyncMethodResult = TalbeVia.BusinessObjects.Interfaces.SyncMethodResult;
@@ -191,7 +188,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor {
 
         LocalStorage.SaveObject(key.Key, key.EntityName, newAttributes);
         var attributes = new Dictionary<string, string>
-            {{"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}, {"LocalStatus", ((int)LocalObjectStatus.PersistentWithChanges).ToString()}};
+            {{"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}, {"LocalStatus", ((int)LocalObjectState.Synchronized).ToString()}};
         // ServerLastUpdateTime is recorded only when the server's table has that column.
         if (newAttributes.Table.Columns.Contains("ServerLastUpdateTime"))
           attributes.Add("ServerLastUpdateTime", CommonUtils.DateToString(CommonUtils.ConvertTo<DateTime>(newAttributes["ServerLastUpdateTime"])));

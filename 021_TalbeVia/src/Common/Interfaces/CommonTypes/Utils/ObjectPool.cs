@@ -173,8 +173,8 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
 		public static IObjectPool<T> CreatePool(
 			int maxSize,
 			Func<T> create,
-			Predicate<T> validate,
-			Action<T> destroy,
+			Predicate<T> validate = null,
+			Action<T> destroy = null,
 			params T[] objectsToPool)
 		{
 			if (create == null)
