@@ -8,6 +8,7 @@ using TalbeVia.Repository;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.BusinessObjects.Utils;
 
 namespace TalbeVia.BusinessObjects
 {

@@ -37,7 +37,7 @@ namespace TalbeVia.BusinessObjects
                         t=Client.Core.Utils.ExclusiveDayType.Holiday;
                         break;
                     case "R":
-                        t = Client.Core.Utils.ExclusiveDayType.WorkingDay;
+                        t = Client.Core.Utils.ExclusiveDayType.Weekday;
                         break;
                     default:
                          continue;

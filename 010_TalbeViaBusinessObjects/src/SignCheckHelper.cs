@@ -233,7 +233,7 @@ namespace TalbeVia.BusinessObjects
 			var physicalUserIdAttribute = entity.GetReference("PhysicalUserID");
 
 			TalbeVia.Common.Interfaces.CommonTypes.Utils.DataSetTools.Set(dr, physicalUserIdAttribute.Name, user.ID);
-			dr.ImportReference(user.Attributes, physicalUserIdAttribute);
+			DataSetUtils.ImportReference(dr, user.Attributes, physicalUserIdAttribute);
 			return true;
 		}
 

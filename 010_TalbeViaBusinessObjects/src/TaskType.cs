@@ -8,7 +8,7 @@ using TalbeVia.BusinessObjects.Utils;
 
 namespace TalbeVia.BusinessObjects
 {
-   [EntityName (tableName_: "TASKTYPE")]
+   [EntityName ("TASKTYPE")]
    [PublicInterface (typeof (IRegularBusinessObject))]
    public sealed class TaskType : LockableObject, IRuntimeTaskType
    {

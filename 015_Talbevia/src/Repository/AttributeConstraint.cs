@@ -64,6 +64,11 @@ namespace TalbeVia.Repository
 		{
 		}
 
+		public AttributeConstraint(ConstraintOperations operation, IAttribute attribute, object value, bool databaseValue)
+            : this(operation, attribute, value, databaseValue, false)
+		{
+		}
+
 		public AttributeConstraint(ConstraintOperations operation, string attributeName, object value)
             : this(operation, attributeName, value, true, false)
 		{

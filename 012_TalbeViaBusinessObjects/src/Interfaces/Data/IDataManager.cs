@@ -173,7 +173,13 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// <summary>
         /// Полученные строки сливаются с таблицей списка, а не заменяют ее.
         /// </summary>
-        MergeData = 0x8
+        MergeData = 0x8,
+        RecursiveLoad = 0x10,
+        CheckSecurityOnLists = 0x20,
+        NoDocuments = 0x40,
+        DontLogReadingActions = 0x80,
+        FillImplicitAttributes = 0x100,
+        FullPathRecreate = 0x200
     };
 
     /// <summary>

@@ -190,6 +190,14 @@ namespace TalbeVia.Repository
         AnyNull = In,
         // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
         AND = Equal,
+        IS_NULL = IsNull,
+        Empty = IsNull,
+        LIKE = Like,
+        NOT_LIKE = NotLike,
+        NOT_EQUAL = NotEqual,
+        GREATER_OR_EQUAL = NotLess,
+        LESS_OR_EQUAL = NotGreat,
+        NOT_NULL = IsNotNull,
     }
 
     /// <summary>
@@ -205,6 +213,10 @@ namespace TalbeVia.Repository
         Disjunction = Or,
         OrGroup = Or,
         AndGroup = And,
+        // все подограничения вместе (AccessUser, AbstractTable: документ и пользователь)
+        Union = And,
+        // хотя бы одно (AbstractTable: владелец текущий или не задан)
+        Intersect = Or,
     }
 
     /// <summary>

@@ -57,7 +57,16 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект только для чтения.
 		/// </summary>
-		ReadOnly
+		ReadOnly,
+		Deleted,
+		Created,
+		Exists,
+		SourceListReference,
+		Updating,
+		Synchronization,
+		Replicated,
+		ReplicatedAndModified,
+		UnChanged = Unchanged
 	}
 
     /// <summary>
