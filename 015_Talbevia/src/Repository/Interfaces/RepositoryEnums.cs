@@ -210,6 +210,14 @@ namespace TalbeVia.Repository
         Starts = StartsWith,
         NotStarts = NotLike,
         List = In,
+        IS_NULL = IsNull,
+        Empty = IsNull,
+        LIKE = Like,
+        NOT_LIKE = NotLike,
+        NOT_EQUAL = NotEqual,
+        GREATER_OR_EQUAL = NotLess,
+        LESS_OR_EQUAL = NotGreat,
+        NOT_NULL = IsNotNull,
     }
 
     /// <summary>
@@ -225,6 +233,10 @@ namespace TalbeVia.Repository
         Disjunction = Or,
         OrGroup = Or,
         AndGroup = And,
+        // все подограничения вместе (AccessUser, AbstractTable: документ и пользователь)
+        Union = And,
+        // хотя бы одно (AbstractTable: владелец текущий или не задан)
+        Intersect = Or,
     }
 
     /// <summary>
