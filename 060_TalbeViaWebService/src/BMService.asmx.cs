@@ -453,7 +453,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetDocumentsListData(c.SessionID, journalID, startPosition, itemCount, false, true, groupAttributes, members, constraint);
+                    ds = c.Server.GetDocumentsListData(c.SessionID, journalID, startPosition, itemCount, false, true, groupAttributes, members, constraint, DocumentType.DocsTakeType, GetListOptions.Default);
                     BMHelper.PreprocessDataSet(ds, "DOCUMENT");
                 }
 
@@ -749,7 +749,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetObjectsListData(c.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, null);
+                    ds = c.Server.GetObjectsListData(c.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, null, GetListOptions.Default);
                     BMHelper.PreprocessDataSet(ds, "INSTRUCTION");
                 }
 
@@ -918,7 +918,7 @@ namespace TalbeVia.WebService
                     // IDFilter = 7 it reads <CONSTRAINTS><EQUAL field="ID"
                     // value="7"/></CONSTRAINTS>.
                     string constraint = String.Format(@"<CONSTRAINTS><EQUAL field=""ID"" value=""{0}""/></CONSTRAINTS>", IDFilter);
-                    res = c.Server.GetObjectsListData(c.SessionID, "FILTERPARAMETER", -1, -1, GroupAttributes.Members,null, constraint, null);
+                    res = c.Server.GetObjectsListData(c.SessionID, "FILTERPARAMETER", -1, -1, GroupAttributes.Members,null, constraint, null, GetListOptions.Default);
                     BMHelper.PreprocessDataSet(res, "FILTERPARAMETER");
                 }
                 return DataSerializer.AsString(res);
@@ -1301,7 +1301,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetObjectsListData(c.SessionID, "DOCUMENTPROJECTFOLDER", -1, -1, GroupAttributes.Members, null, null, null);
+                    ds = c.Server.GetObjectsListData(c.SessionID, "DOCUMENTPROJECTFOLDER", -1, -1, GroupAttributes.Members, null, null, null, GetListOptions.Default);
                     BMHelper.PreprocessDataSet(ds, "DOCUMENTPROJECTFOLDER");
                 }
                 
@@ -1466,7 +1466,7 @@ namespace TalbeVia.WebService
                         resConst = GroupConstraint.Combine(new IConstraint[] { resConst, parsedConstraint });
                     }
 
-                    result = c.Server.GetObjectsListData(c.SessionID, entity.Name, startPosition, itemCount, GroupAttributes.Members, null, ConstraintSaver.ConstraintSave(resConst), null);
+                    result = c.Server.GetObjectsListData(c.SessionID, entity.Name, startPosition, itemCount, GroupAttributes.Members, null, ConstraintSaver.ConstraintSave(resConst), null, GetListOptions.Default);
                     
                     // The entity's own name is used as the table name for preprocessing.
                     BMHelper.PreprocessDataSet(result, entity.Name);

@@ -27,6 +27,8 @@ using log4net;
 using BraleMex.DataAdapter;
 using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 using SessionParameters = TalbeVia.Web.BusinessLogic.SessionParameters;
+using DocOperationState = TalbeVia.WebServices.Server.Interfaces.DocOperationState;
+using ConstraintGroups = TalbeVia.Repository.ConstraintGroups;
 
 namespace TalbeVia.WebService
 {
@@ -3261,9 +3263,9 @@ namespace TalbeVia.WebService
 						throw new DocAccessDeniedFault(log, MsgExDocAccessDenied);
 					}
 
-					// Only an operation still in INEXECUTION can be deleted. Any other state is
+					// Only an operation still Executing can be deleted. Any other state is
 					// refused with InvalidOperationFault.
-					if (docOper.State != DocOperationState.INEXECUTION)
+					if (docOper.State != DocOperationState.Executing)
 					{
 						throw new InvalidOperationFault("Невозможно удалить операцию по документу не в состоянии \"На выполнении\".");
 					}
@@ -3307,9 +3309,9 @@ namespace TalbeVia.WebService
 						throw new OperationDeniedFault(log, MsgExDocOperNotFound);
 					}
 
-					// Only EXECUTED is refused. Any other state, including a row already marked,
+					// Only Signed is refused. Any other state, including a row already marked,
 					// is overwritten with State 3 and a new SignDate.
-					if (docOper.State == DocOperationState.EXECUTED)
+					if (docOper.State == DocOperationState.Signed)
 					{
 						throw new InvalidOperationFault("Невозможно проставить отметку на уже подписанную операцию.");
 					}

@@ -17,6 +17,8 @@ using TalbeVia.CommonTypes.Utils;
 using BraleMex.Utils;
 using TalbeVia.Repository;
 using ITalbeViaConnection = TalbeVia.Web.BusinessLogic.ITalbeViaConnection;
+using ClientType = TalbeVia.CommonTypes.ClientType;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 
 namespace TalbeVia.WebService
 {

@@ -16,6 +16,7 @@ using LendingService;
 using TalbeVia.Web.BusinessLogic.Exceptions;
 using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.Utils;
 using BraleMex.Utils;

@@ -26,7 +26,7 @@ namespace TalbeVia.WebService
 
         private const bool SingleUserAccountDefault = false;
 
-        internal static void SetStatus(HttpResponse response, HttpStatusCode statusCode, string message)
+        internal static void SetStatus(this HttpResponse response, HttpStatusCode statusCode, string message)
         {
             response.ClearContent();
             response.StatusCode = (int)statusCode;
@@ -34,7 +34,7 @@ namespace TalbeVia.WebService
         }
 
 
-        internal static void SetErrorStatus(HttpResponse response, string message)
+        internal static void SetErrorStatus(this HttpResponse response, string message)
         {
             SetStatus(response, HttpStatusCode.InternalServerError, message);
         }
@@ -154,7 +154,7 @@ namespace TalbeVia.WebService
             return GetDocumentById(context, docId);
         }
 
-        public static DataSet GetFileAttributesById(HttpContext context, int fileId)
+        public static DataSet GetFileAttributesById(this HttpContext context, int fileId)
         {
             log.InfoFormat("GetFileAttributesById, вход. ID= {0}", fileId);
             // Zero and negative ids return null without touching the server.
@@ -188,7 +188,7 @@ namespace TalbeVia.WebService
 
 
 
-        public static string GetQueryStringByKey(HttpRequest httpRequest, string key)
+        public static string GetQueryStringByKey(this HttpRequest httpRequest, string key)
         {
             // A missing request gives an empty string, but a key that is absent from the query
             // string gives null.
@@ -204,7 +204,7 @@ namespace TalbeVia.WebService
         /// Opens a session only when the HTTP session has none yet; returns false only when that
         /// open fails.
         /// </summary>
-        public static bool EnsureUserSession(BMService bmService, HttpContext context)
+        public static bool EnsureUserSession(this BMService bmService, HttpContext context)
         {
             if (!BMWebSession.UserSessionExists(context.Session))
             {

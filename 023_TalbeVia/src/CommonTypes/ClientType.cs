@@ -15,5 +15,6 @@ namespace TalbeVia.CommonTypes
         RestApiProxyServer,
         GrpcServer,
         TestSystemServer,
+        Web,
     }
 }

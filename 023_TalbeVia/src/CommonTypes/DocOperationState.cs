@@ -8,6 +8,10 @@ namespace TalbeVia.CommonTypes
         Executing = 1,  //На выполнении
         Signed = 2,     //Выполнено
         Marked = 3,     //Отмечено об ознакомлении
-        Denied = 4      //Отменено
+        Denied = 4,     //Отменено
+        /// <summary> Выполнено (имя веб-сервиса BMService) </summary>
+        Executed = Signed,
+        /// <summary> Операция остается открытой, на выполнении (BMService.SaveDocumentOperation без отказа) </summary>
+        Discussing = Executing
     }
 }

@@ -367,7 +367,7 @@ namespace TalbeVia.CommonTypes
 				: base("Markands",
 					new DataColumn("InstructionIndex", typeof(int)),
 					new DataColumn("KeyID", typeof(long)),
-					new DataColumn("Markant", typeof(string)),
+					new DataColumn("Markant", typeof(byte[])),
 					new DataColumn("UserID", typeof(long)))
 			{
 			}
@@ -397,7 +397,7 @@ namespace TalbeVia.CommonTypes
 
 			public int InstructionIndex { get { return (int)this["InstructionIndex"]; } set { this["InstructionIndex"] = value; } }
 			public long KeyID { get { return (long)this["KeyID"]; } set { this["KeyID"] = value; } }
-			public string Markant { get { return (string)this["Markant"]; } set { this["Markant"] = value; } }
+			public byte[] Markant { get { return (byte[])this["Markant"]; } set { this["Markant"] = value; } }
 			public long UserID { get { return (long)this["UserID"]; } set { this["UserID"] = value; } }
 		}
 	}

@@ -21,6 +21,8 @@ namespace TalbeVia.CommonTypes.ServerTypes
         PrivateSendingGroupOrgPartner,
         SendingGroupPartner,
         PrivateSendingGroupPartner,
-        UnknownReceiver = 14
+        UnknownReceiver = 14,
+        /// <summary> Подразделение (тип участника, как его называет сервер: LDMemberInfo.OfType) </summary>
+        OrganizationUnit
     }
 }

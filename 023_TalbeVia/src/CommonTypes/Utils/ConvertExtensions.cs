@@ -15,6 +15,12 @@ namespace TalbeVia.CommonTypes.Utils
 			return CommonTools.ConvertTo<T>(value);
 		}
 
+		/// <summary> allowDefault = false: пустое значение - InvalidCastException (CommonTools.ConvertTo) </summary>
+		public static T ConvertTo<T>(this object value, bool allowDefault) where T : struct
+		{
+			return CommonTools.ConvertTo<T>(value, allowDefault);
+		}
+
 		public static object ConvertTo(this object value, System.Type targetType)
 		{
 			return CommonTools.ConvertTo(value, targetType);

@@ -18,6 +18,12 @@ namespace TalbeVia.CommonTypes.Utils
 			}
 		}
 
+		/// <summary> Набор со схемой строкой XML, как SerializeDataSet(dataSet, true) </summary>
+		public static string AsString(DataSet dataSet)
+		{
+			return SerializeDataSet(dataSet, true);
+		}
+
 		/// <summary> Записывает набор со схемой в поток (UTF-8), оставляя поток открытым </summary>
 		public static void SerializeDataSet(Stream stream, DataSet dataSet)
 		{

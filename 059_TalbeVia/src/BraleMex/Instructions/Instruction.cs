@@ -23,6 +23,7 @@ namespace BraleMex.Instructions
     using TalbeVia.Web.BusinessLogic.Utils;
 
     using TalbeVia.WebServices.Server.Interfaces;
+    using TalbeVia.WebServices.Server.Classes;
     // ReSharper    disable   InconsistentNaming
 
     using BraleMex.Utils;
@@ -1412,7 +1413,7 @@ namespace BraleMex.Instructions
             reportRow.F_INSTRUCTIONRESULT = (int)AsfTaskExecutionResults.Success;
             reportRow.F_INSTRUCTIONPRIORITY = (int)InstructionPriority.Performance;
             reportRow.F_INSTRUCTIONSTATE = (int)MailState.AWAITING_EXECUTION;
-            reportRow.F_INSTRUCTIONTYPE = (int)InstructionType.Report;
+            reportRow.F_INSTRUCTIONTYPE = (int)InstructionTypeID.Report;
             instruction.Instructions.AddInstructionsRow(reportRow);
             // Runs after the row is added with its fixed fields. It sets F_ATTACHEDDOCUMENT from
             // the report data, or null when the report has no ERCID.

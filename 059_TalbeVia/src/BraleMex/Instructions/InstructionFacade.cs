@@ -145,13 +145,13 @@ namespace BraleMex.Instructions
 
 
             DataSet ds = connection.Server.GetObjectsListData(connection.SessionID, "OPERATION",
-                selectFrom: -1,
-                selectCount: -1,
-                loadAttributes: GroupAttributes.All,
-                selectFields: fieldSelection,
-                selectCondition: ConstraintSaver.ConstraintSave(mainConstraint),
-                loadRelated: null,
-                options: GetListOptions.None);
+                -1,
+                -1,
+                GroupAttributes.All,
+                fieldSelection,
+                ConstraintSaver.ConstraintSave(mainConstraint),
+                null,
+                GetListOptions.None);
             
             return ds;
         }
