@@ -18,6 +18,7 @@ using TalbeVia.VisualControls;
 using log4net;
 using TalbeVia.Designer.Interfaces;
 using Talbevia.Client.CommonTypes;
+using Constants = TalbeVia.FlexibleCardConverter.BusinessLogic.Constants;
 
 namespace TalbeVia.FlexibleCardConverter {
     /// <summary>
