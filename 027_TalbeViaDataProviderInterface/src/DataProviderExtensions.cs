@@ -33,6 +33,18 @@ namespace TalbeVia.DataProvider.Interface
             return provider.CreateParameter(command, name, type, -1, value);
         }
 
+        /// <summary>
+        /// Untyped parameter with the given name, added to the command; the caller sets its
+        /// direction and value.
+        /// </summary>
+        public static IDbDataParameter CreateParameter(this IDataProvider provider, IDbCommand command, string name)
+        {
+            IDbDataParameter parameter = provider.CreateParameter(command);
+            parameter.ParameterName = name;
+            command.Parameters.Add(parameter);
+            return parameter;
+        }
+
         public static CreateParameterResult CreateParameterEx(this IDataProvider provider, IDbCommand command, string name, DataTypes type, object value)
         {
             IDbDataParameter parameter = provider.CreateParameter(command, name, type, -1, value);

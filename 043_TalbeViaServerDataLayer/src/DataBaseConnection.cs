@@ -1178,7 +1178,7 @@ namespace TalbeVia.Server.DataLayer
 
                     if (userData.ClientVersion >= VersionData.GuidVersion)
                     {
-                        if (attrEntry.Attribute.ModelPrimaryKey)
+                        if (attrEntry.Attribute is IAttribute && ((IAttribute)attrEntry.Attribute).ModelPrimaryKey)
                         {
                             AddModelKeyColumn(name, attrEntry, table, userData);
                         }
@@ -1239,7 +1239,7 @@ namespace TalbeVia.Server.DataLayer
 
                     if (userData.ClientVersion >= VersionData.GuidVersion)
                     {
-                        if (attrEntry.Attribute.ModelPrimaryKey)
+                        if (attrEntry.Attribute is IAttribute && ((IAttribute)attrEntry.Attribute).ModelPrimaryKey)
                         {
                             AddModelKeyColumn(name, attrEntry, table, userData);
                         }

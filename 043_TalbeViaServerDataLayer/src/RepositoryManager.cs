@@ -125,5 +125,13 @@ namespace TalbeVia.Server.DataLayer
         {
             return dataManager.RepositoryManager.CurrentRepository.GetEntity(name);
         }
+
+        /// <summary>
+        /// Атрибут attributeName сущности entityName текущего репозитория.
+        /// </summary>
+        public static IServerAttribute GetAttribute(IDataManagerEx dataManager, string entityName, string attributeName)
+        {
+            return GetEntity(dataManager, entityName).GetAttribute(attributeName);
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="dataManager"></param>
 		/// <param name="query">Запрос данных</param>
 		/// <returns></returns>
-		public static SyncDataCollector GetData(IDataManager dataManager, IReadQuery query)
+		public static SyncDataCollector GetData(this IDataManager dataManager, IReadQuery query)
 		{
 			log.Debug("Метод getData(IEntityQuery), вход");
 
@@ -48,7 +48,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query">Запрос данных</param>
 		/// <param name="transaction"></param>
 		/// <returns></returns>
-		public static SyncDataCollector GetData(IDataManager dataManager, IReadQuery query, ITransactionEntry transaction)
+		public static SyncDataCollector GetData(this IDataManager dataManager, IReadQuery query, ITransactionEntry transaction)
 		{
 			log.Debug("Метод getData(IEntityQuery), вход");
 
@@ -62,7 +62,7 @@ namespace TalbeVia.Server.DataLayer
 			return collector;
 		}
 
-		public static SyncDataCollector GetData(IDataManager dataManager, IReadQuery query, IUserData userData)
+		public static SyncDataCollector GetData(this IDataManager dataManager, IReadQuery query, IUserData userData)
 		{
 			var dataRequest = new DataRequest("READ", query) { userData = userData };
 
@@ -72,7 +72,7 @@ namespace TalbeVia.Server.DataLayer
 			return collector;
 		}
 
-		public static SyncDataCollector GetData(IDataManager dataManager, IReadQuery query, IUserData userData, IDataWriter dataWriter)
+		public static SyncDataCollector GetData(this IDataManager dataManager, IReadQuery query, IUserData userData, IDataWriter dataWriter)
 		{
 			// The null DataSet and the caller's writer mean rows go to dataWriter. Data on the
 			// returned collector is not filled, because only the parameterless constructor
@@ -85,7 +85,7 @@ namespace TalbeVia.Server.DataLayer
 			return collector;
 		}
 
-		public static SyncDataCollector GetData(IDataManager dataManager, IReadQuery query, IUserData userData, ITransactionEntry transaction)
+		public static SyncDataCollector GetData(this IDataManager dataManager, IReadQuery query, IUserData userData, ITransactionEntry transaction)
 		{
 			var dataRequest = new DataRequest("READ", query) { userData = userData };
 
@@ -188,7 +188,7 @@ namespace TalbeVia.Server.DataLayer
 		/// </summary>
 		/// <param name="dataManager"></param>
 		/// <param name="query"></param>
-		public static void DeleteData (IDataManager dataManager, IQuery query, IUserData user)
+		public static void DeleteData (this IDataManager dataManager, IQuery query, IUserData user)
 		{
 			log.Debug("Метод DeleteData(IQuery), вход");
 
@@ -211,7 +211,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query"></param>
 		/// <param name="transaction"></param>
 		/// <param name="user"></param>
-		public static void DeleteData(IDataManager dataManager, IQuery query, ITransactionEntry transaction, IUserData user)
+		public static void DeleteData(this IDataManager dataManager, IQuery query, ITransactionEntry transaction, IUserData user)
 		{
 			log.Debug("Метод DeleteData(IQuery, ITransactionEntry), вход");
 
@@ -229,7 +229,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="dataManager"></param>
 		/// <param name="query"></param>
 		/// <returns></returns>
-		public static bool CreateData(IDataManager dataManager, IWriteQuery query)
+		public static bool CreateData(this IDataManager dataManager, IWriteQuery query)
 		{
 			log.Debug("Метод setData(IEntityQuery), вход");
 
@@ -250,7 +250,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query"></param>
 		/// <param name="transaction"></param>
 		/// <returns></returns>
-		public static bool CreateData(IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction)
+		public static bool CreateData(this IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction)
 		{
 			log.Debug("Метод setData(IEntityQuery), вход");
 
@@ -273,7 +273,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="user"></param>
 		/// <param name="value"></param>
 		/// <returns></returns>
-		public static bool CreateData(IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, 
+		public static bool CreateData(this IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, 
 										string name, IUserData user, out string value)
 		{
 			log.Debug("Метод createData, вход");
@@ -300,7 +300,7 @@ namespace TalbeVia.Server.DataLayer
 			return true;
 		}
 
-		public static int CreateData(IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, IUserData user)
+		public static int CreateData(this IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, IUserData user)
 		{
 			log.Debug("Метод createData, вход");
 
@@ -328,7 +328,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="transaction"></param>
 		/// <param name="user"></param>
 		/// <returns></returns>
-		public static bool UpdateData(IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, IUserData user)
+		public static bool UpdateData(this IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction, IUserData user)
 		{
 			log.Debug("UpdateData(IWriteQuery, ITransactionEntry, IUserData), вход");
 
@@ -342,7 +342,7 @@ namespace TalbeVia.Server.DataLayer
 			return true;
 		}
 
-		public static bool UpdateData(IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction)
+		public static bool UpdateData(this IDataManager dataManager, IWriteQuery query, ITransactionEntry transaction)
 		{
 			log.Debug("UpdateData(IWriteQuery,ITransactionEntry), вход");
 
@@ -355,7 +355,7 @@ namespace TalbeVia.Server.DataLayer
 			return true;
 		}
 
-		public static bool UpdateData(IDataManager dataManager, IWriteQuery query, IUserData user)
+		public static bool UpdateData(this IDataManager dataManager, IWriteQuery query, IUserData user)
 		{
 			log.Debug("UpdateData(IWriteQuery,IUserData), вход");
 
@@ -378,7 +378,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query"></param>
 		/// <param name="user"></param>
 		/// <returns></returns>
-		public static CallResult CallMethod (IDataManager dataManager, CallQuery query, IUserData user = null)
+		public static CallResult CallMethod (this IDataManager dataManager, CallQuery query, IUserData user = null)
 		{
 			log.Debug("CallMethod, вход");
 
@@ -401,7 +401,7 @@ namespace TalbeVia.Server.DataLayer
 		/// <param name="query"></param>
 		/// <param name="user"></param>
 		/// <returns></returns>
-		public static IList<long> CallListMethod(IDataManager dataManager, CallQuery query, IUserData user)
+		public static IList<long> CallListMethod(this IDataManager dataManager, CallQuery query, IUserData user = null)
 		{
 			var dataRequest = new DataRequest("CALLLIST", query, (DataSet)null) { userData = user ?? UserData.ServerAccount };
 

@@ -16,6 +16,38 @@ namespace TalbeVia.Server.DataLayer
 	public static class DataLayerExtensions
 	{
 		/// <summary>
+		/// Сущность name текущего репозитория менеджера данных.
+		/// </summary>
+		public static IServerEntity GetEntity(this IDataManagerEx dataManager, string name)
+		{
+			return RepositoryManager.GetEntity(dataManager, name);
+		}
+
+		/// <summary>
+		/// Проверка права на операцию над файлом вне транзакции.
+		/// </summary>
+		public static bool CheckFileRight(this IDataManager dataManager, string operTypeName, decimal sessionID, decimal objectID)
+		{
+			return dataManager.CheckFileRight(operTypeName, sessionID, objectID, null);
+		}
+
+		/// <summary>
+		/// Снятие блокировки объекта вне транзакции.
+		/// </summary>
+		public static bool Unlock(this IDataManager dataManager, decimal objectID, decimal userID)
+		{
+			return dataManager.Unlock(objectID, userID, null);
+		}
+
+		/// <summary>
+		/// Заблокирован ли объект этим пользователем (вне транзакции).
+		/// </summary>
+		public static bool IsMyLock(this IDataManagerEx dataManager, decimal objectID, decimal userID, IServerEntity entity)
+		{
+			return dataManager.IsMyLock(objectID, userID, entity, null);
+		}
+
+		/// <summary>
 		/// Shared by all the extension methods in this class, including the query-side GetAttribute
 		/// trace.
 		/// </summary>

@@ -23,7 +23,9 @@ namespace TalbeVia.Server.DataLayer
       Failed = 4,//не выполнена
       Canceled = 5,//отменена
       Start = Executing,
-      Success = Succeeded
+      Success = Succeeded,
+      SuccessProcessing = Succeeded,
+      Complete = Succeeded
    }
 
 }

@@ -10,6 +10,7 @@ using TalbeVia.Repository;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Streaming;
 using TalbeVia.Server.DataLayer.Interfaces;
+using TalbeVia.Server.DataLayer.Interfaces.Data;
 using TalbeVia.Server.DataLayer.Interfaces.Repository;
 using TalbeVia.Server.Constants;
 using TalbeVia.Server.Repository;

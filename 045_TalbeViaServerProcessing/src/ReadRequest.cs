@@ -236,7 +236,7 @@ namespace TalbeVia.Server.Processing
         }
 
         protected void ExecSubRequest(IServerEntity parentEntity, IServerChild child, DataSet parentData,
-            IDataWriter requestDataWriter, IRequestContext requestContext)
+            IDataWriter requestDataWriter, IRequestContext requestContext = null)
         {
             this.ExecSubRequest(parentEntity, child, parentData, requestDataWriter, -1, -1, GroupAttributes.Default,
                 null, null, null, requestContext, true);

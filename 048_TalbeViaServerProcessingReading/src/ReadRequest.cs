@@ -18,6 +18,7 @@ namespace TalbeVia.Server.Processing.Reading {
     using TalbeVia.CommonTypes;
     using TalbeVia.CommonTypes.ServerTypes;
     using TalbeVia.CommonTypes.Utils;
+    using TalbeVia.CommonTypes.UtilsExt;
     using TalbeVia.Repository;
     using TalbeVia.Server.DataLayer;
     using TalbeVia.Server.Constants;

@@ -56,7 +56,7 @@ namespace TalbeVia.Server.Processing.Writing
 			HashSet<string> setNames = null;
 			WriteRequest wqRequest = null;
 
-			if (this.NoUpdate())
+			if (this.NoUpdate(this))
 			{
 				try
 				{

@@ -197,6 +197,12 @@ namespace TalbeVia.CommonTypes
             return new CompoundKey(key);
         }
 
+        /// <summary> Идентификаторы сервера приходят и как decimal; ключ хранит их как long </summary>
+        public static implicit operator CompoundKey(decimal key)
+        {
+            return new CompoundKey((long)key);
+        }
+
         public static implicit operator CompoundKey(Guid key)
         {
             return new CompoundKey(key);

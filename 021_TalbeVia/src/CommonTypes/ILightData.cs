@@ -34,7 +34,13 @@ namespace TalbeVia.CommonTypes
         {
             Success,
             UnknownFailure,
-            InProgress
+            InProgress,
+            /// <summary>
+            /// Объект уже заблокирован другим пользователем.
+            /// </summary>
+            OtherLockExists,
+            OK = Success,
+            IS_LOCKED = OtherLockExists
         }
 
         public LockingResult(LockResults result)

@@ -19,7 +19,17 @@ namespace TalbeVia.CommonTypes
             Undefined,
             Success,
             UnknownFailure,
-            InProgress
+            InProgress,
+            /// <summary>
+            /// Запрос отвергнут проверкой (состояние, права, неверные данные).
+            /// </summary>
+            Invalid,
+            None = Undefined,
+            Ok = Success,
+            OK = Success,
+            Done = Success,
+            Error = UnknownFailure,
+            InProcess = InProgress
         }
 
         private SaveResults resultVal;

@@ -14,7 +14,7 @@ namespace TalbeVia.Repository
     {
         private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        public static Type ToType(DataTypes type)
+        public static Type ToType(this DataTypes type)
         {
             return ToType(type, DataTypesOptions.Default);
         }

@@ -12,6 +12,10 @@ namespace TalbeVia.CommonTypes
         /// <summary>
         /// Полность
         /// </summary>
-        Full
+        Full,
+        /// <summary>
+        /// Частично: только изменения
+        /// </summary>
+        Partial = ChangesOnly
     }
 }

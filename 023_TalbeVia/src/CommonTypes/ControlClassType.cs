@@ -28,6 +28,13 @@ namespace TalbeVia.CommonTypes
         /// <summary>
         /// Поле даты-время
         /// </summary>
-        TLDLblDateTimeEdit
+        TLDLblDateTimeEdit,
+
+        // те же классы под именами, которыми их называют запросы фильтров сервера
+        Edit = TLDLblEdit,
+        EditDate = TLDLblEditDate,
+        ComboBox = TLDLblComboBox,
+        EditBtn = TLDLblEditBtn,
+        TimeEdit = TLDLblDateTimeEdit
     }
 }

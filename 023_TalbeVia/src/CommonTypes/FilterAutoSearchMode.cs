@@ -20,6 +20,11 @@ namespace TalbeVia.CommonTypes
         /// <summary>
         /// Поиск по вхождению подстроки.
         /// </summary>
-        Contains = 2
+        Contains = 2,
+
+        /// <summary>
+        /// Режим не задан (то же, что Default): в свойства параметра не пишется.
+        /// </summary>
+        NA = Default
     }
 }

@@ -7,7 +7,10 @@ namespace TalbeVia.Server.DataLayer.Interfaces
    {
       Stream,
       DataSet,
-      String
+      String,
+      // XML-строка и файл (поток) под именами, которыми их выбирает GetNamedListRequest
+      Xml = String,
+      File = Stream
    }
 
    public enum ValueSource

@@ -6,6 +6,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Batches;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Repository.Interfaces;

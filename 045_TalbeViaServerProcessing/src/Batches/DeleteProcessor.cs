@@ -8,6 +8,7 @@ using TalbeVia.Server.Processing.BusinessRequest;
 using TalbeVia.Common.Interfaces.CommonTypes.Batches;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 using log4net;
 using MethodBase = System.Reflection.MethodBase;
 

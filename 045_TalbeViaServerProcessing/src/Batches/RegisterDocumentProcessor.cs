@@ -7,6 +7,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Batches;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Repository;
 using TalbeVia.Server.DataLayer;

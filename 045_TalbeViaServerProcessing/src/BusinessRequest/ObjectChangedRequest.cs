@@ -17,6 +17,7 @@ using TalbeVia.Server.Repository;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Server.Repository.Queries;
+using Utils = TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {

@@ -16,6 +16,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
     using log4net;
     using RepositoryEntityNames = Constants.RepositoryEntityNames;
     using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+    using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
     /// <summary>
     /// Запрос на обновление содержимого файлового постредства по ID версии документа

@@ -49,7 +49,7 @@ namespace TalbeVia.Server.Processing.Instructions
         protected const int MSH_MAINMSG = 8;       // основной вариант сообщения 
         protected const int MSH_COEXECMSG = 9;       // резолюция 
 
-        private InstructionDataSet _dataSetInstr;
+        protected InstructionDataSet _dataSetInstr;
         protected DataSet instructionList;
 
         protected NameValueCollection ColumnEntity;
@@ -576,7 +576,7 @@ namespace TalbeVia.Server.Processing.Instructions
             {}
             public CreateObjectRequestWithChildID(string objectType, IObjectContainer container,
                 IUserData user, IFutureValue childID, IDictionary<string, object> members)
-                : this(objectType, container, user, childID, members)
+                : this(objectType, container, user, (object)childID, members)
             { }
         }
 

@@ -24,6 +24,7 @@ using TalbeVia.Server.Repository.Interfaces;
 using System.Reflection;
 using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
 namespace TalbeVia.Server.Processing.Instructions
 {

@@ -50,6 +50,10 @@ namespace TalbeVia.Repository
         Xml,
         TimeStamp,
         Entity,
+        // массив байт, пароль, файл
+        Array,
+        Password,
+        File,
 
         // не определённый тип: выводится из описания атрибута
         Default = Unknown,
@@ -123,6 +127,7 @@ namespace TalbeVia.Repository
         SortNone = None,
         SortAscending = Ascending,
         SortDescending = Descending,
+        NotSorted = None,
     }
 
     /// <summary>
@@ -150,7 +155,18 @@ namespace TalbeVia.Repository
         NOT_CONTAINS_LIKE,
         EG,
         EG_NOT,
+        // ключ не входит в список значений
+        NotIn,
 
+        // те же операции под именами, которыми их называют обработчики сервера
+        Equ = Equal,
+        equal = Equal,
+        eq = Equal,
+        ConstraintOperationEqual = Equal,
+        And = Equal,
+        EqualToAny = In,
+        InOperation = In,
+        MoreEq = NotLess,
         NotIsNull = IsNotNull,
         NotNull = IsNotNull,
         Eq = Equal,
@@ -205,6 +221,9 @@ namespace TalbeVia.Repository
         Disjunction = Or,
         OrGroup = Or,
         AndGroup = And,
+        All = And,
+        and = And,
+        Any = Or,
     }
 
     /// <summary>
@@ -229,6 +248,8 @@ namespace TalbeVia.Repository
 
         // режим не задан
         Default = None,
+        // список не загружается
+        Suppress = DoNotUse,
     }
 
     /// <summary>

@@ -170,6 +170,15 @@ namespace TalbeVia.CommonTypes.Utils
             return ConvertToDecimal(value).ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Запись идентификатора value для подстановки в значение атрибута name; идентификатор
+        /// записывается одинаково для любого атрибута
+        /// </summary>
+        public static string ConvertToBinHex(string name, string value)
+        {
+            return ConvertToBinHex(value);
+        }
+
         public static decimal ConvertStringToDecimal(string value)
         {
             return ConvertToDecimal(value);
@@ -187,7 +196,7 @@ namespace TalbeVia.CommonTypes.Utils
         /// <summary>
         /// Идентификатор в виде, в котором он хранится в базе (RAW(16)): байты GUID шестнадцатеричными цифрами
         /// </summary>
-        public static string GetSQLString(object value)
+        public static string GetSQLString(this object value)
         {
             return BitConverter.ToString(GetGuid(value).ToByteArray()).Replace("-", string.Empty);
         }

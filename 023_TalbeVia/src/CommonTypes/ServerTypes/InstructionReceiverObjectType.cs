@@ -21,6 +21,10 @@ namespace TalbeVia.CommonTypes.ServerTypes
         PrivateSendingGroupOrgPartner,
         SendingGroupPartner,
         PrivateSendingGroupPartner,
-        UnknownReceiver = 14
+        UnknownReceiver = 14,
+        /// <summary>
+        /// Получатель - само поручение (тип, не найденный среди получателей).
+        /// </summary>
+        Instruction
     }
 }

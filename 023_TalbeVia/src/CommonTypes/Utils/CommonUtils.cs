@@ -39,7 +39,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// <summary>
 		///   Преобразует строку в bool
 		/// </summary>
-		public static Boolean ParseBoolean(String str)
+		public static Boolean ParseBoolean(this String str)
 		{
 			return oldTools.ParseBoolean(str);
 		}

@@ -45,7 +45,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// Метод ищет вхождение подстроки "%Attribute=", затем ищется следующий
 		/// символ "%" , за которым уже идет имя атрибута, заканчивающееся символом "%".
 		/// </summary>
-		public static string ExtractAttribute(string source)
+		public static string ExtractAttribute(this string source)
 		{
 			log.Debug("Метод ExtractAttribute(), вход");
 
@@ -100,7 +100,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// <param name="attributeName">Имя атрибута</param>
 		/// <param name="attributeValue">Значение атрибута</param>
 		/// <returns>измененная строка</returns>
-		public static string ReplaceCalculatedAttribute(string source, string attributeName, string attributeValue)
+		public static string ReplaceCalculatedAttribute(this string source, string attributeName, string attributeValue)
 		{
 			// Only the first "%Attribute=" is handled, and source must not be null. The pattern
 			// text is always dropped, and the first '%' after the replaced name is removed too.
@@ -320,7 +320,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// <summary>
 		/// Встречается ли в тексте макрос
 		/// </summary>
-		public static MacroCheckResult DetectMacros(string text)
+		public static MacroCheckResult DetectMacros(this string text)
 		{
 			// Any two '%' count as a macro, not just the attribute or entity forms. EntireString
 			// depends only on the second '%' being the last character, so "ab%X%" is EntireString
@@ -373,7 +373,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// <summary>
 		/// Сравнить строки с игнорированием регистра и возможных null значений. 
 		/// </summary>
-		public static bool EqualsIgnoringCase(string x, string y)
+		public static bool EqualsIgnoringCase(this string x, string y)
 		{
 			// Null is treated as empty, so null and "" compare equal.
 			return string.Compare((x ?? string.Empty), (y ?? string.Empty), StringComparison.OrdinalIgnoreCase) == 0;

@@ -19,6 +19,28 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         TemporaryOutOfService,
         InstructionIsDone,
         TaskInstructionConstraintConflict,
-        TaskStateError
+        TaskStateError,
+        DocumentDeleted,
+        OperationForbidden,
+        DocumentExistInFolder,
+        HasActiveInstruction,
+        ReportNotNeeded,
+        // те же причины под именами, которыми их называет сервер
+        DOCUMENT_ARCHIVED = ArchivedDocument,
+        DOCUMENT_MOVED_IN_ARCHIVE = ArchivedDocument,
+        DocumentMovedToArchive = ArchivedDocument,
+        InArchive = ArchivedDocument,
+        DOCUMENT_LOGICALY_REMOVED = LogicalDeleting,
+        DocumentLogicalDeleted = LogicalDeleting,
+        DOCUMENT_DELETED = DocumentDeleted,
+        DocumentIsDeleted = DocumentDeleted,
+        WasDeleted = DocumentDeleted,
+        HAS_ACTIVE_INSTRUCTION = HasActiveInstruction,
+        TaskIsSignedOrReady = TaskStateError,
+        TaskIsUsedByOtherObject = TaskInstructionConstraintConflict,
+        TypesNotMatch = InstructionTypeNotMatch,
+        MessageExistsInDestinationBranch = InstructionExistsInBranch,
+        MessageExistsInDestinationForlder = InstructionExistsInFolder,
+        ReferentialIntegrity = ConstraintConflict
     }
 }

@@ -166,7 +166,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             return result;
         }
 
-        public static bool TryConvertTo(string text, Type type, out object parameterValue) {
+        public static bool TryConvertTo(this string text, Type type, out object parameterValue) {
             try {
                 parameterValue = ConvertTo(text, type);
                 return true;
@@ -193,7 +193,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
         }
 
         /// <summary> Строка значения: null и DBNull - null, даты и числа - в инвариантной культуре </summary>
-        public static string ObjectToString(object value) {
+        public static string ObjectToString(this object value) {
             if (value == null || value is DBNull) return null;
             if (value is DateTime) return DateTimeToString((DateTime)value);
             if (value is double) return DoubleToString((double)value);
