@@ -19,6 +19,7 @@ using TalbeVia.Repository;
 using ITalbeViaConnection = TalbeVia.Web.BusinessLogic.ITalbeViaConnection;
 using ClientType = TalbeVia.CommonTypes.ClientType;
 using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
+using STSClient = TalbeVia.Common.Authentication.STSClient;
 
 namespace TalbeVia.WebService
 {

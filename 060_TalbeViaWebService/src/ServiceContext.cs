@@ -11,6 +11,7 @@ using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Connection;
 using log4net;
+using STSClient = TalbeVia.Common.Authentication.STSClient;
 
 namespace TalbeVia.WebService
 {

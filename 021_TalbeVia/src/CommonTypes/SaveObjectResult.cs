@@ -20,7 +20,17 @@ namespace TalbeVia.CommonTypes
             Success,
             UnknownFailure,
             InProgress,
-            SUCCESS = Success
+            /// <summary>
+            /// Запрос отвергнут проверкой (состояние, права, неверные данные).
+            /// </summary>
+            Invalid,
+            None = Undefined,
+            SUCCESS = Success,
+            Ok = Success,
+            OK = Success,
+            Done = Success,
+            Error = UnknownFailure,
+            InProcess = InProgress
         }
 
         private SaveResults resultVal;

@@ -50,6 +50,10 @@ namespace TalbeVia.Repository
         Xml,
         TimeStamp,
         Entity,
+        // массив байт, пароль, файл
+        Array,
+        Password,
+        File,
 
         // не определённый тип: выводится из описания атрибута
         Default = Unknown,
@@ -135,6 +139,7 @@ namespace TalbeVia.Repository
         SortNone = None,
         SortAscending = Ascending,
         SortDescending = Descending,
+        NotSorted = None,
     }
 
     /// <summary>
@@ -164,7 +169,18 @@ namespace TalbeVia.Repository
         EG_NOT,
         // сложное ограничение (группа условий), не сводится к одной операции
         Complex,
+        // ключ не входит в список значений
+        NotIn,
 
+        // те же операции под именами, которыми их называют обработчики сервера
+        Equ = Equal,
+        equal = Equal,
+        eq = Equal,
+        ConstraintOperationEqual = Equal,
+        And = Equal,
+        EqualToAny = In,
+        InOperation = In,
+        MoreEq = NotLess,
         NotIsNull = IsNotNull,
         NotNull = IsNotNull,
         Eq = Equal,
@@ -237,6 +253,9 @@ namespace TalbeVia.Repository
         Union = And,
         // хотя бы одно (AbstractTable: владелец текущий или не задан)
         Intersect = Or,
+        All = And,
+        and = And,
+        Any = Or,
     }
 
     /// <summary>
@@ -261,6 +280,8 @@ namespace TalbeVia.Repository
 
         // режим не задан
         Default = None,
+        // список не загружается
+        Suppress = DoNotUse,
     }
 
     /// <summary>

@@ -23,6 +23,10 @@ namespace TalbeVia.CommonTypes.ServerTypes
         PrivateSendingGroupPartner,
         UnknownReceiver = 14,
         /// <summary> Подразделение (тип участника, как его называет сервер: LDMemberInfo.OfType) </summary>
-        OrganizationUnit
+        OrganizationUnit,
+        /// <summary>
+        /// Получатель - само поручение (тип, не найденный среди получателей).
+        /// </summary>
+        Instruction
     }
 }
