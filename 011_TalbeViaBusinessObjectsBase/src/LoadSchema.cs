@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace TalbeVia.BusinessObjects.Base
 {
-	public struct LoadSchema : ILoadSchema
+	public partial struct LoadSchema : ILoadSchema
 	{
 		/// <summary>
 		/// Создание схемы загрузки. 

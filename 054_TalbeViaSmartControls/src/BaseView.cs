@@ -12,7 +12,7 @@ namespace TalbeVia.SmartControls
     /// Root of the views: holds the displayed object, follows its events and takes part in the
     /// shared toolbar.
     /// </summary>
-    public class BaseView : UserControl, ISmartFormElement
+    public partial class BaseView : UserControl, ISmartFormElement
     {
         private IDocumentViewDocument _displayedObject;
 
@@ -42,6 +42,22 @@ namespace TalbeVia.SmartControls
                 if (value != null)
                     Connect(value);
             }
+        }
+
+        /// <summary>
+        /// The object is of the new architecture (loaded through its load schema, not by load mode).
+        /// </summary>
+        protected static bool IsNewArchitecture(object businessObject)
+        {
+            return businessObject is INewArchitecture;
+        }
+
+        /// <summary>
+        /// The object is loaded asynchronously (in background threads).
+        /// </summary>
+        protected static bool IsAsyncLoadEnabled(object businessObject)
+        {
+            return businessObject is IAsyncLoadable;
         }
 
         public virtual bool CanDisplayObject(IDocumentViewDocument objectToDisplay)

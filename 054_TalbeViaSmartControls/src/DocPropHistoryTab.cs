@@ -30,7 +30,7 @@ namespace TalbeVia.SmartControls
     /// <summary>
     /// Таб истории. Отображает историю объекта.
     /// </summary>
-    public class DocPropHistoryTab : DocumentView, INewArchitecture, IExportableListOwner, ICustomConfigurationAwareView
+    public partial class DocPropHistoryTab : DocumentView, INewArchitecture, IExportableListOwner, ICustomConfigurationAwareView
     {
         #region protected
 

@@ -11,7 +11,7 @@ using TalbeVia.SmartControls.Interfaces;
 using log4net;
 using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Base;
-using TalbeVia.BusinessObjects.CustomDialogTypes;
+using static TalbeVia.BusinessObjects.CustomDialogTypes;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
 using TalbeVia.GuiBase;

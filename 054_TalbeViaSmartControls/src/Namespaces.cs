@@ -39,6 +39,8 @@ namespace TalbeVia.Common.Interfaces.Gui.Main { }
 namespace TalbeVia.Common.Interfaces.Ucn { }
 namespace TalbeVia.CommonAbstractClient.Plugin { }
 namespace TalbeVia.CommonResources { }
+namespace TalbeVia.CommonTypes.BusinessObjects { }
+namespace TalbeVia.CommonTypes.BusinessObjects.Grids { }
 namespace TalbeVia.CommonTypes.Enums { }
 namespace TalbeVia.CommonTypes.FilteringData { }
 namespace TalbeVia.CommonTypes.GroupingInformation { }
@@ -75,6 +77,7 @@ namespace TalbeVia.ListForms { }
 namespace TalbeVia.Plugins { }
 namespace TalbeVia.Security.Client.Base { }
 namespace TalbeVia.Security.Client.FlexControls { }
+namespace TalbeVia.Security.Common { }
 namespace TalbeVia.Security.Interfaces { }
 namespace TalbeVia.SecurityTypes { }
 namespace TalbeVia.SmartControls.Background { }
@@ -104,12 +107,14 @@ namespace TalbeVia.VisualControls.Controllers { }
 namespace TalbeVia.VisualControls.Controls { }
 namespace TalbeVia.VisualControls.Controls.Filtering { }
 namespace TalbeVia.VisualControls.Controls.Trees { }
+namespace TalbeVia.VisualControls.Extenders { }
 namespace TalbeVia.VisualControls.GraphicalTerminology { }
 namespace TalbeVia.VisualControls.InstructionDialogs { }
 namespace TalbeVia.VisualControls.InstructionSmartControls { }
 namespace TalbeVia.VisualControls.Interfaces.AutoSearch { }
 namespace TalbeVia.VisualControls.Interfaces.Helpers { }
 namespace TalbeVia.VisualControls.Interfaces.TreeView { }
+namespace TalbeVia.VisualControls.Processors { }
 namespace TalbeVia.VisualControls.Tools { }
 namespace TalbeVia.VisualControls.Treeview { }
 namespace TalbeVia.VisualControls.Treeview.Attributes { }

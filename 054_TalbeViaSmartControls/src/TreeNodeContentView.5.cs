@@ -61,7 +61,7 @@ namespace TalbeVia.SmartControls
                 }
                 catch
                 {
-                    ResourceMessageBox.ShowError(null, "Возникли ошибки при выполнении операции автозаполнения.");
+                    ResourceMessageBox.ShowError((IWin32Window)null, "Возникли ошибки при выполнении операции автозаполнения.");
                     return;
                 }
             }

@@ -8,7 +8,6 @@ using FastReport;
 using FastReport.Utils;
 using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Base;
-using TalbeVia.BusinessObjects.Common;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Local;
 using TalbeVia.BusinessObjects.Utils;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using FastReport;
 using FastReport.Utils;
 using TalbeVia.BusinessObjects;
-using TalbeVia.BusinessObjects.Common;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.VisualControls.Utils;

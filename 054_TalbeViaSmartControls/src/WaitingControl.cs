@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using TalbeVia.BusinessObjects.Base;
-using TalbeVia.BusinessObjects.Common;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.CommonAbstractClient.Plugin;
@@ -36,7 +35,7 @@ namespace TalbeVia.SmartControls
 			// With no context, the method runs synchronously on the calling thread.
 			if (_execContext == null)
 			{
-				_method();
+				_method.Invoke();
 			}
 			else
 			{
@@ -62,7 +61,7 @@ namespace TalbeVia.SmartControls
 			var complete=state.Cast<CompleteHolder>();
 			try
 			{
-				_method();
+				_method.Invoke();
 			}
 			finally
 			{

@@ -8,6 +8,9 @@ namespace TalbeVia.SmartControls.Interfaces
         Default,
         DisplayDataProcessing,
         DeletingRows,
-        DisplayTreeDataProcessing
+        DisplayTreeDataProcessing,
+        FilterRowVisible,
+        FilterRowInputMode,
+        FocusedRowIsChanging
     }
 }

@@ -355,7 +355,7 @@ namespace TalbeVia.VisualControls
 				{
 					return IsSourceAndCurrentTableDifferent();
 				}
-			    if (BusinessObject.State == ObjectState.changed && _table.Rows.Count > 0)
+			    if (BusinessObject.State == ObjectState.Changed && _table.Rows.Count > 0)
 			        return true;
 				return _hasChanges;
 			}

@@ -76,8 +76,17 @@ namespace Microsoft.Office.Interop.Word
 	}
 
 	[ComImport, Guid("00020906-0000-0000-C000-000000000046")]
-	public interface Document : _Document
+	public interface Document : _Document, DocumentEvents2_Event
 	{
+	}
+
+	/// <summary>Raised when the document is closed.</summary>
+	public delegate void DocumentEvents2_CloseEventHandler();
+
+	/// <summary>Events of a document.</summary>
+	public interface DocumentEvents2_Event
+	{
+		event DocumentEvents2_CloseEventHandler Close;
 	}
 
 	public interface Window

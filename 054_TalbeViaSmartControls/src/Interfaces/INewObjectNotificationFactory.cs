@@ -20,7 +20,7 @@ namespace TalbeVia.SmartControls.Interfaces
         event EventHandler<NotifiedNewObjectsEventArgs> NewObjects;
     }
 
-    public class NotifiedNewObjectsEventArgs : EventArgs
+    public partial class NotifiedNewObjectsEventArgs : EventArgs
     {
         public string NodeCaptionPart { get; set; }
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using TalbeVia.CommonTypes;
 namespace TalbeVia.SmartControls.Interfaces
 {
-	public class NotifiedNewObjectsEventArgs : EventArgs
+	public partial class NotifiedNewObjectsEventArgs : EventArgs
 	{
 		public NotifiedNewObjectsEventArgs(CompoundKey[] objects)
 		{

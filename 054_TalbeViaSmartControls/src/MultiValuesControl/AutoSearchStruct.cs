@@ -21,20 +21,20 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 		/// Container
 		/// </summary>
 		private readonly EntitiesAuto.IPopupContainer _popupContainer;
-		private readonly VisualControls.IEntityAutoSearch _entityAutoSearch;
+		private readonly VisualControls.Interfaces.IEntityAutoSearch _entityAutoSearch;
 
 		#endregion
 
 		#region Свойства
 
-		public VisualControls.IEntityAutoSearch EntityAutoSearch
+		public VisualControls.Interfaces.IEntityAutoSearch EntityAutoSearch
 		{
 			get { return _entityAutoSearch; }
 		}
 		#endregion
 
 		#region конструкторы
-		public AutoSearchStruct(EntitiesAuto.IPopupContainer popupContainer, VisualControls.IEntityAutoSearch entityAutoSearch)
+		public AutoSearchStruct(EntitiesAuto.IPopupContainer popupContainer, VisualControls.Interfaces.IEntityAutoSearch entityAutoSearch)
 		{
 			_disposableList = new DisposableList();
 

@@ -28,6 +28,22 @@ namespace TalbeVia.SmartControls.Utils
         private readonly List<EventHandler> _subscriptions;
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
+        /// <summary>
+        /// Opens the file in Word and follows the document's closing; visible shows the document at once.
+        /// </summary>
+        public WordDocumentWrapper(string fileName, bool visible)
+        {
+            _fileName = fileName;
+            _subscriptions = new List<EventHandler>();
+            var application = new Application();
+            _document = (Document)application.Documents.Open(fileName);
+            ((DocumentEvents2_Event)_document).Close += DocumentEvents2Closed;
+            if (visible)
+            {
+                ShowDoc();
+            }
+        }
+
         public bool IsClosed { get; private set; }
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace TalbeVia.VisualControls.TypeEditors
 					return form.SelectedAttribute;
 				} 
 				else
-					ResourceMessageBox.ShowError(null, "Для инициализации редактора свойства тип значений которого IDataMember необходим объект типа IDataMember");
+					ResourceMessageBox.ShowError((IWin32Window)null, "Для инициализации редактора свойства тип значений которого IDataMember необходим объект типа IDataMember");
 			}
 			return objectValue;
 		}

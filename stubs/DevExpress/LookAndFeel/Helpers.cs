@@ -8,6 +8,10 @@ namespace DevExpress.LookAndFeel.Helpers
 	{
 	}
 
+}
+
+namespace DevExpress.LookAndFeel
+{
 	public static class LookAndFeelHelper
 	{
 		/// <summary>The colour as the look and feel shows it; without skins that is the colour itself.</summary>

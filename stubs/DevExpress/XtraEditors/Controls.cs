@@ -152,6 +152,7 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		public new ImageListBoxItem this[int index] { get { return (ImageListBoxItem)base[index]; } }
 		public void AddRange(ImageListBoxItem[] items) { base.AddRange(items); }
+		public int Add(object value, int imageIndex) { return Add(new ImageListBoxItem(value, imageIndex)); }
 	}
 
 	public class ChangingEventArgs : CancelEventArgs

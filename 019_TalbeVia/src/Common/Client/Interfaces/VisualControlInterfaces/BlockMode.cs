@@ -7,6 +7,12 @@ namespace TalbeVia.Common.Client.Interfaces.VisualControlInterfaces
     {
         None,
         Wait,
-        Block
+        Block,
+        NONE = None,
+        SINGLE = Wait,
+        DOUBLE = Block,
+        Unblocked = None,
+        ShowWaitingForm = Wait,
+        BlockForever = Block
     }
 }

@@ -6,6 +6,9 @@ namespace TalbeVia.Common.Client.Interfaces.VisualControlInterfaces.DisplayedDat
     public enum OtherInfoType
     {
         ObjectTypeName,
-        ResourceName
+        ResourceName,
+        Type = ObjectTypeName,
+        Name = ResourceName,
+        ImageName
     }
 }
