@@ -12,6 +12,8 @@ using TalbeVia.Common.Interfaces.CommonTypes;
 
 namespace TalbeVia.Server32
 {
+    using Connection = TalbeVia.Server.DataLayer.Interfaces.x86.Connection;
+
     class Program
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -70,9 +70,9 @@ namespace TalbeVia.Server
 		public static Uri GetServerEndpoint(DorvaDor dorvaDor)
 		{
 			var findCriteria = new Common.Interfaces.Discovery.FindCriteria(
-				serviceType: typeof(IDorvaDor).FullName,
-				matchAttribute:Common.Interfaces.Discovery.TalbeViaDiscovery.MatchByExact,
-				metadataScopes: new List<Uri>()
+				contractTypeName: typeof(IDorvaDor).FullName,
+				scopeMatchBy:Common.Interfaces.Discovery.TalbeViaDiscovery.MatchByExact,
+				scopes: new List<Uri>()
 				{
 					Common.Interfaces.Discovery.TalbeViaDiscovery.NetTcp
 				}) ;

@@ -5,8 +5,6 @@ using System.Reflection;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes;
 using TalbeVia.Common.Interfaces;
-using TalbeVia.Common.Interfaces.DataClasses;
-using TalbeVia.Common.Interfaces.DataClasses.Light;
 using TalbeVia.Server.DataLayer.Interfaces;
 using TalbeVia.Server.Interfaces;
 using TalbeVia.Server.DataLayer.Interfaces.Data;

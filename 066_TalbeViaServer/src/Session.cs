@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Xml;
-using TalbeVia.Common.Interfaces.Action;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Server.Interfaces;
@@ -122,7 +121,7 @@ namespace TalbeVia.Server
             get { return _databaseID; }
         }
 
-        public Session(IUserData userData, TalbeVia.Common.Services.IObjectContainer container, long databaseID, Guid sessionGuid, 
+        public Session(IUserData userData, IObjectContainer container, long databaseID, Guid sessionGuid, 
             Version clientVersion, UserOverwrites userOverwrites)
         {
             _userOverwrites = userOverwrites ?? UserOverwrites.Instance;

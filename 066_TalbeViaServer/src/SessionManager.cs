@@ -506,7 +506,7 @@ namespace TalbeVia.Server {
 			const string entityName = "SESSION";
 			var entity = DataManager.RepositoryManager.CurrentRepository.GetEntity(entityName);
 			var attr = entity.GetAttribute("ModelID");
-			var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.Equal, attr, dbID, strictCase: false, ignoreAll: false);
+			var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.Equal, attr, dbID, databaseValue: false, constantValue: false);
 
 			ReadQuery query = GetReadQuery(
 				entity,
@@ -546,7 +546,7 @@ namespace TalbeVia.Server {
 			var entity = DataManager.RepositoryManager.CurrentRepository.GetEntity(entityName);
 
 			var attr = entity.GetAttribute(whereAttributeName);
-			var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.Equal, attr, whereValue, strictCase: false, ignoreAll: false);
+			var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.Equal, attr, whereValue, databaseValue: false, constantValue: false);
 
 			return GetReadQuery(entity, c, selectAttributeNames);
 		}
@@ -588,7 +588,7 @@ namespace TalbeVia.Server {
 				var attribID = entity.GetAttribute(AttrID);
 				// Each query sets LastValidDateTime for all IDs in its partition with an IN-list
 				// constraint.
-				var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.InnerList, attribID, partition, strictCase: false, ignoreAll: false);
+				var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.InnerList, attribID, partition, databaseValue: false, constantValue: false);
 				writeQuery.AddConstraint(c);
 
 				result.Add(writeQuery);

@@ -12,7 +12,7 @@ using TalbeVia.CommonTypes.Configuration;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces;
 using TalbeVia.Server.DataLayer;
-using TalbeVia.Common.Services.ServiceDiscovery;
+using TalbeVia.DiskTools.Configuration;
 using log4net;
 
 namespace TalbeVia.Server.PrivateConfiguration

@@ -151,7 +151,7 @@ namespace TalbeVia.Server.WIF
                 }
                 // Windows logins pass an empty password and forceRegister true, so an unknown
                 // domain user is registered on first sign-in.
-                IUserData userData = authentication.AuthenticateUser(userName, string.Empty, isNTAuthentication: true, forceRegister: true);
+                IUserData userData = authentication.AuthenticateUser(userName, string.Empty, windowsAuthentication: true, trustedSource: true);
                 return userData;
             }
             catch (Exception ex)

@@ -103,7 +103,7 @@ namespace TalbeVia.Server.WIF
                     throw new ServerException("Не удалось соединиться с объектом, управляющим аутентификацией.", _log);
                 }
                 // Password logins never register a new user, unlike Windows logins.
-                IUserData userData = authentication.AuthenticateUser(userName, password, isNTAuthentication: false, forceRegister: false);
+                IUserData userData = authentication.AuthenticateUser(userName, password, windowsAuthentication: false, trustedSource: false);
                 return userData;
             }
             catch (Exception ex)

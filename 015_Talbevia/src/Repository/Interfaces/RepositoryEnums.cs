@@ -167,6 +167,7 @@ namespace TalbeVia.Repository
         LessEquals = NotGreat,
         LESS_OR_EQ = NotGreat,
         InList = In,
+        InnerList = In,
         CONTAINS = Contains,
         STARTS_WITH = StartsWith,
         EQUAL = Equal,

@@ -22,6 +22,14 @@ namespace TalbeVia.CommonTypes.Utils
 			return TimerUtils.StartPeriodicTask(FlushPeriod, FlushLog);
 		}
 
+		/// <summary>
+		/// Сбрасывает буферизующие приложения журнала сейчас (например, перед выходом из процесса).
+		/// </summary>
+		public static void Flush()
+		{
+			FlushLog();
+		}
+
 		private static void FlushLog()
 		{
 			foreach (var appender in LogManager.GetRepository().GetAppenders())

@@ -373,7 +373,7 @@ namespace TalbeVia.CommonTypes.Utils
 		/// <summary>
 		/// Сравнить строки с игнорированием регистра и возможных null значений. 
 		/// </summary>
-		public static bool EqualsIgnoringCase(string x, string y)
+		public static bool EqualsIgnoringCase(this string x, string y)
 		{
 			// Null is treated as empty, so null and "" compare equal.
 			return string.Compare((x ?? string.Empty), (y ?? string.Empty), StringComparison.OrdinalIgnoreCase) == 0;
