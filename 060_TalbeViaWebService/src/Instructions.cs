@@ -40,6 +40,9 @@ using BraleMex.Utils;
 using Instruction = BraleMex.Instructions.Instruction;
 using OrderComparer = TalbeVia.Web.BusinessLogic.Utils.OrderComparer;
 using SendMailResult = TalbeVia.Common.Interfaces.CommonTypes.ServerTypes.SendMailResult;
+using DocOperationState = TalbeVia.CommonTypes.DocOperationState;
+using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
+using InstructionType = TalbeVia.CommonTypes.ServerTypes.InstructionType;
 
 namespace TalbeVia.WebService
 {
@@ -318,7 +321,7 @@ namespace TalbeVia.WebService
                 using (IDisposableTalbeViaConnection connection = GetServerConnection(false))
                 {
                     DataSet ds = connection.Server.GetObjectsListData(
-                        connection.SessionID, "INSTRUCTIONTYPE", -1, -1, GroupAttributes.Fixed, null);
+                        connection.SessionID, "INSTRUCTIONTYPE", -1, -1, GroupAttributes.Fixed, null, null, null, GetListOptions.Default);
                     // The cast requires the adapter to be a CommonAdapter<InstructionTypeInfo>.
                     // The table name read must match the one requested from the server.
                     var ret = (CommonAdapter<InstructionTypeInfo>)Adapters.GetInstructionType();
@@ -452,7 +455,7 @@ namespace TalbeVia.WebService
                         ApplySignatures(reportID, signInfo, instSign, source, "принять отчет");
 
                         // Операция, котоаря описывает получение нового поручений
-                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.ReportingAccept);
+                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.ReportingAccept, InstructionEditTypeOptions.None);
                     }
                     else
                     {
@@ -616,7 +619,7 @@ namespace TalbeVia.WebService
                 if (sign.InstructionSign1 != null)
                     instructionDataSet.INSTRUCTIONESIGNS.AddINSTRUCTIONESIGNSRow(instructionDataSet.INSTRUCTIONESIGNS.NewINSTRUCTIONESIGNSRow());
 
-                Instruction.AddSignatures(instructionDataSet, sign);
+                Instruction.AddSignatures(instructionDataSet, sign, 0);
             }
         }
         /// <summary>
@@ -1222,7 +1225,7 @@ namespace TalbeVia.WebService
                         Instruction.SetupReportFiles(connection, reportData, source);
 
                         ret = (int)connection.Server.OperInstruction(connection.SessionID, source, 
-                            InstructionEditType.ProjectReportOperOpen).MailID;
+                            InstructionEditType.ProjectReportOperOpen, InstructionEditTypeOptions.None).MailID;
                     }
                     else
                     {
@@ -1544,7 +1547,7 @@ namespace TalbeVia.WebService
                             "TAKEMESSAGE"); // исходная операция (использовать операцию "Взять в работу")
                         InstructionDataSet source = Instruction.TransformInstruction(instructionTable, false, sourceOperID);
                         ApplySignatures(instructionID, signInfo, instSign, source, "взять в работу");
-                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.TakeInWork);
+                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.TakeInWork, InstructionEditTypeOptions.None);
                     }
                     else
                         throw new ObjectNotFoundFault("Поручения с идентификатором {0} не существует в БД", instructionID);
@@ -1618,14 +1621,14 @@ namespace TalbeVia.WebService
                         {
                             log.InfoFormat("SendReport передана подпись. OperationTypeID={0}, Version={1}", 
                                 sign.OperationTypeID, sign.Version);
-                            Instruction.AddSignatures(source, sign);
+                            Instruction.AddSignatures(source, sign, 0);
                         }
                             
                         // The signature is attached before the state change. The report is saved
                         // with ReportSend before any document operation runs, so a failure in the
                         // document step below leaves the report already sent.
                         Instruction.ChangeReportState(source, completionTypeID);
-                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.ReportSend);
+                        connection.Server.OperInstruction(connection.SessionID, source, InstructionEditType.ReportSend, InstructionEditTypeOptions.None);
 
                         // Only Approve and Reject act on the document, and other statuses are
                         // ignored. Approve with a signature saves that signature through
@@ -1733,7 +1736,7 @@ namespace TalbeVia.WebService
                     documentOperation.OperationTypeID, documentOperation.DocumentID);
 
                 var operLogID = (int) connection.Server.SaveOperToLog(
-                    connection.SessionID, pendingOperLogID, operStateType, operationTypeName, documentOperation.DocumentID);
+                    connection.SessionID, pendingOperLogID, operStateType, operationTypeName, documentOperation.DocumentID, null, null);
                 log.InfoFormat("UpdateDocOperation. Создана запись в истории операций OperationTypeID={0}, ID={1}", documentOperation.OperationTypeID, operLogID);
 
                 // The approval-sheet entry is found through the ID of the history entry just

@@ -12,6 +12,12 @@ namespace TalbeVia.CommonTypes
         /// <summary> Выполнено (имя веб-сервиса BMService) </summary>
         Executed = Signed,
         /// <summary> Операция остается открытой, на выполнении (BMService.SaveDocumentOperation без отказа) </summary>
-        Discussing = Executing
+        Discussing = Executing,
+        /// <summary> Отказ по отчету (веб-служба Instructions), как Denied у поручения с ДПО </summary>
+        Rejected = Denied,
+        /// <summary> Выполнено не самим получателем: операция получателя только отмечается (как у коллективного поручения) </summary>
+        Completed = Marked,
+        /// <summary> Выполнено самим получателем поручения </summary>
+        CompletedByFunctionaryHimself = Signed
     }
 }

@@ -10,7 +10,7 @@ namespace BraleMex.Folders
         /// <summary>
         /// Системные папки переписки, лежащие под корневой папкой: под MailRoot - папки
         /// MailDistributionTable, под ArchiveRoot - папки ArchiveDistributionTable (повторы один раз).
-        /// С includeRoot для любой другой родительской папки возвращаются сами корневые папки.
+        /// С includeRoot для верхнего уровня (parentFolderID 0) возвращаются сами корневые папки.
         /// </summary>
         public static IEnumerable<FolderInfo> GetSubSystemFolder(int parentFolderID, bool includeRoot)
         {
@@ -23,7 +23,7 @@ namespace BraleMex.Folders
                 ids = InstructionConstants.ArchiveDistributionTable;
                 type = FolderType.Archive;
             }
-            else if (includeRoot)
+            else if (includeRoot && parentFolderID == 0)
                 ids = new long[] { InstructionConstants.RootFolders.MailRoot, InstructionConstants.RootFolders.ArchiveRoot };
             else
                 ids = new long[0];

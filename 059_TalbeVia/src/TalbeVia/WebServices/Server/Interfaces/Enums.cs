@@ -104,7 +104,7 @@ namespace TalbeVia.WebServices.Server.Interfaces
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.0.30319.18020")]
     [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.talbevia.example/ContentServer/Core/data/201008", IncludeInSchema=false)]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.vendor.example/ContentServer/Core/data/201008", IncludeInSchema=false)]
     public enum ItemsChoiceType {
         AND,
         EQUAL,

@@ -5,5 +5,8 @@ namespace TalbeVia.WebServices.Server.Interfaces
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.talbevia.example/ContentServer/Instructions/data/201008")]
     public enum StatisticMode {
+        // The contract's modes are not known from the code (GetFolderStatistic does not read them);
+        // the serializer needs one member to describe the type.
+        None,
     }
 }
