@@ -110,7 +110,7 @@ namespace TalbeVia.BusinessObjects
 			else
 			{
 				loadConstraint = new AttributeConstraint(ConstraintOperations.Equals, Entity.GetAttribute("ID"), objectID, false, false);
-				DataSource.GetObjectsList(ObjectType, from: -1, to: -1, group: loadSchema.EntityGroup, members: loadSchema.EntityMembersName, constraint: loadConstraint.ConstraintSave(), callback: dataSetCallback, sync: sync);
+				DataSource.GetObjectsList(ObjectType, -1, -1, loadSchema.EntityGroup, loadSchema.EntityMembersName, loadConstraint.ConstraintSave(), null, dataSetCallback, sync);
 			}
 		}
 

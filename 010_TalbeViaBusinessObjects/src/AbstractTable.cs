@@ -104,7 +104,7 @@ namespace TalbeVia.BusinessObjects
 			IAttribute gui = column.GetAttribute("GUIField");
 			AttributeConstraint guiCon = new AttributeConstraint(ConstraintOperations.Equal, gui, "+");
 			groupEmpty.AddSubConstraint(guiCon);
-			String constraint = groupEmpty.SaveConstraint();
+			String constraint = groupEmpty.ConstraintSave();
 			DataSet set = DataSource.GetObjectsList("COLUMN", -1, -1, GroupAttributes.FieldsOrder, null, constraint);
 			DataTable temp = set.Tables[0].Clone();
 			foreach (DataRow row in set.Tables[0].Rows)
@@ -126,7 +126,7 @@ namespace TalbeVia.BusinessObjects
 			IAttribute attribute = column.GetAttribute("TableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
 			groupEmpty.AddSubConstraint(masterAttributeCompare);
-			String constraint = groupEmpty.SaveConstraint();
+			String constraint = groupEmpty.ConstraintSave();
 			DataSet set = DataSource.GetObjectsList("COLUMN", -1, -1, GroupAttributes.FieldsOrder, null, constraint);
 			DataTable temp = set.Tables[0].Clone();
 			foreach (DataRow row in set.Tables[0].Rows)
@@ -161,7 +161,7 @@ namespace TalbeVia.BusinessObjects
 			IAttribute attribute = column.GetAttribute("ToTableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
 			groupEmpty.AddSubConstraint(masterAttributeCompare);
-			String constraint = groupEmpty.SaveConstraint();
+			String constraint = groupEmpty.ConstraintSave();
 			DataSet set = DataSource.GetObjectsList("TABLELINK", -1, -1, GroupAttributes.FieldsOrder, null, constraint);
 			if (set.Tables.Contains("TABLELINK"))
 			{
@@ -196,7 +196,7 @@ namespace TalbeVia.BusinessObjects
 			AttributeConstraint compareByName = new AttributeConstraint(ConstraintOperations.Equal, attributeName, columnName, false); 
 			groupEmpty.AddSubConstraint(masterAttributeCompare);
 			groupEmpty.AddSubConstraint(compareByName);
-			String constraint = groupEmpty.SaveConstraint();
+			String constraint = groupEmpty.ConstraintSave();
 			DataSet set = DataSource.GetObjectsList("COLUMN", -1, -1, GroupAttributes.FieldsOrder, null, constraint);
 			// The first matching column decides. DataTypeID "2" gives every operation. "5" gives
 			// TLDOperationWithoutField operations, and any other type gives TLDRelativeOperation
@@ -231,7 +231,7 @@ namespace TalbeVia.BusinessObjects
 			AttributeConstraint compareByName = new AttributeConstraint(ConstraintOperations.Equal, attributeName, columnName, false);
 			groupEmpty.AddSubConstraint(masterAttributeCompare);
 			groupEmpty.AddSubConstraint(compareByName);
-			String constraint = groupEmpty.SaveConstraint();
+			String constraint = groupEmpty.ConstraintSave();
 			DataSet set = DataSource.GetObjectsList("COLUMN", -1, -1, GroupAttributes.FieldsOrder, null, constraint);
 			if (set.Tables[0].Rows.Count != 0)
 			{
@@ -247,7 +247,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public DataTable CreateTypes(string className)
 		{
-			DataTable table = ((IObjectListExtender)VocabulariesLists.Instance["COMPARITIONOPERATIONS"])._GetContent();
+			DataTable table = VocabulariesLists.Instance["COMPARITIONOPERATIONS"]._GetContent();
 			DataRow[] rows;
 			if (!string.IsNullOrEmpty(className))
 				rows = table.Select("ClassName = '" + className + "' OR ClassName = 'TLDUnaryOperation'");

@@ -86,7 +86,7 @@ namespace TalbeVia.BusinessObjects
 			IAttribute attrUser = SessionContext.CurrentContext.RepositoryManager.GetAttribute("USERFORCODING", "UserID");
 			AttributeConstraint attrConstraintUser = new AttributeConstraint(ConstraintOperations.Equal, attrUser, userId, false, true);
 			GroupConstraint groupConstraint = new GroupConstraint(ConstraintGroups.Union, attrConstraintDoc, attrConstraintUser);
-			DataSet set = SessionContext.CurrentContext.DataSource.GetObjectsList("USERFORCODING", -1, -1, GroupAttributes.FieldsOrder, new[] { "DocumentID", "UserID" }, groupConstraint.SaveConstraint());
+			DataSet set = SessionContext.CurrentContext.DataSource.GetObjectsList("USERFORCODING", -1, -1, GroupAttributes.FieldsOrder, new[] { "DocumentID", "UserID" }, groupConstraint.ConstraintSave());
 			if ((set != null) && (set.Tables.Count > 0) && (set.Tables[0].Rows.Count > 0))
 			{
 				return set.Tables[0].Rows[0]["OwnerFlag"].ToString();

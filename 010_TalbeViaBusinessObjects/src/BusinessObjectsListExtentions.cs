@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
 namespace TalbeVia.BusinessObjects
 {

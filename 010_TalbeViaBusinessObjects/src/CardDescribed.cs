@@ -47,7 +47,7 @@ namespace TalbeVia.BusinessObjects
                 var c = GetReference("CARD");
                 return c as IFlexibleCardInfo;
             }
-            set { SetReference("CardID", value); }
+            set { SetReference("CardID", value as IIdentifiableBusinessObject); }
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes;
+using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects
 {

@@ -29,7 +29,7 @@ namespace TalbeVia.BusinessObjects
     /// report false, zero or nothing when it is missing.
     /// </summary>
     [EntityName(ConstEntityNames.Card)]
-    public class FlexibleCard : BusinessObject, IFlexibleCardInfo, ICollection<AttributeInfo>
+    public class FlexibleCard : BusinessObject, IFlexibleCardInfo, ICollection<AttributeInfo>, IIdentifiableBusinessObject
     {
         private static ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 

@@ -122,7 +122,7 @@ namespace TalbeVia.BusinessObjects
             // leaves everything as is, without an error.
             if (assignor == null ||
                 assignor["RIGHTOBJECTS"] == null ||
-                ((IObjectList)assignor["RIGHTOBJECTS"]).Content == null)
+                ((IObjectList)assignor["RIGHTOBJECTS"])._GetContent() == null)
             {
                 return;
             }

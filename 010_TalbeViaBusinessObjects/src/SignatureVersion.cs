@@ -138,7 +138,7 @@ namespace TalbeVia.BusinessObjects
             if (!typeObj.Attributes.Contains("VersionESign"))
             {
                 var loadSchemaOntmObjectTypes = new LoadSchema(GroupAttributes.Copy, null, null);
-                typeObj.Load(loadSchemaOntmObjectTypes, null);
+                typeObj.Load(loadSchemaOntmObjectTypes, null, true, null, null);
             }
             int version = typeObj.Attributes.GetInt("VersionESign");
 

@@ -184,7 +184,7 @@ namespace TalbeVia.BusinessObjects
             get
             {
                 IRuntimeObjectList docSheafs = this["DOCUMENTSHEAFS"];
-                return docSheafs.Cast<IModifiableList<ITaskDocumentSheaf>>();
+                return CommonUtils.Cast<IModifiableList<ITaskDocumentSheaf>>(docSheafs);
             }
         }
 
@@ -333,7 +333,7 @@ namespace TalbeVia.BusinessObjects
         /// </summary>
         public IModifiableRuntimeObjectList Instructions
         {
-            get { return this["INSTRUCTIONS"].Cast<IModifiableRuntimeObjectList>(); }
+            get { return CommonUtils.Cast<IModifiableRuntimeObjectList>(this["INSTRUCTIONS"]); }
         }
 
         /// <summary>

@@ -271,13 +271,13 @@ namespace TalbeVia.BusinessObjects
     {
       switch (operationName)
       {
-        case VocabularyActions.Load:
+        case VocabularyActions.Close:
           return CanExecuteOperation("CLOSEPARTNER");
 
         case VocabularyActions.Edit:
           return CanExecuteOperation("FIXPARTNERVOC");
 
-        case VocabularyActions.Create:
+        case VocabularyActions.New:
           return CanExecuteOperation("NEWPARTNERVOC");
       }
       return false;

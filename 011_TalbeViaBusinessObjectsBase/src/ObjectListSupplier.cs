@@ -35,7 +35,7 @@ namespace TalbeVia.BusinessObjects.Base
 	/// Поставщик объектных списков
 	/// </summary>
 	[EntityName("OBJECTLISTSUPPLIER")]
-	public abstract class ObjectListSupplier: ObjectListContainer, IObjectListSupplier, IStandaloneObjectListSupplier
+	public abstract partial class ObjectListSupplier: ObjectListContainer, IObjectListSupplier, IStandaloneObjectListSupplier
 	{
 		private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -749,7 +749,7 @@ namespace TalbeVia.BusinessObjects.Base
 		/// <summary>
 		/// Сообщить вызывающему о завершении загрузки списка (если обработчик задан)
 		/// </summary>
-		private void CallAsync(EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState, Exception error, bool isOwner)
+		protected void CallAsync(EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState, Exception error = null, bool isOwner = true)
 		{
 			if (asyncCallback != null)
 				asyncCallback(this, new AsyncLoadEventArgs(isOwner, asyncState, error));

@@ -20,7 +20,7 @@ namespace TalbeVia.BusinessObjects.Base
 	/// <summary>
 	/// Расширение поставщика списков до поставщика с возможностью редактирования.
 	/// </summary>
-	public abstract class ObjectListSupplierEx : ObjectListSupplier, IObjectListSupplierEx, IStandaloneObjectListSupplier
+	public abstract partial class ObjectListSupplierEx : ObjectListSupplier, IObjectListSupplierEx, IStandaloneObjectListSupplier
 	{
 		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 		

@@ -11,7 +11,7 @@ namespace TalbeVia.BusinessObjects.Base {
     /// Holds how loaded data lists are handled: one default action plus per-list overrides, and
     /// optionally a set of object ids being refreshed in one list.
     /// </summary>
-    public class ParseDataSchema : IRuntimeParseDataSchema {
+    public partial class ParseDataSchema : IRuntimeParseDataSchema {
         private static readonly IDictionary<string, ParseDataOptions> _empty =
             new ReadOnlyDictionary<string, ParseDataOptions>(new Dictionary<string, ParseDataOptions>());
 

@@ -18,7 +18,7 @@ namespace TalbeVia.BusinessObjects.Base
 	/// Базовый класс для бизнес-объектов, которые можно сохранять и удалять:
 	/// сохранение отдельным запросом (<see cref="BeginStore"/>) или в составе пакета (<see cref="JoinToBatch"/>).
 	/// </summary>
-	public abstract class StorableObject : BusinessObject, IStorableBusinessObject, IIdentifiableRuntimeBusinessObject
+	public abstract class StorableObject : BusinessObject, IStorableBusinessObject, IIdentifiableRuntimeBusinessObject, IContained
 	{
 		/// <summary>
 		/// Имя действия запроса на сохранение.
@@ -66,11 +66,53 @@ namespace TalbeVia.BusinessObjects.Base
 		#region Контейнер
 
 		/// <summary>
-		/// Список, в котором лежит объект; null, если объект не лежит в списке.
+		/// Контейнеры объекта и связи, по которым объект лежит в их списках (в порядке добавления).
+		/// </summary>
+		private readonly List<KeyValuePair<IObjectListContainer, IChild>> _containers =
+			new List<KeyValuePair<IObjectListContainer, IChild>>();
+
+		/// <summary>
+		/// Список, в котором лежит объект (список первого добавленного контейнера); null, если объект не лежит в списке.
 		/// </summary>
 		public virtual IModifiableRuntimeObjectList ContainerList
 		{
-			get { return null; }
+			get
+			{
+				lock (_containers)
+				{
+					foreach (var pair in _containers)
+					{
+						var list = pair.Key[pair.Value.Name] as IModifiableRuntimeObjectList;
+						if (list != null)
+							return list;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Добавляет контейнер, в список <paramref name="child"/> которого входит объект; повторная пара не добавляется.
+		/// </summary>
+		public virtual void AddContainer(IObjectListContainer container, IChild child)
+		{
+			if (container == null || child == null)
+				return;
+			var pair = new KeyValuePair<IObjectListContainer, IChild>(container, child);
+			lock (_containers)
+			{
+				if (!_containers.Contains(pair))
+					_containers.Add(pair);
+			}
+		}
+
+		/// <summary>
+		/// Убирает пару, добавленную <see cref="AddContainer"/>.
+		/// </summary>
+		public virtual void RemoveContainer(IObjectListContainer container, IChild child)
+		{
+			lock (_containers)
+				_containers.Remove(new KeyValuePair<IObjectListContainer, IChild>(container, child));
 		}
 
 		IModifiableList IStorable.ContainerList
@@ -83,6 +125,14 @@ namespace TalbeVia.BusinessObjects.Base
 		/// </summary>
 		protected virtual IModifiableRuntimeObjectList GetContainerList(string childName, string entityName)
 		{
+			lock (_containers)
+			{
+				foreach (var pair in _containers)
+				{
+					if (pair.Value.Name == childName)
+						return pair.Key[childName] as IModifiableRuntimeObjectList;
+				}
+			}
 			var list = ContainerList;
 			return list != null && list.Name == childName ? list : null;
 		}
@@ -392,6 +442,19 @@ namespace TalbeVia.BusinessObjects.Base
 			log.Debug("Метод ProcessSaveResult, выход");
 		}
 
+		/// <summary>
+		/// Сохранение нового объекта завершено на сервере: объект получает свой ключ.
+		/// </summary>
+		/// <param name="newKey">Ключ, присвоенный объекту при сохранении.</param>
+		/// <param name="exception">Ошибка сохранения или null.</param>
+		public virtual void NewObjectSaved(CompoundKey newKey, Exception exception)
+		{
+			CompoundKey oldKey = ModelKey;
+			if (exception == null)
+				AcceptSaved(newKey);
+			DataSaved(exception, oldKey, ModelKey);
+		}
+
 		internal void ProcessSaveResultInternal(RequestWrapper requestWrap, SaveObjectResult result)
 		{
 			ProcessSaveResult(requestWrap, result);
@@ -522,6 +585,43 @@ namespace TalbeVia.BusinessObjects.Base
 			for (int i = 0; i < KeyNames.Length; i++)
 				operation.Members[KeyNames[i]] = key[i];
 			context.Operations.Add(operation);
+		}
+
+		/// <summary>
+		/// Сохраняет объект одним пакетом и ждет ответа.
+		/// </summary>
+		public void BatchSave()
+		{
+			BatchSave(true, null);
+		}
+
+		/// <summary>
+		/// Сохраняет объект (с его вложенными объектами) одним пакетом; по ответу применяет результат и вызывает <paramref name="callback"/>.
+		/// </summary>
+		public void BatchSave(bool sync, VoidCallback callback)
+		{
+			log.DebugFormat("BatchSave: {0}, sync={1}", ModelKey, sync);
+			var request = new BatchRequest();
+			var build = new BatchBuildContext(request);
+			ObjectBatchContext context;
+			build.TryCreateContext(this, out context);
+			JoinToBatch(context);
+			if (request.Operations.Count == 0)
+			{
+				if (callback != null)
+					callback(null);
+				return;
+			}
+			var results = build.Complete(this);
+			DataSource.ExecuteBatch(request, build.Streams, sync, (result, exception, options) =>
+			{
+				if (exception == null)
+					ProcessBatchResult(results.GetResult(result));
+				else
+					log.Error("BatchSave: ошибка сохранения", exception);
+				if (callback != null)
+					callback(exception);
+			});
 		}
 
 		/// <summary>

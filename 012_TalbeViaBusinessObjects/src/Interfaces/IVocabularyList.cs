@@ -24,7 +24,9 @@ namespace TalbeVia.BusinessObjects.Interfaces
         Edit,
         Delete,
         List,
-        CheckDouble
+        CheckDouble,
+        Lock,
+        Unlock
 
     }
 

@@ -17,6 +17,11 @@ namespace TalbeVia.BusinessObjects.Utils
 	public interface IObjectListSupplier : IObjectListContainer, IStandaloneObjectListSupplier
 	{
         /// <summary>
+        /// Список поставщика по имени.
+        /// </summary>
+        new IRuntimeObjectList this[string listName] { get; }
+
+        /// <summary>
         /// Asynchronous pair: pass the IAsyncResultEx from BeginLoadList to EndLoadList to obtain
         /// the LoadResults.
         /// </summary>

@@ -12,6 +12,10 @@ namespace TalbeVia.CommonTypes
         /// <summary>
         /// Полность
         /// </summary>
-        Full
+        Full,
+        /// <summary>
+        /// Вместе с объектом обрабатываются его дочерние списки (кроме исключённых)
+        /// </summary>
+        Recursive
     }
 }

@@ -246,7 +246,15 @@ namespace TalbeVia.Designer.DataLayer
             /// Окно предварительного просмотра
             /// </summary>
             ReadOnly,
-            Web
+            Web,
+            /// <summary>
+            /// Чтение карточек для списка (без содержимого карточек)
+            /// </summary>
+            ListItem,
+            Unknown = Undefined,
+            Form = ReadWrite,
+            Frame = ReadOnly,
+            Page = Web
         }
     }
 }

@@ -497,7 +497,7 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// <param name="constraint">Условия фильтрации объектов, формат записи: [attrName1]='value1'[and|or]..., получает некоторый атрибут объекта по имени)</param>
         /// <param name="childModes">Словарь, ключем которого является имя многообразия в таблице объектов, а значением - режим загрузки для него
         /// Если многообразие не содержится в таблице, то устанавливается режим загрузки многообразия по умолчанию</param>
-        DataSet GetObjectsList(string objectType, int startPosition, int itemCount, GroupAttributes groupAttributes, string[] members, string constraint, Dictionary<string, ChildLoadMode> childModes);
+        DataSet GetObjectsList(string objectType, int startPosition, int itemCount, GroupAttributes groupAttributes, string[] members, string constraint, Dictionary<string, ChildLoadMode> childModes = null);
 
         /// <summary>
         /// Получает часть списка поручений.

@@ -125,7 +125,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="query">Запрос</param>
 		///<param name="options">Сравнительные параметры</param>
 		///<returns>Список просиходит из коллекции LoadedData</returns>
-		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query, ValueCompareOptions options);
+		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query, ValueCompareOptions options = ValueCompareOptions.Default);
 
 		///<summary>
 		/// Возвращает список объекьтов
@@ -155,7 +155,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="options">Сравнительные параметры</param>
 		///<returns> Перечень значений поля </returns>
 		/// <exception cref="ArgumentNullException">Входной параметр равен null.</exception>
-		IEnumerable<T> SelectMember<T>(string member, IQueryCriteria query, ValueCompareOptions options);
+		IEnumerable<T> SelectMember<T>(string member, IQueryCriteria query, ValueCompareOptions options = ValueCompareOptions.Default);
 
 		///<summary>
 		/// Определяет, загружено ли поле для данного объекта

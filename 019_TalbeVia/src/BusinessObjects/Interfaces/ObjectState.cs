@@ -66,7 +66,8 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Synchronization,
 		Replicated,
 		ReplicatedAndModified,
-		UnChanged = Unchanged
+		UnChanged = Unchanged,
+		WaitingRemove //Объект помечен к удалению, удаление еще не выполнено
 	}
 
     /// <summary>

@@ -10,6 +10,14 @@ namespace TalbeVia.CommonTypes.Utils
 	/// </summary>
 	public static class ConvertExtensions
 	{
+		/// <summary>
+		/// Строка как bool (CommonUtils.ConvertToBool); непреобразуемая строка дает false
+		/// </summary>
+		public static bool ConvertToBool(this string value)
+		{
+			return CommonUtils.ConvertToBool(value);
+		}
+
 		public static T ConvertTo<T>(this object value)
 		{
 			return CommonTools.ConvertTo<T>(value);
