@@ -6,6 +6,7 @@ using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes;
+using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -68,7 +69,7 @@ namespace TalbeVia.BusinessObjects
         public void Load()
         {
             LoadSchema loadSchema = new LoadSchema(
-                "DOCUMENTNAMERECOGNITION", GroupAttributes.CommonAttributes, null, null, null, null);
+                "DOCUMENTNAMERECOGNITION", GroupAttributes.CommonAttributes, (string[])null, null, null, null);
 
             var entity = SessionContext.CurrentContext.RepositoryManager.GetEntity("REGISTEREDDOCUMENT");
             var constraint = new Repository.GroupConstraint(Repository.ConstraintGroups.And);

@@ -14,6 +14,10 @@ namespace TalbeVia.CommonTypes
         /// </summary>
         Full,
         /// <summary>
+        /// Вместе с объектом обрабатываются его дочерние списки (кроме исключённых)
+        /// </summary>
+        Recursive,
+        /// <summary>
         /// Частично: только изменения
         /// </summary>
         Partial = ChangesOnly
