@@ -854,10 +854,10 @@ namespace TalbeVia.Server.DataLayer
             {
                 IDbCommand command = CreateTransactionCommand(connection, "LDF_NewEmsMProc");
                 DataBaseConnection.Provider.CreateParameter(command, "pMailID", DataTypes.Int, instructionID);
-                DataBaseConnection.Provider.CreateParameter(command, "pStateID", DataTypes.Int, InstructionConstants.EmsmState.ToBeSent);
+                DataBaseConnection.Provider.CreateParameter(command, "pStateID", DataTypes.Int, InstructionConstants.EmsmState.InWork);
                 DataBaseConnection.Provider.CreateParameter(command, "pMemberID", DataTypes.Int, senderID);
-                DataBaseConnection.Provider.CreateParameter(command, "pCommandID", DataTypes.Int, InstructionConstants.EmsCommandType.SendToClient);
-                DataBaseConnection.Provider.CreateParameter(command, "pTypeMember", DataTypes.Int, InstructionConstants.EmsMemberType.User);
+                DataBaseConnection.Provider.CreateParameter(command, "pCommandID", DataTypes.Int, InstructionConstants.EmsCommandType.New);
+                DataBaseConnection.Provider.CreateParameter(command, "pTypeMember", DataTypes.Int, InstructionConstants.EmsMemberType.Default);
                 IDataParameter result = DataBaseConnection.Provider.CreateResultParameter(command);
 
                 DataBaseConnection.ExecuteScalar(command);

@@ -387,7 +387,7 @@ namespace TalbeVia.Server.DataLayer
                     }
 
                     ConditionValueHolder valueHolder;
-                    if (condition.ValueType == OperandType.Attribute)
+                    if (condition.ValueType == OperandType.Column)
                     {
                         if (!string.IsNullOrEmpty(condition.ValueData))
                         {
@@ -523,7 +523,7 @@ namespace TalbeVia.Server.DataLayer
                                                    RowNumber = maxRowNum,
                                                    TableName = cond.TableName,
                                                    ValueData = expandedArg,
-                                                   ValueType = condFirstArg ? OperandType.ConstantValue : cond.ValueType
+                                                   ValueType = condFirstArg ? OperandType.Value : cond.ValueType
                                                };
                     result.Add(node);
                     ++maxRowNum;
@@ -540,7 +540,7 @@ namespace TalbeVia.Server.DataLayer
                         node.LogOperID = node.LogOperID == LogicalOperation.Disjunction
                                          && cond.LogOperID == LogicalOperation.Disjunction
                                              ? LogicalOperation.Disjunction
-                                             : LogicalOperation.Conjunction;
+                                             : LogicalOperation.And;
                     }
                 }
             }
@@ -726,7 +726,7 @@ namespace TalbeVia.Server.DataLayer
         {
             IConstraint constraint = null;
             if ((type == DataTypes.DateTime || type == DataTypes.Date || type == DataTypes.Time)
-                && (condition.ValueType == OperandType.Parameter || condition.ValueType == OperandType.ConstantValue))
+                && (condition.ValueType == OperandType.Parameter || condition.ValueType == OperandType.Value))
             {
                 if (conditionValue.FormattedValues.Count > 0 && attribute != null)
                 {
@@ -860,12 +860,12 @@ namespace TalbeVia.Server.DataLayer
                     case RelativeOperation.Equals:
                         constraint = new AttributeConstraint(ConstraintOperations.InList, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
-                            valueIsEnclosedInBraces: false, noEscaping: true);
+                            false, false);
                         break;
                     case RelativeOperation.EqualsEx:
                         constraint = new NotConstraint(new AttributeConstraint(ConstraintOperations.InList, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
-                            valueIsEnclosedInBraces: false, noEscaping: true));
+                            false, false));
                         break;
                 }
             }
@@ -874,7 +874,7 @@ namespace TalbeVia.Server.DataLayer
 
         private void AssertFullTextSearchCondition(FilterConditionInfo condition)
         {
-            bool ok = condition.ValueType == OperandType.ConstantValue
+            bool ok = condition.ValueType == OperandType.Value
                       || condition.ValueType == OperandType.Parameter;
             if (condition.RelOperID == RelativeOperation.Contains)
             {

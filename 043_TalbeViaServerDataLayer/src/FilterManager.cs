@@ -395,7 +395,7 @@ namespace TalbeVia.Server.DataLayer
             query.AddConstraint(constraint);
 
             // то условие что всегда равно истине
-            AttributeConstraint constraintFromID = new AttributeConstraint(filterID, null, true);
+            AttributeConstraint constraintFromID = new AttributeConstraint(ConstraintOperations.IsNotNull, filterID, null, true);
             query.AddConstraint(constraintFromID);
 
             // выполнить запрос и убедиться что не возникает ошибок - специальный hint позволяет не добавлять еще веток к условия, иначе у нас рекурсий
@@ -475,7 +475,7 @@ namespace TalbeVia.Server.DataLayer
             
             // построить первую таблицу - если ее нет, то просто выходим
             IServerAttribute attr = filterEntity.GetAttribute(isDatabaseID ? keyFilterRefID : keyFilterObjectID);
-            AttributeConstraint constraint = new AttributeConstraint(attr, filterID);
+            AttributeConstraint constraint = AttributeConstraint.Equal(attr, filterID);
 
             DataTable table = BuildTable(filterEntity, constraint);
 
@@ -491,7 +491,7 @@ namespace TalbeVia.Server.DataLayer
             attr = filterParameterEntity.GetAttribute(keyFromTableFilterID);
             // Parameters are linked through FILTERPARAMETER.ID equal to the RefID of the filter
             // row.
-            constraint = new AttributeConstraint(attr, firstTableRows[0].AsLong(keyFilterRefID));
+            constraint = AttributeConstraint.Equal(attr, firstTableRows[0].AsLong(keyFilterRefID));
             DataTable parameterTable = BuildTable(filterParameterEntity, constraint);
 
             FilterData filterData = FilterUtils.ParseFilterData (firstTableRows[0], parameterTable.Rows.Cast <DataRow>().ToArray());

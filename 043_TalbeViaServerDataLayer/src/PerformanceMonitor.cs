@@ -395,6 +395,11 @@ namespace TalbeVia.Server.DataLayer
 			}
 		}
 
+		public IPerformanceMonitor GetPerfCounterManager()
+		{
+			return this;
+		}
+
 		public void EnterServerMethod()
 		{
 			_requestRateCounter.Increment();
@@ -538,6 +543,10 @@ namespace TalbeVia.Server.DataLayer
 		{
 			try
 			{
+				// Mono opens a counter that is not installed without an error and fails only on
+				// its first write, so a missing counter is caught here.
+				if( !PerformanceCounterCategory.CounterExists( name, CATEGORY_NAME ) )
+					throw new InvalidOperationException( "counter is not installed" );
 				return new RealCounter( new PerformanceCounter( CATEGORY_NAME, name, false ) );
 			}
 			catch( Exception ex )

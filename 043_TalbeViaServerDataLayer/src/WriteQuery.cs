@@ -473,7 +473,7 @@ namespace TalbeVia.Server.DataLayer
         /// with the creation roles and ExprForCreation. A null trustedAttributes is treated as empty.
         /// </summary>
         public void CheckAttributesForCreateQuery(IDictionary<string, object> reqAttributes,
-            ICollection<string> trustedAttributes)
+            ICollection<string> trustedAttributes = null)
         {
             if (trustedAttributes == null)
             {

@@ -33,5 +33,10 @@ namespace TalbeVia.Server.DataLayer
       /// getCounterName is a delegate, so the counter name is only built when it is needed.
       /// </summary>
       ICallLogger GetMethodLogger(string methodName, Func<string> getCounterName);
+
+      /// <summary>
+      /// The manager of the per-method counters (see GetMethodLogger).
+      /// </summary>
+      IPerformanceMonitor GetPerfCounterManager();
    }
 }

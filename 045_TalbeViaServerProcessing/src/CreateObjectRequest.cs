@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes;
+using TalbeVia.CommonTypes.Exceptions;
+using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Repository;
@@ -102,7 +104,7 @@ namespace TalbeVia.Server.Processing
             using (var transaction = Container.DataManager.CreateTransaction())
             {
                 var query = new WriteQuery(entity, null);
-                BuildCreateQuery(query, entity, _members);
+                BuildCreateQuery(query, entity, null, _members);
                 query.SetHints(Hints);
                 Response = SimpleDataLoader.CreateData(Container.DataManager, query, transaction, User);
                 // This is set once the create call returns, before the commit. GetFutureID then
@@ -390,7 +392,7 @@ namespace TalbeVia.Server.Processing
                 var rep = Container.DataManager.RepositoryManager.CurrentRepository;
                 var entity = rep.GetEntity(entityName);
                 var query = new ReadQuery(entity);
-                var constraint = new AttributeConstraint(ConstraintOperations.Equ, entity.GetAttribute("ID"), _documentId, isLiteral:false, isRightOperand:true);
+                var constraint = new AttributeConstraint(ConstraintOperations.Equ, entity.GetAttribute("ID"), _documentId);
                 query.AddConstraint(constraint);
                 query.AddAttribute(entity.GetAttribute("CurEditorID"));
 
@@ -422,23 +424,20 @@ namespace TalbeVia.Server.Processing
                 var rep = Container.DataManager.RepositoryManager.CurrentRepository;
                 var instructionEntity = rep.GetEntity(instructionEntityName);
                 var documentAttribute = instructionEntity.GetAttribute("ERCID");
-                var documentConstraint = new AttributeConstraint(ConstraintOperations.Equ, documentAttribute, _documentId, isLiteral: false, isRightOperand: true);
+                var documentConstraint = new AttributeConstraint(ConstraintOperations.Equ, documentAttribute, _documentId);
 
                 var stateAttribute = instructionEntity.GetAttribute("INSTRUCTIONSTATE");
-                var stateConstraint = new AttributeConstraint(ConstraintOperations.Equ, stateAttribute, (int)InstructionState.Active,
-                    isLiteral: false, isRightOperand: true);
+                var stateConstraint = new AttributeConstraint(ConstraintOperations.Equ, stateAttribute, (int)InstructionState.Active);
 
                 // Branch one matches instructions of this document (ERCID) that are in the Active
                 // state.
                 var stateGroupConstraint = new GroupConstraint(ConstraintGroups.And, documentConstraint, stateConstraint);
 
                 var typeAttribute = instructionEntity.GetAttribute("INSTRUCTIONTYPE");
-                var typeConstraint = new AttributeConstraint(ConstraintOperations.Equ, typeAttribute, (int)InstructionType.AdditionalInstruction,
-                    isLiteral: false, isRightOperand: true);
+                var typeConstraint = new AttributeConstraint(ConstraintOperations.Equ, typeAttribute, (int)InstructionType.AdditionalInstruction);
 
                 var attachedDocAttribute = instructionEntity.GetAttribute("ATTACHEDDOCUMENT");
-                var attachedDocConstraint = new AttributeConstraint(ConstraintOperations.Equ, attachedDocAttribute, _documentId,
-                    isLiteral: false, isRightOperand: true);
+                var attachedDocConstraint = new AttributeConstraint(ConstraintOperations.Equ, attachedDocAttribute, _documentId);
 
                 // Branch two matches additional instructions that have this document attached, in
                 // any state.
@@ -459,11 +458,11 @@ namespace TalbeVia.Server.Processing
                 const string reportEntityName = "DOCUMENTCOPY";
                 var reportEntity = rep.GetEntity(reportEntityName);
                 var docAttribute = reportEntity.GetAttribute("DocumentID");
-                var docConstraint = new AttributeConstraint(ConstraintOperations.Equ, docAttribute, _documentId, isLiteral: false, isRightOperand: true);
+                var docConstraint = new AttributeConstraint(ConstraintOperations.Equ, docAttribute, _documentId);
                 var parentAttribute = reportEntity.GetAttribute("ParentID");
                 // Only copies without a ParentID count, which means top-level copies of the
                 // document.
-                var parentConstraint = new AttributeConstraint(ConstraintOperations.NotExists, parentAttribute, null, isLiteral: false, isRightOperand: true);
+                var parentConstraint = new AttributeConstraint(ConstraintOperations.IsNull, parentAttribute, null);
                 var grpConstraint = new GroupConstraint(ConstraintGroups.And, docConstraint, parentConstraint);
 
                 var reportQuery = new ReadQuery(reportEntity, grpConstraint);

@@ -105,7 +105,7 @@ namespace TalbeVia.Server.Processing
 
             // Paging values are passed by reference and may be clamped to the allowed row limit
             // for folder content before they are stored.
-            Request.LimitRowCount(ListRequestKind.FOLDERCONTENT, User, ref _itemCount, ref _startPosition);
+            Request.LimitRowCount(ListRequestKind.Mail, User, ref _itemCount, ref _startPosition);
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace TalbeVia.Server.Processing
 			{
 				// May adjust itemCount and startPosition by reference, so it must run before they
 				// are copied into the query.
-				Request.LimitRowCount(ListRequestKind.GetList, User, ref itemCount, ref startPosition);
+				Request.LimitRowCount(ListRequestKind.Undefined, User, ref itemCount, ref startPosition);
 			}
 
 			DataSet ds = new DataSet();

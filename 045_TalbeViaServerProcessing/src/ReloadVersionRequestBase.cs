@@ -9,6 +9,7 @@ using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.Repository.Constraints;
 using TalbeVia.Server.Repository.Interfaces;
+using ConstraintOperations = TalbeVia.Repository.ConstraintOperations;
 using TalbeVia.Common.Interfaces.Exceptions;
 
 namespace TalbeVia.Server.Processing
@@ -162,7 +163,7 @@ namespace TalbeVia.Server.Processing
                     constraint.AddSubConstraint(verConstraint);
                     query.AddConstraint(constraint);
 
-                    DBResult result = null;
+                    SyncDataCollector result = null;
                     System.Data.DataTable table = null;
                     try
                     {

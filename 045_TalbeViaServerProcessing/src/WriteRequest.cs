@@ -59,6 +59,11 @@ namespace TalbeVia.Server.Processing
         {
         }
 
+        protected WriteRequest(IObjectContainer container, IUserData user, string operTypeName)
+            : base(container, user, operTypeName)
+        {
+        }
+
         protected WriteRequest(IObjectContainer container, IUserData user)
             : base(container, user)
         {

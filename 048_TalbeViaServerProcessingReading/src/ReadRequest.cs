@@ -574,7 +574,7 @@ namespace TalbeVia.Server.Processing.Reading {
                     // both are restored after ExecuteInner.
                     int oldStartFrom = this.startFrom;
                     int oldCount = this.count;
-                    Request.LimitRowCount(ListRequestKind.Journal, requestInfo.User, ref this.count, ref this.startFrom);
+                    Request.LimitRowCount(ListRequestKind.Documents, requestInfo.User, ref this.count, ref this.startFrom);
 
                     bool oldViaTempTable = _query.Hints.ReadViaTempTable;
                     ExecuteInner(requestInfo, dataSet, parentTableName, collector);

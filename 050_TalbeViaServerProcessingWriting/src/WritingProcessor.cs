@@ -453,7 +453,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         // Each link row is matched by both parent and child key, so only this
                         // object's links to the listed children are removed.
-                        deleteQuery = new DeleteQuery(many2ManyChild.LinkEntity, Repository.Constraint.EmptyConstraint);
+                        deleteQuery = new DeleteQuery(many2ManyChild.LinkEntity, TalbeVia.Repository.Constraint.EmptyConstraint);
                         deleteQuery.AddAttribute(many2ManyChild.ParentRef, Action.ObjectID);
                         deleteQuery.AddAttribute(many2ManyChild.ToRef, childObjectId);
                         SimpleDataLoader.DeleteData(Container.DataManager, deleteQuery, null);

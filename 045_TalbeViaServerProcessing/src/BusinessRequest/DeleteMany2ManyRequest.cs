@@ -34,7 +34,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
         public override
             void Execute()
         {
-            IRepositoryManager repository = Container.DataManager.RepositoryManager;
+            var repository = Container.DataManager.RepositoryManager;
             IServerEntity objectEntity = repository.CurrentRepository.GetEntity(objectType);
             if (objectEntity == null)
                 throw new ProcessingException(log, "Не удалось определить репозиторную сущность для объекта типа {0}", objectType);

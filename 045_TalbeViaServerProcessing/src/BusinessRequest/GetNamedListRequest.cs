@@ -213,7 +213,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             
             if (childEntity.LimitLists)
             {
-                Request.LimitRowCount(ListRequestKind.SearchResult, User, ref count, ref skip);
+                Request.LimitRowCount(ListRequestKind.Documents, User, ref count, ref skip);
             }
 
             using (var context = new RequestContext())

@@ -143,7 +143,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                     continue;
 
                 var join = parent.RootJoin;
-                var parentQuery = new WriteQuery(parent, join.Table);
+                var parentQuery = new WriteQuery(parent, join.Table, null);
                 query.AddParentQuery(parentQuery);
                 parentQuery.OriginalEntity = entity;
 

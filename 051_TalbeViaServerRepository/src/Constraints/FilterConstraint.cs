@@ -59,6 +59,13 @@ namespace TalbeVia.Server.Repository.Constraints
         }
 
         /// <summary>
+        /// By the filter's database ID, as with an attribute name.
+        /// </summary>
+        public FilterConstraint(IAttribute attribute, decimal filterID)
+            : this(attribute, filterID, true)
+        {}
+
+        /// <summary>
         /// Конструктор
         /// </summary>
         /// <param name="attributeName">Имя атрибута сущности</param>

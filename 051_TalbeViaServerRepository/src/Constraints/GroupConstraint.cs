@@ -19,6 +19,14 @@ namespace TalbeVia.Server.Repository.Constraints
         ConstraintGroups groupType;
 
         /// <summary>
+        /// An And group; its conditions are added with AddSubConstraint.
+        /// </summary>
+        public GroupConstraint()
+            : this(ConstraintGroups.And)
+        {
+        }
+
+        /// <summary>
         /// Конструктор
         /// </summary>
         public GroupConstraint(ConstraintGroups groupType, params IConstraint[] constraints)

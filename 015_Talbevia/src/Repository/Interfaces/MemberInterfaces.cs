@@ -145,6 +145,11 @@ namespace TalbeVia.Repository
     public interface IOperationRight
     {
         string Name { get; }
+
+        /// <summary>
+        /// ID of the operation type the right stands for.
+        /// </summary>
+        long OperationID { get; }
     }
 
     /// <summary>
