@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using TalbeVia.Common.Interfaces.Repository.Interfaces;
 
-namespace TalbeVia.Designer.DataLayer
+namespace TalbeVia.SmartForms
 {
     /// <summary>
     /// Отдает преобразователи репозитория для свойств-членов и свойств-списков карточки

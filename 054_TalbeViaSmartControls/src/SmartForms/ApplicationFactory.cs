@@ -1,0 +1,21 @@
+using System;
+using TalbeVia.BusinessObjects.Interfaces;
+
+namespace TalbeVia.SmartForms.Providers
+{
+    /// <summary>
+    /// Слой приложения настольного клиента для контекста бизнес-слоя (BusinessLayerContextProvider.Application).
+    /// </summary>
+    public class ApplicationFactory : IApplicationFactory
+    {
+        public IActualApplication CreateApplicationInstance(IBusinessLayerContext businessLayerContext)
+        {
+            throw new NotSupportedException("No application object (IActualApplication) exists in this client.");
+        }
+
+        public IAppServicesProvider CreateServiceProviderInstance(IBusinessLayerContext businessLayerContext)
+        {
+            return new AppServicesProvider();
+        }
+    }
+}
