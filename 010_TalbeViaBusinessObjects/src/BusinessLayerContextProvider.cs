@@ -92,7 +92,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return BusinessLayerContext.CurrentContext.Cast<IBusinessLayerContext>();
+                return SessionContext.CurrentContext.Cast<IBusinessLayerContext>();
             }
         }
 
@@ -107,8 +107,8 @@ namespace TalbeVia.BusinessObjects
             log.Debug("Статический метод Initialize, вход");
             // Unlike the single-argument overload, a provider lacking the interface fails inside
             // Cast, not with a BusinessLayerException.
-            IBusinessLayerContextProvider provider = BusinessLayerContext.GetCurrentProvider().Cast<IBusinessLayerContextProvider>();
-            provider.Initialize(BusinessLayerContext.CurrentContext, dataSource, objectManager, repositoryManager);
+            IBusinessLayerContextProvider provider = SessionContext.GetCurrentProvider().Cast<IBusinessLayerContextProvider>();
+            provider.Initialize(SessionContext.CurrentContext, dataSource, objectManager, repositoryManager);
             log.Debug("Статический метод Initialize, выход");
         }
         /// <summary>
@@ -118,10 +118,10 @@ namespace TalbeVia.BusinessObjects
        public static void Initialize(IDataManager dataSource)
         {
             log.Debug("Статический метод Initialize только DataSource, вход");
-            var provider = BusinessLayerContext.GetCurrentProvider() as IBusinessLayerContextProvider;
+            var provider = SessionContext.GetCurrentProvider() as IBusinessLayerContextProvider;
             if (provider == null)
-                throw new BusinessLayerException(log, "Провайдер контекста для бизнес уровня {0} должен поддерживать интерфейс IBusinessLayerContextProvider", BusinessLayerContext.GetCurrentProvider());
-            provider.Initialize(BusinessLayerContext.CurrentContext,dataSource, null,null);
+                throw new BusinessLayerException(log, "Провайдер контекста для бизнес уровня {0} должен поддерживать интерфейс IBusinessLayerContextProvider", SessionContext.GetCurrentProvider());
+            provider.Initialize(SessionContext.CurrentContext,dataSource, null,null);
             log.Debug("Статический метод Initialize, выход");
         }
 
@@ -135,7 +135,7 @@ namespace TalbeVia.BusinessObjects
             // When the registered provider is some other ISessionContextProvider, a plain context
             // is created, so derived context types are available only through this class or its
             // subclasses.
-            var provider = BusinessLayerContext.GetCurrentProvider() as BusinessLayerContextProvider;
+            var provider = SessionContext.GetCurrentProvider() as BusinessLayerContextProvider;
             if (provider == null)
             {
                 return new BusinessLayerContext();

@@ -21,7 +21,7 @@ namespace TalbeVia.BusinessObjects
 	/// Менеджер объектов контекста: создает бизнес-объекты по имени сущности через фабрики,
 	/// хранит созданные объекты по типу и ключу и дает доступ к общим спискам сессии.
 	/// </summary>
-	public class ObjectManager : IObjectManagerEx
+	public partial class ObjectManager : IObjectManagerEx
 	{
 		private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -59,7 +59,7 @@ namespace TalbeVia.BusinessObjects
 
 		public ICurrentUser CurrentUser
 		{
-			get { lock (_sync) return _currentUser ?? (_currentUser = new CurrentUser()); }
+			get { lock (_sync) return _currentUser; }
 		}
 
 		public IVocabularyList Vocabularies

@@ -9,6 +9,7 @@ using TalbeVia.Common.Client.Interfaces.VisualControlInterfaces;
 using TalbeVia.Common.Client.Interfaces.VisualControlInterfaces.NamesRecognition;
 using TalbeVia.GuiBase;
 using TalbeVia.SmartControls;
+using TalbeVia.SmartControls.ExternalCallRoot;
 using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.SmartControls.Interfaces.ExternalCall;
 
@@ -25,6 +26,7 @@ namespace TalbeVia.SmartForms
         private int _closingSuspended;
         private bool _closingRequested;
         private bool _closingCancelled;
+        private IFenreMexCaller _fenreMexCaller;
 
         private WindowManager()
         {
@@ -61,7 +63,10 @@ namespace TalbeVia.SmartForms
         {
             get
             {
-                throw new NotImplementedException("The FenreMex caller waits on FenreMexExternalCaller (part 054, not in the build yet).");
+                // FenreMexExternalCaller (chosen when FenreMex is installed) is not in the build yet
+                // (it waits on WaitExtClientForm), so the COM caller is used; it reports NotInstalled on scan.
+                if (_fenreMexCaller == null) _fenreMexCaller = new FenreMexCOMCaller();
+                return _fenreMexCaller;
             }
         }
 
