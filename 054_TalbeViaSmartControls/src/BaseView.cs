@@ -21,6 +21,14 @@ namespace TalbeVia.SmartControls
         /// </summary>
         public static IActualWindowManager WindowManager { get; set; }
 
+        /// <summary>
+        /// Sets the window manager once at program start.
+        /// </summary>
+        public static void Initialize(IActualWindowManager windowManager)
+        {
+            WindowManager = windowManager;
+        }
+
         public Guid PetitionerID { get; private set; }
 
         public IBarManagerSafe Manager { get; private set; }

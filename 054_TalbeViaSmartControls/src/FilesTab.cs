@@ -1436,7 +1436,7 @@ namespace TalbeVia.SmartControls
                                 // instead of refreshing the files list.
                                 _needClose = true;
                             }
-                            if (r.InfoType != MessageType.Info && r.InfoType != MessageType.Warning)
+                            if (r.InfoType != MessageType.Information && r.InfoType != MessageType.Warning)
                             {
                                 if (fileVersion.UID == selectedFile.UID)
                                 {

@@ -41,12 +41,12 @@ namespace TalbeVia.SmartControls
 			{
 				switch (value)
 				{
-					case SignCheckResult.Ok:
+					case SignCheckResult.Success:
 						{
 							cboEditSignatureCheckResult.SelectedIndex = 0;
 							break;
 						}
-					case SignCheckResult.WrongSignature:
+					case SignCheckResult.SignInvalid:
 						{
 							cboEditSignatureCheckResult.SelectedIndex = 1;
 							break;
@@ -56,12 +56,12 @@ namespace TalbeVia.SmartControls
 							cboEditSignatureCheckResult.SelectedIndex = 2;
 							break;
 						}
-					case SignCheckResult.NoSignature:
+					case SignCheckResult.NoSign:
 						{
 							cboEditSignatureCheckResult.SelectedIndex = 3;
 							break;
 						}
-					case SignCheckResult.CheckError:
+					case SignCheckResult.OtherError:
 						{
 							cboEditSignatureCheckResult.SelectedIndex = 4;
 							break;

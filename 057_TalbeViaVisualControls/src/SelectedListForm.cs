@@ -1364,7 +1364,7 @@ namespace TalbeVia.VisualControls
             {
                 if (gViewAvailableItems.FocusedValue != null)
                 {
-                    var attributeValue = gViewAvailableItems.FocusedValue.CastValue<AttributeValue>();
+                    var attributeValue = CommonUtils.CastValue<AttributeValue>(gViewAvailableItems.FocusedValue);
                     if (attributeValue.PhysicalValue != null)
                         return attributeValue.PhysicalValue.ConvertToLong();
                 }

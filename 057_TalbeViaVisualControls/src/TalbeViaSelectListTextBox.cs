@@ -628,7 +628,7 @@ namespace TalbeVia.VisualControls
         private void DisableMultiSelect(IChild sourceChild)
         {
             if (sourceChild == null) return;
-            if (sourceChild.Entity.Category != ObjectCategory.Lookup || ListVisualType == ListDisplayingType.ListView)
+            if (sourceChild.Entity.Category != ObjectCategory.Lookup || ListVisualType == ListDisplayingType.List)
             {
                 if (sourceChild is IMany2ManyChild)
                 {
@@ -639,7 +639,7 @@ namespace TalbeVia.VisualControls
             }
             else
             {
-                if(ListVisualType == ListDisplayingType.AutoChoice)
+                if(ListVisualType == ListDisplayingType.UsingRepository)
                 {
                     _frmState.MultiSelectMode = false;
                     _loadMode.MultiSelectMode = false;

@@ -1189,7 +1189,7 @@ namespace TalbeVia.VisualControls
 				foreach (AttributeColumn column in AttributeColumns)
 				{
 					// The order column is skipped because SetOrder always fills it.
-					if (column.EditorType == ColumnEditorType.ReadOnlyTextBox) continue;
+					if (column.EditorType == ColumnEditorType.Order) continue;
 					var value = row[column.Name];
 					if (IsCellEmpty(row, column, value)) continue;
 					return false;
@@ -1303,7 +1303,7 @@ namespace TalbeVia.VisualControls
 		{
 			switch (attributeColumn.EditorType)
 			{
-				case ColumnEditorType.TextBox:
+				case ColumnEditorType.Text:
 				{
 					var editor = new RepositoryItemTextEdit();
 					// The Tag holds the source reference that SetValue and InitializeColumn read
@@ -1335,7 +1335,7 @@ namespace TalbeVia.VisualControls
 					gridColumn.OptionsColumn.AllowEdit = true;
 					break;
 				}
-				case ColumnEditorType.ReadOnlyTextBox:
+				case ColumnEditorType.Order:
 				{
 					gridColumn.ColumnEdit = new RepositoryItemComboBox();
 					gridColumn.OptionsColumn.AllowEdit = false;
@@ -1498,16 +1498,16 @@ namespace TalbeVia.VisualControls
 							editor.SelectedValueChanged += OnDrowDownEditorSelectedValueChanged;
 						}
 					}
-					editor.Sorted = attributeColumn.SortMode != DropDownSortMode.NoSorting;
+					editor.Sorted = attributeColumn.SortMode != DropDownSortMode.None;
 					break;
 				}
-				case ColumnEditorType.ReadOnlyTextBox:
+				case ColumnEditorType.Order:
 				{
 					// The read-only text column is taken as the row order column.
 					_orderColumn = column;
 					break;
 				}
-				case ColumnEditorType.TextBox:
+				case ColumnEditorType.Text:
 				case ColumnEditorType.SelectWindow:
 					break;
 				default:

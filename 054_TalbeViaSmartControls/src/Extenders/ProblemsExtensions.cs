@@ -22,7 +22,7 @@ namespace TalbeVia.SmartControls.Extenders
                 case MessageType.Error:
                     result = ResourceMessageBox.ShowErrorFormat(owner, operResult.Message, operResult.AdditionalText);
                     break;
-                case MessageType.Info:
+                case MessageType.Information:
                     ResourceMessageBox.ShowInfoFormat(owner, operResult.Message, operResult.AdditionalText);
                     // Info boxes return no answer, so OK is reported.
                     result = DialogResult.OK;
@@ -33,9 +33,9 @@ namespace TalbeVia.SmartControls.Extenders
 
         private static MessageBoxButtons ButtonsType2MBoxButtons(OperationResult.MessageButtonsType messageButtonsType)
         {
-            if (messageButtonsType == OperationResult.MessageButtonsType.None)
+            if (messageButtonsType == OperationResult.MessageButtonsType.Default)
                 return MessageBoxButtons.OK;
-            // Maps by member name, so every MessageButtonsType value other than None needs a
+            // Maps by member name, so every MessageButtonsType value other than Default needs a
             // MessageBoxButtons member of the same name; otherwise Enum.Parse throws
             // ArgumentException.
             var res = Enum.Parse(typeof (MessageBoxButtons), messageButtonsType.ToString());

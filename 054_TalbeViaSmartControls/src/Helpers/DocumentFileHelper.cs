@@ -131,7 +131,7 @@ namespace TalbeVia.SmartControls.Helpers
                     ResourceMessageBox.ShowInfoFormat(owner, result.Message, (object[])result.AdditionalText);
                     break;
                 
-                case Common.Client.ApiInterfaces.MessageType.Info:
+                case Common.Client.ApiInterfaces.MessageType.Information:
                     // An Info result without a message shows nothing and still counts as success.
                     if (!string.IsNullOrEmpty(result.Message))
                     {

@@ -23,7 +23,7 @@ namespace TalbeVia.SmartControls.VocabularyControl
         public NomenclatureVocabularyFilterStrategy()
             : base("DEPARTMENTS")
         {
-            Sort = SortOrder.Ascending;
+            Sort = System.Windows.Forms.SortOrder.Ascending;
         }
         /// <summary>
         /// Creates the filter: DepId equals the selected tree object and the year filter for the action year.

@@ -25,7 +25,11 @@ namespace TalbeVia.BusinessObjects.Interfaces.Queries
             /// <summary>
             /// Не архивные записи и не системные
             /// </summary>
-            NotArchivedNotSystem
+            NotArchivedNotSystem,
+            /// <summary>
+            /// Значения, доступные для выбора: не архивные записи
+            /// </summary>
+            AvaliableValues
         }
 
         /// <summary>
@@ -42,6 +46,7 @@ namespace TalbeVia.BusinessObjects.Interfaces.Queries
             switch (template)
             {
                 case Templates.NotArchived:
+                case Templates.AvaliableValues:
                     // NotArchived means StateID other than 5 and Actual equal to "+".
                     // GetConstraint builds the same conditions, so the two must be kept in step.
                     result = queryBuilder.Not().Eq("StateID", 5)
@@ -85,6 +90,7 @@ namespace TalbeVia.BusinessObjects.Interfaces.Queries
             switch (template)
             {
                 case Templates.NotArchived:
+                case Templates.AvaliableValues:
                     rezalt = new GroupConstraint(ConstraintGroups.And, stateIDArchive, actual);
                     break;
 

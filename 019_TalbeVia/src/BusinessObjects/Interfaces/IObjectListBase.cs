@@ -125,7 +125,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="query">Запрос</param>
 		///<param name="options">Сравнительные параметры</param>
 		///<returns>Список просиходит из коллекции LoadedData</returns>
-		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query, ValueCompareOptions options = ValueCompareOptions.Default);
+		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query = null, ValueCompareOptions options = ValueCompareOptions.Default);
 
 		///<summary>
 		/// Возвращает список объекьтов

@@ -67,7 +67,15 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Replicated,
 		ReplicatedAndModified,
 		UnChanged = Unchanged,
-		WaitingRemove //Объект помечен к удалению, удаление еще не выполнено
+		WaitingRemove, //Объект помечен к удалению, удаление еще не выполнено
+		/// <summary>
+		/// Объект отсутствует на сервере.
+		/// </summary>
+		NotExist,
+		/// <summary>
+		/// Объект ожидает добавления или копирования.
+		/// </summary>
+		WaitingAddOrCopy
 	}
 
     /// <summary>

@@ -71,6 +71,12 @@ namespace TalbeVia.CommonTypes.Utils
 			return GuidHelper.GetGuid(value);
 		}
 
+		/// <summary> Пустой идентификатор (Guid.Empty) </summary>
+		public static bool IsEmpty(this System.Guid value)
+		{
+			return value == System.Guid.Empty;
+		}
+
 		/// <summary> Ключ нового, ещё не сохранённого объекта (GuidHelper.IsNewObjectID) </summary>
 		public static bool IsNewObjectID(this CompoundKey key)
 		{
