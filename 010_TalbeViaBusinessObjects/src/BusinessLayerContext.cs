@@ -278,13 +278,13 @@ namespace TalbeVia.BusinessObjects
             DataLayerMode layerMode = ProfileManager.Instance.WorkingMode;
             switch(layerMode)
             {
-                case DataLayerMode.OnlineOnly:
+                case DataLayerMode.Online:
                     return new DataManager(synchronizationContext, repositoryManager);
-                case DataLayerMode.OfflineOnly:
+                case DataLayerMode.Offline:
                     {
                         ILocalDataStorage localStorage = new LocalStorage();
                         IOnlineDataManager onlineDataManager = new DataManager(synchronizationContext, repositoryManager);
-                        ILocalDataManager localDataManager = new LocalDataManager(synchronizationContext, repositoryManager, localStorage);
+                        ILocalDataManager localDataManager = new LocalDataManager(synchronizationContext, repositoryManager, localStorage, null, null);
 
                         IFilterPolicy filterPolicy = new OfflineFilterPolicy();
 
@@ -293,7 +293,7 @@ namespace TalbeVia.BusinessObjects
                         // OfflinePolicy, and it creates no synchronizer.
                         return new OfflineDataFilter(synchronizationContext, filterPolicy, serviceState, onlineDataManager, localDataManager, repositoryManager, null);
                     }
-                case DataLayerMode.HybridMode:
+                case DataLayerMode.ClassicOffline:
                     {
                         ILocalDataStorage localStorage = new LocalStorage();
                         IDataLayerEventSink asyncDataLayerEventSink = new DataLayerEventSink(synchronizationContext);

@@ -64,13 +64,13 @@ namespace TalbeVia.BusinessObjects
             if (IsArchived)
             {
                 BusinessLayerContext.ShowUserMessage(
-                    windowInfo, new OperationResult(MessageType.Information, "errMoveDocumentArchived", OperationResult.MessageButtonsType.Ok, DocumentName));
+                    windowInfo, new OperationResult(MessageType.Information, "errMoveDocumentArchived", OperationResult.MessageButtonsType.OK, DocumentName));
                 return null;
             }
             if (IsLogicalDeleted || IsDeleted())
             {
                 BusinessLayerContext.ShowUserMessage(
-                    windowInfo, new OperationResult(MessageType.Information, "errMoveDocumentDeleted", OperationResult.MessageButtonsType.Ok));
+                    windowInfo, new OperationResult(MessageType.Information, "errMoveDocumentDeleted", OperationResult.MessageButtonsType.OK));
                 return null;
             }
 

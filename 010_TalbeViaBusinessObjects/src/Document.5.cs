@@ -326,6 +326,11 @@ namespace TalbeVia.BusinessObjects
             get { return (IModifiableList<IFile>)InternalList; }
         }
 
+        public IObjectListContainer Belongs
+        {
+            get { return this; }
+        }
+
         public IObjectList DocOperations
         {
             get { return base["DOCOPERATIONS"]; }

@@ -251,7 +251,7 @@ namespace TalbeVia.BusinessObjects
                 {
                     string eMessage = String.Format(TalbeViaResourceManager.Instance.GetString("MessagesGroup", "errFileNoViewRights"),
                     String.Join(",", noViewFiles.ToArray()));
-                    var exc = new DocumentFileException(eMessage, DocumentFileException.ErrorReason.NoFileViewRights, BusinessObjects.Document.log);
+                    var exc = new DocumentFileException(eMessage, DocumentFileException.ErrorReason.NoViewRights, BusinessObjects.Document.log);
                     // The list of refused file names travels with the exception so the caller can
                     // show or handle them individually.
                     exc.Data["FileNames"] = noViewFiles;
@@ -533,14 +533,14 @@ namespace TalbeVia.BusinessObjects
             }
 
             if(token.IsCancellationRequested)
-                return new OperationResult(MessageType.Warn);
+                return new OperationResult(MessageType.Warning);
             document.Files.Load(GroupAttributes.ListItem.ToString());
             var fileDict = new Dictionary<IFileSource, string>();
             var saveFileDict = new Dictionary<IFileSource, string>();
             foreach (var fileSource in files)
             {
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 IFileSource file = fileSource;
                 IFileVersion file_ver = null;
                 if (file is IDocumentFile)
@@ -566,7 +566,7 @@ namespace TalbeVia.BusinessObjects
                     file_ver = file_doc.DefaultVersion;
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 if(file_ver == null)
                 {
                     // When the source is not a document file, it is expected to be a version
@@ -574,7 +574,7 @@ namespace TalbeVia.BusinessObjects
                     file_ver = fileSource as IFileVersion;
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 file_ver.Load(GroupAttributes.Minimal.ToString());
                 if (file_ver.State == ObjectState.Deleted)
                 {
@@ -583,21 +583,21 @@ namespace TalbeVia.BusinessObjects
 
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 if (!file_ver.CheckFileStatusFlagRights("ViewFlag"))
                 {
                     fileDict.Add(fileSource, "errGroupSaveFileStatusProhibeted");
                     continue;
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 if (!file_ver.CheckViewFileRights())
                 {
                     fileDict.Add(fileSource, "errGroupSaveFileNoRights");
                     continue;
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 string tempFile;
                 try
                 {
@@ -612,7 +612,7 @@ namespace TalbeVia.BusinessObjects
                     continue;
                 }
                 if (token.IsCancellationRequested)
-                    return new OperationResult(MessageType.Warn);
+                    return new OperationResult(MessageType.Warning);
                 if (performStep != null)
                     performStep();
             }
@@ -628,7 +628,7 @@ namespace TalbeVia.BusinessObjects
                 return result;
             }
             if(token.IsCancellationRequested)
-                return new OperationResult(MessageType.Warn);
+                return new OperationResult(MessageType.Warning);
             var path = getPath();
             // A null path means the user dismissed the dialog; the temp files are then deleted,
             // and any error while deleting is ignored.
@@ -644,10 +644,10 @@ namespace TalbeVia.BusinessObjects
                     {
                     }
                 }
-                return new OperationResult(MessageType.Warn);
+                return new OperationResult(MessageType.Warning);
             }
             if(token.IsCancellationRequested)
-                return new OperationResult(MessageType.Warn);
+                return new OperationResult(MessageType.Warning);
             foreach (var fs in saveFileDict)
             {
                 var filePath = Path.Combine(path, fs.Key.GetFileNameInOS());

@@ -51,7 +51,7 @@ namespace TalbeVia.BusinessObjects
 			{
 				log.InfoFormat("AddFile: {0}", fullName);
 
-				var returnResult = new OperationResult(MessageType.OK);
+				var returnResult = new OperationResult(MessageType.None);
 
 				IList<string> allExtensions = FileHelper.GetAllExtensions();
 
@@ -220,7 +220,7 @@ namespace TalbeVia.BusinessObjects
 																				 "wrnDelFileDocLocked");
 						// The OkCancel warning names whoever is editing now, so the caller can ask
 						// the user.
-						return new OperationResult(MessageType.Warning, String.Format(message, file.CurrentEditorName), OperationResult.MessageButtonsType.OkCancel);
+						return new OperationResult(MessageType.Warning, String.Format(message, file.CurrentEditorName), OperationResult.MessageButtonsType.OKCancel);
 					}
 					if (!file.CheckDeleteFileRights())
 						return new OperationResult(MessageType.Error, "errFileDeleteRights");
@@ -265,7 +265,7 @@ namespace TalbeVia.BusinessObjects
 				// Saved is set last so the file is not taken for a new, unstored object after
 				// deletion.
 				file.State = ObjectState.Saved;
-				return new OperationResult(MessageType.OK);
+				return new OperationResult(MessageType.None);
 			}
 
 			public virtual OperationResult DeleteFileVersion(Guid versionID, Guid fileID)
@@ -281,7 +281,7 @@ namespace TalbeVia.BusinessObjects
 
 
 				OperationResult removeResult = file.DeleteVersion(versionID);
-				if (removeResult.InfoType == MessageType.OK)
+				if (removeResult.InfoType == MessageType.None)
 				{
 					Document.OnFileListChanged();
 					// When the version ID equals the file ID, the removed version was the file
@@ -369,7 +369,7 @@ namespace TalbeVia.BusinessObjects
 				if (!canMoveToArchive)
 				{
 					BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Warning, "deleteDocumentNoRights",
-																			 OperationResult.MessageButtonsType.OkCancel,
+																			 OperationResult.MessageButtonsType.OKCancel,
 																			 Document.DocumentName));
 					return false;
 				}
@@ -401,7 +401,7 @@ namespace TalbeVia.BusinessObjects
 						new OperationResult(
 							MessageType.Warning,
 							"deleteDocumentLocked",
-							OperationResult.MessageButtonsType.OkCancel,
+							OperationResult.MessageButtonsType.OKCancel,
 							Document.DocumentName,
 							Document.CurrentEditorName));
 					return false;
@@ -436,7 +436,7 @@ namespace TalbeVia.BusinessObjects
 						new OperationResult(
 							MessageType.Warning,
 							"deleteDocumentLocked",
-							OperationResult.MessageButtonsType.OkCancel,
+							OperationResult.MessageButtonsType.OKCancel,
 							Document.DocumentName,
 							uName));
 					return false;
@@ -447,7 +447,7 @@ namespace TalbeVia.BusinessObjects
 						new OperationResult(
 							MessageType.Warning,
 							"errNoRightDeleteDocument",
-							OperationResult.MessageButtonsType.OkCancel,
+							OperationResult.MessageButtonsType.OKCancel,
 							Document.DocumentName));
 					return false;
 				}
@@ -457,7 +457,7 @@ namespace TalbeVia.BusinessObjects
 						new OperationResult(
 							MessageType.Error,
 							ex.Message,
-							OperationResult.MessageButtonsType.OkCancel));
+							OperationResult.MessageButtonsType.OKCancel));
 					return false;
 				}
 				finally

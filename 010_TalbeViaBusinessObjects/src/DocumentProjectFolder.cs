@@ -434,7 +434,7 @@ namespace TalbeVia.BusinessObjects
 			log.Debug("Метод CreateShortcut, вход");
 			// A null document does nothing and reports success.
 			if (document == null)
-				return new OperationResult(MessageType.Success);
+				return new OperationResult(MessageType.None);
 
 			// Auto-fill folders (FilterType not zero) take no hand-made shortcuts.
 			if (Attributes.GetDecimal("FilterType") != 0)
@@ -529,12 +529,12 @@ namespace TalbeVia.BusinessObjects
 				// The loop stops at the first failed shortcut; shortcuts created for earlier items
 				// stay.
 				var result = DocumentShortcut.Create(this, document);
-				if (result.InfoType != MessageType.Success)
+				if (result.InfoType != MessageType.None)
 					return result;
 			}
 
 			log.Debug("Метод CreateShortcuts, выход");
-			return new OperationResult(MessageType.Success);
+			return new OperationResult(MessageType.None);
 		}
 
 		protected override DataRow CreateObjectRow(string listName, CompoundKey key, IEntity entity)
@@ -1054,7 +1054,7 @@ namespace TalbeVia.BusinessObjects
 							// это ярлык
 							var shortcut = (DocumentShortcut)obj;
 							var moveResult = shortcut.Move(this);
-							if (moveResult.InfoType != MessageType.Success)
+							if (moveResult.InfoType != MessageType.None)
 							{
 								BusinessLayerContext.ShowUserMessage(owner, moveResult);
 								return;
@@ -1118,7 +1118,7 @@ namespace TalbeVia.BusinessObjects
 		{
 			log.Debug("Метод CreateShortcuts, вход");
 			var operationResult = CreateShortcuts(documents);
-			var isSuccess = operationResult.InfoType == MessageType.Success;
+			var isSuccess = operationResult.InfoType == MessageType.None;
 			// On success only this folder's view is refreshed. A failure is shown in the owner
 			// window.
 			if (isSuccess)

@@ -148,7 +148,7 @@ namespace TalbeVia.BusinessObjects
 
             container.AddToList(shortcut.ContainerList.Name, shortcut);
 
-            return new OperationResult(MessageType.Successful);
+            return new OperationResult(MessageType.None);
         }
         
         
@@ -219,7 +219,7 @@ namespace TalbeVia.BusinessObjects
             // or refused create keeps the document in its old folder.
             var result = Create(folder, ReferencedDocument);
 
-            if (result.InfoType == MessageType.Successful) DeleteObject();  
+            if (result.InfoType == MessageType.None) DeleteObject();  
             
             return result;
         }

@@ -49,7 +49,7 @@ namespace TalbeVia.BusinessObjects
     /// </summary>
     [EntityName("VERSION")]
     [PublicInterface(typeof(IFile))]
-	public sealed class FileVersion : ObjectList, IFileVersion
+	public sealed class FileVersion : ObjectList, IFileVersion, IDisposable
 	{
 		private static readonly ILog log = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
 
@@ -361,7 +361,7 @@ namespace TalbeVia.BusinessObjects
             }
             else
             {
-                if (result.InfoType != MessageType.Ok)
+                if (result.InfoType != MessageType.None)
                 {
                     throw new BusinessLayerException(result.Message, log);
                 }
@@ -391,7 +391,7 @@ namespace TalbeVia.BusinessObjects
             {
                 string objectTitle = parentFile.Attributes.GetString("DocName");
                 return new OperationResult(MessageType.Information,
-                    "errFileSaveWrongAccessLevel", OperationResult.MessageButtonsType.Ok, objectTitle);
+                    "errFileSaveWrongAccessLevel", OperationResult.MessageButtonsType.OK, objectTitle);
             }
 
             {
@@ -449,11 +449,11 @@ namespace TalbeVia.BusinessObjects
                     {
                         AccessState state = GetWriteAccessState();
 
-                        if (state == AccessState.NoRight)
+                        if (state == AccessState.Denied)
                         {
                             return new OperationResult(MessageType.Warning, "errFileEditRights");
                         }
-                        else if (state == AccessState.Forbidden)
+                        else if (state == AccessState.StatusProhibited)
                         {
                             return new OperationResult(MessageType.Warning, "wrnFileStatusEdit");
                         }
@@ -549,7 +549,7 @@ namespace TalbeVia.BusinessObjects
 
                 #endregion
 
-                return new OperationResult(MessageType.Ok);
+                return new OperationResult(MessageType.None);
             }
         }
 
@@ -688,7 +688,7 @@ namespace TalbeVia.BusinessObjects
 
             log.Debug("Метод View, выход");
 
-            OperationResult viewResult = new OperationResult(MessageType.Ok);
+            OperationResult viewResult = new OperationResult(MessageType.None);
             viewResult.SetResult(new ViewResult());
             return viewResult;
         }
@@ -718,12 +718,12 @@ namespace TalbeVia.BusinessObjects
 		public AccessState GetReadAccessState()
 		{
 			if (!CheckViewFileRights())
-				return AccessState.NoRight;
+				return AccessState.Denied;
 
 			if (!CheckFileStatusFlagRights("ViewFlag"))
-				return AccessState.Forbidden;
+				return AccessState.StatusProhibited;
 
-            return AccessState.Allowed;
+            return AccessState.Granted;
 		}
 
         /// <summary>
@@ -732,19 +732,19 @@ namespace TalbeVia.BusinessObjects
         public AccessState GetWriteAccessState()
         {
             if (!CheckEditFileRights())
-                return AccessState.NoRight;
+                return AccessState.Denied;
 
             if (!CheckFileStatusFlagRights("EditFlag"))
-                return AccessState.Forbidden;
+                return AccessState.StatusProhibited;
 
-            return AccessState.Allowed;                            
+            return AccessState.Granted;                            
         }
 
         public OperationResult Edit(System.Windows.Forms.IWin32Window owner, FileEditFinishedDelegate editFinished, IProcessAdapterFactory processAdapterFactory)
         {
             log.Debug("Метод Edit, вход");
 
-            OperationResult result = new OperationResult(MessageType.Ok);
+            OperationResult result = new OperationResult(MessageType.None);
 
             string name = GetActualContentAsTempFile();
             if (string.IsNullOrEmpty(name))
@@ -776,7 +776,7 @@ namespace TalbeVia.BusinessObjects
             else
             {
                 string message = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "UnableToEditUnlockedFile");
-                throw new DocumentFileException(message, DocumentFileException.ErrorReason.Locked, log);
+                throw new DocumentFileException(message, DocumentFileException.ErrorReason.LockedByAnotherUser, log);
             }
 
             log.Debug("Метод Edit, выход");
@@ -2119,6 +2119,28 @@ namespace TalbeVia.BusinessObjects
 		#endregion
 
 		#region Реляции
+
+        /// <summary>
+        /// Версии файла, которому принадлежит версия.
+        /// </summary>
+        public IObjectList Versions
+        {
+            get
+            {
+                DocumentFile file = GetParentFile(GroupAttributes.All);
+                return file != null ? file.Versions : null;
+            }
+        }
+
+        /// <summary>
+        /// Заполняет версию локальным файлом: содержимое, имя и расширение.
+        /// </summary>
+        public void Initialize(string fullName)
+        {
+            Storage.ImportFile(fullName);
+            FileName = System.IO.Path.GetFileNameWithoutExtension(fullName);
+            Attributes["FileExtension"] = System.IO.Path.GetExtension(fullName).TrimStart('.');
+        }
 
         public IDocumentFile GetParentFile()
         {

@@ -332,7 +332,7 @@ namespace TalbeVia.BusinessObjects
                 // cannot tell the delete was refused.
                 int from = e.Message.IndexOf(".");
                 string str = e.Message.Substring(from + 1).Trim();
-                BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Info, str, OperationResult.MessageButtonsType.Ok));
+                BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Information, str, OperationResult.MessageButtonsType.OK));
             }
             catch (Exception e)
             {
@@ -372,16 +372,16 @@ namespace TalbeVia.BusinessObjects
                 log.Error("Попытка сохранить условие фильтра с незаполненным типом условия!");
             // IsNull and NotNull take no operand, so the value is forced to an empty constant and
             // the row's value columns are ignored.
-            if (condition.RelOperID == RelativeOperation.IsNull || condition.RelOperID == RelativeOperation.NotNull)
+            if (condition.RelOperID == RelativeOperation.Blank || condition.RelOperID == RelativeOperation.NotBlank)
             {
-                condition.ValueType = OperandType.Constant;
+                condition.ValueType = OperandType.Value;
                 condition.ValueData = String.Empty;
             }
             else
             {
                 if (row["ValueType"] != DBNull.Value && !String.IsNullOrEmpty(row["ValueType"].ToString()))
                     condition.ValueType = (OperandType)Convert.ToInt32(row["ValueType"]);
-                else condition.ValueType = OperandType.Constant;
+                else condition.ValueType = OperandType.Value;
                 if (row["ValueData"] != DBNull.Value && !String.IsNullOrEmpty(row["ValueData"].ToString()))
                     condition.ValueData = FilterHelper.TranslateDisplayedToInternalFormat(row["ValueData"].ToString(), condition, this);
                 else condition.ValueData = String.Empty;

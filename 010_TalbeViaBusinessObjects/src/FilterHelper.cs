@@ -115,7 +115,7 @@ namespace TalbeVia.BusinessObjects
                 // A negative ShowFullPath or ListStyle means "not set" and leaves the cell DBNull.
                 if (parameters[i].ShowFullPath >= 0) row["ShowFullPath"] = parameters[i].ShowFullPath;
                 // Disconnect mode is left as DBNull rather than written as 0.
-                if (parameters[i].AutoSearch != FilterAutoSearchMode.Disconnect)
+                if (parameters[i].AutoSearch != FilterAutoSearchMode.Default)
                     row["KeyPressMode"] = (int)parameters[i].AutoSearch;
                 // The bool is stored as 1 or 0 to match the IDs in CreateMultiSelect.
                 row["MultiSelect"] = parameters[i].MultiSelect ? 1 : 0;
@@ -579,7 +579,7 @@ namespace TalbeVia.BusinessObjects
                 filterText.Append(" (");
                 filterText.Append(GetTableDisplayedName(tableID, condition.TableName));
                 filterText.Append(")");
-                if (condition.ValueType == OperandType.VtParameter)
+                if (condition.ValueType == OperandType.Parameter)
                 {
                     filterText.Append(String.Format(" {0}: ", GetRelOperDisplayedName(condition.RelOperID)));
                     int paramNum;
@@ -608,8 +608,8 @@ namespace TalbeVia.BusinessObjects
                 else
                 {
                     // Empty and not-empty show as "Column (Table): (operator)" without a value.
-                    if (condition.RelOperID != RelativeOperation.RelOperEmpty &&
-                        condition.RelOperID != RelativeOperation.RelOperNotEmpty)
+                    if (condition.RelOperID != RelativeOperation.Blank &&
+                        condition.RelOperID != RelativeOperation.NotBlank)
                     {
                         filterText.Append(String.Format(" {0}: ", GetRelOperDisplayedName(condition.RelOperID)));
                         string value = TranslateInternalToDisplayedFormat(condition.ValueData, condition, filter);
@@ -658,33 +658,33 @@ namespace TalbeVia.BusinessObjects
         {
             switch (relOper)
             {
-                case RelativeOperation.RelOperEqual:
+                case RelativeOperation.Equal:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationEqual");
-                case RelativeOperation.RelOperLess:
+                case RelativeOperation.Less:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationLess");
-                case RelativeOperation.RelOperGreater:
+                case RelativeOperation.Greater:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationGreater");
-                case RelativeOperation.RelOperLessOrEqual:
+                case RelativeOperation.LessOrEqual:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationLessOrEqual");
-                case RelativeOperation.RelOperGreaterOrEqual:
+                case RelativeOperation.GreaterOrEqual:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationGreaterOrEqual");
-                case RelativeOperation.RelOperNotEqual:
+                case RelativeOperation.NotEqual:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationNotEqual");
-                case RelativeOperation.RelOperEmpty:
+                case RelativeOperation.Blank:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationBlank");
-                case RelativeOperation.RelOperNotEmpty:
+                case RelativeOperation.NotBlank:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationNotBlank");
-                case RelativeOperation.RelOperContains:
+                case RelativeOperation.Contains:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationContains");
-                case RelativeOperation.RelOperBeginsWith:
+                case RelativeOperation.BeginsWith:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationBeginsWith");
-                case RelativeOperation.RelOperEndsWith:
+                case RelativeOperation.EndsWith:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationEndsWith");
-                case RelativeOperation.RelOperNotContains:
+                case RelativeOperation.NotContains:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationNotContains");
-                case RelativeOperation.RelOperNotBeginsWith:
+                case RelativeOperation.NotBeginsWith:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationNotBeginsWith");
-                case RelativeOperation.RelOperNotEndsWith:
+                case RelativeOperation.NotEndsWith:
                     return TalbeViaResourceManager.Instance.GetString("FormsGroup", "RelOperationNotEndsWith");
                 default:
                     return string.Empty;
@@ -693,9 +693,9 @@ namespace TalbeVia.BusinessObjects
 
         public static string GetLogOperDisplayedName(LogicalOperation oper)
         {
-            if (oper == LogicalOperation.LogOperationAnd)
+            if (oper == LogicalOperation.And)
                 return TalbeViaResourceManager.Instance.GetString("FormsGroup", "LogOperationAnd");
-            else if (oper == LogicalOperation.LogOperationOr)
+            else if (oper == LogicalOperation.Or)
                 return TalbeViaResourceManager.Instance.GetString("FormsGroup", "LogOperationOr");
             else return string.Empty;
         }
@@ -737,7 +737,7 @@ namespace TalbeVia.BusinessObjects
             string value = displayedValue;
             // Only literal values carry typed data; property and parameter operands are names or
             // numbers and pass through untouched.
-            if (condition.ValueType == OperandType.VtValue)
+            if (condition.ValueType == OperandType.Value)
             {
                 // Looks up the column type through metadata on every call, so each converted
                 // condition costs a table-links and columns load.
@@ -819,7 +819,7 @@ namespace TalbeVia.BusinessObjects
             string value = internalValue;
             // Mirrors the displayed-to-internal overload: only VtValue operands are converted, all
             // others are returned as stored.
-            if (condition.ValueType == OperandType.VtValue)
+            if (condition.ValueType == OperandType.Value)
             {
                 DataType type = GetColumnType(filter.TableID, condition.TableName, condition.ColumnName);
                 value = TranslateInternalToDisplayedFormat(internalValue, type, false);

@@ -57,7 +57,7 @@ namespace TalbeVia.BusinessObjects
         /// </summary>
         public IConstraint BuildFilterConstraint(IEntity container, IEntity entity)
         {
-            GroupConstraint result = new GroupConstraint(ConstraintGroups.None);
+            GroupConstraint result = new GroupConstraint(ConstraintGroups.And);
 
             IConstraint tempConstraint;
 

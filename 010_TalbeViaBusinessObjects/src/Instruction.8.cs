@@ -503,7 +503,7 @@ namespace TalbeVia.BusinessObjects
                 var state = docFile.GetReadAccessState(ReceiverID);
                 // Any state other than AccessGranted puts the file in the list, so unknown or
                 // undetermined states count as no access too.
-                if (state != AccessState.AccessGranted)
+                if (state != AccessState.Granted)
                     list.Add(docFile.FullName);
             }
 
@@ -550,7 +550,7 @@ namespace TalbeVia.BusinessObjects
                         continue;
 
                     var state = docFile.GetReadAccessState(subject.ID);
-                    if (state != AccessState.AccessGranted)
+                    if (state != AccessState.Granted)
                     {
                         DataRow row1 = dataTable.NewRow();
                         row1[subjectNameCaption] = subject.FullName;

@@ -59,3 +59,4 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.InstructionTemplate { }
 namespace TalbeVia.Common.Interfaces.CommonTypes.Search { }
 namespace TalbeVia.Common.Interfaces.CommonTypes.Section { }
 namespace TalbeVia.DataRepository.ConditionSerializer { }
+namespace TalbeVia.Common.Interfaces.Base.Collections { }

@@ -372,6 +372,25 @@ namespace TalbeVia.BusinessObjects.Base
 			log.Debug("Метод FillObjectData, выход");
 		}
 
+		/// <summary>
+		/// Атрибуты для операции изменения объекта (UpdateObject): те же, что передаются при
+		/// сохранении, строками; двоичные данные - в Base64.
+		/// </summary>
+		protected virtual System.Collections.Specialized.NameValueCollection FillObjectData()
+		{
+			var members = new System.Collections.Specialized.NameValueCollection();
+			foreach (var attribute in GetStoredMembers())
+			{
+				object value = attribute.Value;
+				byte[] bytes = value as byte[];
+				if (bytes != null)
+					members.Add(attribute.Key, Convert.ToBase64String(bytes));
+				else
+					members.Add(attribute.Key, value == null || value is DBNull ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+			}
+			return members;
+		}
+
 		internal void FillObjectDataInternal(IObjectBuilder objectBuilder, string action)
 		{
 			FillObjectData(objectBuilder, action);

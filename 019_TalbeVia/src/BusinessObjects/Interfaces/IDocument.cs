@@ -179,6 +179,11 @@ namespace TalbeVia.BusinessObjects.Interfaces
         IModifiableList<IDocumentOperation> AgreementList { get; set; }
 
         /// <summary>
+        /// Списки, принадлежащие документу (по имени списка, например USERS - список доступа).
+        /// </summary>
+        IObjectListContainer Belongs { get; }
+
+        /// <summary>
         /// Документ-основание
         /// </summary>
         IDocument BaseDocument { get; set; }
