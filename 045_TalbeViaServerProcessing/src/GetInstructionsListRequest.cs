@@ -27,6 +27,7 @@ using InQueryConstraint = TalbeVia.Server.Repository.Constraints.InQueryConstrai
 
 namespace TalbeVia.Server.Processing
 {
+    using Configuration = TalbeVia.Server.Constants.Configuration;
     /// <summary>
     /// Стандартный запрос для получения поручений
     /// </summary>

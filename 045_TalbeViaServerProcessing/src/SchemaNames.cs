@@ -69,11 +69,37 @@ namespace TalbeVia.Server.Processing
         public const string ABSTRACTINSTRUCTIONFOLDER = "ABSTRACTINSTRUCTIONFOLDER";
         public const string CURRENTUSER = "CURRENTUSER";
         public const string INSTRUCTIONS = "INSTRUCTIONS";
-        public const string INBOX = "INBOX";
-        public const string INBOXARCHIVE = "INBOXARCHIVE";
-        public const string INBOXNMCARCHIVE = "INBOXNMCARCHIVE";
-        public const string OUTBOXARCHIVE = "OUTBOXARCHIVE";
+        /// <summary> Папка *Входящие* (InstructionConstants.Folder.Inbox). </summary>
+        public const long INBOX = 1999;
+        /// <summary> Папка *Архив входящих* (InstructionConstants.Folder.InboxArchive). </summary>
+        public const long INBOXARCHIVE = 2107;
+        /// <summary> Код не задаёт ID этой папки: новый, отличный от известных системных папок (1999, 2100-2111, 2162-2179). </summary>
+        public const long INBOXNMCARCHIVE = 2180;
+        /// <summary> Папка *Архив исходящих* (InstructionConstants.Folder.SentItemsArchive). </summary>
+        public const long OUTBOXARCHIVE = 2108;
         public const string Filter = "Filter";
+    }
+
+    /// <summary>
+    /// Имя сущности документа.
+    /// </summary>
+    public static class DocumentSchema
+    {
+        public const string ENTITY_NAME = "DOCUMENT";
+    }
+
+    /// <summary>
+    /// Имена операций просмотра папок поручений (как InstructionFolderTypesHelper).
+    /// </summary>
+    public static class OperTypeId
+    {
+        public const string INBOXVIEW = "INBOXVIEW";
+        public const string PROJECTBOXVIEW = "PROJECTBOXVIEW";
+        public const string OUTBOXVIEW = "OUTBOXVIEW";
+        public const string VIEWINBOXARCHIVE = "VIEWINBOXARCHIVE";
+        public const string VIEWOUTBOXARCHIVE = "VIEWOUTBOXARCHIVE";
+        public const string ACCESSBOXARCHIVEVIEW = "ACCESSBOXARCHIVEVIEW";
+        public const string ACCESSBOXVIEW = "ACCESSBOXVIEW";
     }
 
     /// <summary>

@@ -9,5 +9,10 @@ namespace TalbeVia.CommonConstants
         Execute = 4,
         /// <summary> Связка сообщения соисполнителю </summary>
         MailSecondarySender = 9,
+        // Код не задаёт значений этим типам связки: новые, отличные от известных (4, 8, 9, SheafType.Instruction 10).
+        Sheaf = 11,
+        NorthernSheaf = 12,
+        Ссылка = 13,
+        СсылкаNew = 14,
     }
 }

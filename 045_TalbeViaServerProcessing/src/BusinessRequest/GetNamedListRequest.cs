@@ -48,7 +48,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
 
 	    public GetNamedListRequest(IObjectContainer container, IUserData user,
 	        CompoundKey containerID, string containerType, string listName, int skip, int count, 
-	        GroupAttributes listMode, string[] additionalMembers, string listConstraint, GetListOptions options)
+	        GroupAttributes listMode, string[] additionalMembers = null, string listConstraint = null, GetListOptions options = default(GetListOptions))
             : base(container, user, null, null)
 	    {
 	        _listConstraint = listConstraint;

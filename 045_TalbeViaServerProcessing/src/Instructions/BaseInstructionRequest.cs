@@ -446,7 +446,7 @@ namespace TalbeVia.Server.Processing.Instructions
         /// deleteUnknown matters only for InstructionEditType.Unknown. Any mode not listed returns
         /// false.
         /// </summary>
-        protected bool NeedToDeletePrevious(InstructionEditType mode, bool deleteUnknown)
+        protected bool NeedToDeletePrevious(InstructionEditType mode, bool deleteUnknown = false)
         {
             switch (mode)
             {
@@ -634,7 +634,7 @@ namespace TalbeVia.Server.Processing.Instructions
             /// query builds for itself.
             /// </summary>
             public UpdateWithConstraintsRequest(IObjectContainer container, IUserData user, string entityName, long objectID,
-                string operationTypeName, IDictionary<string, object> members, IAttributeConstraint[] constraints)
+                string operationTypeName, IDictionary<string, object> members, params IAttributeConstraint[] constraints)
                 : base(container, user, operationTypeName, objectID)
             {
                 _members = members;

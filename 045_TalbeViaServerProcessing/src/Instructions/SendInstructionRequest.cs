@@ -10,6 +10,7 @@ using static TalbeVia.CommonTypes.Utils.CommonUtils;
 using TalbeVia.Server.DataLayer;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.Common.Interfaces.CommonTypes;
 using log4net;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Server.Repository.Constraints;
@@ -81,7 +82,7 @@ namespace TalbeVia.Server.Processing.Instructions
                 oldInstructionID = (oldInstr.IsF_IDNull()) ? -1 : CommonUtils.ConvertTo<int>(oldInstr.F_ID);
             }
             // сначала лочим исходное поручение, потом создаем в БД новые поручения. 
-            using (var writeLock = LockClientExtenders.LockIfFirst(Container.DataManager.LockService, oldInstructionID, (oldInstructionID > 0) ? LockType.Write : LockType.Read))
+            using (var writeLock = LockClientExtenders.LockIfFirst(Container.DataManager.LockService, (long)oldInstructionID, (oldInstructionID > 0) ? LockType.Write : LockType.Read))
             {
 
 

@@ -27,6 +27,15 @@ namespace TalbeVia.CommonTypes.ServerTypes
         /// <summary>
         /// Получатель - само поручение (тип, не найденный среди получателей).
         /// </summary>
-        Instruction
+        Instruction,
+        // Группы рассылки (имена типа получателя, которые SendInstructionRequest отвергает): код не задаёт им значений, новые 17-24.
+        Mailgroup,
+        Positiongroup,
+        Schemegroup,
+        Taskgroup,
+        Departmentgroup,
+        Partnergroup,
+        Executorsgroup,
+        Userssgroup,
     }
 }

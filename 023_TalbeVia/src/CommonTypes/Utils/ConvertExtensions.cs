@@ -18,6 +18,14 @@ namespace TalbeVia.CommonTypes.Utils
 			return CommonUtils.ConvertToBool(value);
 		}
 
+		/// <summary>
+		/// Строка как bool (CommonUtils.ConvertToBool); непреобразуемая строка дает defaultValue
+		/// </summary>
+		public static bool ConvertToBool(this string value, bool defaultValue)
+		{
+			return CommonUtils.ConvertToBool(value, defaultValue);
+		}
+
 		public static T ConvertTo<T>(this object value)
 		{
 			return CommonTools.ConvertTo<T>(value);

@@ -34,5 +34,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes
         SequentiallyInWithBoss,
         ToExecutives,
         ToExecutivesForControl,
+        // Код (SendInstructionRequest) не задаёт значений этим способам: новые 26-28.
+        PersonalForControl,
+        Acquaint,
+        ForRegistration,
     }
 }
