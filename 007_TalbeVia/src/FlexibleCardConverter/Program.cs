@@ -171,7 +171,7 @@ namespace TalbeVia.FlexibleCardConverter {
                     processor = new CardXmlPatchProcessor(cardXmlPatchesDirectory, referencedAssemblies);
                 }
                 catch (Exception ex) {
-                    ResourceMessageBox.ShowError(null, ex.Message);
+                    ResourceMessageBox.ShowError((IWin32Window)null, ex.Message);
                     return;
                 }
             }
@@ -187,7 +187,7 @@ namespace TalbeVia.FlexibleCardConverter {
                     cardXmlFileHelper.Save(patchedCardsDirectory, cards, new Version(Application.ProductVersion));
                 }
                 catch (Exception ex) {
-                    ResourceMessageBox.ShowError(null, ex.Message);
+                    ResourceMessageBox.ShowError((IWin32Window)null, ex.Message);
                     return;
                 }
             }

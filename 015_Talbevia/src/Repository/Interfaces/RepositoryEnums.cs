@@ -310,6 +310,9 @@ namespace TalbeVia.Repository
         Files,
         Hierarchy,
         Lookup,
+        // линейный и иерархический справочники (подбор элемента управления в дизайнере карточек)
+        VOCABULARY_LINEAR,
+        VOCABULARY_HIERARCHICAL,
         // категория не задана
         None = -1,
     }
