@@ -87,6 +87,23 @@ namespace TalbeVia.BusinessObjects
 			ServerPool.CloseAll();
 		}
 
+		/// <summary>
+		/// Присоединяет слой бизнес-объектов к соединению, которое программа (дизайнер, конвертер
+		/// карточек) уже открыла: контекст сеанса берёт её источник данных и репозиторий, затем
+		/// загружается текущий пользователь. Ошибки передаются вызывающему.
+		/// </summary>
+		public static void Attach(IAuthenticationLogger logger, IDataManager dataManager, IClientRepositoryManager repositoryManager)
+		{
+			var context = (BusinessLayerContext)SessionContext.CurrentContext;
+			context.RepositoryManager = repositoryManager;
+			context.DataSource = dataManager;
+			context.ObjectManager = new ObjectManager(repositoryManager, dataManager.SyncronizationContext);
+			var manager = (ObjectManager)Instance;
+			if (!manager.Initialized)
+				manager.ImportEntityTypes();
+			manager.LoadCurrentUser();
+		}
+
 		private void LoadCurrentUser()
 		{
 			var user = new CurrentUser();

@@ -70,7 +70,7 @@ namespace TalbeVia.SmartForms
 
         public ICustomFilter CreateCustomFilter(string filterXml)
         {
-            return new CustomFilter(filterXml);
+            return new BusinessObjects.CustomFilter(filterXml);
         }
 
         public IVocNamesRecognForm GetVocNamesRecognForm()
