@@ -281,7 +281,7 @@ namespace TalbeVia.BusinessObjects
             {
                 switch (attribute.Type)
                 {
-                    case Repository.DataTypes.Int32:
+                    case Repository.DataTypes.Integer:
                     case Repository.DataTypes.Reference:
                         // With UseUID, a reference is written as the referenced object's UID
                         // string rather than its numeric key. If the UID is not cached, the object

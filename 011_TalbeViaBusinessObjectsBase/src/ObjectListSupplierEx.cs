@@ -474,7 +474,7 @@ namespace TalbeVia.BusinessObjects.Base
 					return DateTime.Now;
 				case DataTypes.Image:
 					return null;
-				case DataTypes.Guid:
+				case DataTypes.GUID:
 					return Guid.Empty;
 				default:
 					return null;

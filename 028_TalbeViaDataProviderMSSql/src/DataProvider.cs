@@ -596,7 +596,7 @@ namespace TalbeVia.DataProvider.MSSql
 					return SqlDbType.Image;
 
 				case DataTypes.Bool:
-				case DataTypes.Enum:
+				case DataTypes.ENUM:
 					return SqlDbType.VarBinary;
 
 				default:

@@ -508,7 +508,7 @@ namespace TalbeVia.DataProvider.Oracle
                     return OracleDbType.Blob;
                 case DataTypes.Object:
                     return OracleDbType.Ref;
-                case DataTypes.Binary:
+                case DataTypes.BINARY:
                     return OracleDbType.LongRaw;
                 case DataTypes.Text:
                     return OracleDbType.Clob;

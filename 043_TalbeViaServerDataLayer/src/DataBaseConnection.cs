@@ -1298,7 +1298,7 @@ namespace TalbeVia.Server.DataLayer
         {
             if (userData.IsLegacyGuidKeys)
             {
-                table.AddColumn(name, DataTypesConverter.ToType(DataTypes.UID, userData.DataTypesOptions));
+                table.AddColumn(name, DataTypesConverter.ToType(DataTypes.GUID, userData.DataTypesOptions));
             }
             else
             {
@@ -1312,7 +1312,7 @@ namespace TalbeVia.Server.DataLayer
             CheckMissedReference(table, attrEntry, userData);
             if (userData.IsLegacyGuidKeys)
             {
-                table.AddColumn(name, DataTypesConverter.ToType(DataTypes.UID, userData.DataTypesOptions));
+                table.AddColumn(name, DataTypesConverter.ToType(DataTypes.GUID, userData.DataTypesOptions));
             }
             else
             {
@@ -1362,7 +1362,7 @@ namespace TalbeVia.Server.DataLayer
                     {
                         if (userData.IsLegacyGuidKeys)
                         {
-                            table.AddColumn(refAttr.Name, DataTypesConverter.ToType(DataTypes.UID, userData.DataTypesOptions));
+                            table.AddColumn(refAttr.Name, DataTypesConverter.ToType(DataTypes.GUID, userData.DataTypesOptions));
                         }
                         else
                         {

@@ -258,7 +258,7 @@ namespace TalbeVia.Server.DataLayer
 
                 DataBaseConnection.Provider.CreateParameter(command, "pUserID", DataTypes.Int, userID);
                 DataBaseConnection.Provider.CreateParameter(command, "pRealUserID", DataTypes.Int, realUserID);
-                DataBaseConnection.Provider.CreateParameter(command, "SessionGUID", DataTypes.Guid, sessionGuid);
+                DataBaseConnection.Provider.CreateParameter(command, "SessionGUID", DataTypes.GUID, sessionGuid);
                 DataBaseConnection.Provider.CreateParameter(command, "AgentType", DataTypes.Int, (int)clientType);
                 DataBaseConnection.Provider.CreateParameter(command, "ServerVersion", DataTypes.String, DataLayerVersion.ToString());                
                 DataBaseConnection.Provider.CreateParameter(command, "ClientVersion", DataTypes.String, clientVersion == null ? null : clientVersion.ToString());

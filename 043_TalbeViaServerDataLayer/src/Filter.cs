@@ -606,7 +606,7 @@ namespace TalbeVia.Server.DataLayer
                                 str = arg.Trim();
                                 obj = CommonUtils.StringToDouble(str);
                                 break;
-                            case DataTypes.Guid:
+                            case DataTypes.GUID:
                                 bool ok;
                                 obj = GuidHelper.TryGetGuid(arg, throwOnInvalidValue: true, result: out ok);
                                 str = obj.ToString();
@@ -659,7 +659,7 @@ namespace TalbeVia.Server.DataLayer
                             obj = double.Parse(arg);
                             str = obj.ToString();
                             break;
-                        case DataTypes.Guid:
+                        case DataTypes.GUID:
                             bool ok;
                             obj = GuidHelper.TryGetGuid(arg, throwOnInvalidValue: true, result: out ok);
                             str = obj.ToString();

@@ -209,25 +209,25 @@ namespace TalbeVia.Server.DataLayer
                 case STR_TYPE:
                     // %TYPE% and %ViewerEntry% are always STR parameters, whatever the target type
                     // or isEntireString.
-                    return ResolvedMacro.FromParameter(allocator.CreateParameter(DataTypes.STR, _request.Query.Entity.Type));
+                    return ResolvedMacro.FromParameter(allocator.CreateParameter(DataTypes.String, _request.Query.Entity.Type));
 
                 case STR_VIEWER:
-                    return ResolvedMacro.FromParameter(allocator.CreateParameter(DataTypes.STR, _request.userData.ViewerEntry));
+                    return ResolvedMacro.FromParameter(allocator.CreateParameter(DataTypes.String, _request.userData.ViewerEntry));
 
                 case STR_YEAR:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, DateTime.Today.Year);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, DateTime.Today.Year);
 
                 case STR_ACCESSLEVEL:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, _request.userData.AccessLevel);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, _request.userData.AccessLevel);
 
                 case STR_DEPARTMENTID:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, _request.userData.Department);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, _request.userData.Department);
 
                 case STR_USERID:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, this._request.userData.ID);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, this._request.userData.ID);
 
                 case STR_SESSIONID:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, this._request.userData.SessionID);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, this._request.userData.SessionID);
 
                 case STR_USERIDWITHROLES:
                     return this.RequestValueArray<long>(pattern, allocator, wrapper, targetType, isEntireString, this._request.userData.UserIDWithRolesArray);
@@ -236,10 +236,10 @@ namespace TalbeVia.Server.DataLayer
                 case STR_DEPARTMENTWITHRESP:
                     return this.RequestValueArray<long>(pattern, allocator, wrapper, targetType, isEntireString, this._request.userData.DepartmentWithResponsibleArray);
                 case STR_PHYUSERID:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, this._request.userData.PhysiсalUserID);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, this._request.userData.PhysiсalUserID);
 
                 case STR_ROOTUSERID:
-                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.INT, this._request.userData.RootUserID);
+                    return this.RequestParameter(allocator, targetType, isEntireString, DataTypes.Integer, this._request.userData.RootUserID);
 
                 // These name columns of the row, not user data, so they are never parameterized
                 // and always go through the wrapper as identifiers.
@@ -312,7 +312,7 @@ namespace TalbeVia.Server.DataLayer
             {
                 case "%TYPE%":
                     wrappedMacro = this._request.Query.Entity.Type;
-                    wrappedMacro = wrapper.WrapTyped(wrappedMacro, DataTypes.STR);
+                    wrappedMacro = wrapper.WrapTyped(wrappedMacro, DataTypes.String);
                     return ResolvedMacro.FromSql(wrappedMacro);
 
                 case "%YEAR%":
@@ -355,7 +355,7 @@ namespace TalbeVia.Server.DataLayer
 
                 case "%ViewerEntry%":
                     wrappedMacro = this._request.userData.ViewerEntry;
-                    wrappedMacro = wrapper.WrapTyped(wrappedMacro, DataTypes.STR);
+                    wrappedMacro = wrapper.WrapTyped(wrappedMacro, DataTypes.String);
                     return ResolvedMacro.FromSql(wrappedMacro);
 
                 case "%Name%":

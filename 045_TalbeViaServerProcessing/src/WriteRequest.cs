@@ -453,7 +453,7 @@ namespace TalbeVia.Server.Processing
 
             switch (attribute.Type)
             {
-                case DataTypes.Enum:
+                case DataTypes.ENUM:
                     {
                         // Throws if the text is not an integer, and again if the number is not
                         // among the attribute's enum values.
@@ -520,7 +520,7 @@ namespace TalbeVia.Server.Processing
                         return data;
                     }
                 case DataTypes.String:
-                case DataTypes.Binary:
+                case DataTypes.BINARY:
                 case DataTypes.Xml:
                     return value;
                 case DataTypes.Date:

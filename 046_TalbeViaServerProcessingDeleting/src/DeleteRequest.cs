@@ -299,7 +299,7 @@ namespace TalbeVia.Server.Processing.Deleting
                         return DBNull.Value;
 
                     case DataTypes.Array:
-                    case DataTypes.Binary:
+                    case DataTypes.BINARY:
                         // Unlike the other types, an empty value drops the attribute instead of
                         // setting DBNull. Invalid Base64 throws and is caught.
                         if (!String.IsNullOrEmpty(value))

@@ -79,7 +79,7 @@ namespace TalbeVia.Server.Repository
         if ( dbPK )
           this.type = DataTypes.Numeric;
         else if ( column == "UID" )
-          this.type = DataTypes.UID;       
+          this.type = DataTypes.GUID;       
         else if (column.LastIndexOf("ID") == column.Length - 2 || this is IReferenceAttribute)
           this.type=DataTypes.Numeric;
         else

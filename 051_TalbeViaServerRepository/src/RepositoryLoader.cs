@@ -989,7 +989,7 @@ namespace TalbeVia.Server.Repository
         private void LoadXmlEnumForAttribute(XmlNode parent, Attribute attribute)
         {
             log.Debug("Метод LoadXmlEnumForAttribute(), вход");
-            if (attribute.Type == DataTypes.enumType)
+            if (attribute.Type == DataTypes.ENUM)
             {
                 // The count covers every child node, not just elements. An enum attribute must
                 // have exactly one child, and that child must be ENUM.

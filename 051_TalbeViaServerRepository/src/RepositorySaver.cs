@@ -611,7 +611,7 @@ namespace TalbeVia.Server.Repository
         /// </summary>
         private void SaveXMLEnumValues(XmlDocument file, XmlNode newElemParent, IAttribute attribute)
         {
-            if (attribute.Type != DataTypes.Enum)
+            if (attribute.Type != DataTypes.ENUM)
             {
                 return;
             }

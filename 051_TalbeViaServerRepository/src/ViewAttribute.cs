@@ -66,7 +66,7 @@ namespace TalbeVia.Server.Repository
             {
                 if (this.column == "UID")
                 {
-                    this.type = DataTypes.Uid;
+                    this.type = DataTypes.GUID;
                 }
                 else if (this.column.EndsWith("ID", StringComparison.Ordinal))
                 {

@@ -204,7 +204,7 @@ namespace TalbeVia.SmartControls
                         string resName = CommonUtils.ConvertTo<string>(row.ItemArray[pos]);
                         // For an enum attribute the stored value is an index into EnumValues and
                         // is turned into that value's string.
-                        if (DisplayedList.ItemEntity.GetAttribute(resNameFieldName).Type == DataTypes.Enum)
+                        if (DisplayedList.ItemEntity.GetAttribute(resNameFieldName).Type == DataTypes.ENUM)
                         {
                             IAttribute attribute = DisplayedList.ItemEntity.GetAttribute(resNameFieldName);
                             resName = attribute.EnumValues[CommonUtils.ConvertTo<int>(resName)].StringValue;

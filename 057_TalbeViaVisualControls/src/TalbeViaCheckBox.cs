@@ -96,7 +96,7 @@ namespace TalbeVia.VisualControls
         /// RefreshProperties.All makes the grid show the checked and unchecked values that are
         /// reset when the attribute changes.
         /// </summary>
-        [AttributeEditorParameters(new[] { typeof(Repository.Attribute) }, new[] { DataTypes.@string, DataTypes.smallint }, null, null)]
+        [AttributeEditorParameters(new[] { typeof(Repository.Attribute) }, new[] { DataTypes.String, DataTypes.Integer }, null, null)]
         [RefreshProperties(RefreshProperties.All)]
         public override IDataMember Attribute
         {
@@ -226,8 +226,8 @@ namespace TalbeVia.VisualControls
             var attribute = attr as IAttribute;
             if (attribute == null)
                 return false;
-            return attribute.Type == DataTypes.@string ||
-                   attribute.Type == DataTypes.smallint;
+            return attribute.Type == DataTypes.String ||
+                   attribute.Type == DataTypes.Integer;
         }
 
         private void TalbeViaCheckBox_Resize(object sender, EventArgs e)
@@ -252,11 +252,11 @@ namespace TalbeVia.VisualControls
         {
 
             var dataType = GetAttributeType();
-            if (dataType == DataTypes.smallint)
+            if (dataType == DataTypes.Integer)
             {
                 return isChecked ? DefaultIntegerChecked : DefaultIntegerUnChecked;
             }
-            if (dataType == DataTypes.@string)
+            if (dataType == DataTypes.String)
             {
                 return isChecked ? DefaultStringChecked : DefaultStringUnChecked;
             }
@@ -295,7 +295,7 @@ namespace TalbeVia.VisualControls
             int valueInt;
             // Only smallint attributes are checked, and only for text that int.TryParse accepts.
             // String attributes take any text.
-            if (GetAttributeType() == DataTypes.smallint && !int.TryParse(value, out valueInt))
+            if (GetAttributeType() == DataTypes.Integer && !int.TryParse(value, out valueInt))
             {
                 throw new ArgumentException(isChecked
                                                 ? TalbeViaResourceManager.Instance.GetString("MessagesGroup", "errCheckBoxWrongTypeChecked", Attribute.Name, GetAttributeType())

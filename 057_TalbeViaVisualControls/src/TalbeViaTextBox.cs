@@ -87,7 +87,7 @@ namespace TalbeVia.VisualControls
     }
     /// <summary>Контрол отображения атрибута</summary>
     /// <value>Контрол</value>
-    [AttributeEditorParameters(new Type[] { typeof(TalbeVia.Repository.Attribute) }, new DataTypes[] { DataTypes.AttributString, DataTypes.AttributNumeric, DataTypes.AttributMemo })]
+    [AttributeEditorParameters(new Type[] { typeof(TalbeVia.Repository.Attribute) }, new DataTypes[] { DataTypes.String, DataTypes.Integer, DataTypes.Text })]
     public override IDataMember Attribute
     {
       get
@@ -300,7 +300,7 @@ namespace TalbeVia.VisualControls
       }
       // Html attributes can be displayed, while the Attribute editor parameters offer only string,
       // numeric and memo types.
-      return (_attr.Type == DataTypes.AttributString || _attr.Type == DataTypes.AttributMemo || _attr.Type == DataTypes.AttributHtml || _attr.Type == DataTypes.AttributNumeric);
+      return (_attr.Type == DataTypes.String || _attr.Type == DataTypes.Text || _attr.Type == DataTypes.Text || _attr.Type == DataTypes.Integer);
     }
 
     #region Events

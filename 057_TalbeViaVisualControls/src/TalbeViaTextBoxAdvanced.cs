@@ -131,7 +131,7 @@ namespace TalbeVia.VisualControls
 
         [AttributeEditorParameters(
             new [] { typeof(TalbeVia.Repository.Attribute) },
-            new [] { DataTypes.String, DataTypes.Memo },
+            new [] { DataTypes.String, DataTypes.Text },
             null,
             null)]
         public override IDataMember Attribute
@@ -278,7 +278,7 @@ namespace TalbeVia.VisualControls
 
             // Memo and LongString attributes are accepted here as well as String, while the editor
             // parameters on Attribute list only String and Memo.
-            return (simpleAttr.Type == DataTypes.String) || (simpleAttr.Type == DataTypes.Memo) || (simpleAttr.Type == DataTypes.LongString);
+            return (simpleAttr.Type == DataTypes.String) || (simpleAttr.Type == DataTypes.Text) || (simpleAttr.Type == DataTypes.LONGTEXT);
         }
 
         private void textEdit_KeyDown(object sender, KeyEventArgs e)

@@ -1753,7 +1753,7 @@ namespace TalbeVia.VisualControls
 				return false;
 			}
 			var canEditAttribute = attr is ILinkedAttribute || attr is IReferenceAttribute || attr is IChild ||
-				(attr is IAttribute && (attr as IAttribute).Type == DataTypes.Guid);
+				(attr is IAttribute && (attr as IAttribute).Type == DataTypes.GUID);
 			return canEditAttribute;
 		}
 

@@ -74,7 +74,7 @@ namespace TalbeVia.Repository
 				}
 				else if(column == "UID")
 				{
-					this.type = DataTypes.Guid;
+					this.type = DataTypes.GUID;
 				}
 				else if(column.LastIndexOf("ID") == (column.Length - 2))
 				{

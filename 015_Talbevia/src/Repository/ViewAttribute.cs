@@ -103,10 +103,10 @@ namespace TalbeVia.Repository
             {
                 // Если это поле UID, то его тип int64
                 if (column == "UID")
-                    this.type = DefinitionTypes.DataTypes.Int64;
+                    this.type = DefinitionTypes.DataTypes.Integer;
                 // Если это поле заканчивается на ID, то его тип - Guid
                 else if (column.LastIndexOf("ID") == column.Length - 2)
-                    this.type = DefinitionTypes.DataTypes.Guid;
+                    this.type = DefinitionTypes.DataTypes.GUID;
                     // Во всех остальных случаях это строка
                 else
                 {

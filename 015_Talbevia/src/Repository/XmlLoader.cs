@@ -599,7 +599,7 @@ namespace TalbeVia.Repository
         private void LoadXmlEnumForAttribute(XmlNode parent, Attribute attribute)
         {
             log.Debug("Метод LoadXmlEnumForAttribute(), вход");
-            if (attribute.Type == DataTypes.Enum)
+            if (attribute.Type == DataTypes.ENUM)
             {
                 // An Enum field must have exactly one child node, and that child must be ENUM. For
                 // example, a comment next to ENUM also counts as a child and makes the load fail.

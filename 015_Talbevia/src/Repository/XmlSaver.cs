@@ -535,7 +535,7 @@ namespace TalbeVia.Repository
         /// </summary>
         private void SaveXMLEnumValues(XmlDocument file, XmlNode newElemParent, IAttribute attribute)
         {
-            if (attribute.Type != DataTypes.Enum)
+            if (attribute.Type != DataTypes.ENUM)
                 return;
 
             var enumNode = XmlUtils.AddChild(file, newElemParent, "ENUM", log);

@@ -24,7 +24,7 @@ namespace TalbeVia.Tests.Repository
             Assert.Same(entity.GetOnlyThisEntityAttribute("Owner"), entity.GetOnlyThisEntityAttribute("OWNER"));
             Assert.Null(entity.GetOnlyThisEntityAttribute("Author"));
             Assert.Equal(DataTypes.Integer, entity.GetOnlyThisEntityAttribute("owner").Type);
-            Assert.Equal(DataTypes.Guid, entity.GetOnlyThisEntityAttribute("Key").Type);
+            Assert.Equal(DataTypes.GUID, entity.GetOnlyThisEntityAttribute("Key").Type);
             Assert.Equal(DataTypes.String, entity.GetOnlyThisEntityAttribute("Title").Type);
         }
     }

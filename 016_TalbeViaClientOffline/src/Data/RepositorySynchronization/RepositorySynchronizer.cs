@@ -350,26 +350,26 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
         {
             switch (repositoryType)
             {
-                case DataTypes.INTEGER:
+                case DataTypes.Integer:
                 case DataTypes.OBJECTID:
                 case DataTypes.SMALLINT:
                     return AttributeDataTypeEnum.Integer;
 
-                case DataTypes.STRING:
+                case DataTypes.String:
                 case DataTypes.CHAR:
                     return AttributeDataTypeEnum.String;
 
-                case DataTypes.DATE:
-                case DataTypes.DATETIME:
-                case DataTypes.TIME:
+                case DataTypes.Date:
+                case DataTypes.DateTime:
+                case DataTypes.Time:
                     return AttributeDataTypeEnum.DateTime;
 
                 case DataTypes.BLOB:
                 case DataTypes.LONGBLOB:
-                case DataTypes.FILE:
+                case DataTypes.ByteArray:
                     return AttributeDataTypeEnum.Blob;
 
-                case DataTypes.TEXT:
+                case DataTypes.Text:
                 case DataTypes.LONGTEXT:
                     return AttributeDataTypeEnum.Text;
 
@@ -529,9 +529,9 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             var attributeType = repositoryAttribute is ILinkedAttribute ? AttributeTypeEnum.LinkedAttribute :
                 repositoryAttribute is IReferenceAttribute ? AttributeTypeEnum.Reference : 
                 (repositoryAttribute.Type == DataTypes.BLOB || 
-                 repositoryAttribute.Type == DataTypes.FILE || 
+                 repositoryAttribute.Type == DataTypes.ByteArray || 
                  repositoryAttribute.Type == DataTypes.LONGBLOB || 
-                 repositoryAttribute.Type == DataTypes.TEXT ||
+                 repositoryAttribute.Type == DataTypes.Text ||
                  repositoryAttribute.Type == DataTypes.LONGTEXT
                     ) ? AttributeTypeEnum.HasBlob : AttributeTypeEnum.Simple;
 

@@ -1007,9 +1007,9 @@ namespace TalbeVia.DataProvider.Base
                 case DataTypes.Date:
                 case DataTypes.Numeric:
                 case DataTypes.DateTime:
-                case DataTypes.Enum:
+                case DataTypes.ENUM:
                 case DataTypes.Bool:
-                case DataTypes.Guid:
+                case DataTypes.GUID:
                 case DataTypes.Str32:
                     return "NULL";
                 default:
@@ -3690,7 +3690,7 @@ namespace TalbeVia.DataProvider.Base
             private bool TryParse(string text, IServerAttribute attribute, DataTypes dataTypes, out object parameterValue)
             {
                 int ivalue;
-                if (dataTypes == DataTypes.Enum
+                if (dataTypes == DataTypes.ENUM
                     && attribute.TryParseEnumValue(text, out ivalue))
                 {
                     parameterValue = ivalue;
@@ -3803,7 +3803,7 @@ namespace TalbeVia.DataProvider.Base
                     parent.Provider.CreateParameter(parent.Command, parameter, (DataTypes)DefaultOutStringLength, array);
                 }
                 else if (attribute.PhysicalType == DataTypes.Numeric
-                  || attribute.PhysicalType == DataTypes.Guid)
+                  || attribute.PhysicalType == DataTypes.GUID)
                 {
                     parent.Provider.CreateParameter(parent.Command, parameter, attribute.PhysicalType, array);
                 }

@@ -546,7 +546,7 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                 case "int":
                 case "bigint":
                 case "smallint":
-                    return DataTypes.INT;
+                    return DataTypes.Integer;
                 case "uniqueidentifier":
                     return DataTypes.BINARY;
                 case "float":
@@ -572,7 +572,7 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
                 case "money":
                 case "bit":
                 case "tinyint":
-                    return DataTypes.INT;
+                    return DataTypes.Integer;
                 case "datetime2":
                 case "smalldatetime":
                     return DataTypes.DateTime;
