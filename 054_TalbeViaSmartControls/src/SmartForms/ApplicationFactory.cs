@@ -10,7 +10,7 @@ namespace TalbeVia.SmartForms.Providers
     {
         public IActualApplication CreateApplicationInstance(IBusinessLayerContext businessLayerContext)
         {
-            throw new NotSupportedException("No application object (IActualApplication) exists in this client.");
+            return new ActualApplication(businessLayerContext, WindowManager.Instance);
         }
 
         public IAppServicesProvider CreateServiceProviderInstance(IBusinessLayerContext businessLayerContext)
