@@ -9,10 +9,6 @@ namespace TalbeVia.Server.Processing
     using TalbeVia.CommonTypes.ServerTypes.Exceptions;
     using TalbeVia.CommonTypes.Streaming;
     using TalbeVia.CommonTypes.Utils;
-    using TalbeVia.Constants.Constraints;
-    using TalbeVia.Constants.Fields;
-    using TalbeVia.Constants.Messages;
-    using TalbeVia.Constants.Objects;
     using TalbeVia.Server.DataLayer;
     using TalbeVia.Server.DataLayer.Data;
     using TalbeVia.Server.DataLayer.Exceptions;
@@ -29,6 +25,8 @@ namespace TalbeVia.Server.Processing
     using TalbeVia.Server.Repository;
     using TalbeVia.Server.Repository.Constraints;
     using TalbeVia.Server.Repository.Interfaces;
+    using IConstraint = TalbeVia.Repository.IConstraint;
+    using IFilterConstraint = TalbeVia.Repository.IFilterConstraint;
 
     /// <summary>
     /// Lists journals of one kind, together with their child data, as a stream or as a serialized
