@@ -225,7 +225,7 @@ namespace TalbeVia.BusinessObjects
                 // A DocumentFileException with RightsException but no FileNames data shows no
                 // message and does not return. Execution falls through, and the document is still
                 // reregistered.
-                if (e.ReasonCode == DocumentFileException.ErrorReason.RightsException)
+                if (e.ReasonCode == DocumentFileException.ErrorReason.NoViewRights)
                 {
                     var fileNames = e.Data["FileNames"] as List<string>;
                     if (fileNames != null)

@@ -126,28 +126,28 @@ namespace TalbeVia.BusinessObjects
                 string journalName =
                     VocabulariesLists.Instance["JOURNALS"].Where(item => ((IMultiKeyObject)item).ModelKey == (CompoundKey)JournalID).Select(item => item.Attributes.GetString("Name")).FirstOrDefault();
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errMoveDocToArchiveRights",
-                                                  OperationResult.MessageButtonsType.Exit, journalName));
+                                                  OperationResult.MessageButtonsType.OK, journalName));
                 return false;
             }
 
             if (IsArchived)
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errMoveToArchiveDocumentAlreadyArchived",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 
             if (IsLogicalDeleted || IsDeleted())
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errMoveToArchiveDocumentDeleted",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 
             if (!CanEdit)
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errUnableLockToMoveToArchive",
-                                                  OperationResult.MessageButtonsType.Exit, DocumentName, CurrentEditorName));
+                                                  OperationResult.MessageButtonsType.OK, DocumentName, CurrentEditorName));
                 return false;
 
             }
@@ -165,7 +165,7 @@ namespace TalbeVia.BusinessObjects
                 {
                     log.Error(err);
                     BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errMoveToArchiveDocumentNotSaved",
-                                                  OperationResult.MessageButtonsType.Exit, DocumentName));
+                                                  OperationResult.MessageButtonsType.OK, DocumentName));
 
                 };
             
@@ -220,28 +220,28 @@ namespace TalbeVia.BusinessObjects
             if (!canRestore)
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errRestoreDocumentFromArchiveRights",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 
             if (!CanEdit)
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errRestoreDocumentFromArchiveUnableLock",
-                                                  OperationResult.MessageButtonsType.Exit, DocumentName, CurrentEditorName));
+                                                  OperationResult.MessageButtonsType.OK, DocumentName, CurrentEditorName));
                 return false;
             }
 
             if (IsLogicalDeleted || IsDeleted())
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errRestoreDocumentFromArchiveDeleted",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 
             if (!IsArchived)
             {
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errRestoreDocumentFromArchiveAlreadyRestored",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 
@@ -253,7 +253,7 @@ namespace TalbeVia.BusinessObjects
             {
                 log.Error("Ошибка при восстановлении документа из архива: ", err);
                 BusinessLayerContext.ShowUserMessage(windowInfo, new OperationResult(MessageType.Error, "errRestoreDocumentFromArchive",
-                                                  OperationResult.MessageButtonsType.Exit));
+                                                  OperationResult.MessageButtonsType.OK));
                 return false;
             }
 

@@ -278,7 +278,7 @@ namespace TalbeVia.BusinessObjects
         {
             // New documents and documents that were not found have nothing on the server to
             // reload, so they are returned as they are.
-            if (this.State != ObjectState.New && this.State != ObjectState.NotFound)
+            if (this.State != ObjectState.New && this.State != ObjectState.NotExist)
             {
                 LoadSchema LS = new LoadSchema(GroupAttributes.LOCALREFERENCES, (List<IDataMember>)null, (Dictionary<IChild, IChildSchema>)null);
                 this.Load((ILoadSchema)LS, null, true, null, null);
@@ -422,7 +422,7 @@ namespace TalbeVia.BusinessObjects
             DataTable dataTable = objectData == null ? (DataTable)null : objectData.Tables["DOCUMENT"];
             if (dataTable != null && dataTable.Rows.Count != 0)
                 return;
-            this.State = ObjectState.NotFound;
+            this.State = ObjectState.NotExist;
         }
 
         protected override void ReceiveData(DataSet objectData, Guid requestID, IRuntimeParseDataSchema options)
@@ -602,7 +602,7 @@ namespace TalbeVia.BusinessObjects
             // server and not a stale copy. Null is returned when the file has been removed.
             this.Files.LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
             IDocumentFile documentFile1 = this.Files.FirstOrDefault(file => ((IIdentifiableObject)file).ID == ((IIdentifiableObject)documentFile).ID) as IDocumentFile;
-            if (documentFile1 != null && ((ILoadable)documentFile1).State == ObjectState.Incomplete)
+            if (documentFile1 != null && ((ILoadable)documentFile1).State == ObjectState.Uncomplete)
                 ((ILoadable)documentFile1).LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
             return documentFile1;
         }

@@ -54,7 +54,7 @@ namespace TalbeVia.BusinessObjects
             base.Load(loadSchema, constraint, sync, asyncCallback, asyncState);
             // An Incomplete state after the base load means some members are still missing, so
             // they are loaded by the schema's group and member names.
-            if (State == ObjectState.Incomplete)
+            if (State == ObjectState.Uncomplete)
             {
                 Load(loadSchema.EntityGroup, loadSchema.EntityMembersName, sync, asyncCallback, asyncState);
             }

@@ -443,7 +443,7 @@ namespace TalbeVia.BusinessObjects
 						var addFileResult = Document.AddFile(fileName);
 						// Any result other than Info stops the batch and returns that result;
 						// files added before it remain added.
-						if (addFileResult.InfoType != MessageType.Info)
+						if (addFileResult.InfoType != MessageType.Information)
 						{
 							// Every early return calls EndUpdate to balance the BeginUpdate above.
 							Document.EndUpdate();
@@ -523,7 +523,7 @@ namespace TalbeVia.BusinessObjects
         public static IOperationResult GroupSaveFilesInOS(
             IRuntimeDocument document, IEnumerable<IFileSource> files, ShowSelectFolderDialogDelegate getPath, Action performStep, CancellationToken token)
         {
-            var result = new OperationResult(MessageType.Info);
+            var result = new OperationResult(MessageType.Information);
             if (!document.CheckAccessLevel())
             {
                 result.InfoType = MessageType.Error;

@@ -22,7 +22,6 @@ using TalbeVia.BusinessObjects.Utils.StateStrategies;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ClientTypes;
 using TalbeVia.CommonTypes.CommonTypes;
-using TalbeVia.CommonTypes.Enum;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Connection;

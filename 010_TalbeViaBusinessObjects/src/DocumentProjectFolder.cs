@@ -65,6 +65,14 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		protected override string ListName => "DOCUMENTS";
 
+		/// <summary>
+		/// Документы проекта.
+		/// </summary>
+		public IModifiableList<IDocument> Documents
+		{
+			get { return (IModifiableList<IDocument>)this[ListName]; }
+		}
+
 		#region Реализация IBusinessObjectContainer
 
 		public override IBusinessObject this[DataRow objectData]

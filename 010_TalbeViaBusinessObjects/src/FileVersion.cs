@@ -518,14 +518,14 @@ namespace TalbeVia.BusinessObjects
                         UnlockObject();
                     switch (ex.ReasonCode)
                     {
-                        case DocumentFileException.ErrorReason.NotFound:
+                        case DocumentFileException.ErrorReason.DocServer:
                             {
                                 OperationResult r = new OperationResult(MessageType.Information, "errDocServerFileNotFound");
                                 r.AdditionalText = new object[] { FullName };
                                 return r;
                             }
 
-                        case DocumentFileException.ErrorReason.AccessDenied:
+                        case DocumentFileException.ErrorReason.NoViewRights:
                             {
                                 OperationResult r = new OperationResult(MessageType.Warning, "errFileViewRights");
                                 r.AdditionalText = new object[] { FullName };
@@ -590,7 +590,7 @@ namespace TalbeVia.BusinessObjects
                 }
                 catch (PathTooLongException)
                 {
-                    isRepeat = BusinessLayerContext.AskUser(null, new OperationResult(MessageType.Warning, "wrnFileNameIsTooLong", OperationResult.MessageButtonsType.Yes));
+                    isRepeat = BusinessLayerContext.AskUser(null, new OperationResult(MessageType.Warning, "wrnFileNameIsTooLong", OperationResult.MessageButtonsType.YesNo));
                     if (isRepeat)
                         tempPath = BusinessLayerContext.ShowChoseFolderDialog(null);
                 }
@@ -2229,13 +2229,13 @@ namespace TalbeVia.BusinessObjects
             }
             catch (DocServerException e)
             {
-                DocumentFileException ex = new DocumentFileException(e.Message, DocumentFileException.ErrorReason.NotFound, e, log);
+                DocumentFileException ex = new DocumentFileException(e.Message, DocumentFileException.ErrorReason.DocServer, e, log);
                 ex.Data["FileName"] = this.FullName;
                 throw ex;
             }
             catch (AccessDeniedException e)
             {
-                throw new DocumentFileException(e.Message, DocumentFileException.ErrorReason.AccessDenied, e, log);
+                throw new DocumentFileException(e.Message, DocumentFileException.ErrorReason.NoViewRights, e, log);
             }
             catch (InternalServerException e)
             {

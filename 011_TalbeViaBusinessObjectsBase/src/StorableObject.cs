@@ -261,6 +261,14 @@ namespace TalbeVia.BusinessObjects.Base
 
 		#endregion
 
+		/// <summary>
+		/// Состояние объекта после успешного сохранения.
+		/// </summary>
+		protected virtual ObjectState StateAfterSave
+		{
+			get { return ObjectState.Loaded; }
+		}
+
 		#region Сохранение запросом
 
 		public virtual IAsyncResultEx BeginStore()
@@ -492,7 +500,7 @@ namespace TalbeVia.BusinessObjects.Base
 			}
 			bool wasNew = State == ObjectState.New;
 			Data.AcceptChanges();
-			State = ObjectState.Loaded;
+			State = StateAfterSave;
 			UpdateContainerData(oldKey, wasNew);
 		}
 
@@ -684,6 +692,30 @@ namespace TalbeVia.BusinessObjects.Base
 				return list.RemoveObject(this);
 			DeleteObject();
 			return true;
+		}
+
+		/// <summary>
+		/// Создает запрос на удаление объекта из его контейнера; запрос выполняется вызовом Execute.
+		/// </summary>
+		public virtual IAsyncResultEx BeginDelete()
+		{
+			log.Debug("Метод BeginDelete, вход");
+			IRequestBuilder builder = CreateRequest();
+			var list = ContainerList;
+			var container = list == null ? null : list.Container as IBusinessObject;
+			IActionBuilder action = builder.CreateDeleteAction(
+				container == null ? string.Empty : container.ObjectType,
+				list == null ? string.Empty : list.Name,
+				ObjectType,
+				container == null ? CompoundKey.Global : container.ModelKey,
+				false);
+			action.ObjectNode.TableName = ObjectType;
+			CompoundKey key = ModelKey;
+			for (int i = 0; i < KeyNames.Length; i++)
+				action.ObjectNode[KeyNames[i]] = key[i];
+			var request = new RequestWrapper(this, builder.Prepare(), DataSource);
+			log.Debug("Метод BeginDelete, выход");
+			return request;
 		}
 
 		public virtual void DeleteObject()

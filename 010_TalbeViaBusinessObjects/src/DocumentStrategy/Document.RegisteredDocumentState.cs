@@ -11,7 +11,6 @@ using TalbeVia.BusinessObjects.Interfaces.AgreementWorkPlan;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Interfaces.DocWork;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;
-using TalbeVia.BusinessObjects.Interfaces.System;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;

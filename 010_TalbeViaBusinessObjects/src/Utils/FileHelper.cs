@@ -331,7 +331,7 @@ namespace TalbeVia.BusinessObjects.Utils
             {
                 log.Warn("CheckInFile, ошибка загрузки версии: файлы удалённых документов нельзя изменять");
                 strwrn = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "wrnFileDocumentDeleted", "wrnFileDocumentDeleted"); 
-                BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Attention, strwrn, OperationResult.MessageButtonsType.OK));
+                BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Warning, strwrn, OperationResult.MessageButtonsType.OK));
                 return null;
             }
             else
@@ -339,7 +339,7 @@ namespace TalbeVia.BusinessObjects.Utils
                 {
                     log.Warn("CheckInFile, ошибка загрузки версии: статус файла не предусматривает его редактирования");
                     strwrn = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "wrnVersionStatusEdit", "wrnVersionStatusEdit"); 
-                    BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Attention, strwrn, OperationResult.MessageButtonsType.OK));
+                    BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Warning, strwrn, OperationResult.MessageButtonsType.OK));
                     return null;
                 }
                 else
@@ -371,7 +371,7 @@ namespace TalbeVia.BusinessObjects.Utils
                             // Picks the message by whether a current editor is known. With no
                             // editor name, the lock failed although nobody else holds it.
                             strwrn = TalbeViaResourceManager.Instance.GetString("MessagesGroup", string.IsNullOrEmpty(file.CurrentEditorName) ? "UnableToEditUnlockedFile" : "wrnDocumentBlocked", file.FullName, file.CurrentEditorName);
-                            BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Attention, strwrn, OperationResult.MessageButtonsType.OK));
+                            BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Warning, strwrn, OperationResult.MessageButtonsType.OK));
                             return null;
                         }
                         unlockRequired = true;
