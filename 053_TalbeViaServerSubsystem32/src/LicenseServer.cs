@@ -1,3 +1,4 @@
+// Stand-in for the licence server (no licence server runs here): it always refuses.
 using System;
 
 namespace TalbeVia.Server.Subsystem32
