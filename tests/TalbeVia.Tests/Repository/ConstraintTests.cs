@@ -24,5 +24,19 @@ namespace TalbeVia.Tests.Repository
             Assert.NotSame(single, clone.SubConstraints[0]);
             Assert.Equal("Status", ((AttributeConstraint)clone.SubConstraints[0]).AttributeName);
         }
+
+        [Fact]
+        public void AStartsWithConstraintSavedToXmlLoadsBackAsStartsWith()
+        {
+            Entity entity = new RepositoryModule("MAIN").AddEntity("Document", false, "Documents", "d", "", "", "Документ",
+                null, null, false, true, MemberUsage.Default);
+            entity.AddAttribute("Title", DataTypes.String, "Main", "Title", false, false, false, false, null, null,
+                SortModes.None, "Title", "", 100, "1", "", 0, "");
+            var saved = ConstraintSaver.ConstraintSave(
+                new AttributeConstraint(ConstraintOperations.StartsWith, entity.GetOnlyThisEntityAttribute("Title"), "Ab"));
+            var loaded = (AttributeConstraint)ConstraintLoader.LoadXmlConstraints(saved);
+            Assert.Equal(ConstraintOperations.StartsWith, loaded.Operation);
+            Assert.Equal("Ab", loaded.Value);
+        }
     }
 }

@@ -204,7 +204,7 @@ namespace TalbeVia.Repository.Constraints
                     operation = ConstraintOperations.Contains;
                     break;
                 case "STARTSWITH":
-                    operation = ConstraintOperations.StartsTheLine;
+                    operation = ConstraintOperations.StartsWith;
                     break;
                 case "LIKE":
                     operation = ConstraintOperations.Like;

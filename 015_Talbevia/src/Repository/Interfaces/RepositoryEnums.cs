@@ -136,7 +136,6 @@ namespace TalbeVia.Repository
         InQuery,
         Contains,
         StartsWith,
-        StartsTheLine,
         ContainsInSet,
         CONTAINS_LIKE,
         NOT_CONTAINS_LIKE,

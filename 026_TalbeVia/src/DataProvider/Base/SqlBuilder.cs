@@ -2203,7 +2203,7 @@ namespace TalbeVia.DataProvider.Base
                     return "<";
                 case ConstraintOperations.Like:
                 case ConstraintOperations.Contains:
-                case ConstraintOperations.StartsTheLine:
+                case ConstraintOperations.StartsWith:
                     return "LIKE";
                 case ConstraintOperations.NotLike:
                     return "NOT LIKE";
@@ -4099,7 +4099,7 @@ namespace TalbeVia.DataProvider.Base
                     return result;
                 }
 
-                if (operation == ConstraintOperations.StartsTheLine)
+                if (operation == ConstraintOperations.StartsWith)
                 {
                     var result = ((string)value) + '%';
                     if (result.Length == 1)
