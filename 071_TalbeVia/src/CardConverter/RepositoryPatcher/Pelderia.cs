@@ -5,6 +5,7 @@ using RepositoryClass = TalbeVia.Server.Repository.RepositoryClass;
 using RepositoryModule = TalbeVia.Server.Repository.RepositoryModule;
 using ReferenceAttribute = TalbeVia.Server.Repository.ReferenceAttribute;
 using Entity = TalbeVia.Server.Repository.Entity;
+using LinkedAttribute = TalbeVia.Server.Repository.LinkedAttribute;
 using TalbeVia.Server.Repository.Interfaces;
 using TalbeVia.MetaData.CardConverter.BusinessLogic;
 
@@ -34,10 +35,10 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
         public void Patch(RepositoryClass repository)
         {
             // The early return skips the final UpdateData call here. Persisting in that path is
-            // left to FEPelderia.
+            // left to FEFas.
             if (UseOldPatch)
             {
-                FixedError.FEPelderia();
+                FixedError.FEFas();
                 return;
             }
             Entity item;
@@ -186,7 +187,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
                null, // TDTable
                 null, // Category
              null, // ClientEncoding
-              null,// FormatString
            "Unused", // ClientHTML
               "Unused", // AddToSchema
                 "-1",
@@ -230,7 +230,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -271,7 +270,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -350,7 +348,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -389,7 +386,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -490,7 +486,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -529,7 +524,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -568,7 +562,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -623,7 +616,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -662,7 +654,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -714,7 +705,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -753,7 +743,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -1134,7 +1123,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
@@ -1174,7 +1162,6 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
              null, // TDTable
               null, // Category
            null, // ClientEncoding
-            null,// FormatString
          "Unused", // ClientHTML
             "Unused", // AddToSchema
               "-1",
