@@ -14,7 +14,7 @@ namespace TalbeVia.Server.Repository
   /// <summary>
   /// Серверная версия атрибута.
   /// </summary>
-  public class Attribute : DataMember, IServerAttribute, IAttribute
+  public class Attribute : DataMember, IServerAttribute, IAttribute, IBuildable
   {
     /// <summary>
     /// Создает новый экземпляр класса Attribute

@@ -5,50 +5,16 @@ namespace TalbeVia.Server.Repository
 
     /// <summary>
     /// Проверка и восстановление серверных атрибутов и сущностей после построения, а также
-    /// установка длины атрибута. Атрибутам без собственного описания колонки построитель не нужен.
+    /// установка длины атрибута.
     /// </summary>
     internal static class AttributeBuilder
     {
-        private class AttributeBuildable : IBuildable
-        {
-            private readonly Attribute attr;
-
-            public AttributeBuildable(Attribute attr) { this.attr = attr; }
-
-            public bool IsValid
-            {
-                get { return attr.IsValid; }
-                set { attr.IsValid = value; }
-            }
-
-            public bool Repair()
-            {
-                return attr.Repair();
-            }
-        }
-
-        private class EntityBuildable : IBuildable
-        {
-            private readonly Entity entity;
-
-            public EntityBuildable(Entity entity) { this.entity = entity; }
-
-            public bool IsValid
-            {
-                get { return entity.IsValid; }
-                set { entity.IsValid = value; }
-            }
-
-            public bool Repair()
-            {
-                return entity.Repair();
-            }
-        }
-
+        /// <summary>
+        /// Атрибут и сущность проверяются и восстанавливаются сами; прочим построитель не нужен.
+        /// </summary>
         public static IBuildable GetBuilder(object something)
         {
-            if (something is Attribute) return new AttributeBuildable((Attribute)something);
-            if (something is Entity) return new EntityBuildable((Entity)something);
+            if (something is Attribute || something is Entity) return (IBuildable)something;
             return null;
         }
 

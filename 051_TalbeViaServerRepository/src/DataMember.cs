@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using TalbeVia.Common.Interfaces.Repository.Interfaces;
 using TalbeVia.Repository;
 
 namespace TalbeVia.Server.Repository
@@ -12,47 +10,16 @@ namespace TalbeVia.Server.Repository
     /// остальной моделью после загрузки всех модулей и возвращает false, если то, на что он
     /// ссылается, ещё не готово.
     /// </summary>
-    public abstract class Member : IMember
+    public abstract class Member : Member<Entity>
     {
-        private readonly Entity owner;
-        private readonly string name;
-        private string caption;
-
         protected Member(Entity owner, string name)
             : this(owner, name, null)
         {
         }
 
         protected Member(Entity owner, string name, string caption)
+            : base(owner, name, caption)
         {
-            this.owner = owner;
-            this.name = name;
-            this.caption = caption;
-        }
-
-        public string Name
-        {
-            get { return name; }
-        }
-
-        public virtual string Caption
-        {
-            get { return caption; }
-        }
-
-        public Entity Owner
-        {
-            get { return owner; }
-        }
-
-        IEntity IMember.Owner
-        {
-            get { return owner; }
-        }
-
-        internal void SetCaption(string value)
-        {
-            caption = value;
         }
 
         internal virtual bool UpdateData(IServerRepository repository)
@@ -64,11 +31,6 @@ namespace TalbeVia.Server.Repository
         {
             return true;
         }
-
-        public override string ToString()
-        {
-            return name;
-        }
     }
 
     /// <summary>
@@ -77,8 +39,7 @@ namespace TalbeVia.Server.Repository
     /// </summary>
     public abstract class DataMember : Member, IDataMember
     {
-        private readonly string group;
-        private readonly List<string> groups = new List<string>();
+        private readonly MemberGroups groups;
         protected int size;
 
         protected DataMember(Entity owner, string name, string group)
@@ -89,23 +50,18 @@ namespace TalbeVia.Server.Repository
         protected DataMember(Entity owner, string name, string group, string caption, int defaultWidth)
             : base(owner, name, caption)
         {
-            this.group = group;
+            groups = new MemberGroups(group);
             this.size = defaultWidth;
-            if (!string.IsNullOrEmpty(group))
-                groups.Add(group);
         }
 
-        /// <summary>
-        /// Собственная группа первой, за ней её надгруппы, известные репозиторию.
-        /// </summary>
         public ICollection<string> Groups
         {
-            get { return groups.AsReadOnly(); }
+            get { return groups.Items; }
         }
 
         public bool IsMemberOfGroup(string group)
         {
-            return groups.Exists(g => string.Equals(g, group, StringComparison.OrdinalIgnoreCase));
+            return groups.Contains(group);
         }
 
         public bool ShowInGUI
@@ -120,13 +76,7 @@ namespace TalbeVia.Server.Repository
 
         protected override bool _UpdateData(IServerRepository repository)
         {
-            groups.Clear();
-            if (string.IsNullOrEmpty(group))
-                return true;
-            groups.Add(group);
-            IGroup own = repository.Groups[group];
-            if (own != null)
-                groups.AddRange(own.AllSuperGroups);
+            groups.Update(repository.Groups);
             return true;
         }
     }

@@ -3,7 +3,7 @@ using TalbeVia.Repository;
 
 namespace TalbeVia.Server.Repository
 {
-    public sealed partial class Entity
+    public sealed partial class Entity : Interfaces.IBuildable
     {
         /// <summary>
         /// Добавляет члены родителя. Член с уже занятым именем заменяется только тогда, когда

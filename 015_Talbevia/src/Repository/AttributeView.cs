@@ -9,7 +9,7 @@ namespace TalbeVia.Repository
     /// Wraps an attribute with an overlay. Caption, VisibleIndex, ShowInGUI and non-empty roles
     /// come from the overlay; everything else comes from the wrapped attribute.
     /// </summary>
-    internal sealed class AttributeView : IAttribute
+    internal class AttributeView : IAttribute
     {
         internal AttributeView(IAttribute attribute, AttributeOverlay overlay)
         {

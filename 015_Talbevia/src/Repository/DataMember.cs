@@ -6,20 +6,16 @@ namespace TalbeVia.Repository
     using TalbeVia.Repository.Interfaces;
 
     /// <summary>
-    /// Член сущности: имя, подпись и сущность-владелец.
+    /// Член сущности: имя, подпись и сущность-владелец. Общая основа клиентских и серверных членов,
+    /// которые различаются только типом владельца.
     /// </summary>
-    public abstract class Member : IMember
+    public abstract class Member<TOwner> : IMember where TOwner : class, IEntity
     {
-        private readonly Entity owner;
+        private readonly TOwner owner;
         private readonly string name;
         private string caption;
 
-        protected Member(Entity owner, string name)
-            : this(owner, name, null)
-        {
-        }
-
-        protected Member(Entity owner, string name, string caption)
+        protected Member(TOwner owner, string name, string caption)
         {
             this.owner = owner;
             this.name = name;
@@ -39,7 +35,7 @@ namespace TalbeVia.Repository
             get { return caption; }
         }
 
-        public Entity Owner
+        public TOwner Owner
         {
             get { return owner; }
         }
@@ -61,12 +57,67 @@ namespace TalbeVia.Repository
     }
 
     /// <summary>
+    /// Член клиентской сущности.
+    /// </summary>
+    public abstract class Member : Member<Entity>
+    {
+        protected Member(Entity owner, string name)
+            : this(owner, name, null)
+        {
+        }
+
+        protected Member(Entity owner, string name, string caption)
+            : base(owner, name, caption)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Группы члена сущности: собственная группа первой, за ней её надгруппы, известные репозиторию.
+    /// </summary>
+    internal sealed class MemberGroups
+    {
+        private readonly string group;
+        private readonly List<string> groups = new List<string>();
+
+        internal MemberGroups(string group)
+        {
+            this.group = group;
+            if (!string.IsNullOrEmpty(group))
+                groups.Add(group);
+        }
+
+        internal ICollection<string> Items
+        {
+            get { return groups.AsReadOnly(); }
+        }
+
+        internal bool Contains(string group)
+        {
+            return groups.Exists(g => string.Equals(g, group, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Вызывается после загрузки всех модулей: пересобирает надгруппы по группам репозитория.
+        /// </summary>
+        internal void Update(IGroupCollection repositoryGroups)
+        {
+            groups.Clear();
+            if (string.IsNullOrEmpty(group))
+                return;
+            groups.Add(group);
+            IGroup own = repositoryGroups[group];
+            if (own != null)
+                groups.AddRange(own.AllSuperGroups);
+        }
+    }
+
+    /// <summary>
     /// Член сущности, хранящий данные: входит в группу атрибутов и во все её надгруппы.
     /// </summary>
     public abstract class DataMember : Member, IDataMember
     {
-        private readonly string group;
-        private readonly List<string> groups = new List<string>();
+        private readonly MemberGroups groups;
         protected int defaultWidth;
 
         protected DataMember(Entity owner, string name)
@@ -82,23 +133,18 @@ namespace TalbeVia.Repository
         protected DataMember(Entity owner, string name, string group, string caption, int defaultWidth)
             : base(owner, name, caption)
         {
-            this.group = group;
+            groups = new MemberGroups(group);
             this.defaultWidth = defaultWidth;
-            if (!string.IsNullOrEmpty(group))
-                groups.Add(group);
         }
 
-        /// <summary>
-        /// Собственная группа первой, за ней её надгруппы, известные репозиторию.
-        /// </summary>
         public ICollection<string> Groups
         {
-            get { return groups.AsReadOnly(); }
+            get { return groups.Items; }
         }
 
         public bool IsMemberOfGroup(string group)
         {
-            return groups.Exists(g => string.Equals(g, group, StringComparison.OrdinalIgnoreCase));
+            return groups.Contains(group);
         }
 
         public bool ShowInGUI
@@ -111,18 +157,9 @@ namespace TalbeVia.Repository
             get { return defaultWidth; }
         }
 
-        /// <summary>
-        /// Вызывается после загрузки всех модулей: пересобирает надгруппы по группам репозитория.
-        /// </summary>
         internal virtual void UpdateData(IRepository repository, bool forServer)
         {
-            groups.Clear();
-            if (string.IsNullOrEmpty(group))
-                return;
-            groups.Add(group);
-            IGroup own = repository.Groups[group];
-            if (own != null)
-                groups.AddRange(own.AllSuperGroups);
+            groups.Update(repository.Groups);
         }
     }
 }
