@@ -64,7 +64,7 @@ namespace TalbeVia.Server.Processing {
             var attrObject = en1.GetAttribute("Object");
             // The filter on Object is always added on top of the caller's constraint, so a result
             // never goes beyond this file.
-            var constraint = new AttributeConstraint(ConstraintOperations.Equal, attrObject, _fileID, false, huge:true);
+            var constraint = new AttributeConstraint(ConstraintOperations.Equal, attrObject, _fileID, false);
             query1.AddConstraint(constraint);
 
             DataSet dataSet;

@@ -152,6 +152,30 @@ namespace TalbeVia.Server
 
 		#endregion Repository
 
+		/// <summary>
+		/// The instruction count request under the unread filter the client builds
+		/// (InstructionUtils.BuildUnreadObjectsConstraint): no USERVIEWEDOBJECT row refers to the
+		/// instruction.
+		/// </summary>
+		public virtual long GetUnreadInstructionsCount(Guid sessionGuid, InstructionType instructionType, long folderID)
+		{
+			var repository = _dataManager.RepositoryManager.CurrentRepository;
+			var viewed = repository.GetEntity("USERVIEWEDOBJECT");
+			var unread = new Repository.Constraints.NotConstraint(new Repository.Constraints.InQueryConstraint(
+				repository.GetEntity("INSTRUCTION").GetAttribute("ID"), viewed, viewed.GetReference("Object")));
+			var constraint = TalbeVia.Repository.ConstraintSaver.ConstraintSave(unread);
+			return Execute<long>(sessionGuid, user => new Processing.BusinessRequest.GetInstructionsCountRequest(this, user, instructionType, folderID, 0, constraint));
+		}
+
+		/// <summary>
+		/// The type of the object's entity, as the offline client answers it.
+		/// </summary>
+		public virtual string GetObjectTypeName(Guid sessionGuid, long objectID)
+		{
+			GetSession(sessionGuid).UpdateAccessTime();
+			return Processing.Request.GetObjectEntity(_dataManager, objectID).Type;
+		}
+
 		#region Operations without a request in the source
 
 		private static NotSupportedException NoRequest(string operation)
@@ -172,16 +196,6 @@ namespace TalbeVia.Server
 		public virtual Stream GetFileVersionsListStreamed(Guid sessionGuid, int fileID, GroupAttributes groupAttributes, string[] members, StreamFormat format)
 		{
 			throw NoRequest("GetFileVersionsListStreamed");
-		}
-
-		public virtual long GetUnreadInstructionsCount(Guid sessionGuid, InstructionType instructionType, long folderID)
-		{
-			throw NoRequest("GetUnreadInstructionsCount");
-		}
-
-		public virtual string GetObjectTypeName(Guid sessionGuid, long objectID)
-		{
-			throw NoRequest("GetObjectTypeName");
 		}
 
 		public virtual void CreateExtObjectID(Guid sessionGuid, decimal objectID, string extObjectID, decimal extObjectTypeID, string comments)
