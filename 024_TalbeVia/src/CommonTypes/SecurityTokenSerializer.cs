@@ -175,9 +175,7 @@ namespace TalbeVia.CommonTypes
                     using (XmlWriter xw = XmlWriter.Create(ms))
                     {
                         new WSSecurityTokenSerializer().WriteToken(xw, token);
-                        // ToArray runs while the XmlWriter is still open. If the writer buffers,
-                        // the returned bytes may lack the final content, so the order of the
-                        // writer's dispose and this call matters.
+                        xw.Flush();
                         return ms.ToArray();
                     }
                 }
