@@ -92,7 +92,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public Journal GetRegistrationJournal()
 		{
-			ObjectManager manager = ObjectManager.Instance;
+			ObjectManager manager = (ObjectManager)ObjectManager.Instance;
 			return manager.GetBusinessObject(ID, "JOURNAL") as Journal; ;
 		}
 

@@ -100,6 +100,22 @@ namespace TalbeVia.BusinessObjects
                    OperationResult.UserChoise.Yes;
         }
 
+        /// <summary>
+        /// Задает вопрос пользователю без окна-владельца.
+        /// </summary>
+        public static bool AskUser(OperationResult operResult)
+        {
+            return AskUser(null, operResult);
+        }
+
+        /// <summary>
+        /// Показывает сообщение пользователю без окна-владельца.
+        /// </summary>
+        public static void ShowUserMessage(OperationResult operResult)
+        {
+            ShowUserMessage(null, operResult);
+        }
+
         public static OperationResult.UserChoise AskUserWithResult(IWindowInfo owner, OperationResult operResult)
         {
             // A handler returned by the current context takes priority over the application-wide

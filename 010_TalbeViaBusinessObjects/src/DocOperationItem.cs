@@ -249,9 +249,9 @@ namespace TalbeVia.BusinessObjects
 			instrConstraint.AddSubConstraint(receiverIDConstraint);
 
 			IAttribute instrTypeAttr = instrEntity.GetAttribute("INSTRUCTIONTYPE");
-			// Consist matches instructions whose type is any of the types mapped to this operation
+			// In matches instructions whose type is any of the types mapped to this operation
 			// type.
-			AttributeConstraint instrTypeConstraint = new AttributeConstraint(ConstraintOperations.Consist, instrTypeAttr, instrTypes);
+			AttributeConstraint instrTypeConstraint = new AttributeConstraint(ConstraintOperations.In, instrTypeAttr, instrTypes);
 			instrConstraint.AddSubConstraint(instrTypeConstraint);
 
 			string condition = TalbeVia.Repository.ConstraintSaver.ConstraintSave(instrConstraint);
@@ -301,7 +301,7 @@ namespace TalbeVia.BusinessObjects
 			instrConstraint.AddSubConstraint(receiverIDConstraint);
 
 			IAttribute instrTypeAttr = instrEntity.GetAttribute("INSTRUCTIONTYPE");
-			AttributeConstraint instrTypeConstraint = new AttributeConstraint(ConstraintOperations.Consist, instrTypeAttr, instrTypes);
+			AttributeConstraint instrTypeConstraint = new AttributeConstraint(ConstraintOperations.In, instrTypeAttr, instrTypes);
 			instrConstraint.AddSubConstraint(instrTypeConstraint);
 
 			string condition = TalbeVia.Repository.ConstraintSaver.ConstraintSave(instrConstraint);
@@ -568,7 +568,7 @@ namespace TalbeVia.BusinessObjects
 				var fileSign = signatures[fileId];
 				try
 				{
-					using (var signInfo = SecurityContext.Current.GetSignInfo(fileSign))
+					using (var signInfo = SecurityContext.Current.GetSignInfo(fileSign, false))
 					{
 						if (signInfo == null)
 						{

@@ -25,6 +25,7 @@ namespace TalbeVia.BusinessObjects
     using Offline;
     using Repository;
     using IDocument = Interfaces.IDocument;
+    using CallResult = CommonTypes.ServerTypes.CallResult;
 
     /// <summary>
     /// Документ.

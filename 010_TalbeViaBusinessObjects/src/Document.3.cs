@@ -177,10 +177,10 @@ namespace TalbeVia.BusinessObjects
             }
             catch (OperationDeniedException err)
             {
-                // Only an ActiveTaskDependent denial is offered to the user for confirmation,
+                // Only a HasActiveInstruction denial is offered to the user for confirmation,
                 // after which the move is retried without the instruction check; any other denial
                 // ends the move.
-                if (err.Reason!=OperationDeniedReason.ActiveTaskDependent.ToString())
+                if (err.Reason!=OperationDeniedReason.HasActiveInstruction.ToString())
                 {
                     HandleException(err);
                     return false;
@@ -457,9 +457,9 @@ namespace TalbeVia.BusinessObjects
 
             try
             {
-                // The document passes only if the main check returns Ok and the external versions
+                // The document passes only if the main check returns Success and the external versions
                 // also pass; a SecurityClientException from either counts as failure.
-                docSignIsOk = CheckSignature(lastOnly) == SignCheckResult.Ok;
+                docSignIsOk = CheckSignature(lastOnly) == SignCheckResult.Success;
 
                 if (!CheckExternalVersionsSignatures())
                     docSignIsOk = false;
@@ -495,25 +495,25 @@ namespace TalbeVia.BusinessObjects
             if (signCollect == null) //Неконвертированный документ
             {
                 log.Error("CheckSignature, список подписей не найден");
-                return SignCheckResult.None;
+                return SignCheckResult.NoSign;
             }
             // A negative count means the signature list has not been read yet; it is loaded once
             // from "EDS" and still counts as an error if it stays negative after loading.
             if (signCollect.Count < 0)
             {
                 var loadResults = Load("EDS");
-                if ((loadResults != LoadResults.Ok) || (signCollect.Count < 0))
+                if ((loadResults != LoadResults.Succeed) || (signCollect.Count < 0))
                 {
                     log.Error("CheckSignature, не удалось зачитать список подписей, файлов и версий");
-                    return SignCheckResult.Error;
+                    return SignCheckResult.OtherError;
                 }
             }
-            // An empty signature list yields None, not Ok, so CheckDocumentSignature treats an
+            // An empty signature list yields NoSign, not Success, so CheckDocumentSignature treats an
             // unsigned document as not verified.
             if (signCollect.Count == 0)
             {
                 log.Info("CheckSignature, список подписей пуст");
-                return SignCheckResult.None;
+                return SignCheckResult.NoSign;
             }
             var dataTable = signCollect._GetContent();
 
@@ -531,7 +531,7 @@ namespace TalbeVia.BusinessObjects
 
             table.BeginLoadData();
             var isAllSignOk = true;
-            var finalCheckSigResult = SignCheckResult.Ok;
+            var finalCheckSigResult = SignCheckResult.Success;
 
             foreach (DataRow row in table.Rows)
             {
@@ -540,7 +540,7 @@ namespace TalbeVia.BusinessObjects
                 if (objId == null)
                 {
                     log.Warn("Метод CheckDocumentSignature, идентификатор объекта не найден");
-                    finalCheckSigResult = SignCheckResult.Error;
+                    finalCheckSigResult = SignCheckResult.OtherError;
                     continue;
                 }
 
@@ -551,14 +551,14 @@ namespace TalbeVia.BusinessObjects
                 if (objTypeId == null)
                 {
                     log.Warn("Метод CheckDocumentSignature, тип объекта не найден");
-                    finalCheckSigResult = SignCheckResult.Error;
+                    finalCheckSigResult = SignCheckResult.OtherError;
                     continue;
                 }
 
                 string objListName;
 
                 // Type "53" rows are checked against FILES and type "21" rows against VERSIONS;
-                // any other type marks the result as Error and the row is skipped.
+                // any other type marks the result as OtherError and the row is skipped.
                 switch (objTypeId.ToString())
                 {
                     case "53": objListName = "FILES";
@@ -572,7 +572,7 @@ namespace TalbeVia.BusinessObjects
                         break;
                     default:
                         log.Warn("Метод CheckDocumentSignature, неожиданный тип объекта");
-                        finalCheckSigResult = SignCheckResult.Error;
+                        finalCheckSigResult = SignCheckResult.OtherError;
                         continue;
                 }
 
@@ -591,16 +591,16 @@ namespace TalbeVia.BusinessObjects
                 if (objectToCheck == null)
                 {
                     log.ErrorFormat("CheckSignature, не удалось получить объект: id {0}", objId);
-                    finalCheckSigResult = SignCheckResult.Error;
+                    finalCheckSigResult = SignCheckResult.OtherError;
                 }
                 else 
                 {
-                    // A failed signature sets Fail, but a later row whose object is missing can
-                    // overwrite it with Error, so the result reflects the last problem row, not
+                    // A failed signature sets SignInvalid, but a later row whose object is missing can
+                    // overwrite it with OtherError, so the result reflects the last problem row, not
                     // the worst one.
                     if (!objectToCheck.CheckSignature(row,true))
                     {
-                        finalCheckSigResult = SignCheckResult.Fail;
+                        finalCheckSigResult = SignCheckResult.SignInvalid;
                         isAllSignOk = false;
                     }
                 }

@@ -117,6 +117,14 @@ namespace TalbeVia.BusinessObjects
             return Document.GetDocumentById(documentID, loadMode);
         }
 
+        /// <summary>
+        /// Возвращает документ с заданным идентификатором, загруженный в заданном режиме.
+        /// </summary>
+        public static Document GetDocumentById(long documentID, GroupAttributes loadMode)
+        {
+            return (Document)BusinessObject.GetInstance(documentID, "REGISTEREDDOCUMENT", loadMode);
+        }
+
         public static string BuildDocumentEntityName(DocumentType type, Guid cardID)
         {
             string str = "";
@@ -308,7 +316,7 @@ namespace TalbeVia.BusinessObjects
             {
                 IRuntimeBusinessObject runtimeBusinessObject = ((IBusinessObjectFactory)ObjectManager.Instance).FindBusinessObject(data, "INSTRUCTION") as IRuntimeBusinessObject;
                 if (runtimeBusinessObject != null)
-                    ObjectManager.UpdateObjectIfChanged(runtimeBusinessObject, data);
+                    BusinessObject.UpdateObjectIfChanged(runtimeBusinessObject, data);
             }
         }
 

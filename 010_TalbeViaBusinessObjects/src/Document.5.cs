@@ -118,7 +118,7 @@ namespace TalbeVia.BusinessObjects
             // The final true requests a synchronous call, so ds and loadError are already set when
             // the lambda returns. A server error is rethrown as BusinessLayerException.
             DataSource.GetDocument(-1, uid, schema.EntityGroup, schema.EntityMembersName, DocumentType.All,
-                new DataSetCallback((data, error) =>
+                new DataSetCallback((data, error, options) =>
                 {
                     ds = data;
                     loadError = error;
@@ -248,7 +248,7 @@ namespace TalbeVia.BusinessObjects
             DataSet ds = null;
             Exception loadError = null;
             DataSource.GetDocument(-1, ID, schema.EntityGroup, schema.EntityMembersName, DocumentType.All,
-                new DataSetCallback((data, error) =>
+                new DataSetCallback((data, error, options) =>
                 {
                     ds = data;
                     loadError = error;
@@ -331,9 +331,23 @@ namespace TalbeVia.BusinessObjects
             get { return this; }
         }
 
+        /// <summary>
+        /// Списки документа по имени списка.
+        /// </summary>
+        public IObjectListContainer ObjectList
+        {
+            get { return this; }
+        }
+
         public IObjectList DocOperations
         {
             get { return base["DOCOPERATIONS"]; }
+        }
+
+        public IModifiableList<IDocumentOperation> AgreementList
+        {
+            get { return _agreementList ?? (_agreementList = DocOperations as IModifiableList<IDocumentOperation>); }
+            set { _agreementList = value; }
         }
 
         public FileVersion GetLastVersionOfFile(Guid fileId)
@@ -607,7 +621,7 @@ namespace TalbeVia.BusinessObjects
             {
                 int userID = usersBySid[info.SID];
                 AccessUserObject user = userObjects.FirstOrDefault(x => x.Id == userID);
-                if (info.Result == SecurityResult.Success)
+                if (info.Result == SecurityResult.SS_RES_OK)
                 {
                     allowed.Add(user);
                 }
@@ -639,7 +653,7 @@ namespace TalbeVia.BusinessObjects
             foreach (CryptUserInfo info in infos)
             {
                 int userId = usersBySid[info.SID];
-                if (info.Result == SecurityResult.Success)
+                if (info.Result == SecurityResult.SS_RES_OK)
                 {
                     allowed.Add(userId);
                 }

@@ -399,7 +399,7 @@ namespace TalbeVia.BusinessObjects
 				list.EndChange(false);
 				// Success means the server returned the text of LockResults.resSuccess; any other
 				// string counts as failure.
-				return result == LockingResult.LockResults.resSuccess.ToString();
+				return result == LockingResult.LockResults.Success.ToString();
 			}
 
 			#region Document file operations
@@ -499,7 +499,7 @@ namespace TalbeVia.BusinessObjects
 			// A null or empty list gives false, not an exception.
 			if (accessList == null || accessList.Count == 0)
 				return false;
-			return accessList.Any(item => (item.UserId == userId));
+			return accessList.Any(item => (item.Id == userId));
 		}
 
         /// <summary>

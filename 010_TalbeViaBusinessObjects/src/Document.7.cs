@@ -149,7 +149,7 @@ namespace TalbeVia.BusinessObjects
 						try
 						{
 							storeResult = newFile.Store();
-							if (storeResult != StoreResult.OK)
+							if (storeResult != StoreResult.Succeed)
 							{
 								log.WarnFormat("AddFile: {0}", fullName);
 								return new OperationResult(MessageType.Error, "Не удалось сохранить файл.");

@@ -61,6 +61,8 @@ namespace TalbeVia.BusinessObjects
         private DocumentStrategyBase _stateStrategy;
         private IModifiableList<IDocumentSheaf> _sheafs;
         private IDocument _baseDocument;
+        private IModifiableList<IDocumentOperation> _agreementList;
+        private bool kq;
         private bool _archiveBaseDocument;
         private bool _isReregistered;
         private bool _additionalFlag;
@@ -71,6 +73,13 @@ namespace TalbeVia.BusinessObjects
 
         public Document(long objectID)
             : base(objectID)
+        {
+            DocumentType = DocumentType.NotApplicable;
+            StateStrategy = new DocumentStrategyBase(this);
+        }
+
+        public Document(DataRow objectData)
+            : base(objectData)
         {
             DocumentType = DocumentType.NotApplicable;
             StateStrategy = new DocumentStrategyBase(this);
@@ -303,7 +312,7 @@ namespace TalbeVia.BusinessObjects
 
         public virtual bool IsDeleted()
         {
-            DateTime lastEditDateTime = GetLastEditDateTime();
+            DateTime lastEditDateTime = GetLastEditDateTime(DateTime.MinValue);
 
             // A last edit time of DateTime.MinValue is taken to mean the document is deleted; any
             // other value means it exists.
@@ -600,6 +609,21 @@ namespace TalbeVia.BusinessObjects
             get { return this.Attr<int>(DocumentAttributeNames.VersionCount) > 0; }
         }
 
+        /// <summary>
+        /// Документ требует перезагрузки с сервера.
+        /// </summary>
+        public bool NeedsReload
+        {
+            get { return State == ObjectState.NeedsReload; }
+            set
+            {
+                if (value)
+                    State = ObjectState.NeedsReload;
+                else if (State == ObjectState.NeedsReload)
+                    State = ObjectState.Loaded;
+            }
+        }
+
         protected override ObjectState StateAfterSave { get { return ObjectState.ExistsModified; } }
         #endregion Public Members
         	/// <summary>
@@ -633,7 +657,7 @@ namespace TalbeVia.BusinessObjects
 		    // The two-argument overload always sets it.
 		    bool rereglAllFiles = (options & ReregisterDocOptions.ReRegisterFiles) == ReregisterDocOptions.ReRegisterFiles;
 
-            Document reregDoc = ReregisterDocument(journal, cardTypeId, reregisterMode, files, rereglAllFiles);
+            Document reregDoc = ReregisterDocument(journal, cardTypeId, reregisterMode, files, rereglAllFiles, null);
 
             if (reregDoc == null)
                 return null;

@@ -254,6 +254,17 @@ namespace TalbeVia.BusinessObjects
             return CreatedDocument ?? GetReference("DocumentID") as Document;
         }
 
+        /// <summary>
+        /// Документ файла, загруженный в заданном режиме.
+        /// </summary>
+        public Document GetDocument(GroupAttributes loadMode)
+        {
+            var document = (Document)GetDocument();
+            if (document != null)
+                document.EnsureMode(loadMode);
+            return document;
+        }
+
         private IBusinessObject Status
         {
             get { return GetReference("StatusFile") as IBusinessObject; }

@@ -33,6 +33,7 @@ namespace TalbeVia.BusinessObjects
 	using Library.ParallelExtensions.Extras;
 
 	using Cursors = TalbeVia.BusinessObjects.Utils.Cursors;
+	using Constraint = TalbeVia.Repository.Constraint;
 
 	[EntityName("DOCUMENTPROJECTFOLDER")]
 	[PublicInterface(typeof(IDocumentFolder))]
@@ -602,7 +603,7 @@ namespace TalbeVia.BusinessObjects
 				if (list.Name == ListName)
 					continue;
 
-				if (modifiable.HasChangedObjects() || modifiable.HasDeletedObjects || HasNewObjects(list.Name))
+				if (HasChangedObjects(modifiable) || modifiable.HasDeletedObjects || HasNewObjects(list.Name))
 				{
 					yield return modifiable;
 				}
@@ -1504,6 +1505,24 @@ namespace TalbeVia.BusinessObjects
 		}
 
 		#endregion 
+
+		/// <summary>
+		/// Сохранять ли изменения папки новой версией.
+		/// </summary>
+		private bool NewVersion { get; set; }
+
+		/// <summary>
+		/// Тип операции, которой сохраняется папка.
+		/// </summary>
+		private long OperationTypeID { get; set; }
+
+		/// <summary>
+		/// Принимает легкие данные без проверки принадлежности запроса этой папке.
+		/// </summary>
+		private void ReceiveDataLightUnchecked(IDictionary<CompoundKey, ILightData> lightData, RequestWrapper request)
+		{
+			ReceiveDataLight(lightData, request);
+		}
 
 		#region IRuntimeDocumentProjectFolder private members accessors
 

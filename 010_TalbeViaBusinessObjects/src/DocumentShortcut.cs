@@ -128,7 +128,7 @@ namespace TalbeVia.BusinessObjects
             if (!container.CheckAddShortcutsToDocFolderRights())
                 return new OperationResult(MessageType.Warning, "errAddShortcutFolderCheckRights");
 
-            // The server may still refuse with ObjectAlreadyExists when another client added the
+            // The server may still refuse with DocumentExistInFolder when another client added the
             // same shortcut after the local check; that case maps to the same warning, any other
             // denial propagates.
             try
@@ -137,7 +137,7 @@ namespace TalbeVia.BusinessObjects
             }
             catch (OperationDeniedException e)
             {
-                if (e.Reason == OperationDeniedReason.ObjectAlreadyExists.ToString())
+                if (e.Reason == OperationDeniedReason.DocumentExistInFolder.ToString())
                     return new OperationResult(MessageType.Warning, "strShortcutAlreadyExists");
                 throw;
             }

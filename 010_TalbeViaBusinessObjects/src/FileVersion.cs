@@ -1006,7 +1006,7 @@ namespace TalbeVia.BusinessObjects
 
                 // OPERATION
                 ObjectBatchContext operationEntityContext = context.CreateContext();
-                operationEntityContext.OperationKind = SaveOperationType.NotIdentified;
+                operationEntityContext.OperationKind = SaveOperationType.Undefined;
                 // All three records point to the same local reference, so the operation and both
                 // signs bind to the object created in this batch.
                 string fileRef = BatchOperation.MakeLocalRef(context.GetReferenceID());
@@ -1149,7 +1149,7 @@ namespace TalbeVia.BusinessObjects
 			}
 			catch (SecurityClientException scexp)
 			{
-                checkResult = SignCheckResult.Error;
+                checkResult = SignCheckResult.OtherError;
                 OperationResult result = SecurityHelper.GetErrorResult(scexp, null);
                 checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("MessagesGroup", result.Message, (result.AdditionalText ?? new object[] { })));
                 string message = result.GetResult<string>();
@@ -1171,11 +1171,11 @@ namespace TalbeVia.BusinessObjects
 			dr.BeginEdit();
             switch (checkResult)
             {
-                case SignCheckResult.Correct:
+                case SignCheckResult.Success:
                     dr["CheckSign"] = SignCorrect;
                     checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSOk"));
                     break;
-                case SignCheckResult.Incorrect:
+                case SignCheckResult.SignInvalid:
                     dr["CheckSign"] = SignIncorrect;
                     checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSWrongSignature"));
                     break;
@@ -1187,9 +1187,9 @@ namespace TalbeVia.BusinessObjects
             dr["CheckSignDetails"] = StringUtils.Join(checkSignDetails);
 			dr.EndEdit();
 
-			// UnEncoded also counts as success even though the row is marked as an error by the
+			// NotSignedByServer also counts as success even though the row is marked as an error by the
 			// default branch.
-			return checkResult == SignCheckResult.Correct || checkResult == SignCheckResult.UnEncoded;
+			return checkResult == SignCheckResult.Success || checkResult == SignCheckResult.NotSignedByServer;
 		}
 
         public void CheckVersionSignature()
@@ -1408,7 +1408,7 @@ namespace TalbeVia.BusinessObjects
                 }
                 catch (SecurityClientException scexp)
                 {
-                    checkResult = SignCheckResult.Error;
+                    checkResult = SignCheckResult.OtherError;
                     OperationResult result = SecurityHelper.GetErrorResult(scexp, null);
                     checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("MessagesGroup", result.Message, (result.AdditionalText ?? new object[] { })));
                     string message = result.GetResult<string>();
@@ -1416,9 +1416,9 @@ namespace TalbeVia.BusinessObjects
                         checkSignDetails.Add(message);
                 }
                 //для внешних подписей не выполняем заверку на сервере безопасности, считаем их корректными. 
-                if (checkResult == SignCheckResult.UnEncoded)
+                if (checkResult == SignCheckResult.NotSignedByServer)
                 {
-                    checkResult = SignCheckResult.Correct;
+                    checkResult = SignCheckResult.Success;
                     log.InfoFormat("Метод CheckExternalSignature, внешняя подпись не заверена сервером безопасности (ID={0})",dr["ID"]);
                 }
                 try
@@ -1432,11 +1432,11 @@ namespace TalbeVia.BusinessObjects
                 dr.BeginEdit();
                 switch (checkResult)
                 {
-                    case SignCheckResult.Correct:
+                    case SignCheckResult.Success:
                         dr["CheckSign"] = SignCorrect;
                         checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSOk"));
                         break;
-                    case SignCheckResult.Incorrect:
+                    case SignCheckResult.SignInvalid:
                         dr["CheckSign"] = SignIncorrect;
                         checkSignDetails.Add(TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSWrongSignature"));
                         break;
@@ -1446,7 +1446,7 @@ namespace TalbeVia.BusinessObjects
                         break;
                 }
                 dr["CheckSignDetails"] = StringUtils.Join(checkSignDetails);
-				return checkResult == SignCheckResult.Correct || checkResult == SignCheckResult.UnEncoded;
+				return checkResult == SignCheckResult.Success || checkResult == SignCheckResult.NotSignedByServer;
             }
             finally
             {

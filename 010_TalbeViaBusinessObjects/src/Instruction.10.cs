@@ -96,21 +96,21 @@ namespace TalbeVia.BusinessObjects
             }
             catch (SecurityClientException exc)
             {
-                // A security client error counts as Fault, and its localized message replaces the
+                // A security client error counts as OtherError, and its localized message replaces the
                 // earlier details.
-                result = SignCheckResult.Fault;
+                result = SignCheckResult.OtherError;
                 checkDetails = TalbeViaResourceManager.Instance.GetString("FormsGroup", exc.ErrorCode.ToString());
             }
             // CheckSign takes the value 1 for a good signature, 2 for a bad one, and 3 for every
-            // other outcome, including Fault.
+            // other outcome, including OtherError.
             dr.BeginEdit();
             switch (result)
             {
-                case SignCheckResult.GoodSignature:
+                case SignCheckResult.Success:
                     dr["CheckSign"] = 1;
                     dr["CheckSignDetails"] = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSOk");
                     break;
-                case SignCheckResult.BadSignature:
+                case SignCheckResult.SignInvalid:
                     dr["CheckSign"] = 2;
                     dr["CheckSignDetails"] = checkDetails + TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSWrongSignature");
                     break;
@@ -120,7 +120,7 @@ namespace TalbeVia.BusinessObjects
                     break;
             }
             dr.EndEdit();
-            return (result == SignCheckResult.GoodSignature);
+            return (result == SignCheckResult.Success);
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace TalbeVia.BusinessObjects
                             {
                                 return;
                             }
-                            string uid = bo.Attributes.GetString("UID", null);
+                            string uid = bo.Attributes.GetString("UID", null, null);
                             if (uid == null)
                             {
                                 LoadSchema schema = new LoadSchema(GroupAttributes.ListItem);
@@ -338,7 +338,7 @@ namespace TalbeVia.BusinessObjects
                         dest.Write(b, 0, b.Length);
                         break;
                     case Repository.DataTypes.DateTime:
-                    case Repository.DataTypes.OnlyDate:
+                    case Repository.DataTypes.Date:
                         if (attributeValue == null)
                         {
                             return;
@@ -511,7 +511,7 @@ namespace TalbeVia.BusinessObjects
             CheckAttachedDocumentExists();
             ((ILoadable)Files).EnsureMode(GroupAttributes.AllAttributes);
             ApplyChanges();
-            if (!ValidateFiles(customDialog)) return false;
+            if (!ValidateFiles(customDialog, owner)) return false;
 
             if (!IsReport)
             {
@@ -584,7 +584,7 @@ namespace TalbeVia.BusinessObjects
                 {
                     // Выполняем операцию
                     // У отчета объект это автоматом Attachment! Не надо заново выяснять объект поручения, а заново его грузить!
-                    if (result == MailResult.No/*при отказе сделка не создается для всех остальных операций возможно создание сделки*/)
+                    if (result == MailResult.Canceled/*при отказе сделка не создается для всех остальных операций возможно создание сделки*/)
                     {
                         mainInstruction.RefuseDocumentOperation(Text, customDialog);
                     }
@@ -651,7 +651,7 @@ namespace TalbeVia.BusinessObjects
                 SetTempAttribute("ParentID", mainInstruction.UID);
                 bool isCoexecutersRecall = false;
                 if (mainInstruction.IsReportsToResponsExec && CheckActiveCoexecuter() && 
-                    BusinessLayerContext.AskUser(owner, new OperationResult(MessageType.DialogQuestion, "InstractionMsgRecallActiveCoexecuter")))
+                    BusinessLayerContext.AskUser(owner, new OperationResult(MessageType.Question, "InstractionMsgRecallActiveCoexecuter")))
                     isCoexecutersRecall = true;
                 
                 // When the user agrees to recall active co-executers, the group report mode is
@@ -675,7 +675,7 @@ namespace TalbeVia.BusinessObjects
                 Document mDoc = (Document)mainInstruction.Attachment;
                 // The main document's list of instructions now differs on the server, so it is
                 // marked to reload on next access.
-                if (mDoc != null) mDoc.Lists["INSTRUCTIONS"].NeedsReload = true;
+                if (mDoc != null) mDoc["INSTRUCTIONS"].NeedsReload = true;
             }
             finally
             {
@@ -724,9 +724,9 @@ namespace TalbeVia.BusinessObjects
 
             IBusinessObject instrType = report.FindInstructionType();
             int type;
-            // The positive or negative rule is chosen by the result. Any result other than Yes
+            // The positive or negative rule is chosen by the result. Any result other than Completed
             // uses the negative rule.
-            if (mailResult == MailResult.Yes)
+            if (mailResult == MailResult.Completed)
                 type = instrType.Attributes.GetInt("CheckReportTypePositive");
             else
                 type = instrType.Attributes.GetInt("CheckReportTypeNegative");

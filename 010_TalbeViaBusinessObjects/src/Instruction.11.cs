@@ -164,7 +164,7 @@ namespace TalbeVia.BusinessObjects
             var messages = report["PARENTSHEAFS"];
             messages.EnsureMode(GroupAttributes.AllParents);
 
-            foreach (Instruction message in messages.Where("SheafTypeChild", (int)SheafType.WarmCopy))
+            foreach (Instruction message in messages.Where("SheafTypeChild", (int)Instructions.TreeListDataSourceCreatorBase.SheafTypes.CopySheafType))
             {
                 if (message.IsRedirect && message.IsTask && (message.IsActive || message.IsInWork)) return true;
             }
@@ -203,9 +203,9 @@ namespace TalbeVia.BusinessObjects
                 foreach (IBusinessObject childSheaf in oListSheafs)
                 {
                     // A completed sheaf counts the same as an active or in-work one.
-                    if (childSheaf.Attributes.GetInt("State") == (int)FlowStatus.FlowSheafInWork ||
-                        childSheaf.Attributes.GetInt("State") == (int)FlowStatus.FlowSheafActive ||
-                        childSheaf.Attributes.GetInt("State") == (int) FlowStatus.FlowSheafCompleted)
+                    if (childSheaf.Attributes.GetInt("State") == (int)InstructionState.InWork ||
+                        childSheaf.Attributes.GetInt("State") == (int)InstructionState.Active ||
+                        childSheaf.Attributes.GetInt("State") == (int)InstructionState.Fulfiled)
                     {
                         return true;
                     }
@@ -335,7 +335,7 @@ namespace TalbeVia.BusinessObjects
             // value; duplicates are filtered by CreateNonDuplicatedDocumentOperations.
             list.AddRange(instructions.Keys.Select(
                 instructionId => new Tuple<string, Tuple<Guid, decimal>>(
-                    GetForInfinity(this.ID, instructionId).GetDocOperationTypeName(),
+                    (PersonalInstructions.GetRecieverAttributes(instructionId) ?? this).DocOperationTypeName,
                     new Tuple<Guid, decimal>(instructionId, instructions[instructionId]))));
 
             DocOperationItem.CreateNonDuplicatedDocumentOperations(
@@ -419,7 +419,7 @@ namespace TalbeVia.BusinessObjects
                         {
                             fileVersion.LoadGeneric(GroupAttributes.SubSheafsOnly);
 
-                            var fileBd = fileVersion.GetParentFile();
+                            var fileBd = fileVersion.GetParentFile(GroupAttributes.All);
                             fileBd.Load("List");
                             var lastVer = fileBd.DefaultVersion;
                             lastFileVersions.Add(lastVer);
@@ -515,7 +515,7 @@ namespace TalbeVia.BusinessObjects
                             .Select(x => x.UID)
                             .Where(
                                 fvUid => lockedVers.All(lvUid => lvUid.UID != fvUid))
-                            .Select(ScaleMLTable.GetFileVersionById)
+                            .Select(fvUid => GetFileVersionById(owner, fvUid))
                             .ToList();
                     
                     if (alreadyLockedVers.Count() > 0)

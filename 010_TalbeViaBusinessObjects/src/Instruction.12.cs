@@ -252,6 +252,11 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
     {
         return this;
     }
+
+    /// <summary>
+    /// Список файлов отчетной папки документа
+    /// </summary>
+    IList<IInstructionLink> IInstruction.Sheafs { get; set; }
     #endregion
 
     #region Методы для работы с общим механизмом операций
@@ -427,7 +432,7 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
 
                 // The first argument is true for a Calendar type, which is passed as
                 // notCountFreeDays.
-                int? execInterval = instruction.CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.Calendar, false, instruction.ExecutionBegin, instruction.ExecutionEnd, Calendar.Instance);
+                int? execInterval = instruction.CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.CalendarDates, false, instruction.ExecutionBegin, instruction.ExecutionEnd, Calendar.Instance);
                 if (execInterval.HasValue)
                     attributes.Add("ExecInterval", execInterval.Value);
                 else
@@ -727,8 +732,8 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
             }
         }
         #endregion
-        // A priority of 0 means none was set and is saved as InstructionPriority.Common.
-        rec.F_INSTRUCTIONPRIORITY = attributes.GetLong("INSTRUCTIONPRIORITY") == 0L ? (long)InstructionPriority.Common : attributes.GetLong("INSTRUCTIONPRIORITY");
+        // A priority of 0 means none was set and is saved as the normal priority.
+        rec.F_INSTRUCTIONPRIORITY = attributes.GetLong("INSTRUCTIONPRIORITY") == 0L ? (long)Talbevia.Client.CommonTypes.Constants.InstructionPriorityNormalId : attributes.GetLong("INSTRUCTIONPRIORITY");
 
         if (IsTask)
         {
@@ -770,13 +775,13 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
                             if (!execDateTime.HasValue)
                             {
                                 // нужно указать, так как будет в дальнейшем использоваться
-                                execDateTime = CalcExecDate(builder.ExecIntervalType == ExecIntervalType.Calendar, false, startDate.Value, execInterval, Calendar.Instance);
+                                execDateTime = CalcExecDate(builder.ExecIntervalType == ExecIntervalType.CalendarDates, false, startDate.Value, execInterval, Calendar.Instance);
                                 rec.F_ExecutionDate = execDateTime.Value;
                             }
                             // Passing forDisplayOrStore = true means that, unless
                             // ExecFromCurrentDate is set, null comes back and ExecInterval stays
                             // null in the row.
-                            int? days = CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.Calendar, true, startDate.Value, execDateTime.Value, Calendar.Instance);
+                            int? days = CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.CalendarDates, true, startDate.Value, execDateTime.Value, Calendar.Instance);
                             if (days.HasValue)
                                 rec.F_ExecInterval = days.Value;
                         }

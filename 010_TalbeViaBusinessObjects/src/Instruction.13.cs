@@ -649,7 +649,7 @@ namespace TalbeVia.BusinessObjects
                 // The parent is fetched before its link type is checked, because it is needed
                 // either as the result or as the start of the recursive search.
                 var parentInstruction = GetInstruction(parentResult.GetLong("ID"));
-                if (parentResult.GetInt("SheafTypeChild") == (int) SheafTypeM.Forwarded)
+                if (parentResult.GetInt("SheafTypeChild") == (int) Instructions.TreeListDataSourceCreatorBase.SheafTypes.RedirectMainMsgSheafType)
                 {
                     parent = parentInstruction;
                     break;
@@ -703,12 +703,12 @@ namespace TalbeVia.BusinessObjects
             // the return below reads the value. With -1 and -1 and only the ID column requested,
             // the first row is the one taken.
             SessionContext.CurrentContext.DataSource.GetObjectsList("VOCABULARY", -1, -1, GroupAttributes.None, new[] {"ID"}, constraint, null,
-            delegate(DataSet ds)
+            delegate(DataSet ds, System.Exception exception, ParseDataOptions options)
             {
                 // When several rows match, only the first row's ID is used.
                 ds.Tables[0].AcceptChanges();
                 if (ds.Tables[0].Rows.Count > 0)
-                    actualId = ds.Tables[0].Rows[0]["ID"].ToString().ToLong();
+                    actualId = ds.Tables[0].Rows[0]["ID"].ConvertToLong();
             }, true);
             return actualId;
         }

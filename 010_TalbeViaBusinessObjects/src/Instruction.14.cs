@@ -75,7 +75,7 @@ namespace TalbeVia.BusinessObjects
             }
             else
             {
-                var actualUserId = GetActualUserId(r.ID.ToLong());
+                var actualUserId = GetActualUserId(r.ID.ConvertToLong());
                 if (actualUserId > 0)
                 {
                     var user =
@@ -302,7 +302,7 @@ namespace TalbeVia.BusinessObjects
                 var criteria = new AttributeCriteria("ID", ConstraintOperations.Equal, inst.ID);
 
                 var type = head["CHILDSHEAFS"].SelectMember<int>("SheafTypeParent", criteria).FirstOrDefault();
-                if (type == (int) Sheaf.Complete || type == (int) Sheaf.Change)
+                if (type == (int) Instructions.TreeListDataSourceCreatorBase.SheafTypes.ReportSheafType || type == (int) Instructions.TreeListDataSourceCreatorBase.SheafTypes.ReplaceSheafType)
                     continue;
 
                 var receivers = inst.ReceiverList;

@@ -260,7 +260,7 @@ namespace TalbeVia.BusinessObjects
         {
             if (!newData.Tables.Contains(InstructionEntityName)) return;
             var instTable = newData.Tables[InstructionEntityName];
-            var row = instTable.SelectWhere(AttributeConstraint.EqualOperator("ID", ID)).FirstOrDefault();
+            var row = instTable.SelectWhere(AttributeConstraint.Equal("ID", ID)).FirstOrDefault();
             if (row != null)
                 RefreshCacheIfNeeded(row);
         }
@@ -317,11 +317,11 @@ namespace TalbeVia.BusinessObjects
             // callback having run before GetObjectsList returns.
             DataSource.GetObjectsList("OPERATION", -1, 1, GroupAttributes.NONE, dependedAttributes,
                 ConstraintSaver.ConstraintSave(constraint), null,
-                delegate(string entityName, DataSet data, Exception e)
+                delegate(DataSet data, Exception e, ParseDataOptions options)
                     {
                         error = e;
                         result = data;
-                    });
+                    }, true);
 
             if (error != null)
                 throw new BusinessLayerException("Ошибка при загрузке операции отправки в почтовый клиент", 
@@ -371,7 +371,7 @@ namespace TalbeVia.BusinessObjects
                 using (var closed = new ManualResetEvent(false))
                 {
                     Exception error = null;
-                    Callback<SendMailResult> callback = (r, e) =>
+                    Callback<SendMailResult> callback = (r, e, o) =>
                     {
                         id = r;
                         error = e;
@@ -449,7 +449,7 @@ namespace TalbeVia.BusinessObjects
             using (var closed = new ManualResetEvent(false))
             {
                 Exception error = null;
-                Callback<SendMailResult> callback = (r, e) =>
+                Callback<SendMailResult> callback = (r, e, o) =>
                     {
                         id = r;
                         error = e;
@@ -499,7 +499,7 @@ namespace TalbeVia.BusinessObjects
 
             var parentInstruction = ObjectManagerInstance.FindBusinessObject(parentInstructionId,
                 InstructionEntityName) as Instruction;
-            if (parentInstruction != null && parentInstruction.State == ObjectState.NotModified)
+            if (parentInstruction != null && parentInstruction.State == ObjectState.Unchanged)
                 parentInstruction.State = ObjectState.Modified;
         }
 
@@ -511,7 +511,7 @@ namespace TalbeVia.BusinessObjects
             if (taskId == 0L) return;
             var task = ObjectManager.Instance.FindBusinessObject(taskId, "TASK").Cast<TaskInfo>(true);
             if (task == null) return;
-            var list = task["INSTRUCTIONS"].Cast<IRuntimeObjectList>();
+            var list = CommonUtils.Cast<IRuntimeObjectList>(task["INSTRUCTIONS"]);
             list.RefreshObjects(GetRefreshIds().Distinct().Select(id => new CompoundKey(id)).ToArray());
         }
 
@@ -582,14 +582,14 @@ namespace TalbeVia.BusinessObjects
 
             var resultDict = new Dictionary<string, DataRow[]>();
 
-            if ((groups & InstructionTypesGroup.Control) > 0)
+            if ((groups & InstructionTypesGroup.Task) > 0)
             {
                 var instrCntrols = result1.Select("'+' = UseControl", "Name  ASC");
                 // The filter expressions themselves serve as the keys, and the rows are sorted by
                 // Name.
                 resultDict.Add("'+' = UseControl", instrCntrols);
             }
-            if ((groups & InstructionTypesGroup.WithoutControl) > 0)
+            if ((groups & InstructionTypesGroup.Notice) > 0)
             {
                 var instrNoCntrols = result1.Select("'-' = UseControl", "Name  ASC");
                 resultDict.Add("'-' = UseControl", instrNoCntrols);

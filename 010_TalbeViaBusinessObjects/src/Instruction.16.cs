@@ -58,6 +58,14 @@ namespace TalbeVia.BusinessObjects
 		#endregion // NonActualUsersInfo
 
 		/// <summary>
+		/// Поручения по получателям: личная копия каждого получателя или общее поручение (см. LoadPersonalInstructions).
+		/// </summary>
+		private IEnumerable<Instruction> AsCollection
+		{
+			get { return LoadPersonalInstructions(); }
+		}
+
+		/// <summary>
 		/// Lazily yields one instruction per receiver, or this instruction alone when there are no
 		/// receivers, so callers always get at least one item.
 		/// </summary>

@@ -37,7 +37,7 @@ namespace TalbeVia.BusinessObjects
                     throw new InstructionReceverListExistException(TalbeViaResourceManager.Instance.GetString("MessagesGroup", "errReceverListExist"), log);
                 }
                 
-                this.AddReсeiver(value);
+                this.AddReceiver(value);
                 base.SetReference("RECEIVER", value);
             }
         }

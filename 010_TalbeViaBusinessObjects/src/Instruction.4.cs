@@ -233,9 +233,9 @@ namespace TalbeVia.BusinessObjects
                 // nothing, which avoids repeated server calls and notices.
                 if (State == ObjectState.New || IsUserAViewer == value)
                     return;
-                // The state is held at RuntimeReadOnly while the server is called, then set back
-                // to Loaded. An exception here leaves it at RuntimeReadOnly.
-                State = ObjectState.RuntimeReadOnly;
+                // The state is held at ReadOnly while the server is called, then set back
+                // to Loaded. An exception here leaves it at ReadOnly.
+                State = ObjectState.ReadOnly;
                 if (value)
                 {
                     DataSource.AddViewer(UID);
@@ -313,7 +313,7 @@ namespace TalbeVia.BusinessObjects
             // archived, and only by the receiver or the receiver's replacer. Anything else throws.
             if (state == 2 && useControl == "-" && reportFlag == "-" && CurrentUserOrReplacerIsReceiver)
             {
-                State = ObjectState.RuntimeReadOnly;
+                State = ObjectState.ReadOnly;
                 DataSource.MoveInstructionToArchive(ID);
                 State = ObjectState.Loaded;
             }
@@ -327,7 +327,7 @@ namespace TalbeVia.BusinessObjects
             EnsureMode(GroupAttributes.Flags);
             if (State == ObjectState.Deleted)
                 return;
-            State = ObjectState.RuntimeReadOnly;
+            State = ObjectState.ReadOnly;
             // A report is archived by setting its state to Deleted. Calling this again on a
             // Deleted object does nothing.
             Attributes["State"] = (int)InstructionState.Deleted;

@@ -40,7 +40,7 @@ namespace TalbeVia.BusinessObjects
 			try
 			{
 				SaveObject();
-				return StoreResult.OK;
+				return StoreResult.Succeed;
 			}
 			catch (Exception ex)
 			{
@@ -60,7 +60,7 @@ namespace TalbeVia.BusinessObjects
             
             InstructionFolder sourceFolder = GetCurrentFolder();
             
-            if(State == ObjectState.Local )
+            if(State == ObjectState.New )
             {
                 if (IsReport)
                 {
@@ -92,7 +92,7 @@ namespace TalbeVia.BusinessObjects
                     Factory.UnregisterObject(this);
                     SetTempAttribute("ID", GenerateNewID());
             
-                    State = ObjectState.Local; // Пометка сохраняемого объекта как нового
+                    State = ObjectState.New; // Пометка сохраняемого объекта как нового
                     SaveObjectImpl();
                 }
             }
@@ -144,7 +144,7 @@ namespace TalbeVia.BusinessObjects
 
         public bool SendProjectToMailClient(IWindowInfo owner)
         {
-            if (State == ObjectState.Local)
+            if (State == ObjectState.New)
             {
                 throw new InstructionStateException("errInstructionProjectNotSaved", log);
             }
@@ -452,7 +452,7 @@ namespace TalbeVia.BusinessObjects
             res.Successful = true;
 			// From here the object counts as on the server, even if the document operations below
 			// fail. Those failures are reported only through res.Error.
-			State = ObjectState.Server;
+			State = ObjectState.Exists;
 
             var doc = (Document) Attachment;
 	        if (doc != null) {
@@ -751,7 +751,7 @@ namespace TalbeVia.BusinessObjects
 			// An empty text or a missing attribute matches records where the attribute does not
 			// exist, not ones equal to the empty string.
 			if (string.IsNullOrEmpty(text))
-				return new AttributeConstraint(ConstraintOperations.NotExist, attribute, text);
+				return new AttributeConstraint(ConstraintOperations.IsNull, attribute, text);
 			return new AttributeConstraint(ConstraintOperations.Equal, attribute, text);
 		}
 
@@ -765,7 +765,7 @@ namespace TalbeVia.BusinessObjects
 
 			// Guid.Empty matches records that do not have the attribute.
 			if (guidValue == Guid.Empty)
-				return new AttributeConstraint(ConstraintOperations.NotExist, attribute, guidValue);
+				return new AttributeConstraint(ConstraintOperations.IsNull, attribute, guidValue);
 			return new AttributeConstraint(ConstraintOperations.Equal, attribute, guidValue);
         }
     }

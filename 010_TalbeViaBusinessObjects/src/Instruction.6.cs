@@ -42,7 +42,7 @@ namespace TalbeVia.BusinessObjects
 			}
 			// Half-open day range, start inclusive and end exclusive. For 2023-05-10 14:30 the
 			// range is >= 2023-05-10 00:00 and < 2023-05-11 00:00.
-			var attributeConstraint1 = new AttributeConstraint(ConstraintOperations.GreaterOrEqual, attribute, dt.Date);
+			var attributeConstraint1 = new AttributeConstraint(ConstraintOperations.NotLess, attribute, dt.Date);
 			var attributeConstraint2 = new AttributeConstraint(ConstraintOperations.Less, attribute, dt.Date.AddDays(1));
 			return new GroupConstraint(ConstraintGroups.And, attributeConstraint1, attributeConstraint2);
 		}

@@ -190,7 +190,7 @@ namespace TalbeVia.BusinessObjects
             if (IsTask && !CheckTaskDates())
             {
                 var errMessage = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "InstractionMsgErrorDateStart");
-                BusinessLayerContext.ShowUserMessage(owner, new OperationResult("InstractionMsgErrorDateStart", MessageType.Error, errMessage, OperationResult.MessageButtonsType.Ok));
+                BusinessLayerContext.ShowUserMessage(owner, new OperationResult("InstractionMsgErrorDateStart", MessageType.Error, errMessage, OperationResult.MessageButtonsType.OK));
                 log.InfoFormat("Поручение невалидно: дата окончания меньше даты отправки. Пользователь отменил операцию. id={0}", UID);
                 return false;
             }
@@ -375,7 +375,7 @@ namespace TalbeVia.BusinessObjects
                                     templateResourceString,
                                     Receiver.Attributes.GetString("Name"),
                                     string.Join(", ", filesValidation));
-                            var result = BusinessLayerContext.AskUser(owner, new OperationResult(MessageType.Warning, warningTest, OperationResult.MessageButtonsType.OkCancel));
+                            var result = BusinessLayerContext.AskUser(owner, new OperationResult(MessageType.Warning, warningTest, OperationResult.MessageButtonsType.OKCancel));
 
                             if (!result) return false;
                         }
@@ -575,7 +575,7 @@ namespace TalbeVia.BusinessObjects
         private void RejectChanges()
         {
             Data.RejectChanges();
-            if (State == ObjectState.Edit)
+            if (State == ObjectState.Modified)
                 State = ObjectState.Loaded;
         }
 

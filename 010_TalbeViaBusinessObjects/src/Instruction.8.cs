@@ -35,12 +35,12 @@ namespace TalbeVia.BusinessObjects
         /// <inheritdoc />
         public IOperationResult Send(IWindowInfo windowInfo)
         {
-            var result = new OperationResult(MessageType.SystemInformation);
+            var result = new OperationResult(MessageType.Information);
             if (IsReport)
             {
                 // The report result is mapped to the positive mail result only when Result is
                 // Positive; every other value, unset included, sends the negative one.
-                var state = SendReport(Result == ReportResult.Positive ? InstructionConstants.MailResult.PositiveResult : InstructionConstants.MailResult.NegativeResult, null, windowInfo);
+                var state = SendReport(Result == ReportResult.Confirm ? InstructionConstants.MailResult.Completed : InstructionConstants.MailResult.Canceled, null, windowInfo);
 
                 if (!state)
                 {
@@ -384,11 +384,11 @@ namespace TalbeVia.BusinessObjects
             Load();
             // Parent links whose SheafTypeChild is 2 are excluded by the NOT criterion; only the
             // other link types count as chain parents.
-            var parentCriteria = new AttributeCriteria("SheafTypeChild", ConstraintOperations.IsInSet, new[] { 2 });
+            var parentCriteria = new AttributeCriteria("SheafTypeChild", ConstraintOperations.In, new[] { 2 });
             var notParentCriteria = new NotCriteria(parentCriteria);
 
             IObjectList objectList = this["PARENTSHEAFS"];
-            foreach (Instruction instr in objectList.Select(notParentCriteria))
+            foreach (Instruction instr in objectList.Select(notParentCriteria, ValueCompareOptions.Default))
             {
                 // Only the State attribute is loaded, which is enough for the IsDeleted check.
                 instr.LoadGeneric(GroupAttributes.Custom, "State");
@@ -414,7 +414,7 @@ namespace TalbeVia.BusinessObjects
         {
             if (!Contains("FILES"))
                 return false;
-            DataTable filesTable = _GetContent(this["FILES"]);
+            DataTable filesTable = this["FILES"]._GetContent();
             if (filesTable == null || filesTable.Rows.Count == 0)
                 return false;
 
@@ -434,7 +434,7 @@ namespace TalbeVia.BusinessObjects
             {
                 baseDocument.ReleaseStandaloneList(versionList);
             }
-            var versionTable = _GetContent(versionList);
+            var versionTable = versionList._GetContent();
 
             foreach (DataRow saveRow in filesTable.Rows)
             {
@@ -480,7 +480,7 @@ namespace TalbeVia.BusinessObjects
                 // A row matches when its file ID equals either a document file's ID or the ID of
                 // one of that file's versions.
                 if (!files.Any(f => f.ID == fileRow.F_FileID ||
-                    f.Versions.Any(v => v.ID == fileRow.F_FileID)))
+                    f.Versions.OfType<FileVersion>().Any(v => v.ID == fileRow.F_FileID)))
                     return true;
             }
             return false;
@@ -570,7 +570,7 @@ namespace TalbeVia.BusinessObjects
                             foreach (SubjectInfo subRc in receiverCollection)
                             {
                                 var state2 = docFile.GetReadAccessState(subRc.ID);
-                                if (state2 == AccessState.AccessDenied)
+                                if (state2 == AccessState.Denied)
                                 {
                                     DataRow row2 = dataTable.NewRow();
                                     // Member rows show the user with the role name in brackets,
@@ -623,7 +623,7 @@ namespace TalbeVia.BusinessObjects
             {
                 string docNumber = Attributes.GetString("BaseDocumentNumber");
 
-                var data = new OperationResult(MessageType.Error, "errWrongAccessLevel", OperationResult.MessageButtonsType.OKButton, new object[] { docNumber });
+                var data = new OperationResult(MessageType.Error, "errWrongAccessLevel", OperationResult.MessageButtonsType.OK, new object[] { docNumber });
                 BusinessLayerContext.ShowUserMessage(owner, data);
                 return null;
             }
@@ -647,7 +647,7 @@ namespace TalbeVia.BusinessObjects
                 if (file == null)
                     continue;
 
-                var versions = file.Versions.Cast<IRuntimeObjectList>();
+                var versions = CommonUtils.Cast<IRuntimeObjectList>(file.Versions);
                 versions.EnsureMode(GroupAttributes.List);
                 var vrIDs = versions.SelectMembers("ID");
                 for (int j = 0; j < vrIDs.Count; j++)

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TalbeVia.BusinessObjects.CommonFormulas;
-using TalbeVia.BusinessObjects.Common.Queries;
-using TalbeVia.BusinessObjects.Common.Queries.Conditions;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Queries;
 using TalbeVia.BusinessObjects.Base;
-using TalbeVia.BusinessObjects.Common.Validators;
 using TalbeVia.BusinessObjects.Exceptions;
 using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 using TalbeVia.BusinessObjects.Utils;
@@ -31,6 +28,7 @@ using TalbeVia.GuiBase.Workspace;
 using log4net;
 using log4net.Core;
 using TalbeVia.Security.Client;
+using SecurityContext = TalbeVia.Security.Client.SecurityContext;
 using TalbeVia.BusinessObjects.Workflow;
 using DataSetExtensions = TalbeVia.CommonTypes.Extenders.DataSetExtension;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
@@ -79,7 +77,7 @@ namespace TalbeVia.BusinessObjects
             // The callback runs before GetObjectsList returns, since the result and error are read
             // right after the call. Page size 1 with ExecDateTime as the requested column means
             // only the first matching accept operation is read.
-            DataSource.GetObjectsList("OPERATION", -1, 1, CommonTypes.ServerTypes.GroupAttributes.Standart, new[] { "ExecDateTime" }, ConstraintSaver.ConstraintSave(group), null, (error, result, token) =>
+            DataSource.GetObjectsList("OPERATION", -1, 1, CommonTypes.ServerTypes.GroupAttributes.Standart, new[] { "ExecDateTime" }, ConstraintSaver.ConstraintSave(group), null, (result, error, token) =>
                 {
                     exception = error;
                     dsResult = result;
@@ -262,7 +260,7 @@ namespace TalbeVia.BusinessObjects
                     var record = ObjectManager.Instance.GetBusinessObject(DataSetTools.AsLong(rowParent, "ID"), InstructionEntityName);
                     // An instance held by the object manager is reused unless it was modified or
                     // has become obsolete, in which case a fresh instance is loaded by ID.
-                    if (record != null && (record.State == ObjectState.ObjectModified || record.State == ObjectState.ObjectObsolete))
+                    if (record != null && (record.State == ObjectState.Modified || record.State == ObjectState.Obsolete))
                     {
                         record = LoadInstruction(newId);
                     }
@@ -309,7 +307,7 @@ namespace TalbeVia.BusinessObjects
             {
                 // A loaded report has a single receiver, which comes from its own attributes. No
                 // query for sibling copies is made.
-                if (IsReport && State == ObjectState.ObjectLoaded)
+                if (IsReport && State == ObjectState.Loaded)
                 {
                     try
                     {
@@ -363,7 +361,7 @@ namespace TalbeVia.BusinessObjects
                         if (row == null)
                         {
                             log.WarnFormat("InitData. Missing own data in result. ID={0}. Set state to Obsolete", ID);
-                            State = ObjectState.ObjectObsolete;
+                            State = ObjectState.Obsolete;
                         }
                         else
                         {
@@ -440,7 +438,7 @@ namespace TalbeVia.BusinessObjects
             if (tmpTable != null && tmpTable.Tables.Contains(InstructionEntityName))
             {
                 var tblInstruction = tmpTable.Tables[InstructionEntityName]; //Обработчик для контроля получения экземпляра поручения со статусом создания
-                if (tblInstruction.Rows.Count > 0 && tblInstruction.Rows[0].AsInt("State") == (int)ObjectState.ObjectCreating)
+                if (tblInstruction.Rows.Count > 0 && tblInstruction.Rows[0].AsInt("State") == (int)ObjectState.Creating)
                 {
                     // Перезагружаем данные
                     var constraint = CreareComplexConstraint(id);

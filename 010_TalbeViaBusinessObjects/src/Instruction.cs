@@ -272,7 +272,7 @@ namespace TalbeVia.BusinessObjects
         {
             Signature = null;
             ObjectList.Invalidate(Signatures);
-            State = ObjectState.Invalid;
+            State = ObjectState.Obsolete;
             ObjectManager.Instance.UnregisterObject(this);
         }
 
@@ -355,6 +355,14 @@ namespace TalbeVia.BusinessObjects
 
         private bool replaced;
         private long forward;
+        private bool rz;
+        private bool sa;
+        private DocumentBindingMode sc;
+        private bool sd;
+        private bool sf;
+        private bool sg;
+        private bool sh;
+        private ReportResult sj;
         private Instruction _relationObject;
         private RawData raw;
         private string redirectedMessageText;
@@ -370,7 +378,7 @@ namespace TalbeVia.BusinessObjects
             var ruo = ObjectManager.Instance.FindBusinessObject(data, InstructionEntityName) as IRuntimeBusinessObject;
             if (ruo != null)
             {
-                if (!ObjectManager.UpdateObjectIfChanged(ruo, data))
+                if (!BusinessObject.UpdateObjectIfChanged(ruo, data))
                     ruo.EnsureMode(GroupAttributes.Short);
 
                 return (Instruction)ruo;
@@ -414,7 +422,7 @@ namespace TalbeVia.BusinessObjects
         static Instruction CreateFromRow(DataRow data)
         {
             Instruction ins = new Instruction(data, false, true);
-            ins.State = ObjectState.Added;
+            ins.State = ObjectState.New;
             return ins;
         }
         /// <summary>
@@ -481,7 +489,7 @@ namespace TalbeVia.BusinessObjects
             instructionData["SendTypeID"] = sendTypeBuilder.SendTypeID;
             table.Rows.Add(instructionData);
             var result = new Instruction(instructionData);
-            result.State = ObjectState.Added;
+            result.State = ObjectState.New;
             // The initial page type follows the kind: a task gets the task form, a report gets the
             // report form, and anything else gets the notification form.
             result.instructionPageType = result.IsTask
@@ -489,7 +497,7 @@ namespace TalbeVia.BusinessObjects
                                : result.IsReport
                                      ? InstructionConstants.MailPageType.ReportItemControl
                                      : InstructionConstants.MailPageType.NotificationItemControl;
-            log.DebugFormat("Instruction.Create: выход, {0}", instructionData.VisualizeToString());
+            log.DebugFormat("Instruction.Create: выход, {0}", DebugHelper.VisualizeToString(instructionData));
             return result;
         }
 

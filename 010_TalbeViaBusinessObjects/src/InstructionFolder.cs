@@ -15,17 +15,20 @@ using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Common.Client.ApiInterfaces;
+using TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonConstants;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Exceptions;
 using TalbeVia.CommonTypes.Extenders;
+using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
 using log4net;
 using ILog = log4net.ILog;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -71,7 +74,7 @@ namespace TalbeVia.BusinessObjects
 
         #endregion
 
-        private InstructionConstants.FolderClass _folderClass = InstructionConstants.FolderClass.None;
+        private InstructionConstants.FolderClass _folderClass = InstructionConstants.FolderClass.Undefined;
         public InstructionConstants.FolderClass FolderClass
         {
             get { return _folderClass; }
@@ -420,7 +423,7 @@ namespace TalbeVia.BusinessObjects
 
             // For a folder built from an ID, FolderClass is still None here, so this call builds
             // the base strategy.
-            UpdateTypeStrategy(InstructionConstants.FolderClass.None);
+            UpdateTypeStrategy(InstructionConstants.FolderClass.Undefined);
 
             CreateSubfolders();
 
@@ -436,7 +439,7 @@ namespace TalbeVia.BusinessObjects
         {
             // Assigning None through the setter makes sure a strategy object exists even though no
             // data has been read yet.
-            FolderClass = InstructionConstants.FolderClass.None; // while default strategy
+            FolderClass = InstructionConstants.FolderClass.Undefined; // while default strategy
         }
         #endregion
 
@@ -500,7 +503,7 @@ namespace TalbeVia.BusinessObjects
         /// </summary>
         private void UpdateTypeStrategy(DataRow data, bool calledFromConstructor)
         {
-            InstructionConstants.FolderClass type = InstructionConstants.FolderClass.None;
+            InstructionConstants.FolderClass type = InstructionConstants.FolderClass.Undefined;
             // Without both FILTER and ParentID, a non-constructor call logs an error and keeps the
             // current strategy. A constructor call falls through with None and gets the base
             // strategy.
@@ -553,7 +556,7 @@ namespace TalbeVia.BusinessObjects
                 
                 // Reached for folders that were not classified above and for every constructor
                 // call.
-                if (type == InstructionConstants.FolderClass.None)
+                if (type == InstructionConstants.FolderClass.Undefined)
                 {
                     Guid filter = GuidHelper.GetGuid(data["FILTER"]);
                     //Если непредопределенная папка не имеет фильтра => он ей не понадобиться...
@@ -858,7 +861,7 @@ namespace TalbeVia.BusinessObjects
 
             // The vocabulary lists are put into bulk update while the new folder is created and
             // registered. If creation throws, the EndUpdate below is not reached.
-            if( State == ObjectState.Added ) {
+            if( State == ObjectState.New ) {
                 ( ( IViewableObject )VocabulariesLists.Instance ).BeginUpdate();
 
                 NameValueCollection attributes = new NameValueCollection();
@@ -1085,7 +1088,7 @@ namespace TalbeVia.BusinessObjects
         public override StoreResult Store() {
             try {
                 SaveObject();
-                return StoreResult.Done;
+                return StoreResult.Succeed;
             }
             catch( Exception ex ) {
                 log.Error( "В процессе сохранения папки сообщений произошла ошибка", ex );
@@ -1186,20 +1189,20 @@ namespace TalbeVia.BusinessObjects
             // type.
             if( IsUserFolder || IsRootFolder)
             {
-                tableId = GuidHelper.GetGuid( Constants.Table.DIST_INSTR_COMMONINFO );
+                tableId = GuidHelper.GetGuid( Constants.Table.AllMail );
             }
             else
             {
                 switch( BaseFolderType )
                 {
                     case InstructionType.Incoming:
-                        tableId = GuidHelper.GetGuid( Constants.Table.INSTRUCTIONS );
+                        tableId = GuidHelper.GetGuid( Constants.Table.Inbox );
                         break;
                     case InstructionType.Outgoing:
-                        tableId = GuidHelper.GetGuid( Constants.Table.OUTGOING_INSTRUCTIONS );
+                        tableId = GuidHelper.GetGuid( Constants.Table.SentItems );
                         break;
                     case InstructionType.IncomingDistributionInstruction:
-                        tableId = GuidHelper.GetGuid( Constants.Table.INSTRUCTIONS );
+                        tableId = GuidHelper.GetGuid( Constants.Table.Inbox );
                         break;
                     default:
                         tableId = GuidHelper.GetGuid( Constants.Table.DOCUMENTS );
@@ -1253,7 +1256,7 @@ namespace TalbeVia.BusinessObjects
         public static InstructionFolder GetByID( Guid folderID )
         {
             InstructionFolder folder = ( InstructionFolder )ObjectManager.Instance.GetBusinessObject( folderID, "INSTRUCTIONFOLDER" );
-            if( folder.State == ObjectState.Added )
+            if( folder.State == ObjectState.New )
                 folder.Load( new LoadSchema( ServerTypes.GroupAttributes.groupBasic, null, null ), null, true, null, null );
 
             return folder;
@@ -1289,7 +1292,7 @@ namespace TalbeVia.BusinessObjects
             {
                 DataTable t = newObject.Table.Copy();
                 t.TableName = VocabularyListName;
-                VocabulariesLists.Instance.ParseData(t, ParseDataOptions.ToVocabularyList);                 
+                VocabulariesLists.Instance.ParseData(t, ParseDataOptions.Default);                 
             }
             log.Debug("Метод UpdateListData, выход");
         }
@@ -1552,7 +1555,7 @@ namespace TalbeVia.BusinessObjects
                     if (instr != null && IsUserFolder && BaseFolderId != DragOverFolderId) {
                         var dragoverfolder = GetInstance( new CompoundKey( DragOverFolderId.ConvertToInt() ) );
                         var basefolder = GetInstance( new CompoundKey( BaseFolderId.ConvertToInt() ) );
-                        if( !( dragoverfolder.BaseFolderType.IsArchiveInstructionType() ^ basefolder.BaseFolderType.IsArchiveInstructionType() ) ) {
+                        if( !( InstructionUtils.IsArchiveInstructionType(dragoverfolder.BaseFolderType) ^ InstructionUtils.IsArchiveInstructionType(basefolder.BaseFolderType) ) ) {
                             MoveInstructionToUserFolder(e, instr);
                         }
                     }
@@ -1582,7 +1585,7 @@ namespace TalbeVia.BusinessObjects
                     else if (objs[ 0 ] is Instruction) {
                         var dragoverfolder = GetInstance( new CompoundKey( DragOverFolderId.ConvertToInt() ) );
                         var basefolder = GetInstance( new CompoundKey( BaseFolderId.ConvertToInt() ) );
-                        if( !( dragoverfolder.BaseFolderType.IsArchiveInstructionType() ^ basefolder.BaseFolderType.IsArchiveInstructionType() ) ) {
+                        if( !( InstructionUtils.IsArchiveInstructionType(dragoverfolder.BaseFolderType) ^ InstructionUtils.IsArchiveInstructionType(basefolder.BaseFolderType) ) ) {
                             MoveInstructionFromUserFolder( e, instr );
                         }
                     }
@@ -1660,14 +1663,14 @@ namespace TalbeVia.BusinessObjects
                     }
                     else
                     {
-                        BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.InformationAdmonition, "errorLockMoveToArchive"));
+                        BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Information, "errorLockMoveToArchive"));
                     }
                     return DragDropEffects.Move;
                 }
                 catch
                 {
                     (objs[0] as Instruction).UnLockInstruction();
-                    BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.InformationAdmonition, "errorMoveToArchive"));
+                    BusinessLayerContext.ShowUserMessage(owner, new OperationResult(MessageType.Information, "errorMoveToArchive"));
                 }
                 return DragDropEffects.Move;
             }

@@ -22,6 +22,7 @@ using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 using TalbeVia.GuiBase.DocumentListView;
+using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -139,7 +140,7 @@ namespace TalbeVia.BusinessObjects
             if (entityName != ObjectType)
                 return null;
 
-            return VocabulariesLists.Instance[childName].Cast<IModifiableRuntimeObjectList>();
+            return CommonUtils.Cast<IModifiableRuntimeObjectList>(VocabulariesLists.Instance[childName]);
         }
 
         public bool CheckCreateFileRight()
@@ -172,7 +173,7 @@ namespace TalbeVia.BusinessObjects
                 else if (doc.DocumentType == DocumentType.Project)
                 {
                     // Dropped project documents are offered registration in this journal.
-                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ConstResourceManagerSections.ToolbarGroup, ConstResourceManagerStrings.barButtonRegDocumentOnProject), () =>
+                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ResourcesConstants.ToolbarsGroup, ResourcesConstants.barButtonRegDocumentOnProject), () =>
                                                                                                                                                                                             {
                                                                                                                                                                                                 ReregisterDocuments(objects, updateView);
                                                                                                                                                                                             });
@@ -184,7 +185,7 @@ namespace TalbeVia.BusinessObjects
                 Document doc = shortcut.ReferencedDocument;
                 if (doc.DocumentType == DocumentType.RegisteredDocument)
                 {
-                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ConstResourceManagerSections.ToolbarGroup, ConstResourceManagerStrings.barButtonDocumentReregisterHint), () =>
+                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ResourcesConstants.ToolbarsGroup, ResourcesConstants.barButtonDocumentReregisterHint), () =>
                                                                                                                                                                                                     {
                                                                                                                                                                                                         // Shortcuts are resolved to their documents before
                                                                                                                                                                                                         // re-registration. Every dragged object must then be
@@ -194,7 +195,7 @@ namespace TalbeVia.BusinessObjects
                 }
                 else if (doc.DocumentType == DocumentType.Project)
                 {
-                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ConstResourceManagerSections.ToolbarGroup, ConstResourceManagerStrings.barButtonRegDocumentOnProject), () =>
+                    menuBuilder.AddItem(TalbeViaResourceManager.Instance.GetString(ResourcesConstants.ToolbarsGroup, ResourcesConstants.barButtonRegDocumentOnProject), () =>
                                                                                                                                                                                             {
                                                                                                                                                                                                 ReregisterDocuments(GetDocsByShortcuts(objects), updateView);
                                                                                                                                                                                             });

@@ -292,7 +292,7 @@ namespace TalbeVia.BusinessObjects
             _mailRuleData = DataSource.GetMailRule(ID);
             // Set after the reload so that data just read from the server does not count as an
             // unsaved change.
-            State = ObjectState.None;
+            State = ObjectState.Unchanged;
 
         }
 
@@ -343,7 +343,7 @@ namespace TalbeVia.BusinessObjects
                     DataSource.UpdateMailRule(ID, _mailRuleData);
                 // Reached only when the create or update call did not throw, so a failed save
                 // leaves the object New or Modified and a later save retries it.
-                State = ObjectState.None;
+                State = ObjectState.Unchanged;
             }
             catch (Exception ex)
             {

@@ -71,7 +71,7 @@ namespace TalbeVia.BusinessObjects
 
 				if (isFirstReceiverWork && doCommonPage == true)
 				{
-					if (commonMainPage.State != TalbeVia.BusinessObjects.Interfaces.ObjectState.Copying)
+					if (commonMainPage.State != TalbeVia.BusinessObjects.Interfaces.ObjectState.WaitingAddOrCopy)
 						commonMainPage.EnsureMode(TalbeVia.CommonTypes.ServerTypes.GroupAttributes.All);
 					Instruction recieverMainPage = this[receiverId];
 					// Key attributes, "ParentID" and "Order" are skipped so the common page keeps
@@ -91,7 +91,7 @@ namespace TalbeVia.BusinessObjects
 				this.Remove(receiverId);
 				// Any removal marks the common page New unless it is being copied, even when no
 				// data was moved into it.
-				if (commonMainPage.State != TalbeVia.BusinessObjects.Interfaces.ObjectState.Copying)
+				if (commonMainPage.State != TalbeVia.BusinessObjects.Interfaces.ObjectState.WaitingAddOrCopy)
 					commonMainPage.State = TalbeVia.BusinessObjects.Interfaces.ObjectState.New;
 			}
 		}

@@ -459,6 +459,26 @@ namespace TalbeVia.BusinessObjects.Base
 		{
 			LoadGeneric(GroupAttributes.Generic);
 		}
+
+		/// <summary>
+		/// Загружает объект в заданном режиме синхронно или асинхронно; по окончании вызывает <paramref name="asyncCallback"/>.
+		/// </summary>
+		public void Load(GroupAttributes loadMode, string[] additionalMembers, bool sync, EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState)
+		{
+			if (State == PObjectState.New)
+			{
+				log.WarnFormat("Load(GroupAttributes,string[],bool): вызвана загрузка для нового объекта. id={0}, entity {1}", ModelKey, EntityName);
+				return;
+			}
+			State = PObjectState.Loading;
+			DataSource.GetObjectsList(EntityName, -1, -1, loadMode, additionalMembers,
+				ConstraintSaver.ConstraintSave(ModelKeyConstraint), null, (data, exception, options) =>
+				{
+					ReceiveData(data, exception, options);
+					if (asyncCallback != null)
+						asyncCallback(this, new AsyncLoadEventArgs(true, asyncState, exception));
+				}, sync);
+		}
       
       /// <summary>
 		/// Проверяет, находится ли объект в указанном режиме и загружает необходимые настройки.

@@ -144,6 +144,14 @@ namespace TalbeVia.BusinessObjects.Base
         /// inner list is looked up.
         /// </summary>
         protected abstract string ListName { get; }
+
+        /// <summary>
+        /// Сведения о контейнере, в который попадают объекты, создаваемые в списке: сущность и имя этого списка.
+        /// </summary>
+        protected virtual ContainerInfo GetContainerInfo()
+        {
+            return new ContainerInfo { EntityName = EntityName, ListName = Name };
+        }
         
         /// <summary>
         /// Возвращает схему данных списка. Если схема неизвестна, возвращается null.

@@ -419,6 +419,14 @@ namespace TalbeVia.BusinessObjects.Base
 			this.EnsureListMode(list, loadMode, options, asyncCallback, asyncState);
 		}
 
+		/// <summary>
+		/// Загружает список в заданном режиме без уведомления об окончании загрузки.
+		/// </summary>
+		public void LoadList(string listName, ServerTypes.GroupAttributes loadMode, ILoadOptions options)
+		{
+			LoadList(listName, loadMode, options, null, null);
+		}
+
 		public void LoadList(string listName, ServerTypes.GroupAttributes loadMode, ILoadOptions options, EventHandler<AsyncLoadEventArgs> asyncCallback, object asyncState)
 		{
 			var list = (IModifiableRuntimeObjectList)GetListDirect(listName);

@@ -179,6 +179,14 @@ namespace TalbeVia.BusinessObjects.Base
 			list.ListObjectChanged();
 		}
 
+		/// <summary>
+		/// Заносит данные нового объекта в список-контейнер до его сохранения, чтобы объект числился в контейнере.
+		/// </summary>
+		public void StoreContainerNewObject()
+		{
+			UpdateContainerData(ModelKey, true);
+		}
+
 		private DataRow FindRow(DataTable content, CompoundKey key)
 		{
 			string[] keyNames = KeyNames;
@@ -381,6 +389,16 @@ namespace TalbeVia.BusinessObjects.Base
 		}
 
 		/// <summary>
+		/// Записывает в построитель значения ключевых атрибутов объекта.
+		/// </summary>
+		protected void FillObjectKeys(IObjectBuilder objectBuilder)
+		{
+			CompoundKey key = ModelKey;
+			for (int i = 0; i < KeyNames.Length; i++)
+				objectBuilder[KeyNames[i]] = key[i];
+		}
+
+		/// <summary>
 		/// Атрибуты для операции изменения объекта (UpdateObject): те же, что передаются при
 		/// сохранении, строками; двоичные данные - в Base64.
 		/// </summary>
@@ -517,6 +535,14 @@ namespace TalbeVia.BusinessObjects.Base
 				log.Error("Ошибка сохранения объекта", exception);
 				return;
 			}
+			FireObjectSaved();
+		}
+
+		/// <summary>
+		/// Сообщает о сохранении объекта: <see cref="OnObjectSaved"/> и событие <see cref="ObjectSaved"/>.
+		/// </summary>
+		protected void FireObjectSaved()
+		{
 			OnObjectSaved();
 			if (ObjectSaved != null)
 			{
@@ -723,6 +749,29 @@ namespace TalbeVia.BusinessObjects.Base
 			log.Debug("Метод DeleteObject, вход");
 			DataSource.DeleteObject(ModelKey, ObjectType, OperTypeDeleteObject);
 			FireDeleted();
+		}
+
+		/// <summary>
+		/// Удаляет объект как объект указанного типа (сущности).
+		/// </summary>
+		protected void DeleteObject(string objectType)
+		{
+			DataSource.DeleteObject(ModelKey, objectType, OperTypeDeleteObject);
+			FireDeleted();
+		}
+
+		/// <summary>
+		/// Удаляет объект как объект указанного типа синхронно или асинхронно; по окончании вызывает <paramref name="callback"/>.
+		/// </summary>
+		protected void DeleteObject(string objectType, bool sync, VoidCallback callback)
+		{
+			DataSource.DeleteObjectEx(ModelKey, objectType, OperTypeDeleteObject, sync, delegate(Exception e)
+			{
+				if (e == null)
+					FireDeleted();
+				if (callback != null)
+					callback(e);
+			});
 		}
 
 		public virtual void DeleteObjectLogical()

@@ -1028,7 +1028,11 @@ namespace Talbevia.Client.CommonTypes
             Inbox = 120,
             Drafts = 315,
             SentItems = 122,
-            FullTextSearch = -1
+            FullTextSearch = -1,
+            /// <summary> Пользователи (таблица USER, как у FilterTableIdSelector). </summary>
+            Usrs = 511,
+            /// <summary> Документы: представление карточки документа по умолчанию (108, как у конвертера карточек). </summary>
+            DOCUMENTS = 108
         }
 
         public const string AttachedDocumentRef = "ATTACHEDDOCUMENT";

@@ -16,7 +16,7 @@ namespace Talbevia.Client.CommonTypes
         /// </summary>
         /// <param name="data">Принятые данные</param>
         /// <returns>Данные объектов или null</returns>
-        public static IBusinessObject[] InvalidateData(object data)
+        public static IBusinessObject[] InvalidateData(this object data)
         {
             // Anything that is not an IBusinessObject array, including null, is rejected.
             IBusinessObject[] obj = data as IBusinessObject[];

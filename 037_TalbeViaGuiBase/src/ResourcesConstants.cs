@@ -794,6 +794,13 @@ namespace TalbeVia.GuiBase
 
       #endregion
 
+      #region Перетаскивание документов в журнал
+
+      public const string barButtonRegDocumentOnProject = "barButtonRegDocumentOnProject";
+      public const string barButtonDocumentReregisterHint = "barButtonDocumentReregisterHint";
+
+      #endregion
+
       #region DocCopy
 
       //надписи на форме копии документа

@@ -26,14 +26,14 @@ namespace TalbeVia.GuiBase
 
             switch (se.ErrorCode)
             {
-                case SecurityResult.Disabled:
+                case SecurityResult.SS_RES_DISABLED:
                     // A null defaultMessage falls back to the resource key; an empty string is
                     // passed through as is, unlike the default branch below.
                     result = new OperationResult(MessageType.MessageReadonly, defaultMessage ?? "errSecurityDisabled");
                     break;
 
-                case SecurityResult.CannotLoadLib:
-                case SecurityResult.StoreNotFound:
+                case SecurityResult.SS_RES_CONTEXT_DYNALOAD:
+                case SecurityResult.SS_RES_CERT_REPOSITORY_NOT_FOUND:
                 // Raw code values without a named member are grouped with the named cases they
                 // share a message with.
                 case (SecurityResult)7:
@@ -43,15 +43,15 @@ namespace TalbeVia.GuiBase
                     result.SetResult(se.Message);
                     break;
 
-                case SecurityResult.NoMoreLoadRetries:
+                case SecurityResult.SS_RES_MAX_PASSWORD_TRY_EXCEEDED:
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityMaxPasswordTryExceeded");
                     break;
 
-                case SecurityResult.CannotCanceled:
+                case SecurityResult.SS_RES_CANCELED:
                     result = new OperationResult(MessageType.MessageReadOnlyInformation, "errSecurityCanceled");
                     break;
 
-                case SecurityResult.NoActiveKey:
+                case SecurityResult.SS_RES_NO_ACTIVE_KEY:
                 case (SecurityResult)156:
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityNoActiveKey");
                     result.SetResult(se.Message);

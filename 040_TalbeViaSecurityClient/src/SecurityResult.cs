@@ -14,6 +14,22 @@ namespace TalbeVia.Security.Client
 		/// </summary>
 		SS_RES_RECURSION = -200,
 		/// <summary>
+		/// Водяной знак (маркант) файла не прошел проверку
+		/// </summary>
+		MarkantError = -300,
+		/// <summary>
+		/// Водяной знак (маркант) файла не найден
+		/// </summary>
+		MarkantNotFound = -400,
+		/// <summary>
+		/// Непредвиденная ошибка сервера документов при работе с маркантом
+		/// </summary>
+		UnexpectedDocServerError = -500,
+		/// <summary>
+		/// У пользователей (получателей) нет действующего закрытого ключа
+		/// </summary>
+		UserNoActiveKeyPrivate = -600,
+		/// <summary>
 		/// Операция безопасности успешно завершена
 		/// </summary>
 		SS_RES_OK = 0,

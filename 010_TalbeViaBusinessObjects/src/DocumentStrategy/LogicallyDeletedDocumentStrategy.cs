@@ -56,7 +56,7 @@ namespace TalbeVia.BusinessObjects.DocumentStrategy
         {
             get
             {
-                return ((ObjectListContainer)Document.Journal)["DOCUMENTS"].Cast<IModifiableRuntimeObjectList>();
+                return CommonUtils.Cast<IModifiableRuntimeObjectList>(((ObjectListContainer)Document.Journal)["DOCUMENTS"]);
             }
         }
 

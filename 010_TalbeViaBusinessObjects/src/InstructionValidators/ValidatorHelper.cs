@@ -64,7 +64,7 @@ namespace TalbeVia.BusinessObjects.InstructionValidators
 
         public bool AskQuestion(string question)
         {
-            var result = new Interfaces.OperationResult(MessageType.YesNoQuestion, question);
+            var result = new Interfaces.OperationResult(MessageType.Question, question);
             return BusinessLayerContext.AskUser(_owner, result);
         }
 

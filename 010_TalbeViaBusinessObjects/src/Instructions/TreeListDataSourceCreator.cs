@@ -1773,7 +1773,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             //- request for main table
             var instructionEntity = _sessionContext.RepositoryManager.CurrentRepository.GetEntity("INSTRUCTION");
             var idAttribute = instructionEntity.GetAttribute(IdColumnName);
-            var constraint = new AttributeConstraint(ConstraintOperations.MemberOf, idAttribute, instructionIds);
+            var constraint = new AttributeConstraint(ConstraintOperations.In, idAttribute, instructionIds);
 
             try
             {

@@ -236,6 +236,13 @@ namespace TalbeVia.BusinessObjects.Interfaces
     { }
 
     /// <summary>
+    /// Результат без сообщения пользователю
+    /// </summary>
+    public OperationResult()
+      : this(MessageType.None, null)
+    { }
+
+    /// <summary>
     /// Базовый конструктор
     /// </summary>
     /// <param name="type">Информация о типе информационного сообщения, котрое будет отображено на стороне клиента<see cref="MessageType"/></param>

@@ -59,7 +59,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
         );
 
     public delegate void UpdateViewHandler(
-        IDocumentViewDocument[] busObjs
+        params IDocumentViewDocument[] busObjs
         );
 
     /// <summary>

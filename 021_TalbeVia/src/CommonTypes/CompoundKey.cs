@@ -11,7 +11,7 @@ namespace TalbeVia.CommonTypes
     /// </summary>
     [Serializable]
     [DataContract]
-    public sealed class CompoundKey : IEquatable<CompoundKey>, IFormattable
+    public sealed class CompoundKey : IEquatable<CompoundKey>, IComparable<CompoundKey>, IFormattable
     {
         /// <summary>
         /// Ключ глобального контейнера (списки, не принадлежащие объекту).
@@ -164,6 +164,28 @@ namespace TalbeVia.CommonTypes
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Сравнивает ключи по частям в порядке модельных ключей; более короткий ключ с тем же началом меньше.
+        /// </summary>
+        public int CompareTo(CompoundKey other)
+        {
+            if (ReferenceEquals(other, null))
+            {
+                return 1;
+            }
+
+            for (int i = 0; i < keys.Length && i < other.keys.Length; i++)
+            {
+                int result = System.Collections.Comparer.Default.Compare(keys[i], other.keys[i]);
+                if (result != 0)
+                {
+                    return result;
+                }
+            }
+
+            return keys.Length.CompareTo(other.keys.Length);
         }
 
         public override bool Equals(object obj)

@@ -255,6 +255,51 @@ namespace TalbeVia.CommonConstants
         }
 
         /// <summary>
+        /// Режимы отбора поручений (номера переключателей rdbInstructions)
+        /// </summary>
+        public static class RadioButtonsMode
+        {
+            public const int Main = 0;
+            public const int Tasks = 1;
+            public const int Notifications = 2;
+            public const int All = 3;
+            public const int IssuedJobsAcceptedControl = 4;
+            public const int AcceptedReports = 5;
+            public const int Sender = 6;
+            public const int OutInstr = 7;
+            public const int InWork = 8;
+            public const int Incoming = 9;
+            public const int Forwarded = 10;
+            public const int AllTasks = 11;
+            public const int AllReports = 12;
+            public const int TreeListOnly = 13;
+            public const int CheckReports = 14;
+            public const int UserInstructions = 15;
+            public const int LinkedInstruction = 17;
+            public const int LinkedReport = 18;
+            public const int EnclosedFiles = 19;
+            public const int CheckInstructionFiles = 20;
+            public const int LinkedInstructionInReport = 21;
+            public const int CheckReportFiles = 22;
+            public const int AllowedToReport = 23;
+            public const int UserReportInstruction = 24;
+            public const int ProjectAll = 25;
+            public const int ActualAndCanBeResent = 26;
+            public const int ProjectReport = 27;
+            public const int CanRedirect = 28;
+            public const int CanWork = 29;
+            public const int CanAccept = 30;
+            public const int CanReject = 31;
+            public const int ApprovalIncoming = 34;
+            public const int CanShowResolution = 35;
+            public const int Bypass = 36;
+            public const int ApprovalLinkedInstruction = 37;
+            public const int ApprovalLinkedReport = 38;
+            public const int ApprovalAllowedToExecute = 39;
+            public const int CanShowProject = 40;
+        }
+
+        /// <summary>
         /// Типы папок переписки
         /// </summary>
         public enum FolderClass

@@ -9,6 +9,10 @@ namespace TalbeVia.Security.Client.Interfaces
 		SignInvalid = 2,
 		NotSignedByServer = 4,
 		NoSign = 0,
-		OtherError = 3
+		OtherError = 3,
+		/// <summary>
+		/// Система безопасности отключена, подпись не проверялась.
+		/// </summary>
+		SecurityDisabled = 5
 	}
 }

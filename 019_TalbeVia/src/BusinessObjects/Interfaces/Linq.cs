@@ -24,6 +24,16 @@ namespace TalbeVia.BusinessObjects.Interfaces
         }
 
         /// <summary>
+        /// Начинает построение критериев запроса для типизированного списка
+        /// </summary>
+        /// <param name="list">Объектный список</param>
+        /// <returns>Возвращает конструктор критериев</returns>
+        public static IQueryBuilder Where<T>(this IObjectList<T> list) where T : class, IBusinessObject
+        {
+            return Query.Factory.Where((IObjectList)list);
+        }
+
+        /// <summary>
         /// Начинает построение критериев запроса
         /// </summary>
         /// <param name="list">Объектный список</param>

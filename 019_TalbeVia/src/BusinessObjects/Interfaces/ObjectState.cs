@@ -67,7 +67,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Replicated,
 		ReplicatedAndModified,
 		UnChanged = Unchanged,
-		WaitingRemove, //Объект помечен к удалению, удаление еще не выполнено
+		WaitingRemove = ReplicatedAndModified + 1, //Объект помечен к удалению, удаление еще не выполнено
 		/// <summary>
 		/// Объект отсутствует на сервере.
 		/// </summary>
@@ -75,7 +75,27 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект ожидает добавления или копирования.
 		/// </summary>
-		WaitingAddOrCopy
+		WaitingAddOrCopy,
+		/// <summary>
+		/// Объект сохранен в текущем сеансе.
+		/// </summary>
+		Saved,
+		/// <summary>
+		/// Загрузка данных объекта завершена.
+		/// </summary>
+		Complete,
+		/// <summary>
+		/// Объект временно изменяется внутренней операцией.
+		/// </summary>
+		InternalReference,
+		/// <summary>
+		/// Объект существует на сервере и изменен сохранением.
+		/// </summary>
+		ExistsModified,
+		/// <summary>
+		/// Объект удален окончательно.
+		/// </summary>
+		Purged
 	}
 
     /// <summary>

@@ -102,6 +102,36 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// <summary>
         /// Данные устанавливаются как есть (поведение по умолчанию).
         /// </summary>
-        Set = Default
+        Set = Default,
+
+        /// <summary>
+        /// Разбираются атрибуты по умолчанию. Отдельный разряд: сочетается с Additional.
+        /// </summary>
+        Defaults = 0x10,
+
+        /// <summary>
+        /// Разбираются дополнительные атрибуты. Отдельный разряд: сочетается с Defaults.
+        /// </summary>
+        Additional = 0x20,
+
+        /// <summary>
+        /// Разбираются связи (связки) документа.
+        /// </summary>
+        Sheafs = 0x40,
+
+        /// <summary>
+        /// Разбираются списки объекта.
+        /// </summary>
+        Lists = 0x80,
+
+        /// <summary>
+        /// Полная замена данных списка.
+        /// </summary>
+        Total = 0x100,
+
+        /// <summary>
+        /// Принимаются данные во всех режимах загрузки.
+        /// </summary>
+        ReceiveAllModes = 0x200
     }
 }

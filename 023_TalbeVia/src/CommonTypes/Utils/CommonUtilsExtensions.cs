@@ -20,6 +20,12 @@ namespace TalbeVia.CommonTypes.Utils
 			return CommonUtils.DateToString(value);
 		}
 
+		/// <summary> Дата и время в текстовом виде, как <see cref="CommonUtils.DateTimeToString"/> </summary>
+		public static string DateTimeToString(this DateTime value)
+		{
+			return CommonUtils.DateTimeToString(value);
+		}
+
 		/// <summary> Версия сборки, как <see cref="CommonUtils.GetAssemblyVersion"/> </summary>
 		public static Version GetAssemblyVersion(this Assembly assembly)
 		{

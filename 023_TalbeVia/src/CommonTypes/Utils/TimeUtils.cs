@@ -24,6 +24,11 @@ namespace TalbeVia.CommonTypes.Utils
 			return x >= y ? x : y;
 		}
 
+		public static TimeSpan Min(this TimeSpan x, TimeSpan y)
+		{
+			return x <= y ? x : y;
+		}
+
 		/// <summary>
 		/// Сравнивает даты с точностью accuracy: разница меньше accuracy даёт 0, иначе -1 или 1
 		/// </summary>

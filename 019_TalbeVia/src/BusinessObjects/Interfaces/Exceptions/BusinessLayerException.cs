@@ -57,7 +57,12 @@ namespace TalbeVia.BusinessObjects.Interfaces.Exceptions
             /// <summary>
             /// Предупреждение.
             /// </summary>
-            Warning
+            Warning,
+
+            /// <summary>
+            /// Вопрос.
+            /// </summary>
+            Question
         }
 
         /// <summary>

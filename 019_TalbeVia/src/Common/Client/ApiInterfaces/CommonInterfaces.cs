@@ -44,7 +44,15 @@ namespace TalbeVia.Common.Client.ApiInterfaces
         None,
         UnknownError,
         Question,
-        Information
+        Information,
+        /// <summary>
+        /// Сообщение об ошибке, только для чтения.
+        /// </summary>
+        MessageReadonly,
+        /// <summary>
+        /// Информационное сообщение, только для чтения.
+        /// </summary>
+        MessageReadOnlyInformation
     }
 
     /// <summary>

@@ -41,6 +41,10 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         TypesNotMatch = InstructionTypeNotMatch,
         MessageExistsInDestinationBranch = InstructionExistsInBranch,
         MessageExistsInDestinationForlder = InstructionExistsInFolder,
-        ReferentialIntegrity = ConstraintConflict
+        ReferentialIntegrity = ConstraintConflict,
+        /// <summary>
+        /// Объект в состоянии, в котором операция невозможна (например, поручение уже не активно).
+        /// </summary>
+        IncorrectState = ReportNotNeeded + 1
     }
 }

@@ -1,0 +1,16 @@
+using System.Data;
+using TalbeVia.BusinessObjects.Utils;
+
+namespace TalbeVia.BusinessObjects
+{
+	/// <summary>Папка поиска архивных документов.</summary>
+	[EntityName("ARCHIVEDOCUMENTSEARCHFOLDER")]
+	public class ArchiveDocumentSearchFolder : AbstractSearchFolder
+	{
+		/// <summary>Конструктор.</summary>
+		public ArchiveDocumentSearchFolder(DataRow objectData)
+			: base(objectData)
+		{
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using System.Data;
+using TalbeVia.BusinessObjects.Utils;
+
+namespace TalbeVia.BusinessObjects
+{
+	/// <summary>Папка поиска документов.</summary>
+	[EntityName("DOCUMENTSEARCHFOLDER")]
+	public class DocumentSearchFolder : AbstractSearchFolder
+	{
+		/// <summary>Конструктор.</summary>
+		public DocumentSearchFolder(DataRow objectData)
+			: base(objectData)
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace TalbeVia.BusinessObjects
+{
+	/// <summary>
+	/// Имена общих атрибутов объектов.
+	/// </summary>
+	public static class ObjectAttributeNames
+	{
+		public const string State = "State";
+	}
+}
