@@ -300,7 +300,7 @@ namespace TalbeVia.Common.Authentication
 							clientVersion != null ? clientVersion.ToString() : String.Empty));
 
 			// The client-type claim is the only one marked as required.
-			claims.Add(new RequestClaim("http://schemas.docserver.example/ContentServer/Internal/2015-01/Client", true, clientType.ToString()));
+			claims.Add(new RequestClaim(TalbeViaClaimTypes.ClientType, true, clientType.ToString()));
 
 			// добавляем дополнительные claims
 			if (authentication.DelegatingUserID != null)
@@ -312,7 +312,7 @@ namespace TalbeVia.Common.Authentication
 			{
 				// Asks the server to authenticate without opening a session, so no session id is
 				// expected.
-				claims.Add(new RequestClaim("http://schemas.docserver.example/ContentServer/Internal/2013-06/NoSession"));
+				claims.Add(new RequestClaim(TalbeViaClaimTypes.AuthenticateOnly));
 			}
 
 			RequestSecurityTokenResponse resp;
@@ -369,9 +369,9 @@ namespace TalbeVia.Common.Authentication
             var claims = new List<RequestClaim>();
             // The server reads ChangeUserPassword plus RequestedPassword as a password change;
             // NoSession keeps the request from opening a session.
-            claims.Add(new RequestClaim("http://schemas.docserver.example/ContentServer/Internal/2013-06/ChangeUserPassword"));
-            claims.Add(new RequestClaim("http://schemas.docserver.example/ContentServer/Internal/2013-06/NoSession"));
-            claims.Add(new RequestClaim("http://schemas.docserver.example/ContentServer/Internal/2013-06/RequestedPassword", false, data.NewPassword));
+            claims.Add(new RequestClaim(TalbeViaClaimTypes.ChangeUserPassword));
+            claims.Add(new RequestClaim(TalbeViaClaimTypes.AuthenticateOnly));
+            claims.Add(new RequestClaim(TalbeViaClaimTypes.RequestedPassword, false, data.NewPassword));
 
 			// The old password is sent as the sign-in credential on a clone, leaving the caller's
 			// data untouched.

@@ -5,7 +5,7 @@ namespace TalbeVia.Server.Repository
 {
     /// <summary>
     /// Вырезает из текста репозитория то, что пишется только для сервера (см. RepositorySaver с
-    /// forServer): дополнительные соединения JOINS и атрибуты ссылок join, physType и
+    /// forServer): дополнительные соединения JOINS и атрибуты полей и ссылок join, physType и
     /// calculatedExpression. Результат - снова текст правильного XML.
     /// </summary>
     internal static class ClientRepositoryFilter
@@ -18,7 +18,7 @@ namespace TalbeVia.Server.Repository
 
             document.Descendants("JOINS").ToList().Remove();
 
-            foreach (var reference in document.Descendants("REFERENCE"))
+            foreach (var reference in document.Descendants().Where(e => e.Name == "FIELD" || e.Name == "REFERENCE"))
             {
                 foreach (var name in ServerReferenceAttributes)
                 {

@@ -14,6 +14,11 @@ namespace TalbeVia.Server
 		private LicencesManager _licenceManager;
 
 		/// <summary>
+		/// The periodic jobs of the server (a job whose period setting is zero is not started).
+		/// </summary>
+		private Common.Interfaces.CommonTypes.IPeriodicTimerTask[] _tasks;
+
+		/// <summary>
 		/// The parameter must stay named "dataManager": ServerInterceptor.CreateServer passes it by
 		/// that name.
 		/// </summary>
@@ -28,8 +33,18 @@ namespace TalbeVia.Server
 			_batchProcessorFactory = new DefaultProcessorFactory();
 			_businessRequestManager = new BusinessRequestManager(this);
 			_processorManager = new ProcessorManager(this, new RightChecker(dataManager));
+			JournalList.Register(dataManager);
+			InstructionUtils.RegisterCacheService(dataManager);
+			ReceiversListDataProvider.RegisterCacheServices(dataManager);
 			_sessionManager = new SessionManager(this);
 			_sessionTimer = new System.Threading.Timer(ReviewSessions, null, _sessionReviewPeriod, _sessionReviewPeriod);
+			Processing.ListCache.ListCacheUtils.RegisterListProvider(this);
+			_tasks = new[]
+			{
+				Processing.Tasks.UpdateObjectChangeTask.Start(this),
+				Processing.Tasks.UpdateInstructionLinksTask.Start(dataManager),
+				Processing.Tasks.ShrinkChangeLogTask.Start(dataManager)
+			};
 		}
 
 		/// <summary>

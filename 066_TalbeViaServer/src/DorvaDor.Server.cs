@@ -41,6 +41,8 @@ namespace TalbeVia.Server
 				_sessionTimer.Dispose();
 				_sessionTimer = null;
 			}
+			foreach (var task in _tasks.Where(t => t != null))
+				task.Dispose();
 			_sessionManager.Dispose();
 			var tracking = _changeTrackingService as IDisposable;
 			if (tracking != null)

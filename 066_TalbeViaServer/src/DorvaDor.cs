@@ -171,7 +171,8 @@ namespace TalbeVia.Server
 
 		/// <summary>
 		/// The endpoints of the server's .config (system.serviceModel/services) whose contract is the
-		/// one asked for and whose scopes match the criteria.
+		/// one asked for and whose scopes (transport; secured or not) match the criteria; for
+		/// IAuthorizationServer, the token service's endpoints.
 		/// </summary>
 		public virtual IList<EndpointMetadata> Find(FindCriteria criteria)
 		{
@@ -193,7 +194,8 @@ namespace TalbeVia.Server
 
 					var scopes = new List<Uri>
 					{
-						endpoint.Binding == "netTcpBinding" ? TalbeViaDiscovery.NetTcp : TalbeViaDiscovery.Http
+						endpoint.Binding == "netTcpBinding" ? TalbeViaDiscovery.NetTcp : TalbeViaDiscovery.Http,
+						IsSecured(endpoint) ? TalbeViaDiscovery.Secured : TalbeViaDiscovery.NotSecured
 					};
 					if (!ScopesMatch(criteria, scopes))
 						continue;
@@ -207,7 +209,43 @@ namespace TalbeVia.Server
 					});
 				}
 			}
+			// The token service's endpoints are built in code (the service's STS host), from these settings.
+			if (RunSTSService && criteria.ContractTypeName == typeof(CommonTypes.Authorization.IAuthorizationServer).FullName)
+			{
+				AddStsEndpoint(result, criteria, "AuthorizationServerUserNameUri", TalbeViaDiscovery.UserNameAuthentication);
+				AddStsEndpoint(result, criteria, "AuthorizationServerWindowsUri", TalbeViaDiscovery.WindowsAuthentication);
+			}
 			return result;
+		}
+
+		private static void AddStsEndpoint(List<EndpointMetadata> result, FindCriteria criteria, string setting, Uri authentication)
+		{
+			var address = new Uri(AppSettingsHelper.GetAppSettingsString(setting, null, true));
+			var scopes = new List<Uri>
+			{
+				address.Scheme == Uri.UriSchemeNetTcp ? TalbeViaDiscovery.NetTcp : TalbeViaDiscovery.Http,
+				authentication,
+				TalbeViaDiscovery.Secured
+			};
+			if (ScopesMatch(criteria, scopes))
+				result.Add(new EndpointMetadata { ContractTypeName = criteria.ContractTypeName, Endpoint = address, Scopes = scopes, Options = new Dictionary<Uri, string>() });
+		}
+
+		/// <summary>
+		/// Whether the endpoint's binding (its bindingConfiguration, else the binding's default) has
+		/// a security mode other than None.
+		/// </summary>
+		private static bool IsSecured(ServiceEndpointElement endpoint)
+		{
+			var bindings = (BindingsSection)ConfigurationManager.GetSection("system.serviceModel/bindings");
+			var configured = bindings == null ? null : bindings[endpoint.Binding].ConfiguredBindings.FirstOrDefault(b => b.Name == endpoint.BindingConfiguration);
+			var tcp = configured as NetTcpBindingElement;
+			if (tcp != null)
+				return tcp.Security.Mode != SecurityMode.None;
+			var http = configured as BasicHttpBindingElement;
+			if (http != null)
+				return http.Security.Mode != BasicHttpSecurityMode.None;
+			return endpoint.Binding == "netTcpBinding";
 		}
 
 		private static bool ScopesMatch(FindCriteria criteria, IList<Uri> scopes)

@@ -305,9 +305,10 @@ namespace TalbeVia.ServerService
                     Directory.CreateDirectory(backupPath);
                 }
 
-                // With NewRepository "_new" the mask is "*_new.xml", so "Module_new.xml" is copied
-                // and "Settings_new.xml" is skipped by the name check below.
-                string filter = "*" + newRepository + ".xml";
+                // NewRepository is the whole file suffix, as the repository loader reads it: with
+                // "NewRepository.xml" the mask is "*NewRepository.xml", so "ModuleDocsNewRepository.xml"
+                // is copied and "SettingsNewRepository.xml" is skipped by the name check below.
+                string filter = "*" + newRepository;
 
                 var directory = new DirectoryInfo(applicationBase);
 
