@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Reflection;
 using System.Windows.Forms;
 using TalbeVia.GuiBase.Interfaces;
 using TalbeVia.GuiBase.Providers;
@@ -39,11 +40,16 @@ namespace TalbeVia.GuiBase
         #region ILocalizableForm
 
         /// <summary>
-        /// Контейнер компонентов формы, ресурсы которых тоже локализуются; по умолчанию нет.
+        /// Контейнер компонентов формы (поле components, которое заводит дизайнер форм), ресурсы
+        /// которых тоже локализуются; null, если у формы его нет.
         /// </summary>
         public virtual IContainer ComponentContainer
         {
-            get { return null; }
+            get
+            {
+                var field = GetType().GetField("components", BindingFlags.Instance | BindingFlags.NonPublic);
+                return field == null ? null : field.GetValue(this) as IContainer;
+            }
         }
 
         public virtual ElementPosition TalbeviaInCaption

@@ -22,6 +22,7 @@ using TalbeVia.Common.Interfaces;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Repository;
+using DocOperationState = TalbeVia.Web.BusinessLogic.Instructions.DocOperationSaveState;
 
 namespace TalbeVia.WebService
 {

@@ -40,7 +40,7 @@ using BraleMex.Utils;
 using Instruction = BraleMex.Instructions.Instruction;
 using OrderComparer = TalbeVia.Web.BusinessLogic.Utils.OrderComparer;
 using SendMailResult = TalbeVia.Common.Interfaces.CommonTypes.ServerTypes.SendMailResult;
-using DocOperationState = TalbeVia.CommonTypes.DocOperationState;
+using DocOperationState = TalbeVia.Web.BusinessLogic.Instructions.DocOperationSaveState;
 using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 using InstructionType = TalbeVia.CommonTypes.ServerTypes.InstructionType;
 

@@ -13,7 +13,8 @@ namespace TalbeVia.Client.Offline.Sync
     /// <summary>
     /// Отправляет запросы локального хранилища серверу асинхронного доступа в фоновом потоке:
     /// новые выполняет, ждущие проверяет, о выполненных сообщает событием OnRequestCompleted
-    /// (на него подписан планировщик), о потере связи - событием OnConnectionFailure.
+    /// (на него подписан планировщик), о потере связи - событием OnConnectionFailure. Зависшие
+    /// запросы отменяет и выполненные удаляет запущенный им RequestMonitor.
     /// </summary>
     public class Synchronizer : ISynchronizer
     {
@@ -32,6 +33,7 @@ namespace TalbeVia.Client.Offline.Sync
         private readonly ManualResetEvent _disposingEvent = new ManualResetEvent(false);
         private volatile bool _disposing;
         private Thread _thread;
+        private RequestMonitor _requestMonitor;
 
         public Synchronizer(IAASConnection connection, ILocalDataStorage localStorage, IDataLayerEventSink eventSink,
             IScheduler scheduler, ISyncPolicy syncPolicy, IRepositoryManager repository)
@@ -65,6 +67,7 @@ namespace TalbeVia.Client.Offline.Sync
         public void Start()
         {
             _scheduler.Start();
+            _requestMonitor = new RequestMonitor(_localStorage, this);
             _thread = new Thread(Run) { IsBackground = true, Name = "Synchronizer" };
             _thread.Start();
         }
@@ -145,8 +148,15 @@ namespace TalbeVia.Client.Offline.Sync
             if (check != ConnectionCheckResult.Ok)
             {
                 var handler = OnConnectionFailure;
+                var args = new ConnectionFailureArgs { FailureReason = check };
                 if (handler != null)
-                    handler(this, new ConnectionFailureArgs { FailureReason = check });
+                    handler(this, args);
+                // Обработчик может дать адрес сервера (он действует со следующего входа) и токен
+                // восстановленной сессии: с ним сразу выполняется вход.
+                if (args.Handled && args.ServerAddress != null)
+                    _connection.ServerUrl = args.ServerAddress.ToString();
+                if (args.Handled && args.Token != null)
+                    _connection.Login(args.Token);
                 return;
             }
             RequestData[] requests = _localStorage.GetRequests(
@@ -226,6 +236,8 @@ namespace TalbeVia.Client.Offline.Sync
             _disposing = true;
             _disposingEvent.Set();
             _scheduler.StartDispose();
+            if (_requestMonitor != null)
+                _requestMonitor.Dispose();
         }
 
         public bool IsDisposing

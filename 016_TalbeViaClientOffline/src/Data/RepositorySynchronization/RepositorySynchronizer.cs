@@ -367,6 +367,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
                 case DataTypes.BLOB:
                 case DataTypes.LONGBLOB:
                 case DataTypes.ByteArray:
+                case DataTypes.File:
                     return AttributeDataTypeEnum.Blob;
 
                 case DataTypes.Text:
@@ -530,6 +531,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
                 repositoryAttribute is IReferenceAttribute ? AttributeTypeEnum.Reference : 
                 (repositoryAttribute.Type == DataTypes.BLOB || 
                  repositoryAttribute.Type == DataTypes.ByteArray || 
+                 repositoryAttribute.Type == DataTypes.File || 
                  repositoryAttribute.Type == DataTypes.LONGBLOB || 
                  repositoryAttribute.Type == DataTypes.Text ||
                  repositoryAttribute.Type == DataTypes.LONGTEXT

@@ -109,7 +109,7 @@ namespace TalbeVia.Connection.Offline
             }
             catch (FaultException<AASSessionFault>)
             {
-                return ConnectionCheckResult.LoginRequired;
+                return ConnectionCheckResult.AuthorizationLost;
             }
             catch (FaultException ex)
             {

@@ -5,10 +5,8 @@ namespace TalbeVia.Common.Interfaces.Faults {
     [Serializable]
     public sealed class OperationDeniedFault {
 
-        /// <summary>
-        /// Reason is not filled from the exception and stays null unless it is set afterwards.
-        /// </summary>
         public OperationDeniedFault(OperationDeniedException e) {
+            Reason = e.Reason;
         }
 
         public String Reason { get; set; }

@@ -53,4 +53,22 @@ namespace TalbeVia.Web.BusinessLogic.Instructions
         /// <summary> Текущая версия </summary>
         SIGNATURE_CURRENT_VERSION = 1,
     }
+
+    /// <summary>
+    /// Состояние, которое веб-службы записывают в операцию над документом (State, значения
+    /// DocOperationState); по имени не печатается, поэтому два имени могут нести одно значение.
+    /// </summary>
+    public enum DocOperationSaveState
+    {
+        /// <summary> Операция остается на выполнении (BMService.SaveDocumentOperation без отказа) </summary>
+        Discussing = 1,
+        /// <summary> Выполнено (BMService) </summary>
+        Executed = 2,
+        /// <summary> Выполнено самим получателем поручения </summary>
+        CompletedByFunctionaryHimself = 2,
+        /// <summary> Выполнено не самим получателем: операция только отмечается </summary>
+        Completed = 3,
+        /// <summary> Отказ по отчету </summary>
+        Rejected = 4,
+    }
 }
