@@ -180,7 +180,7 @@ namespace TalbeVia.BusinessObjects
                 // Only a HasActiveInstruction denial is offered to the user for confirmation,
                 // after which the move is retried without the instruction check; any other denial
                 // ends the move.
-                if (err.Reason!=OperationDeniedReason.HasActiveInstruction.ToString())
+                if (err.Reason!=OperationDeniedReason.HAS_ACTIVE_INSTRUCTION.ToString())
                 {
                     HandleException(err);
                     return false;

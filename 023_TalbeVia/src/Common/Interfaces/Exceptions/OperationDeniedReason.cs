@@ -25,26 +25,26 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         DocumentExistInFolder,
         HasActiveInstruction,
         ReportNotNeeded,
-        // те же причины под именами, которыми их называет сервер
-        DOCUMENT_ARCHIVED = ArchivedDocument,
-        DOCUMENT_MOVED_IN_ARCHIVE = ArchivedDocument,
-        DocumentMovedToArchive = ArchivedDocument,
-        InArchive = ArchivedDocument,
-        DOCUMENT_LOGICALY_REMOVED = LogicalDeleting,
-        DocumentLogicalDeleted = LogicalDeleting,
-        DOCUMENT_DELETED = DocumentDeleted,
-        DocumentIsDeleted = DocumentDeleted,
-        WasDeleted = DocumentDeleted,
-        HAS_ACTIVE_INSTRUCTION = HasActiveInstruction,
-        TaskIsSignedOrReady = TaskStateError,
-        TaskIsUsedByOtherObject = TaskInstructionConstraintConflict,
-        TypesNotMatch = InstructionTypeNotMatch,
-        MessageExistsInDestinationBranch = InstructionExistsInBranch,
-        MessageExistsInDestinationForlder = InstructionExistsInFolder,
-        ReferentialIntegrity = ConstraintConflict,
+        // причины под именами, которыми их называет сервер (имя уходит клиенту текстом)
+        DOCUMENT_ARCHIVED,
+        DOCUMENT_MOVED_IN_ARCHIVE,
+        DocumentMovedToArchive,
+        InArchive,
+        DOCUMENT_LOGICALY_REMOVED,
+        DocumentLogicalDeleted,
+        DOCUMENT_DELETED,
+        DocumentIsDeleted,
+        WasDeleted,
+        HAS_ACTIVE_INSTRUCTION,
+        TaskIsSignedOrReady,
+        TaskIsUsedByOtherObject,
+        TypesNotMatch,
+        MessageExistsInDestinationBranch,
+        MessageExistsInDestinationForlder,
+        ReferentialIntegrity,
         /// <summary>
         /// Объект в состоянии, в котором операция невозможна (например, поручение уже не активно).
         /// </summary>
-        IncorrectState = ReportNotNeeded + 1
+        IncorrectState
     }
 }
