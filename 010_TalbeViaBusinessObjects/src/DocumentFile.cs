@@ -27,7 +27,7 @@ namespace TalbeVia.BusinessObjects
     /// (выдача на редактирование), правами и статусом файла. Содержимое файла - содержимое его
     /// версии по умолчанию.
     /// </summary>
-    public sealed class DocumentFile : ObjectList, IDocumentFile
+    public sealed partial class DocumentFile : ObjectList, IDocumentFile
     {
         private static readonly log4net.ILog log = LogManager.GetLogger(System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType);
 

@@ -18,6 +18,10 @@ namespace TalbeVia.BusinessObjects
             Successful,
             NotFound,
             Cancel,
+            /// <summary>
+            /// Ошибка распознавания: документ существует.
+            /// </summary>
+            ErrorDocumentExist,
         }
 
 

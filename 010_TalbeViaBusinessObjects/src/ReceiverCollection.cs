@@ -12,7 +12,7 @@ namespace TalbeVia.BusinessObjects
     /// Получатели сообщения (поручения): пользователи, роли, группы, подразделения и
     /// организации в порядке добавления.
     /// </summary>
-    public class ReceiverCollection : List<SubjectInfo>
+    public partial class ReceiverCollection : List<SubjectInfo>
     {
         public ReceiverCollection()
         {

@@ -483,7 +483,29 @@ namespace TalbeVia.CommonConstants
             PanelController,//панель контрольки
             PanelReceiverReport,//панель с ответом получателя над панелью PanelComment 
             PanelTaskIssued,//Панель для выданных поручений
-            PanelBasisDocument//Панель для документа основания
+            PanelBasisDocument,//Панель для документа основания
+            // Панели и поля карточки, чья видимость настраивается пользователем и хранится по имени:
+            None,
+            ALL,
+            TOP_PANEL,//верхняя панель карточки
+            INSTRUCTION_TEXT,//текст поручения
+            Text,//текст
+            TemplateText,//текст шаблона
+            PrepareComment,//подготовка комментария
+            Comments,//комментарии
+            PreviewComment,//просмотр комментария
+            StatusComment,//комментарий к состоянию
+            ActionControl,//панель действий
+            ExectutorsControl,//исполнители
+            DocumentBasisControl,//документ основание
+            ExecControllerData,//данные контролера исполнения
+            ExecutionDate,//срок исполнения
+            ReportReceiver,//получатель отчета
+            ReportResult,//результат отчета
+            InstructionSysContent,//системное содержимое поручения
+            LabelPanel,//панель даты отчета
+            Sender,//отправитель
+            Receiver//получатель
         }
 
         public class ViewOperationConstants

@@ -168,7 +168,7 @@ namespace TalbeVia.SmartControls.Helpers
             DataRow relatedInstructionData, 
             TreeListDataSourceCreatorBase.SheafTypes sheafType)
         {
-            if (sheafType != TreeListDataSourceCreatorBase.SheafTypes.Report)
+            if (sheafType != TreeListDataSourceCreatorBase.SheafTypes.ReportSheafType)
             {
                 log.Warn("Для отношений отличных от <Отчет> никакая специальная логика пока не предусмотрена");
                 return IsUserInstructionParticipant(instructionData);

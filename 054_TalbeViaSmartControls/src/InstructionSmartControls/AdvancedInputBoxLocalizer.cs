@@ -24,7 +24,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             control.ToolTipLeftImageControl = ResourceLoader.GetFormString(control.ToolTipLeftImageControl, string.Empty);
             control.ToolTipTitleLeftImageControl = ResourceLoader.GetFormString(control.ToolTipTitleLeftImageControl, string.Empty);
             
-            return LocalizationProcessingFlags.None;
+            return LocalizationProcessingFlags.Stop;
         }
     }
 }

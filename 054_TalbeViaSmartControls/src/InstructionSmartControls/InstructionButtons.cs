@@ -103,16 +103,16 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
         {
             bool useMainMenu = false;
 
-            // A type whose RedirectAsControl is "+" limits forwarding to the Status group.
-            // Otherwise Modes and Status are both offered.
+            // A type whose RedirectAsControl is "+" limits forwarding to the Task group.
+            // Otherwise Notice and Task are both offered.
             var cur = ((IObjectListBase)VocabulariesLists.Instance["INSTRUCTIONTYPES"])[instrTypeID];
             if (cur != null)
             {
                 useMainMenu = cur.Attr<string>("RedirectAsControl", true) == "+";
             }
 
-            var types = Instruction.GetAvailableTypes(Instruction.InstructionTypesAvailabilityMode.Available,
-                useMainMenu ? Instruction.InstructionTypesGroup.Status : (Instruction.InstructionTypesGroup.Modes | Instruction.InstructionTypesGroup.Status));
+            var types = Instruction.GetAvailableTypes(Instruction.InstructionTypesAvailabilityMode.Default,
+                useMainMenu ? Instruction.InstructionTypesGroup.Task : (Instruction.InstructionTypesGroup.Notice | Instruction.InstructionTypesGroup.Task));
             // When no types come back, the existing buttons are left as they are.
             if (types == null)
                 return;

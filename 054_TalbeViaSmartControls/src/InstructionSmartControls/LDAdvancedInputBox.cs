@@ -382,12 +382,12 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                     // the list untouched.
                     case enumAttributeName.InstructionReceiverIDAttr:
                         Guid receiverId = GuidHelper.GetGuid(value);
-                        if (receiverId != Guid.Empty && !((KeyedCollection<Guid, SubjectInfo>)instruction.ReceiverList).Contains(receiverId))
+                        if (receiverId != Guid.Empty && instruction.ReceiverList.GetReceiverById(receiverId) == null)
                         {
                             IBusinessObject receiver = ReceiverCollection.GetReceiverObject(receiverId);
                             SubjectInfo receiverInfo = ReceiverCollection.GetMemberInfo(receiver);
                             var receivers = new ReceiverCollection();
-                            ((Collection<SubjectInfo>)receivers).Add(receiverInfo);
+                            receivers.Add(receiverInfo);
                             instruction.ReceiverList.RestoreReceiverList(receivers);
                         }
                         updateDisplayed = true;
@@ -692,9 +692,9 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                             ExecIntervalTypeBuilder typeBuilder = new ExecIntervalTypeBuilder((int)(value == null ? int.MinValue : Convert.ChangeType(value, typeof(int))));
                             // Interval types other than weekdays and calendar days leave resValue
                             // null, so the editor shows nothing.
-                            if (typeBuilder.ExecIntervalType == ExecIntervalType.Weekdays)
+                            if (typeBuilder.ExecIntervalType == ExecIntervalType.WeekdaysOnly)
                                 resValue = WeekdaysOnlyDisplayName;
-                            else if (typeBuilder.ExecIntervalType == ExecIntervalType.Calendar)
+                            else if (typeBuilder.ExecIntervalType == ExecIntervalType.CalendarDates)
                                 resValue = CalendarDaysDisplayName;
                             break;
 
@@ -751,8 +751,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                         if (ldComboBoxEdit1.popupSource == null || ldComboBoxEdit1.popupSource.Count == 0)
                         {
                             var popupSource = new LDComboBoxEdit.PopupSource();
-                            popupSource.Add(WeekdaysOnlyDisplayName, ExecIntervalType.Weekdays);
-                            popupSource.Add(CalendarDaysDisplayName, ExecIntervalType.Calendar);
+                            popupSource.Add(WeekdaysOnlyDisplayName, ExecIntervalType.WeekdaysOnly);
+                            popupSource.Add(CalendarDaysDisplayName, ExecIntervalType.CalendarDates);
                             ldComboBoxEdit1.popupSource = popupSource;
                         }
                         break;
@@ -2431,7 +2431,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             // The vocabulary search is limited to AutoSearchConfig.Default.MaxItems results. The
             // data source is disposed and the filter cache released before any dialog is shown.
             var vocNames = VocabularyAutoSearch.GetVocNames(this.AutoSearchEntityNames);
-            var ds = VocabularyAutoSearch.GetDataSource(vocNames, this.AutoSearchFilter, AutoSearchMode.User, null);
+            var ds = VocabularyAutoSearch.GetDataSource(vocNames, this.AutoSearchFilter, AutoSearchConfig.Default.Mode, null);
 
             var items = ds.Search(this.RightText, AutoSearchConfig.Default.MaxItems);
 

@@ -18,9 +18,7 @@ using TalbeVia.BusinessObjects.Instructions;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Interfaces.Data;
 
-using TalbeVia.Client.BusinessObjects.Navigation;
 using TalbeVia.Common.Interfaces;
-using TalbeVia.Common.Resources;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
@@ -39,7 +37,7 @@ using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.SmartControls.Subscriptions;
 using TalbeVia.SmartControls.Extenders;
 using TalbeVia.Common.Interfaces.Exceptions;
-using TalbeVia.BusinessObjects.DocumentNameRecognition;
+using static TalbeVia.BusinessObjects.DocumentNameRecognition;
 using TalbeVia.BusinessObjects.Receipts;
 #endregion
 
@@ -887,7 +885,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
             var firstFile = selObjs.First().ConvertTo<FileVersion>();
 
-            if (firstFile.State != ObjectState.Full)
+            if (firstFile.State != ObjectState.Complete)
                 firstFile.Load("ListItem");
 
             SaveFileDialog sfd = new SaveFileDialog();
@@ -1024,7 +1022,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 // Full; a Full file is left as it is.
                 if (!modified)
                 {
-                    if (docFile.State != ObjectState.Full)
+                    if (docFile.State != ObjectState.Complete)
                     {
                         if (isVersion)
                         {
@@ -1072,7 +1070,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             catch (SecurityClientException ex)
             {
                 log.Error("Ошибка при обновлении файла " + file.ModelKey, ex);
-                SecurityHelper.ShowError(ex, this);
+                SecurityHelper.ShowError(ex, this, null);
             }
             catch (Exception ex)
             {
@@ -1092,7 +1090,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
 			// On a failed store the pending new version is dropped from the file so it does not
 			// remain as a stored version.
-			if (doc.EndStore(e.AsyncResult) != StoreResult.Success)
+			if (doc.EndStore(e.AsyncResult) != StoreResult.Succeed)
 			{
                 ResourceMessageBox.ShowError(this, "errFileStore");
 
@@ -1132,7 +1130,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
             // On cancel the error text comes from the async result, so a lock conflict can name
             // the user holding the lock; no reload flag is set here.
-            if (doc.EndStore(e.AsyncResult) != StoreResult.Success)
+            if (doc.EndStore(e.AsyncResult) != StoreResult.Succeed)
             {
                 DisplayAsyncResultError(e.AsyncResult, this);
 
@@ -1282,7 +1280,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
                 IDocumentFile curDocumentFile = curFileVersion.GetParentFile();
 
-                if (curDocumentFile.State != ObjectState.Full)
+                if (curDocumentFile.State != ObjectState.Complete)
                     curDocumentFile.Load("ListItem");
 
                 // The swap for the document's actual file runs for every item whenever the first

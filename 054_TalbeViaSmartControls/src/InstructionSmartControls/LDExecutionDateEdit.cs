@@ -276,7 +276,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
                     if(startDate != DateTime.MinValue)
                     {
-                        bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDays);
+                        bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDates);
                         DateTime? calculatedDate = instruction.CalcExecDate(isCalendarDays, false, startDate,
                             intervalValueAsInt, _calendarHelper);
 
@@ -320,8 +320,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 {
                     bool notCountFreeDays = Options.GetBool("NotCountFreeDays");
                     builder.ExecIntervalType =  (notCountFreeDays)
-                        ? ExecIntervalType.CalendarDays
-                        : ExecIntervalType.WorkingDays;
+                        ? ExecIntervalType.CalendarDates
+                        : ExecIntervalType.WeekdaysOnly;
                     instruction.SetAttributeValue(execIntervalTypeAttrGuid, "ExecIntervalType", builder.ExecIntervalTypeId);
                 }
 
@@ -391,7 +391,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                             // Otherwise no default is applied and the period stays as stored.
                             if (instruction.ExecutionEnd >= instruction.ExecutionBegin)
                             {
-                                int? execInterval = instruction.CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.CalendarDays,
+                                int? execInterval = instruction.CalcExecInterval(builder.ExecIntervalType == ExecIntervalType.CalendarDates,
                                                                                  false, instruction.ExecutionBegin,
                                                                                  instruction.ExecutionEnd, _calendarHelper);
                                 if (execInterval != null)
@@ -640,7 +640,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             }
 
             DateTime startDate = (DateTime)LdStartDate.RightValue;
-            bool isCalendarDays = (ExecIntervalType) (LdExecTimeType.CurrentRight as TalbeVia.VisualControls.InstructionSimpleControls.LDComboBoxEdit).SelectedValue == ExecIntervalType.CalendarDays;
+            bool isCalendarDays = (ExecIntervalType) (LdExecTimeType.CurrentRight as TalbeVia.VisualControls.InstructionSimpleControls.LDComboBoxEdit).SelectedValue == ExecIntervalType.CalendarDates;
             // Value throws if CalcExecDate returns no date.
             DateTime newExecDate = instr.CalcExecDate(isCalendarDays, false, startDate, execTimeInterval, _calendarHelper).Value;
 
@@ -664,7 +664,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 return;
             }
 
-            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDays);
+            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDates);
 
             LDDateEdit execDateEditor = LdExecDate.CurrentRight as LDDateEdit;
             if (execDateEditor != null && execDateEditor.DateTime != DateTime.MinValue)
@@ -753,7 +753,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             int execTimeInterval = 0;
             // Unparsable or empty text leaves the interval at 0, and then no date is computed.
             Int32.TryParse(LdExecutionTime.RightText, out execTimeInterval);
-            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDays);
+            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDates);
 
             // The due date is recomputed only when the period box itself passes validation.
             if (((TextEdit)LdExecutionTime.CurrentRight).DoValidate())
@@ -805,7 +805,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
             int execTimeInterval = 0;
             Int32.TryParse(LdExecutionTime.RightText, out execTimeInterval);
-            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDays);
+            bool isCalendarDays = LdExecTimeType.RightValue.Equals(ExecIntervalType.CalendarDates);
 
             LDDateEdit startDateEditor = LdStartDate.CurrentRight as LDDateEdit;
             if (startDateEditor != null && startDateEditor.DateTime != DateTime.MinValue)

@@ -19,6 +19,7 @@ using TalbeVia.GuiBase.Diagnostics;
 using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.VisualControls.InstructionSimpleControls;
 using MailPageType = TalbeVia.CommonConstants.InstructionConstants.MailPageType;
+using Document = DevExpress.XtraRichEdit.API.Native.Document;
 
 using log4net;
 
@@ -325,10 +326,10 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                         // issued for this report.
                         currentInstruction.LoadListGeneric("CHILDSHEAFS");
                         var reportSubstitution =
-                            currentInstruction["CHILDSHEAFS"].FirstOrDefault(
+                            currentInstruction["CHILDSHEAFS"].Cast<Instruction>().FirstOrDefault(
                                 x =>
                                 x.Attr<int>("SheafTypeID",true) ==
-                                (int) SheafIncTypes.ReportReplacement);
+                                (int) TalbeVia.BusinessObjects.Instructions.TreeListDataSourceCreatorBase.SheafTypes.ReplaceSheafType);
                         // Short form "X prepared the report (date)" is used unless the report is
                         // approved, or both cards are deleted and a replacement exists. In those
                         // cases the long form also states who did or did not accept it.

@@ -124,9 +124,9 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             
             // The editor types are registered before InitSpellCheckingForControls uses them.
             SpellCheckerHelper.Instance.RegisterType(typeof(LDTextEdit),
-                SpellCheckerHelper.SpellCheckerControlType.SimpleControl);
+                SpellCheckerHelper.SpellCheckerControlType.TextEdit);
             SpellCheckerHelper.Instance.RegisterType(typeof(LDMemoEdit),
-                SpellCheckerHelper.SpellCheckerControlType.MemoControl);
+                SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
             
             // The returned checkers are kept so Dispose can release them.
             spellCheckers = SpellCheckerHelper.Instance.InitSpellCheckingForControls(new List<Control>()
@@ -397,7 +397,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             // AnswerDocumentPageGroup
             // 
             this.AnswerDocumentPageGroup.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.AnswerDocumentPageGroup.FileListType = TalbeVia.FlexibleCard.Loader.FilesTable.DisplayFilesType.Unset;
+            this.AnswerDocumentPageGroup.FileListType = FilesTable.DisplayFilesType.Unset;
             this.AnswerDocumentPageGroup.Location = new System.Drawing.Point(0, 0);
             this.AnswerDocumentPageGroup.Name = "AnswerDocumentPageGroup";
             this.AnswerDocumentPageGroup.Size = new System.Drawing.Size(250, 130);

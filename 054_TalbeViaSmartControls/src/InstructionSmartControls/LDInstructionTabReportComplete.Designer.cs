@@ -96,7 +96,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.lblApprovedDate = new TalbeVia.VisualControls.LDAdvancedInputBox();
+            this.lblApprovedDate = new LDAdvancedInputBox();
             ((System.ComponentModel.ISupportInitialize)(this.ldPanelControl5)).BeginInit();
             this.ldPanelControl5.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.ldPanelControl3)).BeginInit();
@@ -127,7 +127,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             this.lblReportName.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
             this.lblReportName.CurrentRightReadOnly = true;
             this.lblReportName.Location = new System.Drawing.Point(0, 52);
-            this.lblReportName.RightControlType = TalbeVia.VisualControls.LDAdvancedInputBox.enumRightControlType.Label;
+            this.lblReportName.RightControlType = LDAdvancedInputBox.enumRightControlType.Label;
             this.lblReportName.RightText = "";
             // 
             // ldPanelControl3
@@ -193,18 +193,18 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             this.lblApprovedDate.Appearance.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(247)))), ((int)(((byte)(245)))), ((int)(((byte)(241)))));
             this.lblApprovedDate.Appearance.Options.UseBackColor = true;
             this.lblApprovedDate.AutoSearchEnabled = false;
-            this.lblApprovedDate.BindingAttrName = TalbeVia.VisualControls.LDAdvancedInputBox.enumAttributeName.Unknown;
+            this.lblApprovedDate.BindingAttrName = LDAdvancedInputBox.enumAttributeName.Unknown;
             this.lblApprovedDate.CurrentRightBorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
             this.lblApprovedDate.CurrentRightReadOnly = true;
-            this.lblApprovedDate.DisplayedAttrName = TalbeVia.VisualControls.LDAdvancedInputBox.enumAttributeName.Unknown;
+            this.lblApprovedDate.DisplayedAttrName = LDAdvancedInputBox.enumAttributeName.Unknown;
             this.lblApprovedDate.Dock = System.Windows.Forms.DockStyle.Top;
             this.lblApprovedDate.HAlignLeftImageControl = DevExpress.Utils.HorzAlignment.Near;
             this.lblApprovedDate.HAlignLeftTextControl = DevExpress.Utils.HorzAlignment.Near;
             this.lblApprovedDate.HyperLinkFunctionEnabled = false;
-            this.lblApprovedDate.LeftControlType = TalbeVia.VisualControls.LDAdvancedInputBox.enumLeftControlType.Label;
+            this.lblApprovedDate.LeftControlType = LDAdvancedInputBox.enumLeftControlType.Label;
             this.lblApprovedDate.LeftImageControlEnabled = true;
             this.lblApprovedDate.LeftImageLocalizationName = "SymbolInformation";
-            this.lblApprovedDate.LeftImageType = TalbeVia.VisualControls.LDAdvancedInputBox.enumImageControlType.None;
+            this.lblApprovedDate.LeftImageType = LDAdvancedInputBox.enumImageControlType.None;
             this.lblApprovedDate.LocalizationName = "lblApprovedDate";
             this.lblApprovedDate.Location = new System.Drawing.Point(0, 0);
             this.lblApprovedDate.MaxLength = 0;
@@ -212,11 +212,11 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             this.lblApprovedDate.Name = "lblApprovedDate";
             this.lblApprovedDate.NoTextChanged = false;
             this.lblApprovedDate.ResourceName = "lblApprovedDate";
-            this.lblApprovedDate.RightControlType = TalbeVia.VisualControls.LDAdvancedInputBox.enumRightControlType.TextBox;
+            this.lblApprovedDate.RightControlType = LDAdvancedInputBox.enumRightControlType.TextBox;
             this.lblApprovedDate.RightText = "";
             this.lblApprovedDate.RightValue = null;
             this.lblApprovedDate.Size = new System.Drawing.Size(246, 30);
-            this.lblApprovedDate.SizeImageAs = TalbeVia.VisualControls.LDAdvancedInputBox.enumSizeImageAs.Left;
+            this.lblApprovedDate.SizeImageAs = LDAdvancedInputBox.enumSizeImageAs.Left;
             this.lblApprovedDate.SpaceToLeftBound = 40;
             this.lblApprovedDate.SpaceToRightBound = 0;
             this.lblApprovedDate.TabIndex = 1;
@@ -252,6 +252,6 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
         #endregion
 
-        private TalbeVia.VisualControls.LDAdvancedInputBox lblApprovedDate;
+        private LDAdvancedInputBox lblApprovedDate;
 	}
 }

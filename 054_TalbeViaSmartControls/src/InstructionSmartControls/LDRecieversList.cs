@@ -231,7 +231,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                     DocumentFile parentFile = ((FileVersion)file).GetParentFile(
                         TalbeVia.CommonTypes.ServerTypes.GroupAttributes.GroupAttrAssignTo);
                     AccessState readAccessState = parentFile.GetReadAccessState(id);
-                    if (readAccessState != AccessState.Allowed)
+                    if (readAccessState != AccessState.Granted)
                     {
                         fc = Color.Red;
                         break;

@@ -83,6 +83,8 @@ namespace DevExpress.XtraEditors
 		public event ChangingEventHandler EditValueChanging;
 		public event EventHandler EditValueChanged;
 		public event InvalidValueExceptionEventHandler InvalidValue;
+		/// <summary>Raised when the user changes the value in the editor.</summary>
+		public event EventHandler Modified;
 
 		private DevExpress.XtraEditors.ViewInfo.BaseEditViewInfo _viewInfo;
 
@@ -163,7 +165,9 @@ namespace DevExpress.XtraEditors
 		protected void TakeValue(object value)
 		{
 			if (_syncing) return;
+			var old = _editValue;
 			EditValue = value;
+			if (!Equals(old, _editValue)) Modified?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>Applies changed properties (read-only, appearance) to the inner control.</summary>
@@ -172,6 +176,7 @@ namespace DevExpress.XtraEditors
 			if (InnerControl == null) return;
 			InnerControl.Enabled = Enabled;
 			_properties.Appearance.ApplyTo(InnerControl);
+			if (_properties.UseParentBackground && Parent != null) InnerControl.BackColor = Parent.BackColor;
 		}
 
 		public virtual void SelectAll() { }

@@ -18,6 +18,7 @@ namespace DevExpress.XtraEditors.Repository
 	{
 		private bool _readOnly;
 		private int _initCount;
+		private bool _useParentBackground;
 
 		public RepositoryItem()
 		{
@@ -36,6 +37,8 @@ namespace DevExpress.XtraEditors.Repository
 		public bool AutoWidth { get; set; }
 		public AccessibleRole AccessibleRole { get; set; }
 		public bool AutoHeight { get; set; } = true;
+		/// <summary>The editor takes its parent's background colour.</summary>
+		public bool UseParentBackground { get { return _useParentBackground; } set { _useParentBackground = value; OnPropertiesChanged(); } }
 		public string NullText { get; set; } = string.Empty;
 		public BorderStyles BorderStyle { get; set; }
 		public ExportMode ExportMode { get; set; }

@@ -4,7 +4,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 	/// Документ в модели документ-представление: загружаемый объект, об изменениях которого
 	/// узнают отображающие его представления.
 	/// </summary>
-	public interface IDocumentViewDocument : ILoadable, IViewable, IIdentifiable
+	public interface IDocumentViewDocument : ILoadable, IViewable, IIdentifiableObject
 	{
 	}
 }

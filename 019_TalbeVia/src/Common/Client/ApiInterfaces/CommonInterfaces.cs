@@ -52,7 +52,11 @@ namespace TalbeVia.Common.Client.ApiInterfaces
         /// <summary>
         /// Информационное сообщение, только для чтения.
         /// </summary>
-        MessageReadOnlyInformation
+        MessageReadOnlyInformation,
+        /// <summary>
+        /// Сообщение об успешном выполнении операции.
+        /// </summary>
+        Success
     }
 
     /// <summary>
