@@ -6,7 +6,7 @@ namespace TalbeVia.BusinessObjects
 {
 	/// <summary>Экземпляр (копия) документа.</summary>
 	[EntityName("DOCUMENTCOPY")]
-	public class DocumentCopy : LockableObject
+	public partial class DocumentCopy : LockableObject
 	{
 		/// <summary>Состояния экземпляра документа (атрибут State).</summary>
 		public enum DocCopyStates

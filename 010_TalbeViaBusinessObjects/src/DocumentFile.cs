@@ -72,6 +72,12 @@ namespace TalbeVia.BusinessObjects
         /// <summary>Путь к локальному файлу, из которого создан новый файл документа.</summary>
         public string LocalPath { get; set; }
 
+        /// <summary>Размер в байтах локального файла, из которого создан новый файл документа.</summary>
+        public long Size
+        {
+            get { return new FileInfo(LocalPath).Length; }
+        }
+
         /// <summary>
         /// Файл выдан текущему пользователю на редактирование (выставляется по CurrentEditorID).
         /// </summary>

@@ -13,5 +13,21 @@ namespace TalbeVia.BusinessObjects
 			: base(objectData)
 		{
 		}
+
+		/// <summary>Текст заметки.</summary>
+		public string Text
+		{
+			get { return Attributes.GetString("Text"); }
+		}
+
+		/// <summary>Имя автора заметки (объекта по ссылке OWNER); null, если автор не задан.</summary>
+		public string OwnerName
+		{
+			get
+			{
+				var owner = GetReference("OWNER");
+				return owner == null ? null : owner.Attributes.GetString("Name");
+			}
+		}
 	}
 }

@@ -45,6 +45,17 @@ namespace TalbeVia.BusinessObjects
         }
 
         /// <summary>
+        /// Записывает в журнал операцию заданного типа над объектом с кодом ошибки и текстом.
+        /// </summary>
+        /// <returns><value>true</value>, если сервер вернул ключ операции.</returns>
+        public static bool Create(IBusinessObject obj, string operationTypeName, Guid state, int? errorCode, string text)
+        {
+            Guid operationID = DataSource.CreateOperation(null, operationTypeName, state, obj.ModelKey, errorCode, text);
+            log.DebugFormat("Create: операция {0} для {1}, ключ {2}", operationTypeName, obj.ModelKey, operationID);
+            return operationID != Guid.Empty;
+        }
+
+        /// <summary>
         /// Изменяет состояние операции журнала, найденной по ее ключу в базе данных.
         /// </summary>
         /// <param name="databaseID">Ключ операции в базе данных.</param>

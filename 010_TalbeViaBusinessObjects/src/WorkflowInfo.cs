@@ -1,7 +1,10 @@
 using System;
+using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.Common.Client.Interfaces.Workflow;
+using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
+using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -25,6 +28,16 @@ namespace TalbeVia.BusinessObjects
         public Guid JobID
         {
             get { return _task.Attributes["WorkInstanceID"].GetGuid(); }
+        }
+
+        /// <summary>
+        /// Получает процесс по идентификатору: объект сущности, на которую ссылается WORKFLOW задачи.
+        /// </summary>
+        public static IRegularBusinessObject GetWorkflowObject(IObjectManager objectManager, long workflowID)
+        {
+            IEntity workflowEntity = SessionContext.CurrentContext.RepositoryManager.GetEntity("TASK")
+                .GetReference("WORKFLOW").ResolvedEntity;
+            return objectManager.GetBusinessObject(new CompoundKey(workflowID), workflowEntity.Name) as IRegularBusinessObject;
         }
 
         /// <summary>

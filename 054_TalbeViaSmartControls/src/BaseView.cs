@@ -49,6 +49,8 @@ namespace TalbeVia.SmartControls
                 _displayedObject = value;
                 if (value != null)
                     Connect(value);
+                if (DisplayedObjectChanged != null)
+                    DisplayedObjectChanged(this, EventArgs.Empty);
             }
         }
 

@@ -212,8 +212,8 @@ namespace TalbeVia.SmartControls
 			ButtonCopiesTabDeleteCopy.Enabled = isSelected;
 			// Write-off is offered only for in-stock copies. WriteOffDocumentCopy itself turns
 			// away only destroyed ones.
-			ButtonCopiesTabWriteOff.Enabled = SelectedDocCopy != null && SelectedDocCopy.DocCopyState == DocumentCopy.DocCopyStates.InStock;
-			ButtonCopiesTabDestroy.Enabled = SelectedDocCopy != null && SelectedDocCopy.DocCopyState != DocumentCopy.DocCopyStates.Destroyed;
+			ButtonCopiesTabWriteOff.Enabled = SelectedDocCopy != null && SelectedDocCopy.DocCopyState == DocumentCopy.DocCopyStates.CREATED;
+			ButtonCopiesTabDestroy.Enabled = SelectedDocCopy != null && SelectedDocCopy.DocCopyState != DocumentCopy.DocCopyStates.DESTROYED;
 			ButtonCopiesTabProperties.Enabled = SelectedDocCopy != null;
 			ButtonCopiesTabHistory.Enabled = SelectedDocCopy != null;
 		}
@@ -414,13 +414,13 @@ namespace TalbeVia.SmartControls
 				// unlocks and refreshes.
 				switch (SelectedDocCopy.DocCopyState)
 				{
-					case DocumentCopy.DocCopyStates.InStock:
+					case DocumentCopy.DocCopyStates.CREATED:
                         BaseView.WindowManager.OpenDocCopyEditDialog(this, DisplayedDocument, DisplayedList as IModifiableList, SelectedDocCopy);
 					    break;
-				    case DocumentCopy.DocCopyStates.WrittenOff:
+				    case DocumentCopy.DocCopyStates.WRITEDOFF:
                         BaseView.WindowManager.OpenDocCopyWriteOffDialog(this, DisplayedDocument, DisplayedList as IModifiableList, SelectedDocCopy);
 					    break;
-                    case DocumentCopy.DocCopyStates.Destroyed:
+                    case DocumentCopy.DocCopyStates.DESTROYED:
                         BaseView.WindowManager.OpenDocCopyDestroyDialog(this, DisplayedDocument, SelectedDocCopy);
 					    break;
 				}
@@ -454,14 +454,14 @@ namespace TalbeVia.SmartControls
 
 				// State and right are checked only after locking, so each refusal must release the
 				// lock itself.
-				if (SelectedDocCopy.DocCopyState == DocumentCopy.DocCopyStates.Destroyed)
+				if (SelectedDocCopy.DocCopyState == DocumentCopy.DocCopyStates.DESTROYED)
 				{
                     ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "errCheckDocCopyStateForWritingOff");
 					SelectedDocCopy.UnlockObject();
 					return;
 				}
 
-				bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)ObjectRightT.htDocCopyWriteOff);
+				bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)Talbevia.Client.CommonTypes.Constants.DocCopyWriteOff);
 				if (!bHasRight)
 				{
                     ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "errCheckDocCopyRightForWritingOff");
@@ -496,7 +496,7 @@ namespace TalbeVia.SmartControls
                 }
 
 				// The right is checked only after locking, so the refusal releases the lock.
-				bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)ObjectRightT.htDocCopyDestroy);
+				bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)Talbevia.Client.CommonTypes.Constants.DocCopyDestroy);
 				if (!bHasRight)
 				{
                     ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "errCheckDocCopyRightForDestroy");
@@ -517,7 +517,7 @@ namespace TalbeVia.SmartControls
 			if (SelectedDocCopy == null)
 				return;
 
-			bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)ObjectRightT.htDocCopyDelete);
+			bool bHasRight = ObjectManager.Instance.CurrentUser.HasMemberRight((int)Talbevia.Client.CommonTypes.Constants.DocCopyDelete);
 			if (!bHasRight)
 			{
                 ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "errCheckDocCopyRightForDelete");

@@ -375,8 +375,8 @@ namespace TalbeVia.SmartControls
             var types = new[]
                         {
 #pragma warning disable 618
-                            Enum.GetName(typeof(TypesReceiver), TypesReceiver.Users),
-                            Enum.GetName(typeof(TypesReceiver), TypesReceiver.Groups)
+                            Enum.GetName(typeof(TypesReceiver), TypesReceiver.User),
+                            Enum.GetName(typeof(TypesReceiver), TypesReceiver.GroupUser)
 #pragma warning restore 618
                         };
             var title = TalbeViaResourceManager.Instance.GetString("FormsGroup", "captionAccessPermissions");
@@ -397,7 +397,7 @@ namespace TalbeVia.SmartControls
             {
                 var typeName = allGroupsAndUsers[key];
 #pragma warning disable 618
-                if (typeName == Enum.GetName(typeof(TypesReceiver), TypesReceiver.Groups)) //если группа
+                if (typeName == Enum.GetName(typeof(TypesReceiver), TypesReceiver.GroupUser)) //если группа
 #pragma warning restore 618
                 {
                     // A group is expanded into its member users; the group itself is never put on
@@ -712,13 +712,13 @@ namespace TalbeVia.SmartControls
                             {
                                 // Each version is saved to a temp file before UpdateAccess and
                                 // then imported back into storage. The version, the file and the
-                                // document are set to Unlocked.
+                                // document are set to Changed.
                                 string filePath = version.SaveAsTempFile();
                                 version.UpdateAccess();
                                 version.Storage.ImportFile(filePath);
-                                version.State = ObjectState.Unlocked;
-                                file.State = ObjectState.Unlocked;
-                                document.State = ObjectState.Unlocked;
+                                version.State = ObjectState.Changed;
+                                file.State = ObjectState.Changed;
+                                document.State = ObjectState.Changed;
                             }
                         }
                     }
@@ -792,8 +792,8 @@ namespace TalbeVia.SmartControls
                         // Object states change only when at least one row was built.
                         if (sided)
                         {
-                            rightObjects.State = ObjectState.Unlocked;
-                            file.State = ObjectState.Unlocked;
+                            rightObjects.State = ObjectState.Changed;
+                            file.State = ObjectState.Changed;
                         }
                     }
                 }

@@ -43,14 +43,14 @@ namespace TalbeVia.SmartControls
             }
         }
         /// <summary>
-        /// A mail-type instruction folder gets the "INSTRUCTIONFOLDER" schema with all groups plus
+        /// A common instruction folder gets the "INSTRUCTIONFOLDER" schema with all groups plus
         /// SUBFOLDERS, CreateDateTime and Creator. Any other object gets all attribute groups.
         /// </summary>
         protected override LoadSchema LoadSchema
         {
             get
             {
-                if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.MailType))
+                if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common))
                 return new LoadSchema("INSTRUCTIONFOLDER",
                     GroupAttributes.All, new[] { "SUBFOLDERS", "CreateDateTime", "Creator" });
                 else
@@ -742,7 +742,7 @@ namespace TalbeVia.SmartControls
                 // The base call comes after all fields are filled.
                 base.DisplayData();
                 //инициализируем spellchecker
-                SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.Multiple);
+                SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
                 spellCheckers = SpellCheckerHelper.Instance.InitSpellCheckingForControls(
                     new List<Control> {txtComment});
                 if (spellCheckers != null && spellCheckers.Count > 0)

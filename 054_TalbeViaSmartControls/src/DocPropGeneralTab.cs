@@ -103,7 +103,7 @@ namespace TalbeVia.SmartControls
         {
             get
             {
-                return (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.CommonFolder)) ?
+                return (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common)) ?
                     new LoadSchema("INSTRUCTIONFOLDER", GroupAttributes.Base,
                                     new string[] {"SUBFOLDERS", "CreateDateTime", "Creator" }, null, null, null)
                                     :
@@ -234,7 +234,7 @@ namespace TalbeVia.SmartControls
 
             // DisplayData runs again on every ObjectChanged, so each run creates new spell
             // checkers. Each one is added to ToDispose so it is released with the view.
-            SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), SpellCheckerHelper.SpellCheckerControlType.Text);
+            SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
             spellCheckers = SpellCheckerHelper.Instance.InitSpellCheckingForControls(new List<Control>() { txtComment } );
             if (spellCheckers != null && spellCheckers.Count > 0)
             {

@@ -186,10 +186,10 @@ namespace TalbeVia.SmartControls
 		{
             log.Debug("Метод DisplayData, вход");
 
-            // The order of checks matters because the first match sets the label. A journal-class
+            // The order of checks matters because the first match sets the label. A common-class
             // instruction folder is tested before the plain type checks. If no type matches, the
             // label keeps its previous text.
-            if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Journal))
+            if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common))
 			    lblDocEvents.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup",
                                                             DocPropHistoryTab.InstructionFolderEvents);
 			else if (DisplayedObject is Journal)

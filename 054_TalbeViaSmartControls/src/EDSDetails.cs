@@ -724,7 +724,7 @@ namespace TalbeVia.SmartControls
                         string s = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_OK", "SS_RES_OK");
                         listEDSResult.Items.Add(s, ImageManager.Instance["FormsGroup", "CorrectIco"]);
                         break;
-                    case SecurityResult.WRONG_SIGNATURE:
+                    case SecurityResult.SS_RES_WRONG_SIGNATURE:
                         s = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_WRONG_SIGNATURE", "SS_RES_WRONG_SIGNATURE");
                         listEDSResult.Items.Add(s, ImageManager.Instance["FormsGroup", "IncorrectIco"]);
                         memEditDetails.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_WRONG_SIGNATURE", "");
@@ -813,20 +813,20 @@ namespace TalbeVia.SmartControls
             int index = -1;
             switch (checkResult)
             {
-                case SignCheckResult.Correct:
+                case SignCheckResult.Success:
 
                     index = 0;
                     break;
-                case SignCheckResult.Incorrect:
+                case SignCheckResult.SignInvalid:
                     index = 1;
                     break;
-                case SignCheckResult.NotCertified:
+                case SignCheckResult.NotSignedByServer:
                     index = 2;
                     break;
-                case SignCheckResult.NotChecked:
+                case SignCheckResult.NoSign:
                     index = 3;
                     break;
-                case SignCheckResult.CheckError:
+                case SignCheckResult.OtherError:
                     index = 4;
                     break;
             }

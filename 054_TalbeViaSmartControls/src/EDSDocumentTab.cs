@@ -307,11 +307,11 @@ namespace TalbeVia.SmartControls
             {
                 switch (dex.ReasonCode)
                 {
-                    case DocumentFileException.ErrorReason.HasNoViewRights:
+                    case DocumentFileException.ErrorReason.NoViewRights:
                         ResourceMessageBox.ShowError(this, "errFileOpenViewRights");
                         log.ErrorFormat("Метод ContextFileOpen_ItemClick, Нет прав на просмотр файла:{0}", fileSource.FullName);
                         return;
-                    case DocumentFileException.ErrorReason.ContentAccessError:
+                    case DocumentFileException.ErrorReason.DocServer:
                         log.ErrorFormat("Метод ContextFileOpen_ItemClick, Ошибка DocServer:{0}", fileSource.FullName);
                         ResourceMessageBox.ShowErrorFormat(this, "errDocServerFileNotFound",fileSource.FullName);
                         return;
@@ -333,7 +333,7 @@ namespace TalbeVia.SmartControls
                 processResult.DisplayProblems(this);
                 // A failure reported by View is shown a second time as a failed application
                 // launch, after DisplayProblems.
-                if (processResult.InfoType == MessageType.I_Error)
+                if (processResult.InfoType == MessageType.Error)
                 {
                     appFileName = fileSource.FullName;
                 }

@@ -342,10 +342,10 @@ namespace TalbeVia.SmartControls
                 {
                     switch (ex.ReasonCode)
                     {
-                        case DocumentFileException.ErrorReason.ReadingRightsDenied:
+                        case DocumentFileException.ErrorReason.NoViewRights:
                             ResourceMessageBox.ShowError(this, "errFileOpenViewRights");
                             break;
-                        case DocumentFileException.ErrorReason.FileNotFoundOnServer:
+                        case DocumentFileException.ErrorReason.DocServer:
                             ResourceMessageBox.ShowErrorFormat(this, "errDocServerFileNotFound",
                                 file.FullName);
                             break;

@@ -119,7 +119,7 @@ namespace TalbeVia.SmartControls
 				}
 				catch (SecurityClientException secExc)
 				{
-					result = SignCheckResult.WrongSignaturesFormat;
+					result = SignCheckResult.OtherError;
 					errorList.Add(secExc.Message);
 				}
 
@@ -137,13 +137,13 @@ namespace TalbeVia.SmartControls
 				{
 					// A failure reading signature details marks the result as a format error even
 					// if CheckSignature succeeded. signInfoDetail then stays null.
-					result = SignCheckResult.WrongSignaturesFormat;
+					result = SignCheckResult.OtherError;
 					errorList.Add(secExc.Message);
 				}
 			}
 			else
 			{
-				result = SignCheckResult.WrongSignaturesFormat;
+				result = SignCheckResult.OtherError;
 				errorList.Add("SS_RES_SECURITYSYSTEM_DISABLED");
 			}
 
@@ -212,9 +212,9 @@ namespace TalbeVia.SmartControls
 				else
 				{
 					// Records exist but none has SignState "+", so the check result is overridden
-					// to NotSigned. When there are no records at all, the result from the check is
+					// to NoSign. When there are no records at all, the result from the check is
 					// kept.
-					result = SignCheckResult.NotSigned;
+					result = SignCheckResult.NoSign;
 				}
 			}
 
@@ -223,13 +223,13 @@ namespace TalbeVia.SmartControls
 
 			switch (result)
 			{
-				case SignCheckResult.SignatureOk:
+				case SignCheckResult.Success:
 					displayedResult = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSOk");
 					break;
-				case SignCheckResult.WrongSignature:
+				case SignCheckResult.SignInvalid:
 					displayedResult = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSWrongSignature");
 					break;
-				case SignCheckResult.NotSigned:
+				case SignCheckResult.NoSign:
 					displayedResult = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "txtNoSignature");
 					// Printing is turned off only when no accepted signature was found.
 					btnPrint.Enabled = false;
@@ -237,7 +237,7 @@ namespace TalbeVia.SmartControls
 				case SignCheckResult.NotSignedByServer:
 					displayedResult = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "txtNotSignedByServer");
 					break;
-				case SignCheckResult.WrongSignaturesFormat:
+				case SignCheckResult.OtherError:
 					displayedResult = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_DEFAULT");
 
 					if (errorList.Count > 0)

@@ -576,13 +576,13 @@ namespace TalbeVia.SmartControls
 			if (SecurityContext.Current.Enabled)
 			{
 				//проверяем операцию
-				SignCheckResult result = SignCheckResult.Valid;
+				SignCheckResult result = SignCheckResult.Success;
 				SignCheckResult resultCertificate; 
 				//по умолчанию нет ошибок
 				string resError = null;
 				
-				// A SecurityClientException becomes CheckError, and its error code string is used
-				// as the resource key for the details text in the CheckError branch below. Any
+				// A SecurityClientException becomes OtherError, and its error code string is used
+				// as the resource key for the details text in the OtherError branch below. Any
 				// other exception leaves this method before EndUpdate is called on either list.
 				try
 				{					
@@ -590,45 +590,45 @@ namespace TalbeVia.SmartControls
 				}
 				catch (SecurityClientException e)
 				{
-					resultCertificate = SignCheckResult.CheckError;
+					resultCertificate = SignCheckResult.OtherError;
 					resError = e.ErrorCode.ToString();
 				}
 				
-				// The overall result starts as Valid and only ever moves to CheckError, so it
-				// stays Valid only when both the operation's own signature and the child
-				// signatures check as Valid.
-				if (resultCertificate != SignCheckResult.Valid)
+				// The overall result starts as Success and only ever moves to OtherError, so it
+				// stays Success only when both the operation's own signature and the child
+				// signatures check as Success.
+				if (resultCertificate != SignCheckResult.Success)
 				{
-					result = SignCheckResult.CheckError;
+					result = SignCheckResult.OtherError;
 				}
 				
 				string res;
 				
 				switch (resultCertificate)
 				{
-						case SignCheckResult.Valid:
+						case SignCheckResult.Success:
 								res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSOk");
 								listEDSResult.Items.Add(res, ImageManager.Instance["FormsGroup", "CorrectIco"]);
 								
 								break;
-						case SignCheckResult.InvalidSignature:
+						case SignCheckResult.SignInvalid:
 								res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SSWrongSignature");
 								listEDSResult.Items.Add(res, ImageManager.Instance["FormsGroup", "IncorrectIco"]);
 								
 								break;
-						case SignCheckResult.NotSigned:
+						case SignCheckResult.NoSign:
 								res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "txtNoSignature");
 								listEDSResult.Items.Add(res, ImageManager.Instance["FormsGroup", "NotCheckedIco"]);
 								
 								break;
-						case SignCheckResult.InvalidCertificate:
+						case SignCheckResult.NotSignedByServer:
 								res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "txtNotSignedByServer");
 								listEDSResult.Items.Add(res, ImageManager.Instance["FormsGroup", "NotCertifiedIco"]);
 								
 								break;
 						// resError is set only by the catch above. If CheckSignature itself
-						// returns CheckError, the details lookup runs with a null key.
-						case SignCheckResult.CheckError:
+						// returns OtherError, the details lookup runs with a null key.
+						case SignCheckResult.OtherError:
 								res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_DEFAULT");
 								listEDSResult.Items.Add(res, ImageManager.Instance["FormsGroup", "CheckErrorIco"]);
 								memEditDetails.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", resError);				
@@ -643,12 +643,12 @@ namespace TalbeVia.SmartControls
 				//проверяем вложенные связанные с операцией ЭЦП
 				SignCheckResult resultC = opr.CheckChildSignatures();
 				
-				if (resultC != SignCheckResult.Valid)
+				if (resultC != SignCheckResult.Success)
 				{
-					result = SignCheckResult.CheckError;
+					result = SignCheckResult.OtherError;
 				}
 				
-				if (result == SignCheckResult.Valid)
+				if (result == SignCheckResult.Success)
 				{
 					res = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_OK", "SS_RES_OK");
 					listViewResult.Items.Add(res, ImageManager.Instance["FormsGroup", "CorrectIco"]);
@@ -868,7 +868,7 @@ namespace TalbeVia.SmartControls
         {
             // Opens the operation on the grid's focused row. With no row focused, the handle does
             // not refer to any row.
-            this.BaseView.WindowManager.OpenOperInfo(this.gridLinkedObjects.Grid.GetDataRow(this.gridLinkedObjects.Grid.FocusedRowHandle), true);
+            BaseView.WindowManager.OpenOperInfo(this.gridLinkedObjects.Grid.GetDataRow(this.gridLinkedObjects.Grid.FocusedRowHandle), true);
         }
 	}
 }

@@ -305,19 +305,19 @@ namespace TalbeVia.SmartControls
 			// was, so a panel shown again keeps text from an earlier call there.
 			switch( operation.CheckSignature() )
 			{
-				case TalbeVia.Security.Client.Interfaces.SignCheckResult.Ok:
+				case TalbeVia.Security.Client.Interfaces.SignCheckResult.Success:
 					this.txtEDSResult.Text = TalbeVia.GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup","SSOk");
 					break;
-				case TalbeVia.Security.Client.Interfaces.SignCheckResult.WrongSignature:	
+				case TalbeVia.Security.Client.Interfaces.SignCheckResult.SignInvalid:	
 					this.txtEDSResult.Text = TalbeVia.GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup","SSWrongSignature");
 					break;
-				case TalbeVia.Security.Client.Interfaces.SignCheckResult.DoesntExists:	
+				case TalbeVia.Security.Client.Interfaces.SignCheckResult.NoSign:	
 					this.txtEDSResult.Text = TalbeVia.GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup","txtNoSignature");
 					break;
-				case TalbeVia.Security.Client.Interfaces.SignCheckResult.NotSigned:
+				case TalbeVia.Security.Client.Interfaces.SignCheckResult.NotSignedByServer:
 					this.txtEDSResult.Text = TalbeVia.GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup","txtNotSignedByServer");
 					break;
-				case TalbeVia.Security.Client.Interfaces.SignCheckResult.Error:
+				case TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError:
 					this.txtEDSResult.Text = TalbeVia.GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup","SS_RES_DEFAULT");
 					break;
 				default:

@@ -1062,10 +1062,10 @@ namespace TalbeVia.SmartControls
                 ReportTypeId = report.Attributes.GetInt("ReportTypeID"),
                 Name = report.Attributes.GetString("Name")
             };
-            // Post-processing opens the generated report file in Word, so it runs only for Word
-            // and RTF exports. Other export modes show the report without the file content.
-            if (parameters.FastReportExportMode == CommonTypes.Report.FastReportExportType.MsWord ||
-                parameters.FastReportExportMode == CommonTypes.Report.FastReportExportType.Rtf)
+            // Post-processing opens the generated report file in Word, so it runs only for the Word 2000
+            // and Word 2007 exports. Other export modes show the report without the file content.
+            if (parameters.FastReportExportMode == CommonTypes.Report.FastReportExportType.Word ||
+                parameters.FastReportExportMode == CommonTypes.Report.FastReportExportType.Word2007)
             {
                 log.Debug("PrintEdsFastReport. Формируем отчет с постобработкой");
                 // The callback gets the generated report path. It returns the report path, the

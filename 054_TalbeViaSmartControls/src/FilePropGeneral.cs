@@ -379,7 +379,7 @@ namespace TalbeVia.SmartControls
                 }
             }
 
-            SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.SimpleControl);
+            SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
             // A returned checker is added to ToDispose. Null means none was set up and nothing is
             // added.
             DevExpress.XtraSpellChecker.SpellChecker spellChecker = SpellCheckerHelper.Instance.InitSpellCheckingForControl(txtComment);

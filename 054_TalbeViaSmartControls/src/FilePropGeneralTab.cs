@@ -45,9 +45,9 @@ namespace TalbeVia.SmartControls
 			get
 			{
 				LoadSchema ret;
-				// Folders of the Folder class also load their subfolders, creation time and
+				// Folders of the Common class also load their subfolders, creation time and
 				// creator.
-				if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Folder))
+				if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common))
 				{
 					ret = new LoadSchema("INSTRUCTIONFOLDER", GroupAttributes.ForceExecution, "SUBFOLDERS", "CreateDateTime", "Creator");
 				}

@@ -392,7 +392,7 @@ namespace TalbeVia.SmartControls
                     WinFormsUtils.WaitFor(() => asyncService.GetBlockMode(forClose) == BlockMode.Unblocked);
                     return 0;
                 };
-                WaitingForm.CallMethodAndShow(blockForever, this, null, true);
+                WaitingForm.CallMethodAndShow(blockForever, this, (string)null, true);
             }
         }
 
@@ -491,7 +491,7 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private void InitSpellChecking()
         {
-            var controls = CardControl.GetAllControls().ToList();
+            var controls = WinFormsUtils.GetAllControls(CardControl).ToList();
             foreach (Control control in controls)
             {
                 if (control is TalbeViaTextBox)
@@ -986,7 +986,7 @@ namespace TalbeVia.SmartControls
             }
             if (Saved != null)
             {
-                Saved(this, new SavedEventArgs(SavedResult.OK));
+                Saved(this, new SavedEventArgs(SavedResult.Success));
             }
         }
 
@@ -1012,11 +1012,11 @@ namespace TalbeVia.SmartControls
         public void OnSaveFailed()
         {
             // Counterpart of a non-cancelled OnSaving when the save does not succeed. Subscribers
-            // get SavedResult.Fail.
+            // get SavedResult.Failed.
             State.LeaveMethod(FlexibleCardState.Methods.Saving);
             if (Saved != null)
             {
-                Saved(this, new SavedEventArgs(SavedResult.Fail));
+                Saved(this, new SavedEventArgs(SavedResult.Failed));
             }
         }
 

@@ -90,14 +90,14 @@ namespace TalbeVia.SmartControls
         }
 
         /// <summary>
-        /// Folders of the SENDED class load only their subfolders, creation date and creator, with
+        /// Folders of the Common class load only their subfolders, creation date and creator, with
         /// children included. Any other object gets a default schema.
         /// </summary>
         protected override LoadSchema LoadSchema
         {
             get
             {
-                if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.SENDED))
+                if (InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common))
                 {
                     return new LoadSchema("INSTRUCTIONFOLDER", ServerTypes.GroupAttributes.SelectedAttributesAndChildren, new[] { "SUBFOLDERS", "CreateDateTime", "Creator" }, null, null, null);
                 }

@@ -28,6 +28,7 @@ namespace TalbeVia.BusinessObjects.ViewProviders { }
 namespace TalbeVia.Client.CommonInterface { }
 namespace TalbeVia.Client.UserControls { }
 namespace TalbeVia.Common.Client.Interfaces.Queries { }
+namespace TalbeVia.Common.Client.Interfaces.Security { }
 namespace TalbeVia.Common.Client.Params { }
 namespace TalbeVia.Common.Client.Plugins.InputControls { }
 namespace TalbeVia.Common.Client.Utils { }

@@ -155,17 +155,17 @@ namespace TalbeVia.SmartControls
             // The cast assumes DisplayedObject is an Operation; any other type throws here.
             var oper = (BusinessObjects.Operation)DisplayedObject;
 
-            TalbeVia.Security.Client.Interfaces.SignCheckResult result = TalbeVia.Security.Client.Interfaces.SignCheckResult.None;
-            TalbeVia.Security.Client.Interfaces.SignCheckResult operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.None;
+            TalbeVia.Security.Client.Interfaces.SignCheckResult result = TalbeVia.Security.Client.Interfaces.SignCheckResult.NoSign;
+            TalbeVia.Security.Client.Interfaces.SignCheckResult operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.NoSign;
             var resultDetails = new System.Collections.Generic.List<string>();
 
             TalbeVia.Security.Client.FullSignatureInfoEx signature = null;
 
-            // With security enabled, the total starts as Ok and only ever moves to Error. With
-            // security disabled, both results stay None and the memo shows the disabled notice.
+            // With security enabled, the total starts as Success and only ever moves to OtherError. With
+            // security disabled, both results stay NoSign and the memo shows the disabled notice.
             if (TalbeVia.Security.Client.SecurityContext.Current.Enabled)
             {
-                result = TalbeVia.Security.Client.Interfaces.SignCheckResult.Ok;
+                result = TalbeVia.Security.Client.Interfaces.SignCheckResult.Success;
                 try
                 {
                     // The signature info is read only when the check does not throw, so after an
@@ -175,15 +175,15 @@ namespace TalbeVia.SmartControls
                 }
 				catch (TalbeVia.Security.Client.SecurityClientException ex)
                 {
-                    operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.Error;
+                    operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError;
                     resultDetails.Add(ex.Message);
                 }
 
-                // A failed or non-Ok check of the operation's own signature makes the total an
+                // A failed or non-Success check of the operation's own signature makes the total an
                 // error, but the child signatures are still checked.
-                if (operResult != TalbeVia.Security.Client.Interfaces.SignCheckResult.Ok)
+                if (operResult != TalbeVia.Security.Client.Interfaces.SignCheckResult.Success)
                 {
-                    result = TalbeVia.Security.Client.Interfaces.SignCheckResult.Error;
+                    result = TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError;
                 }
 
                 try
@@ -191,20 +191,20 @@ namespace TalbeVia.SmartControls
                     // The child result changes only the total; operResult keeps the operation's
                     // own status for the details panel.
                     var childResult = oper.CheckChildSignatures();
-                    if (childResult != TalbeVia.Security.Client.Interfaces.SignCheckResult.Ok)
+                    if (childResult != TalbeVia.Security.Client.Interfaces.SignCheckResult.Success)
                     {
-                        result = TalbeVia.Security.Client.Interfaces.SignCheckResult.Error;
+                        result = TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError;
                     }
                 }
 				catch (TalbeVia.BusinessObjects.Interfaces.Exceptions.BusinessLayerException ex)
                 {
                     resultDetails.Add(ex.Message);
-                    result = TalbeVia.Security.Client.Interfaces.SignCheckResult.Error;
+                    result = TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError;
                 }
             }
             else
             {
-                result = operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.None;
+                result = operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.NoSign;
                 resultDetails.Add("SS_RES_SECURITYSYSTEM_DISABLED");
             }
 
@@ -214,14 +214,14 @@ namespace TalbeVia.SmartControls
 
             // If the signing SID differs from the recorded physical user, the signer is looked up
             // by SID as of the sign date. A hit replaces the displayed user. A miss marks both
-            // results as Error with the SSWrongUserID key.
+            // results as OtherError with the SSWrongUserID key.
             if (signature != null && physicalUser.Attributes.GetString("SID") != signature.UserSignature.SID)
             {
                 var signUser = TalbeVia.BusinessObjects.SignCheckHelper.GetUserBySID(signature.UserSignature.SID, signature.UserSignature.SignDate, Context);
 
                 if (signUser == null)
                 {
-                    result = operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.Error;
+                    result = operResult = TalbeVia.Security.Client.Interfaces.SignCheckResult.OtherError;
                     resultDetails.Add("SSWrongUserID");
                 }
                 else

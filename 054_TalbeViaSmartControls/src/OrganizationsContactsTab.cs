@@ -212,12 +212,12 @@ namespace TalbeVia.SmartControls
 					citizen.LoadGeneric(TalbeVia.CommonTypes.ServerTypes.GroupAttributes.NameFullSurnameAll);
 
 					// Checked again after loading, so a person linked elsewhere since the dialog
-					// opened is left alone. The list gains the person only when Store reports a
-					// store.
+					// opened is left alone. The list gains the person only when Store reports
+					// success.
 					if (citizen.Attributes.GetGuid("OrgID") == Guid.Empty)
 					{
 						citizen.Attributes["OrgID"] = _organization.UID;
-						if (((IStorable)citizen).Store() == StoreResult.Store)
+						if (((IStorable)citizen).Store() == StoreResult.Succeed)
 							_organization.AddToList("CITIZENS", citizen);
 					}
 				}

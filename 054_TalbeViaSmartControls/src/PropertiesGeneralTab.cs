@@ -159,7 +159,7 @@ namespace TalbeVia.SmartControls
                 LoadSchema result;
                 // User instruction folders load SUBFOLDERS, CreateDateTime and Creator explicitly.
                 // All other objects use the default schema.
-                if (InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.User))
+                if (InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.CommonUser))
                 {
                     result = new LoadSchema(
                         "INSTRUCTIONFOLDER",
@@ -386,7 +386,7 @@ namespace TalbeVia.SmartControls
 
                     // The record may still be an empty data object. It is loaded before Number is
                     // read, so the displayed value comes from real data.
-                    if (currentNumber != null && currentNumber.State == ObjectState.EmptyDataObject)
+                    if (currentNumber != null && currentNumber.State == ObjectState.Uncomplete)
                     {
                         currentNumber.LoadGeneric(GroupAttributes.Default);
                     }
@@ -411,7 +411,7 @@ namespace TalbeVia.SmartControls
             // The base display runs after the fields are filled and before IsDisplaying is set.
             base.DisplayData();
 
-            SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), SpellCheckerHelper.SpellCheckerControlType.Memo);
+            SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
             // The spell checker handle is added to ToDispose, so it is released together with the
             // control.
             ToDispose.Add(SpellCheckerHelper.Instance.InitSpellCheckingForControl(this.txtComment));
@@ -518,7 +518,7 @@ namespace TalbeVia.SmartControls
             }
 
             // Names of shared folders may not contain any of these characters.
-            if (InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.Shared) &&
+            if (InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.Consolidated) &&
                !new[] { "\\", "/", ":", "*", "?", "\"", "<", ">", "|" }.All((symbol) => !this.txtName.Text.Contains(symbol)))
             {
                 ResourceMessageBox.ShowError(this, "errConsolidatedFolderName");
@@ -620,7 +620,7 @@ namespace TalbeVia.SmartControls
                     number.Attributes["Year"] = DateTime.Today.Year;
                     number.SetReference("JournalRef", journal);
                 }
-                else if (number.State == ObjectState.EmptyDataObject)
+                else if (number.State == ObjectState.Uncomplete)
                 {
                     // A record that exists only as an empty data object is loaded before Number is
                     // overwritten, so its other attributes are kept.

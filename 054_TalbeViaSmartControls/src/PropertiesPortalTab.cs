@@ -77,11 +77,11 @@ namespace TalbeVia.SmartControls
             {
                 var loadResult = rootState.Load("List");
                 // A failed load stops the whole display instead of showing a partial state list.
-                if (loadResult != LoadResults.NoError)
+                if (loadResult != LoadResults.Succeed)
                     throw new Exception(@"Ошибка загрузки списка состояний документов");
 
                 var result = new Dictionary<Guid, string>();
-                var sheafs = rootState.Containers["SHEAFS"];
+                var sheafs = rootState.Cast<IObjectListContainer>()["SHEAFS"];
                 // A state can be the start or end of several transitions. The dictionary keeps
                 // only its first name, so each state appears once in the list.
                 foreach (DataRow dRow in sheafs._GetContent().Rows)

@@ -265,7 +265,7 @@ namespace TalbeVia.SmartControls
             BtnEditTargetRoleNameChanged = false;
             _hasChanges = false;
 
-            SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.Normal);
+            SpellCheckerHelper.Instance.RegisterType(typeof(MemoEdit), SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
 
             SpellChecker sp = SpellCheckerHelper.Instance.InitSpellCheckingForControl(this.memoEditComment);
             if (sp != null)
@@ -323,8 +323,8 @@ namespace TalbeVia.SmartControls
                                                                "ID2");
 
             var sheaftypesValues = VocabulariesLists.Instance["DOCUMENTSHEAFTYPES"].SelectMembers(reqType, "State <> @1 AND State <> @2",
-                                                                                                                ObjectState.Normal,
-                                                                                                                ObjectState.Recalled);
+                                                                                                                (int) VocabularyState.Invalid,
+                                                                                                                (int) VocabularyState.Hidden);
 
             // Item text here is always "parent - child". A reversed direction appears only after
             // CheckIsTextReverse or Reverse rewrites the selected item.
@@ -463,7 +463,7 @@ namespace TalbeVia.SmartControls
         /// <returns>Документ из справочника</returns>
         public Document ChooseDocument()
         {
-            Document targetDoc = this.BaseView.WindowManager.OpenSelectDocument(this, true, "Sheafs");
+            Document targetDoc = BaseView.WindowManager.OpenSelectDocument(this, true, "Sheafs");
             return targetDoc;
         }
 

@@ -7,6 +7,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using static TalbeVia.CommonConstants.InstructionConstants;
 using log4net;
 using System.Reflection;
+using TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.SmartControls
 {
@@ -26,7 +27,7 @@ namespace TalbeVia.SmartControls
         {
             get
             {
-                var loadSchema = InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.TaskTypes)
+                var loadSchema = InstructionFolder.IsFolderOfClass(this.DisplayedObject, FolderClass.Common)
                                                     ? new BusinessObjects.Base.LoadSchema("INSTRUCTIONFOLDER",
                                                                                           CommonTypes.ServerTypes.
                                                                                               GroupAttributes.Default,
@@ -91,7 +92,7 @@ namespace TalbeVia.SmartControls
 
             this.txtComment.Properties.MaxLength = task.GetCommentMaxLength();
 
-            GuiBase.SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), GuiBase.SpellCheckerHelper.SpellCheckerControlType.Simple);
+            GuiBase.SpellCheckerHelper.Instance.RegisterType(typeof(DevExpress.XtraEditors.MemoEdit), GuiBase.SpellCheckerHelper.SpellCheckerControlType.MemoEdit);
             this.spellCheckers = GuiBase.SpellCheckerHelper.Instance.InitSpellCheckingForControls(new System.Collections.Generic.List<System.Windows.Forms.Control>() { this.txtComment });
             if (this.spellCheckers != null && this.spellCheckers.Count > 0)
                 this.spellCheckers.ForEach(p => this.ToDispose.Add(p));

@@ -280,7 +280,7 @@ namespace TalbeVia.SmartControls
             {
                 // The cast to int happens only after the null check above.
                 var operTypeName = VocabulariesLists.Instance.GetOperTypeNameByID((int)operTypeID);
-                Operation.Create(DisplayedObject as Base.BusinessObject, operTypeName, GuidHelper.GetGuid(2), null,
+                Operation.Create(DisplayedObject as BusinessObject, operTypeName, GuidHelper.GetGuid(2), null,
                                  TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgOperationCompleted"));
             }
         }

@@ -12,7 +12,7 @@ namespace TalbeVia.VisualControls.Interfaces
 	/// All views (controls) and controllers, managed by the card,
 	/// also should implement the IEntity_Specific_... (resp. IDockableCard_...) interface.
 	/// </summary>
-	public interface IFlexibleCardInternal : IFlexibleCard, IFlexibleCardView, ICurrentDocumentOperation
+	public interface IFlexibleCardInternal : IFlexibleCard, IFlexibleCardView, ICurrentDocumentOperation, IValidationSupport
 	{
 		/// <summary>
 		/// Controllers attached to this card; each can be bound to a view.

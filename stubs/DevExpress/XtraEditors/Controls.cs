@@ -137,6 +137,7 @@ namespace DevExpress.XtraEditors.Controls
 		public new CheckedListBoxItem this[int index] { get { return (CheckedListBoxItem)base[index]; } }
 		public int Add(object value, bool isChecked) { return Add(new CheckedListBoxItem(value, isChecked)); }
 		public int Add(object value, string description) { return Add(new CheckedListBoxItem(value, description)); }
+		public int Add(object value, string description, System.Windows.Forms.CheckState checkState, bool enabled) { return Add(new CheckedListBoxItem(value, description) { CheckState = checkState, Enabled = enabled }); }
 	}
 
 	public class ImageListBoxItem
