@@ -16,7 +16,7 @@ using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
 using TalbeVia.GuiBase;
 using TalbeVia.CommonTypes.Utils;
-using TalbeVia.BusinessObjects.BusinessLayerContextProvider;
+using static TalbeVia.BusinessObjects.BusinessLayerContextProvider;
 
 namespace TalbeVia.SmartControls
 {

@@ -6,7 +6,7 @@ using TalbeVia.BusinessObjects;
 using DevExpress.XtraBars.Ribbon;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
-using TalbeVia.BusinessObjects.DocumentNameRecognition;
+using static TalbeVia.BusinessObjects.DocumentNameRecognition;
 using System.Data;
 using static TalbeVia.CommonConstants.InstructionConstants;
 

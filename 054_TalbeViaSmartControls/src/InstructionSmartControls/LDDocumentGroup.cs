@@ -39,7 +39,7 @@ using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.SmartControls.Subscriptions;
 using TalbeVia.SmartControls.Extenders;
 using TalbeVia.Common.Interfaces.Exceptions;
-using TalbeVia.BusinessObjects.DocumentNameRecognition;
+using static TalbeVia.BusinessObjects.DocumentNameRecognition;
 using TalbeVia.BusinessObjects.Receipts;
 #endregion
 

@@ -54,6 +54,15 @@ namespace TalbeVia.Repository
         Array,
         Password,
         File,
+        // строки и BLOB из таблицы по номеру, одна или несколько; даты "с" и "по" диапазона; GUID; цифрограмма
+        StringTableNum,
+        StringsTableNum,
+        DateFrom,
+        DateTo,
+        GuidXL,
+        BLOBTableNum,
+        BLOBsTableNum,
+        Cifrogram,
 
         // не определённый тип: выводится из описания атрибута
         Default = Unknown,
