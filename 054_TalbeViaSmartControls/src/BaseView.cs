@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
@@ -50,6 +51,14 @@ namespace TalbeVia.SmartControls
                 if (value != null)
                     Connect(value);
             }
+        }
+
+        /// <summary>
+        /// Session context the view works in: the current context of the program.
+        /// </summary>
+        protected ISessionContext Context
+        {
+            get { return SessionContext.CurrentContext; }
         }
 
         /// <summary>

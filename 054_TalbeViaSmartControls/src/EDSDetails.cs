@@ -724,7 +724,7 @@ namespace TalbeVia.SmartControls
                         string s = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_OK", "SS_RES_OK");
                         listEDSResult.Items.Add(s, ImageManager.Instance["FormsGroup", "CorrectIco"]);
                         break;
-                    case SecurityResult.WRONG_SIGNATURE:
+                    case SecurityResult.SS_RES_WRONG_SIGNATURE:
                         s = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_WRONG_SIGNATURE", "SS_RES_WRONG_SIGNATURE");
                         listEDSResult.Items.Add(s, ImageManager.Instance["FormsGroup", "IncorrectIco"]);
                         memEditDetails.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", "SS_RES_WRONG_SIGNATURE", "");

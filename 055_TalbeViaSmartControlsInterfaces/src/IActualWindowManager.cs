@@ -329,7 +329,7 @@ namespace TalbeVia.SmartControls.Interfaces
         /// postProcessReportAction takes a string and returns a string, so it can change the formed
         /// report before it is used.
         /// </summary>
-        void FormAndShowReport(IWin32Window owner, ReportTemplateInfo info, ReportParameters parameter, Func<string, string> postProcessReportAction);
+        void FormAndShowReport(IWin32Window owner, ReportTemplateInfo info, ReportParameters parameter, Func<string, string> postProcessReportAction = null);
 
         void FillReportMenu(IWin32Window owner, GuiBase.IBarItem barItem, Int64 operTypeID, Func<Common.Client.Interfaces.VisualControlInterfaces.ISelectedObjectData> objectSelector, BarManager barManager, DevExpress.XtraBars.Ribbon.RibbonPageGroup reportGroup);
 
@@ -347,7 +347,7 @@ namespace TalbeVia.SmartControls.Interfaces
         /// <summary>
         /// editMode is nullable; null leaves the open mode to the implementation.
         /// </summary>
-        void OpenFiles(IWin32Window owner, IList<IFileSource> files, IRuntimeDocument document, bool? editMode);
+        void OpenFiles(IWin32Window owner, IList<IFileSource> files, IRuntimeDocument document, bool? editMode = null);
 
         /// <summary>
         /// cert is the raw certificate in bytes.

@@ -95,7 +95,11 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект удален окончательно.
 		/// </summary>
-		Purged
+		Purged,
+		/// <summary>
+		/// Объект зарегистрирован (загружен из списка зарегистрированных); повторно не загружается.
+		/// </summary>
+		Registered
 	}
 
     /// <summary>
@@ -117,6 +121,10 @@ namespace TalbeVia.BusinessObjects.Interfaces
     public enum StoreResult
     {
         Succeed,
-        UnknownFailure
+        UnknownFailure,
+        /// <summary>
+        /// Сохранение (удаление) не выполнено.
+        /// </summary>
+        Failed
     }
 }
