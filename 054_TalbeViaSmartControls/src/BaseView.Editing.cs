@@ -41,14 +41,6 @@ namespace TalbeVia.SmartControls
         public event EventHandler DisplayedObjectChanged;
 
         /// <summary>
-        /// Current context of the business objects.
-        /// </summary>
-        protected static ISessionContext Context
-        {
-            get { return SessionContext.CurrentContext; }
-        }
-
-        /// <summary>
         /// Name of the menu category the view's bar belongs to; null when it has none.
         /// </summary>
         public virtual string MenuCategoryName

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.GuiBase;
 using TalbeVia.Repository;
@@ -52,6 +53,14 @@ namespace TalbeVia.SmartControls
                 if (DisplayedObjectChanged != null)
                     DisplayedObjectChanged(this, EventArgs.Empty);
             }
+        }
+
+        /// <summary>
+        /// Session context the view works in: the current context of the program.
+        /// </summary>
+        protected ISessionContext Context
+        {
+            get { return SessionContext.CurrentContext; }
         }
 
         /// <summary>
