@@ -14,16 +14,5 @@ namespace TalbeVia.Security.Client.Interfaces
 		/// Система безопасности отключена, подпись не проверялась.
 		/// </summary>
 		SecurityDisabled = 5,
-		// Имена, под которыми результат показывают окно сведений о подписи (EDSDetails) и вкладка ЭП
-		// поручения (EDSInstructionTab): те же значения.
-		Correct = Success,
-		Incorrect = SignInvalid,
-		NotCertified = NotSignedByServer,
-		NotChecked = NoSign,
-		CheckError = OtherError,
-		SignatureOk = Success,
-		WrongSignature = SignInvalid,
-		NotSigned = NoSign,
-		WrongSignaturesFormat = OtherError
 	}
 }
