@@ -109,7 +109,7 @@ namespace TalbeVia.BusinessObjects
 			}
 			else
 			{
-				loadConstraint = new AttributeConstraint(ConstraintOperations.Equals, Entity.GetAttribute("ID"), objectID, false, false);
+				loadConstraint = new AttributeConstraint(ConstraintOperations.Equal, Entity.GetAttribute("ID"), objectID, false, false);
 				DataSource.GetObjectsList(ObjectType, -1, -1, loadSchema.EntityGroup, loadSchema.EntityMembersName, loadConstraint.ConstraintSave(), null, dataSetCallback, sync);
 			}
 		}

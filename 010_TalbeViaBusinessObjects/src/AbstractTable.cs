@@ -96,7 +96,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public DataTable CreateColumns(Guid tableID)
 		{
-			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.Union);
+			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.And);
 			IEntity column = GetEntity("COLUMN");
 			IAttribute attribute = column.GetAttribute("TableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
@@ -121,7 +121,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public DataTable CreateColumnType(Guid tableID)
 		{
-			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.Union);
+			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.And);
 			IEntity column = GetEntity("COLUMN");
 			IAttribute attribute = column.GetAttribute("TableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
@@ -156,7 +156,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public DataTable LoadTableLinks(long tableID)
 		{
-			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.Union);
+			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.And);
 			IEntity column = GetEntity("TABLELINK");
 			IAttribute attribute = column.GetAttribute("ToTableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
@@ -188,7 +188,7 @@ namespace TalbeVia.BusinessObjects
 		}
 		public DataTable SelectColumnTypes(string columnName, Guid tableID)
 		{
-			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.Union);
+			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.And);
 			IEntity column = GetEntity("COLUMN");
 			IAttribute attribute = column.GetAttribute("TableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
@@ -223,7 +223,7 @@ namespace TalbeVia.BusinessObjects
 		/// </summary>
 		public string SelectColumnType(string columnName, Guid tableID)
 		{
-			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.Union);
+			GroupConstraint groupEmpty = new GroupConstraint(ConstraintGroups.And);
 			IEntity column = GetEntity("COLUMN");
 			IAttribute attribute = column.GetAttribute("TableID");
 			AttributeConstraint masterAttributeCompare = new AttributeConstraint(ConstraintOperations.Equal, attribute, tableID);
@@ -272,9 +272,9 @@ namespace TalbeVia.BusinessObjects
 		public GroupConstraint ListFilterConstraint()
 		{
 			IEntity filter = GetEntity("FILTER");
-			GroupConstraint constraint = new GroupConstraint(ConstraintGroups.Intersect);
+			GroupConstraint constraint = new GroupConstraint(ConstraintGroups.Or);
 			AttributeConstraint ownerId = new AttributeConstraint(ConstraintOperations.Equal, filter.GetAttribute("OwnerID"), ObjectManager.Instance.CurrentUser.UserID, true);
-			AttributeConstraint empty = new AttributeConstraint(ConstraintOperations.Empty, filter.GetAttribute("OwnerID"), null, true);
+			AttributeConstraint empty = new AttributeConstraint(ConstraintOperations.IsNull, filter.GetAttribute("OwnerID"), null, true);
 			constraint.AddSubConstraint(ownerId);
 			constraint.AddSubConstraint(empty);
 			return constraint; 

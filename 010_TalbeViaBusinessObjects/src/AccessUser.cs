@@ -85,7 +85,7 @@ namespace TalbeVia.BusinessObjects
 			AttributeConstraint attrConstraintDoc = new AttributeConstraint(ConstraintOperations.Equal, attrDoc, docId, false, true);
 			IAttribute attrUser = SessionContext.CurrentContext.RepositoryManager.GetAttribute("USERFORCODING", "UserID");
 			AttributeConstraint attrConstraintUser = new AttributeConstraint(ConstraintOperations.Equal, attrUser, userId, false, true);
-			GroupConstraint groupConstraint = new GroupConstraint(ConstraintGroups.Union, attrConstraintDoc, attrConstraintUser);
+			GroupConstraint groupConstraint = new GroupConstraint(ConstraintGroups.And, attrConstraintDoc, attrConstraintUser);
 			DataSet set = SessionContext.CurrentContext.DataSource.GetObjectsList("USERFORCODING", -1, -1, GroupAttributes.FieldsOrder, new[] { "DocumentID", "UserID" }, groupConstraint.ConstraintSave());
 			if ((set != null) && (set.Tables.Count > 0) && (set.Tables[0].Rows.Count > 0))
 			{

@@ -118,9 +118,9 @@ namespace TalbeVia.BusinessObjects
             }
 
             var groupConstraint = new GroupConstraint(ConstraintGroups.And);
-            var startDateConstraint = new AttributeConstraint(ConstraintOperations.GreaterEqual, dateAttribute, startDate, true, _dateFilterAsConstants);
+            var startDateConstraint = new AttributeConstraint(ConstraintOperations.NotLess, dateAttribute, startDate, true, _dateFilterAsConstants);
             startDateConstraint.WriteDefaults = true;
-            var endDateConstraint = new AttributeConstraint(ConstraintOperations.LessEqual, dateAttribute, endTime.AddDays(1) /*закладываем последний день в период с запасом*/, true, _dateFilterAsConstants);
+            var endDateConstraint = new AttributeConstraint(ConstraintOperations.NotGreat, dateAttribute, endTime.AddDays(1) /*закладываем последний день в период с запасом*/, true, _dateFilterAsConstants);
             endDateConstraint.WriteDefaults = true;
 
             groupConstraint.AddSubConstraint(startDateConstraint);

@@ -283,9 +283,9 @@ namespace TalbeVia.BusinessObjects
                 // state. Both counts are taken on the server for this document's ID.
                 AttributeConstraint stateConstr1 = new AttributeConstraint(ConstraintOperations.Equal, ent.GetAttribute("State"), InstructionObjectState.New, false, true);
                 AttributeConstraint stateConstr2 = new AttributeConstraint(ConstraintOperations.Equal, ent.GetAttribute("State"), InstructionObjectState.OnControl, false, true);
-                var cons1 = new GroupConstraint(ConstraintGroups.OR, stateConstr1, stateConstr2);
+                var cons1 = new GroupConstraint(ConstraintGroups.Or, stateConstr1, stateConstr2);
                 AttributeConstraint attrConstr1 = new AttributeConstraint(ConstraintOperations.NotEqual, ent.GetAttribute("InstructionTypeID"), InstructionLongType.WORKNOTEINSTRUCTION, false, true);
-                var cons = new GroupConstraint(ConstraintGroups.AND, attrConstr1, cons1);
+                var cons = new GroupConstraint(ConstraintGroups.And, attrConstr1, cons1);
                 var count = DataSource.GetInstructionsCount(InstructionType.Current, this.ID, ConstraintSaver.ConstraintSave(cons));
                 return count > 0;
             }
@@ -299,7 +299,7 @@ namespace TalbeVia.BusinessObjects
                 var ent = rpm.GetEntity("INSTRUCTION");
                 AttributeConstraint attrConstr1 = new AttributeConstraint(ConstraintOperations.In, ent.GetAttribute("State"), new int[]{InstructionObjectState.OnControl, InstructionObjectState.Completed}, false, true);
                 AttributeConstraint attrConstr2 = new AttributeConstraint(ConstraintOperations.Equal, ent.GetAttribute("InstructionTypeID"), InstructionLongType.WORKNOTEINSTRUCTION, false, true);
-                var cons = new GroupConstraint(ConstraintGroups.AND, attrConstr2, attrConstr1);
+                var cons = new GroupConstraint(ConstraintGroups.And, attrConstr2, attrConstr1);
 
                 var count = DataSource.GetInstructionsCount(InstructionType.Current, this.ID, ConstraintSaver.ConstraintSave(cons));
                 return count > 0;

@@ -57,27 +57,27 @@ namespace TalbeVia.BusinessObjects
             switch (oper.ToUpper())
             {
                 case "=":
-                    return ConstraintOperations.EQUAL;
+                    return ConstraintOperations.Equal;
                 case ">":
-                    return ConstraintOperations.GREATER;
+                    return ConstraintOperations.Great;
                 case "IS NULL":
-                    return ConstraintOperations.IS_NULL;
+                    return ConstraintOperations.IsNull;
                 case "<":
-                    return ConstraintOperations.LESS;
+                    return ConstraintOperations.Less;
                 case "LIKE":
-                    return ConstraintOperations.LIKE;
+                    return ConstraintOperations.Like;
                 case "!=":
-                    return ConstraintOperations.NOT_EQUAL;
+                    return ConstraintOperations.NotEqual;
                 case ">=":
-                    return ConstraintOperations.GREATER_OR_EQUAL;
+                    return ConstraintOperations.NotLess;
                 case "IS NOT NULL":
-                    return ConstraintOperations.NOT_NULL;
+                    return ConstraintOperations.IsNotNull;
                 case "<=":
-                    return ConstraintOperations.LESS_OR_EQUAL;
+                    return ConstraintOperations.NotGreat;
                 case "NOT LIKE":
-                    return ConstraintOperations.NOT_LIKE;
+                    return ConstraintOperations.NotLike;
                 default:
-                    return ConstraintOperations.EQUAL;
+                    return ConstraintOperations.Equal;
             }
         }
 
@@ -88,11 +88,11 @@ namespace TalbeVia.BusinessObjects
 			switch (oper)
 			{
 				case "OR":
-					return ConstraintGroups.OR;
+					return ConstraintGroups.Or;
 				case "AND":
-					return ConstraintGroups.AND;
+					return ConstraintGroups.And;
 				default:
-					return ConstraintGroups.AND;
+					return ConstraintGroups.And;
 			}
 		}
 	}

@@ -55,7 +55,7 @@ namespace TalbeVia.BusinessObjects
 			if (receivers.Count == 1)
 				return new AttributeConstraint(ConstraintOperations.Equal, attr, receivers.First());
 			else
-				return new AttributeConstraint(ConstraintOperations.InList, attr, receivers.ToArray());
+				return new AttributeConstraint(ConstraintOperations.In, attr, receivers.ToArray());
 		}
 
 		/// <summary>
@@ -85,7 +85,7 @@ namespace TalbeVia.BusinessObjects
 						continue;
 					if (tmpInstr.ReceiverID != instruction.ReceiverID)
 						continue;
-					var tmpConstraint = new AttributeConstraint(ConstraintOperations.Greater, attrID, tmpInstr.ID);
+					var tmpConstraint = new AttributeConstraint(ConstraintOperations.Great, attrID, tmpInstr.ID);
 					groupConstraint.SubConstraints.Add(tmpConstraint);
 				}
 			}
@@ -136,7 +136,7 @@ namespace TalbeVia.BusinessObjects
 			groupConstraint.SubConstraints.Add(initiatorConstraint);
 
 			var attrState = Entity.GetAttribute("State");
-			var constraint1 = new AttributeConstraint(ConstraintOperations.InList, attrState, listOfStates);
+			var constraint1 = new AttributeConstraint(ConstraintOperations.In, attrState, listOfStates);
 			groupConstraint.SubConstraints.Add(constraint1);
 
 			var receiversConstraint = CreateReceiversConstraint(receivers);
@@ -193,7 +193,7 @@ namespace TalbeVia.BusinessObjects
 			if (IsReplaced || IsRepeated)
 			{
 				var attrID = Entity.GetAttribute("ID");
-				var eliminateThis = new AttributeConstraint(ConstraintOperations.Greater, attrID, Attributes.GetGuid("ID"));
+				var eliminateThis = new AttributeConstraint(ConstraintOperations.Great, attrID, Attributes.GetGuid("ID"));
 				groupConstraint.AddSubConstraint(eliminateThis);
 			}
 			else if (IsRepeatedChain)
@@ -203,7 +203,7 @@ namespace TalbeVia.BusinessObjects
 				var currentInstruction = new GroupConstraint(ConstraintGroups.And);
 				var attrID = Entity.GetAttribute("ID");
 				var parentOriginal = GetInstruction(Attributes.GetLong("ParentID"));
-				var eliminateThis = new AttributeConstraint(ConstraintOperations.Greater, attrID, parentOriginal.ID);
+				var eliminateThis = new AttributeConstraint(ConstraintOperations.Great, attrID, parentOriginal.ID);
 				currentInstruction.SubConstraints.Add(eliminateThis);
 				var childs = parentOriginal["CHILDSHEAFS"];
 				if (childs.Count <= 0)
@@ -216,7 +216,7 @@ namespace TalbeVia.BusinessObjects
 						continue;
 					if (!receivers.Contains(tmpInstr.ReceiverID))
 						continue;
-					var tmpConstraint = new AttributeConstraint(ConstraintOperations.Greater, attrID, tmpInstr.ID);
+					var tmpConstraint = new AttributeConstraint(ConstraintOperations.Great, attrID, tmpInstr.ID);
 					currentInstruction.SubConstraints.Add(tmpConstraint);
 				}
 				groupConstraint.AddSubConstraint(currentInstruction);

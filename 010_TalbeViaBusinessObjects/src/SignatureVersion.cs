@@ -95,7 +95,7 @@ namespace TalbeVia.BusinessObjects
         public static SignatureVersion[] GetLatestVersion(Guid objectTypeID)
         {
             IAttribute objectTypeIDAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "ObjectTypeID");
-            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.EQUALS, objectTypeIDAttr, objectTypeID, false);
+            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.Equal, objectTypeIDAttr, objectTypeID, false);
 
             var res = DataSource.GetObjectsList("OBJECTSTRUCT", -1, -1, GroupAttributes.Copy, null,
                 ConstraintSaver.ConstraintSave(objectTypeIDConstr),null);
@@ -144,11 +144,11 @@ namespace TalbeVia.BusinessObjects
 
 
             IAttribute objectTypeIDAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "ObjectTypeID");
-            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.EQUALS, objectTypeIDAttr, objectTypeID, false);
+            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.Equal, objectTypeIDAttr, objectTypeID, false);
 
 
             IAttribute versionESignAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "VersionESign");
-            AttributeConstraint versionESignConstr = new AttributeConstraint( ConstraintOperations.EQUALS, versionESignAttr, version, false);
+            AttributeConstraint versionESignConstr = new AttributeConstraint( ConstraintOperations.Equal, versionESignAttr, version, false);
 
             GroupConstraint andGr = new GroupConstraint(ConstraintGroups.And, objectTypeIDConstr, versionESignConstr);
             
@@ -189,10 +189,10 @@ namespace TalbeVia.BusinessObjects
         public static SignatureVersion[] GetVersion(Guid objectTypeID, int version)
         {
             IAttribute objectTypeIDAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "ObjectTypeID");
-            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.EQUALS, objectTypeIDAttr, objectTypeID, false);
+            AttributeConstraint objectTypeIDConstr = new AttributeConstraint(ConstraintOperations.Equal, objectTypeIDAttr, objectTypeID, false);
 
             IAttribute versionESignAttr = SessionContext.CurrentContext.RepositoryManager.GetAttribute("OBJECTSTRUCT", "VersionESign");
-            AttributeConstraint versionESignConstr = new AttributeConstraint(ConstraintOperations.EQUALS, versionESignAttr, version, false);
+            AttributeConstraint versionESignConstr = new AttributeConstraint(ConstraintOperations.Equal, versionESignAttr, version, false);
             
             GroupConstraint andGr = new GroupConstraint(ConstraintGroups.And);
             andGr.AddSubConstraint(objectTypeIDConstr);

@@ -473,12 +473,12 @@ namespace TalbeVia.BusinessObjects
             List<IConstraint> lst = new List<IConstraint>();
 
             foreach (var pair in constraints)
-                lst.Add(new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute(pair.Key), pair.Value, true, false));
+                lst.Add(new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute(pair.Key), pair.Value, true, false));
 
             IConstraint result;
 
             if (lst.Count > 1)
-                result = new GroupConstraint(ConstraintGroups.AND, lst.ToArray());
+                result = new GroupConstraint(ConstraintGroups.And, lst.ToArray());
             else
                 result = lst.First();
 

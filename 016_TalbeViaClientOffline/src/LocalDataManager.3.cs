@@ -52,7 +52,7 @@ namespace TalbeVia.Client.Offline
                 };
             }
 
-            var constraint = LocalDataManagerHelper.CreateConstraintByKey(header.EntityName, ConstraintOperations.Eq, documentID, _repository);
+            var constraint = LocalDataManagerHelper.CreateConstraintByKey(header.EntityName, ConstraintOperations.Equal, documentID, _repository);
             var members = LocalDataManagerHelper.GetGroupMembers(header.EntityName, GroupAttributes.ListItem, _repository, true);
             
             // Reads at most one row (-1, 1) of the list-item group for this single document.
@@ -131,7 +131,7 @@ namespace TalbeVia.Client.Offline
             // Reads at most one INSTRUCTION row, only to check that the instruction exists
             // locally.
             var constraint = LocalDataManagerHelper.CreateConstraintByKey("INSTRUCTION",
-                ConstraintOperations.Eq, instructionID, _repository);
+                ConstraintOperations.Equal, instructionID, _repository);
             var members = LocalDataManagerHelper.GetGroupMembers("INSTRUCTION", GroupAttributes.Item,
                 _repository, true);
             DataSet result = _localStorage.GetObjectList("INSTRUCTION", members, constraint, -1, 1);
@@ -594,7 +594,7 @@ namespace TalbeVia.Client.Offline
         {
             log.DebugFormat("GetFilter: {0}", filterID);
             IConstraint constraint = LocalDataManagerHelper.CreateConstraintByKey("FILTER",
-                ConstraintOperations.Eq, filterID, _repository);
+                ConstraintOperations.Equal, filterID, _repository);
             var members = LocalDataManagerHelper.GetGroupMembers("FILTER", GroupAttributes.Item,
                 _repository, true);
             

@@ -592,7 +592,7 @@ namespace TalbeVia.DataProvider.MSSql
 				case DataTypes.Str2000:
 					return SqlDbType.NVarChar;
 
-				case DataTypes.Blob:
+				case DataTypes.BLOB:
 					return SqlDbType.Image;
 
 				case DataTypes.Bool:

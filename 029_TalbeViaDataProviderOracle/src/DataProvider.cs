@@ -223,7 +223,7 @@ namespace TalbeVia.DataProvider.Oracle
             else
             {
                 object parameterValue = ConvertValue(type, value);
-                if (type == DataTypes.Blob)
+                if (type == DataTypes.BLOB)
                 {
                     // Blob values must be byte[]. The bytes are copied into a temporary LOB on the
                     // command's connection, so the command must already hold an Oracle connection.
@@ -478,7 +478,7 @@ namespace TalbeVia.DataProvider.Oracle
         /// <returns></returns>
         public IConstraint GetNotBlankConstraint(IAttribute attribute)
         {
-            return new AttributeConstraint(ConstraintOperations.NotNull, attribute, null, true, false); 
+            return new AttributeConstraint(ConstraintOperations.IsNotNull, attribute, null, true, false); 
         }
 
         #endregion Helper-методы
@@ -504,7 +504,7 @@ namespace TalbeVia.DataProvider.Oracle
                 case DataTypes.String:
                 case DataTypes.LocalizedString:
                     return OracleDbType.VarChar;
-                case DataTypes.Blob:
+                case DataTypes.BLOB:
                     return OracleDbType.Blob;
                 case DataTypes.Object:
                     return OracleDbType.Ref;

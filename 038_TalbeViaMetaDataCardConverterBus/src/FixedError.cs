@@ -48,8 +48,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // parent. Keep that order when adding cards here.
             RepositoryModule gen = (RepositoryModule)RGenRepositoryManager.InternalInstance.Repository.GetModule("FlexCards");
             entity = gen.AddEntity("COMMONFIELDS", false, "GRK_COMMONFIELDS", String.Empty, null, "DOCUMENT", "COMMONFIELDS", "Общие поля ГРК",String.Empty, false);
-            entity.AddAttribute("Notice", DataTypes.Text, "ListItem", "Notice", "GRK_COMMONFIELDS", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Примечание",String.Empty, 0, String.Empty, "-1", "512", 0, DataTypes.None, "-1");
-            entity.AddAttribute("FLOATFIELD", DataTypes.Float, "ListItem", "FLOATFIELD", "GRK_COMMONFIELDS", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Тестовое вещественное поле",String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+            entity.AddAttribute("Notice", DataTypes.Text, "ListItem", "Notice", "GRK_COMMONFIELDS", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Примечание",String.Empty, 0, String.Empty, "-1", "512", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("FLOATFIELD", DataTypes.Float, "ListItem", "FLOATFIELD", "GRK_COMMONFIELDS", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Тестовое вещественное поле",String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
 
 
@@ -69,7 +69,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("COMMONFIELDS");
-            ReferenceAttribute referenceAttribute = entity.AddReference("RegionID", "AllAttributes", "RegionID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "GRK_REGIONVOC", "-1", "0", 0, "", DataTypes.None, "-1");
+            ReferenceAttribute referenceAttribute = entity.AddReference("RegionID", "AllAttributes", "RegionID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "GRK_REGIONVOC", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             LinkedAttribute linkedAttribute = new LinkedAttribute(referenceAttribute, "Region", "AllAttributes", "Name", "Регион", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -77,8 +77,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // The name list holds the parent and then the card itself ("DOCUMENT_105,APPEALERC").
             // COMMONOUTERC follows the same pattern with "COMMONFIELDS,COMMONOUTERC".
             entity = gen.AddEntity("APPEALERC", false, "GRK_APPEALERC", String.Empty, null, "DOCUMENT_105", "DOCUMENT_105,APPEALERC", "Жалобы и обращения граждан",String.Empty, false);
-            entity.AddAttribute("Repeat", DataTypes.String, "ListItem", "Repeat", "GRK_APPEALERC", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Повторное",String.Empty, 0, String.Empty, "-1", "1", 0,DataTypes.None, "-1");
-            entity.AddAttribute("Previous", DataTypes.Text, "ListItem", "Previous", "GRK_APPEALERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Предыдущие обращения", String.Empty, 0, String.Empty, "-1", "512", 0, DataTypes.None, "-1");
+            entity.AddAttribute("Repeat", DataTypes.String, "ListItem", "Repeat", "GRK_APPEALERC", false, false, false, null, null, null,  "Optional", "Optional", SortModes.None, "Повторное",String.Empty, 0, String.Empty, "-1", "1", 0,DataTypes.Unknown, "-1");
+            entity.AddAttribute("Previous", DataTypes.Text, "ListItem", "Previous", "GRK_APPEALERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Предыдущие обращения", String.Empty, 0, String.Empty, "-1", "512", 0, DataTypes.Unknown, "-1");
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_2007");
@@ -101,10 +101,10 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             entity.RemoveJoin("c");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("APPEALERC");
-            referenceAttribute = entity.AddReference("AppealID", "AllAttributes", "AppealID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "GRK_APPEALVOC", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("AppealID", "AllAttributes", "AppealID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "GRK_APPEALVOC", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "Appeal", "AllAttributes", "Name", "Вид обращения", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("SocStatusID", "AllAttributes", "SocStatusID", null, false, false, false, false, null, null, null, "Optional", "Optional", "GRK_SOCIALSTATUSVOC", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("SocStatusID", "AllAttributes", "SocStatusID", null, false, false, false, false, null, null, null, "Optional", "Optional", "GRK_SOCIALSTATUSVOC", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "SocStatus", "AllAttributes", "Name", "Соц. Положение", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -114,8 +114,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // Notice, RegionID and the test reference from COMMONFIELDS, plus Notification, Massa,
             // MakerID and SignerID from here.
             entity = gen.AddEntity("COMMONOUTERC", false, "GRK_COMMONOUTERC", String.Empty, null, "COMMONFIELDS", "COMMONFIELDS,COMMONOUTERC", "Общие поля ГРК", String.Empty, false);
-            entity.AddAttribute("Notification", DataTypes.String, "ListItem", "Notification", "GRK_COMMONOUTERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Уведомление", String.Empty, 0, String.Empty, "-1", "1", 0, DataTypes.None, "-1");
-            entity.AddAttribute("Massa", DataTypes.String, "ListItem", "Massa", "GRK_COMMONOUTERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Масса", String.Empty, 0, String.Empty, "-1", "32", 0, DataTypes.None, "-1");
+            entity.AddAttribute("Notification", DataTypes.String, "ListItem", "Notification", "GRK_COMMONOUTERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Уведомление", String.Empty, 0, String.Empty, "-1", "1", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("Massa", DataTypes.String, "ListItem", "Massa", "GRK_COMMONOUTERC", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Масса", String.Empty, 0, String.Empty, "-1", "32", 0, DataTypes.Unknown, "-1");
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_2008");
@@ -135,10 +135,10 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("COMMONOUTERC");
 
-            referenceAttribute = entity.AddReference("MakerID", "AllAttributes", "MakerID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("MakerID", "AllAttributes", "MakerID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "Maker", "AllAttributes", "Name", "Исполнитель", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("SignerID", "AllAttributes", "SignerID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("SignerID", "AllAttributes", "SignerID", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "Signer", "AllAttributes", "Name", "Подписал", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -176,8 +176,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             // These two reference names are the keys that AddMany2ManyChild uses below. Renaming
             // either one here means renaming it there too.
-            entity.AddReference("DocumentID", String.Empty, "IDDoc", "GRK_TESTTEXTDOCUMENT", false, false, false, false, String.Empty, String.Empty, String.Empty, "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
-            entity.AddReference("VocabularyID", "", "IDVoc", null, false, false, false, true, null, null, null, "Optional", "Optional", "TESTTEXTWITHSELECT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocumentID", String.Empty, "IDDoc", "GRK_TESTTEXTDOCUMENT", false, false, false, false, String.Empty, String.Empty, String.Empty, "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            entity.AddReference("VocabularyID", "", "IDVoc", null, false, false, false, true, null, null, null, "Optional", "Optional", "TESTTEXTWITHSELECT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
 
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_2010");
@@ -199,7 +199,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             // The reference is added to COMMONFIELDS, so every card under COMMONFIELDS or
             // COMMONOUTERC sees TESTTEXTWITHSELECTID.
-            referenceAttribute = entity.AddReference("TESTTEXTWITHSELECTID", "LinkedFields", "TESTTEXTWITHSELECTID", null, false, false, false, false, null, null, null,   "Optional", "Optional", "TESTTEXTWITHSELECT", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("TESTTEXTWITHSELECTID", "LinkedFields", "TESTTEXTWITHSELECTID", null, false, false, false, false, null, null, null,   "Optional", "Optional", "TESTTEXTWITHSELECT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "TESTTEXTWITHSELECT", "", "Name", "Тестовое поле для выбора", null, 0, null, null, null, "Optional", "Optional", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -226,8 +226,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // to DOCUMENT and CorrID to the linked directory. Only the target changes: MEMBER,
             // ACTIVITYCATEGORY, MARKET or LAW. The AddMany2ManyChild and AddOne2ManyChild calls
             // rely on these exact names.
-            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
-            entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "MEMBER", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "MEMBER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_1000");
 
@@ -254,13 +254,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             entity.RemoveJoin("v1");
             entity.RemoveJoin("v3");
 
-            ReferenceAttribute referenceAttribute = entity.AddReference("OffenceID", "AllAttributes", "Offence", null, false, false, false, false, null, null, null, "Optional", "Optional", "OFFENCES", "-1", "0", 0, "", DataTypes.None, "-1");
+            ReferenceAttribute referenceAttribute = entity.AddReference("OffenceID", "AllAttributes", "Offence", null, false, false, false, false, null, null, null, "Optional", "Optional", "OFFENCES", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             LinkedAttribute linkedAttribute = new LinkedAttribute(referenceAttribute, "Offence", "AllAttributes", "Name", "Сфера деятельности", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("ControlTypeID", "AllAttributes", "ControlType", null, false, false, false, false, null, null, null,  "Optional", "Optional", "CONTROLTYPE", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ControlTypeID", "AllAttributes", "ControlType", null, false, false, false, false, null, null, null,  "Optional", "Optional", "CONTROLTYPE", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ControlType", "AllAttributes", "Name", "Вид контроля", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("ControlClerkID", "AllAttributes", "ControlClerk", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ControlClerkID", "AllAttributes", "ControlClerk", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ControlClerk", "AllAttributes", "Name", "Ответственный исполнитель", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -286,11 +286,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // The reference takes the removed name ExecutorName and the linked attribute takes the
             // removed name Executor. Both names were freed just above, so this must come after the
             // removals.
-            referenceAttribute = entity.AddReference("ExecutorName", "AllAttributes", "Executor", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ExecutorName", "AllAttributes", "Executor", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "Executor", "AllAttributes", "Name", "Исполнитель", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
-            referenceAttribute = entity.AddReference("SignPersonName", "AllAttributes", "SignPerson", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("SignPersonName", "AllAttributes", "SignPerson", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "SignPerson", "AllAttributes", "Name", "Подписал", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -302,7 +302,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
 
             entity.AddAttribute("Remark", DataTypes.Text, "ListItem", "Remark", String.Empty, false, false, false, null, null, null,
-                                "Optional", "Optional", SortModes.None, "Примечание", String.Empty, 0, String.Empty, "-1", "1024", 0, DataTypes.None,
+                                "Optional", "Optional", SortModes.None, "Примечание", String.Empty, 0, String.Empty, "-1", "1024", 0, DataTypes.Unknown,
                                 "-1");
 
 
@@ -325,13 +325,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
 
 
-            referenceAttribute = entity.AddReference("ControlClerkName", "AllAttributes", "ControlClerk", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ControlClerkName", "AllAttributes", "ControlClerk", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ControlClerk", "AllAttributes", "Name", "Контроль", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("SignClerkName", "AllAttributes", "SignClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("SignClerkName", "AllAttributes", "SignClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "SignClerk", "AllAttributes", "Name", "Подписал", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
-            referenceAttribute = entity.AddReference("PrepareClerkName", "AllAttributes", "PrepareClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("PrepareClerkName", "AllAttributes", "PrepareClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "PrepareClerk", "AllAttributes", "Name", "Подготовил", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -349,11 +349,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // DOCUMENT_1002, DOCUMENT_1005 and DOCUMENT_1009 put their new references in the
             // LinkedFields group. DOCUMENT_1000, DOCUMENT_1003 and DOCUMENT_1004 use
             // AllAttributes.
-            referenceAttribute = entity.AddReference("ControlTypeName", "LinkedFields", "ControlType", null, false, false, false, false, null, null, null,  "Optional", "Optional", "CONTROLTYPE", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ControlTypeName", "LinkedFields", "ControlType", null, false, false, false, false, null, null, null,  "Optional", "Optional", "CONTROLTYPE", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ControlType", "AllAttributes", "Name", "Вид контроля", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
-            referenceAttribute = entity.AddReference("ControlClerkName", "LinkedFields", "ControlClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ControlClerkName", "LinkedFields", "ControlClerk", null, false, false, false, false, null, null, null,  "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ControlClerk", "AllAttributes", "Name", "Исполнитель", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -369,13 +369,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             entity.RemoveJoin("v1");
 
 
-            referenceAttribute = entity.AddReference("RecievedFromName", "LinkedFields", "RecievedFrom", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("RecievedFromName", "LinkedFields", "RecievedFrom", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "RecievedFrom", "AllAttributes", "Name", "Получено от", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
 
 
-            referenceAttribute = entity.AddReference("DecisionToCodexName", "LinkedFields", "DecisionToCodex", null, false, false, false, false, null, null, null, "Optional", "Optional", "CODEXDECISION", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("DecisionToCodexName", "LinkedFields", "DecisionToCodex", null, false, false, false, false, null, null, null, "Optional", "Optional", "CODEXDECISION", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "DecisionToCodex", "AllAttributes", "Name", "Решение по включению в БД Кодекс", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -386,9 +386,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.RightConstraint = Constraint.EmptyConstraint;
 
-            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "MEMBER", "-1", "0",
-                                0, "", DataTypes.None, "-1");
+                                0, "", DataTypes.Unknown, "-1");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_1009");
 
@@ -420,9 +420,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.RightConstraint = Constraint.EmptyConstraint;
 
-            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "ACTIVITYCATEGORY", "-1",
-                                "0", 0, "", DataTypes.None, "-1");
+                                "0", 0, "", DataTypes.Unknown, "-1");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_1009");
 
@@ -435,9 +435,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.RightConstraint = Constraint.EmptyConstraint;
 
-            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "MARKET", "-1", "0", 0,
-                                "", DataTypes.None, "-1");
+                                "", DataTypes.Unknown, "-1");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_1009");
 
@@ -450,9 +450,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.RightConstraint = Constraint.EmptyConstraint;
 
-            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DocID", "ListItem", "DocID", null, false, false, false, true, null, null, null,  "Optional", "Optional", "DOCUMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             entity.AddReference("CorrID", "ListItem", "CorrID", null, false, false, false, true, null, null, null, "Optional", "Optional", "LAW", "-1", "0", 0, "",
-                                DataTypes.None, "-1");
+                                DataTypes.Unknown, "-1");
 
             entity = (Server.Repository.Entity)RGenRepositoryManager.InternalInstance.Repository.GetEntity("DOCUMENT_1009");
 
@@ -474,13 +474,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             entity.RemoveJoin("r");
 
 
-            referenceAttribute = entity.AddReference("ConsiderationResultName", "LinkedFields", "ConsiderationResult", null, false, false, false, false, null, null, null, "Optional", "Optional", "RESULT", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("ConsiderationResultName", "LinkedFields", "ConsiderationResult", null, false, false, false, false, null, null, null, "Optional", "Optional", "RESULT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             // Unlike the other linked attributes here, this one reads the ConsiderationResult
             // column of RESULT rather than Name.
             linkedAttribute = new LinkedAttribute(referenceAttribute, "ConsiderationResult", "AllAttributes", "ConsiderationResult", "Результат рассмотрения", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
-            referenceAttribute = entity.AddReference("SubdivisionName", "LinkedFields", "Subdivision", null, false, false, false, false, null, null, null,  "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            referenceAttribute = entity.AddReference("SubdivisionName", "LinkedFields", "Subdivision", null, false, false, false, false, null, null, null,  "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             linkedAttribute = new LinkedAttribute(referenceAttribute, "Subdivision", "AllAttributes", "Name", "Подразделение", null, 0, null, null, null, "Unused", "Unused", "-1", "-1");
             entity.AddAttribute(linkedAttribute);
 
@@ -502,9 +502,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
 
             // ID is the key that every addVoc join below matches on.
-            entity.AddAttribute("ID", DataTypes.Long, "Minimal", "ID", String.Empty, true, true, false, null, null, null, "Optional", "Optional", SortModes.Ascending, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+            entity.AddAttribute("ID", DataTypes.Long, "Minimal", "ID", String.Empty, true, true, false, null, null, null, "Optional", "Optional", SortModes.Ascending, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
 
-            entity.AddAttribute("NameOL", DataTypes.String, "Minimal", "NameOL", String.Empty, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+            entity.AddAttribute("NameOL", DataTypes.String, "Minimal", "NameOL", String.Empty, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;
 
             // The directory view is removed and added again under the same name, so its definition
@@ -517,18 +517,18 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // Countries and regions join addVoc through the alias obj. MKTU and OIS join it
             // through dict.
             entity.AddJoin("PAT_VOCADD", "addVoc", "ID", "obj", "ID", true);
-            entity.AddAttribute("NameOL", DataTypes.String, "ListItem", "NameOL", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование на языке оригинала", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.None, "-1");
+            entity.AddAttribute("NameOL", DataTypes.String, "ListItem", "NameOL", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование на языке оригинала", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.Unknown, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;
 
             gen.RemoveEntity("PAT_VIEWMKTU");
             entity = gen.AddEntity("PAT_VIEWMKTU", false, "PAT_MKTU", "dict", null, "VOCABULARY", "PAT_VIEWMKTU", "Классы международной классификации товаров и услуг(МКТУ)", "PAT_VIEWMKTU", false);
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.AddJoin("PAT_VOCADD", "addVoc", "ID", "dict", "ID", true);
-            entity.AddAttribute("LongName", DataTypes.String, "ListItem", "LongNameMKTU", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование", String.Empty, 0, String.Empty, "-1", "1024", 0, DataTypes.None, "-1");
+            entity.AddAttribute("LongName", DataTypes.String, "ListItem", "LongNameMKTU", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование", String.Empty, 0, String.Empty, "-1", "1024", 0, DataTypes.Unknown, "-1");
             // The format string is a simple SQL CASE with %Column% in place of the mapped column.
             // A value of 0 shows 'Товары', and any other value shows 'Услуги'. NULL also shows
             // 'Услуги', because NULL never equals 0 and so falls through to ELSE.
-            entity.AddAttribute("Type", DataTypes.String, "ListItem", "TypeIDMKTU", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Код раздела", String.Empty, 0, "case %Column% when 0 then 'Товары' else 'Услуги' end", "-1", "128", 0, DataTypes.None, "-1");
+            entity.AddAttribute("Type", DataTypes.String, "ListItem", "TypeIDMKTU", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Код раздела", String.Empty, 0, "case %Column% when 0 then 'Товары' else 'Услуги' end", "-1", "128", 0, DataTypes.Unknown, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;
 
             gen.RemoveEntity("PAT_VIEWOIS");
@@ -539,15 +539,15 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // PAT_VOCADD join that defines addVoc. The PartName attribute below reads from the
             // "part" alias this join creates.
             entity.AddJoin("PAT_PART", "part", "PartIDOIS", "addVoc", "ID", true);
-            entity.AddAttribute("IDPart", DataTypes.Long, "ListItem", "PartIDOIS", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Идентификатор раздела", String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute("PartName", DataTypes.String, "ListItem", "Name", "part", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Раздел", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.None, "-1");
+            entity.AddAttribute("IDPart", DataTypes.Long, "ListItem", "PartIDOIS", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Идентификатор раздела", String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("PartName", DataTypes.String, "ListItem", "Name", "part", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Раздел", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.Unknown, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;
 
             gen.RemoveEntity("PAT_VIEWREGIONS");
             entity = gen.AddEntity("PAT_VIEWREGIONS", false, "PAT_REGIONS", String.Empty, null, "VOCABULARY", "PAT_VIEWREGIONS", "Классификатор областей", "PAT_VIEWREGIONS", false);
             RGenRepositoryManager.InternalInstance.Repository.ReplaceModule(gen);
             entity.AddJoin("PAT_VOCADD", "addVoc", "ID", "obj", "ID", true);
-            entity.AddAttribute("NameOL", DataTypes.String, "ListItem", "NameOL", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование на языке оригинала", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.None, "-1");
+            entity.AddAttribute("NameOL", DataTypes.String, "ListItem", "NameOL", "addVoc", false, false, false, null, null, null, "Unused", "Unused", SortModes.None, "Наименование на языке оригинала", String.Empty, 0, String.Empty, "-1", "128", 0, DataTypes.Unknown, "-1");
             entity.RightConstraint = Constraint.EmptyConstraint;
 
             RGenRepositoryManager.InternalInstance.Repository.UpdateData(true);
@@ -560,10 +560,10 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             if (parent != null)
             {
-                parent.AddAttribute("DatabaseID", DataTypes.Long, String.Empty, "ERCID", String.Empty, false, true, false, null, null, null, "Unused", "Unused", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+                parent.AddAttribute("DatabaseID", DataTypes.Long, String.Empty, "ERCID", String.Empty, false, true, false, null, null, null, "Unused", "Unused", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
                 // Both DatabaseID and ID map to the ERCID column. ID is filled from %ParentID% and
                 // is ServerOnly.
-                parent.AddAttribute("ID", DataTypes.Long, "Minimal", "ERCID", String.Empty, true, false, false, null, "%ParentID%", "%ParentID%",  "ServerOnly", "ServerOnly", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None,"-1");
+                parent.AddAttribute("ID", DataTypes.Long, "Minimal", "ERCID", String.Empty, true, false, false, null, "%ParentID%", "%ParentID%",  "ServerOnly", "ServerOnly", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown,"-1");
             }
 
             RGenRepositoryManager.InternalInstance.Repository.UpdateData(true);
@@ -578,8 +578,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             {
                 // This is the same pair as in FENss, except that DatabaseID goes into the Minimal
                 // group here. The ERC reference on DOCUMENT_108 is then removed.
-                parent.AddAttribute("DatabaseID", DataTypes.Long, "Minimal", "ERCID", String.Empty, false, true, false, null, null, null, "Unused", "Unused", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
-                parent.AddAttribute("ID", DataTypes.Long, "Minimal", "ERCID", String.Empty, true, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.None, "-1");
+                parent.AddAttribute("DatabaseID", DataTypes.Long, "Minimal", "ERCID", String.Empty, false, true, false, null, null, null, "Unused", "Unused", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
+                parent.AddAttribute("ID", DataTypes.Long, "Minimal", "ERCID", String.Empty, true, false, false, null, "%ParentID%", "%ParentID%", "ServerOnly", "ServerOnly", SortModes.None, String.Empty, String.Empty, 0, String.Empty, "-1", "0", 0, DataTypes.Unknown, "-1");
 
                 parent.RemoveReference("ERC");
             }

@@ -47,7 +47,7 @@ namespace TalbeVia.Server.Repository
         {
             return entity.AddReference(name, group, column, table, isModelPK, isDatabasePK, columnIsdbPK, isRequired,
                                        calculatedExpression, exprForCreation, exprForUpdate, attrcreateRole, attrupdateRole,
-                                       toEntity, visibleIndex, length, keyNumber, string.Empty, DataTypes.None, "-1");
+                                       toEntity, visibleIndex, length, keyNumber, string.Empty, DataTypes.Unknown, "-1");
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace TalbeVia.Server.DataLayer
         {
             IRepository rep = _dataManager.RepositoryManager.CurrentRepository;
             IEntity entity = rep.GetEntity("OPERTYPERIGHT");
-            IConstraint c = new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("OperTypeID"), operTypeID);
+            IConstraint c = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("OperTypeID"), operTypeID);
             IReadQuery query = new ReadQuery(entity);
             query.AddConstraint(c);
             query.AddAttribute("RightID");
@@ -129,7 +129,7 @@ namespace TalbeVia.Server.DataLayer
         {
             IRepository rep = _dataManager.RepositoryManager.CurrentRepository;
             IEntity entity = rep.GetEntity("RIGHTLIST");
-            IConstraint c = new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("ID"), rightID);
+            IConstraint c = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("ID"), rightID);
             IReadQuery query = new ReadQuery(entity);
             query.AddConstraint(c);
             query.AddAttribute("RightID");
@@ -144,7 +144,7 @@ namespace TalbeVia.Server.DataLayer
         {
             IRepository rep = _dataManager.RepositoryManager.CurrentRepository;
             IEntity entity = rep.GetEntity("MEMBERRIGHTS");
-            IConstraint c = new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("RightID"), rightID);
+            IConstraint c = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("RightID"), rightID);
             // The right counts if it is granted to the user or to any of the user's roles. One
             // matching row is enough.
             IConstraint m = new AttributeConstraint(ConstraintOperations.In, entity.GetAttribute("MemberID"), userData.UserIDWithRolesArray);
@@ -208,7 +208,7 @@ namespace TalbeVia.Server.DataLayer
 
         private long GetCurrentState(IEntity entity, long objectID)
         {
-            IReadQuery query = new ReadQuery(entity, new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("ID"), objectID, false, true));
+            IReadQuery query = new ReadQuery(entity, new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("ID"), objectID, false, true));
             query.AddAttribute("StateID");
             query.StartFrom = 0;
             query.Count = 1;

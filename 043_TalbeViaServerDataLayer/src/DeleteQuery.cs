@@ -126,7 +126,7 @@ namespace TalbeVia.Server.DataLayer
             }
             else
             {
-                var andConstraint = new GroupConstraint(ConstraintGroups.AND);
+                var andConstraint = new GroupConstraint(ConstraintGroups.And);
                 andConstraint.AddSubConstraint(Constraint);
                 andConstraint.AddSubConstraint(additionalConstraint);
                 Constraint = andConstraint;
@@ -309,12 +309,12 @@ namespace TalbeVia.Server.DataLayer
             if (Entity.ModelKeys.Count > 1)
             {
                 foreach (var IDAttr in Entity.ModelKeys)
-                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
+                    AddConstraint(new AttributeConstraint(ConstraintOperations.Equal, IDAttr, ParentIDMacro, false));
             }
             else
             {
                 var IDAttr = Entity.SingleDatabaseKey;
-                AddConstraint(new AttributeConstraint(ConstraintOperations.Equals, IDAttr, ParentIDMacro, false));
+                AddConstraint(new AttributeConstraint(ConstraintOperations.Equal, IDAttr, ParentIDMacro, false));
             }
 
             log.Debug("Метод AddIDAttributeForDeleteQuery(), выход");

@@ -261,7 +261,7 @@ namespace TalbeVia.Server.DataLayer
                 if (filterSqlConstraints.Count > 0)
                 {
                     additionalConstraint = GroupConstraint.Combine(
-                        ConstraintGroups.Conjunction, filterSqlConstraints.ToArray());
+                        ConstraintGroups.And, filterSqlConstraints.ToArray());
                 }
                 return filterSql.Replace("%%", "%");
             }
@@ -308,7 +308,7 @@ namespace TalbeVia.Server.DataLayer
             IConstraint ret;
             if (ftsConstraints.Count > 1)
             {
-                ret = GroupConstraint.Combine(ConstraintGroups.Disjunction, ftsConstraints.ToArray());
+                ret = GroupConstraint.Combine(ConstraintGroups.Or, ftsConstraints.ToArray());
             }
             else
             {
@@ -327,7 +327,7 @@ namespace TalbeVia.Server.DataLayer
                 return null;
             }
 
-            var totalConstraint = new GroupConstraint(ConstraintGroups.Conjunction);
+            var totalConstraint = new GroupConstraint(ConstraintGroups.And);
             bool logicalGroupBuilding = false;
             GroupConstraint groupConstraint = null;
             try
@@ -454,7 +454,7 @@ namespace TalbeVia.Server.DataLayer
                     {
                         if (!logicalGroupBuilding)
                         {
-                            groupConstraint = new GroupConstraint(ConstraintGroups.Disjunction);
+                            groupConstraint = new GroupConstraint(ConstraintGroups.Or);
                             groupConstraint.AddSubConstraint(constraint);
                             logicalGroupBuilding = true;
                         }
@@ -751,30 +751,30 @@ namespace TalbeVia.Server.DataLayer
                     switch (operation)
                     {
                         case ConstraintOperations.Equal:
-                            constraint = new GroupConstraint(ConstraintGroups.Conjunction);
-                            AttributeConstraint ac1 = new AttributeConstraint(ConstraintOperations.GreaterOrEqualsThan, attribute, sql1, true, false);
-                            AttributeConstraint ac2 = new AttributeConstraint(ConstraintOperations.LessThan, attribute, sql2, true, false);
+                            constraint = new GroupConstraint(ConstraintGroups.And);
+                            AttributeConstraint ac1 = new AttributeConstraint(ConstraintOperations.NotLess, attribute, sql1, true, false);
+                            AttributeConstraint ac2 = new AttributeConstraint(ConstraintOperations.Less, attribute, sql2, true, false);
                             ((GroupConstraint)constraint).AddSubConstraint(ac1);
                             ((GroupConstraint)constraint).AddSubConstraint(ac2);
                             break;
                         case ConstraintOperations.NotEqual:
-                            constraint = new GroupConstraint(ConstraintGroups.Disjunction);
-                            AttributeConstraint ac3 = new AttributeConstraint(ConstraintOperations.LessThan, attribute, sql1, true, false);
-                            AttributeConstraint ac4 = new AttributeConstraint(ConstraintOperations.GreaterOrEqualsThan, attribute, sql2, true, false);
+                            constraint = new GroupConstraint(ConstraintGroups.Or);
+                            AttributeConstraint ac3 = new AttributeConstraint(ConstraintOperations.Less, attribute, sql1, true, false);
+                            AttributeConstraint ac4 = new AttributeConstraint(ConstraintOperations.NotLess, attribute, sql2, true, false);
                             ((GroupConstraint)constraint).AddSubConstraint(ac3);
                             ((GroupConstraint)constraint).AddSubConstraint(ac4);
                             break;
-                        case ConstraintOperations.LessEquals:
-                            constraint = new AttributeConstraint(ConstraintOperations.LessThan, attribute, sql2, true, false);
+                        case ConstraintOperations.NotGreat:
+                            constraint = new AttributeConstraint(ConstraintOperations.Less, attribute, sql2, true, false);
                             break;
-                        case ConstraintOperations.More:
-                            constraint = new AttributeConstraint(ConstraintOperations.GreaterOrEqualsThan, attribute, sql2, true, false);
+                        case ConstraintOperations.Great:
+                            constraint = new AttributeConstraint(ConstraintOperations.NotLess, attribute, sql2, true, false);
                             break;
-                        case ConstraintOperations.LessThan:
-                            constraint = new AttributeConstraint(ConstraintOperations.LessThan, attribute, sql1, true, false);
+                        case ConstraintOperations.Less:
+                            constraint = new AttributeConstraint(ConstraintOperations.Less, attribute, sql1, true, false);
                             break;
-                        case ConstraintOperations.GreaterOrEqualsThan:
-                            constraint = new AttributeConstraint(ConstraintOperations.GreaterOrEqualsThan, attribute, sql1, true, false);
+                        case ConstraintOperations.NotLess:
+                            constraint = new AttributeConstraint(ConstraintOperations.NotLess, attribute, sql1, true, false);
                             break;
                     }
                 }
@@ -797,7 +797,7 @@ namespace TalbeVia.Server.DataLayer
                     {
                         case RelativeOperation.Blank:
                             {
-                                constraint = new GroupConstraint(ConstraintGroups.Disjunction);
+                                constraint = new GroupConstraint(ConstraintGroups.Or);
                                 var ac1 = new AttributeConstraint(ConstraintOperations.Equal, attribute, String.Empty, true, false);
                                 var ac2 = new AttributeConstraint(ConstraintOperations.IsNull, attribute, null, true, false);
                                 ((GroupConstraint)constraint).AddSubConstraint(ac1);
@@ -834,7 +834,7 @@ namespace TalbeVia.Server.DataLayer
                 {
                     if (operation == ConstraintOperations.NotLike)
                     {
-                        constraint = new GroupConstraint(ConstraintGroups.Disjunction);
+                        constraint = new GroupConstraint(ConstraintGroups.Or);
                         var ac1 = new AttributeConstraint(operation, attribute, date1, true, false);
                         var ac2 = new AttributeConstraint(ConstraintOperations.IsNull, attribute, null, true, false);
                         ((GroupConstraint)constraint).AddSubConstraint(ac1);
@@ -858,12 +858,12 @@ namespace TalbeVia.Server.DataLayer
                 switch (condition.RelOperID)
                 {
                     case RelativeOperation.Equals:
-                        constraint = new AttributeConstraint(ConstraintOperations.InList, attribute,
+                        constraint = new AttributeConstraint(ConstraintOperations.In, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
                             false, false);
                         break;
                     case RelativeOperation.EqualsEx:
-                        constraint = new NotConstraint(new AttributeConstraint(ConstraintOperations.InList, attribute,
+                        constraint = new NotConstraint(new AttributeConstraint(ConstraintOperations.In, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
                             false, false));
                         break;
@@ -952,19 +952,19 @@ namespace TalbeVia.Server.DataLayer
                 case RelativeOperation.Equals:
                     return ConstraintOperations.Equal;
                 case RelativeOperation.More:
-                    return ConstraintOperations.More;
+                    return ConstraintOperations.Great;
                 case RelativeOperation.Blank:
                     return ConstraintOperations.IsNull;
                 case RelativeOperation.Less:
-                    return ConstraintOperations.LessThan;
+                    return ConstraintOperations.Less;
                 case RelativeOperation.EqualsEx:
                     return ConstraintOperations.NotEqual;
                 case RelativeOperation.LessEquals:
-                    return ConstraintOperations.LessEquals;
+                    return ConstraintOperations.NotGreat;
                 case RelativeOperation.NotBlank:
                     return ConstraintOperations.IsNotNull;
                 case RelativeOperation.MoreEquals:
-                    return ConstraintOperations.GreaterOrEqualsThan;
+                    return ConstraintOperations.NotLess;
                 case RelativeOperation.NotContains:
                 case RelativeOperation.NotBeginWith:
                 case RelativeOperation.NotEndWith:

@@ -82,7 +82,7 @@ namespace TalbeVia.Server.DataLayer
                     break;
                 default:
                     idsConstraint = new AttributeConstraint(
-                        ConstraintOperations.InList, entityID, documentIDs.ToList(), false, true);
+                        ConstraintOperations.In, entityID, documentIDs.ToList(), false, true);
                     break;
             }
 

@@ -133,10 +133,10 @@ namespace TalbeVia.Server.DataLayer
                 // of the three types above.
                 var operationRow = GetOneObject(entityRef,
                                      null,
-                                        new AttributeConstraint(ConstraintOperations.Equals, docRef, fileID, false, true),
+                                        new AttributeConstraint(ConstraintOperations.Equal, docRef, fileID, false, true),
                                         new AttributeConstraint(ConstraintOperations.ContainsInSet, memberRef,
                                             _request.userData.UserIDWithVersionArray, true, true),
-                                        new AttributeConstraint(ConstraintOperations.Equals, opStateRef, 2, true, true),
+                                        new AttributeConstraint(ConstraintOperations.Equal, opStateRef, 2, true, true),
                                         new AttributeConstraint(ConstraintOperations.ContainsInSet, opTypeRef, operations, false, true));
 
                 return operationRow != null;

@@ -642,7 +642,7 @@ namespace TalbeVia.Server.DataLayer
                 }
 
                 DataTypes forcedType = DataTypesConverter.FromType(value.GetType());
-                if (forcedType != DataTypes.None)
+                if (forcedType != DataTypes.Unknown)
                 {
                     return ResolvedMacro.FromParameter(allocator.CreateParameter(forcedType, value));
                 }

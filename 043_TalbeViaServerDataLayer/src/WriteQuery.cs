@@ -353,7 +353,7 @@ namespace TalbeVia.Server.DataLayer
                 if (linkedAttribute != null && linkedAttribute.SourceAttribute.ModelPrimaryKey)
                 {
                     attribute = linkedAttribute.SourceReference;
-                    entry = new AttributeEntry<IServerAttribute>(attribute, SortModes.ASC, true, value, entry.Source);
+                    entry = new AttributeEntry<IServerAttribute>(attribute, SortModes.Ascending, true, value, entry.Source);
                     // If the reference already has its own entry, that entry wins and this link is
                     // skipped.
                     if (Attributes.Contains(attribute.Name))
@@ -493,7 +493,7 @@ namespace TalbeVia.Server.DataLayer
                 if (linkedAttribute != null && linkedAttribute.SourceAttribute.ModelPrimaryKey)
                 {
                     attribute = linkedAttribute.SourceReference;
-                    entry = new AttributeEntry<IServerAttribute>(attribute, SortModes.ASC, true, value, entry.Source);
+                    entry = new AttributeEntry<IServerAttribute>(attribute, SortModes.Ascending, true, value, entry.Source);
                     if (Attributes.Contains(attribute.Name))
                     {
                         continue;
@@ -664,7 +664,7 @@ namespace TalbeVia.Server.DataLayer
                 foreach (var key in Entity.ModelKeys)
                 {
                     IAttributeConstraint constr = new AttributeConstraint(
-                            ConstraintOperations.Equals, key, ParentIDMacro, false, false);
+                            ConstraintOperations.Equal, key, ParentIDMacro, false, false);
 
                     AddConstraint(constr);
                 }
@@ -673,7 +673,7 @@ namespace TalbeVia.Server.DataLayer
             {
                 var dbkey = Entity.SingleDatabaseKey;
                 IAttributeConstraint dbConstr = new AttributeConstraint(
-                            ConstraintOperations.Equals, dbkey, ParentIDMacro, false, false);
+                            ConstraintOperations.Equal, dbkey, ParentIDMacro, false, false);
                 AddConstraint(dbConstr);
             }
 

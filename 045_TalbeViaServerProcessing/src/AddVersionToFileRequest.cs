@@ -110,12 +110,12 @@ namespace TalbeVia.Server.Processing
 
                     var groupConstraint = new GroupConstraint(ConstraintGroups.And);
                     var myDocIDAttr = ent.GetAttribute("DocumentID");
-                    var documentIDConstraint = new AttributeConstraint(ConstraintOperations.Eq, myDocIDAttr,
+                    var documentIDConstraint = new AttributeConstraint(ConstraintOperations.Equal, myDocIDAttr,
                                                                        documentID);
                     groupConstraint.AddSubConstraint(documentIDConstraint);
 
                     var subVerNAttr = ent.GetAttribute("FileNumber");
-                    var subVerNConstraint = new AttributeConstraint(ConstraintOperations.Eq, subVerNAttr,
+                    var subVerNConstraint = new AttributeConstraint(ConstraintOperations.Equal, subVerNAttr,
                                                                     numberCurrentFile);
                     groupConstraint.AddSubConstraint(subVerNConstraint);
                     readQuery.AddConstraint(groupConstraint);
@@ -189,7 +189,7 @@ namespace TalbeVia.Server.Processing
 
                     //условие
                     var fileIDAttr = objectEnt.SingleModelKey;
-                    var fileIDConstraint = new AttributeConstraint(ConstraintOperations.Eq, fileIDAttr, fileId);
+                    var fileIDConstraint = new AttributeConstraint(ConstraintOperations.Equal, fileIDAttr, fileId);
                     changeQuery.AddConstraint(fileIDConstraint);
                     changeQuery.SetHints(Hints);
 
@@ -274,7 +274,7 @@ namespace TalbeVia.Server.Processing
             IServerEntity ent = repository.GetEntity(entName);
 
             IAttribute fileIDAttr = ent.SingleModelKey;
-            var constraint = new AttributeConstraint(ConstraintOperations.Eq, fileIDAttr, fileId, true, false);
+            var constraint = new AttributeConstraint(ConstraintOperations.Equal, fileIDAttr, fileId, true, false);
             var readQuery = new ReadQuery(ent, constraint);
             readQuery.AddAttribute("FileNumber");
             readQuery.AddAttribute("VerN");
@@ -309,7 +309,7 @@ namespace TalbeVia.Server.Processing
             var ent = Container.DataManager.RepositoryManager.CurrentRepository.GetEntity(entName);
 
             var myDocIDAttr = ent.GetAttribute("DocumentID");
-            var constraint = new AttributeConstraint(ConstraintOperations.Eq, myDocIDAttr, _documentID, true, false);
+            var constraint = new AttributeConstraint(ConstraintOperations.Equal, myDocIDAttr, _documentID, true, false);
             var readQuery = new ReadQuery(ent, constraint);
             readQuery.AddAttribute("SubVerN");
 
@@ -349,10 +349,10 @@ namespace TalbeVia.Server.Processing
             IServerEntity verNumEnt = repository.GetEntity(verNumEntName);
 
             var myDocIDAttr = verNumEnt.GetAttribute("DocumentID");
-            var docIDConstraint = new AttributeConstraint(ConstraintOperations.Eq, myDocIDAttr, _documentID, true, false);
+            var docIDConstraint = new AttributeConstraint(ConstraintOperations.Equal, myDocIDAttr, _documentID, true, false);
 
             var myFileNumAttr = verNumEnt.GetAttribute("FileNumber");
-            var fileNumConstraint = new AttributeConstraint(ConstraintOperations.Eq, myFileNumAttr, numberCurrentFile, true, false);
+            var fileNumConstraint = new AttributeConstraint(ConstraintOperations.Equal, myFileNumAttr, numberCurrentFile, true, false);
 
             // The same DocumentID and FileNumber filter is used for the read and the update, so
             // exactly the checked row is marked.
@@ -411,10 +411,10 @@ namespace TalbeVia.Server.Processing
             GroupConstraint groupConstraint = new GroupConstraint(ConstraintGroups.And);
 
             var myDocumentIDAttr = ent.GetAttribute("DocumentID");
-            var fileIDConstraint = new AttributeConstraint(ConstraintOperations.Eq, myDocumentIDAttr, _documentID, false, false);
+            var fileIDConstraint = new AttributeConstraint(ConstraintOperations.Equal, myDocumentIDAttr, _documentID, false, false);
             groupConstraint.AddSubConstraint(fileIDConstraint);
             var myFileIDAttr = ent.GetAttribute("FileNumber");
-            var fileNumberConstraint = new AttributeConstraint(ConstraintOperations.Eq, myFileIDAttr, numberCurrentFile, false, false);
+            var fileNumberConstraint = new AttributeConstraint(ConstraintOperations.Equal, myFileIDAttr, numberCurrentFile, false, false);
             groupConstraint.AddSubConstraint(fileNumberConstraint);
 
             query.AddConstraint(groupConstraint);

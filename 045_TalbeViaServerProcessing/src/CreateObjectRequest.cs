@@ -231,7 +231,7 @@ namespace TalbeVia.Server.Processing
                     // The duplicate check uses the same member pairs that are written below, so
                     // the check and the insert always match on ContainerID and DocID.
                     var constr = new GroupConstraint(ConstraintGroups.And,
-                        members.Select(item => new AttributeConstraint(ConstraintOperations.Equ, ent.GetAttribute(item.Key), item.Value)).ToArray());
+                        members.Select(item => new AttributeConstraint(ConstraintOperations.Equal, ent.GetAttribute(item.Key), item.Value)).ToArray());
                     var query = new ReadQuery(ent, constr);
                     query.AddAttribute("DocID");
 
@@ -369,7 +369,7 @@ namespace TalbeVia.Server.Processing
                 var rep = Container.DataManager.RepositoryManager.CurrentRepository;
                 var verEnt = rep.GetEntity(subnumEntityName);
                 var docIDAttr = verEnt.GetAttribute("DocumentID");
-                var docIDConstr = new AttributeConstraint(ConstraintOperations.Equ, docIDAttr, _documentId);
+                var docIDConstr = new AttributeConstraint(ConstraintOperations.Equal, docIDAttr, _documentId);
                 var readQuery = new ReadQuery(verEnt, docIDConstr);
                 readQuery.AddAttribute("SubVerN");
                 var table = SimpleDataLoader.GetData(Container.DataManager, readQuery).DataTable;
@@ -392,7 +392,7 @@ namespace TalbeVia.Server.Processing
                 var rep = Container.DataManager.RepositoryManager.CurrentRepository;
                 var entity = rep.GetEntity(entityName);
                 var query = new ReadQuery(entity);
-                var constraint = new AttributeConstraint(ConstraintOperations.Equ, entity.GetAttribute("ID"), _documentId);
+                var constraint = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("ID"), _documentId);
                 query.AddConstraint(constraint);
                 query.AddAttribute(entity.GetAttribute("CurEditorID"));
 
@@ -424,20 +424,20 @@ namespace TalbeVia.Server.Processing
                 var rep = Container.DataManager.RepositoryManager.CurrentRepository;
                 var instructionEntity = rep.GetEntity(instructionEntityName);
                 var documentAttribute = instructionEntity.GetAttribute("ERCID");
-                var documentConstraint = new AttributeConstraint(ConstraintOperations.Equ, documentAttribute, _documentId);
+                var documentConstraint = new AttributeConstraint(ConstraintOperations.Equal, documentAttribute, _documentId);
 
                 var stateAttribute = instructionEntity.GetAttribute("INSTRUCTIONSTATE");
-                var stateConstraint = new AttributeConstraint(ConstraintOperations.Equ, stateAttribute, (int)InstructionState.Active);
+                var stateConstraint = new AttributeConstraint(ConstraintOperations.Equal, stateAttribute, (int)InstructionState.Active);
 
                 // Branch one matches instructions of this document (ERCID) that are in the Active
                 // state.
                 var stateGroupConstraint = new GroupConstraint(ConstraintGroups.And, documentConstraint, stateConstraint);
 
                 var typeAttribute = instructionEntity.GetAttribute("INSTRUCTIONTYPE");
-                var typeConstraint = new AttributeConstraint(ConstraintOperations.Equ, typeAttribute, (int)InstructionType.AdditionalInstruction);
+                var typeConstraint = new AttributeConstraint(ConstraintOperations.Equal, typeAttribute, (int)InstructionType.AdditionalInstruction);
 
                 var attachedDocAttribute = instructionEntity.GetAttribute("ATTACHEDDOCUMENT");
-                var attachedDocConstraint = new AttributeConstraint(ConstraintOperations.Equ, attachedDocAttribute, _documentId);
+                var attachedDocConstraint = new AttributeConstraint(ConstraintOperations.Equal, attachedDocAttribute, _documentId);
 
                 // Branch two matches additional instructions that have this document attached, in
                 // any state.
@@ -458,7 +458,7 @@ namespace TalbeVia.Server.Processing
                 const string reportEntityName = "DOCUMENTCOPY";
                 var reportEntity = rep.GetEntity(reportEntityName);
                 var docAttribute = reportEntity.GetAttribute("DocumentID");
-                var docConstraint = new AttributeConstraint(ConstraintOperations.Equ, docAttribute, _documentId);
+                var docConstraint = new AttributeConstraint(ConstraintOperations.Equal, docAttribute, _documentId);
                 var parentAttribute = reportEntity.GetAttribute("ParentID");
                 // Only copies without a ParentID count, which means top-level copies of the
                 // document.

@@ -81,7 +81,7 @@ namespace TalbeVia.Server.Processing
 
                 ReadQuery filterQuery = new ReadQuery(filter);
                 filterQuery.AddAttribute(filter.GetAttribute("RefID"));
-                AttributeConstraint idConstraint = new AttributeConstraint(ConstraintOperations.EQUAL, filter.SingleModelKey, _filterObjectID);
+                AttributeConstraint idConstraint = new AttributeConstraint(ConstraintOperations.Equal, filter.SingleModelKey, _filterObjectID);
                 filterQuery.AddConstraint(idConstraint);
 
                 // выбираем данные фильтра
@@ -116,7 +116,7 @@ namespace TalbeVia.Server.Processing
                 installFilterAttributes.Add(new AttributeEntry<IServerAttribute>(ownerAttr));
 
                 IAttribute filterAttr = RepositoryManager.GetAttribute(Container.DataManager, entityName, "Filter");
-                IConstraint filterConstraint = new AttributeConstraint(ConstraintOperations.EQUAL, filterAttr, _filterObjectID, true, true);
+                IConstraint filterConstraint = new AttributeConstraint(ConstraintOperations.Equal, filterAttr, _filterObjectID, true, true);
 
                 ReadQuery installFilterQuery = new ReadQuery(entity, installFilterAttributes, filterConstraint);
                 var installFilterDataTable = SimpleDataLoader.GetData(Container.DataManager, installFilterQuery).DataTable;            
@@ -234,7 +234,7 @@ namespace TalbeVia.Server.Processing
             // Counts project folders whose FilterID equals the internal filter ID; one or more
             // means the filter is in use.
             var filterAttribute = entity.GetAttribute("FilterID");
-            var query = new ReadQuery(entity, new AttributeConstraint(ConstraintOperations.EQUAL, filterAttribute, internalFilterID));
+            var query = new ReadQuery(entity, new AttributeConstraint(ConstraintOperations.Equal, filterAttribute, internalFilterID));
             int result = SimpleDataLoader.GetCount(dataManager, query);
             return result > 0;
         }

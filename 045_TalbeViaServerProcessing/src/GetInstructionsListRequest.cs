@@ -327,7 +327,7 @@ namespace TalbeVia.Server.Processing
                                     _constraint = filterConstraint;
                                 else
                                 {
-                                    GroupConstraint gs = new GroupConstraint(ConstraintGroups.AND);
+                                    GroupConstraint gs = new GroupConstraint(ConstraintGroups.And);
                                     gs.AddSubConstraint(_constraint);
                                     gs.AddSubConstraint(filterConstraint);
                                     _constraint = gs;
@@ -379,7 +379,7 @@ namespace TalbeVia.Server.Processing
                 // folder restriction is added.
                 if (fromRef != null)
                 {
-                    GroupConstraint gs = new GroupConstraint(ConstraintGroups.AND);
+                    GroupConstraint gs = new GroupConstraint(ConstraintGroups.And);
                     // _constraint may be null here if no caller constraint or Filter folder was
                     // supplied; it is still added as the first AND member.
                     gs.AddSubConstraint(_constraint);
@@ -399,7 +399,7 @@ namespace TalbeVia.Server.Processing
                     }
                     else
                     {
-                        GroupConstraint orGroup = new GroupConstraint(ConstraintGroups.OR);
+                        GroupConstraint orGroup = new GroupConstraint(ConstraintGroups.Or);
                         foreach (long rootFolder in rootFolders)
                         {
                             InQueryConstraint inSubConstraint = new InQueryConstraint(instructionsChild.Entity.ModelKeys[instructionsChild.ParentRef.KeyNumber],

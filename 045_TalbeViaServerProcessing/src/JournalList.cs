@@ -181,7 +181,7 @@ namespace TalbeVia.Server.Processing
                 // Rows are the rights held on this journal by the user or any of the given roles
                 // for right 513.
                 DataTable selectionFilterOperRroles = SimpleDataLoader.GetData(dataManager, querySearchRoleRight).DataTable;
-                filterQueryConstraint = new GroupConstraint(ConstraintGroups.OR);
+                filterQueryConstraint = new GroupConstraint(ConstraintGroups.Or);
 
                 //заполнение фильтра условиями
                 foreach (DataRow row in selectionFilterOperRroles.Rows)
@@ -283,7 +283,7 @@ namespace TalbeVia.Server.Processing
                     {
                         DataTable selectionFilterOperRroles = SimpleDataLoader.GetData(dataManager, querySearchRoleRight).DataTable;
                         // A fresh group per journal replaces the result of the previous journal.
-                        filterQueryConstraint = new GroupConstraint(ConstraintGroups.OR);
+                        filterQueryConstraint = new GroupConstraint(ConstraintGroups.Or);
 
                         //заполнение фильтра условиями
                         foreach (DataRow rowFltr in selectionFilterOperRroles.Rows)
@@ -331,7 +331,7 @@ namespace TalbeVia.Server.Processing
                 query.AddAttribute(journalEntity.SingleModelKey);
                 DataTable selection = SimpleDataLoader.GetData(dataManager, query).DataTable;
 
-                filterGroupConstraint = new GroupConstraint(ConstraintGroups.AND);
+                filterGroupConstraint = new GroupConstraint(ConstraintGroups.And);
 
                 var result = new List<long>();
 
@@ -370,7 +370,7 @@ namespace TalbeVia.Server.Processing
 
                         result.Add(dbId);
 
-                        var filterConstraint = new GroupConstraint(ConstraintGroups.OR);
+                        var filterConstraint = new GroupConstraint(ConstraintGroups.Or);
 
                         //заполнение фильтра условиями
                         foreach (DataRow rowFltr in selectionRights.Rows) //цикл по всем правам с учетом ролей
@@ -481,8 +481,8 @@ namespace TalbeVia.Server.Processing
             // empty roles array the user condition remains, so the OR group is never empty.
             string rightsEntityName = SystemEntities.RIGHT;
             IServerEntity rightsEntityDefinition = dataManager.RepositoryManager.CurrentRepository.GetEntity(rightsEntityName);
-            var queryRoleRightQueryConstraint = new GroupConstraint(ConstraintGroups.AND);
-            var queryRoleRightAbstractTableActsIndividualsQueryConstraint = new GroupConstraint(ConstraintGroups.OR);
+            var queryRoleRightQueryConstraint = new GroupConstraint(ConstraintGroups.And);
+            var queryRoleRightAbstractTableActsIndividualsQueryConstraint = new GroupConstraint(ConstraintGroups.Or);
 
             foreach (long t in roles)
             {

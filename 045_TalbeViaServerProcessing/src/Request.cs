@@ -273,7 +273,7 @@ namespace TalbeVia.Server.Processing
       foreach (var list in listOfLists)
       {
         AttributeConstraint constraint = new AttributeConstraint(
-          ConstraintOperations.AnyNull, en.SingleModelKey, list, false, false);
+          ConstraintOperations.In, en.SingleModelKey, list, false, false);
         ReadQuery query = new ReadQuery(en, constraint);
         query.AddAttribute(iDAttr);
         query.AddAttribute(objType);

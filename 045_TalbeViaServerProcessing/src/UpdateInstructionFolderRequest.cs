@@ -178,7 +178,7 @@ namespace TalbeVia.Server.Processing
             string entityName = "INSTRUCTIONFOLDER";
             var tEntity = tRepo.GetEntity(entityName);
             var tIDAttr = tEntity.GetAttribute("ID");
-            var tConstraint = new AttributeConstraint(ConstraintOperations.Eq, tIDAttr, folderID, true, false);
+            var tConstraint = new AttributeConstraint(ConstraintOperations.Equal, tIDAttr, folderID, true, false);
             var tOpersAttr = tEntity.GetAttribute("OperTypes");
             var tQuery = new ReadQuery(tEntity, new List<IAttributeEntry<IServerAttribute>>{ new AttributeEntry<IServerAttribute>(tIDAttr), new AttributeEntry<IServerAttribute>(tOpersAttr)}, tConstraint);
             var dataCollector = SimpleDataLoader.GetData(dataManager, tQuery);

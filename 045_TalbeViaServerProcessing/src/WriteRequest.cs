@@ -258,7 +258,7 @@ namespace TalbeVia.Server.Processing
 
                 //свяжем запрос вставки с запросом обновления основной таблицы
                 //поэтому если запись отсутствует, то при создании строки, сработает резервная вставка
-                 var attConstr = new AttributeConstraint(ConstraintOperations.AND, entity.SingleDatabaseKey, id);
+                 var attConstr = new AttributeConstraint(ConstraintOperations.Equal, entity.SingleDatabaseKey, id);
                 //не придётся проверять outer join на null
                  var rq = new ReadQuery(q.Entity, attConstr);
                 rq.Hints.SkipRightConstraintsApply = true;
@@ -512,7 +512,7 @@ namespace TalbeVia.Server.Processing
                         var result = GuidHelper.GetGuid(value);
                         return result;
                     }
-                case DataTypes.Blob:
+                case DataTypes.BLOB:
                 case DataTypes.Image:
                     {
                         // Throws FormatException if the text is not valid base64.

@@ -275,8 +275,8 @@ namespace TalbeVia.Server.Processing.Deleting
             WriteQuery wq = new WriteQuery(parentChild.LinkEntity, null);
             // The link row is matched on both the parent reference and the target reference, so
             // only the link between these two objects is deleted.
-            wq.AddAttribute(parentChild.ParentRef, SortModes.Asc, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(parentID)));
-            wq.AddAttribute(parentChild.ToRef, SortModes.Asc, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(id)));
+            wq.AddAttribute(parentChild.ParentRef, SortModes.Ascending, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(parentID)));
+            wq.AddAttribute(parentChild.ToRef, SortModes.Ascending, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(id)));
             SimpleDataLoader.DeleteData(Container.DataManager, wq, request.User);
         }
 

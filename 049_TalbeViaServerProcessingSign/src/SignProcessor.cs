@@ -512,7 +512,7 @@ namespace TalbeVia.Server.Processing.Sign
 
                 ReadQuery linkedFileQuery = new ReadQuery(linkedFileEnt);
 
-                GroupConstraint linkedKeysConstraint = new GroupConstraint(ConstraintGroups.OrGroup);
+                GroupConstraint linkedKeysConstraint = new GroupConstraint(ConstraintGroups.Or);
                 foreach (KeyValuePair<int, byte[]> linkedFileKey in files)
                 {
                     int linkedFileID = linkedFileKey.Key;
@@ -522,7 +522,7 @@ namespace TalbeVia.Server.Processing.Sign
                     linkedKeysConstraint.AddSubConstraint(linkedKeyConstraint);
                 }
 
-                GroupConstraint linkedFileConstraint = new GroupConstraint(ConstraintGroups.AndGroup);
+                GroupConstraint linkedFileConstraint = new GroupConstraint(ConstraintGroups.And);
                 linkedFileConstraint.AddSubConstraint(linkedKeysConstraint);
 
                 IAttribute documIDAttr = linkedFileEnt.GetAttribute(DocID);

@@ -175,7 +175,7 @@ namespace TalbeVia.Server.Processing.Writing
             IList<IAttributeEntry<IServerAttribute>> attributesCollection = new List<IAttributeEntry<IServerAttribute>>();
             attributesCollection.Add(new AttributeEntry<IServerAttribute>(fullNameAttribute));
 
-            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.And, tbl.GetAttribute("ID"), request.User.ID, true, false);
+            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.Equal, tbl.GetAttribute("ID"), request.User.ID, true, false);
             ReadQuery readQuery = new ReadQuery(tbl, attributesCollection, constraint);
             SyncDataCollector data = SimpleDataLoader.GetData(Container.DataManager, readQuery);
 

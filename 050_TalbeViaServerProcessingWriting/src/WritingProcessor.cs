@@ -485,7 +485,7 @@ namespace TalbeVia.Server.Processing.Writing
             InQueryConstraint iqc = new InQueryConstraint(childRelation.Entity.ModelKeys[childRelation.ParentRef.KeyNumber], many2many.LinkEntity, many2many.ToRef);
             if (parentRef != null)
             {
-                AttributeConstraint ac = new AttributeConstraint(ConstraintOperations.eq, parentRef, Action.ObjectID, true, false);
+                AttributeConstraint ac = new AttributeConstraint(ConstraintOperations.Equal, parentRef, Action.ObjectID, true, false);
                 iqc.Constraint = ac;
                 query.AddConstraint(iqc);
             }
@@ -822,8 +822,8 @@ namespace TalbeVia.Server.Processing.Writing
             WriteQuery query = new WriteQuery(parentChild.LinkEntity, null);
             // Both keys go through the same BinHex-to-Guid conversion before becoming search
             // values.
-            query.AddAttribute(parentChild.ParentRef, SortModes.NotSorted, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(parentKeyBase64)));
-            query.AddAttribute(parentChild.ToRef, SortModes.NotSorted, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(childKeyBase64)));
+            query.AddAttribute(parentChild.ParentRef, SortModes.None, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(parentKeyBase64)));
+            query.AddAttribute(parentChild.ToRef, SortModes.None, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(childKeyBase64)));
 
             return SimpleDataLoader.CreateData(Container.DataManager, query);
         }
@@ -840,8 +840,8 @@ namespace TalbeVia.Server.Processing.Writing
             keyBase64 = GuidHelper.ConvertToBinHex(Action.ObjectID.ToString());
             string childKeyBase64 = request.RequestXml.GetAttribute("ID");
             WriteQuery query = new WriteQuery(parentChild.LinkEntity, null);
-            query.AddAttribute(parentChild.ParentRef, SortModes.NotSorted, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(keyBase64)));
-            query.AddAttribute(parentChild.ToRef, SortModes.NotSorted, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(childKeyBase64)));
+            query.AddAttribute(parentChild.ParentRef, SortModes.None, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(keyBase64)));
+            query.AddAttribute(parentChild.ToRef, SortModes.None, true, GuidHelper.GetSearchValue(GuidHelper.GetGuid(childKeyBase64)));
 
             SimpleDataLoader.DeleteData(Container.DataManager, query, request.User);
         }

@@ -1065,13 +1065,13 @@ namespace TalbeVia.Server.Repository
                 case "":
                     if (enableNone)
                     {
-                        return SortModes.SortNone;
+                        return SortModes.None;
                     }
                     throw new RepositoryLoadingException("Не указана сортировка", log);
                 case "+":
-                    return SortModes.SortAscending;
+                    return SortModes.Ascending;
                 case "-":
-                    return SortModes.SortDescending;
+                    return SortModes.Descending;
             }
             throw new RepositoryLoadingException("Неизвестный вид сортировки '" + type + "'", log);
         }

@@ -62,7 +62,7 @@ namespace TalbeVia.Server.Repository
             // Type inference when no type is given. "UID" must be tested before EndsWith("ID"), or
             // it would become Int. The suffix match is ordinal and case-sensitive, so "DocID"
             // gives Int and "DocId" falls to String with a warning.
-            if (type == DataTypes.Null)
+            if (type == DataTypes.Unknown)
             {
                 if (this.column == "UID")
                 {

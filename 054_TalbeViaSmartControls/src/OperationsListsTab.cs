@@ -707,7 +707,7 @@ namespace TalbeVia.SmartControls
             var listHasProtocol = false;
             if (DisplayedDocument != null)
             {
-                var selected = list.Where(new AttributeConstraint(ConstraintOperations.Equals, DisplayedDocument.Entity.GetAttribute("DocumTypeID"), DisplayedDocument.Attributes.GetGuid("DocumTypeID"))).Select();
+                var selected = list.Where(new AttributeConstraint(ConstraintOperations.Equal, DisplayedDocument.Entity.GetAttribute("DocumTypeID"), DisplayedDocument.Attributes.GetGuid("DocumTypeID"))).Select();
                 listHasProtocol = selected.Count > 0;
             }
 

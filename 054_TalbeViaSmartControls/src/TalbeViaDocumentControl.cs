@@ -353,7 +353,7 @@ namespace TalbeVia.SmartControls
 
             var entity = SessionContext.CurrentContext.RepositoryManager.CurrentRepository.GetEntity("DOCUMENT");
             var attr = entity.GetAttribute("ID");
-            var constraint1 = new AttributeConstraint(ConstraintOperations.Equals, attr, id, false, true);
+            var constraint1 = new AttributeConstraint(ConstraintOperations.Equal, attr, id, false, true);
             return SessionContext.CurrentContext.DataSource.GetObjectsCount("DOCUMENT", ConstraintSaver.ConstraintSave(constraint1)) != 0;
         }
 

@@ -316,7 +316,7 @@ namespace TalbeVia.VisualControls
         private DataTypes GetAttributeType()
         {
             var attr = Attribute as Repository.Attribute;
-            return attr != null ? attr.Type : DataTypes.NotSpecified;
+            return attr != null ? attr.Type : DataTypes.Unknown;
         }
 
         /// <summary>

@@ -495,7 +495,7 @@ namespace TalbeVia.VisualControls
     protected override bool CanEditAttribute(TalbeVia.Repository.IDataMember attr)
     {
       // Editing also accepts Dataset attributes, which CanDisplayAttribute rejects.
-      return attr is ILinkedAttribute || attr is IReferenceAttribute || attr is IAttribute && (attr as IAttribute).Type == DataTypes.Dataset;
+      return attr is ILinkedAttribute || attr is IReferenceAttribute || attr is IAttribute && (attr as IAttribute).Type == DataTypes.DataSet;
     }
 
     public override void Initialize(bool editMode)

@@ -420,7 +420,7 @@ namespace TalbeVia.VisualControls
             return
                 attr != null && (attr is ILinkedAttribute || attr is IReferenceAttribute 
                     || attr is IMany2ManyChild 
-                    || (attr is IAttribute && (attr as IAttribute).Type == DataTypes.Dataset));
+                    || (attr is IAttribute && (attr as IAttribute).Type == DataTypes.DataSet));
         }
 
         public void lbxImageListBox_SelectedIndexChanged(object sender, EventArgs e)

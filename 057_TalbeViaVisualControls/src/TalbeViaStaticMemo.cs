@@ -254,7 +254,7 @@ namespace TalbeVia.VisualControls
             return sAttr.Type == DataTypes.Date ||
                 sAttr.Type == DataTypes.String ||
                 sAttr.Type == DataTypes.Complex ||
-                sAttr.Type == DataTypes.Boolean;
+                sAttr.Type == DataTypes.Bool;
         }
 
         protected override void ChangeEditMode(bool edit)

@@ -3633,7 +3633,7 @@ namespace TalbeVia.WebService
 				// All three conditions are joined with AND. Document and type alone can match one
 				// operation per user, so the user condition is what narrows the result to a single
 				// row.
-				var constraint = new GroupConstraint(ConstraintGroups.AND);
+				var constraint = new GroupConstraint(ConstraintGroups.And);
 				constraint.AddSubConstraint(
 					AttributeConstraint.Equal(WebRepositoryManager.GetAttribute("DOCOPERATION", "DocID"), docId));
 				constraint.AddSubConstraint(
@@ -3729,7 +3729,7 @@ namespace TalbeVia.WebService
                 // Needed before the attribute definitions used by both constraints below are read.
                 BMHelper.EnsureRepository(connection);
 
-				var docOperConstraint = new GroupConstraint(ConstraintGroups.AND);
+				var docOperConstraint = new GroupConstraint(ConstraintGroups.And);
 				docOperConstraint.AddSubConstraint(
 					AttributeConstraint.Equal(WebRepositoryManager.GetAttribute("DOCOPERATION", "DocID"), docId));
 				docOperConstraint.AddSubConstraint(

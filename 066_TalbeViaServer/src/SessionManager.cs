@@ -588,7 +588,7 @@ namespace TalbeVia.Server {
 				var attribID = entity.GetAttribute(AttrID);
 				// Each query sets LastValidDateTime for all IDs in its partition with an IN-list
 				// constraint.
-				var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.InnerList, attribID, partition, databaseValue: false, constantValue: false);
+				var c = new Repository.Constraints.AttributeConstraint(ConstraintOperations.In, attribID, partition, databaseValue: false, constantValue: false);
 				writeQuery.AddConstraint(c);
 
 				result.Add(writeQuery);

@@ -76,7 +76,7 @@ namespace TalbeVia.BusinessObjects.Exchange
             var entity = (IEntity)SessionContext.CurrentContext.RepositoryManager.GetEntity("DOCUMENT");
 
             var constraint = new AttributeConstraint(
-                ConstraintOperations.Eq,
+                ConstraintOperations.Equal,
                 entity.GetAttribute("UID"),
                 documentUID);
 
@@ -101,7 +101,7 @@ namespace TalbeVia.BusinessObjects.Exchange
             var entity = (IEntity)SessionContext.CurrentContext.RepositoryManager.GetEntity("JOURNAL");
 
             var constraint = new AttributeConstraint(
-                ConstraintOperations.Eq,
+                ConstraintOperations.Equal,
                 entity.GetAttribute("UID"),
                 journalUID);
 

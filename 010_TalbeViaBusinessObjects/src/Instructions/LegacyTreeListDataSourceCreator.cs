@@ -123,7 +123,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             DataSet additionalAttributesData = null;
             IEntity instructionEntity = _sessionContext.RepositoryManager.CurrentRepository.GetEntity("INSTRUCTION");
             IAttribute idsAttribute = instructionEntity.GetAttribute(IdColumnName);
-            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.InList, idsAttribute, ids);
+            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.In, idsAttribute, ids);
             try
             {
                 additionalAttributesData = _sessionContext.DataSource.GetObjectsList("INSTRUCTION", -1, ids.Count(), TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Selected, additionalAttributes.ToArray(), ConstraintSaver.ConstraintSave(constraint), null);

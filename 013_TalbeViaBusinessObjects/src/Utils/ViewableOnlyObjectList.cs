@@ -183,7 +183,7 @@ namespace TalbeVia.BusinessObjects.Utils
                     var collection = ids as ICollection ??
                                      new LegacyCollection<long>(ids);
 
-                    query = new AttributeCriteria("ID", ConstraintOperations.IN, collection);
+                    query = new AttributeCriteria("ID", ConstraintOperations.In, collection);
                 }
 
                 ImportRows(sourceList, query);

@@ -58,7 +58,7 @@ namespace TalbeVia.Repository
 
 			// Length is kept only for String and Blob, so every other type keeps "0" and reports
 			// Length 0.
-			if(type == DataTypes.String || type == DataTypes.Blob)
+			if(type == DataTypes.String || type == DataTypes.BLOB)
 			{
 				this.length = length;
 			}

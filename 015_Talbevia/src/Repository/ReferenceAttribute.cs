@@ -17,7 +17,7 @@ namespace TalbeVia.Repository
 		public ReferenceAttribute(Entity owner, string name, string group, string column,
 			bool isModelPK, bool isDatabasePK, bool isRequired, bool calculated, 
 			string attrcreateRole, string attrupdateRole, string toEntity, string visibleIndex, string length, int keyNumber, string autoSearchIndex)
-            : base(owner, name, DataTypes.Default, group, column, isModelPK, isDatabasePK, calculated, attrcreateRole, attrupdateRole,
+            : base(owner, name, DataTypes.Unknown, group, column, isModelPK, isDatabasePK, calculated, attrcreateRole, attrupdateRole,
 			null, null, 0, visibleIndex, length, keyNumber, autoSearchIndex)
 		{
 			log.Debug("Конструктор, вход owner='" + owner.Name + "' name='" + name + "'");

@@ -99,7 +99,7 @@ namespace TalbeVia.Repository
 
 
             // Если тип не задан, то определяем её по умолчанию:
-            if (type == DefinitionTypes.DataTypes.NotDefined)
+            if (type == DefinitionTypes.DataTypes.Unknown)
             {
                 // Если это поле UID, то его тип int64
                 if (column == "UID")

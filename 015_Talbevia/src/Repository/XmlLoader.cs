@@ -672,9 +672,9 @@ namespace TalbeVia.Repository
                         return SortModes.None;
                     throw new RepositoryLoadingException("Не указана сортировка", log);
                 case "+":
-                    return SortModes.Asc;
+                    return SortModes.Ascending;
                 case "-":
-                    return SortModes.Desc;
+                    return SortModes.Descending;
                 default:
                     throw new RepositoryLoadingException("Неизвестный вид сортировки '" + mode + "'", log);
             }

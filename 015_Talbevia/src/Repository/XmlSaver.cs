@@ -361,9 +361,9 @@ namespace TalbeVia.Repository
                                     // Asc becomes "+" and Desc becomes "-". Any other mode leaves
                                     // an empty string, which is still passed on because it is not
                                     // null.
-                                    if (sortEntry.SortMode == SortModes.Asc)
+                                    if (sortEntry.SortMode == SortModes.Ascending)
                                         sortMod = "+";
-                                    else if (sortEntry.SortMode == SortModes.Desc)
+                                    else if (sortEntry.SortMode == SortModes.Descending)
                                         sortMod = "-";
                                     XmlUtils.AddAttributeIfNotNull(file, fieldsFORSERVER, "sort", sortMod, log);
                                 }
@@ -724,9 +724,9 @@ namespace TalbeVia.Repository
                                 if (sortEntry.Attribute.Name == field.Name)
                                 {
                                     string sortMod = "";
-                                    if (sortEntry.SortMode == SortModes.Asc)
+                                    if (sortEntry.SortMode == SortModes.Ascending)
                                         sortMod = "+";
-                                    else if (sortEntry.SortMode == SortModes.Desc)
+                                    else if (sortEntry.SortMode == SortModes.Descending)
                                         sortMod = "-";
                                     XmlUtils.AddAttributeIfNotNull(file, fieldsFORSERVER, "sort", sortMod, log);
                                 }
@@ -918,9 +918,9 @@ namespace TalbeVia.Repository
                 var sortNode = XmlUtils.AddChild(file, sorted, "SORT", log);
                 XmlUtils.AddAttribute(file, sortNode, "field", sort.Attribute.Name, log);
                 string sortMod = "";
-                if (sort.SortMode == SortModes.Asc)
+                if (sort.SortMode == SortModes.Ascending)
                     sortMod = "+";
-                else if (sort.SortMode == SortModes.Desc)
+                else if (sort.SortMode == SortModes.Descending)
                     sortMod = "-";
                 XmlUtils.AddAttribute(file, sortNode, "sort", sortMod,log);
             }
@@ -1011,9 +1011,9 @@ namespace TalbeVia.Repository
                             if (sortEntry.Attribute.Name == field.Name)
                             {
                                 string sortMod = "";
-                                if (sortEntry.SortMode == SortModes.Asc)
+                                if (sortEntry.SortMode == SortModes.Ascending)
                                     sortMod = "+";
-                                else if (sortEntry.SortMode == SortModes.Desc)
+                                else if (sortEntry.SortMode == SortModes.Descending)
                                     sortMod = "-";
                                 XmlUtils.AddAttributeIfNotNull(file, attrNode, "sort", sortMod, log);
                             }

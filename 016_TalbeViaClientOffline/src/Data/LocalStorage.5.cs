@@ -413,13 +413,13 @@ WHERE orec.RowNumber={3} AND (a0.AttributeID={4}) AND (a1.AttributeID={5})";
 				case ConstraintOperations.Equal: return string.Format("={0}", paramName);
 				case ConstraintOperations.NotEqual: return string.Format("<>{0}", paramName);
 				case ConstraintOperations.Less: return string.Format("<{0}", paramName);
-				case ConstraintOperations.GreatOrEqual: return string.Format(">={0}", paramName);
+				case ConstraintOperations.NotLess: return string.Format(">={0}", paramName);
 				case ConstraintOperations.Great: return string.Format(">{0}", paramName);
-				case ConstraintOperations.LessOrEqual: return string.Format("<={0}", paramName);
-				case ConstraintOperations.Starts: return string.Format("LIKE {0}", paramName);
-				case ConstraintOperations.NotStarts: return string.Format("NOT LIKE {0}", paramName);
+				case ConstraintOperations.NotGreat: return string.Format("<={0}", paramName);
+				case ConstraintOperations.StartsWith: return string.Format("LIKE {0}", paramName);
+				case ConstraintOperations.NotLike: return string.Format("NOT LIKE {0}", paramName);
 				// For List, paramName must already be a comma-separated list of parameter names.
-				case ConstraintOperations.List: return string.Format("IN ({0})", paramName);
+				case ConstraintOperations.In: return string.Format("IN ({0})", paramName);
 				// Complex constraints are logged and rejected; they cannot be expressed as a
 				// single operator.
 				case ConstraintOperations.Complex:

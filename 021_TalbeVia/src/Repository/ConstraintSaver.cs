@@ -64,7 +64,7 @@ namespace TalbeVia.Repository
         private static void SaveXMLConstraintsGroup(XmlDocument file, XmlNode newElemParent, IGroupConstraint constraintsGroup)
         {            
 			// Any group type other than OR is written as AND.
-			string name = constraintsGroup.GroupType == ConstraintGroups.OR
+			string name = constraintsGroup.GroupType == ConstraintGroups.Or
                               ? ConstrConstants.Or : ConstrConstants.And;
 			XmlNode newElem = XmlUtils.AddChild(file, newElemParent, name, log);
 			foreach (IConstraint constraint in constraintsGroup.SubConstraints)
@@ -190,7 +190,7 @@ namespace TalbeVia.Repository
                 case ConstraintOperations.StartsWith: name = "STARTSWITH"; break;
                 case ConstraintOperations.Like: name = "LIKE"; break;
                 case ConstraintOperations.NotLike: name = "NOTLIKE"; break;
-                case ConstraintOperations.NotIsNull: name = "ISNOTNULL"; break;
+                case ConstraintOperations.IsNotNull: name = "ISNOTNULL"; break;
                 case ConstraintOperations.NotLess: name = "NOTLESS"; break;
 				default: throw new RepositoryException("Неизвестный тип ограничения: " + constraint.Operation, log);
             }

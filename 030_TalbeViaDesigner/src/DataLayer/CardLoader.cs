@@ -334,9 +334,9 @@ namespace TalbeVia.Designer.DataLayer
 
             IEntity entityDef = ((IRepositoryManager)ObjectManager.Instance.RepositoryManager).CurrentRepository.GetEntity(FlexibleCardEntity);
             IAttribute att1 = entityDef.GetAttribute("ObjTypeID");
-            AttributeConstraint ac1 = new AttributeConstraint(ConstraintOperations.Equals, att1, GetCardTypeID(entityName, typeName), false, false);
+            AttributeConstraint ac1 = new AttributeConstraint(ConstraintOperations.Equal, att1, GetCardTypeID(entityName, typeName), false, false);
             IAttribute att2 = entityDef.GetAttribute("UseCase");
-            AttributeConstraint ac2 = new AttributeConstraint(ConstraintOperations.Equals, att2, useCase, false, false);
+            AttributeConstraint ac2 = new AttributeConstraint(ConstraintOperations.Equal, att2, useCase, false, false);
 
             GroupConstraint gc =
                    new GroupConstraint(ConstraintGroups.And, new IConstraint[] { });
@@ -368,7 +368,7 @@ namespace TalbeVia.Designer.DataLayer
 
             IEntity entityDef = ((IRepositoryManager)ObjectManager.Instance.RepositoryManager).CurrentRepository.GetEntity(FlexibleCardEntity);
             IAttribute att = entityDef.GetAttribute("ID");
-            AttributeConstraint ac = new AttributeConstraint(ConstraintOperations.Equals, att, ID, false, false);
+            AttributeConstraint ac = new AttributeConstraint(ConstraintOperations.Equal, att, ID, false, false);
             childRecord.Constraint = ac;
 
             return rb;

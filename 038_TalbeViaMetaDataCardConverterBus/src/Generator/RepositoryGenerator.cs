@@ -65,13 +65,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Generator
                     if (refType != null)
                     {
                         entity.AddReference(column.Name, Group, column.Name, table.Name, false, false, false, false, null, null, null,
-                                            Role, Role, refType.Name.ToUpper(), "-1", "0", 0, String.Empty, DataTypes.None, "-1");
+                                            Role, Role, refType.Name.ToUpper(), "-1", "0", 0, String.Empty, DataTypes.Unknown, "-1");
                     }
                     else
                     {
                         entity.AddAttribute(column.Name, TypeByID(column.DataTypeID), Group, column.Name, table.Name, false, false, false,
                                             null, null, null, Role, Role, SortModes.None, column.Name, String.Empty, 0, String.Empty,
-                                            "-1", "0", 0, DataTypes.None, "-1");
+                                            "-1", "0", 0, DataTypes.Unknown, "-1");
                     }
                 }
                 log.InfoFormat("Generate: сущность `{0}`, таблица `{1}`", entityName, table.Name);

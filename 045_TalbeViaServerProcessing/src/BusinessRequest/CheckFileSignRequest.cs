@@ -55,15 +55,15 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                                  null);
 
             IAttribute objectAttribute = entity.GetAttribute("OBJECT");
-            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.Equals, objectAttribute, fileID);
+            AttributeConstraint constraint = new AttributeConstraint(ConstraintOperations.Equal, objectAttribute, fileID);
             query.AddConstraint(constraint);
 
             IAttribute operationAttribute = entity.GetAttribute("Operation");
-            AttributeConstraint constraint2 = new AttributeConstraint(ConstraintOperations.Equals, operationAttribute, operID);
+            AttributeConstraint constraint2 = new AttributeConstraint(ConstraintOperations.Equal, operationAttribute, operID);
             query.AddConstraint(constraint2);
 
             IAttribute userAttribute = entity.GetAttribute("UserID");
-            AttributeConstraint constraint3 = new AttributeConstraint(ConstraintOperations.Equals, userAttribute, userID);
+            AttributeConstraint constraint3 = new AttributeConstraint(ConstraintOperations.Equal, userAttribute, userID);
             query.AddConstraint(constraint3);
 
             DataSet dataSet = null;

@@ -101,12 +101,12 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             readQ.AddAttribute("ChildID");
 
             var parrentID = RepositoryManager.GetAttribute(Container.DataManager, "INSTRUCTIONSHEAF", "ParentID");
-            IConstraint constrParr = new AttributeConstraint(ConstraintOperations.Equals, parrentID, parentInstrID, true, true);
+            IConstraint constrParr = new AttributeConstraint(ConstraintOperations.Equal, parrentID, parentInstrID, true, true);
 
             var type = RepositoryManager.GetAttribute(Container.DataManager, "INSTRUCTIONSHEAF", "INSTRUCTIONSHEAFTYPE");
             // Only sheaf rows of type 4 are counted, so the count covers co-execution links alone
             // and not every link under the parent.
-            IConstraint constrType = new AttributeConstraint(ConstraintOperations.Equals, type, 4, true, true);
+            IConstraint constrType = new AttributeConstraint(ConstraintOperations.Equal, type, 4, true, true);
 
             readQ.AddConstraint(new GroupConstraint(ConstraintGroups.And, constrParr, constrType));
 
@@ -137,7 +137,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             readQ.AddAttribute("ID");
             readQ.AddAttribute("ParentID");
 
-            var constrInstriD = new AttributeConstraint(ConstraintOperations.Equals,
+            var constrInstriD = new AttributeConstraint(ConstraintOperations.Equal,
                                                        repositoryInstructionEntity.GetAttribute("ID"),
                                                        instrId, false, false);
 
@@ -210,17 +210,17 @@ namespace TalbeVia.Server.Processing.BusinessRequest
 
             var constrGroup = new GroupConstraint(ConstraintGroups.And);
 
-            var constrInstriD = new AttributeConstraint(ConstraintOperations.Equals,
+            var constrInstriD = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.SingleModelKey,
                                                         _instructionID, false, false);
 
-            var constrIniciator = new AttributeConstraint(ConstraintOperations.Equals,
+            var constrIniciator = new AttributeConstraint(ConstraintOperations.Equal,
                                                           repositoryInstructionEntity.GetAttribute(
                                                               "InitiatorID"), User.ID, false, false);
-            var constrReceiver = new AttributeConstraint(ConstraintOperations.Equals,
+            var constrReceiver = new AttributeConstraint(ConstraintOperations.Equal,
                                                          repositoryInstructionEntity.GetAttribute(
                                                              "ReportReceiverID"), User.ID, false, false);
-            var constrCreator = new AttributeConstraint(ConstraintOperations.Equals,
+            var constrCreator = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.GetAttribute("CreatorID"),
                                                         User.ID, false, false);
 
@@ -232,7 +232,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             readOnlyUsers.AddSubConstraint(constrReceiver);
 
             var constrStateDraft =
-                new AttributeConstraint(ConstraintOperations.Equals,
+                new AttributeConstraint(ConstraintOperations.Equal,
                                         repositoryInstructionEntity.GetAttribute("State"), 1, false, false);
 
             // This adds a further query, run each time the rights check runs, before the rights
@@ -244,11 +244,11 @@ namespace TalbeVia.Server.Processing.BusinessRequest
 
             if (hasSystemRights)
             {
-                var constrStateIs = new AttributeConstraint(ConstraintOperations.Equals,
+                var constrStateIs = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.GetAttribute("State"), 4, false, false);
-                var constrStateOp = new AttributeConstraint(ConstraintOperations.Equals,
+                var constrStateOp = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.GetAttribute("State"), 3, false, false);
-                var constrStateHo = new AttributeConstraint(ConstraintOperations.Equals,
+                var constrStateHo = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.GetAttribute("State"), 2, false, false);
                 constrStates = new GroupConstraint(ConstraintGroups.Or);
                 ((GroupConstraint)constrStates).AddSubConstraint(constrStateHo);
@@ -261,10 +261,10 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             {
                 const int hop = 132;               
                 var constrPersonalInstruction = new GroupConstraint(ConstraintGroups.And);
-                var constrHop = new AttributeConstraint(ConstraintOperations.Equals,
+                var constrHop = new AttributeConstraint(ConstraintOperations.Equal,
                                                        repositoryInstructionEntity.GetAttribute(
                                                            "INSTRUCTIONTYPE"), hop, false, false);
-                var constrStateIs = new AttributeConstraint(ConstraintOperations.Equals,
+                var constrStateIs = new AttributeConstraint(ConstraintOperations.Equal,
                                                         repositoryInstructionEntity.GetAttribute("State"), 3, false, false);
 
                 constrPersonalInstruction.AddSubConstraint(constrStateIs);

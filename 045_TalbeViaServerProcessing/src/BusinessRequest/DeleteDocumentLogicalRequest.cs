@@ -83,7 +83,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             string entityName = "OBJECT";
             IServerEntity entity = Container.DataManager.RepositoryManager.CurrentRepository.GetEntity(entityName);
             ReadQuery query = new ReadQuery(entity, null);
-            IConstraint constraint = new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("ID"), _documentId, false, true);
+            IConstraint constraint = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("ID"), _documentId, false, true);
             query.AddConstraint(constraint);
             query.AddAttribute(entity.GetAttribute("CurEditorID"));
 
@@ -106,14 +106,14 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             string entityName = "INSTRUCTION";
             IServerEntity entity = Container.DataManager.RepositoryManager.CurrentRepository.GetEntity(entityName);
             ReadQuery query = new ReadQuery(entity, null);
-            IConstraint constraint = new AttributeConstraint(ConstraintOperations.Eq, entity.GetAttribute("ERCID"), _documentId, false, true);
+            IConstraint constraint = new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("ERCID"), _documentId, false, true);
             query.AddConstraint(constraint);
-            AttributeConstraint cond1 = new AttributeConstraint(ConstraintOperations.Eq,
+            AttributeConstraint cond1 = new AttributeConstraint(ConstraintOperations.Equal,
                                                                 entity.GetAttribute(
                                                                     "INSTRUCTIONSTATE"),
                                                                 (int) InstructionState.InProgress, false,
                                                                 true);
-            AttributeConstraint cond2 = new AttributeConstraint(ConstraintOperations.Eq,
+            AttributeConstraint cond2 = new AttributeConstraint(ConstraintOperations.Equal,
                                                                 entity.GetAttribute(
                                                                     "INSTRUCTIONSTATE"),
                                                                 (int) InstructionState.InProgressEditing, false,

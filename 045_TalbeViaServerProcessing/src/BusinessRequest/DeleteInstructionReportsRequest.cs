@@ -86,11 +86,11 @@ namespace TalbeVia.Server.Processing.BusinessRequest
         private GroupConstraint CreateReportSheafsConstraint(long instructionID)
         {
             IAttribute parentIdAttr = RepositoryManager.GetAttribute(Container.DataManager, "INSTRUCTIONSHEAF", "ParentID");
-            IConstraint parentIdFilter = new AttributeConstraint(ConstraintOperations.equal, parentIdAttr, instructionID, true, true);
+            IConstraint parentIdFilter = new AttributeConstraint(ConstraintOperations.Equal, parentIdAttr, instructionID, true, true);
             IAttribute reportTypeAttr = RepositoryManager.GetAttribute(Container.DataManager, "INSTRUCTIONSHEAF",
                 "INSTRUCTIONSHEAFTYPE");
-            IConstraint reportTypeFilter = new AttributeConstraint(ConstraintOperations.equal, reportTypeAttr, 1, true, true);
-            return new GroupConstraint(ConstraintGroups.and, parentIdFilter, reportTypeFilter);
+            IConstraint reportTypeFilter = new AttributeConstraint(ConstraintOperations.Equal, reportTypeAttr, 1, true, true);
+            return new GroupConstraint(ConstraintGroups.And, parentIdFilter, reportTypeFilter);
         }
     }
 }

@@ -237,14 +237,14 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 query.AddAttribute("DSVerN", numberCurrentVersionOnDS);
                 // Both conditions must hold, so only the one row for this document and file number
                 // is updated.
-                var groupConstraint = new GroupConstraint(ConstraintGroups.AND);
+                var groupConstraint = new GroupConstraint(ConstraintGroups.And);
                 var docIDAttr = numberVersionEntity.GetAttribute("DocumentID");
                 var documentIDConstraint =
-                    new AttributeConstraint(ConstraintOperations.EQUAL, docIDAttr, documentID, false, false);
+                    new AttributeConstraint(ConstraintOperations.Equal, docIDAttr, documentID, false, false);
                 groupConstraint.AddSubConstraint(documentIDConstraint);
                 var fileAttr = numberVersionEntity.GetAttribute("FileNumber");
                 var fileNumberConstraint =
-                    new AttributeConstraint(ConstraintOperations.EQUAL, fileAttr, numberCurrentFile, false, false);
+                    new AttributeConstraint(ConstraintOperations.Equal, fileAttr, numberCurrentFile, false, false);
                 groupConstraint.AddSubConstraint(fileNumberConstraint);
                 query.AddConstraint(groupConstraint);
                 query.SetHints(Hints);
@@ -274,11 +274,11 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             query.AddAttribute(singleModelKey);
             var docIDAttr = versionEntity.GetAttribute("DocumentID");
             var documentIDConstraint =
-                new AttributeConstraint(ConstraintOperations.EQUAL, docIDAttr, documentID, false, false);
+                new AttributeConstraint(ConstraintOperations.Equal, docIDAttr, documentID, false, false);
             var fileAttr = versionEntity.GetAttribute("FileNumber");
-            var fileNumberConstraint = new AttributeConstraint(ConstraintOperations.EQUAL, fileAttr, numberCurrentFile,
+            var fileNumberConstraint = new AttributeConstraint(ConstraintOperations.Equal, fileAttr, numberCurrentFile,
                                                                     false, false);
-            var groupConstraint = new GroupConstraint(ConstraintGroups.AND);
+            var groupConstraint = new GroupConstraint(ConstraintGroups.And);
             groupConstraint.AddSubConstraint(documentIDConstraint);
             groupConstraint.AddSubConstraint(fileNumberConstraint);
             query.AddConstraint(groupConstraint);

@@ -109,7 +109,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                                      {
                                          new AttributeEntry<IServerAttribute>(fullNameAttr)
                                      };
-            var constraint = new AttributeConstraint(ConstraintOperations.Eq, userMeta.GetAttribute("ID"), user.ID, true, false);
+            var constraint = new AttributeConstraint(ConstraintOperations.Equal, userMeta.GetAttribute("ID"), user.ID, true, false);
             var readQuery = new ReadQuery(userMeta, attributesList, constraint);
             var loader = SimpleDataLoader.GetData(dataManager, readQuery);
             return CommonUtils.Cast<string>(loader.Item("FullName"));

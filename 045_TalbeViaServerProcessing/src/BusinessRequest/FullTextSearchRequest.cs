@@ -64,11 +64,11 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 var query = new ReadQuery(regEntity, null);
                 // An OR group with one EQUAL per key matches a record that has any of the found
                 // keys.
-                var recordConstraint = new GroupConstraint(ConstraintGroups.OR);
+                var recordConstraint = new GroupConstraint(ConstraintGroups.Or);
                 AttributeConstraint docSearchConstraint;
                 foreach (var docRegNum in docIDCollection)
                 {
-                    docSearchConstraint = new AttributeConstraint(ConstraintOperations.EQUAL,
+                    docSearchConstraint = new AttributeConstraint(ConstraintOperations.Equal,
                         regEntity.SingleModelKey, docRegNum, true, false);
                     recordConstraint.AddSubConstraint(docSearchConstraint);
                     recordConstraint.SetEntity(regEntity);

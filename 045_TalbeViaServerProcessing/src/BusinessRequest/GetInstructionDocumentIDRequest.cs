@@ -27,7 +27,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             {
                 const string InstructionEntity = "INSTRUCTION";
                 IServerEntity instructionEntity = rep.GetEntity(InstructionEntity);
-                IConstraint instrConstr = new AttributeConstraint(ConstraintOperations.EqualTo, instructionEntity.GetAttribute("ID"),
+                IConstraint instrConstr = new AttributeConstraint(ConstraintOperations.Equal, instructionEntity.GetAttribute("ID"),
                     this.ObjectID, true, true);
                 IReadQuery query = Container.DataManager.CreateReadQuery(instructionEntity, instrConstr);
                 query.AddAttribute(instructionEntity.GetAttribute("DocumentID"));

@@ -92,7 +92,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 ReadRequest.AddLoadingAttributes(query, groupAttributes, members);
 
                 // Запрос по ID
-                var iDconstraint = new AttributeConstraint(ConstraintOperations.Eq,
+                var iDconstraint = new AttributeConstraint(ConstraintOperations.Equal,
                     instEntity.SingleModelKey, instructionID, false, false);
                 // The key constraint matches at most one instruction; an unknown id gives an empty
                 // result rather than an error.

@@ -295,7 +295,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // ограничение по дате регистрации
             var eRegisteredDocument = GetEntity(MainConstants.E_REGISTEREDDOCUMENT);
             var regDateAttr = eRegisteredDocument.GetAttribute(MainConstants.A_REGISTRATIONDATE);
-	        var registrationDateConstraint = new AttributeConstraint(ConstraintOperations.MoreEq, regDateAttr, date);
+	        var registrationDateConstraint = new AttributeConstraint(ConstraintOperations.NotLess, regDateAttr, date);
             const ConstraintGroups group = ConstraintGroups.And;
 	        return new GroupConstraint(@group, registrationDateConstraint, jConstraint, baseConstraint);
 	    }

@@ -66,7 +66,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 AddLoadingAttributes(query, _groupAttributes, _members);
 
                 // The single model key equals the task ID, so at most one task row is expected.
-                AttributeConstraint cons = new AttributeConstraint(ConstraintOperations.EQUALS, entity.SingleModelKey, _taskID, false, false);
+                AttributeConstraint cons = new AttributeConstraint(ConstraintOperations.Equal, entity.SingleModelKey, _taskID, false, false);
 
                 query.AddConstraint(cons);
 

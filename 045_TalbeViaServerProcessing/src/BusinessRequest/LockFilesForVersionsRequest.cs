@@ -86,7 +86,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 throw new RepositoryException(log, "Сущность {0} не найдена", "VERSION");
             }
             IReadQuery versionQuery = new ReadQuery(versionEntity,
-                new AttributeConstraint(ConstraintOperations.EqualToAny, versionEntity.SingleModelKey, versionIDs, false, true));
+                new AttributeConstraint(ConstraintOperations.In, versionEntity.SingleModelKey, versionIDs, false, true));
 
             IServerReferenceAttribute docRef = versionEntity.GetReference("DocumentID");
             if (docRef == null)
@@ -113,7 +113,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 throw new RepositoryException(log, "Сущность {0} не найдена", "VERSION");
             }
             IReadQuery q = new ReadQuery(versionEntity,
-                new AttributeConstraint(ConstraintOperations.EqualToAny, versionEntity.SingleModelKey, versionIDs, false, true));
+                new AttributeConstraint(ConstraintOperations.In, versionEntity.SingleModelKey, versionIDs, false, true));
             q.AddAttribute(versionEntity.SingleModelKey);
             IServerReferenceAttribute fileRef = versionEntity.GetReference("FILE");
             if (fileRef == null)

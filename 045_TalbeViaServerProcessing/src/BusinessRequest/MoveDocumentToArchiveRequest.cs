@@ -148,16 +148,16 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             var instructionEntity = repository.GetEntity("INSTRUCTION");
             var instructionStateAttribute = instructionEntity.GetAttribute("State");
             var query = new ReadQuery(instructionEntity, new GroupConstraint(ConstraintGroups.And,
-                                        new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual,
+                                        new AttributeConstraint(ConstraintOperations.Equal,
                                             instructionEntity.GetAttribute("DocumentID"), _documentID, true, false),
                                         new GroupConstraint(ConstraintGroups.Or,
-                                            new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual,instructionStateAttribute , MailState.TASK_NOTSIGNED),
-                                            new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual, instructionStateAttribute, MailState.TASK_SIGNED),
+                                            new AttributeConstraint(ConstraintOperations.Equal,instructionStateAttribute , MailState.TASK_NOTSIGNED),
+                                            new AttributeConstraint(ConstraintOperations.Equal, instructionStateAttribute, MailState.TASK_SIGNED),
                                             new GroupConstraint(ConstraintGroups.And,
-                                                new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual,instructionEntity.GetAttribute("UseControl"), "+"),
+                                                new AttributeConstraint(ConstraintOperations.Equal,instructionEntity.GetAttribute("UseControl"), "+"),
                                                 new GroupConstraint(ConstraintGroups.Or,
-                                                    new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual, instructionStateAttribute, MailState.NEW),
-                                                    new AttributeConstraint(ConstraintOperations.ConstraintOperationEqual, instructionStateAttribute, MailState.PASSED)))
+                                                    new AttributeConstraint(ConstraintOperations.Equal, instructionStateAttribute, MailState.NEW),
+                                                    new AttributeConstraint(ConstraintOperations.Equal, instructionStateAttribute, MailState.PASSED)))
                                             )));
 
             // The reason code is passed first, so callers can tell this denial apart from the

@@ -64,7 +64,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // DateTime.MinValue means no earlier check, so the record is returned whatever its
             // timestamps; otherwise it matches only if created or edited at or after _lastChecked.
             if (_lastChecked != DateTime.MinValue)
-                query.AddConstraint(new GroupConstraint(TalbeVia.Repository.ConstraintGroups.Or, new AttributeConstraint(TalbeVia.Repository.ConstraintOperations.GreaterEqual, lastEditAttribute, _lastChecked), new AttributeConstraint(TalbeVia.Repository.ConstraintOperations.GreaterEqual, createAttrib, _lastChecked)));
+                query.AddConstraint(new GroupConstraint(TalbeVia.Repository.ConstraintGroups.Or, new AttributeConstraint(TalbeVia.Repository.ConstraintOperations.NotLess, lastEditAttribute, _lastChecked), new AttributeConstraint(TalbeVia.Repository.ConstraintOperations.NotLess, createAttrib, _lastChecked)));
 
             // A null DataSet leaves Response empty; an empty table means the record is unchanged
             // or absent.

@@ -105,7 +105,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             var repository = Container.DataManager.RepositoryManager.CurrentRepository;
             const string entityName = "VERSION";
             var entity = repository.GetEntity(entityName);
-            var constraint = new AttributeConstraint(ConstraintOperations.EQUAL, entity.SingleModelKey, _versionID, true, false);
+            var constraint = new AttributeConstraint(ConstraintOperations.Equal, entity.SingleModelKey, _versionID, true, false);
             var readQuery = new ReadQuery(entity, constraint);
             readQuery.AddAttribute("DocumentID");
             readQuery.AddAttribute("ServerLastUpdateTime");
@@ -154,7 +154,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 log.InfoFormat("id={0}, documentID={1}, subversion={2}", _versionID, documentId, subVerN);
                 // DocumentID and SubVerN are written back with the values just read, so only
                 // content, size and status change.
-                var query = new WriteQuery(entity,new AttributeConstraint(ConstraintOperations.EQUAL, entity.SingleModelKey, _versionID, true, false));
+                var query = new WriteQuery(entity,new AttributeConstraint(ConstraintOperations.Equal, entity.SingleModelKey, _versionID, true, false));
                 query.AddAttribute("Content", _content);
                 query.AddAttribute("DocumentID", documentId);
                 query.AddAttribute("SubVerN", subVerN);

@@ -128,7 +128,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // выборка поручения соисполнителям и продолжений
             query = new ReadQuery(sheafEntity, new GroupConstraint(ConstraintGroups.And,
                 AttributeConstraint.Equal(sheafTypeRefAttr, (int)SheafType.ParentChildInstruction),
-                new AttributeConstraint(ConstraintOperations.InOperation, parentRefAttr, headersLinks, false, false)));
+                new AttributeConstraint(ConstraintOperations.In, parentRefAttr, headersLinks, false, false)));
             // Only one level of children is read; children of those children are not included.
             query.AddAttribute(childRef);
             res = SimpleDataLoader.GetData(dataManager, query, User);

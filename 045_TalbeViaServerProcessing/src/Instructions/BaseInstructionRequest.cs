@@ -192,7 +192,7 @@ namespace TalbeVia.Server.Processing.Instructions
             var query = new ReadQuery(
                 entity,
                 new Repository.Constraints.GroupConstraint(
-                    ConstraintGroups.Any,
+                    ConstraintGroups.Or,
                     new IConstraint[]
                     {
                         new AttributeConstraint(ConstraintOperations.Equal, childRef, instructionID),
@@ -639,7 +639,7 @@ namespace TalbeVia.Server.Processing.Instructions
             {
                 _members = members;
                 this.entityName = entityName;
-                var g = new GroupConstraint(ConstraintGroups.All);
+                var g = new GroupConstraint(ConstraintGroups.And);
                 foreach (var cst in constraints)
                     g.AddSubConstraint(cst);
                 constraint = g;

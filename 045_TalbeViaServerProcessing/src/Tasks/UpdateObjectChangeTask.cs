@@ -153,7 +153,7 @@ namespace TalbeVia.Server.Processing.Tasks
             var lastTime = entity.GetAttribute("ServerLastUpdateTime");
             var delFlag = entity.GetAttribute("Deleted");
             var cmd = new ReadQuery(entity, GroupConstraint.Combine(
-                new AttributeConstraint(ConstraintOperations.GreaterThanEqual, lastTime, begin, true),
+                new AttributeConstraint(ConstraintOperations.NotLess, lastTime, begin, true),
                 new AttributeConstraint(ConstraintOperations.Less, lastTime, end, true),
                 AttributeConstraint.Equal(delFlag, "+")));
             var idAttr = entity.SingleModelKey;
@@ -387,7 +387,7 @@ namespace TalbeVia.Server.Processing.Tasks
                 throw new ProcessingException(log, "Не найдена сущность `{0}`", "OPERATION");
             var execTime = entity.GetAttribute("ExecDateTime");
             var cmd = new ReadQuery(entity, new GroupConstraint(ConstraintGroups.And,
-                new AttributeConstraint(ConstraintOperations.GreaterThanEqual, execTime, begin, true),
+                new AttributeConstraint(ConstraintOperations.NotLess, execTime, begin, true),
                 new AttributeConstraint(ConstraintOperations.Less, execTime, end, true),
                 new AttributeConstraint(ConstraintOperations.Equal, entity.GetAttribute("IsModifying"), "+", true)));
 
@@ -413,7 +413,7 @@ namespace TalbeVia.Server.Processing.Tasks
                 throw new ProcessingException(log, "Не найдена сущность `{0}`", "CHANGELOG");
             var execTime = entity.GetAttribute("Modified");
             var cmd = new ReadQuery(entity, new GroupConstraint(ConstraintGroups.And,
-                new AttributeConstraint(ConstraintOperations.GreaterThanEqual, execTime, begin, true),
+                new AttributeConstraint(ConstraintOperations.NotLess, execTime, begin, true),
                 new AttributeConstraint(ConstraintOperations.Less, execTime, end, true)));
 
             cmd.AddAttribute(execTime);
@@ -437,7 +437,7 @@ namespace TalbeVia.Server.Processing.Tasks
                 throw new ProcessingException(log, "Не найдена сущность `{0}`", "OBJECT");
             var execTime = entity.GetAttribute("LastEditDateTime");
             var cmd = new ReadQuery(entity, new GroupConstraint(ConstraintGroups.And,
-                new AttributeConstraint(ConstraintOperations.GreaterThanEqual, execTime, begin, true),
+                new AttributeConstraint(ConstraintOperations.NotLess, execTime, begin, true),
                 new AttributeConstraint(ConstraintOperations.Less, execTime, end, true)));
             var idAttr = entity.SingleModelKey;
             cmd.AddAttribute(idAttr);

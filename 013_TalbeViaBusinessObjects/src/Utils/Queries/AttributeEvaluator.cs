@@ -55,8 +55,8 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                     SetupOpLike();
                     break;
 
-                case ConstraintOperations.CONTAINS:
-                case ConstraintOperations.STARTS_WITH:
+                case ConstraintOperations.Contains:
+                case ConstraintOperations.StartsWith:
                     SetupStringOp();
                     break;
             }
@@ -92,7 +92,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
         public bool TryGetColumnValue(DataColumn column, out object value)
         {
             value = null; // предположим худшее
-            if (_oper != ConstraintOperations.EQ || column.Ordinal != _index)
+            if (_oper != ConstraintOperations.Equal || column.Ordinal != _index)
                 return false;
             value = _value;
             return true;
@@ -282,8 +282,8 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 _operation = operation;
                 switch (_operation)
                 {
-                    case ConstraintOperations.CONTAINS:
-                    case ConstraintOperations.STARTS_WITH:
+                    case ConstraintOperations.Contains:
+                    case ConstraintOperations.StartsWith:
                         // Ordinal comparison, so the result does not depend on the current
                         // culture.
                         _comparer = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
@@ -298,7 +298,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 // A null value counts as empty. With an empty pattern, every value including null
                 // matches both CONTAINS and STARTS_WITH.
                 string stringValue = (value == null ? null : value.ToString()) ?? String.Empty;
-                if (_operation == ConstraintOperations.CONTAINS)
+                if (_operation == ConstraintOperations.Contains)
                     return stringValue.IndexOf(_pattern, _comparer) >= 0;
                 return stringValue.StartsWith(_pattern, _comparer);
             }
@@ -327,13 +327,13 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
             var comp = CompareSameTypeObjects(value, sample, /*ignoreCase*/true);
             switch (oper)
             {
-                case ConstraintOperations.EQ: return comp == CompareResultEnum.Equal;
-                case ConstraintOperations.NEQ: return comp != CompareResultEnum.Equal;
-                case ConstraintOperations.LESS: return comp == CompareResultEnum.FirstLess;
-                case ConstraintOperations.LESS_OR_EQ: return comp == CompareResultEnum.Equal ||
+                case ConstraintOperations.Equal: return comp == CompareResultEnum.Equal;
+                case ConstraintOperations.NotEqual: return comp != CompareResultEnum.Equal;
+                case ConstraintOperations.Less: return comp == CompareResultEnum.FirstLess;
+                case ConstraintOperations.NotGreat: return comp == CompareResultEnum.Equal ||
                                                              comp == CompareResultEnum.FirstLess;
-                case ConstraintOperations.GREATER: return comp == CompareResultEnum.FirstGreater;
-                case ConstraintOperations.GREATER_OR_EQ: return comp == CompareResultEnum.Equal ||
+                case ConstraintOperations.Great: return comp == CompareResultEnum.FirstGreater;
+                case ConstraintOperations.NotLess: return comp == CompareResultEnum.Equal ||
                                                                comp == CompareResultEnum.FirstGreater;
                 case ConstraintOperations.EG: return comp == CompareResultEnum.Equal;
                 case ConstraintOperations.EG_NOT: return comp != CompareResultEnum.Equal;

@@ -111,15 +111,15 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                         nodes.Add(node);
                         TryToSquize();
                         break;
-                    case TokenType.OpEq: SaveOperation(Repo.ConstraintOperations.Eq, tokenPos); break;
-                    case TokenType.OpNotEq: SaveOperation(Repo.ConstraintOperations.Neq, tokenPos); break;
+                    case TokenType.OpEq: SaveOperation(Repo.ConstraintOperations.Equal, tokenPos); break;
+                    case TokenType.OpNotEq: SaveOperation(Repo.ConstraintOperations.NotEqual, tokenPos); break;
                     case TokenType.OpLike: SaveOperation(Repo.ConstraintOperations.Like, tokenPos); break;
                     case TokenType.OpContains: SaveOperation(Repo.ConstraintOperations.Contains, tokenPos); break;
                     case TokenType.OpStartsWith: SaveOperation(Repo.ConstraintOperations.StartsWith, tokenPos); break;
-                    case TokenType.OpGreater: SaveOperation(Repo.ConstraintOperations.Greater, tokenPos); break;
+                    case TokenType.OpGreater: SaveOperation(Repo.ConstraintOperations.Great, tokenPos); break;
                     case TokenType.OpLess: SaveOperation(Repo.ConstraintOperations.Less, tokenPos); break;
-                    case TokenType.OpGreaterOrEq: SaveOperation(Repo.ConstraintOperations.GreaterEq, tokenPos); break;
-                    case TokenType.OpLessOrEq: SaveOperation(Repo.ConstraintOperations.LessEq, tokenPos); break;
+                    case TokenType.OpGreaterOrEq: SaveOperation(Repo.ConstraintOperations.NotLess, tokenPos); break;
+                    case TokenType.OpLessOrEq: SaveOperation(Repo.ConstraintOperations.NotGreat, tokenPos); break;
                     case TokenType.OpIn:
                         // IN needs the attribute name on its left; "(1,2) in x" is rejected
                         // because the list reader only runs after the operator.

@@ -44,11 +44,11 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                     bool m = c.Match(row);
                     switch (_group)
                     {
-                        case ConstraintGroups.AND:
+                        case ConstraintGroups.And:
                             if (!m)
                                 return false;
                             break;
-                        case ConstraintGroups.OR:
+                        case ConstraintGroups.Or:
                             if (m)
                                 return true;
                             break;
@@ -57,7 +57,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 // The loop ended without an early return. For AND that means no child failed, and
                 // for OR that none matched. So an empty AND group matches and an empty OR group
                 // does not.
-                return _group == ConstraintGroups.AND;
+                return _group == ConstraintGroups.And;
             }
         }
 
@@ -79,7 +79,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 return null;         //Нет ключей
             // Under OR, a key value from one child does not constrain the row, so only AND groups
             // can use a key lookup.
-            if (_group != ConstraintGroups.AND)
+            if (_group != ConstraintGroups.And)
                 return null;           //Только для AND
             List<object> keys = new List<object>();
             for (int i = 0; i < key.Length; i++)

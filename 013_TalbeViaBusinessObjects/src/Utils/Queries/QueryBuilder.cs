@@ -40,14 +40,14 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
       Operators.Add("startswith", ConstraintOperations.StartsWith);
       Operators.Add("like", ConstraintOperations.Like);
       Operators.Add("in", ConstraintOperations.In);
-      Operators.Add(">", ConstraintOperations.GreaterThan);
-      Operators.Add("<", ConstraintOperations.LessThan);
-      Operators.Add(">=", ConstraintOperations.GreaterThanOrEqual);
-      Operators.Add("<=", ConstraintOperations.LessThanOrEqual);
+      Operators.Add(">", ConstraintOperations.Great);
+      Operators.Add("<", ConstraintOperations.Less);
+      Operators.Add(">=", ConstraintOperations.NotLess);
+      Operators.Add("<=", ConstraintOperations.NotGreat);
       Operators.Add("=", ConstraintOperations.Equal);
       Operators.Add("==", ConstraintOperations.Equal);
-      Operators.Add("!=", ConstraintOperations.Unequal);
-      Operators.Add("<>", ConstraintOperations.Unequal);
+      Operators.Add("!=", ConstraintOperations.NotEqual);
+      Operators.Add("<>", ConstraintOperations.NotEqual);
     }
 
     private readonly List<IQueryCriteria> _queries = new List<IQueryCriteria>();

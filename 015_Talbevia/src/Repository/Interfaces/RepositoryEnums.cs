@@ -3,8 +3,7 @@ namespace TalbeVia.Repository
     using System;
 
     /// <summary>
-    /// Тип данных атрибута репозитория. Основные значения - те, что знает DataTypesConverter;
-    /// остальные имена - синонимы, под которыми те же типы читаются в разных частях системы.
+    /// Тип данных атрибута репозитория.
     /// </summary>
     public enum DataTypes
     {
@@ -63,22 +62,6 @@ namespace TalbeVia.Repository
         BLOBTableNum,
         BLOBsTableNum,
         Cifrogram,
-
-        // не определённый тип: выводится из описания атрибута
-        Default = Unknown,
-        NotDefined = Unknown,
-        Null = Unknown,
-        None = Unknown,
-
-        Blob = BLOB,
-        NotSpecified = Unknown,
-        Boolean = Bool,
-        Dataset = DataSet,
-        // имена типов, под которыми их читает синхронизация локального хранилища
-        OBJECTID = ID,
-        SMALLINT = Int,
-        CHAR = Chr,
-        LONGBLOB = Lob,
     }
 
     /// <summary>
@@ -117,13 +100,6 @@ namespace TalbeVia.Repository
         None = 0,
         Ascending,
         Descending,
-        Asc = Ascending,
-        Desc = Descending,
-        ASC = Ascending,
-        SortNone = None,
-        SortAscending = Ascending,
-        SortDescending = Descending,
-        NotSorted = None,
     }
 
     /// <summary>
@@ -154,70 +130,6 @@ namespace TalbeVia.Repository
         Complex,
         // ключ не входит в список значений
         NotIn,
-
-        // те же операции под именами, которыми их называют обработчики сервера
-        Equ = Equal,
-        equal = Equal,
-        eq = Equal,
-        ConstraintOperationEqual = Equal,
-        And = Equal,
-        EqualToAny = In,
-        InOperation = In,
-        MoreEq = NotLess,
-        NotIsNull = IsNotNull,
-        NotNull = IsNotNull,
-        Eq = Equal,
-        EQ = Equal,
-        Equals = Equal,
-        Unequal = NotEqual,
-        NEQ = NotEqual,
-        LessThan = Less,
-        LESS = Less,
-        More = Great,
-        GREATER = Great,
-        GreaterOrEqualsThan = NotLess,
-        GREATER_OR_EQ = NotLess,
-        LessEquals = NotGreat,
-        LESS_OR_EQ = NotGreat,
-        InList = In,
-        InnerList = In,
-        CONTAINS = Contains,
-        STARTS_WITH = StartsWith,
-        EQUAL = Equal,
-        EQUALS = Equal,
-        EqualTo = Equal,
-        LessEqual = NotGreat,
-        MoreEqual = NotLess,
-        GreaterEqual = NotLess,
-        GreaterThanEqual = NotLess,
-        InTags = In,
-        InSubquery = InQuery,
-        Neq = NotEqual,
-        Greater = Great,
-        GreaterThan = Great,
-        GreaterEq = NotLess,
-        GreaterThanOrEqual = NotLess,
-        LessEq = NotGreat,
-        LessThanOrEqual = NotGreat,
-        IN = In,
-        // ключ входит в список значений (пустой список не выбирает ничего)
-        AnyNull = In,
-        // ключ равен значению (под этим именем ограничение по ключу строит WriteRequest)
-        AND = Equal,
-        // имена, под которыми операции переводит в SQL локальное хранилище
-        GreatOrEqual = NotLess,
-        LessOrEqual = NotGreat,
-        Starts = StartsWith,
-        NotStarts = NotLike,
-        List = In,
-        IS_NULL = IsNull,
-        Empty = IsNull,
-        LIKE = Like,
-        NOT_LIKE = NotLike,
-        NOT_EQUAL = NotEqual,
-        GREATER_OR_EQUAL = NotLess,
-        LESS_OR_EQUAL = NotGreat,
-        NOT_NULL = IsNotNull,
     }
 
     /// <summary>
@@ -227,19 +139,6 @@ namespace TalbeVia.Repository
     {
         And = 0,
         Or,
-        AND = And,
-        OR = Or,
-        Conjunction = And,
-        Disjunction = Or,
-        OrGroup = Or,
-        AndGroup = And,
-        // все подограничения вместе (AccessUser, AbstractTable: документ и пользователь)
-        Union = And,
-        // хотя бы одно (AbstractTable: владелец текущий или не задан)
-        Intersect = Or,
-        All = And,
-        and = And,
-        Any = Or,
     }
 
     /// <summary>

@@ -351,12 +351,12 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             switch (repositoryType)
             {
                 case DataTypes.Integer:
-                case DataTypes.OBJECTID:
-                case DataTypes.SMALLINT:
+                case DataTypes.ID:
+                case DataTypes.Int:
                     return AttributeDataTypeEnum.Integer;
 
                 case DataTypes.String:
-                case DataTypes.CHAR:
+                case DataTypes.Chr:
                     return AttributeDataTypeEnum.String;
 
                 case DataTypes.Date:
@@ -365,7 +365,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
                     return AttributeDataTypeEnum.DateTime;
 
                 case DataTypes.BLOB:
-                case DataTypes.LONGBLOB:
+                case DataTypes.Lob:
                 case DataTypes.ByteArray:
                 case DataTypes.File:
                     return AttributeDataTypeEnum.Blob;
@@ -532,7 +532,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
                 (repositoryAttribute.Type == DataTypes.BLOB || 
                  repositoryAttribute.Type == DataTypes.ByteArray || 
                  repositoryAttribute.Type == DataTypes.File || 
-                 repositoryAttribute.Type == DataTypes.LONGBLOB || 
+                 repositoryAttribute.Type == DataTypes.Lob || 
                  repositoryAttribute.Type == DataTypes.Text ||
                  repositoryAttribute.Type == DataTypes.LONGTEXT
                     ) ? AttributeTypeEnum.HasBlob : AttributeTypeEnum.Simple;

@@ -1001,7 +1001,7 @@ namespace TalbeVia.DataProvider.Base
             {
                 case DataTypes.String:
                 case DataTypes.ID:
-                case DataTypes.Blob:
+                case DataTypes.BLOB:
                     return "''";
                 case DataTypes.Text:
                 case DataTypes.Date:

@@ -653,10 +653,10 @@ select 'dbo', a.OBJECT_NAME, a.ARGUMENT_NAME, a.POSITION, a.IN_OUT, a.DATA_TYPE
 				case "long raw":
 				case "varbinary":
 				case "blob":
-					return Repository30.Blob;
+					return Repository30.BLOB;
 
 				case "image":
-					return Repository30.Blob;
+					return Repository30.BLOB;
 
 				case "decimal":
 				case "money":

@@ -39,15 +39,15 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
             // COMMON_FIELDS is a child of DOCUMENT. It must exist before any
             // SetParents(COMMON_FIELDS, ...) call or the DOCUMENT_1005 definition below.
             entity = module.AddEntity(COMMON_FIELDS, false, COMMON_FIELDS, "ccff", null, "DOCUMENT", COMMON_FIELDS, "общие поля", COMMON_FIELDS, false);
-            entity.AddAttribute(COMMENT, DataTypes.String, "ListItem", COMMENT, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Примечание", "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute(WHO_IT_NAME, DataTypes.String, "ListItem", WHO_IT_NAME, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute(TMP_TXT, DataTypes.String, "ListItem", TMP_TXT, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute(POST, DataTypes.String, "ListItem", POST, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Должность исполнителя", "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute(DEPART, DataTypes.String, "ListItem", DEPART, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Подразделение исполнителя", "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute(VISA, DataTypes.String, "ListItem", VISA, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddReference("PodpisID", "LinkedFields", "PodpisID", null, false, false, false, false, null, null, null, "Optional", "Optional", "MEMBER", "-1", "0", 0, "", DataTypes.None, "-1");
-            entity.AddReference("StampID", "LinkedFields", "StampID", null, false, false, false, false, null, null, null, "Optional", "Optional", "VOCSTAMP", "-1", "0", 0, "", DataTypes.None, "-1");
-            entity.AddReference("WorkNaimID", "LinkedFields", "WorkNaimID", null, false, false, false, false, null, null, null, "Optional", "Optional", "NOMENCLATURE", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddAttribute(COMMENT, DataTypes.String, "ListItem", COMMENT, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Примечание", "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute(WHO_IT_NAME, DataTypes.String, "ListItem", WHO_IT_NAME, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute(TMP_TXT, DataTypes.String, "ListItem", TMP_TXT, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute(POST, DataTypes.String, "ListItem", POST, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Должность исполнителя", "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute(DEPART, DataTypes.String, "ListItem", DEPART, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Подразделение исполнителя", "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute(VISA, DataTypes.String, "ListItem", VISA, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddReference("PodpisID", "LinkedFields", "PodpisID", null, false, false, false, false, null, null, null, "Optional", "Optional", "MEMBER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            entity.AddReference("StampID", "LinkedFields", "StampID", null, false, false, false, false, null, null, null, "Optional", "Optional", "VOCSTAMP", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            entity.AddReference("WorkNaimID", "LinkedFields", "WorkNaimID", null, false, false, false, false, null, null, null, "Optional", "Optional", "NOMENCLATURE", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             // The module is replaced here so the new COMMON_FIELDS entity is in the repository
             // before the GetEntity and SetParents calls that follow.
             repository.ReplaceModule(module);
@@ -103,38 +103,38 @@ namespace TalbeVia.CardConverter.RepositoryPatcher
             // The fifth argument sets the parent. The following string lists the chain
             // COMMON_FIELDS then DOCUMENT_1005.
             entity = module.AddEntity("DOCUMENT_1005", false, "VALRITEC_Doverennost", "dov", null, COMMON_FIELDS, "COMMON_FIELDS,DOCUMENT_1005", "Доверенность (SYLETRA)", "VALRITEC_Doverennost", false);
-            entity.AddAttribute("AddDate", DataTypes.DateTime, "ListItem", "AddDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата подписания нотариусом", "", 0, "", "-1", "0", 0, DataTypes.None, "-1");
-            entity.AddAttribute("AddDocN", DataTypes.String, "ListItem", "AddDocN", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Рег. номер нотариуса", "", 0, "", "-1", "32", 0, DataTypes.None, "-1");
-            entity.AddAttribute("FIO", DataTypes.String, "ListItem", "FIO", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.None, "-1");
-            entity.AddAttribute("Polnomochiya", DataTypes.String, "ListItem", "Polnomochiya", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Полномочия", "", 0, "", "-1", "4000", 0, DataTypes.None, "-1");
+            entity.AddAttribute("AddDate", DataTypes.DateTime, "ListItem", "AddDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата подписания нотариусом", "", 0, "", "-1", "0", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("AddDocN", DataTypes.String, "ListItem", "AddDocN", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Рег. номер нотариуса", "", 0, "", "-1", "32", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("FIO", DataTypes.String, "ListItem", "FIO", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("Polnomochiya", DataTypes.String, "ListItem", "Polnomochiya", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Полномочия", "", 0, "", "-1", "4000", 0, DataTypes.Unknown, "-1");
             // Post is added to this card as well, even though COMMON_FIELDS already defines a Post
             // attribute.
-            entity.AddAttribute(POST, DataTypes.String, "ListItem", POST, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.None, "-1");
-            entity.AddAttribute("Receiver", DataTypes.String, "ListItem", "Receiver", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.None, "-1");
-            entity.AddAttribute("SrokDeystviya", DataTypes.String, "ListItem", "SrokDeystviya", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Срок действия", "", 0, "", "-1", "256", 0, DataTypes.None, "-1");
-            entity.AddAttribute("Status", DataTypes.Integer, "ListItem", "Status", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.None, "-1");
-            entity.AddAttribute("StatusAddDate", DataTypes.DateTime, "ListItem", "StatusAddDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.None, "-1");
-            entity.AddAttribute("StatusAddDocN", DataTypes.String, "ListItem", "StatusAddDocN", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "32", 0, DataTypes.None, "-1");
+            entity.AddAttribute(POST, DataTypes.String, "ListItem", POST, null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("Receiver", DataTypes.String, "ListItem", "Receiver", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "128", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("SrokDeystviya", DataTypes.String, "ListItem", "SrokDeystviya", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Срок действия", "", 0, "", "-1", "256", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("Status", DataTypes.Integer, "ListItem", "Status", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("StatusAddDate", DataTypes.DateTime, "ListItem", "StatusAddDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("StatusAddDocN", DataTypes.String, "ListItem", "StatusAddDocN", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "32", 0, DataTypes.Unknown, "-1");
             // StatusName reads the Name column through the alias DS. That alias exists only
             // because of the VALRITEC_DoverStatus join added further down, so the two must stay in
             // step.
-            entity.AddAttribute("StatusName", DataTypes.String, "ListItem", "Name", "DS", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "4", 0, DataTypes.None, "-1");
-            entity.AddAttribute("ToDate", DataTypes.DateTime, "ListItem", "ToDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.None, "-1");
+            entity.AddAttribute("StatusName", DataTypes.String, "ListItem", "Name", "DS", false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", "4", 0, DataTypes.Unknown, "-1");
+            entity.AddAttribute("ToDate", DataTypes.DateTime, "ListItem", "ToDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, null, "", 0, "", "-1", null, 0, DataTypes.Unknown, "-1");
             // References come in pairs, such as CHEIF and CHEIF0, on the same column. Only the
             // variant ending in 0 gets a linked ID attribute.
-            entity.AddReference("CHEIF", "LinkedFields", "CheifID", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("CHEIF", "LinkedFields", "CheifID", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             ReferenceAttribute reference;
-            reference = entity.AddReference("CHEIF0", "LinkedFields", "CheifID", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.None, "-1");
+            reference = entity.AddReference("CHEIF0", "LinkedFields", "CheifID", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             reference.AddLinkedAttribute("CheifID", null, "ID", SortModes.None, null, null, 0, null, null, null, "Optional", "Optional", "-1", "-1");
-            entity.AddReference("DEP", "LinkedFields", "DepID", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.None, "-1");
-            reference = entity.AddReference("DEP0", "LinkedFields", "DepID", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("DEP", "LinkedFields", "DepID", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            reference = entity.AddReference("DEP0", "LinkedFields", "DepID", null, false, false, false, false, null, null, null, "Optional", "Optional", "DEPARTMENT", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             reference.AddLinkedAttribute("DepID", null, "ID", SortModes.None, null, null, 0, null, null, null, "Optional", "Optional", "-1", "-1");
-            entity.AddReference("PARTNER", "LinkedFields", "PartnerID", null, false, false, false, false, null, null, null, "Optional", "Optional", "CITIZEN", "-1", "0", 0, "", DataTypes.None, "-1");
-            reference = entity.AddReference("PARTNER0", "LinkedFields", "PartnerID", null, false, false, false, false, null, null, null, "Optional", "Optional", "CITIZEN", "-1", "0", 0, "", DataTypes.None, "-1");
+            entity.AddReference("PARTNER", "LinkedFields", "PartnerID", null, false, false, false, false, null, null, null, "Optional", "Optional", "CITIZEN", "-1", "0", 0, "", DataTypes.Unknown, "-1");
+            reference = entity.AddReference("PARTNER0", "LinkedFields", "PartnerID", null, false, false, false, false, null, null, null, "Optional", "Optional", "CITIZEN", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             reference.AddLinkedAttribute("PartnerID", null, "ID", SortModes.None, null, null, 0, null, null, null, "Optional", "Optional", "-1", "-1");
             // WHO has no plain partner. It is the single reference to VOCABULARY and carries the
             // linked attribute itself.
-            reference = entity.AddReference("WHO", "LinkedFields", "WhoID", null, false, false, false, false, null, null, null, "Optional", "Optional", "VOCABULARY", "-1", "0", 0, "", DataTypes.None, "-1");
+            reference = entity.AddReference("WHO", "LinkedFields", "WhoID", null, false, false, false, false, null, null, null, "Optional", "Optional", "VOCABULARY", "-1", "0", 0, "", DataTypes.Unknown, "-1");
             reference.AddLinkedAttribute("WhoID", null, "ID", SortModes.None, null, null, 0, null, null, null, "Optional", "Optional", "-1", "-1");
             // The join matches the card's Status value to ID in VALRITEC_DoverStatus under alias
             // DS, which StatusName above depends on.

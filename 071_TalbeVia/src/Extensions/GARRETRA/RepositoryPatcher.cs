@@ -174,7 +174,7 @@ namespace TalbeVia.Extensions.GARRETRA
 			entity.AddReference("ModuleID", "ListItem", "ModuleID", null, false, false, false, true, null, null, null, "Optional", "Optional", "MODULE", AutoSearchIndex, ValueLength, KeyNumber);
 			// The license count lives on the link row, so it is stored once per document and
 			// module pair rather than on either card.
-			entity.AddAttribute("LicenseCount", DataTypes.Integer, "ListItem", "LicenseCount", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Количество лицензий", string.Empty, 0, string.Empty, AutoSearchIndex, ValueLength, 0, DataTypes.None, AutoSearchIndex);
+			entity.AddAttribute("LicenseCount", DataTypes.Integer, "ListItem", "LicenseCount", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Количество лицензий", string.Empty, 0, string.Empty, AutoSearchIndex, ValueLength, 0, DataTypes.Unknown, AutoSearchIndex);
 
 			// MODULE: Модуль.
 			entity = (Entity)repository.GetEntity("MODULE");
@@ -449,11 +449,11 @@ namespace TalbeVia.Extensions.GARRETRA
 			FixedError.ResetRightConstraint(entity);
 			// Stage fields use VisibleIndex in the slot where the link tables pass
 			// AutoSearchIndex, so they are laid out on the stage card.
-			entity.AddAttribute("Number", DataTypes.Integer, "DefaultAttributes", "Number", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Номер этапа", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("StartDate", DataTypes.DateTime, "DefaultAttributes", "StartDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата начала", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("EndDate", DataTypes.DateTime, "DefaultAttributes", "EndDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата окончания", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("Amount", DataTypes.Numeric, "DefaultAttributes", "Amount", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Сумма этапа", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("PrepayPercent", DataTypes.Numeric, "DefaultAttributes", "PrepayPercent", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "% аванса", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
+			entity.AddAttribute("Number", DataTypes.Integer, "DefaultAttributes", "Number", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Номер этапа", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("StartDate", DataTypes.DateTime, "DefaultAttributes", "StartDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата начала", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("EndDate", DataTypes.DateTime, "DefaultAttributes", "EndDate", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Дата окончания", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("Amount", DataTypes.Numeric, "DefaultAttributes", "Amount", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Сумма этапа", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("PrepayPercent", DataTypes.Numeric, "DefaultAttributes", "PrepayPercent", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "% аванса", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
 			// ContractID is the column that the one-to-many child on the contract card joins on,
 			// so its name must match the key given to AddOne2ManyChild.
 			entity.AddReference("ContractID", "DefaultAttributes", "ContractID", null, false, false, false, false, null, null, null, "Optional", "Optional", Contract, VisibleIndex, ValueLength, KeyNumber);
@@ -597,9 +597,9 @@ namespace TalbeVia.Extensions.GARRETRA
 			FixedError.ResetRightConstraint(entity);
 			// The comment date is given "DATANOW()" as its default expression; other attributes in
 			// this method pass null there.
-			entity.AddAttribute("Date", DataTypes.DateTime, "DefaultAttributes", "Date", null, false, false, false, null, "DATANOW()", null, "Optional", "Optional", SortModes.None, "Дата", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("Text", DataTypes.Text, "DefaultAttributes", "Text", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Текст", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
-			entity.AddAttribute("IsPublic", DataTypes.Bool, "DefaultAttributes", "IsPublic", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Виден всем", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
+			entity.AddAttribute("Date", DataTypes.DateTime, "DefaultAttributes", "Date", null, false, false, false, null, "DATANOW()", null, "Optional", "Optional", SortModes.None, "Дата", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("Text", DataTypes.Text, "DefaultAttributes", "Text", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Текст", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
+			entity.AddAttribute("IsPublic", DataTypes.Bool, "DefaultAttributes", "IsPublic", null, false, false, false, null, null, null, "Optional", "Optional", SortModes.None, "Виден всем", string.Empty, 0, string.Empty, VisibleIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
 			entity.AddReference("DocID", "DefaultAttributes", "DocID", null, false, false, false, false, null, null, null, "Optional", "Optional", Document, VisibleIndex, ValueLength, KeyNumber);
 			reference = entity.AddReference("UserID", "DefaultAttributes", "UserID", null, false, false, false, false, null, null, null, "Optional", "Optional", "USER", VisibleIndex, ValueLength, KeyNumber);
 			linked = new LinkedAttribute(reference, "UserName", "DefaultAttributes", "Name", "Имя пользователя", null, 0, null, null, null, "Unused", "Unused", VisibleIndex, AutoSearchIndex);
@@ -625,7 +625,7 @@ namespace TalbeVia.Extensions.GARRETRA
 			FixedError.ResetRightConstraint(entity);
 			// Unlike the other link tables, this one carries its own integer ID, added with the
 			// three true flags before the two references.
-			entity.AddAttribute("ID", DataTypes.Integer, "ListItem", "ID", null, true, true, true, null, null, null, "Optional", "Optional", SortModes.None, "ID", string.Empty, 0, string.Empty, AutoSearchIndex, ValueLength, KeyNumber, DataTypes.None, AutoSearchIndex);
+			entity.AddAttribute("ID", DataTypes.Integer, "ListItem", "ID", null, true, true, true, null, null, null, "Optional", "Optional", SortModes.None, "ID", string.Empty, 0, string.Empty, AutoSearchIndex, ValueLength, KeyNumber, DataTypes.Unknown, AutoSearchIndex);
 			entity.AddReference("OrgPartnerID", "ListItem", "OrgPartnerID", null, false, false, false, true, null, null, null, "Optional", "Optional", "VOC_ORGPARTNER", AutoSearchIndex, ValueLength, KeyNumber);
 			entity.AddReference("UserID", "ListItem", "UserID", null, false, false, false, true, null, null, null, "Optional", "Optional", "USER", AutoSearchIndex, ValueLength, KeyNumber);
 

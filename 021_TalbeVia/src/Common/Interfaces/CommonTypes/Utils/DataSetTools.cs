@@ -198,10 +198,10 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             // No operator is written before the first term.
             if (resultRowFilter.Length == 0) return;
             switch (groupConstraint.GroupType) {
-                case ConstraintGroups.AND:
+                case ConstraintGroups.And:
                     resultRowFilter.AppendFormat(" {0} ", "AND");
                     break;
-                case ConstraintGroups.OR:
+                case ConstraintGroups.Or:
                     resultRowFilter.AppendFormat(" {0} ", "OR");
                     break;
             }
@@ -234,7 +234,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
                     operation = ConstraintOperations.IsNull;
                 }
                 else if (operation == ConstraintOperations.NotEqual) {
-                    operation = ConstraintOperations.NotIsNull;
+                    operation = ConstraintOperations.IsNotNull;
                 }
                 else {
                     log.WarnFormat("TranslateAttributeConstraint. Некорректный оператор сравнения {1} колонки [{0}] c null", attrConstr.Attribute.Name, operation);
@@ -263,7 +263,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
                 case ConstraintOperations.IsNull:
                     filter.Append("IS NULL");
                     return filter.ToString();
-                case ConstraintOperations.NotIsNull:
+                case ConstraintOperations.IsNotNull:
                     filter.Append("IS NOT NULL");
                     return filter.ToString();
                 default:

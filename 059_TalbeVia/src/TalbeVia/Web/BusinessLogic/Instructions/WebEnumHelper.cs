@@ -46,21 +46,21 @@ namespace TalbeVia.Web.BusinessLogic.Instructions
 					return ConstraintOperations.NotEqual;
 
 				case ItemsChoiceType.GREAT:
-					return ConstraintOperations.More;
+					return ConstraintOperations.Great;
 
 				case ItemsChoiceType.NOTGREAT:
 					// NOTGREAT means "not greater", hence LessEqual; NOTLESS likewise maps to
 					// MoreEqual.
-					return ConstraintOperations.LessEqual;
+					return ConstraintOperations.NotGreat;
 
 				case ItemsChoiceType.NOTLESS:
-					return ConstraintOperations.MoreEqual;
+					return ConstraintOperations.NotLess;
 
 				case ItemsChoiceType.IN:
-					return ConstraintOperations.InTags;
+					return ConstraintOperations.In;
 
 				case ItemsChoiceType.INQUERY:
-					return ConstraintOperations.InSubquery;
+					return ConstraintOperations.InQuery;
 
 				case ItemsChoiceType.ISNOTNULL:
 					return ConstraintOperations.IsNotNull;

@@ -89,7 +89,7 @@ namespace TalbeVia.Web.BusinessLogic.Utils
 
 		public IConstraint AddEqualConstraint(string attributeName, object value)
 		{
-			return AddConstraint(attributeName, ConstraintOperations.EQUAL, value);
+			return AddConstraint(attributeName, ConstraintOperations.Equal, value);
 		}
 
 		public IConstraint AddConstraint(string attributeName, ConstraintOperations logic, object value)
