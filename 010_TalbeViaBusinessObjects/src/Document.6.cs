@@ -382,7 +382,7 @@ namespace TalbeVia.BusinessObjects
 				var docOperAttributes = new Dictionary<DocOperationAttribute, object>
 				                        	{
 				                        		{DocOperationAttribute.InstructionID, instructionID},
-				                        		{DocOperationAttribute.NOTES, notes}
+				                        		{DocOperationAttribute.Notes, notes}
 				                        	};
 
 				// Document.ID is converted to int, so an ID above Int32.MaxValue cannot be passed

@@ -121,7 +121,7 @@ namespace TalbeVia.BusinessObjects
                     // instruction.
                     OperInstruction(InstructionEditType.InstructionTakeReport, hasActiveCoexecuter
                         ? InstructionEditTypeOptions.HasActiveCoExecutor
-                        : InstructionEditTypeOptions.Default);
+                        : InstructionEditTypeOptions.None);
 
                     dsInstruction.AcceptChanges();
                 }

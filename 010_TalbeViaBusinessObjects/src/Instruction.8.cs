@@ -388,7 +388,7 @@ namespace TalbeVia.BusinessObjects
             var notParentCriteria = new NotCriteria(parentCriteria);
 
             IObjectList objectList = this["PARENTSHEAFS"];
-            foreach (Instruction instr in objectList.Select(notParentCriteria, ValueCompareOptions.Default))
+            foreach (Instruction instr in objectList.Select(notParentCriteria, ValueCompareOptions.ConvertDbNull))
             {
                 // Only the State attribute is loaded, which is enough for the IsDeleted check.
                 instr.LoadGeneric(GroupAttributes.Custom, "State");

@@ -935,7 +935,7 @@ namespace TalbeVia.BusinessObjects
 
             // Определить переопределяемый идентификатор.
             // Если идентификатор переопределен используется он
-            if (!CommonUtils.IsNullValue(bo.Attributes["OverrideRightID"], ValueCompareOptions.DBNullAsNull)) return CommonUtils.ConvertTo<long>(bo.Attributes["OverrideRightID"]);
+            if (!CommonUtils.IsNullValue(bo.Attributes["OverrideRightID"], ValueCompareOptions.ConvertDbNull)) return CommonUtils.ConvertTo<long>(bo.Attributes["OverrideRightID"]);
 
             // Определить идентификатор правила
             IRuntimeObjectList list = Instance["OPERTYPERIGHTS"];
@@ -1066,7 +1066,7 @@ namespace TalbeVia.BusinessObjects
             if (!CommonUtils.ParseBoolean(bo.Attributes["SaveToLog"].ToString())) return null;
 
             // OperTypeID может быть null, если действие не нуждается в логгировании
-            if (CommonUtils.IsNullValue(bo.Attributes["OperTypeID"], ValueCompareOptions.DBNullAsNull)) return null;
+            if (CommonUtils.IsNullValue(bo.Attributes["OperTypeID"], ValueCompareOptions.ConvertDbNull)) return null;
 
             return CommonUtils.ConvertTo<long>(bo.Attributes["OperTypeID"]);
         }
@@ -1099,7 +1099,7 @@ namespace TalbeVia.BusinessObjects
             if (!CommonUtils.ParseBoolean(bo.Attributes["SaveToLog"].ToString())) return null;
 
             // OperTypeID может быть null, если действие не нуждается в логгировании
-            if (CommonUtils.IsNullValue(bo.Attributes["OperTypeID"], ValueCompareOptions.DBNullAsNull)) return null;
+            if (CommonUtils.IsNullValue(bo.Attributes["OperTypeID"], ValueCompareOptions.ConvertDbNull)) return null;
             // The name is returned only when OperTypeID is set, matching the ID variant.
             string operTypeName = CommonUtils.ConvertTo<string>(bo.Attributes["OperTypeName"]);
             return operTypeName;
@@ -1133,7 +1133,7 @@ namespace TalbeVia.BusinessObjects
             // before the lookup. In that case an unknown name does not throw.
             bool configSignsAsPKCS7 = Options.GetValue("SignFormat", "TalbeVia") == "PKCS7";
             if (configSignsAsPKCS7)
-                return SignFormat.PKCS7;
+                return SignFormat.Pkcs7Format;
 
             var list = Instance["OPERTYPES"];
             list.EnsureMode(GroupAttributes.Group1);
@@ -1148,7 +1148,7 @@ namespace TalbeVia.BusinessObjects
 
             // Only the exact value "+" selects PKCS7; any other value gives Content.
             return (objs[0].GetString("UsePKCS7") == "+")
-                ? SignFormat.PKCS7
+                ? SignFormat.Pkcs7Format
                 : SignFormat.Content;
         }
 

@@ -100,7 +100,7 @@ namespace TalbeVia.BusinessObjects.Base {
 
         private static readonly Value<ISessionContextProvider> provider =
             new Value<ISessionContextProvider>(
-                ThreadSafety.ConstructorCalledByOnlyFirst,
+                ThreadSafety.Lock,
                 CreateProvider);
 
     } // eof SessionContext

@@ -1680,7 +1680,7 @@ namespace TalbeVia.VisualControls
 					foreach (DataColumn column in _sourceTable.Columns)
 					{
 						if (!_table.Columns.Contains(column.ColumnName)) continue;
-						if (!CommonUtils.CompareByValue(sourceRow[column], graphicRow[column.ColumnName], ValueCompareOptions.NullEqualsEmpty))
+						if (!CommonUtils.CompareByValue(sourceRow[column], graphicRow[column.ColumnName], ValueCompareOptions.EmptyStringIsNull))
 						{
 							return true;
 						}

@@ -454,7 +454,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetDocumentsListData(c.SessionID, journalID, startPosition, itemCount, false, true, groupAttributes, members, constraint, DocumentType.DocsTakeType, GetListOptions.Default);
+                    ds = c.Server.GetDocumentsListData(c.SessionID, journalID, startPosition, itemCount, false, true, groupAttributes, members, constraint, DocumentType.DocsTakeType, GetListOptions.None);
                     BMHelper.PreprocessDataSet(ds, "DOCUMENT");
                 }
 
@@ -750,7 +750,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetObjectsListData(c.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, null, GetListOptions.Default);
+                    ds = c.Server.GetObjectsListData(c.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, null, GetListOptions.None);
                     BMHelper.PreprocessDataSet(ds, "INSTRUCTION");
                 }
 
@@ -919,7 +919,7 @@ namespace TalbeVia.WebService
                     // IDFilter = 7 it reads <CONSTRAINTS><EQUAL field="ID"
                     // value="7"/></CONSTRAINTS>.
                     string constraint = String.Format(@"<CONSTRAINTS><EQUAL field=""ID"" value=""{0}""/></CONSTRAINTS>", IDFilter);
-                    res = c.Server.GetObjectsListData(c.SessionID, "FILTERPARAMETER", -1, -1, GroupAttributes.Members,null, constraint, null, GetListOptions.Default);
+                    res = c.Server.GetObjectsListData(c.SessionID, "FILTERPARAMETER", -1, -1, GroupAttributes.Members,null, constraint, null, GetListOptions.None);
                     BMHelper.PreprocessDataSet(res, "FILTERPARAMETER");
                 }
                 return DataSerializer.AsString(res);
@@ -1247,7 +1247,7 @@ namespace TalbeVia.WebService
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
                     var operType = operationTypeID > 0 ? BMHelper.GetOperTypeName(c, operationTypeID) : null;
-                    c.Server.UpdateObject(c.SessionID, operType, objectID, VersionOption.UseDefault, members);
+                    c.Server.UpdateObject(c.SessionID, operType, objectID, VersionOption.Default, members);
                 }
             }
             catch (Exception ex)
@@ -1279,7 +1279,7 @@ namespace TalbeVia.WebService
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
                     var operType = operationTypeID > 0 ? BMHelper.GetOperTypeName(c, operationTypeID) : null;
-                    c.Server.UpdateObjectWithType(c.SessionID, operType, objectType, VersionOption.UseDefault, members);
+                    c.Server.UpdateObjectWithType(c.SessionID, operType, objectType, VersionOption.Default, members);
                 }
             }
             catch (Exception ex)
@@ -1302,7 +1302,7 @@ namespace TalbeVia.WebService
                 DataSet ds;
                 using (var c = BMWebSession.GetServerConnection(Session))
                 {
-                    ds = c.Server.GetObjectsListData(c.SessionID, "DOCUMENTPROJECTFOLDER", -1, -1, GroupAttributes.Members, null, null, null, GetListOptions.Default);
+                    ds = c.Server.GetObjectsListData(c.SessionID, "DOCUMENTPROJECTFOLDER", -1, -1, GroupAttributes.Members, null, null, null, GetListOptions.None);
                     BMHelper.PreprocessDataSet(ds, "DOCUMENTPROJECTFOLDER");
                 }
                 
@@ -1467,7 +1467,7 @@ namespace TalbeVia.WebService
                         resConst = GroupConstraint.Combine(new IConstraint[] { resConst, parsedConstraint });
                     }
 
-                    result = c.Server.GetObjectsListData(c.SessionID, entity.Name, startPosition, itemCount, GroupAttributes.Members, null, ConstraintSaver.ConstraintSave(resConst), null, GetListOptions.Default);
+                    result = c.Server.GetObjectsListData(c.SessionID, entity.Name, startPosition, itemCount, GroupAttributes.Members, null, ConstraintSaver.ConstraintSave(resConst), null, GetListOptions.None);
                     
                     // The entity's own name is used as the table name for preprocessing.
                     BMHelper.PreprocessDataSet(result, entity.Name);

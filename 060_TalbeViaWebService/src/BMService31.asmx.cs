@@ -356,7 +356,7 @@ namespace TalbeVia.WebService
 					// The version is set on the application server first and then in the ASP.NET
 					// session parameters. If the local update reports no change, the server-side
 					// value stays set and only a warning is logged.
-					connection.Server.SetSessionParams(connection.SessionID, TalbeVia.CommonTypes.SessionParameters.SP_VERSION, version);
+					connection.Server.SetSessionParams(connection.SessionID, TalbeVia.CommonTypes.SessionParameters.PortalVersion, version);
 
 					SessionParameters sessParams = BMWebSession.GetSessionParameters(Session);
 					bool changed = sessParams.SetVersion(version);

@@ -321,7 +321,7 @@ namespace TalbeVia.WebService
                 using (IDisposableTalbeViaConnection connection = GetServerConnection(false))
                 {
                     DataSet ds = connection.Server.GetObjectsListData(
-                        connection.SessionID, "INSTRUCTIONTYPE", -1, -1, GroupAttributes.Fixed, null, null, null, GetListOptions.Default);
+                        connection.SessionID, "INSTRUCTIONTYPE", -1, -1, GroupAttributes.Fixed, null, null, null, GetListOptions.None);
                     // The cast requires the adapter to be a CommonAdapter<InstructionTypeInfo>.
                     // The table name read must match the one requested from the server.
                     var ret = (CommonAdapter<InstructionTypeInfo>)Adapters.GetInstructionType();

@@ -712,7 +712,7 @@ namespace TalbeVia.BusinessObjects.BackgroundTasks
                 {
                     // The table is serialized to a stream while still on the business context, so
                     // the write on another thread does not read the live table.
-                    memoryStream = DataSetStreaming.CreateStream(StreamOptions.Default, ioStream, table);
+                    memoryStream = DataSetStreaming.CreateStream(StreamOptions.None, ioStream, table);
                 }
                 // Do Asynchromously
                 Task.Factory.StartNew(() => SaveListStream(memoryStream, context), CancellationToken.None).IgnoreExceptions();

@@ -572,7 +572,7 @@ namespace TalbeVia.BusinessObjects.Utils
                 values = fields.Select(s => s.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToArray();
             }
 
-            return SelectMembers(values, Query.Parse(query, args), ValueCompareOptions.Default);
+            return SelectMembers(values, Query.Parse(query, args), ValueCompareOptions.ConvertDbNull);
         }
 
         public IEnumerable<T> SelectMember<T>(string member, IQueryCriteria query, ValueCompareOptions options)
@@ -599,7 +599,7 @@ namespace TalbeVia.BusinessObjects.Utils
 
         public IEnumerable<T> SelectMember<T>(string member, string query, params object[] args)
         {
-            return SelectMember<T>(member, Query.Parse(query, args), ValueCompareOptions.Default);
+            return SelectMember<T>(member, Query.Parse(query, args), ValueCompareOptions.ConvertDbNull);
         }
 
         public IObjectListContainer Container

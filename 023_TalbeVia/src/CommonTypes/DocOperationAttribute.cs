@@ -9,6 +9,5 @@ namespace TalbeVia.CommonTypes
         InstructionID,
         HistoryOperParentID,
         Notes,
-        NOTES = Notes,
     }
 }

@@ -7,7 +7,6 @@ namespace TalbeVia.CommonTypes
     {
         ID,
         InstructionID,
-        InstructionId = InstructionID,
         ParentOperID,
     }
 }

@@ -8,6 +8,5 @@ namespace TalbeVia.CommonTypes
         MachineName,
         ClientVersion,
         PortalVersion,
-        SP_VERSION = PortalVersion,
     }
 }

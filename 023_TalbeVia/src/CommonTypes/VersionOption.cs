@@ -9,6 +9,5 @@ namespace TalbeVia.CommonTypes
         NotUsed,
         NewVersion,
         Default,
-        UseDefault = Default,
     }
 }

@@ -33,7 +33,7 @@ namespace TalbeVia.Server.DataLayer.x86
     public class ExternalDataProvider : IExternalDataService
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private static Value<Accessor> accessor = new Value<Accessor>(ThreadSafety.Safe, () => new Accessor());
+        private static Value<Accessor> accessor = new Value<Accessor>(ThreadSafety.Interlocked, () => new Accessor());
         private static IUnityContainer container = BuildContainer();
         /// <summary>
         /// Named mutex keyed by this server's process id; holding it for the process lifetime lets

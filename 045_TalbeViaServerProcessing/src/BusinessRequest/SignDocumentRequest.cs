@@ -181,9 +181,9 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                     // An existing operation is reused only when the operation data holds an
                     // instruction id above zero. A null dictionary, a missing key, or an id of
                     // zero or less always creates a new OPERATION row.
-                    if ((_operationData != null) && _operationData.ContainsKey(OperationAttribute.InstructionId))
+                    if ((_operationData != null) && _operationData.ContainsKey(OperationAttribute.InstructionID))
                     {
-                        var instructionId = _operationData[OperationAttribute.InstructionId].ConvertToLong();
+                        var instructionId = _operationData[OperationAttribute.InstructionID].ConvertToLong();
                         if (instructionId > 0)
                         {
                             var operationReceiverId = InstructionUtils.GetInstrictionReceiverID(

@@ -482,7 +482,7 @@ namespace TalbeVia.Server.Processing.Instructions
         public static bool IsDbNull(object value, IEntity instructionEntity, string attributeName)
         {
             var res = Convert.IsDBNull(value);
-            if (!res && value.IsNullValue(ValueCompareOptions.IgnoreStringCase | ValueCompareOptions.IgnoreZero | ValueCompareOptions.IgnoreMinDate) && instructionEntity.GetReference(attributeName) != null)
+            if (!res && value.IsNullValue(ValueCompareOptions.StringCaseInvariant | ValueCompareOptions.IgnoreZero | ValueCompareOptions.IgnoreMinDate) && instructionEntity.GetReference(attributeName) != null)
                 res = true;
             return res;
         }

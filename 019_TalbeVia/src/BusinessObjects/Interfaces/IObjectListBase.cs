@@ -125,7 +125,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="query">Запрос</param>
 		///<param name="options">Сравнительные параметры</param>
 		///<returns>Список просиходит из коллекции LoadedData</returns>
-		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query = null, ValueCompareOptions options = ValueCompareOptions.Default);
+		IList<IDataRow> SelectMembers(string[] members, IQueryCriteria query = null, ValueCompareOptions options = ValueCompareOptions.ConvertDbNull);
 
 		///<summary>
 		/// Возвращает список объекьтов
@@ -155,7 +155,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		///<param name="options">Сравнительные параметры</param>
 		///<returns> Перечень значений поля </returns>
 		/// <exception cref="ArgumentNullException">Входной параметр равен null.</exception>
-		IEnumerable<T> SelectMember<T>(string member, IQueryCriteria query, ValueCompareOptions options = ValueCompareOptions.Default);
+		IEnumerable<T> SelectMember<T>(string member, IQueryCriteria query, ValueCompareOptions options = ValueCompareOptions.ConvertDbNull);
 
 		///<summary>
 		/// Определяет, загружено ли поле для данного объекта

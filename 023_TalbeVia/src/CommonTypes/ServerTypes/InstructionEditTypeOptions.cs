@@ -11,6 +11,5 @@ namespace TalbeVia.CommonTypes.ServerTypes
         HasActiveCoExecutor = 2,
         InstructionGroupReport = 4,
         GetIgnore = 8,
-        Default = None,
     }
 }

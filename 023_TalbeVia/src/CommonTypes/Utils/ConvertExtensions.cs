@@ -93,7 +93,7 @@ namespace TalbeVia.CommonTypes.Utils
 
 		public static bool IsNullValue(this object value)
 		{
-			return CommonTools.IsNullValue(value, ValueCompareOptions.Default);
+			return CommonTools.IsNullValue(value, ValueCompareOptions.ConvertDbNull);
 		}
 
 		public static bool IsNullValue(this object value, ValueCompareOptions options)

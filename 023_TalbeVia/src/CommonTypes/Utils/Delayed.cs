@@ -22,16 +22,10 @@ namespace TalbeVia.CommonTypes.Utils
 			Lock,
 			/// <summary> Как Interlocked: публикуется первое созданное значение </summary>
 			PublicationOnly,
-			/// <summary> Потокобезопасный способ по умолчанию - Interlocked </summary>
-			Safe = Interlocked,
 			/// <summary> Без защиты: значение создаётся при первом чтении в любом потоке </summary>
 			None = 3,
 			/// <summary> У каждого потока своё значение </summary>
 			PerThread = 4,
-			/// <summary> Потокобезопасность обязательна: создатель выполняется под блокировкой один раз </summary>
-			Required = Lock,
-			/// <summary> Создатель вызывается только для первого обращения: под блокировкой, один раз </summary>
-			ConstructorCalledByOnlyFirst = Lock
 		}
 
 		/// <summary>

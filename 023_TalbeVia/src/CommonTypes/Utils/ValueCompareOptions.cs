@@ -11,11 +11,8 @@ namespace TalbeVia.CommonTypes.Utils
     {
         /// <summary> DBNull считается null </summary>
         ConvertDbNull = 0x1,
-        DBNullAsNull = ConvertDbNull,
         /// <summary> Пустая строка считается null </summary>
         EmptyStringIsNull = 0x2,
-        NullOrEmptyString = EmptyStringIsNull,
-        NullEqualsEmpty = EmptyStringIsNull,
         /// <summary> Строка из пробелов считается null </summary>
         TreatWhitespaceAsNull = 0x4,
         /// <summary> Пустая таблица считается null </summary>
@@ -29,7 +26,6 @@ namespace TalbeVia.CommonTypes.Utils
         IgnoreMinDate = 0x40,
         /// <summary> Строки сравниваются без учёта регистра </summary>
         StringCaseInvariant = 0x80,
-        IgnoreStringCase = StringCaseInvariant,
         /// <summary> Даты сравниваются с точностью до миллисекунд </summary>
         PreciseMs = 0x100,
         /// <summary> Неравные по Equals значения сравниваются поэлементно </summary>
@@ -41,7 +37,6 @@ namespace TalbeVia.CommonTypes.Utils
         NonEmptyString = 0x4000,
         SuppressNormalization = 0x8000,
         ExcludeFuzzySearch = 0x10000,
-        Default = ConvertDbNull,
         SqlDefault = ConvertDbNull | StringCaseInvariant
     }
 }

@@ -246,7 +246,7 @@ namespace BraleMex.DataAdapter
 			{
 			    // DB nulls and empty strings reach the converters as plain null, so converters see
 			    // a single form of "no value".
-			    if (CommonUtils.IsNullValue(val, ValueCompareOptions.NullOrEmptyString | ValueCompareOptions.NullOrVoid))
+			    if (CommonUtils.IsNullValue(val, ValueCompareOptions.EmptyStringIsNull | ValueCompareOptions.NullOrVoid))
 			        val = null;
 
                 //вызываем пред обработчик перед записью свойства

@@ -87,7 +87,7 @@ namespace BraleMex.Folders
                 {
                     DeleteFolder(connection, item.ID, true);
                 }
-                var instructions = Adapters.GetInstruction().GetObjectListFromXml(connection.Server.GetInstructionsListData(connection.SessionID, InstructionType.Incoming, folderID, -1, -1, GroupAttributes.FolderControl, null, null, GetListOptions.Default, false), "INSTRUCTION");
+                var instructions = Adapters.GetInstruction().GetObjectListFromXml(connection.Server.GetInstructionsListData(connection.SessionID, InstructionType.Incoming, folderID, -1, -1, GroupAttributes.FolderControl, null, null, GetListOptions.None, false), "INSTRUCTION");
                 foreach (var item in instructions)
                 {
                     InstructionFacade.DeleteInstruction(connection, item.InstructionTypeID, true);
@@ -109,7 +109,7 @@ namespace BraleMex.Folders
             var idCondition = new AttributeConstraint(ConstraintOperations.Equal, idAttribute, folderId, false, true);
 
             var constraints = ConstraintSaver.ConstraintSave(idCondition);
-            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, groupAttr, members, constraints, null, GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, groupAttr, members, constraints, null, GetListOptions.None);
         }
 
         public static DataSet GetFoldersDataSet(ITalbeViaConnection connection, int parentID, string folderName)
@@ -127,7 +127,7 @@ namespace BraleMex.Folders
 
             var constraints = ConstraintSaver.ConstraintSave(group);
 
-            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, GroupAttributes.CommonDataWithAttachments, null, constraints, null, GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, GroupAttributes.CommonDataWithAttachments, null, constraints, null, GetListOptions.None);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace BraleMex.Folders
             var parentIDCondition = new AttributeConstraint(ConstraintOperations.Equal, parentID, folderId, false, true);
 
             var constraints = ConstraintSaver.ConstraintSave(parentIDCondition);
-            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, groupAttr, members, constraints, null, GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTIONFOLDER", -1, -1, groupAttr, members, constraints, null, GetListOptions.None);
         }
 
         /// <summary>

@@ -241,17 +241,17 @@ namespace BraleMex.Instructions
             // Send types outside these four leave SendType at its default.
             switch (builder.SendType)
             {
-                case MailSendingTypes.Type1_FanBetweenExecutors:
+                case MailSendingTypes.FanWithExecutive:
                     projectData.SendType = SendType.FanWithExecutive;
                     break;
-                case MailSendingTypes.Type2_FanIgnoringExecutors:
+                case MailSendingTypes.Fan:
                     projectData.SendType = SendType.Fan;
                     break;
-                case MailSendingTypes.Type3_ChainExecutorsEveryOf:
+                case MailSendingTypes.ChainWithExecutive:
                     projectData.SendType = SendType.ChainWithExecutive;
                     break;
 
-                case MailSendingTypes.Type4_ChainCommon:
+                case MailSendingTypes.Chain:
                     projectData.SendType = SendType.Chain;
                     break;
 
@@ -1106,16 +1106,16 @@ namespace BraleMex.Instructions
             switch (sendType)
             {
                 case SendType.Chain:
-                    builder.SendType = MailSendingTypes.Type4_ChainCommon;
+                    builder.SendType = MailSendingTypes.Chain;
                     break;
                 case SendType.ChainWithExecutive:
-                    builder.SendType = MailSendingTypes.Type3_ChainExecutorsEveryOf;
+                    builder.SendType = MailSendingTypes.ChainWithExecutive;
                     break;
                 case SendType.Fan:
-                    builder.SendType = MailSendingTypes.Type2_FanIgnoringExecutors;
+                    builder.SendType = MailSendingTypes.Fan;
                     break;
                 case SendType.FanWithExecutive:
-                    builder.SendType = MailSendingTypes.Type1_FanBetweenExecutors;
+                    builder.SendType = MailSendingTypes.FanWithExecutive;
                     break;
             }
 

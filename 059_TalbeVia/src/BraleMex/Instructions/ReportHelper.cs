@@ -26,7 +26,7 @@ namespace BraleMex.Instructions
 			builder.AddEqualConstraint("InstructionTypeID", (int)InstructionTypeID.Report);
 			// The -1, -1 arguments are passed for both paging positions of the server call.
 			return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTION", -1, -1, groupAttrib, null,
-				builder.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+				builder.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
 		}
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace BraleMex.Instructions
 			builder.AddEqualConstraint("ParentID", parentId);
 			builder.AddEqualConstraint("InstructionTypeID", (int)InstructionTypeID.Report);
 			return connection.Server.GetObjectsListData(connection.SessionID, "INSTRUCTION", -1, -1, groupAttrib, null,
-				builder.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+				builder.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
 		}
 	}
 }

@@ -1498,7 +1498,7 @@ namespace BraleMex.Utils
             // только 2 поля: OperationID, SubstOperationID
             return conn.Server.GetObjectsListData(conn.SessionID, "DOCOPERATION", -1, -1, 
                 TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, new[] {"OperationID", "SubstOperationID"}, 
-                constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+                constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
         }
 
         #endregion
@@ -1522,7 +1522,7 @@ namespace BraleMex.Utils
             // The instruction type is None because the folder id selects the set.
             DataSet objDataSet = conn.Server.GetInstructionsListData(conn.SessionID, TalbeVia.CommonTypes.ServerTypes.InstructionType.None, folderID, 
                 startPosition, itemCount, fromGroupAttributes, members, constraint, 
-                GetListOptions.Default, disableLogging);
+                GetListOptions.None, disableLogging);
             DumpDataset(logMethodName, -1, objDataSet);
             fmt.SetDataSet(objDataSet);
             fmt.SetObjectRequestFlag(false);
@@ -1553,7 +1553,7 @@ namespace BraleMex.Utils
             constraint = Folder.AdjustConstraint(constraint, isArchive);
 
             DataSet objDataSet = conn.Server.GetInstructionsListData(conn.SessionID, fromInstructionType, -1, startPosition,
-                itemCount, fromGroupAttributes, members, constraint, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default, disableLogging);
+                itemCount, fromGroupAttributes, members, constraint, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None, disableLogging);
             DumpDataset(logMethodName, -1, objDataSet);
             fmt.SetDataSet(objDataSet);
             fmt.SetObjectRequestFlag(false);
@@ -1572,7 +1572,7 @@ namespace BraleMex.Utils
 
             TalbeVia.CommonTypes.ServerTypes.GroupAttributes fromGroupAttributes = FromGroupAttributes31(groupAttributes);
 
-            DataSet objDataSet = conn.Server.GetObjectsListData(conn.SessionID, objectType, startPosition, itemCount, fromGroupAttributes, members, constraint, null, GetListOptions.Default);
+            DataSet objDataSet = conn.Server.GetObjectsListData(conn.SessionID, objectType, startPosition, itemCount, fromGroupAttributes, members, constraint, null, GetListOptions.None);
             // Renames the dataset before it is logged and formatted.
             PreprocessDataSet(objDataSet, objectType);
             DumpDataset(logMethodName, -1, objDataSet);
@@ -1654,7 +1654,7 @@ namespace BraleMex.Utils
 
             System.Data.DataSet dataSet = conn.Server.GetDocumentsListData(conn.SessionID, journalID, startPosition, itemCount,
                 false, false, fromGroupAttributes, members,
-                constraint, DocumentType.DocsTakeType, GetListOptions.Default);
+                constraint, DocumentType.DocsTakeType, GetListOptions.None);
 
             PreprocessDataSet(dataSet, "DOCUMENT");
             DumpDataset(logMethodName, -1, dataSet);
@@ -1934,7 +1934,7 @@ namespace BraleMex.Utils
 
         public static DataSet GetCurrentUser(this ITalbeViaConnection connection, TalbeVia.CommonTypes.ServerTypes.GroupAttributes group)
         {
-            return connection.Server.GetObjectsListData(connection.SessionID, "CURRENTUSER", -1, -1, group, null, null, null, GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, "CURRENTUSER", -1, -1, group, null, null, null, GetListOptions.None);
         }
 
         /// <summary>
@@ -1976,7 +1976,7 @@ namespace BraleMex.Utils
             GroupConstraintBuilder subGc = GroupConstraintBuilder.CreateGroupAND("LDMAILVERSION");
             subGc.AddEqualConstraint("MailID", instructionId);
             gc.AddRelationConstraint("DatabaseID", "LDMAILVERSION", "VersionID", subGc.Constraint);
-            return connection.Server.GetObjectsListData(connection.SessionID, "VERSION", -1, -1, group, null, gc.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, "VERSION", -1, -1, group, null, gc.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
         }
 
         /// <summary>
@@ -1987,7 +1987,7 @@ namespace BraleMex.Utils
         {
             GroupConstraintBuilder gc = GroupConstraintBuilder.CreateGroupAND("VERSION");
             gc.AddEqualConstraint("DocumentID", documentId);
-            DataSet filesDataSet = connection.Server.GetObjectsListData(connection.SessionID, "DOCUMENTFILE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, gc.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            DataSet filesDataSet = connection.Server.GetObjectsListData(connection.SessionID, "DOCUMENTFILE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, gc.ConstraintXML, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
 
             DataTable filesTable = filesDataSet.Tables["DOCUMENTFILE"];
 
@@ -2032,7 +2032,7 @@ namespace BraleMex.Utils
 
             string constraint = gc.ConstraintXML;
 
-            return connection.Server.GetObjectsListData(connection.SessionID, entity.Name, -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, entity.Name, -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
         }
 
         /// <summary>
@@ -2052,7 +2052,7 @@ namespace BraleMex.Utils
 
             string constraint = gc.ConstraintXML;
 
-            return connection.Server.GetObjectsListData(connection.SessionID, entity.Name, -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            return connection.Server.GetObjectsListData(connection.SessionID, entity.Name, -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
         }
 
         /// <summary>
@@ -2108,7 +2108,7 @@ namespace BraleMex.Utils
                     new KeyValuePair<string, object>("UserID", userId));
             DataSet ds = connection.Server.GetObjectsListData(connection.SessionID, "DEPARTMENT", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.GroupID, null,
                                                       ConstraintSaver.ConstraintSave(condition), null,
-                                                      TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+                                                      TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
 
             var result = new HashSet<long>();
             if (ds != null && ds.Tables.Count > 0)
@@ -2245,7 +2245,7 @@ namespace BraleMex.Utils
 
             // выполняем запрос
             DataSet ds = connection.Server.GetObjectsListData(connection.SessionID, "USERROLES", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null,
-                ConstraintSaver.ConstraintSave(searchRoleConstraint), null, GetListOptions.Default);
+                ConstraintSaver.ConstraintSave(searchRoleConstraint), null, GetListOptions.None);
 
             // аккуратно собираем результаты
             if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
@@ -2265,7 +2265,7 @@ namespace BraleMex.Utils
             AttributeConstraint condition = AttributeConstraint.Equal(deptId, departmentId);
             DataSet ds = connection.Server.GetObjectsListData(connection.SessionID, "DEPARTMENT", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null,
                                                       ConstraintSaver.ConstraintSave(condition), null,
-                                                      TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+                                                      TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
 
             if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
             {
@@ -2328,7 +2328,7 @@ namespace BraleMex.Utils
             GroupConstraintBuilder builderOperType = GroupConstraintBuilder.CreateGroupAND("OPERTYPE");
             builderOperType.AddEqualConstraint("Name", operTypeName);
             string constraintOperType = builderOperType.ConstraintXML;
-            DataSet operType = connection.Server.GetObjectsListData(connection.SessionID, "OPERTYPE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraintOperType, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            DataSet operType = connection.Server.GetObjectsListData(connection.SessionID, "OPERTYPE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraintOperType, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
             if (operType.Tables.Count == 0 || operType.Tables[0].Rows.Count == 0)
             {
                 throw new InternalServerException(log, "Невозможно получить идентификатор для типа операции {0}", operTypeName);
@@ -2345,7 +2345,7 @@ namespace BraleMex.Utils
             GroupConstraintBuilder builderOperType = GroupConstraintBuilder.CreateGroupAND("OPERTYPE");
             builderOperType.AddEqualConstraint("DatabaseID", operTypeID);
             string constraintOperType = builderOperType.ConstraintXML;
-            DataSet operType = connection.Server.GetObjectsListData(connection.SessionID, "OPERTYPE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraintOperType, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.Default);
+            DataSet operType = connection.Server.GetObjectsListData(connection.SessionID, "OPERTYPE", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null, constraintOperType, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
             if (operType.Tables.Count == 0 || operType.Tables[0].Rows.Count == 0)
             {
                 throw new InternalServerException(log, "Невозможно получить идентификатор для типа операции {0}", operTypeID);

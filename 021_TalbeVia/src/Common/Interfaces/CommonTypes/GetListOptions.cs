@@ -7,7 +7,6 @@ namespace TalbeVia.Common.Interfaces.CommonTypes
     public enum GetListOptions
     {
         None = 0,
-        Default = None,
         Refresh = 1,
         BackgroundForUser = 2,
         DisableRestrictions = 4,

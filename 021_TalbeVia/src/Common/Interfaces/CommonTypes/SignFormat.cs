@@ -7,7 +7,6 @@ namespace TalbeVia.Common.Interfaces.CommonTypes
     {
         BinaryFormat,
         Pkcs7Format,
-        PKCS7 = Pkcs7Format,
         Content,
     }
 }

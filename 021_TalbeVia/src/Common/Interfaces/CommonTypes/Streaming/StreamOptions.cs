@@ -9,7 +9,6 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming
     public enum StreamOptions
     {
         None = 0,
-        Default = None,
         /// <summary> Отправленная таблица удаляется из набора </summary>
         RemoveSentTable = 1,
         CompressedAndEncrypted = 2

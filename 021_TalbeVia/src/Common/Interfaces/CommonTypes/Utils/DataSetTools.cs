@@ -101,7 +101,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
             DataColumn column = row.Table.Columns[columnName];
             // For a non-nullable column, null is replaced by the type's default, e.g. 0L for long
             // or an empty string for string, so the assignment does not throw.
-            if (CommonTools.IsNullValue(value, ValueCompareOptions.Default)) {
+            if (CommonTools.IsNullValue(value, ValueCompareOptions.ConvertDbNull)) {
                 if (column.AllowDBNull) {
                     row[columnName] = Convert.DBNull;
                     return;
@@ -119,7 +119,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
 
         public static void Set(this DataRow row, int columnIndex, object value) {
             // Null input always becomes DBNull here, whatever the column allows.
-            if (CommonTools.IsNullValue(value, ValueCompareOptions.Default)) {
+            if (CommonTools.IsNullValue(value, ValueCompareOptions.ConvertDbNull)) {
                 row[columnIndex] = DBNull.Value;
                 return;
             }

@@ -33,7 +33,7 @@ namespace TalbeVia.Web.BusinessLogic.Utils
 		/// </summary>
 		private static readonly string cacheFolder = CreateCacheFolder();
 
-		private static readonly Value<IFileCacheManager> fileCacheManager = new Value<IFileCacheManager>(ThreadSafety.Required, () => CreateFileManager());
+		private static readonly Value<IFileCacheManager> fileCacheManager = new Value<IFileCacheManager>(ThreadSafety.Lock, () => CreateFileManager());
 
 		/// <summary>
 		/// Files of up to MIN_CHUNK_SIZE bytes give an empty list, meaning no split. Example:
