@@ -427,10 +427,10 @@ namespace TalbeVia.DataProvider.MSSql
 
             switch (generationRepository)
             {
-                case CommonConstants.System.GenerationRepositoryEnum.OldVersion:
+                case CommonConstants.System.GenerationRepositoryEnum.oldgeneration:
                     return new SqlBuilderOld(request, command, resolver, this, new MSSqlHelper(), new UnicodeHelper(), filterManager, fullTextSearchProvider, operationRightProvider, _tracedUsers);
 
-                case CommonConstants.System.GenerationRepositoryEnum.NewVersion:
+                case CommonConstants.System.GenerationRepositoryEnum.newgeneration:
                     return new SqlBuilderNew(request, command, resolver, this, new MSSqlHelper(), new UnicodeHelper(), filterManager, fullTextSearchProvider, operationRightProvider, _tracedUsers);
             }
             throw new DataProviderException("Не удалось определить свойство репозитория, которое определяет алгортим генерации репозитория. См. XML-атрибут GenerationRepository.", log);

@@ -337,9 +337,9 @@ namespace TalbeVia.DataProvider.Oracle
             // fresh OraHelper and UnicodeHelper.
             switch (request.Query.Entity.Repository.GenerationRepository)
             {
-                case GenerationRepositoryEnum.Old:
+                case GenerationRepositoryEnum.oldgeneration:
                     return new SqlBuilderOld(request, command, resolver, this, new OraHelper(), new UnicodeHelper(), filterManager, fullTextSearchProvider, operationRightProvider, _tracedUsers);
-                case GenerationRepositoryEnum.v2:
+                case GenerationRepositoryEnum.newgeneration:
                     return new SqlBuilderNew(request, command, resolver, this, new OraHelper(), new UnicodeHelper(), filterManager, fullTextSearchProvider, operationRightProvider, _tracedUsers);
                 default:
                     throw new DataProviderException("Не удалось определить свойство репозитория, которое определяет алгортим генерации репозитория. См. XML-атрибут GenerationRepository.", log);

@@ -52,7 +52,7 @@ namespace TalbeVia.Server.Repository
         private readonly ReadOnlyDictionary<string, IOperationRight> rights =
             new ReadOnlyDictionary<string, IOperationRight>(new Dictionary<string, IOperationRight>());
 
-        private GenerationRepositoryEnum _genRep = GenerationRepositoryEnum.Undefined;
+        private GenerationRepositoryEnum _genRep = GenerationRepositoryEnum.Unknown;
         #endregion
 
         #region Private members
@@ -328,7 +328,7 @@ namespace TalbeVia.Server.Repository
             log.DebugFormat("Метод AddModule [{0}], вход", module);
             // The first module fixes the generation mode for the whole repository; a later module
             // with a different mode is rejected and none of its entities are registered.
-            if (_genRep == GenerationRepositoryEnum.Undefined)
+            if (_genRep == GenerationRepositoryEnum.Unknown)
             {
                 _genRep = genRep;
             }

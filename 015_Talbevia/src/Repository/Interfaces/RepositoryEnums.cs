@@ -216,11 +216,5 @@ namespace TalbeVia.CommonConstants.System
         ForLujkov,
         DBGeneration,
         MetaObjectGeneration,
-
-        Undefined = Unknown,
-        Old = oldgeneration,
-        OldVersion = oldgeneration,
-        v2 = newgeneration,
-        NewVersion = newgeneration,
     }
 }
