@@ -370,7 +370,7 @@ namespace TalbeVia.SmartControls
                 BaseView.WindowManager.OpenEDSCheckResult(op, "DOCUMENTFILE");
             }
             else
-                BaseView.WindowManager.OpenEDSCheckResult(op);
+                BaseView.WindowManager.OpenEDSCheckResult(op, null);
         }
 
         #endregion

@@ -320,7 +320,7 @@ namespace TalbeVia.SmartControls
                         ext = obj.GetString(ExtensionAttribute);
                         // The shown text is name plus extension, and CheckReceiversFileReadRight
                         // later splits this text back apart to find the row.
-                        fileName = fileName.AppendExtension(ext);
+                        fileName = StringUtils.AppendExtension(fileName, ext);
                         item = new ListViewItem
                         {
                             Text = fileName,
@@ -430,7 +430,7 @@ namespace TalbeVia.SmartControls
                 List<string> receiverNames = new List<string>();
 
                 // Only receivers of type User or Role are checked, and any state other than
-                // FullAccess counts as denied.
+                // Granted counts as denied.
                 if (receivers != null && receivers.Count > 0)
                 {
                     AccessState as_;
@@ -440,7 +440,7 @@ namespace TalbeVia.SmartControls
                         {
                             as_ = curDocumentFile.GetReadAccessState(curReceiver.ID);
 
-                            if (as_ != AccessState.FullAccess)
+                            if (as_ != AccessState.Granted)
                             {
                                 receiverNames.Add(curReceiver.Name);
                             }
@@ -451,8 +451,8 @@ namespace TalbeVia.SmartControls
                 // если есть получатели, у которых нет доступа на чтение, делаем пометку во всплывающей подсказке и меняем иконку
                 AccessState curReadAccessState = curDocumentFile.GetReadAccessState(ObjectManager.Instance.CurrentUser.UID);
                 // The normal icon and a plain-name tooltip come back only when every checked
-                // receiver and the current user have FullAccess.
-                if (receiverNames.Count == 0 && curReadAccessState == AccessState.FullAccess)
+                // receiver and the current user have Granted.
+                if (receiverNames.Count == 0 && curReadAccessState == AccessState.Granted)
                 {
                     curListViewItem.ImageIndex = ImageManager.Instance["FileGroup", curDocFile.AsString(ExtensionAttribute)];
                     curListViewItem.ToolTipText = curListViewItem.Text;
@@ -462,7 +462,7 @@ namespace TalbeVia.SmartControls
                     curListViewItem.ImageIndex = ImageManager.Instance["FormsGroup", "FileDenied2"];
                     // If the current user is denied, that tooltip is shown and the receiver names
                     // are not listed.
-                    if (curReadAccessState != AccessState.FullAccess)
+                    if (curReadAccessState != AccessState.Granted)
                     {
                         curListViewItem.ToolTipText = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "FileDeniedCurrentUserToolTip");
                     }
@@ -569,7 +569,7 @@ namespace TalbeVia.SmartControls
         public void SetDisplayType(DisplayFilesType displayFilesType)
         {
             // если нужно установить тот же тип отображения, что и стоял, и не нужно перечитывать таблицу, выходим
-            if (currentDisplayType == displayFilesType && currentDisplayType != DisplayFilesType.Unset && ((ILoadable)DisplayedObject).State != ObjectState.Filling)
+            if (currentDisplayType == displayFilesType && currentDisplayType != DisplayFilesType.Unset && ((ILoadable)DisplayedObject).State != ObjectState.Loading)
             {
                 return;
             }

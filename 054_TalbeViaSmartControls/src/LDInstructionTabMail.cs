@@ -45,7 +45,7 @@ namespace TalbeVia.SmartControls
         {
             public BusinessObjects.Interfaces.FilterResult Validate(string vocabularyListName, long id)
             {
-                return BusinessObjects.Interfaces.FilterResult.Passed;
+                return BusinessObjects.Interfaces.FilterResult.Pass;
             }
 
             public void ReleaseCache()
@@ -176,13 +176,13 @@ namespace TalbeVia.SmartControls
         private void SetupReceiversIndicator()
         {
             var rm = displayedInstructionObject.ReceiversManager;
-            // Soft limit shows a disabled indicator, Hard shows an active one, and any other limit
-            // type hides it.
-            var indicatorState = (rm.LimitType == ReceiversLimitType.Soft)
-                ? ReceiversLimitIndicator.IndicatorState.Disabled
-                : (rm.LimitType == ReceiversLimitType.Hard)
-                    ? ReceiversLimitIndicator.IndicatorState.Active
-                    : ReceiversLimitIndicator.IndicatorState.Hidden;
+            // Partial separation shows the partly-denied indicator, full separation the all-denied
+            // one, and no limit leaves it without an image.
+            var indicatorState = (rm.LimitType == ReceiversLimitType.PartlyLimited)
+                ? ReceiversLimitIndicator.IndicatorState.DeniedPartly
+                : (rm.LimitType == ReceiversLimitType.FullLimited)
+                    ? ReceiversLimitIndicator.IndicatorState.AllDenied
+                    : ReceiversLimitIndicator.IndicatorState.Undefined;
             _receiversLimitIndicator.SetState(indicatorState);
         }
 
@@ -547,7 +547,7 @@ private void InitializeComponent()
             // DocumentBasisPageGroup
             // 
             this.DocumentBasisPageGroup.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.DocumentBasisPageGroup.FileListType = TalbeVia.CommonTypes.Utils.InstructionCard.FilesTable.DisplayFilesType.Unset;
+            this.DocumentBasisPageGroup.FileListType = FilesTable.DisplayFilesType.Unset;
             this.DocumentBasisPageGroup.Location = new System.Drawing.Point(0, 0);
             this.DocumentBasisPageGroup.Name = "DocumentBasisPageGroup";
             this.DocumentBasisPageGroup.Size = new System.Drawing.Size(241, 130);
@@ -1834,11 +1834,11 @@ private void InitializeComponent()
                 caption = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "captionInstrChooseReceivers");
 			}
             
-			Cursor = Cursors.WaitCursor;
+			Cursor = System.Windows.Forms.Cursors.WaitCursor;
             var subj = InstructionDataProvider.WindowManagerRef.OpenInstructionUserDialog(null, caption,
                                                                                           "Users", null);
 
-            Cursor = Cursors.Default;
+            Cursor = System.Windows.Forms.Cursors.Default;
             // Cancelling the dialog leaves the current default untouched.
             if (subj == null)
             {

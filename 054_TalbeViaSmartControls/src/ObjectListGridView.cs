@@ -537,7 +537,7 @@ namespace TalbeVia.SmartControls
 			{
 				s += _filterManager.UserFilter.FilterName;
 			}
-			if ( _filterManager.DateFilter.Enabled && _filterManager.DateFilter.Period != DateFilterType.None )
+			if ( _filterManager.DateFilter.Enabled && _filterManager.DateFilter.Period != DateFilterType.WithoutLimit )
 			{
 				// A " / " separator is added only after a filter part has already been appended to
 				// the default label.
@@ -555,7 +555,7 @@ namespace TalbeVia.SmartControls
 				}
 				s += _filterManager.ReadFilter.IsRead ? lblFilterReadItems : lblFilterUnreadItems;
 			}
-			if ( DisplayedObject != null && InstructionFolder.IsFolderOfClass( DisplayedObject, InstructionConstants.FolderClass.InstructionFolderClassPost ) )
+			if ( DisplayedObject != null && InstructionFolder.IsFolderOfClass( DisplayedObject, InstructionConstants.FolderClass.Consolidated ) )
 			{
 				var instructionFolder = DisplayedObject as InstructionFolder;
 				var filter = instructionFolder.Filter;
@@ -853,7 +853,7 @@ namespace TalbeVia.SmartControls
 						{
 							string value = table.Rows[ j ].ItemArray[ index ].ToString();
 							var attribute = DisplayedList.ItemEntity.GetAttribute( DataSetColumn );
-							if ( attribute != null && attribute.Type == DataTypes.EnumType )
+							if ( attribute != null && attribute.Type == DataTypes.ENUM )
 							{
 								// For enum attributes, the stored number is replaced by the enum's
 								// string value.
@@ -897,7 +897,7 @@ namespace TalbeVia.SmartControls
 			{
 				existingValues.Clear();
 				columnName = gridView.Columns[ i ].FieldName;
-				if ( DisplayedList.ItemEntity.GetAttribute( columnName ) != null && DisplayedList.ItemEntity.GetAttribute( columnName ).Type == DataTypes.EnumType )
+				if ( DisplayedList.ItemEntity.GetAttribute( columnName ) != null && DisplayedList.ItemEntity.GetAttribute( columnName ).Type == DataTypes.ENUM )
 				{
 					var attribute = DisplayedList.ItemEntity.GetAttribute( columnName );
 

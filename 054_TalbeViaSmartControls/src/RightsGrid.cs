@@ -494,7 +494,7 @@ namespace TalbeVia.SmartControls
         {
             if (this.DisplayedObject != null)
             {
-                DataTable listContent = this.DisplayedObject._GetContent();
+                DataTable listContent = this.DisplayedList._GetContent();
                 // The pseudo row is inserted at position 0 only when the guard finds none, so
                 // reapplying rights does not stack extra rows.
                 if (!listContent.Rows.ContainsEx(Guid.Empty))

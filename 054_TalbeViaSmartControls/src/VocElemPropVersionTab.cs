@@ -366,7 +366,7 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private void ShowOperations()
         {
-            BaseView.WindowManager.OpenHistory(SelectedObject);
+            BaseView.WindowManager.OpenHistory(SelectedObject as IBusinessObject);
         }
 
         /// <summary>

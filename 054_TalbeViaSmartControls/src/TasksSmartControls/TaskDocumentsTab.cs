@@ -361,7 +361,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
 
         private void InitializeComponent()
         {
-            this.lgvDocuments = new TalbeVia.SmartControls.TasksSmartControls.ObjectListGridView();
+            this.lgvDocuments = new TalbeVia.SmartControls.ObjectListGridView();
             this.SuspendLayout();
             // 
             // lblNoElements

@@ -9,6 +9,7 @@ using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.GuiBase;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.SmartControls.Interfaces;
 using IStorable = TalbeVia.BusinessObjects.Interfaces.IStorable;
 

@@ -39,6 +39,30 @@ namespace DevExpress.XtraGrid
 	}
 	public delegate void ViewFocusEventHandler(object sender, ViewFocusEventArgs e);
 
+	/// <summary>A navigator button: only whether it is shown.</summary>
+	public class NavigatorButton
+	{
+		public bool Visible { get; set; } = true;
+	}
+
+	/// <summary>The buttons of the grid's embedded navigator.</summary>
+	public class NavigatorButtons
+	{
+		public NavigatorButton Append { get; } = new NavigatorButton();
+		public NavigatorButton CancelEdit { get; } = new NavigatorButton();
+		public NavigatorButton Edit { get; } = new NavigatorButton();
+		public NavigatorButton EndEdit { get; } = new NavigatorButton();
+		public NavigatorButton Remove { get; } = new NavigatorButton();
+	}
+
+	/// <summary>The grid's embedded record navigator: its buttons and the "record {0} of {1}" text format.</summary>
+	public class ControlNavigator
+	{
+		public string Name { get; set; }
+		public NavigatorButtons Buttons { get; } = new NavigatorButtons();
+		public string TextStringFormat { get; set; } = "{0} / {1}";
+	}
+
 	/// <summary>Shows its data source through its main view.</summary>
 	public class GridControl : Control, ISupportInitialize, DevExpress.XtraPrinting.IPrintable
 	{
@@ -92,7 +116,7 @@ namespace DevExpress.XtraGrid
 			get { return _toolTipController; }
 			set { _toolTipController = value; value?.Attach(Grid); }
 		}
-		public Control EmbeddedNavigator { get { return this; } }
+		public ControlNavigator EmbeddedNavigator { get; } = new ControlNavigator();
 
 		public BaseView MainView
 		{

@@ -99,7 +99,11 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект зарегистрирован (загружен из списка зарегистрированных); повторно не загружается.
 		/// </summary>
-		Registered
+		Registered,
+		/// <summary>
+		/// Объект недоступен клиенту: его данные не показываются.
+		/// </summary>
+		ClientRestricted
 	}
 
     /// <summary>

@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Windows.Forms;
+using TalbeVia.BusinessObjects.Interfaces;
+using TalbeVia.SmartControls.VocabularyControl;
+
+namespace TalbeVia.SmartControls
+{
+	/// <summary>
+	/// Справочник, сгруппированный деревом групп: слева дерево групп (FilterStrategy.LoadVocabulary),
+	/// справа грид элементов, отфильтрованный по выбранной группе (FilterStrategy.BuildFilter).
+	/// </summary>
+	public class ObjectListGroupedGridView : ObjectListView
+	{
+		private readonly SplitContainer split = new SplitContainer();
+		private readonly ObjectListTree tree = new ObjectListTree();
+		private readonly ObjectListGridView grid = new ObjectListGridView();
+		private VocabularyFilterStrategyBase _filterStrategy;
+
+		public ObjectListGroupedGridView()
+		{
+			split.Dock = DockStyle.Fill;
+			tree.Dock = DockStyle.Fill;
+			grid.Dock = DockStyle.Fill;
+			split.Panel1.Controls.Add( tree );
+			split.Panel2.Controls.Add( grid );
+			Controls.Add( split );
+			tree.SelectedObjectChanged += ( s, e ) => ApplyGroupFilter();
+			grid.SelectedObjectChanged += ( s, e ) => FireSelectedObjectChanged();
+			grid.ItemActivate += ( s, e ) => FireItemActivate();
+		}
+
+		/// <summary>
+		/// Дерево групп.
+		/// </summary>
+		public ObjectListTree Tree
+		{
+			get { return tree; }
+		}
+
+		/// <summary>
+		/// Грид элементов справочника.
+		/// </summary>
+		public ObjectListGridView Grid
+		{
+			get { return grid; }
+		}
+
+		/// <summary>
+		/// Способ группировки показанного справочника; null, если справочник не группируется.
+		/// </summary>
+		public VocabularyFilterStrategyBase FilterStrategy
+		{
+			get { return _filterStrategy; }
+		}
+
+		/// <summary>
+		/// Показывать ли дерево групп.
+		/// </summary>
+		public bool ShowTree
+		{
+			get { return !split.Panel1Collapsed; }
+			set
+			{
+				split.Panel1Collapsed = !value;
+				ApplyGroupFilter();
+			}
+		}
+
+		/// <summary>
+		/// Порядок сортировки дерева групп.
+		/// </summary>
+		public SortOrder SortTree
+		{
+			get { return _filterStrategy == null ? SortOrder.None : _filterStrategy.Sort; }
+			set
+			{
+				if ( _filterStrategy != null )
+				{
+					_filterStrategy.Sort = value;
+				}
+				if ( tree.Tree.Columns.Count > 0 )
+				{
+					tree.Tree.Columns[ 0 ].SortOrder = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Группа, выбранная в дереве.
+		/// </summary>
+		public IDocumentViewDocument TreeSelectedObject
+		{
+			get { return ShowTree ? tree.SelectedObject : null; }
+		}
+
+		protected override Control ListDataControl
+		{
+			get { return split; }
+		}
+
+		public override IDocumentViewDocument SelectedObject
+		{
+			get { return grid.SelectedObject; }
+		}
+
+		public override IViewableObject[] FullSelection
+		{
+			get { return grid.FullSelection; }
+		}
+
+		public override int Count
+		{
+			get { return grid.DisplayedObject == null ? base.Count : grid.Count; }
+		}
+
+		public bool IsEmpty()
+		{
+			return Count <= 0;
+		}
+
+		/// <summary>
+		/// Перечитывает дерево групп.
+		/// </summary>
+		public void RefreshTree()
+		{
+			if ( _filterStrategy == null )
+			{
+				return;
+			}
+			var groups = _filterStrategy.LoadVocabulary();
+			tree.DisplayedObject = null;
+			tree.DisplayedObject = groups;
+			SortTree = _filterStrategy.Sort;
+		}
+
+		protected override void DisplayData()
+		{
+			var list = DisplayedList;
+			_filterStrategy = list == null ? null : CreateFilterStrategy( list.Name );
+			if ( grid.DisplayedObject != list )
+			{
+				grid.DisplayedObject = list;
+			}
+			split.Panel1Collapsed = _filterStrategy == null;
+			RefreshTree();
+			ApplyGroupFilter();
+			base.DisplayData();
+		}
+
+		private static VocabularyFilterStrategyBase CreateFilterStrategy( string listName )
+		{
+			switch ( listName )
+			{
+				case "USERS":
+					return new UsersVocabularyFilterStrategy();
+				case "ORGANIZATIONS":
+					return new OrganizationsGroupsVocabularyFilterStrategy();
+				case "NOMENCLATURES":
+					return new NomenclatureVocabularyFilterStrategy();
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Оставляет в гриде элементы группы, выбранной в дереве.
+		/// </summary>
+		private void ApplyGroupFilter()
+		{
+			var table = grid.DisplayedList == null ? null : grid.DisplayedList._GetContent();
+			if ( _filterStrategy == null || table == null )
+			{
+				return;
+			}
+			var arguments = new Dictionary<string, object>();
+			if ( TreeSelectedObject != null )
+			{
+				arguments.Add( "SelectedTreeObject", TreeSelectedObject );
+			}
+			grid.RowFilter = _filterStrategy.BuildFilter( arguments, table );
+			FireSelectedObjectChanged();
+		}
+	}
+}
