@@ -217,7 +217,19 @@ namespace TalbeVia.BusinessObjects
 		{
 			Default,
 			CannonBeChanged,
-			CanBeChanged
+			CanBeChanged,
+			/// <summary> Связка ещё не выбрана: режим, который ставит конструктор (Default). </summary>
+			None = Default,
+			/// <summary> То же, что None. </summary>
+			NotSet = Default,
+			/// <summary> Связка с брифом. </summary>
+			Brief = 3,
+			/// <summary> Связка с документом по регистрационному номеру. </summary>
+			Regnum,
+			/// <summary> Связка с документом. </summary>
+			ToDocument,
+			/// <summary> Связка, выбранная вручную. </summary>
+			Manual
 		}
 
 		public enum FaultReason

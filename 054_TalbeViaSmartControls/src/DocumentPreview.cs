@@ -550,10 +550,10 @@ namespace TalbeVia.SmartControls
             var instructions = files1["INSTRUCTIONS"]; // Список резолюций по документу
             if (instructions != null && !DisplayedDocument.IsLogicalDeleted)
             {
-                // The grid is rebound only when the document is not in the Existing state.
+                // The grid is rebound only when the document is not in the Exists state.
                 // Otherwise it keeps what it already holds, and the button below follows that
                 // count.
-                if (DisplayedDocument.State != ObjectState.Existing)
+                if (DisplayedDocument.State != ObjectState.Exists)
                 {
                     if (instructions.Count < 0) instructions.Load("Instructions");
                     instructionGrid1.DisplayedObject = instructions;

@@ -544,12 +544,12 @@ namespace TalbeVia.SmartControls
             // files already signed. Any refusal stops the rest.
             if (notViewedFile.Count > 0)
             {
-                DocOperDialogResult res = customDialog.ShowDialog(DialogType.NotViewedBySigner, notViewedFile.Values.ToList(), docOperTypeName, string.Empty);
-                // Results other than AddUser and Cancel fall through, and signing goes on with the
+                DocOperDialogResult res = customDialog.ShowDialog(DialogType.NotAllSignedFilesViewed, notViewedFile.Values.ToList(), docOperTypeName, string.Empty);
+                // Results other than ViewLastVersions and Cancel fall through, and signing goes on with the
                 // unviewed files.
                 switch (res.DocOperationType)
                 {
-                    case DocOperationResultType.AddUser:
+                    case DocOperationResultType.ViewLastVersions:
                         // The returned ids are used as keys of notViewedFile, so they must be
                         // version UIDs from the list passed to the dialog. Any other id throws
                         // KeyNotFoundException.

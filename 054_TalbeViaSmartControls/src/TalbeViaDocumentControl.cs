@@ -120,7 +120,7 @@ namespace TalbeVia.SmartControls
             if (attribute == null)
                 return false;
             // Only alphabetical and integer attributes can hold the document ID.
-            return attribute.Type == DataTypes.Alfabetical || attribute.Type == DataTypes.Integer;
+            return attribute.Type == DataTypes.String || attribute.Type == DataTypes.Integer;
         }
 
         private string GetDocumentCaption(Document document)
@@ -142,7 +142,7 @@ namespace TalbeVia.SmartControls
         {
             using (var f = VisualControlsFactory.Factory.GetSelectDocumentForm(false, "TaskDocument"))
             {
-                if (f.ShowDialog(this) == DialogResult.OK && f.SelectedObject is IDocument)
+                if (f.ShowDialogForeground(this) == DialogResult.OK && f.SelectedObject is IDocument)
                 {
                     // The caption comes from the "Name" attribute, as in GetDocumentCaption.
                     ldtbTaskDocument.ChangeSelectedId(
@@ -317,12 +317,12 @@ namespace TalbeVia.SmartControls
                 {
                     file.Load("ListItem");
                 }
-                // A file still in Create state is swapped for the document's actual copy. It is
+                // A file still in New state is swapped for the document's actual copy. It is
                 // skipped when there is no copy or the copy is new as well.
-                if (file.State == ObjectState.Create)
+                if (file.State == ObjectState.New)
                 {
                     var tmpFile = CurrentDocument.GetActualDocumentFile(file);
-                    if (tmpFile == null || tmpFile.State == ObjectState.Create)
+                    if (tmpFile == null || tmpFile.State == ObjectState.New)
                         continue;
                     file = tmpFile;
                 }
@@ -591,7 +591,7 @@ namespace TalbeVia.SmartControls
             var documentFile = e.AsyncResult.Target as DocumentFile;
             if (documentFile == null)
                 return;
-            if (documentFile.EndStore(e.AsyncResult) != StoreResult.OK)
+            if (documentFile.EndStore(e.AsyncResult) != StoreResult.Succeed)
             {
                 // The unsaved version is removed from the file so it does not linger in the
                 // version list.
@@ -625,7 +625,7 @@ namespace TalbeVia.SmartControls
             var documentFile = e.AsyncResult.Target as DocumentFile;
             if (documentFile == null)
                 return;
-            if (documentFile.EndStore(e.AsyncResult) != StoreResult.OK)
+            if (documentFile.EndStore(e.AsyncResult) != StoreResult.Succeed)
             {
                 DisplayAsyncResultError(e.AsyncResult, this);
                 //Если версия ещё не сохранена, убиваем её

@@ -17,6 +17,8 @@ namespace TalbeVia.VisualControls
     {
         private IAutoSearch _autoSearchEngine;
         private bool _useAutoSearchAttributes;
+        private bool _autosearch = true;
+        private bool _isRecognizeNames = true;
         private int _explicitSetCount;
         private List<AttributeValue> _values = new List<AttributeValue>();
 
@@ -36,6 +38,29 @@ namespace TalbeVia.VisualControls
         public IAutoSearch AutoSearchEngine
         {
             get { return _autoSearchEngine; }
+        }
+
+        /// <summary>
+        /// Автопоиск при вводе включен (по умолчанию); выключенный автопоиск не создается при инициализации.
+        /// </summary>
+        public bool Autosearch
+        {
+            get { return _autosearch; }
+            set { _autosearch = value; }
+        }
+
+        /// <summary>
+        /// Режим сравнения текста при автопоиске.
+        /// </summary>
+        public AutoSearchMode AutoSearchMode { get; set; }
+
+        /// <summary>
+        /// Распознавать введенный текст по Enter (по умолчанию включено).
+        /// </summary>
+        public bool IsRecognizeNames
+        {
+            get { return _isRecognizeNames; }
+            set { _isRecognizeNames = value; }
         }
 
         public virtual bool UseAutoSearchAttributes
@@ -79,7 +104,7 @@ namespace TalbeVia.VisualControls
         public override void Initialize(bool editMode)
         {
             base.Initialize(editMode);
-            if (editMode && InputEnabled && ParentFlexibleCard != null)
+            if (editMode && InputEnabled && _autosearch && ParentFlexibleCard != null)
             {
                 InitAutoSearch();
             }
@@ -136,7 +161,7 @@ namespace TalbeVia.VisualControls
         /// </summary>
         private void InputControl_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode != Keys.Return || (_autoSearchEngine != null && _autoSearchEngine.PopupIsOpen))
+            if (e.KeyCode != Keys.Return || !_isRecognizeNames || (_autoSearchEngine != null && _autoSearchEngine.PopupIsOpen))
             {
                 return;
             }

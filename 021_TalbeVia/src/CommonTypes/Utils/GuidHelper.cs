@@ -204,7 +204,7 @@ namespace TalbeVia.CommonTypes.Utils
         /// <summary>
         /// Значение идентификатора для условий поиска и фильтров (число)
         /// </summary>
-        public static object GetSearchValue(object value)
+        public static object GetSearchValue(this object value)
         {
             return ConvertToDecimal(value);
         }

@@ -257,8 +257,8 @@ namespace DevExpress.XtraBars.Ribbon
 
 		public void SetPopupContextMenu(Control control, PopupMenuBase menu) { Manager.SetPopupContextMenu(control, menu); }
 
-		void ISupportInitialize.BeginInit() { _initCount++; }
-		void ISupportInitialize.EndInit() { if (--_initCount <= 0) { _initCount = 0; Rebuild(); } }
+		public void BeginInit() { _initCount++; }
+		public void EndInit() { if (--_initCount <= 0) { _initCount = 0; Rebuild(); } }
 
 		/// <summary>Shows a tab for each visible page and the selected page's groups.</summary>
 		internal void Rebuild()

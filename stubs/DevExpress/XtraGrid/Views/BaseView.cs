@@ -23,7 +23,23 @@ namespace DevExpress.XtraGrid.Views.Base
 
 		public BaseView() { }
 
-		public GridControl GridControl { get; set; }
+		private GridControl _gridControl;
+
+		/// <summary>The grid showing this view; focus entering or leaving it raises GotFocus/LostFocus.</summary>
+		public GridControl GridControl
+		{
+			get { return _gridControl; }
+			set
+			{
+				if (_gridControl != null) { _gridControl.Enter -= GridControlEnter; _gridControl.Leave -= GridControlLeave; }
+				_gridControl = value;
+				if (_gridControl != null) { _gridControl.Enter += GridControlEnter; _gridControl.Leave += GridControlLeave; }
+			}
+		}
+		public event EventHandler GotFocus;
+		public event EventHandler LostFocus;
+		private void GridControlEnter(object sender, EventArgs e) { GotFocus?.Invoke(this, e); }
+		private void GridControlLeave(object sender, EventArgs e) { LostFocus?.Invoke(this, e); }
 		public string Name { get; set; }
 		public string ViewCaption { get; set; }
 		public BaseView ParentView { get { return null; } }

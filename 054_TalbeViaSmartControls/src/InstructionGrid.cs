@@ -1,0 +1,17 @@
+namespace TalbeVia.SmartControls
+{
+    /// <summary>
+    /// Таблица списка поручений (резолюций).
+    /// </summary>
+    public class InstructionGrid : ObjectListGridView
+    {
+        /// <summary>
+        /// Показывать удаленные поручения.
+        /// </summary>
+        public bool ShowDeleted
+        {
+            get { return ShowDeletedInstructions; }
+            set { ShowDeletedInstructions = value; }
+        }
+    }
+}
