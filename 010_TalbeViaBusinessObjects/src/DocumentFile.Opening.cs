@@ -28,9 +28,9 @@ namespace TalbeVia.BusinessObjects
         /// <summary>
         /// Файл доступен только для чтения: у пользователя нет права на запись или его запрещает статус файла.
         /// </summary>
-        public static bool CheckReadOnlyFileMode(DocumentFile file)
+        public static bool CheckReadOnlyFileMode(IDocumentFile file)
         {
-            FileVersion version = file.DefaultVersion;
+            FileVersion version = file.DefaultVersion as FileVersion;
             return version == null || version.GetWriteAccessState() != AccessState.Granted;
         }
 

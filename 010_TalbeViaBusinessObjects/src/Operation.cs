@@ -20,7 +20,7 @@ namespace TalbeVia.BusinessObjects
     /// Операция над объектом (строка OPERATION журнала операций).
     /// </summary>
     [EntityName("OPERATION")]
-    public class Operation : BusinessObject
+    public partial class Operation : ObjectList
     {
         private static readonly ILog log =
            LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
@@ -112,6 +112,15 @@ namespace TalbeVia.BusinessObjects
         /// <returns>Подпись операции.</returns>
         public static byte[] Sign(long operationTypeID, params byte[][] objectSigns)
         {
+            string operationTypeName = VocabulariesLists.Instance.GetOperTypeNameByID(operationTypeID);
+            return SecurityContext.Current.SignBuffer(DataToSign(operationTypeID, objectSigns), VocabulariesLists.Instance.GetOperTypeSignFormat(operationTypeName));
+        }
+
+        /// <summary>
+        /// Подписываемые данные операции: идентификатор типа операции и пользовательские части подписей объектов.
+        /// </summary>
+        private static byte[] DataToSign(long operationTypeID, IEnumerable<byte[]> objectSigns)
+        {
             var toSign = new MemoryStream();
             GuidHelper.WriteGuidToStream(toSign, GuidHelper.GetGuid(operationTypeID));
             foreach (byte[] objectSign in objectSigns)
@@ -123,8 +132,7 @@ namespace TalbeVia.BusinessObjects
                     toSign.Write(objectSign, 0, signInfo.UserSignLength);
                 }
             }
-            string operationTypeName = VocabulariesLists.Instance.GetOperTypeNameByID(operationTypeID);
-            return SecurityContext.Current.SignBuffer(toSign.ToArray(), VocabulariesLists.Instance.GetOperTypeSignFormat(operationTypeName));
+            return toSign.ToArray();
         }
     }
 }

@@ -255,10 +255,10 @@ namespace TalbeVia.SmartControls
                 {
                     switch (ex.ReasonCode)
                     {
-                        case DocumentFileException.ErrorReason.FileNotFound:
+                        case DocumentFileException.ErrorReason.NoViewRights:
                             ResourceMessageBox.ShowError(this, "errFileOpenViewRights");
                             break;
-                        case DocumentFileException.ErrorReason.FileWasRemoved:
+                        case DocumentFileException.ErrorReason.DocServer:
                             ResourceMessageBox.ShowErrorFormat(this, "errDocServerFileNotFound", fileSrc.FullName);
                             break;
                         default:

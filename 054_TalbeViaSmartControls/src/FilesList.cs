@@ -207,9 +207,9 @@ namespace TalbeVia.SmartControls
                     bool hasRights = true;
                     if (docFile != null)
                     {
-                        // Only AccessState.View counts as readable. Any other state shows the
+                        // Only AccessState.Granted counts as readable. Any other state shows the
                         // denied icon.
-                        hasRights = docFile.GetReadAccessState(curUserUID) == AccessState.View;
+                        hasRights = docFile.GetReadAccessState(curUserUID) == AccessState.Granted;
                     }
 
                     ListViewItem item;
@@ -509,7 +509,7 @@ namespace TalbeVia.SmartControls
             catch (SecurityClientException exc)
             {
                 log.Error("Ошибка при обновлении файла " + file.ModelKey, exc);
-                SecurityHelper.ShowError(exc, this);
+                SecurityHelper.ShowError(exc, this, null);
             }
             catch (Exception exc)
             {
@@ -529,7 +529,7 @@ namespace TalbeVia.SmartControls
                 return;
             }
             DocumentFile df = e.AsyncResult.Target as DocumentFile;
-            if (df.EndStore(e.AsyncResult) != StoreResult.Succed)
+            if (df.EndStore(e.AsyncResult) != StoreResult.Succeed)
             {
                 ResourceMessageBox.ShowError(this, "errFileStore");
                 // After a failed store, the pending NewVersion is removed from the file.
@@ -569,7 +569,7 @@ namespace TalbeVia.SmartControls
                 return;
             }
             DocumentFile df = e.AsyncResult.Target as DocumentFile;
-            if (df.EndStore(e.AsyncResult) != StoreResult.Succed)
+            if (df.EndStore(e.AsyncResult) != StoreResult.Succeed)
             {
                 DisplayAsyncResultError(e.AsyncResult, this);
                 if (NewVersion != null)
@@ -929,7 +929,7 @@ namespace TalbeVia.SmartControls
                 }
                 catch (SecurityClientException exc)
                 {
-                    SecurityHelper.ShowError(exc, this);
+                    SecurityHelper.ShowError(exc, this, null);
                 }
                 catch (Exception exc)
                 {

@@ -27,6 +27,7 @@ using TalbeVia.SmartControls.Url;
 using log4net;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace TalbeVia.SmartControls
 {
@@ -417,7 +418,7 @@ namespace TalbeVia.SmartControls
             }
 
             StoreResult result = file.EndStore(e.AsyncResult);
-            if (result != StoreResult.Complete)
+            if (result != StoreResult.Succeed)
             {
                 ResourceMessageBox.ShowError(this, "errFileStore");
                 // On a failed store the version added in advance is taken off the file, so the
@@ -563,7 +564,7 @@ namespace TalbeVia.SmartControls
                         ParentForm.Close();
                     }
                     // The closed document's row in the grid is refreshed by its ID.
-                    this.BaseView.WindowManager.RefreshGridAfterChange("DOCUMENT", this.DisplayedObject.ID);
+                    BaseView.WindowManager.RefreshGridAfterChange("DOCUMENT", this.DisplayedObject.ID);
                 }
                 else
                 {
@@ -760,11 +761,11 @@ namespace TalbeVia.SmartControls
             // A null or empty tab name opens the properties window on its default tab.
             if (string.IsNullOrEmpty(tabName))
             {
-                this.BaseView.WindowManager.OpenProperties(file);
+                BaseView.WindowManager.OpenProperties(file);
             }
             else
             {
-                this.BaseView.WindowManager.OpenPropertiesOnTab(file, tabName);
+                BaseView.WindowManager.OpenPropertiesOnTab(file, tabName);
             }
         }
 
@@ -1128,7 +1129,7 @@ namespace TalbeVia.SmartControls
                 // GetFileStorePath is passed as the callback that asks for the target path. A
                 // cancelled dialog gives null.
                 OperationResult result = operatedFIleSource.Save(GetFileStorePath, requireEditRights);
-                if (result.InfoType == MessageType.PathResult)
+                if (result.InfoType == MessageType.None)
                 {
                     dialogResult = DialogResult.OK;
                 }

@@ -15,6 +15,7 @@ using DevExpress.XtraEditors;
 using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.SmartControls.Resources;
 using log4net;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 
 namespace TalbeVia.SmartControls
 {

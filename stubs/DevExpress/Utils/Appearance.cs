@@ -71,7 +71,9 @@ namespace DevExpress.Utils
 		/// <summary>Copies the values in force onto a control.</summary>
 		public void ApplyTo(System.Windows.Forms.Control control)
 		{
-			if (Options.UseBackColor && !_backColor.IsEmpty) control.BackColor = _backColor;
+			// A see-through background shows the parent's one (plain WinForms edits refuse transparent colours).
+			Color back = _backColor.A < 255 && control.Parent != null ? control.Parent.BackColor : _backColor;
+			if (Options.UseBackColor && !back.IsEmpty && back.A == 255) control.BackColor = back;
 			if (Options.UseForeColor && !_foreColor.IsEmpty) control.ForeColor = _foreColor;
 			if (Options.UseFont && _font != null) control.Font = _font;
 		}

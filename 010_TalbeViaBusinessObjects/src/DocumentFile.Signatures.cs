@@ -1,0 +1,14 @@
+namespace TalbeVia.BusinessObjects
+{
+    public sealed partial class DocumentFile
+    {
+        /// <summary>
+        /// Проверка подписей всех версий файла: результат проверки каждой подписи записывается в ее строку.
+        /// </summary>
+        public void CheckVersionsSignatures()
+        {
+            foreach (FileVersion version in Versions)
+                version.CheckVersionSignature();
+        }
+    }
+}
