@@ -116,6 +116,14 @@ namespace TalbeVia.GuiBase
         }
 
         /// <summary>
+        /// Shows the message in the given window, with no default message.
+        /// </summary>
+        public static void ShowError(this SecurityClientException se, IWin32Window window)
+        {
+            ShowError(se, window, null);
+        }
+
+        /// <summary>
         /// Jezeli dowolny operation zakonczy sie wyjatkiem SecurityClientException, 
         /// to funkcja ta wyswietla stosowny komunikat.
         /// </summary>

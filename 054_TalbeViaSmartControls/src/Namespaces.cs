@@ -2,6 +2,7 @@
 // вызывающий код не использует.
 namespace LD.Client.Core.Services.EntityServiceExtensions { }
 namespace TalbeVia.BusinessObjects.Base.Helpers { }
+namespace TalbeVia.BusinessObjects.Base.Utils { }
 namespace TalbeVia.BusinessObjects.BaseClasses { }
 namespace TalbeVia.BusinessObjects.DtoModel { }
 namespace TalbeVia.BusinessObjects.Dynamic { }
@@ -27,6 +28,8 @@ namespace TalbeVia.BusinessObjects.Verifiers { }
 namespace TalbeVia.BusinessObjects.ViewProviders { }
 namespace TalbeVia.Client.CommonInterface { }
 namespace TalbeVia.Client.UserControls { }
+namespace TalbeVia.Common.Client.FlexibleCard.Controllers { }
+namespace TalbeVia.Common.Client.FlexibleCard.ViewModels { }
 namespace TalbeVia.Common.Client.Interfaces.Queries { }
 namespace TalbeVia.Common.Client.Interfaces.Security { }
 namespace TalbeVia.Common.Client.Params { }
@@ -39,6 +42,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.VisualControl { }
 namespace TalbeVia.Common.Interfaces.Gui.Main { }
 namespace TalbeVia.Common.Interfaces.Ucn { }
 namespace TalbeVia.CommonAbstractClient.Plugin { }
+namespace TalbeVia.CommonConstants.CommonConstants { }
+namespace TalbeVia.CommonConstants.CommonConstants.AttributeConstants { }
+namespace TalbeVia.CommonConstants.UserConstants { }
 namespace TalbeVia.CommonResources { }
 namespace TalbeVia.CommonTypes.BusinessObjects { }
 namespace TalbeVia.CommonTypes.BusinessObjects.Grids { }
@@ -48,9 +54,11 @@ namespace TalbeVia.CommonTypes.GroupingInformation { }
 namespace TalbeVia.CommonTypes.LegacyClientServerTypes { }
 namespace TalbeVia.CommonTypes.Logging { }
 namespace TalbeVia.CommonTypes.ProtoModels { }
+namespace TalbeVia.CommonTypes.Security { }
 namespace TalbeVia.CommonTypes.ServerInformation { }
 namespace TalbeVia.CommonTypes.ServerInformation.LoadingOptions { }
 namespace TalbeVia.CommonTypes.ServerTypes.Handlers.Filters { }
+namespace TalbeVia.CommonTypes.ServerTypes.Security { }
 namespace TalbeVia.CommonTypes.UserManagement { }
 namespace TalbeVia.CommonTypes.Utils.Extensibility { }
 namespace TalbeVia.CommonTypes.Utils.Extensibility.Addressing { }
@@ -101,6 +109,7 @@ namespace TalbeVia.SmartControls.Properties { }
 namespace TalbeVia.SmartControls.Resources { }
 namespace TalbeVia.SmartControls.Search { }
 namespace TalbeVia.SmartControls.Views { }
+namespace TalbeVia.SmartControls.Views.ViewFactory { }
 namespace TalbeVia.SmartControls.Views.Vocabularies { }
 namespace TalbeVia.SmartControls.WordBuilders { }
 namespace TalbeVia.SmartForms { }
@@ -117,6 +126,7 @@ namespace TalbeVia.VisualControls.Interfaces.Helpers { }
 namespace TalbeVia.VisualControls.Interfaces.TreeView { }
 namespace TalbeVia.VisualControls.Processors { }
 namespace TalbeVia.VisualControls.Tools { }
+namespace TalbeVia.VisualControls.TreeList { }
 namespace TalbeVia.VisualControls.Treeview { }
 namespace TalbeVia.VisualControls.Treeview.Attributes { }
 namespace TalbeVia.VisualControls.Treeview.Info { }

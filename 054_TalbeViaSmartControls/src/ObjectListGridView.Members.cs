@@ -791,6 +791,14 @@ namespace TalbeVia.SmartControls
 			get { return DisplayedObject is AbstractSearchFolder; }
 		}
 
+		/// <summary>
+		/// Можно ли применять ограничения по дате и прочтению: в папке поиска - только после того, как поиск выполнен.
+		/// </summary>
+		public bool AllowApplyingAdditionalFilters
+		{
+			get { return !IsDocSearchFolder || allowApplyingAdditionalFilters; }
+		}
+
 		public bool IsDocFolder
 		{
 			get { return DisplayedObject is IDocumentFolder; }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
 using TalbeVia.BusinessObjects.Interfaces;
+using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.SmartControls.VocabularyControl;
 
 namespace TalbeVia.SmartControls
@@ -11,7 +13,7 @@ namespace TalbeVia.SmartControls
 	/// Справочник, сгруппированный деревом групп: слева дерево групп (FilterStrategy.LoadVocabulary),
 	/// справа грид элементов, отфильтрованный по выбранной группе (FilterStrategy.BuildFilter).
 	/// </summary>
-	public class ObjectListGroupedGridView : ObjectListView
+	public class ObjectListGroupedGridView : ObjectListView, IObjectListGridView
 	{
 		private readonly SplitContainer split = new SplitContainer();
 		private readonly ObjectListTree tree = new ObjectListTree();
@@ -45,6 +47,14 @@ namespace TalbeVia.SmartControls
 		public ObjectListGridView Grid
 		{
 			get { return grid; }
+		}
+
+		/// <summary>
+		/// Печать и выгрузка грида элементов.
+		/// </summary>
+		public IExportableListAdapter GetExportableAdapter()
+		{
+			return grid.GetExportableAdapter();
 		}
 
 		/// <summary>
@@ -108,6 +118,58 @@ namespace TalbeVia.SmartControls
 		public override IViewableObject[] FullSelection
 		{
 			get { return grid.FullSelection; }
+		}
+
+		/// <summary>
+		/// Настройки, выделение и меню представления - это настройки, выделение и меню грида элементов.
+		/// </summary>
+		public Control GetControlForContextMenu()
+		{
+			return grid.GetControlForContextMenu();
+		}
+
+		public void PopupMenu_BeforePopup( object sender, CancelEventArgs e )
+		{
+			grid.PopupMenu_BeforePopup( sender, e );
+		}
+
+		public List<DataRow> SelectedRows
+		{
+			get { return grid.SelectedRows; }
+		}
+
+		public string ConfigurationNode
+		{
+			get { return grid.ConfigurationNode; }
+		}
+
+		public bool NeedApplyFilters
+		{
+			get { return grid.NeedApplyFilters; }
+			set { grid.NeedApplyFilters = value; }
+		}
+
+		public bool AllowMultipleSelection
+		{
+			get { return grid.AllowMultipleSelection; }
+			set { grid.AllowMultipleSelection = value; }
+		}
+
+		public bool IsDocSearchFolder
+		{
+			get { return grid.IsDocSearchFolder; }
+		}
+
+		public bool UseFilterParameterPanel
+		{
+			get { return grid.UseFilterParameterPanel; }
+			set { grid.UseFilterParameterPanel = value; }
+		}
+
+		public bool AllowGrouping
+		{
+			get { return grid.AllowGrouping; }
+			set { grid.AllowGrouping = value; }
 		}
 
 		public override int Count

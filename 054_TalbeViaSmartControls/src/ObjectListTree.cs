@@ -3,24 +3,28 @@ using System.Collections;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using TalbeVia.BusinessObjects.Interfaces;
+using TalbeVia.SmartControls.Interfaces;
+using TalbeVia.SmartControls.Tree;
+using TalbeVia.SmartControls.Utils;
 
 namespace TalbeVia.SmartControls
 {
 	/// <summary>
 	/// Представление, показывающее список объектов деревом: строки связываются по KeyFieldName и ParentFieldName дерева.
 	/// </summary>
-	public class ObjectListTree : ObjectListView
+	public class ObjectListTree : ObjectListView, IObjectListExportView
 	{
-		private readonly TreeList tree;
+		private readonly InternalTreeList tree;
 
 		public ObjectListTree()
 		{
-			tree = new TreeList();
+			tree = new InternalTreeList();
 			tree.Dock = DockStyle.Fill;
 			tree.KeyFieldName = "ID";
 			tree.ParentFieldName = "ParentID";
@@ -146,6 +150,54 @@ namespace TalbeVia.SmartControls
 				}
 				return tree.Selection.Cast<TreeListNode>().Select( GetDataRow ).Where( r => r != null )
 					.Select( r => DisplayedList[ r ] as IViewableObject ).Where( o => o != null ).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// Печать и выгрузка дерева.
+		/// </summary>
+		public IExportableListAdapter GetExportableAdapter()
+		{
+			return new ExportableTreeAdapter( tree );
+		}
+
+		/// <summary>
+		/// Переименование объекта: начинает правку названия узла в фокусе.
+		/// </summary>
+		public void RenameObject( object sender, ItemClickEventArgs e )
+		{
+			if ( tree.FocusedNode == null )
+			{
+				return;
+			}
+			tree.OptionsBehavior.Editable = true;
+			tree.Focus();
+			tree.ShowEditor();
+		}
+
+		/// <summary>
+		/// Показывает в дереве созданный объект: перечитывает его в список и ставит фокус на его узел.
+		/// </summary>
+		public void CreateObject( IStorableBusinessObject obj )
+		{
+			if ( obj == null || DisplayedList == null )
+			{
+				return;
+			}
+			DisplayedList.RefreshObjects( obj.ID );
+			DisplayData();
+			TreeListNode created = null;
+			tree.NodesIterator.DoOperation( node =>
+			{
+				var row = GetDataRow( node );
+				if ( created == null && row != null && row.Table.Columns.Contains( tree.KeyFieldName ) && !row.IsNull( tree.KeyFieldName ) && Equals( Convert.ToInt64( row[ tree.KeyFieldName ] ), obj.ID ) )
+				{
+					created = node;
+				}
+			} );
+			if ( created != null )
+			{
+				tree.FocusedNode = created;
 			}
 		}
 

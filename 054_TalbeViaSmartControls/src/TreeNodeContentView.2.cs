@@ -369,9 +369,9 @@ namespace TalbeVia.SmartControls {
                     type = DateFilterType.CurrentYear;
                     break;
                 // Any unrecognised button, including "without limit", falls back to
-                // WithoutConstraint. The filter stays enabled with that period.
+                // WithoutLimit. The filter stays enabled with that period.
                 default:
-                    type = DateFilterType.WithoutConstraint;
+                    type = DateFilterType.WithoutLimit;
                     break;
             }
 			// The grid is reloaded only if the filter was off or its period really changes.
@@ -399,7 +399,7 @@ namespace TalbeVia.SmartControls {
                 return;
             // A disabled date filter is shown as "without constraint", whatever Period still
             // holds.
-            CheckDateFilter(DateFilter.Enabled ? DateFilter.Period : DateFilterType.WithoutConstraint);
+            CheckDateFilter(DateFilter.Enabled ? DateFilter.Period : DateFilterType.WithoutLimit);
         }
 
         private void CheckDateFilter(DateFilterType type)
@@ -412,7 +412,7 @@ namespace TalbeVia.SmartControls {
             barButtonDateCurrentMonth.Down = type == DateFilterType.CurrentMonth;
             barButtonDateCurrentQuarter.Down = type == DateFilterType.CurrentQuarter;
             barButtonDateCurrentYear.Down = type == DateFilterType.CurrentYear;
-            barButtonDateWithoutLimit.Down = type == DateFilterType.WithoutConstraint;
+            barButtonDateWithoutLimit.Down = type == DateFilterType.WithoutLimit;
         }
 
         private void barButtonFilterCancelDateConstraint_ItemClick(object sender, ItemClickEventArgs e)
@@ -424,10 +424,10 @@ namespace TalbeVia.SmartControls {
             }
             if (!DateFilter.Enabled)
             {
-                CheckDateFilter(DateFilterType.WithoutConstraint);
+                CheckDateFilter(DateFilterType.WithoutLimit);
                 return;
             }    
-            DateFilter.Period = DateFilterType.WithoutConstraint;
+            DateFilter.Period = DateFilterType.WithoutLimit;
 			// Period is reset together with Enabled, so a later re-enable does not bring back the
 			// old range silently.
 			DateFilter.Enabled = false;

@@ -141,15 +141,15 @@ namespace TalbeVia.SmartControls
                 DateFilter.Period = filterSettingForm.SelectedPeriod;
                 // The day count matters only for this period type; for others the stored value is
                 // kept but ignored.
-                if (filterSettingForm.SelectedPeriod == DateFilterType.DaysAfterLastChange)
+                if (filterSettingForm.SelectedPeriod == DateFilterType.CustomDaysCount)
                 {
                     if (DateFilter.DaysCount != filterSettingForm.DaysCount)
                         needRefreshContent = true;
                     DateFilter.DaysCount = filterSettingForm.DaysCount;
                 }
                 // Start and end dates are copied only for date-based periods.
-                if (filterSettingForm.SelectedPeriod == DateFilterType.OnTheSpecifiedDate ||
-                    filterSettingForm.SelectedPeriod == DateFilterType.DuringTheSpecifiedPeriod)
+                if (filterSettingForm.SelectedPeriod == DateFilterType.CustomDaysPeriod ||
+                    filterSettingForm.SelectedPeriod == DateFilterType.CustomYearsPeriod)
                 {
                     if (DateFilter.StartDate != filterSettingForm.StartDate ||
                         DateFilter.EndDate != filterSettingForm.EndDate)

@@ -177,7 +177,7 @@ namespace TalbeVia.SmartControls
 
             _barSubItemDocumentCreate = Manager.FindBarItem(PetitionerID, SubItemDocumentCreate);
             _barButtonDocumentCreateDocument = Manager.FindBarItem(PetitionerID, ButtonDocumentCreateDocument);
-            _barButtonDocumentCreateDocument.ItemClick += (sender, e) => CreateDocument();
+            _barButtonDocumentCreateDocument.ItemClick += (sender, e) => CreateDocument(null);
 
             _barButtonDocumentCreateShortcut = Manager.FindBarItem(PetitionerID, ButtonDocumentCreateShortcut);
             _barButtonDocumentCreateShortcut.ItemClick += (sender, e) => CreateShortcut();

@@ -1,5 +1,4 @@
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.PopupMenu;
 using DevExpress.XtraEditors;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonConstants;
@@ -140,9 +139,9 @@ namespace TalbeVia.SmartControls
         void PopupMenuContent_Popup(object sender, EventArgs e)
         {
             if (!IsTreeVisible) return;
-            if (TreeMenuPopup != null)
+            if (TreePopupEvent != null)
             {
-                TreeMenuPopup(sender, e);
+                TreePopupEvent(sender, e);
             }
         }
 

@@ -315,10 +315,10 @@ namespace TalbeVia.SmartControls
 
         private void GridOnCorrespondentFilterChanged(object sender, CorrespondentFilterEventArgs correspondentFilterEventArgs)
         {
-            // The Rublevaya filter keeps rows whose StateID differs from 5; every other filter
+            // The Active filter keeps rows whose StateID differs from 5; every other filter
             // keeps only rows with StateID equal to 5. For example, the expression becomes
             // "(StateID <> 5)" or "(StateID = 5)".
-            var fastFilterExpr = correspondentFilterEventArgs.Filter == CorrespondentFilter.Rublevaya
+            var fastFilterExpr = correspondentFilterEventArgs.Filter == CorrespondentFilter.Active
                 ? "({0} <> {1})"
                 : "({0} = {1})";
 

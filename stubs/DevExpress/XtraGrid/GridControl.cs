@@ -254,6 +254,8 @@ namespace DevExpress.XtraGrid.Columns
 		public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
 		public object Tag { get; set; }
 		public string ToolTip { get; set; }
+		/// <summary>Whether the column may be listed in the customization form (OptionsColumn.ShowInCustomizationForm).</summary>
+		public bool CanShowInCustomizationForm { get { return OptionsColumn.ShowInCustomizationForm; } }
 
 		public string Caption { get { return _caption; } set { _caption = value; View?.Attach(); } }
 		public int Width { get { return _width; } set { _width = value; View?.Attach(); } }

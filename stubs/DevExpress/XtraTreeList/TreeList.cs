@@ -125,6 +125,7 @@ namespace DevExpress.XtraTreeList
 			_view.MouseClick += (s, e) => OnMouseClick(e);
 			_view.Click += (s, e) => OnClick(e);
 			_view.DoubleClick += (s, e) => OnDoubleClick(e);
+			_view.AfterLabelEdit += (s, e) => OnAfterLabelEdit(e);
 			_view.KeyDown += (s, e) => OnKeyDown(e);
 			_view.KeyUp += (s, e) => OnKeyUp(e);
 			_view.KeyPress += (s, e) => OnKeyPress(e);
@@ -358,6 +359,42 @@ namespace DevExpress.XtraTreeList
 		}
 
 		public void PostEditor() { }
+
+		/// <summary>Focus moves over the nodes the user sees (visible, all parents expanded), in tree order.</summary>
+		public void MoveFirst() { var nodes = ShownNodes(); if (nodes.Count > 0) FocusedNode = nodes[0]; }
+		public void MoveLast() { var nodes = ShownNodes(); if (nodes.Count > 0) FocusedNode = nodes[nodes.Count - 1]; }
+		public void MoveNext() { var nodes = ShownNodes(); int i = nodes.IndexOf(FocusedNode); if (i + 1 < nodes.Count) FocusedNode = nodes[i + 1]; }
+		public void MovePrev() { var nodes = ShownNodes(); int i = nodes.IndexOf(FocusedNode); if (i > 0) FocusedNode = nodes[i - 1]; }
+
+		private List<TreeListNode> ShownNodes()
+		{
+			var nodes = new List<TreeListNode>();
+			NodesIterator.DoOperation(n => { if (n.IsVisible) nodes.Add(n); });
+			return nodes;
+		}
+
+		/// <summary>Starts editing the focused node's value in the focused (or first visible) column, when the tree is editable.</summary>
+		public void ShowEditor()
+		{
+			if (!OptionsBehavior.Editable || _focusedNode?.ViewNode == null) return;
+			var e = new CancelEventArgs();
+			ShowingEditor?.Invoke(this, e);
+			if (e.Cancel) return;
+			_view.LabelEdit = true;
+			_focusedNode.ViewNode.Text = _focusedNode.GetDisplayText(FocusedColumn ?? VisibleColumns().FirstOrDefault());
+			_focusedNode.ViewNode.BeginEdit();
+		}
+
+		private void OnAfterLabelEdit(NodeLabelEditEventArgs e)
+		{
+			_view.LabelEdit = false;
+			var node = (TreeListNode)e.Node.Tag;
+			var column = FocusedColumn ?? VisibleColumns().FirstOrDefault();
+			e.CancelEdit = true;
+			if (e.Label != null && column != null) node.SetValue(column, e.Label);
+			RefreshNode(node, false);
+			HiddenEditor?.Invoke(this, EventArgs.Empty);
+		}
 
 
 

@@ -234,6 +234,13 @@ namespace DevExpress.XtraBars.Ribbon
 			set { _toolbarStrip.Visible = value != RibbonQuickAccessToolbarLocation.Hidden; if (value == RibbonQuickAccessToolbarLocation.Below) _toolbarStrip.SendToBack(); }
 		}
 
+		/// <summary>The first group of all pages with that name, or null.</summary>
+		public RibbonPageGroup GetGroupByName(string name)
+		{
+			foreach (RibbonPage page in TotalPages) foreach (RibbonPageGroup group in page.Groups) if (group.Name == name) return group;
+			return null;
+		}
+
 		/// <summary>All pages: the ribbon's own and those of its categories.</summary>
 		public IEnumerable<RibbonPage> TotalPages
 		{

@@ -175,6 +175,13 @@ namespace DevExpress.XtraGrid.Views.Base
 			return column?.ColumnEdit != null ? column.ColumnEdit.GetDisplayText(value) : column != null ? column.DisplayFormat.GetDisplayText(value) : Convert.ToString(value);
 		}
 
+		/// <summary>The display text of the field's cell: through its column when the view has one, else the plain value.</summary>
+		public string GetRowCellDisplayText(int rowHandle, string fieldName)
+		{
+			var column = Columns.ColumnByFieldName(fieldName);
+			return column != null ? GetRowCellDisplayText(rowHandle, column) : Convert.ToString(GetRowCellValue(rowHandle, fieldName));
+		}
+
 		public void SetRowCellValue(int rowHandle, GridColumn column, object value) { if (column != null) SetRowCellValue(rowHandle, column.FieldName, value); }
 
 		public void SetRowCellValue(int rowHandle, string fieldName, object value)

@@ -45,6 +45,10 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         /// <summary>
         /// Объект в состоянии, в котором операция невозможна (например, поручение уже не активно).
         /// </summary>
-        IncorrectState
+        IncorrectState,
+        /// <summary>
+        /// У записи есть дочерние записи, поэтому ее нельзя удалить.
+        /// </summary>
+        HasChildren
     }
 }
