@@ -218,10 +218,6 @@ namespace TalbeVia.BusinessObjects
 			Default,
 			CannonBeChanged,
 			CanBeChanged,
-			/// <summary> Связка ещё не выбрана: режим, который ставит конструктор (Default). </summary>
-			None = Default,
-			/// <summary> То же, что None. </summary>
-			NotSet = Default,
 			/// <summary> Связка с брифом. </summary>
 			Brief = 3,
 			/// <summary> Связка с документом по регистрационному номеру. </summary>

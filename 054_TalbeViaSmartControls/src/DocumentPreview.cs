@@ -1081,7 +1081,7 @@ namespace TalbeVia.SmartControls
             var ins = instructionGrid1.SelectedObject as Instruction;
             // A resolution with no document binding is switched to binding by registration number
             // before its card opens; this changes the resolution object itself.
-            if (ins.DocumentBinding == Instruction.DocumentBindingMode.None)
+            if (ins.DocumentBinding == Instruction.DocumentBindingMode.Default)
                 ins.DocumentBinding = Instruction.DocumentBindingMode.Regnum;
             BaseView.WindowManager.OpenCard(ins);
         }   

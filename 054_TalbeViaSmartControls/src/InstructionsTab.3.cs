@@ -381,7 +381,7 @@ namespace TalbeVia.SmartControls
                 log.WarnFormat("Поручение {0} заблокировано другим пользователем", (object)instruction.ID);
             }
             // An unset binding mode is forced to Manual before the card opens.
-            if (instruction.DocumentBinding == TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.NotSet)
+            if (instruction.DocumentBinding == TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Default)
             {
                 instruction.DocumentBinding = TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Manual;
             }

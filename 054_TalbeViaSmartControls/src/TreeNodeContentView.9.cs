@@ -488,7 +488,7 @@ namespace TalbeVia.SmartControls {
             IViewableObject[] objects = Grid.FullSelection;
             foreach (var item in objects) {
                 var instruction = item as Instruction;
-                if (instruction != null && instruction.DocumentBinding == DocumentBindingMode.None) //нет брифа или связанного Документа
+                if (instruction != null && instruction.DocumentBinding == DocumentBindingMode.Default) //нет брифа или связанного Документа
                     instruction.DocumentBinding = DocumentBindingMode.Brief; //опепрация с бриффом                
                 if (instruction != null) {
                     if (!IsTreeVisible) {
@@ -653,7 +653,7 @@ namespace TalbeVia.SmartControls {
                         ResourceMessageBox.ShowError(this, "errInstructionReplaceLock");
                         break;
                     }
-                    if (instr.DocumentBinding == DocumentBindingMode.None)
+                    if (instr.DocumentBinding == DocumentBindingMode.Default)
                         instr.DocumentBinding = DocumentBindingMode.Brief;
                     WindowManager.OpenNewInstruction(instr, null);
                 }

@@ -291,7 +291,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
                 __log.WarnFormat("Поручение {0} заблокировано другим пользователем", instr.ID);
             }
 
-            if (instr.DocumentBinding == Instruction.DocumentBindingMode.None)
+            if (instr.DocumentBinding == Instruction.DocumentBindingMode.Default)
             {
                 instr.DocumentBinding = Instruction.DocumentBindingMode.ToDocument;
             }
