@@ -25,5 +25,7 @@ namespace TalbeVia.BusinessObjects
         Delayed = 10,
         /// <summary> Проект, отправляемый первым получателем (второй код проекта, 11). </summary>
         SendProject = 11,
+        /// <summary> Код не задаёт значение этого состояния: новое, отличное от известных (1-11). </summary>
+        InstructionExpired = 12,
     }
 }

@@ -9,6 +9,7 @@ using TalbeVia.BusinessObjects.Interfaces.Exceptions;
 using TalbeVia.BusinessObjects.Management;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Client.CommonTypes;
+using TalbeVia.CommonConstants;
 using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Client.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes;
@@ -206,7 +207,7 @@ namespace TalbeVia.BusinessObjects.Instructions
                 // the last such child in SHEAFS order decides it. The child then takes this
                 // instruction's own SheafTypeID, unless that is Sheaf or Sheaves, in which case
                 // the child inherits parentSheafType.
-                if (addInst.Value == (int)SheafType.Sheaf ||
+                if (addInst.Value == (int)MailSheafType.Sheaf ||
                     addInst.Value == (int)SheafType.ConsequentialSheaf ||
                     addInst.Value == (int)SheafType.Sheaves)
                 {
@@ -215,7 +216,7 @@ namespace TalbeVia.BusinessObjects.Instructions
                     row["SheafTypeID"] = addInst.Value;
 
                     addInstSheafType = GetInstructionAttribute<int>(instructionId, "SheafTypeID", treeData);
-                    if (addInstSheafType == (int)SheafType.Sheaf || addInstSheafType == (int)SheafType.Sheaves)
+                    if (addInstSheafType == (int)MailSheafType.Sheaf || addInstSheafType == (int)SheafType.Sheaves)
                     {
                         addInstSheafType = parentSheafType;
                     }
@@ -232,7 +233,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             //правим только что добавленное поручение, сыграв на ошибке в определении попадания в стопку
             switch (CommonUtils.ConvertTo<int>(row["SheafTypeID"]))
             {
-                case (int)SheafType.Sheaf:
+                case (int)MailSheafType.Sheaf:
                 case (int)SheafType.ConsequentialSheaf:
                 case (int)SheafType.Sheaves:
                     //это стопка, настоящая стопка
@@ -248,7 +249,7 @@ namespace TalbeVia.BusinessObjects.Instructions
                         //это перепоручение документа от уполномоченного
                         //такие поручения подгружают свои документы не из стопки, а из перепоручений
                         //так что define может вывести не то
-                        if (docSheafType == (int)SheafType.Reports)
+                        if (docSheafType == (int)SheafTypes.ReportSheafType)
                             row["SheafTypeID"] = (int)SheafType.ReportsRedirects;
                         else
                             row["SheafTypeID"] = (int)SheafType.RedirectsReport;
@@ -258,10 +259,10 @@ namespace TalbeVia.BusinessObjects.Instructions
                     if (!isRedirect && !isReport)
                     {
                         //панель перепоручения от указанного в первом случае только для панелей и потому хак с типом поручения
-                        if (docSheafType == (int)SheafType.Reports || CommonUtils.ConvertTo<int>(row["SheafTypeID"]) == (int)SheafType.Reports)
+                        if (docSheafType == (int)SheafTypes.ReportSheafType || CommonUtils.ConvertTo<int>(row["SheafTypeID"]) == (int)SheafTypes.ReportSheafType)
                             //тут не можем мухлевать, так как тип поручения панели могли установить и по причине наличия перепоручений
                             //и по причине наличия стопок или подстопок
-                            row["SheafTypeID"] = (int)SheafType.Reports;
+                            row["SheafTypeID"] = (int)SheafTypes.ReportSheafType;
                         else if (docSheafType == (int)SheafType.RedirectWithConsecutiveSheaf || CommonUtils.ConvertTo<int>(row["SheafTypeID"]) == (int)SheafType.RedirectWithConsecutiveSheaf)
                             row["SheafTypeID"] = (int)SheafType.Redirects;
                         else
@@ -299,7 +300,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             //при нарушении целостности возможна ситуация, когда поручение относится к "стопкам" обоих типов
             IEnumerable<DataRow> instructionInSheafs =
                 treeData.Tables[SheafsTableName].Select().Where(x =>
-                                                                CommonUtils.ConvertTo<long>(x["SheafType"]) != (int) SheafType.Sheaf &&
+                                                                CommonUtils.ConvertTo<long>(x["SheafType"]) != (int) MailSheafType.Sheaf &&
                                                                 CommonUtils.ConvertTo<long>(x["SheafType"]) !=
                                                                 (int) SheafType.ConsequentialSheaf &&
                                                                 parentIds.Contains(CommonUtils.ConvertTo<long>(x["MasterMailID"])));
@@ -327,11 +328,11 @@ namespace TalbeVia.BusinessObjects.Instructions
             int ownerSheafType = CommonUtils.ConvertTo<int>(ownerSheafInfo["SheafType"]);
 
             //проверяем родителя
-            if (CommonUtils.ConvertTo<int>(parentInSheaf["SheafType"]) == (int)SheafType.Reports)
+            if (CommonUtils.ConvertTo<int>(parentInSheaf["SheafType"]) == (int)SheafTypes.ReportSheafType)
             {
                 //это поручение дочернее и родительское одновременно
                 //нужно углубится дальше в поиск, а инфу о типе его стопки забиваем на будущее
-                ownerSheafType = (int) SheafType.Reports;
+                ownerSheafType = (int) SheafTypes.ReportSheafType;
             }
 
             // This is a lazy query, re-run against INSTRUCTIONS for every row tested below.
@@ -340,7 +341,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             IEnumerable<long> notDeletedIds =
                 treeData.Tables[InstructionsTableName].Select().Where(
                     x =>
-                    CommonUtils.ConvertTo<int>(x["State"]) != (int) InstructionState.InstructionDeleted &&
+                    CommonUtils.ConvertTo<int>(x["State"]) != (int) InstructionState.Deleted &&
                     CommonUtils.ConvertTo<int>(x["State"]) != (int) InstructionState.InstructionExpired).Select(
                         y => CommonUtils.ConvertTo<long>(y[IdColumnName]));
 
