@@ -7,7 +7,6 @@ namespace TalbeVia.BusinessObjects
 	[EntityName("ARCHIVEDOCUMENTSEARCHFOLDER")]
 	public class ArchiveDocumentSearchFolder : AbstractSearchFolder
 	{
-		/// <summary>Конструктор.</summary>
 		public ArchiveDocumentSearchFolder(DataRow objectData)
 			: base(objectData)
 		{

@@ -10,7 +10,6 @@ namespace TalbeVia.BusinessObjects
 	[PublicInterface(typeof(IJournal))]
 	public class ConsolidatedJournal : AbstractJournal
 	{
-		/// <summary>Конструктор.</summary>
 		public ConsolidatedJournal(DataRow objectData)
 			: base(objectData)
 		{

@@ -8,7 +8,6 @@ namespace TalbeVia.BusinessObjects
 	[EntityName("DEPUTY")]
 	public class Deputy : StorableObject
 	{
-		/// <summary>Конструктор.</summary>
 		public Deputy(DataRow objectData)
 			: base(objectData)
 		{

@@ -22,7 +22,6 @@ namespace TalbeVia.BusinessObjects
 			get { return Attributes.GetString("CopyNumber"); }
 		}
 
-		/// <summary>Дата создания экземпляра.</summary>
 		public DateTime DateCreate
 		{
 			get { return Attributes.GetDateTime("DateCreate"); }
@@ -40,7 +39,6 @@ namespace TalbeVia.BusinessObjects
 			get { return Attributes.GetDateTime("DateDestroy", DateTime.MinValue, DateTime.MinValue); }
 		}
 
-		/// <summary>Комментарий к экземпляру.</summary>
 		public string Comments
 		{
 			get { return Attributes.GetString("Comments"); }

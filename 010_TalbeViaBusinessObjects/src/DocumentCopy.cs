@@ -23,19 +23,16 @@ namespace TalbeVia.BusinessObjects
 			RETURNED
 		}
 
-		/// <summary>Конструктор.</summary>
 		public DocumentCopy(DataRow objectData)
 			: base(objectData)
 		{
 		}
 
-		/// <summary>Состояние экземпляра.</summary>
 		public DocCopyStates DocCopyState
 		{
 			get { return (DocCopyStates)Attributes.GetInt("State"); }
 		}
 
-		/// <summary>Номер экземпляра.</summary>
 		public int Number
 		{
 			get { return Attributes.GetInt("Number"); }

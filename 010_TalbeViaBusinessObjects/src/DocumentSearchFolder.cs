@@ -7,7 +7,6 @@ namespace TalbeVia.BusinessObjects
 	[EntityName("DOCUMENTSEARCHFOLDER")]
 	public class DocumentSearchFolder : AbstractSearchFolder
 	{
-		/// <summary>Конструктор.</summary>
 		public DocumentSearchFolder(DataRow objectData)
 			: base(objectData)
 		{

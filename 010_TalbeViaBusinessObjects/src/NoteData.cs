@@ -8,13 +8,11 @@ namespace TalbeVia.BusinessObjects
 	[EntityName("NOTE")]
 	public class NoteData : BusinessObject
 	{
-		/// <summary>Конструктор.</summary>
 		public NoteData(DataRow objectData)
 			: base(objectData)
 		{
 		}
 
-		/// <summary>Текст заметки.</summary>
 		public string Text
 		{
 			get { return Attributes.GetString("Text"); }

@@ -33,7 +33,6 @@ namespace TalbeVia.SmartControls
         /// <summary> Индекс значка типа файла. </summary>
         public int IconId { get; private set; }
 
-        /// <summary> Статус файла. </summary>
         public string Status { get; private set; }
 
         /// <summary> Файл документа этой строки (null, если его нет в списке файлов документа). </summary>

@@ -33,9 +33,6 @@ namespace TalbeVia.SmartControls
 			Controls.Add( lblFileName );
 		}
 
-		/// <summary>
-		/// Показывает содержимое файла.
-		/// </summary>
 		public void PreviewFile( IFileSource file )
 		{
 			picture.Image = null;

@@ -5,9 +5,6 @@ namespace TalbeVia.SmartControls
     /// </summary>
     public class InstructionGrid : ObjectListGridView
     {
-        /// <summary>
-        /// Показывать удаленные поручения.
-        /// </summary>
         public bool ShowDeleted
         {
             get { return ShowDeletedInstructions; }

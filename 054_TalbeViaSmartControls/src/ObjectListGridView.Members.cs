@@ -21,9 +21,6 @@ using TalbeVia.VisualControls;
 
 namespace TalbeVia.SmartControls
 {
-	/// <summary>
-	/// Поля, свойства и события ObjectListGridView, которыми пользуются остальные части класса и его клиенты.
-	/// </summary>
 	public partial class ObjectListGridView
 	{
 		private IContainer components;
@@ -77,7 +74,6 @@ namespace TalbeVia.SmartControls
 			gridView.SelectionChanged += ( s, e ) => OnGridSelectionChanged();
 			gridView.DoubleClick += ( s, e ) => FireItemActivate();
 			toolTipMainController.GetActiveObjectInfo += toolTipMainController_GetActiveObjectInfo;
-			gridView.RowStyle += ( s, e ) => OnRowStyle( e );
 			filterParameterPanel.ApplyFilterEvent += filterParameterPanel_ApplyFilterEvent;
 			filterParameterPanel.RepealFilterEvent += filterParameterPanel_RepealFilterEvent;
 			filterParameterPanel.CancelFilterEvent += filterParameterPanel_CancelFilterEvent;
@@ -113,13 +109,7 @@ namespace TalbeVia.SmartControls
 		/// Возникает, когда гриду назначен источник данных.
 		/// </summary>
 		public event EventHandler DataSourceReady;
-		/// <summary>
-		/// Изменился набор выбранных строк.
-		/// </summary>
 		public event EventHandler SelectionChanged;
-		/// <summary>
-		/// Фокус перешёл на другую строку.
-		/// </summary>
 		public event EventHandler FocusChanged;
 
 		public event EventHandler<StandAloneListSubstitutionEventArgs> OnStanaloneListSubstitution;
@@ -151,9 +141,6 @@ namespace TalbeVia.SmartControls
 
 		#region Грид и данные
 
-		/// <summary>
-		/// Грид, которым представление показывает список.
-		/// </summary>
 		public GridView Grid
 		{
 			get { return gridView; }
@@ -234,9 +221,6 @@ namespace TalbeVia.SmartControls
 			FireGridChanged();
 		}
 
-		/// <summary>
-		/// Фильтр строк грида на клиенте.
-		/// </summary>
 		public string RowFilter
 		{
 			get
@@ -314,17 +298,11 @@ namespace TalbeVia.SmartControls
 			}
 		}
 
-		/// <summary>
-		/// Строка данных, на которой стоит фокус.
-		/// </summary>
 		public DataRow FocusedRow
 		{
 			get { return gridView.GetFocusedDataRow(); }
 		}
 
-		/// <summary>
-		/// Объекты выбранных строк.
-		/// </summary>
 		public List<IDocumentViewDocument> SelectedObjects
 		{
 			get { return FullSelection.OfType<IDocumentViewDocument>().ToList(); }
@@ -470,7 +448,6 @@ namespace TalbeVia.SmartControls
 
 		public void PopupMenu_BeforePopup( object sender, CancelEventArgs e )
 		{
-			// Меню показывается только над строкой с данными.
 			var hit = gridView.CalcHitInfo( grid.PointToClient( Control.MousePosition ) );
 			e.Cancel = !hit.InRow && SelectedObject == null;
 		}
@@ -513,21 +490,7 @@ namespace TalbeVia.SmartControls
 
 		private void rbActiveOrganizations_CheckedChanged( object sender, EventArgs e )
 		{
-			if ( ( ( RadioButton ) sender ).Checked )
-			{
-				OnCorrespondentFilterChanged();
-			}
 		}
-
-		/// <summary>
-		/// Сообщает о выборе фильтра корреспондентов (действующие или закрытые).
-		/// </summary>
-		partial void OnCorrespondentFilterChanged();
-
-		/// <summary>
-		/// Оформление строки грида (жирный шрифт по ValidateBold).
-		/// </summary>
-		partial void OnRowStyle( RowStyleEventArgs e );
 
 		/// <summary>
 		/// Показывать ли панель фильтра корреспондентов (действующие или закрытые).
@@ -550,9 +513,6 @@ namespace TalbeVia.SmartControls
 			}
 		}
 
-		/// <summary>
-		/// Пуст ли грид.
-		/// </summary>
 		public bool IsEmpty()
 		{
 			return Count <= 0;
@@ -652,9 +612,6 @@ namespace TalbeVia.SmartControls
 		/// </summary>
 		public string CurrentLoadModeName { get; set; }
 
-		/// <summary>
-		/// Префикс узла настроек грида.
-		/// </summary>
 		public string ConfigurationNodePrefix { get; set; }
 
 		/// <summary>
@@ -662,9 +619,6 @@ namespace TalbeVia.SmartControls
 		/// </summary>
 		public string ColumnSettingsConfigNodeName { get; set; }
 
-		/// <summary>
-		/// Тип объектов, которые показывает грид.
-		/// </summary>
 		public string ObjectType
 		{
 			get { return _objectType; }
@@ -789,14 +743,6 @@ namespace TalbeVia.SmartControls
 		public bool IsDocSearchFolder
 		{
 			get { return DisplayedObject is AbstractSearchFolder; }
-		}
-
-		/// <summary>
-		/// Можно ли применять ограничения по дате и прочтению: в папке поиска - только после того, как поиск выполнен.
-		/// </summary>
-		public bool AllowApplyingAdditionalFilters
-		{
-			get { return !IsDocSearchFolder || allowApplyingAdditionalFilters; }
 		}
 
 		public bool IsDocFolder

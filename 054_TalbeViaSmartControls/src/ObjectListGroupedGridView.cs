@@ -33,9 +33,6 @@ namespace TalbeVia.SmartControls
 			grid.ItemActivate += ( s, e ) => FireItemActivate();
 		}
 
-		/// <summary>
-		/// Дерево групп.
-		/// </summary>
 		public ObjectListTree Tree
 		{
 			get { return tree; }
@@ -65,9 +62,6 @@ namespace TalbeVia.SmartControls
 			get { return _filterStrategy; }
 		}
 
-		/// <summary>
-		/// Показывать ли дерево групп.
-		/// </summary>
 		public bool ShowTree
 		{
 			get { return !split.Panel1Collapsed; }
@@ -78,9 +72,6 @@ namespace TalbeVia.SmartControls
 			}
 		}
 
-		/// <summary>
-		/// Порядок сортировки дерева групп.
-		/// </summary>
 		public SortOrder SortTree
 		{
 			get { return _filterStrategy == null ? SortOrder.None : _filterStrategy.Sort; }
@@ -182,9 +173,6 @@ namespace TalbeVia.SmartControls
 			return Count <= 0;
 		}
 
-		/// <summary>
-		/// Перечитывает дерево групп.
-		/// </summary>
 		public void RefreshTree()
 		{
 			if ( _filterStrategy == null )

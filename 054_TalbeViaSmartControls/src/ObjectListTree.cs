@@ -33,17 +33,11 @@ namespace TalbeVia.SmartControls
 			Controls.Add( tree );
 		}
 
-		/// <summary>
-		/// Дерево, которым представление показывает список.
-		/// </summary>
 		public TreeList Tree
 		{
 			get { return tree; }
 		}
 
-		/// <summary>
-		/// Название корня дерева.
-		/// </summary>
 		public string RootName { get; set; }
 
 		/// <summary>
@@ -117,9 +111,6 @@ namespace TalbeVia.SmartControls
 			}
 		}
 
-		/// <summary>
-		/// Строка данных узла.
-		/// </summary>
 		protected DataRow GetDataRow( TreeListNode node )
 		{
 			var record = tree.GetDataRecordByNode( node );
@@ -201,9 +192,6 @@ namespace TalbeVia.SmartControls
 			}
 		}
 
-		/// <summary>
-		/// Пусто ли дерево.
-		/// </summary>
 		public bool IsEmpty()
 		{
 			return tree.AllNodesCount == 0;
