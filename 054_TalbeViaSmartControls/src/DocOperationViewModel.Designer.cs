@@ -297,7 +297,7 @@ namespace TalbeVia.SmartControls
 		        {
                     foreach (DocOperationItem docOper in AllDocOperUsers)
 					{
-						if (docOper.OperState == DocOperationItem.DocOperationState.OnExecution)
+						if (docOper.OperState == DocOperationItem.DocOperationState.Executing)
 							DeleteDocOper(docOper);
 					}
 
@@ -316,7 +316,7 @@ namespace TalbeVia.SmartControls
                     if (ResourceMessageBox.ShowQuestion(this, "textDeleteDocOper", MessageBoxButtons.YesNo) ==
                         DialogResult.Yes)
                     {
-                        if (selectedDocOpers[0].OperState == DocOperationItem.DocOperationState.OnExecution)
+                        if (selectedDocOpers[0].OperState == DocOperationItem.DocOperationState.Executing)
                         {
                             DeleteDocOper(selectedDocOpers[0]);
                         }
@@ -348,7 +348,7 @@ namespace TalbeVia.SmartControls
                         bool skip = false;
                         foreach (DocOperationItem docOper in selectedDocOpers)
                         {
-                            if (docOper.OperState == DocOperationItem.DocOperationState.OnExecution)
+                            if (docOper.OperState == DocOperationItem.DocOperationState.Executing)
                             {
                                 DeleteDocOper(docOper);
                             }

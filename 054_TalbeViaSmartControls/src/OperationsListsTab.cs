@@ -1084,7 +1084,7 @@ namespace TalbeVia.SmartControls
             {
                 // A missing server file is reported with its name taken from the exception's data.
                 // Every other reason falls back to the generic message.
-                if (ex.ReasonCode == DocumentFileException.ErrorReason.FileNotFound)
+                if (ex.ReasonCode == DocumentFileException.ErrorReason.DocServer)
                 {
                     ResourceMessageBox.ShowErrorFormat(this, "errDocServerFileNotFound", ex.Data["FileName"]);
                 }
@@ -1174,7 +1174,7 @@ namespace TalbeVia.SmartControls
             }
             catch (DocumentFileException ex)
             {
-                if (ex.ReasonCode == DocumentFileException.ErrorReason.FileNotFound)
+                if (ex.ReasonCode == DocumentFileException.ErrorReason.DocServer)
                 {
                     ResourceMessageBox.ShowErrorFormat(this, "errDocServerFileNotFound", ex.Data["FileName"]);
                 }

@@ -1,5 +1,6 @@
 // Stand-in for the DevExpress library: the table view of the grid, its options, events and hit test.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -213,6 +214,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public string GroupPanelText { get; set; }
 		public int RowHeight { get; set; } = -1;
 		public int GroupCount { get { return 0; } }
+
+		private readonly HashSet<int> _expandedMasterRows = new HashSet<int>();
+
+		/// <summary>Whether the master row shows its detail rows (this stand-in draws no detail level, so rows stay collapsed).</summary>
+		public bool GetMasterRowExpanded(int rowHandle) { return _expandedMasterRows.Contains(rowHandle); }
+		public void CollapseMasterRow(int rowHandle) { _expandedMasterRows.Remove(rowHandle); }
 
 		protected override bool IsMultiSelect { get { return OptionsSelection.MultiSelect; } }
 
