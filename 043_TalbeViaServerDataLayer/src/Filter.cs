@@ -501,7 +501,7 @@ namespace TalbeVia.Server.DataLayer
                 {
                     var value = paramValues[param.PhysicalName];
                     var valueList = value.Split(';').Where(x => !string.IsNullOrEmpty(x)).ToList();
-                    if (!((cond.RelOperID == RelativeOperation.Equals || cond.RelOperID == RelativeOperation.EqualsEx)
+                    if (!((cond.RelOperID == RelativeOperation.Equal || cond.RelOperID == RelativeOperation.NotEqual)
                           && param.TypeDatabaseID != CommonTypes.DataType.Date
                           && param.TypeDatabaseID != CommonTypes.DataType.DateTime
                           && param.TypeDatabaseID != CommonTypes.DataType.Time
@@ -809,8 +809,8 @@ namespace TalbeVia.Server.DataLayer
                                 constraint = DataBaseConnection.Provider.GetNotBlankConstraint(attribute);
                                 break;
                             }
-                        case RelativeOperation.Begins:
-                        case RelativeOperation.NotBeginWith:
+                        case RelativeOperation.BeginsWith:
+                        case RelativeOperation.NotBeginsWith:
                             {
                                 date1 += "%";
                                 break;
@@ -821,8 +821,8 @@ namespace TalbeVia.Server.DataLayer
                                 date1 = "%" + date1 + "%";
                                 break;
                             }
-                        case RelativeOperation.Ends:
-                        case RelativeOperation.NotEndWith:
+                        case RelativeOperation.EndsWith:
+                        case RelativeOperation.NotEndsWith:
                             {
                                 date1 = "%" + date1;
                                 break;
@@ -857,12 +857,12 @@ namespace TalbeVia.Server.DataLayer
             {
                 switch (condition.RelOperID)
                 {
-                    case RelativeOperation.Equals:
+                    case RelativeOperation.Equal:
                         constraint = new AttributeConstraint(ConstraintOperations.In, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
                             false, false);
                         break;
-                    case RelativeOperation.EqualsEx:
+                    case RelativeOperation.NotEqual:
                         constraint = new NotConstraint(new AttributeConstraint(ConstraintOperations.In, attribute,
                             conditionValue.ObjectValues.Where(x => x != null).ToArray(),
                             false, false));
@@ -949,29 +949,29 @@ namespace TalbeVia.Server.DataLayer
         {
             switch (oper)
             {
-                case RelativeOperation.Equals:
+                case RelativeOperation.Equal:
                     return ConstraintOperations.Equal;
-                case RelativeOperation.More:
+                case RelativeOperation.Greater:
                     return ConstraintOperations.Great;
                 case RelativeOperation.Blank:
                     return ConstraintOperations.IsNull;
                 case RelativeOperation.Less:
                     return ConstraintOperations.Less;
-                case RelativeOperation.EqualsEx:
+                case RelativeOperation.NotEqual:
                     return ConstraintOperations.NotEqual;
-                case RelativeOperation.LessEquals:
+                case RelativeOperation.LessOrEqual:
                     return ConstraintOperations.NotGreat;
                 case RelativeOperation.NotBlank:
                     return ConstraintOperations.IsNotNull;
-                case RelativeOperation.MoreEquals:
+                case RelativeOperation.GreaterOrEqual:
                     return ConstraintOperations.NotLess;
                 case RelativeOperation.NotContains:
-                case RelativeOperation.NotBeginWith:
-                case RelativeOperation.NotEndWith:
+                case RelativeOperation.NotBeginsWith:
+                case RelativeOperation.NotEndsWith:
                     return ConstraintOperations.NotLike;
                 case RelativeOperation.Contains:
-                case RelativeOperation.Begins:
-                case RelativeOperation.Ends:
+                case RelativeOperation.BeginsWith:
+                case RelativeOperation.EndsWith:
                     return ConstraintOperations.Like;
                 default:
                     return ConstraintOperations.Equal;

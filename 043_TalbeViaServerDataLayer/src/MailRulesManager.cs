@@ -118,11 +118,11 @@ namespace TalbeVia.Server.DataLayer
                 // A missing column and a DBNull cell count the same. Only NotExists passes on
                 // them; every other operation fails the rule.
                 if (!instruction.Table.Columns.Contains(expression.ColumnName) || instruction[expression.ColumnName] == DBNull.Value) {
-                    if (expression.Operation == RelativeOperation.NotExists) continue;
+                    if (expression.Operation == RelativeOperation.Blank) continue;
                     return -1;
                 }
-                if (expression.Operation == RelativeOperation.Exists) continue;
-                if (expression.Operation == RelativeOperation.NotExists) {
+                if (expression.Operation == RelativeOperation.NotBlank) continue;
+                if (expression.Operation == RelativeOperation.Blank) {
                     if (instruction[expression.ColumnName] == DBNull.Value) continue;
                     return -1;
                 }
@@ -136,10 +136,10 @@ namespace TalbeVia.Server.DataLayer
                         case RelativeOperation.Equal:
                             if (obj.CompareTo(instruction[expression.ColumnName]) == 0) found = true;
                             break;
-                        case RelativeOperation.GreaterThan:
+                        case RelativeOperation.Greater:
                             if (obj.CompareTo(instruction[expression.ColumnName]) > 0) found = true;
                             break;
-                        case RelativeOperation.LessThan:
+                        case RelativeOperation.Less:
                             if (obj.CompareTo(instruction[expression.ColumnName]) < 0) found = true;
                             break;
                         case RelativeOperation.GreaterOrEqual:
@@ -157,22 +157,22 @@ namespace TalbeVia.Server.DataLayer
                             if (column.DataType != typeof(string)) continue;
                             var valueData = obj.ToString();
                             switch (expression.Operation) {
-                                case RelativeOperation.SubstringExist:
+                                case RelativeOperation.Contains:
                                     if (((string)instruction[expression.ColumnName]).Contains(valueData)) found = true;
                                     break;
-                                case RelativeOperation.FirstSubstringExist:
+                                case RelativeOperation.BeginsWith:
                                     if (((string)instruction[expression.ColumnName]).StartsWith(valueData)) found = true;
                                     break;
-                                case RelativeOperation.LastSubstringExist:
+                                case RelativeOperation.EndsWith:
                                     if (((string)instruction[expression.ColumnName]).EndsWith(valueData)) found = true;
                                     break;
-                                case RelativeOperation.SubstringNotExist:
+                                case RelativeOperation.NotContains:
                                     if (!((string)instruction[expression.ColumnName]).Contains(valueData)) found = true;
                                     break;
-                                case RelativeOperation.FirstSubstringNotExist:
+                                case RelativeOperation.NotBeginsWith:
                                     if (!((string)instruction[expression.ColumnName]).StartsWith(valueData)) found = true;
                                     break;
-                                case RelativeOperation.LastSubstringNotExist:
+                                case RelativeOperation.NotEndsWith:
                                     if (!((string)instruction[expression.ColumnName]).EndsWith(valueData)) found = true;
                                     break;
                             }

@@ -22,25 +22,5 @@ namespace TalbeVia.CommonTypes
     NotEndsWith = 14,
     Between = 15,
     NotBetween = 16,
-    // те же операции под именами, которыми их называют правила почты и фильтры сервера
-    Equals = Equal,
-    EqualsEx = NotEqual,
-    GreaterThan = Greater,
-    More = Greater,
-    LessThan = Less,
-    LessEquals = LessOrEqual,
-    MoreEquals = GreaterOrEqual,
-    Exists = NotBlank,
-    NotExists = Blank,
-    SubstringExist = Contains,
-    FirstSubstringExist = BeginsWith,
-    LastSubstringExist = EndsWith,
-    SubstringNotExist = NotContains,
-    FirstSubstringNotExist = NotBeginsWith,
-    LastSubstringNotExist = NotEndsWith,
-    Begins = BeginsWith,
-    Ends = EndsWith,
-    NotBeginWith = NotBeginsWith,
-    NotEndWith = NotEndsWith
   }
 }
