@@ -14,13 +14,5 @@ namespace TalbeVia.FlexibleCardConverter.BusinessLogic
         NoActiveCardErrorCode       = 50,
         ConnectionToServerFailedCode= 60,
         CancelledByUserCode         = 70,
-
-        // the names the program start uses
-        SUCCESFUL_COMPILATION       = SuccessCode,
-        AUTHENTICATION_ERROR        = AuthentificationErrorCode,
-        COMPILATION_ERROR           = BuildToFileErrorCode,
-        NOTHING_TO_COMPILE          = NoActiveCardErrorCode,
-        CONNECTION_ERROR            = ConnectionToServerFailedCode,
-        STOPPED_BY_USER             = CancelledByUserCode
     }
 }

@@ -39,11 +39,11 @@ namespace TalbeVia.BusinessObjects
 		public FilterResult Validate(string vocabularyListName, long id)
 		{
 			if (_accessLevel == 1)
-				return FilterResult.Allow;
+				return FilterResult.Accept;
 
 			// The list name is not consulted: users, departments, groups and roles share one id
 			// set.
-			return _ids.Contains(id) ? FilterResult.Allow : FilterResult.Forbid;
+			return _ids.Contains(id) ? FilterResult.Accept : FilterResult.Reject;
 		}
 
 		public void ReleaseCache() 

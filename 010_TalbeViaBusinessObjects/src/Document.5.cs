@@ -486,9 +486,9 @@ namespace TalbeVia.BusinessObjects
                     {
                         var version = versionObject as FileVersion;
                         if (version != null)
-                            version.State = ObjectState.Loaded;
+                            version.State = ObjectState.Unchanged;
                     }
-                    file.State = ObjectState.Loaded;
+                    file.State = ObjectState.Unchanged;
                 }
             }
         }

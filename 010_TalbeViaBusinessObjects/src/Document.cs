@@ -614,13 +614,13 @@ namespace TalbeVia.BusinessObjects
         /// </summary>
         public bool NeedsReload
         {
-            get { return State == ObjectState.NeedsReload; }
+            get { return State == ObjectState.NeedReload; }
             set
             {
                 if (value)
-                    State = ObjectState.NeedsReload;
-                else if (State == ObjectState.NeedsReload)
-                    State = ObjectState.Loaded;
+                    State = ObjectState.NeedReload;
+                else if (State == ObjectState.NeedReload)
+                    State = ObjectState.Unchanged;
             }
         }
 

@@ -385,7 +385,7 @@ namespace TalbeVia.BusinessObjects
             RightCheckResult result = CheckRightObject(rightGuid, memberId);
             if (result == RightCheckResult.Denied)
                 return false;
-            bool allowed = result == RightCheckResult.Allowed;
+            bool allowed = result == RightCheckResult.Granted;
 
             var users = VocabulariesLists.Instance["USERS"];
             if (users.Contains(memberId))
@@ -397,7 +397,7 @@ namespace TalbeVia.BusinessObjects
                     result = CheckRightObject(rightGuid, GuidHelper.GetGuid(role));
                     if (result == RightCheckResult.Denied)
                         return false;
-                    if (result == RightCheckResult.Allowed)
+                    if (result == RightCheckResult.Granted)
                         allowed = true;
                 }
             }

@@ -1374,7 +1374,7 @@ namespace TalbeVia.BusinessObjects
 			{
 				return false;
 			}
-			if (checkResult == RightCheckResult.Allowed)
+			if (checkResult == RightCheckResult.Granted)
 			{
 				result = true;
 			}
@@ -1395,7 +1395,7 @@ namespace TalbeVia.BusinessObjects
 					{
 						return false;
 					}
-					if (checkResult == RightCheckResult.Allowed)
+					if (checkResult == RightCheckResult.Granted)
 					{
 						result = true;
 					}

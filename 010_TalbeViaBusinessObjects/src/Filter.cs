@@ -310,7 +310,7 @@ namespace TalbeVia.BusinessObjects
                     if (newID > 0)
                         SetTempAttribute("ID", newID);
                 }
-                State = ObjectState.Loaded;
+                State = ObjectState.Unchanged;
             }
             catch (Exception e)
             {

@@ -190,7 +190,7 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
             State = ObjectState.Updating;
             var attrs = new NameValueCollection(1) { { "State", ((int)CommonConstants.MailState.MOVEDTOFOLDER).ToString()} };
             BusinessObject.DataSource.UpdateInstruction(UID, attrs);
-            State = ObjectState.UnChanged;
+            State = ObjectState.Unchanged;
         }
         else
             throw new BusinessLayerException(log, "Восстанавливать из архива можно только уведомления в состоянии [Принято] и текущий пользователь должен являться получателем.");
@@ -383,9 +383,9 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
             BusinessObject reciever = item.Value;
             ObjectState recieverState = reciever.State;
 
-            if (recieverState == ObjectState.Modified)
+            if (recieverState == ObjectState.Changed)
             {
-                reciever.State = ObjectState.UnChanged;                
+                reciever.State = ObjectState.Unchanged;                
             }                
         }
     }

@@ -209,7 +209,7 @@ namespace TalbeVia.BusinessObjects
             var files = this["FILES"];
             // Returns early when files are already present or were loaded, so an empty but loaded
             // FILES list does not query again.
-            if (files.Count > 0 || files.State == ObjectState.Loaded) return;
+            if (files.Count > 0 || files.State == ObjectState.Unchanged) return;
 
             var id = ID;
             var idConstraint = new AttributeConstraint(ConstraintOperations.Equal, Entity.GetAttribute("ID"), id, false,

@@ -500,7 +500,7 @@ namespace TalbeVia.BusinessObjects
             var parentInstruction = ObjectManagerInstance.FindBusinessObject(parentInstructionId,
                 InstructionEntityName) as Instruction;
             if (parentInstruction != null && parentInstruction.State == ObjectState.Unchanged)
-                parentInstruction.State = ObjectState.Modified;
+                parentInstruction.State = ObjectState.Changed;
         }
 
         private void MakeParentTaskInstructionListRefresh()

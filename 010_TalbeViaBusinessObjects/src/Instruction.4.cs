@@ -245,7 +245,7 @@ namespace TalbeVia.BusinessObjects
                     DataSource.RemoveViewer(UID);
                 base.IsUserAViewer = value;
                 EventsPublisher.Instance.FireInstructionViewersChanged(BusinessLayerContextProvider.BusinessContext.SynchronizationContext, this, new EventArgs());
-                State = ObjectState.Loaded;
+                State = ObjectState.Unchanged;
             }
         }
 
@@ -315,7 +315,7 @@ namespace TalbeVia.BusinessObjects
             {
                 State = ObjectState.ReadOnly;
                 DataSource.MoveInstructionToArchive(ID);
-                State = ObjectState.Loaded;
+                State = ObjectState.Unchanged;
             }
             else
                 throw new BusinessLayerException(log, "Перемещать в архив можно только уведомления в состоянии Активно и если текущий пользователь является получателем.", new object[] { });
@@ -332,7 +332,7 @@ namespace TalbeVia.BusinessObjects
             // Deleted object does nothing.
             Attributes["State"] = (int)InstructionState.Deleted;
             DataSource.UpdateObject(ID, OperTypeEditObject, FillObjectData());
-            State = ObjectState.Loaded;
+            State = ObjectState.Unchanged;
         }
 
         public int LockInstruction()
@@ -506,7 +506,7 @@ namespace TalbeVia.BusinessObjects
                         // this must be set before OperInstruction sends the row.
                         dsInstruction.Instructions[0].F_ID = RelationObject.ID;
                         long newReportId = OperInstruction(InstructionEditType.TakeForWorkAsReport);
-                        State = ObjectState.Modified;
+                        State = ObjectState.Changed;
                         long update = ID;
                         // The server assigns the report its own ID; the temporary ID is swapped
                         // for it and FireGuidChanged tells listeners, using the old value kept in
@@ -726,7 +726,7 @@ namespace TalbeVia.BusinessObjects
                 }
 
                 Invalidate();
-                State = ObjectState.Loaded;
+                State = ObjectState.Unchanged;
                 FireObjectSaved();
             }
             catch (SecurityClientException e)

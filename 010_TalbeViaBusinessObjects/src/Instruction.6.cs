@@ -280,7 +280,7 @@ namespace TalbeVia.BusinessObjects
 				return;
 
 			var valueAsLong = GuidHelper.ConvertToLong(value);
-			if (FilterResult.NotOK == filter.Validate("USERS", valueAsLong))
+			if (FilterResult.Reject == filter.Validate("USERS", valueAsLong))
 				collector.Add(new NonActualUsersInfo(currentInstruction, attribute, valueAsLong, receiverId));
 		}
 
@@ -347,7 +347,7 @@ namespace TalbeVia.BusinessObjects
 			foreach (var subject in ReceiverList.Where(x => string.Equals(x.Type, "USER", StringComparison.OrdinalIgnoreCase)))
 			{
 				var id = GuidHelper.ConvertToLong(subject.ID);
-				if (FilterResult.NotOK == filter.Validate("USERS", id))
+				if (FilterResult.Reject == filter.Validate("USERS", id))
 				{
 					// receiverId is set only when the user has its own personal instruction.
 					// Otherwise the entry refers to this instruction.

@@ -575,8 +575,8 @@ namespace TalbeVia.BusinessObjects
         private void RejectChanges()
         {
             Data.RejectChanges();
-            if (State == ObjectState.Modified)
-                State = ObjectState.Loaded;
+            if (State == ObjectState.Changed)
+                State = ObjectState.Unchanged;
         }
 
         #endregion

@@ -260,7 +260,7 @@ namespace TalbeVia.BusinessObjects
                     var record = ObjectManager.Instance.GetBusinessObject(DataSetTools.AsLong(rowParent, "ID"), InstructionEntityName);
                     // An instance held by the object manager is reused unless it was modified or
                     // has become obsolete, in which case a fresh instance is loaded by ID.
-                    if (record != null && (record.State == ObjectState.Modified || record.State == ObjectState.Obsolete))
+                    if (record != null && (record.State == ObjectState.Changed || record.State == ObjectState.Obsolete))
                     {
                         record = LoadInstruction(newId);
                     }
@@ -307,7 +307,7 @@ namespace TalbeVia.BusinessObjects
             {
                 // A loaded report has a single receiver, which comes from its own attributes. No
                 // query for sibling copies is made.
-                if (IsReport && State == ObjectState.Loaded)
+                if (IsReport && State == ObjectState.Unchanged)
                 {
                     try
                     {

@@ -435,7 +435,7 @@ namespace TalbeVia.BusinessObjects
         {
             log.DebugFormat("Instruction.Create, вход: instructionTypeID={0}, useControl={1}", instructionTypeID, useControl);
             IEntity instructionEntity = SessionContext.CurrentContext.RepositoryManager.GetEntity(InstructionEntityName);
-            var table = BuildTable(InstructionEntityName, instructionEntity, BuildDataTableOptions.Unique);
+            var table = BuildTable(InstructionEntityName, instructionEntity, BuildDataTableOptions.DefinePrimaryKey);
             DataRow instructionData = table.NewRow();
 
             var instructionTypes = VocabulariesLists.Instance["INSTRUCTIONTYPES"]._GetContent();

@@ -1002,7 +1002,7 @@ namespace TalbeVia.BusinessObjects
             Factory.ReregisterObject( this, oldID );
             UpdateListData(ContainerList.Name, AttributeRow);
 
-            State = ObjectState.Loaded;
+            State = ObjectState.Unchanged;
             LoadGeneric(ServerTypes.GroupAttributes.groupSimple);
             FireObjectSaved();
         }

@@ -375,10 +375,10 @@ namespace TalbeVia.BusinessObjects
                     break;
                 default:
                     Log.ErrorFormat("Метод Validate. Неверный тип получателя: [{0}]", listName);
-                    return FilterResult.Illegal;
+                    return FilterResult.Reject;
             }
 
-            return correctSource.Contains(id) ? FilterResult.OK : FilterResult.Illegal;
+            return correctSource.Contains(id) ? FilterResult.Accept : FilterResult.Reject;
         }
 
         public void ReleaseCache() { }

@@ -102,7 +102,7 @@ namespace TalbeVia.BusinessObjects
                 if (_mailRuleData.IsExecuteNewAndInbox == value) return;
                 _mailRuleData.IsExecuteNewAndInbox = value;
                 Attributes["IsExecuteNewAndInbox"] = value;
-                if (State != ObjectState.New) State = ObjectState.Modified;
+                if (State != ObjectState.New) State = ObjectState.Changed;
             }
         }
 
@@ -187,7 +187,7 @@ namespace TalbeVia.BusinessObjects
                 if (_mailRuleData.IsEnabled == value) return;
                 _mailRuleData.IsEnabled = value;
                 Attributes["Enabled"] = value;
-                if (State != ObjectState.New) State = ObjectState.Modified;
+                if (State != ObjectState.New) State = ObjectState.Changed;
             }
         }
 
@@ -213,7 +213,7 @@ namespace TalbeVia.BusinessObjects
                 // change made in this object's lifetime.
                 IsOrderChanged = true;
                 Attributes["Order"] = value;
-                if (State != ObjectState.New) State = ObjectState.Modified;
+                if (State != ObjectState.New) State = ObjectState.Changed;
             }
         }
 

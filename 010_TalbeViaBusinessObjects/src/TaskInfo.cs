@@ -561,7 +561,7 @@ namespace TalbeVia.BusinessObjects
             switch (State)
             {
                 case ObjectState.Original:
-                case ObjectState.Modified:
+                case ObjectState.Changed:
                 case ObjectState.Deleted:
                 case ObjectState.Replicated:
                     break;

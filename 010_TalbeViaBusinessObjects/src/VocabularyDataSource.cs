@@ -167,7 +167,7 @@ namespace TalbeVia.BusinessObjects
             }
 
             // Only NotAllow rejects a row. Every other filter result lets it through.
-            return _elementsFilter.Validate(_listName, row.GetLong("ID")) != FilterResult.NotAllow;
+            return _elementsFilter.Validate(_listName, row.GetLong("ID")) != FilterResult.Reject;
         }
 
         internal IQueryBuilder GetData()
@@ -252,7 +252,7 @@ namespace TalbeVia.BusinessObjects
             {
                 return false;
             }
-            if (mode == AutoSearchMode.StartsWith)
+            if (mode == AutoSearchMode.StartWith)
             {
                 return checkedValue.StartsWith(textToSearch, StringComparison.OrdinalIgnoreCase);
             }

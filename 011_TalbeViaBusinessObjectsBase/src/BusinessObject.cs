@@ -215,7 +215,7 @@ namespace TalbeVia.BusinessObjects.Base
 				// The event fires when the state actually changes. A repeated NeedsReload also
 				// fires it when the reload scope allows object events. Handlers are queued in
 				// Events with the new state rather than called here.
-				if (_state != oldState || value == PObjectState.NeedsReload && TalbeVia.BusinessObjects.Utils.NeedsReloadEventScopeExtender.IsObjectEventEnabled(NeedsReloadEventOption))
+				if (_state != oldState || value == PObjectState.NeedReload && TalbeVia.BusinessObjects.Utils.NeedsReloadEventScopeExtender.IsObjectEventEnabled(NeedsReloadEventOption))
 				{
 					if (StateChanged != null)
 					{
@@ -407,11 +407,11 @@ namespace TalbeVia.BusinessObjects.Base
 			// On error the state is left as it is. Only a successful load turns NeedsReload into
 			// Loaded.
 			if (handle.HasErrors)
-				return LoadResults.Error;
+				return LoadResults.UnknownFailure;
 
-			if (State == PObjectState.NeedsReload)
-				State = PObjectState.Loaded;
-			return LoadResults.Success;
+			if (State == PObjectState.NeedReload)
+				State = PObjectState.Unchanged;
+			return LoadResults.Succeed;
 		}
 		
 		public virtual LoadResults Load(string loadMode)
@@ -1008,7 +1008,7 @@ namespace TalbeVia.BusinessObjects.Base
 					State = PObjectState.Obsolete;
 				}
 				else
-					State = PObjectState.Loaded;
+					State = PObjectState.Unchanged;
 			}
 			log.Debug("Метод ReceiveData, выход");
 		}
@@ -1033,7 +1033,7 @@ namespace TalbeVia.BusinessObjects.Base
 		{
 			// Only Loading falls back to Loaded. Other states are kept.
 			if (State == PObjectState.Loading)
-				State = PObjectState.Loaded;
+				State = PObjectState.Unchanged;
 			// Logging reads ModelKey, which goes through Entity and can throw, so there is a
 			// second message that needs only the type name.
 			try
@@ -1327,7 +1327,7 @@ namespace TalbeVia.BusinessObjects.Base
 		{
 			log.Debug("OnAttributeChanging");
 			// Objects that need reloading or are obsolete refuse every attribute change.
-			if (State == PObjectState.NeedsReload || State == PObjectState.Obsolete)
+			if (State == PObjectState.NeedReload || State == PObjectState.Obsolete)
 			{
 				log.ErrorFormat("OnAttributeChanging, попытка изменить атрибут {0} устаревшего объекта значением {1}, State {2}, entity {3}", name, value, State, Entity);
 				return false;
@@ -1369,10 +1369,10 @@ namespace TalbeVia.BusinessObjects.Base
 			bool hasModifiedAttributes = Attributes.HasModifiedAttributes();
 			// Only Loaded and Modified switch into each other. New and other states are left as
 			// they are.
-			if (State == PObjectState.Loaded && hasModifiedAttributes == true)
-				State = PObjectState.Modified;
-			else if (State == PObjectState.Modified && hasModifiedAttributes == false)
-				State = PObjectState.Loaded;
+			if (State == PObjectState.Unchanged && hasModifiedAttributes == true)
+				State = PObjectState.Changed;
+			else if (State == PObjectState.Changed && hasModifiedAttributes == false)
+				State = PObjectState.Unchanged;
 			log.Debug("Метод OnAttributeChanged, выход");
 		}
 
@@ -1961,12 +1961,12 @@ namespace TalbeVia.BusinessObjects.Base
 
 		public static DataTable BuildTable(IEntity entity)
 		{
-			return BuildTable(entity.Name, entity, BuildDataTableOptions.Default);
+			return BuildTable(entity.Name, entity, BuildDataTableOptions.DefinePrimaryKey);
 		}
 
 		public static DataTable BuildTable(string tableName, IEntity entity)
 		{
-			return BuildTable(tableName, entity, BuildDataTableOptions.Default);
+			return BuildTable(tableName, entity, BuildDataTableOptions.DefinePrimaryKey);
 		}
 
 		public static DataTable BuildTable(string tableName, IEntity entity, BuildDataTableOptions options)
@@ -1981,7 +1981,7 @@ namespace TalbeVia.BusinessObjects.Base
 			if (entity.ModelKeys.Count != objectID.Length)
 				throw new BusinessLayerException(log, "Ключ {0} не подходит для сущности {1}",
 					objectID, objectType);
-			var table = BuildTable(entity.Name, entity, BuildDataTableOptions.NoChildren);
+			var table = BuildTable(entity.Name, entity, BuildDataTableOptions.AppendEntityName);
 			var row = table.NewRow();
 			for (int i = 0; i < entity.ModelKeys.Count; i++)
 				row.SetRowValue(entity.ModelKeys[i].Name, objectID[i]);

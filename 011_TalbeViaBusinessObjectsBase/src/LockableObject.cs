@@ -195,7 +195,7 @@ namespace TalbeVia.BusinessObjects.Base
       if (data.Tables[0].Rows.Count == 0)
         return;
       // Called through base, so ReceiveData overrides in derived classes are skipped.
-      base.ReceiveData(data, null, ParseDataOptions.None);
+      base.ReceiveData(data, null, ParseDataOptions.Default);
     }
 
     /// <summary> Начинает асинхронную разблокировку экземпляра объекта </summary>

@@ -718,19 +718,19 @@ namespace TalbeVia.BusinessObjects.Base
                 IQueryBuilder query = rightTable.Where("MemberID", memberID).Eq("RightID", rightID);
                 // Only the first row matching both member and right is looked at.
                 if (query.Count == 0)
-                    return RightCheckResult.NotFound;
+                    return RightCheckResult.NoMatch;
 
                 // Only a DenyRight of exactly "-" prohibits. Any other value, including a missing
                 // one, allows.
                 if (query[0].Attributes.GetString("DenyRight") == "-")
-                    return RightCheckResult.Prohibited;
+                    return RightCheckResult.Denied;
 
-                return RightCheckResult.Allowed;
+                return RightCheckResult.Granted;
             }
 
             log.Error("CheckRightObject: RightTable==null, id="+ModelKey);
 
-            return RightCheckResult.NotFound;
+            return RightCheckResult.NoMatch;
         }
         
         #region Обратные вызовы класса ICollection (реализации интерфейсов в наследнике)

@@ -485,7 +485,7 @@ namespace TalbeVia.BusinessObjects.Base
 					// replace the list table.
 					if ((builder.Options & RequestOptions.MergeData) != 0)
 					{
-						wrapper.ReceivedDataOptions = ParseDataOptions.MergeData;
+						wrapper.ReceivedDataOptions = ParseDataOptions.Merge;
 					}
 					else
 					{
@@ -518,9 +518,9 @@ namespace TalbeVia.BusinessObjects.Base
 			log.Debug("Метод EndLoad, выход");
 			if (!handle.HasErrors)
 			{
-				return LoadResults.Success;
+				return LoadResults.Succeed;
 			}
-			return LoadResults.Error;
+			return LoadResults.UnknownFailure;
 		}
         #endregion
         #region IObjectListSupplier Members
@@ -731,10 +731,10 @@ namespace TalbeVia.BusinessObjects.Base
 
 		protected virtual void FillTable(string listName, bool listMode)
 		{
-			BuildDataTableOptions options = BuildDataTableOptions.PrimaryKey;
+			BuildDataTableOptions options = BuildDataTableOptions.DefinePrimaryKey;
 			if (listMode)
 			{
-				options |= BuildDataTableOptions.ListMode;
+				options |= BuildDataTableOptions.ListItemMode;
 			}
 			DataTable table = BusinessObject.BuildTable(listName, Entity.GetChild(listName).Entity, options);
 			Data.Tables.Add(table);
@@ -1132,7 +1132,7 @@ namespace TalbeVia.BusinessObjects.Base
 
         protected ParseDataOptions GetParseDataOptions(ListCallbackState state)
         {
-            ParseDataOptions options = state.Options.MergeData ? ParseDataOptions.MergeData : ParseDataOptions.Replace;
+            ParseDataOptions options = state.Options.MergeData ? ParseDataOptions.Merge : ParseDataOptions.Replace;
             // FastReplace needs three things: a plain replace, options that allow it, and a list
             // that does not override IsFastReplaceAllowed to refuse.
             if ((options == ParseDataOptions.Replace) && state.Options.FastReplaceAllowed && IsFastReplaceAllowed(state.List.Name))
@@ -1455,7 +1455,7 @@ namespace TalbeVia.BusinessObjects.Base
 				case ParseDataOptions.Replace:
 					content.Clear();
 					break;
-				case ParseDataOptions.MergeData:
+				case ParseDataOptions.Merge:
 				case ParseDataOptions.Refresh:
 					// Pending local edits are accepted first, so the merge overwrites committed
 					// values instead of conflicting with row versions.

@@ -620,7 +620,7 @@ namespace TalbeVia.BusinessObjects.Base
 					if (obj.ObjectType == "DOCUMENTFILE" && itemObjectType == "VERSION")
 						obj = obj.GetReference("DefaultVersionID");
 
-					if (obj != null && obj.State == ObjectState.Modified)
+					if (obj != null && obj.State == ObjectState.Changed)
 						return true;
 				}
 			}
@@ -643,7 +643,7 @@ namespace TalbeVia.BusinessObjects.Base
 					if (obj.ObjectType == "DOCUMENTFILE" && itemObjectType == "VERSION")
 						obj = obj.GetReference("DefaultVersionID");
 
-					if (obj != null && obj.State == ObjectState.Modified)
+					if (obj != null && obj.State == ObjectState.Changed)
 						result.Add(obj as IStorable);
 				}
 			}

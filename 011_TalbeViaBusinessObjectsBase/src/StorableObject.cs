@@ -274,7 +274,7 @@ namespace TalbeVia.BusinessObjects.Base
 		/// </summary>
 		protected virtual ObjectState StateAfterSave
 		{
-			get { return ObjectState.Loaded; }
+			get { return ObjectState.Unchanged; }
 		}
 
 		#region Сохранение запросом

@@ -130,7 +130,7 @@ namespace TalbeVia.Client.Offline
 				throw new LocalDataException(string.Format("Документ с идентификатором <{0}> не найден в локальном хранилище.", id), log);				
 			}
 			//Пометка объекта как локально удаляемого
-			_localStorage.SetLocalStatus(objectID, header.EntityName, LocalObjectState.DeletedLocaly);
+			_localStorage.SetLocalStatus(objectID, header.EntityName, LocalObjectState.Deleted);
 			log.DebugFormat("<LocalDataManager>: документ [{0}] LastServerUpdateTime [{1}]", id, header.ServerLastUpdateTime);
 			// The server update time goes with the request so the server can tell whether the
 			// document changed after it was last loaded.
@@ -171,7 +171,7 @@ namespace TalbeVia.Client.Offline
 				throw new LocalDataException(string.Format("Документ с идентификатором <{0}> не найден в локальном хранилище.", documentID), log);				
 			}
 			//Пометка объекта как локально удаляемого
-			_localStorage.SetLocalStatus(documentID, header.EntityName, LocalObjectState.DeletedLocaly);
+			_localStorage.SetLocalStatus(documentID, header.EntityName, LocalObjectState.Deleted);
 			log.DebugFormat("<LocalDataManager>: документ [{0}] LastServerUpdateTime [{1}]", documentID, header.ServerLastUpdateTime);
 			DateTime lastUpdateTime = LocalDataManagerHelper.GetLastUpdateTime(header);
 
@@ -818,7 +818,7 @@ namespace TalbeVia.Client.Offline
 		public void DeleteObjectLocally(CompoundKey objectID, string objectType)
 		{
 			// Only the status in the header changes here; no delete request is queued.
-			_localStorage.UpdateHeader(new BusinessObjectKey(objectType, objectID), new Dictionary<string, string>() { { "LocalStatus", ((int)LocalObjectState.DeletedLocaly).ToString() } });
+			_localStorage.UpdateHeader(new BusinessObjectKey(objectType, objectID), new Dictionary<string, string>() { { "LocalStatus", ((int)LocalObjectState.Deleted).ToString() } });
 		}
 
         /// <summary>

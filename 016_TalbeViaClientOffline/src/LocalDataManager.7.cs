@@ -157,7 +157,7 @@ namespace TalbeVia.Client.Offline
             // throws if saveObjectResult has no lists.
             TalbeVia.CommonTypes.SaveListResult fileLists = (saveObjectResult.Lists.Last()).Value;
             var compoundKey = TalbeVia.CommonTypes.Utils.CommonUtils.ConvertTo<CompoundKey>(fileID);
-            fileResult = new TalbeVia.CommonTypes.SaveObjectResult(compoundKey, SaveObjectResult.SaveResults.SUCCESS);
+            fileResult = new TalbeVia.CommonTypes.SaveObjectResult(compoundKey, SaveObjectResult.SaveResults.Success);
             fileLists.AddObject(compoundKey, fileResult);
 
             var fileDataRequest = new ObjectDataRequest
@@ -222,7 +222,7 @@ namespace TalbeVia.Client.Offline
                 }
 
                 var compoundKey = TalbeVia.CommonTypes.Utils.CommonUtils.ConvertTo<CompoundKey>(fileID);
-                fileResultObject = new TalbeVia.CommonTypes.SaveObjectResult(compoundKey, SaveObjectResult.SaveResults.SUCCESS);
+                fileResultObject = new TalbeVia.CommonTypes.SaveObjectResult(compoundKey, SaveObjectResult.SaveResults.Success);
                 var saveResult = saveObjectResult.Lists.Last();
                 saveResult.Value.AddObject(compoundKey, fileResultObject);
 
@@ -317,7 +317,7 @@ namespace TalbeVia.Client.Offline
                 // adds it just before calling this method.
                 var saveList = saveObjectResult.Lists[parentType];
                 var objectKey = CommonUtils.ConvertTo<CompoundKey>(tempID);
-                thisObject = new TalbeVia.CommonTypes.SaveObjectResult(objectKey, SaveObjectResult.SaveResults.SUCCESS);
+                thisObject = new TalbeVia.CommonTypes.SaveObjectResult(objectKey, SaveObjectResult.SaveResults.Success);
                 saveList.AddObject(objectKey, thisObject);
                 var dataRequest = new ObjectDataRequest
                 {
@@ -392,7 +392,7 @@ namespace TalbeVia.Client.Offline
             }
 
             var rootCompoundKey = CommonUtils.ConvertTo<CompoundKey>(rootID);
-            var thisObject = new TalbeVia.CommonTypes.SaveObjectResult(rootCompoundKey, SaveObjectResult.SaveResults.SUCCESS);
+            var thisObject = new TalbeVia.CommonTypes.SaveObjectResult(rootCompoundKey, SaveObjectResult.SaveResults.Success);
             // Dictionary.Add throws if the same root key is already in localResponse.
             localResponse.Add(rootCompoundKey, thisObject);
 

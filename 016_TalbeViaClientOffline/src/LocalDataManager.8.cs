@@ -459,10 +459,10 @@ namespace TalbeVia.Client.Offline
             foreach (DataRow row in instructionsSheaf)
             {
                 var objectID = row["ObjectID"].ConvertToLong();
-                _localStorage.SetLocalStatus(objectID, "INSTRUCTIONSHEAF", LocalObjectState.DeletedOnLocal);
+                _localStorage.SetLocalStatus(objectID, "INSTRUCTIONSHEAF", LocalObjectState.Deleted);
                 DeleteInstructions(row["UpdSlave"].ConvertTo<Guid>());
             }
-            _localStorage.SetLocalStatus(instructionID, "INSTRUCTION", LocalObjectState.DeletedOnLocal);
+            _localStorage.SetLocalStatus(instructionID, "INSTRUCTION", LocalObjectState.Deleted);
         }
 
         #endregion Call back methods

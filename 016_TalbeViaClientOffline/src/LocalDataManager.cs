@@ -282,7 +282,7 @@ namespace TalbeVia.Client.Offline
                 {
                     Dictionary<string, string> newData = new Dictionary<string, string>();
                     newData.Add("LocalStatus",
-                        ((int)LocalObjectState.Synchronized).ToString());
+                        ((int)LocalObjectState.Unchanged).ToString());
 
                     foreach (DataColumn col in mainRow.Table.Columns)
                     {

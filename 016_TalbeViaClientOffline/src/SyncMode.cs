@@ -22,8 +22,6 @@ namespace TalbeVia.Client.Offline
         /// Запрос собран и ждет отправки.
         /// </summary>
         Compiled,
-        New = Pending,
-        None = Pending
     }
 
     /// <summary>

@@ -302,7 +302,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                     {
                         if (hasObjectTypeID)
                         {
-                            val.OtherInfo.Add(OtherInfoType.Type, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                            val.OtherInfo.Add(OtherInfoType.ObjectTypeName, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                         }
                     }
 
@@ -310,7 +310,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                     {
                         if (hasObjectTypeID)
                         {
-                            val.OtherInfo.Add(OtherInfoType.Name, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                            val.OtherInfo.Add(OtherInfoType.ResourceName, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                         }
                     }
 
@@ -326,7 +326,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                     };
                     if (hasObjectTypeID)
                     {
-                        val.OtherInfo.Add(OtherInfoType.Type, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                        val.OtherInfo.Add(OtherInfoType.ObjectTypeName, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                     }
                     
                     values.Add(new AttributeValue(dataRow.GetObject(keyColumn), val, advText));
@@ -342,7 +342,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                     };
                     if (hasObjectTypeID)
                     {
-                        val.OtherInfo.Add(OtherInfoType.Name, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                        val.OtherInfo.Add(OtherInfoType.ResourceName, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                     }
                     
                     // List box and tree view values are built without advanced text, unlike the
@@ -542,14 +542,14 @@ namespace TalbeVia.FlexibleCard.Controllers
                         {
                             if (hasObjectType)
                             {
-                                val.OtherInfo.Add(OtherInfoType.Type, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                                val.OtherInfo.Add(OtherInfoType.ObjectTypeName, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                             }
                         }
                         if (attributeChoiceView is ITreeView)
                         {
                             if (hasObjectType)
                             {
-                                val.OtherInfo.Add(OtherInfoType.Name, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                                val.OtherInfo.Add(OtherInfoType.ResourceName, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                             }
                         }
 
@@ -565,7 +565,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                         };
                         if (hasObjectType)
                         {
-                            val.OtherInfo.Add(OtherInfoType.Type, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                            val.OtherInfo.Add(OtherInfoType.ObjectTypeName, GetObjectTypeData(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                         }
                         return val;
                     }
@@ -579,7 +579,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                         };
                         if (hasObjectType)
                         {
-                            val.OtherInfo.Add(OtherInfoType.Name, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
+                            val.OtherInfo.Add(OtherInfoType.ResourceName, GetTypeResourceName(dataRow.GetLong(ObjectTypeIDValueAttr), objectTypes));
                         }
                         return val;
                     }

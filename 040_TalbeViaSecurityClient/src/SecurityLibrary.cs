@@ -1164,7 +1164,7 @@ namespace TalbeVia.Security.Client
 
         private SignatureData GetSignatureData(byte[] signature, bool userSign, bool loadCertificate)
         {
-            SecurityCertificate flags = SecurityCertificate.SS_GETSIGNINFO_ALLOC_FLAG | (userSign ? SecurityCertificate.UserSign : SecurityCertificate.ServerSign);
+            SecurityCertificate flags = SecurityCertificate.SS_GETSIGNINFO_ALLOC_FLAG | (userSign ? SecurityCertificate.UserSign : SecurityCertificate.TimestampSign);
             if (loadCertificate)
                 flags |= SecurityCertificate.SS_GETSIGNINFO_CERTIFICATE;
 
@@ -1184,7 +1184,7 @@ namespace TalbeVia.Security.Client
         private SignatureData GetFullSignatureData(byte[] signature, bool userSign)
         {
             SecurityCertificate flags = SecurityCertificate.SS_GETSIGNINFO_ALLOC_FLAG | 
-                (userSign ? SecurityCertificate.UserSign : SecurityCertificate.ServerSign) | 
+                (userSign ? SecurityCertificate.UserSign : SecurityCertificate.TimestampSign) | 
                 SecurityCertificate.SS_GETSIGNINFO_CERTIFICATE;
 
             return GetSignatureData(signature, flags);

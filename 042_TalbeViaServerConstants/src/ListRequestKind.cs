@@ -8,8 +8,5 @@ namespace TalbeVia.Server.Constants
         Undefined = 0,
         Mail = 1,
         Documents = 2,
-        DOCUMENTLIST = Documents,
-        LimitUserMailRows = Mail,
-        LimitUserDocRows = Documents,
     }
 }

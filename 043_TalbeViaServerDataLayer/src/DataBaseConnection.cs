@@ -555,7 +555,7 @@ namespace TalbeVia.Server.DataLayer
                                 FlushResult fr = targetTable.FlushChunk();
                                 // Any flush result other than None ends the read early, and the
                                 // rest of the reader's rows are not sent.
-                                if (fr != FlushResult.None)
+                                if (fr != FlushResult.OK)
                                     break;
 
                                 portionSize *= PortionMultiplier;

@@ -525,14 +525,14 @@ namespace TalbeVia.Server.DataLayer {
             }
 
             public FlushResult OnFlushChunk(IDataTableWriter @this) {
-                return FlushResult.Ok;
+                return FlushResult.OK;
             }
 
             FlushResult IDataWriterCallback.OnFlush(IDataTableWriter tableWriter) {
                 IDataSetTableWriter table = tableWriter as IDataSetTableWriter;
 
                 if (table == null) {
-                    return FlushResult.Ok;
+                    return FlushResult.OK;
                 }
 
                 DataTable dt = table.Table;
@@ -593,7 +593,7 @@ namespace TalbeVia.Server.DataLayer {
                     dt.Columns.Remove(attrName);
                 }
 
-                return FlushResult.Ok;
+                return FlushResult.OK;
             }
             #endregion IDataWriterCallback implementation
 

@@ -376,7 +376,7 @@ namespace TalbeVia.Server.DataLayer
                         string parameterValue = parameters[parameter.PhysicalName];
                         if (string.IsNullOrEmpty(parameterValue))
                         {
-                            if (logicalGroupBuilding && condition.LogOperID != LogicalOperation.Disjunction)
+                            if (logicalGroupBuilding && condition.LogOperID != LogicalOperation.Or)
                             {
                                 totalConstraint.AddSubConstraint(groupConstraint);
                                 groupConstraint = null;
@@ -450,7 +450,7 @@ namespace TalbeVia.Server.DataLayer
                         constraint = new AttributeConstraint(relOper, column, valueHolder.FormattedValues.First(), true, false);
                     }
 
-                    if (condition.LogOperID == LogicalOperation.Disjunction)
+                    if (condition.LogOperID == LogicalOperation.Or)
                     {
                         if (!logicalGroupBuilding)
                         {
@@ -518,7 +518,7 @@ namespace TalbeVia.Server.DataLayer
                     FilterConditionInfo node = new FilterConditionInfo
                                                {
                                                    ColumnName = cond.ColumnName,
-                                                   LogOperID = condFirstArg ? LogicalOperation.Disjunction : cond.LogOperID,
+                                                   LogOperID = condFirstArg ? LogicalOperation.Or : cond.LogOperID,
                                                    RelOperID = cond.RelOperID,
                                                    RowNumber = maxRowNum,
                                                    TableName = cond.TableName,
@@ -537,9 +537,9 @@ namespace TalbeVia.Server.DataLayer
                     }
                     else
                     {
-                        node.LogOperID = node.LogOperID == LogicalOperation.Disjunction
-                                         && cond.LogOperID == LogicalOperation.Disjunction
-                                             ? LogicalOperation.Disjunction
+                        node.LogOperID = node.LogOperID == LogicalOperation.Or
+                                         && cond.LogOperID == LogicalOperation.Or
+                                             ? LogicalOperation.Or
                                              : LogicalOperation.And;
                     }
                 }

@@ -256,16 +256,16 @@ namespace TalbeVia.Server.DataLayer
             // cache lifetime. A filter that failed throws on every call until it is evicted.
             if (!query.Hints.SkipSqlFilterVerification)
             {
-                if (filter.VerificationStage == FilterVerificationStage.Unknown)
+                if (filter.VerificationStage == FilterVerificationStage.NotTested)
                 {
                     // ссылка на объект требуется для того чтобы обеспечить работу локализованных имен
                     IServerEntity referenceEntity = (IServerEntity)dataManager.RepositoryManager.CurrentRepository.GetEntity(FILTER);
                     // VerifyFilter runs on query.Entity here, because no entity is passed.
                     filter.VerificationStage = VerifyFilter(filter, query, null)
-                                                   ? FilterVerificationStage.True
-                                                   : FilterVerificationStage.False;
+                                                   ? FilterVerificationStage.Passed
+                                                   : FilterVerificationStage.Failed;
                 }
-                if (filter.VerificationStage == FilterVerificationStage.False)
+                if (filter.VerificationStage == FilterVerificationStage.Failed)
                 {
                     throw new TalbeVia.Common.Interfaces.Exceptions.ValidationException(log, "IncorrectSqlFilter", (Dictionary<long, string>)null,
                         "SQL фильтр не корректный: FitlerID={0}", filter.ID);
@@ -506,7 +506,7 @@ namespace TalbeVia.Server.DataLayer
             // are built.
             if (!filter.IsSQL)
             {
-                filter.VerificationStage = FilterVerificationStage.True;
+                filter.VerificationStage = FilterVerificationStage.Passed;
             }
             return filter;
         }

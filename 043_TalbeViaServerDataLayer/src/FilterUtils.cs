@@ -102,11 +102,11 @@ namespace TalbeVia.Server.DataLayer
         {
             switch (name)
             {
-                case "TLDLblEdit": return ControlClassType.Edit;
-                case "TLDLblEditDate": return ControlClassType.EditDate;
-                case "TLDLblComboBox": return ControlClassType.ComboBox;
-                case "TLDLblEditBtn": return ControlClassType.EditBtn;
-                case "TLDLblDateTimeEdit": return ControlClassType.TimeEdit;
+                case "TLDLblEdit": return ControlClassType.TLDLblEdit;
+                case "TLDLblEditDate": return ControlClassType.TLDLblEditDate;
+                case "TLDLblComboBox": return ControlClassType.TLDLblComboBox;
+                case "TLDLblEditBtn": return ControlClassType.TLDLblEditBtn;
+                case "TLDLblDateTimeEdit": return ControlClassType.TLDLblDateTimeEdit;
             }
             return default(ControlClassType);
         }

@@ -253,13 +253,13 @@ namespace TalbeVia.Server.DataLayer
 
         public FlushResult OnFlushChunk(IDataTableWriter @this)
         {
-            return FlushResult.Success;
+            return FlushResult.OK;
         }
 
 
         FlushResult IDataWriterCallback.OnFlush(IDataTableWriter table)
         {
-            return FlushResult.Success;
+            return FlushResult.OK;
         }
 
         #endregion

@@ -223,12 +223,12 @@ namespace TalbeVia.Server.DataLayer
 
 		public FlushResult OnFlushChunk(IDataTableWriter table)
 		{
-			return FlushResult.Continue;
+			return FlushResult.OK;
 		}
 
 		public FlushResult OnFlush(IDataTableWriter table)
 		{
-			return FlushResult.Continue;
+			return FlushResult.OK;
 		}
 
 		#endregion

@@ -22,10 +22,6 @@ namespace TalbeVia.Server.DataLayer
       Rejected = 3,//отвергнута
       Failed = 4,//не выполнена
       Canceled = 5,//отменена
-      Start = Executing,
-      Success = Succeeded,
-      SuccessProcessing = Succeeded,
-      Complete = Succeeded
    }
 
 }

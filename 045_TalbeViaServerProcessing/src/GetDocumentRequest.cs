@@ -48,7 +48,7 @@ namespace TalbeVia.Server.Processing
             this.groupAttributes = groupAttributes;
             this.members = members;
             this.documentType = documentType;
-            this.DefaultLoggingMode = disableLogging ? LoggingMode.None : LoggingMode.ClientRequest;
+            this.DefaultLoggingMode = disableLogging ? LoggingMode.None : LoggingMode.All;
         }
 
         #endregion

@@ -54,7 +54,7 @@ namespace TalbeVia.Server.Processing
             _docType = docType;
             _skipFullTextSearch = skipFullTextSearch;
             // Ограничение количества строк для данного варианта запроса
-            Request.LimitRowCount(ListRequestKind.DOCUMENTLIST, User, ref _itemCount, ref _startPosition);
+            Request.LimitRowCount(ListRequestKind.Documents, User, ref _itemCount, ref _startPosition);
         }
 
         #endregion

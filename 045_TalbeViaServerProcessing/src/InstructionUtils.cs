@@ -536,8 +536,6 @@ namespace TalbeVia.Server.Processing {
             TypesNotMatch,
             ExistsInFolder,
             ExistsInBranch,
-            Allow = Allowed,
-            OK = Allowed,
         }
 
         public enum CheckExistenceFlag {

@@ -22,8 +22,6 @@ namespace TalbeVia.Server.Processing
         Error = 1,
         Success = 2,
         All = Error | Success,
-        Default = All,
-        ClientRequest = All
     }
 
     /// <summary>

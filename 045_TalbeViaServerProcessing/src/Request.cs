@@ -610,11 +610,11 @@ namespace TalbeVia.Server.Processing
         {
           switch (kind)
           {
-            case ListRequestKind.LimitUserMailRows:
+            case ListRequestKind.Mail:
               userSetting = user.MaxRowsInMailList;
               break;
 
-            case ListRequestKind.LimitUserDocRows:
+            case ListRequestKind.Documents:
               userSetting = user.MaxRowsInDocList;
               break;
           }
@@ -656,7 +656,7 @@ namespace TalbeVia.Server.Processing
 
       dataManagerEx.SaveOperToLog(userData.SessionID, null, (int)ReqStates.Start, operTypeName, 
           objectID, default(int?), 
-        dataManagerEx.OperationTypes.GetOperationStateText(OperationStateTypes.Start), default(ITransactionEntry));
+        dataManagerEx.OperationTypes.GetOperationStateText(OperationStateTypes.Executing), default(ITransactionEntry));
     }
 
     /// <summary>Регистрирует в журнале событий успешное (без ошибок) выполнение операции.</summary>
@@ -677,7 +677,7 @@ namespace TalbeVia.Server.Processing
 
         dataManagerEx.SaveOperToLog(userData.SessionID, null, (int)ReqStates.Success, operTypeName,
             objectId, default(int?),
-          dataManagerEx.OperationTypes.GetOperationStateText(OperationStateTypes.Success), default(ITransactionEntry));
+          dataManagerEx.OperationTypes.GetOperationStateText(OperationStateTypes.Succeeded), default(ITransactionEntry));
       }
       catch (Exception e)
       {

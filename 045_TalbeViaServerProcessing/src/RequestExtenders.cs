@@ -6,7 +6,7 @@ namespace TalbeVia.Server.Processing
 {
     /// <summary>
     /// Maps the action a processor runs to the lock its target record needs. Every path that cannot
-    /// name an action, or whose record is absent or not lockable, ends in LockType.NONE.
+    /// name an action, or whose record is absent or not lockable, ends in LockType.None.
     /// </summary>
     public static class RequestExtenders
     {
@@ -19,27 +19,27 @@ namespace TalbeVia.Server.Processing
         {
             if (processor == null || processor.Action == null || processor.Action.ObjectID == null)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             // An empty object identifier means there is no stored record to lock yet.
             if (processor.Action.ObjectID.IsEmpty)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             // An unknown entity (null) does not block locking; only an entity known to be
             // non-lockable does.
             if (processor.Action.Entity != null && !processor.Action.Entity.IsLockable)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             if (processor.Action.SubActionName == null)
             {
                 if (processor.ParentProcessor == null)
                 {
-                    return LockType.NONE;
+                    return LockType.None;
                 }
 
                 return processor.ParentProcessor.GetLockTypeBySubAction();
@@ -55,26 +55,26 @@ namespace TalbeVia.Server.Processing
         {
             if (processor == null || processor.Action == null)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             // Unlike the sub-action variant, ObjectID is not null-checked here, so the caller must
             // guarantee it is set.
             if (processor.Action.ObjectID.IsEmpty)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             if (processor.Action.Entity != null && !processor.Action.Entity.IsLockable)
             {
-                return LockType.NONE;
+                return LockType.None;
             }
 
             if (processor.Action.MainActionName == null)
             {
                 if (processor.ParentProcessor == null)
                 {
-                    return LockType.NONE;
+                    return LockType.None;
                 }
 
                 return processor.ParentProcessor.GetLockTypeByAction();
@@ -93,7 +93,7 @@ namespace TalbeVia.Server.Processing
             {
                 if (processor.ParentProcessor == null)
                 {
-                    return LockType.NONE;
+                    return LockType.None;
                 }
 
                 return processor.ParentProcessor.GetLockTypeBySubAction();
@@ -108,7 +108,7 @@ namespace TalbeVia.Server.Processing
             {
                 if (processor.ParentProcessor == null)
                 {
-                    return LockType.NONE;
+                    return LockType.None;
                 }
 
                 return processor.ParentProcessor.GetLockTypeByAction();
@@ -132,7 +132,7 @@ namespace TalbeVia.Server.Processing
                 case "SIGN":
                 case "COPY":
                 case "DISPLAY_ALL_DOCUMENT_INSTRUCTIONS":
-                    return LockType.READ;
+                    return LockType.Shared;
 
                 case "DELETE":
                 case "UPDATE":
@@ -144,16 +144,16 @@ namespace TalbeVia.Server.Processing
                 case "DEARCHIVE":
                 case "FIXPARTNERVOC":
                 case "CLOSEPARTNER":
-                    return LockType.WRITE;
+                    return LockType.Exclusive;
 
                 case "CREATE":
                 case "NEWPARTNERVOC":
                 case "CALL":
                 case "NEWVERSION":
-                    return LockType.NONE;
+                    return LockType.None;
 
                 default:
-                    return LockType.NONE;
+                    return LockType.None;
             }
         }
 
@@ -163,14 +163,14 @@ namespace TalbeVia.Server.Processing
         /// </summary>
         public static LockType GetMaximalLockType(LockType type1, LockType type2)
         {
-            if (type2 == LockType.WRITE || type1 == LockType.WRITE)
+            if (type2 == LockType.Exclusive || type1 == LockType.Exclusive)
             {
-                return LockType.WRITE;
+                return LockType.Exclusive;
             }
 
-            if (type1 == LockType.READ || type2 == LockType.READ)
+            if (type1 == LockType.Shared || type2 == LockType.Shared)
             {
-                return LockType.READ;
+                return LockType.Shared;
             }
 
             return type1;

@@ -442,7 +442,7 @@ namespace TalbeVia.Server.Processing
                 properties += "ListStyle=" + prm.ListStyle;
                 needDelimiter = true;
             }
-            if (prm.AutoSearch != FilterAutoSearchMode.NA)
+            if (prm.AutoSearch != FilterAutoSearchMode.Default)
             {
                 if (needDelimiter)
                 {
@@ -497,15 +497,15 @@ namespace TalbeVia.Server.Processing
         {
             switch (ct)
             {
-                case ControlClassType.Edit:
+                case ControlClassType.TLDLblEdit:
                     return "TLDLblEdit";
-                case ControlClassType.EditDate:
+                case ControlClassType.TLDLblEditDate:
                     return "TLDLblEditDate";
-                case ControlClassType.ComboBox:
+                case ControlClassType.TLDLblComboBox:
                     return "TLDLblComboBox";
-                case ControlClassType.EditBtn:
+                case ControlClassType.TLDLblEditBtn:
                     return "TLDLblEditBtn";
-                case ControlClassType.TimeEdit:
+                case ControlClassType.TLDLblDateTimeEdit:
                     return "TLDLblDateTimeEdit";
             }//switch
             return string.Empty;

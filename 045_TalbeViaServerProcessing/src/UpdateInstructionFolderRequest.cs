@@ -285,7 +285,7 @@ namespace TalbeVia.Server.Processing
                             continue;
                         }
 
-                        if (checkResult == InstructionUtils.CheckResult.Allow)
+                        if (checkResult == InstructionUtils.CheckResult.Allowed)
                         {
                             log.DebugFormat("UpdateInstructionFolderRequest. Перемещаем. instrId={0}, from={1}, to={2}", mailId, folderId, tableId);
 

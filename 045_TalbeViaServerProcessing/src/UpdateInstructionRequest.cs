@@ -53,7 +53,7 @@ namespace TalbeVia.Server.Processing
         {
             var repo = Container.DataManager.RepositoryManager.CurrentRepository;
             // Positive IDs take a Read lock; zero or negative IDs take a Write lock.
-            LockType lockType = _instructionID > 0 ? LockType.Read : LockType.Write;
+            LockType lockType = _instructionID > 0 ? LockType.Shared : LockType.Exclusive;
             using (Container.DataManager.LockService.LockIfFirst(_instructionID, lockType))
             {
                 // External requests need a positive ID and an instruction whose state still allows

@@ -200,11 +200,11 @@ namespace TalbeVia.Server.Processing.Locking
 
                 if (result)
                 {
-                    lockResult = new LockingResult(LockingResult.LockResults.OK);
+                    lockResult = new LockingResult(LockingResult.LockResults.Success);
                 }
                 else
                 {
-                    lockResult = new LockingResult(LockingResult.LockResults.IS_LOCKED);
+                    lockResult = new LockingResult(LockingResult.LockResults.OtherLockExists);
                     log.ErrorFormat("Lock: entity {0}, id {1}, userid {2}", entity.Name, objectID, myUserID);
                 }
 
@@ -241,11 +241,11 @@ namespace TalbeVia.Server.Processing.Locking
 
                 if (result)
                 {
-                    lockResult = new LockingResult(LockingResult.LockResults.OK);
+                    lockResult = new LockingResult(LockingResult.LockResults.Success);
                 }
                 else
                 {
-                    lockResult = new LockingResult(LockingResult.LockResults.IS_LOCKED);
+                    lockResult = new LockingResult(LockingResult.LockResults.OtherLockExists);
                 }
 
                 data.Add((CompoundKey)objectID, lockResult);

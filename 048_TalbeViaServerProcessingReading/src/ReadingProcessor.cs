@@ -132,8 +132,8 @@ namespace TalbeVia.Server.Processing.Reading
       // This processor only reads, so a write default is lowered to a read lock. The lock is keyed
       // by Action.ObjectID, not by the objectID attribute.
       LockType lockType = RequestExtenders.GetDefaultLockTypeByAction(this);
-      if (lockType == LockType.Write)
-        lockType = LockType.Read;
+      if (lockType == LockType.Exclusive)
+        lockType = LockType.Shared;
       // Held until the read finishes or throws, including the early return below.
       using (Container.DataManager.LockService.Lock(Action.ObjectID, lockType))
       {

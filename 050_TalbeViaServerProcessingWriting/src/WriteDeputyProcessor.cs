@@ -157,7 +157,7 @@ namespace TalbeVia.Server.Processing.Writing
                 _log.Error("NotifyDeputy: ошибка отправки уведомления.");
                 // The save result is marked as an error before the exception goes back to Process,
                 // so callers see the write as failed.
-                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                 _log.Debug("Метод NotifyDeputy, выход");
                 throw;
             }

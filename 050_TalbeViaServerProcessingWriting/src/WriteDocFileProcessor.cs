@@ -587,7 +587,7 @@ namespace TalbeVia.Server.Processing.Writing
             }
 
             ProcessSaveObjectResult.SetID(this.file.ServerID);
-            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Done);
+            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
             log.Debug("Метод UpdateObject, выход");
 
             return true;
@@ -1212,7 +1212,7 @@ namespace TalbeVia.Server.Processing.Writing
                 }
             }
 
-            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Done);
+            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
             ProcessSaveObjectResult.SetID(file.ServerID);
             log.Debug("Метод CreateObject, выход");
             return true;

@@ -42,13 +42,13 @@ namespace TalbeVia.Server.Processing.Writing
 			// actions are skipped.
 			if (!CheckRequest(request.User.SessionID))
 			{
-				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 				log.Error("Метод Process, некорректный запрос");
 				return false;
 			}
 			else
 			{
-				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProcess);
+				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProgress);
 			}
 
 			requestData = request;
@@ -78,7 +78,7 @@ namespace TalbeVia.Server.Processing.Writing
 				catch (Exception ex)
 				{
 					log.Error("Ошибка при трансляции запроса: ", ex);
-					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 					log.Debug("Метод Process, выход");
 					throw new ProcessingException("Ошибка при трансляции запроса", ex, log);
 				}
@@ -110,7 +110,7 @@ namespace TalbeVia.Server.Processing.Writing
 				catch (Exception ex)
 				{
 					log.Error("Ошибка при трансляции запроса: ", ex);
-					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 					log.Debug("Метод Process, выход");
 					throw new ProcessingException("Ошибка при трансляции запроса", ex, log);
 				}
@@ -210,7 +210,7 @@ namespace TalbeVia.Server.Processing.Writing
 					// is ignored here, so the original error is what reaches the caller.
 					Container.DataManager.RollbackTransaction(transaction);
 					log.Error("Ошибка при обработке запроса: ", ex);
-					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+					this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
 					// снимаем блокировку, если объект записывается без блокировки и он был залокирован
 					if (isLocked && !isKeepLockEnable)
@@ -230,7 +230,7 @@ namespace TalbeVia.Server.Processing.Writing
 				}
 
 				// если ошибок нет, то возвращаем идентификатор вновь созданного документа
-				this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Ok);
+				this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
 				// id is the value returned by Execute, which for CREATE is the new object's ID.
 				// The result is marked Ok before the commit.
 				this.ProcessSaveObjectResult.SetID(id);
@@ -388,7 +388,7 @@ namespace TalbeVia.Server.Processing.Writing
 					"EDITDOCUMENT",
 					documentID,
 					null,
-					dataManager.OperationTypes.GetOperationStateText(OperationStateTypes.Complete),
+					dataManager.OperationTypes.GetOperationStateText(OperationStateTypes.Succeeded),
 					null
 					);
 

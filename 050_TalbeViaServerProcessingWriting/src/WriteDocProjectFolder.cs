@@ -77,14 +77,14 @@ namespace TalbeVia.Server.Processing.Writing
 
 			if (!CheckRequest())
 			{
-				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 				log.Error("Метод Process, некорректный запрос");
 				log.Debug("Метод Process, выход");
 				return false;
 			}
 			else
 			{
-				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProcess);
+				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProgress);
 			}
 
 			requestData = request;
@@ -161,13 +161,13 @@ namespace TalbeVia.Server.Processing.Writing
 			catch (Exception ex)
 			{
 				log.Error("Ошибка при выполнении запроса: ", ex);
-				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+				ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 				log.Debug("Метод Process, выход");
 				throw new ProcessingException("Ошибка при выполнении запроса", ex, log);
 			}
 			Guid id = GuidHelper.GetGuid(owner);
 			//Если ошибок нет, то возвращаем идентификатор вновь созданного (или изменённого) документа
-			ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Ok);
+			ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
 			ProcessSaveObjectResult.SetID(id);
 			log.Debug("Метод Process, выход");
 			return true;

@@ -97,21 +97,21 @@ namespace TalbeVia.Server.Processing.Writing
             // zero means there is nothing to add the content to.
             if (file.NumberCurrentFile == 0)
             {
-                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                 log.Debug("Метод Updating, выход");
                 throw new ProcessingException(log, "не удалось вычислить номер файла, к которому принадлежит версия. У документа нет файлов");
             }
 
             if (file.NumberCurrentVersion == 0)
             {
-                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                 log.Debug("Метод Updating, выход");
                 throw new ProcessingException(log, "не удалось вычислить номер файла, к которому принадлежит версия. У документа нет файлов");
             }
 
             if (file.NumberCurrentVersionOnCD == 0)
             {
-                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                 log.Debug("Метод Updating, выход");
                 throw new ProcessingException(log, "Нет версии на сервере документов");
             }
@@ -160,7 +160,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при трансляции запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод Updating, выход");
                         throw new ProcessingException(log, "Ошибка при трансляции запроса");
@@ -205,7 +205,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при обработке запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                         // Only a lock taken here is released, and only when the lock is not meant
                         // to outlive the request.
                         if (isLocked && !this.isKeepLockEnable)
@@ -217,7 +217,7 @@ namespace TalbeVia.Server.Processing.Writing
                 }
                 catch
                 {
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                     log.Debug("Метод Updating, выход");
                     throw new ProcessingException(log, "запрос не выполнен из-за возникших ошибок");
@@ -314,7 +314,7 @@ namespace TalbeVia.Server.Processing.Writing
                 // SetActualFileID.
                 if (IsNotExist())
                 {
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                     log.Debug("Метод UpdateObject, выход");
                     throw new ProcessingException(log, "Нельзя обновить несуществующий объект");
                 };
@@ -335,7 +335,7 @@ namespace TalbeVia.Server.Processing.Writing
                     string pars = request.RequestXml.GetAttribute("Content");
                     if (pars != null)
                     {
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                         log.Debug("Метод UpdateObject, выход");
                         throw new ProcessingException(log, "Нельзя обновить версию {0} c StateID=4", versionID);
                     }
@@ -372,7 +372,7 @@ namespace TalbeVia.Server.Processing.Writing
                 }//try
                 catch (Exception e)
                 {
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                     log.Debug("Метод UpdateObject, выход");
                     // A LoggedException is rethrown unchanged so it is not logged a second time.
@@ -387,7 +387,7 @@ namespace TalbeVia.Server.Processing.Writing
             }//using
 
             ProcessSaveObjectResult.SetID(file.ServerID);
-            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.OK);
+            ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
             log.Debug("Метод UpdateObject, выход");
             return true;
         }//UpdateObject()
@@ -786,7 +786,7 @@ namespace TalbeVia.Server.Processing.Writing
 
                 if (file.IsLock)
                 {
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                     log.Debug("Метод LockFile, выход");
                     throw new ProcessingException(log, "Файл кем-то блокирован - не можем разблокировать- не можем создать новый файл или версию");
@@ -987,7 +987,7 @@ namespace TalbeVia.Server.Processing.Writing
                 {
                     log.Error("Ошибка при трансляции запроса :", e);
 
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                     log.Debug("Метод AddNotLastVersion, выход");
                     throw new ProcessingException(log, "Ошибка при трансляции запроса");
@@ -997,14 +997,14 @@ namespace TalbeVia.Server.Processing.Writing
                 {
                     file.ServerID = writeRequest.Execute(request, transaction);
                     ProcessSaveObjectResult.SetID(file.ServerID);
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.OK);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
                     log.InfoFormat("AddNotLastVersion: Создана версия {0} для файла {1}", file.ServerID, (long)Action.ParentAction.ObjectID);
                 }
                 catch (Exception e)
                 {
                     log.Error("Ошибка при обработке запроса :", e);
 
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                     log.Debug("Метод AddNotLastVersion, выход");
                     throw new ProcessingException(log, "Ошибка при обработке запроса на запись");
@@ -1117,7 +1117,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при трансляции запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод CreateNewObject, выход");
                         throw new ProcessingException(log, "Ошибка при трансляции запроса");
@@ -1135,7 +1135,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при обработке запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод CreateNewObject, выход");
                         throw new ProcessingException(log, "Ошибка при обработке запроса на запись");
@@ -1186,7 +1186,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при обработке запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                         if (isLocked && !this.isKeepLockEnable)
                             LockingProcessor.Unlock(Container.DataManager, file.ServerID, grand_DocumentFile, GuidHelper.GetGuid(request.User.ID), request, transaction);
 
@@ -1232,7 +1232,7 @@ namespace TalbeVia.Server.Processing.Writing
 
                     if (!file.result)
                     {
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод CreateNewObject, выход");
                         throw new ProcessingException(log, "Ошибка при обработке запроса на запись");
@@ -1269,7 +1269,7 @@ namespace TalbeVia.Server.Processing.Writing
                     {
                         log.Error("Ошибка при трансляции запроса :", e);
 
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод CreateNewObject, выход");
                         throw new ProcessingException(log, "Ошибка при трансляции запроса");
@@ -1286,7 +1286,7 @@ namespace TalbeVia.Server.Processing.Writing
                     catch (Exception e)
                     {
                         log.Error("Ошибка при обработке запроса :", e);
-                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                        ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                         log.Debug("Метод Updating, выход");
                         throw new ProcessingException(log, "Ошибка при обработке запроса на запись");

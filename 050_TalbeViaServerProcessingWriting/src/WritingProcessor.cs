@@ -93,7 +93,7 @@ namespace TalbeVia.Server.Processing.Writing
             log.Debug("Конструктор, вход");
             this.parentProcessor = parentProcessor;
             // The result starts as None so ProcessRequest can tell whether Process ran.
-            ProcessSaveObjectResult = new SaveObjectResult(Guid.Empty, SaveObjectResult.SaveResults.None);
+            ProcessSaveObjectResult = new SaveObjectResult(Guid.Empty, SaveObjectResult.SaveResults.Undefined);
 
             if (parentProcessor != null)
             {
@@ -172,7 +172,7 @@ namespace TalbeVia.Server.Processing.Writing
 
                         // Process sets Success or Error itself. None remains only when Process was
                         // skipped under a DELETE ancestor, and that case is reported as Success.
-                        if (this.ProcessSaveObjectResult.Result == SaveObjectResult.SaveResults.None)
+                        if (this.ProcessSaveObjectResult.Result == SaveObjectResult.SaveResults.Undefined)
                         {
                             this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
                         }
@@ -185,13 +185,13 @@ namespace TalbeVia.Server.Processing.Writing
                     // A LoggedException is rethrown unchanged so it is not wrapped and logged a
                     // second time.
                     log.ErrorFormat("ProcessRequest,LoggedException,220: Ошибка при выполнении действия `{0}` над объектом `{1}` {2}. rethrow", Action.MainActionName, Action.Entity, Action.ObjectID);
-                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                     throw;
                 }
                 catch (Exception ex)
                 {
                     log.Error("Не удалось закончить обработку запроса успешно, посылаем клиенту то, что успели обработать");
-                    this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                    this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
                     // Other exceptions are wrapped and rethrown.
                     throw new ProcessingException("Запрос прошел с ошибками - вернем клиенту то, что выполнилось", ex, log);
                 }
@@ -221,7 +221,7 @@ namespace TalbeVia.Server.Processing.Writing
         private LockType DefineLockType()
         {
             // Entities that are not lockable always get the Default lock type.
-            LockType result = LockType.Default;
+            LockType result = LockType.None;
             if (Action.Entity.IsLockable)
             {
                 // определяем тип блокировки для подтипа действия
@@ -506,7 +506,7 @@ namespace TalbeVia.Server.Processing.Writing
 
             // InProcess marks the object as started, so a failure before Success leaves a
             // distinguishable state.
-            this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProcess);
+            this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.InProgress);
 
             requestData = request;
 
@@ -520,7 +520,7 @@ namespace TalbeVia.Server.Processing.Writing
             catch (Exception ex)
             {
                 log.Error("Ошибка при трансляции запроса :", ex);
-                this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                 log.Debug("Метод Process, выход");
                 throw new ProcessingException("Ошибка при трансляции запроса.", ex, log);
@@ -572,7 +572,7 @@ namespace TalbeVia.Server.Processing.Writing
             }
             catch (Exception ex)
             {
-                this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Error);
+                this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.UnknownFailure);
 
                 // #1940 снимаем блокировку в случае ошибки
                 if (isLock && !this.isKeepLockEnable/*KeepLock*/)
@@ -906,7 +906,7 @@ namespace TalbeVia.Server.Processing.Writing
             try
             {
                 this.Container.DataManager.SaveOperToLog(requestInfo.User.SessionID, null, 2, operTypeName, srvid, null,
-                    this.Container.DataManager.OperationTypes.GetOperationStateText(OperationStateTypes.SuccessProcessing), null);
+                    this.Container.DataManager.OperationTypes.GetOperationStateText(OperationStateTypes.Succeeded), null);
             }
             catch (Exception ex)
             {

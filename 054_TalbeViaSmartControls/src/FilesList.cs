@@ -459,7 +459,7 @@ namespace TalbeVia.SmartControls
                 if (!modified)
                 {
                     // Пометка файла на "изменялся" отсутствует
-                    if (documentFile.State != ObjectState.Loaded)
+                    if (documentFile.State != ObjectState.Unchanged)
                     {
                         // И файл новый, то убираем лок и перезагружаем только версию и файл , чтобы не сбить нумерацию
                         if(isReg)
@@ -698,7 +698,7 @@ namespace TalbeVia.SmartControls
                 if (file == null)
                     return;
 
-                if (file.State != ObjectState.Loaded)
+                if (file.State != ObjectState.Unchanged)
                 {
                     file.Load("ListItem");
                 }
@@ -855,7 +855,7 @@ namespace TalbeVia.SmartControls
                 IFileSource file = files.FirstOrDefault();
                 try
                 {
-                    if (file.State != ObjectState.Loaded)
+                    if (file.State != ObjectState.Unchanged)
                     {
                         file.Load("ListItem");
                     }

@@ -375,21 +375,21 @@ namespace TalbeVia.SmartControls
                 return;
             }
             var mode = asyncService.GetBlockMode(forClose);
-            if (mode == BlockMode.BlockForever)
+            if (mode == BlockMode.Block)
             {
                 // BlockForever aborts the caller with an exception instead of waiting.
                 // ApplyChanges therefore throws rather than returning false while such background
                 // work is running.
                 throw new OperationDeniedException("Не завершены еще все фоновые задачи", log);
             }
-            if (mode == BlockMode.ShowWaitingForm)
+            if (mode == BlockMode.Wait)
             {
                 // Polls the captured asyncService, not the field, so the loop keeps checking the
                 // same service even if the card is detached meanwhile. The waiting form stays up
                 // until GetBlockMode reports Unblocked for the same forClose value.
                 Func<int> blockForever = () =>
                 {
-                    WinFormsUtils.WaitFor(() => asyncService.GetBlockMode(forClose) == BlockMode.Unblocked);
+                    WinFormsUtils.WaitFor(() => asyncService.GetBlockMode(forClose) == BlockMode.None);
                     return 0;
                 };
                 WaitingForm.CallMethodAndShow(blockForever, this, (string)null, true);

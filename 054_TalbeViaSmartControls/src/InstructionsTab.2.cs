@@ -191,7 +191,7 @@ namespace TalbeVia.SmartControls
 			}
 			switch (list.State)
 			{
-				case ObjectState.Loaded:
+				case ObjectState.Unchanged:
 					Reload();
 					break;
 			}

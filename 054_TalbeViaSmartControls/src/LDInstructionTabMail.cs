@@ -45,7 +45,7 @@ namespace TalbeVia.SmartControls
         {
             public BusinessObjects.Interfaces.FilterResult Validate(string vocabularyListName, long id)
             {
-                return BusinessObjects.Interfaces.FilterResult.Pass;
+                return BusinessObjects.Interfaces.FilterResult.Accept;
             }
 
             public void ReleaseCache()

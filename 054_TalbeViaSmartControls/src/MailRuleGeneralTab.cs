@@ -82,7 +82,7 @@ namespace TalbeVia.SmartControls
             // Recomputed last because setting txtRuleName.Text above already fired the
             // designer-wired txtRuleName_TextChanged and raised the flag. The tab starts as
             // changed only when the object is already Modified.
-            _changeFlag = ((ILoadable)DisplayedObject).State == ObjectState.Modified;
+            _changeFlag = ((ILoadable)DisplayedObject).State == ObjectState.Changed;
 
             // When a spell checker is returned, it is disposed together with the view.
             _spellChecker = SpellCheckerHelper.Instance.InitSpellCheckingForControl(txtRuleName);
@@ -127,7 +127,7 @@ namespace TalbeVia.SmartControls
                 var rule = (MailRule)DisplayedObject;
                 if (rule.State != ObjectState.Created)
                 {
-                    rule.State = ObjectState.Modified;
+                    rule.State = ObjectState.Changed;
                 }
 
                 rule.RuleName = txtRuleName.Text;

@@ -241,7 +241,7 @@ namespace TalbeVia.SmartControls
             var fileVersion = file.DefaultVersion;
             // The version is loaded so that its extension and OS file name are available for the
             // dialog.
-            if (fileVersion.State != ObjectState.Loaded)
+            if (fileVersion.State != ObjectState.Unchanged)
             {
                 fileVersion.Load("ListItem");
             }
@@ -313,7 +313,7 @@ namespace TalbeVia.SmartControls
                 {
                     continue;
                 }
-                if (file.State != ObjectState.Loaded)
+                if (file.State != ObjectState.Unchanged)
                 {
                     file.Load("ListItem");
                 }
@@ -528,7 +528,7 @@ namespace TalbeVia.SmartControls
                 {
                     // Locks are released and the file reloaded only when it has left the Loaded
                     // state. A file still Loaded is left as is.
-                    if (documentFile.State != ObjectState.Loaded)
+                    if (documentFile.State != ObjectState.Unchanged)
                     {
                         if (isFileVersion)
                         {
@@ -686,7 +686,7 @@ namespace TalbeVia.SmartControls
             var document = viewDocument as Document;
             // Files are loaded only for a Document that is not yet Loaded. Any other view object
             // is shown as it stands, and null leaves the table empty.
-            if (document != null && document.State != ObjectState.Loaded)
+            if (document != null && document.State != ObjectState.Unchanged)
                 document.LoadGeneric(GroupAttributes.Default, "FILES");
 
             // Clearing the table first makes it see a change even when the same document is

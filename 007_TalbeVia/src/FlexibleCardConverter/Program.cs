@@ -99,14 +99,14 @@ namespace TalbeVia.FlexibleCardConverter {
 
                 // Environment.Exit ends the process, so nothing below runs after a failed
                 // connection.
-                Environment.Exit((int)ExitCodes.CONNECTION_ERROR);
+                Environment.Exit((int)ExitCodes.ConnectionToServerFailedCode);
             }
 
             log.Info("--------------------Аутентификация--------------------");
             bool isAuthenticated = Authentificate(out error);
             if (!isAuthenticated) {
                 log.Error(error);
-                Environment.Exit((int)ExitCodes.AUTHENTICATION_ERROR);
+                Environment.Exit((int)ExitCodes.AuthentificationErrorCode);
             }
 
             if (Options.IsUIMode) {
@@ -149,7 +149,7 @@ namespace TalbeVia.FlexibleCardConverter {
                         fccForm.Visible = false;
                         fccForm.ShowDialog();
                     }
-                    Environment.Exit((int)ExitCodes.NOTHING_TO_COMPILE);
+                    Environment.Exit((int)ExitCodes.NoActiveCardErrorCode);
                 }
 
                 foreach (CardEntry card in cards) {
@@ -215,7 +215,7 @@ namespace TalbeVia.FlexibleCardConverter {
                     string message;
                     if (!cardManager.BuildAndSaveToServer(cardXmlPaths, Options.NeedSaveCardsToServer, failedCardsDirectory,
                             out message)) {
-                        Environment.Exit((int) ExitCodes.COMPILATION_ERROR);
+                        Environment.Exit((int) ExitCodes.BuildToFileErrorCode);
                     }
                 }
 
@@ -228,7 +228,7 @@ namespace TalbeVia.FlexibleCardConverter {
                 }
 
                 log.Info("Перекомпиляция активных карточек прошла: OK");
-                Environment.Exit((int)ExitCodes.SUCCESFUL_COMPILATION);
+                Environment.Exit((int)ExitCodes.SuccessCode);
             }
         }
 
@@ -276,7 +276,7 @@ namespace TalbeVia.FlexibleCardConverter {
 
         static void fccForm_OnExit() {
             log.Info("Процесс перекомпиляции активных карточек был прерван пользователем");
-            Environment.Exit((int)ExitCodes.STOPPED_BY_USER);
+            Environment.Exit((int)ExitCodes.CancelledByUserCode);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace TalbeVia.BusinessObjects.AutoSearch
             IEnumerable<KeyValuePair<object, object>> results;
             // Entries with a null value never match. Matching ignores case in both modes;
             // LineStart requires a prefix, otherwise the text may appear anywhere.
-            if (_mode == AutoSearchMode.LineStart)
+            if (_mode == AutoSearchMode.StartWith)
                 results = _dataSource.Where(x => x.Value != null && x.Value.ToString().StartsWith(text, StringComparison.OrdinalIgnoreCase));
             else
                 results = _dataSource.Where(x => x.Value != null && x.Value.ToString().IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);

@@ -87,7 +87,7 @@ namespace TalbeVia.BusinessObjects.AutoSearch
             if (exceptItems != null && exceptItems.Contains(DisplayText))
                 return false;
 
-            if (_mode == AutoSearchMode.LineStart)
+            if (_mode == AutoSearchMode.StartWith)
                 return DisplayText.StartsWith(text, System.StringComparison.OrdinalIgnoreCase);
             else
                 return DisplayText.IndexOf(text, System.StringComparison.OrdinalIgnoreCase) >= 0;

@@ -45,9 +45,9 @@ namespace TalbeVia.BusinessObjects.AutoSearch
             // List names match case-insensitively; a mismatch is reported separately from a failed
             // id.
             if (string.Compare(vocabularyListName, _listName, System.StringComparison.OrdinalIgnoreCase) != 0)
-                return FilterResult.VocabularyListNameNotPass;
+                return FilterResult.NotApplicable;
             else
-                return _ids.Contains(id)? FilterResult.Pass: FilterResult.NotPass;
+                return _ids.Contains(id)? FilterResult.Accept: FilterResult.Reject;
         }
 
         /// <summary>

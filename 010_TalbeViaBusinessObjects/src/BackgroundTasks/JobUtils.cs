@@ -635,7 +635,7 @@ namespace TalbeVia.BusinessObjects.BackgroundTasks
                 }
 
                 var supplier = CommonUtils.Cast<IRuntimeBusinessObject>(context.Job.Supplier);
-                supplier.ParseData(ds, new ParseDataSchema(ParseDataOptions.Set, context.Job.ListName, ParseDataOptions.Refresh));
+                supplier.ParseData(ds, new ParseDataSchema(ParseDataOptions.Default, context.Job.ListName, ParseDataOptions.Refresh));
 
                 log.DebugFormat("ImportTable. Complete {0}, rows {1}", context, Delayed.ToString(() => ds.Tables[0].Rows.Count));
                 OnFileJobSuccess(context, null, true);

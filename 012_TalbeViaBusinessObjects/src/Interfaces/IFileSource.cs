@@ -166,8 +166,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		StartWith,
 		Contains,
 		Deny,
-		LineStart = StartWith,
-		StartsWith = StartWith,
 	}
 
 	/// <summary>
@@ -195,10 +193,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Error,
 		Expired,
 		Duplicate,
-		/// <summary>
-		/// Запрос слишком долго ждал выполнения.
-		/// </summary>
-		TooMuchWaiting = Expired,
 	}
 
 	public interface ISessionContext : System.IDisposable

@@ -51,9 +51,5 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// Измененный объект, запрос на его изменение отправлен на сервер.
         /// </summary>
         UpdatedAfterSending,
-        Synchronized = Unchanged,
-        Actual = Unchanged,
-        DeletedLocaly = Deleted,
-        DeletedOnLocal = Deleted
     }
 }

@@ -70,16 +70,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
         Accept,
         Reject,
         NotApplicable,
-
-        Allow = Accept,
-        Pass = Accept,
-        OK = Accept,
-        Forbid = Reject,
-        NotAllow = Reject,
-        NotPass = Reject,
-        NotOK = Reject,
-        Illegal = Reject,
-        VocabularyListNameNotPass = NotApplicable
     }
 
     public interface IAutoSearchFilter

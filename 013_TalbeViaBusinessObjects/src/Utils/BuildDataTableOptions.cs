@@ -12,14 +12,5 @@ namespace TalbeVia.BusinessObjects.Utils
 		ModelKeysOnly = 2,
 		ListItemMode = 4,
 		AppendEntityName = 8,
-		Default = DefinePrimaryKey,
-		/// <summary>Ключ таблицы - первичные ключи модели</summary>
-		PrimaryKey = DefinePrimaryKey,
-		/// <summary>Уникальность строк по первичному ключу</summary>
-		Unique = DefinePrimaryKey,
-		/// <summary>Только атрибуты элемента списка</summary>
-		ListMode = ListItemMode,
-		/// <summary>Строка одного объекта: атрибуты и имя сущности, без ключа таблицы</summary>
-		NoChildren = AppendEntityName
 	}
 }

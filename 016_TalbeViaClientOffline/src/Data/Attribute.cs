@@ -43,7 +43,6 @@ namespace TalbeVia.Client.Offline.Data
         MultiList = 6,
         IsKey = 7,
         KeyReference = 8,
-        Many2ManyList = MultiList
     }
 
     public enum AttributeDataTypeEnum

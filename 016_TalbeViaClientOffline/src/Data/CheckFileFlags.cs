@@ -13,8 +13,5 @@ namespace TalbeVia.Client.Offline.Data
        DeleteOnHashMismatch =0x04,
        ThrowOnHashMismatch = 0x08,
        ThrowOnMissingFile = 0x10,
-       ThrowOnNotFound = ThrowOnMissingFile,
-       ThrowOnBadHash = ThrowOnHashMismatch,
-       DeleteOnBadHash = DeleteOnHashMismatch
     }
 }

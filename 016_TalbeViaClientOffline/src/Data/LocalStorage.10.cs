@@ -503,7 +503,7 @@ namespace TalbeVia.Client.Offline.Data
                 cmd.CommandText = string.Format(
                     "SELECT oh.ObjectID, e.Name, oh.LastAccessTime, oh.ServerLastUpdateTime, oh.LocalStatus FROM ObjectHeader oh " +
                     "JOIN Entity e ON oh.EntityID = e.EntityID " +
-                    "WHERE oh.SyncMode > 0 AND LocalStatus = {0}", Convert.ToString(Convert.ToInt32(LocalObjectState.Actual)));
+                    "WHERE oh.SyncMode > 0 AND LocalStatus = {0}", Convert.ToString(Convert.ToInt32(LocalObjectState.Unchanged)));
                 using (var reader = cmd.ExecuteReader())
                 {
                     while (reader.Read())
@@ -557,7 +557,7 @@ namespace TalbeVia.Client.Offline.Data
                         r.State IN ({7}, {8}, {9}, {10})",
                         key.ObjectID1, key.ObjectID2, key.ObjectID3, key.ObjectID4,
                         key.AttributeID, key.EntityID, requestId,
-                        (int)LocalRequestState.None, (int)LocalRequestState.Prepared, (int)LocalRequestState.Executing, (int)LocalRequestState.Compiled);
+                        (int)LocalRequestState.Pending, (int)LocalRequestState.Prepared, (int)LocalRequestState.Executing, (int)LocalRequestState.Compiled);
                     // With no such row ExecuteScalar returns null, which means no other pending
                     // request remains.
                     var isLast = cmd.ExecuteScalar() == null;

@@ -193,7 +193,7 @@ namespace TalbeVia.Client.Offline.Data
 			{
 				Log.WarnFormat("LocalStorage.CheckFile: файл {0} отсутствует.", fileName);
 
-				if ((flags & CheckFileFlags.ThrowOnNotFound) > 0)
+				if ((flags & CheckFileFlags.ThrowOnMissingFile) > 0)
 				{
 					throw new LocalFileNotFoundException(Log, "Файл {0} отсутствует в локальном хранилище", fileName);
 				}
@@ -225,11 +225,11 @@ namespace TalbeVia.Client.Offline.Data
 
 				// ThrowOnBadHash is checked before DeleteOnBadHash, so with both flags set the
 				// file is not deleted.
-				if ((flags & CheckFileFlags.ThrowOnBadHash) > 0)
+				if ((flags & CheckFileFlags.ThrowOnHashMismatch) > 0)
 				{
 					throw new LocalDataException(Log, "Неверный хэш файла <{0}>", fileName);
 				}
-				if ((flags & CheckFileFlags.DeleteOnBadHash) > 0)
+				if ((flags & CheckFileFlags.DeleteOnHashMismatch) > 0)
 				{
 					// Deletes by the requested hash, removing both the temp and main copies and
 					// the LocalFile row.

@@ -57,7 +57,7 @@ namespace TalbeVia.Client.Offline.Sync
             if (!this._disposingHandle.WaitOne(10))
             {
                 RequestData[] requests = null;
-                LocalRequestState[] states = new LocalRequestState[] { LocalRequestState.New, LocalRequestState.Waiting, LocalRequestState.WaitingForFiles };
+                LocalRequestState[] states = new LocalRequestState[] { LocalRequestState.Pending, LocalRequestState.Waiting, LocalRequestState.WaitingForFiles };
                 // The -1 arguments are passed as they stand; the false flag is passed unchanged to
                 // the storage.
                 requests = this._localStorage.GetRequests(states, -1, -1, false);
@@ -77,7 +77,7 @@ namespace TalbeVia.Client.Offline.Sync
                         if ((DateTime.Now - request.CreateTime) > this.TimeToExecuteRequest)
                         {
                             log.InfoFormat("Execute Отменяется запрос request.ID={0}", request.ID);
-                            this._synchronizer.CancelRequest(request.ID, RequestCancelReason.TooMuchWaiting);
+                            this._synchronizer.CancelRequest(request.ID, RequestCancelReason.Expired);
                         }
                     }
                     log.DebugFormat("Execute Завершение отмены запросов", new object[0]);

@@ -39,8 +39,6 @@ namespace TalbeVia.CommonTypes
             /// Объект уже заблокирован другим пользователем.
             /// </summary>
             OtherLockExists,
-            OK = Success,
-            IS_LOCKED = OtherLockExists
         }
 
         public LockingResult(LockResults result)

@@ -24,13 +24,6 @@ namespace TalbeVia.CommonTypes
             /// Запрос отвергнут проверкой (состояние, права, неверные данные).
             /// </summary>
             Invalid,
-            None = Undefined,
-            SUCCESS = Success,
-            Ok = Success,
-            OK = Success,
-            Done = Success,
-            Error = UnknownFailure,
-            InProcess = InProgress
         }
 
         private SaveResults resultVal;

@@ -29,12 +29,5 @@ namespace TalbeVia.CommonTypes
         /// Поле даты-время
         /// </summary>
         TLDLblDateTimeEdit,
-
-        // те же классы под именами, которыми их называют запросы фильтров сервера
-        Edit = TLDLblEdit,
-        EditDate = TLDLblEditDate,
-        ComboBox = TLDLblComboBox,
-        EditBtn = TLDLblEditBtn,
-        TimeEdit = TLDLblDateTimeEdit
     }
 }

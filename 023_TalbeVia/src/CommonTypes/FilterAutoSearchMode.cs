@@ -21,10 +21,5 @@ namespace TalbeVia.CommonTypes
         /// Поиск по вхождению подстроки.
         /// </summary>
         Contains = 2,
-
-        /// <summary>
-        /// Режим не задан (то же, что Default): в свойства параметра не пишется.
-        /// </summary>
-        NA = Default
     }
 }

@@ -8,6 +8,5 @@ namespace TalbeVia.CommonTypes
     None = 0,
     And,
     Or,
-    Disjunction = Or,
   }
 }

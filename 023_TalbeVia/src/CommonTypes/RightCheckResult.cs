@@ -8,8 +8,5 @@ namespace TalbeVia.CommonTypes
     Granted,
     NoMatch,
     Denied,
-    Allowed = Granted,
-    NotFound = NoMatch,
-    Prohibited = Denied,
   }
 }

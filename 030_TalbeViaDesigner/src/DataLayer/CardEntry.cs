@@ -251,10 +251,6 @@ namespace TalbeVia.Designer.DataLayer
             /// Чтение карточек для списка (без содержимого карточек)
             /// </summary>
             ListItem,
-            Unknown = Undefined,
-            Form = ReadWrite,
-            Frame = ReadOnly,
-            Page = Web
         }
     }
 }

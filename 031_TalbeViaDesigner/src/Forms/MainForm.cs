@@ -345,7 +345,7 @@ namespace TalbeVia.Designer.Forms
             _filter = null;
             this.propertyControlPane.propertyGrid.Site = null;
             this.repositoryPane.Clear();
-            this._toolManager.Update(CardEntry.TypeOfView.Unknown);
+            this._toolManager.Update(CardEntry.TypeOfView.Undefined);
             try
             {
                 if (_host != null)
@@ -393,13 +393,13 @@ namespace TalbeVia.Designer.Forms
         {
             switch (viewType)
             {
-                case CardEntry.TypeOfView.Form:
-                case CardEntry.TypeOfView.Frame:
+                case CardEntry.TypeOfView.ReadWrite:
+                case CardEntry.TypeOfView.ReadOnly:
                     this.mainTabControl.TabPages.Add(this.tabCS);
                     this.mainTabControl.TabPages.Add(this.tabXML);
                     this.mainTabControl.TabPages.Add(this.tabEditor);
                     break;
-                case CardEntry.TypeOfView.Page:
+                case CardEntry.TypeOfView.Web:
                     this.mainTabControl.TabPages.Add(this.tabASP);
                     this.mainTabControl.TabPages.Add(this.tabXML);
                     this.mainTabControl.TabPages.Add(this.tabEditor);

@@ -191,7 +191,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Generator
 
                 // Repository tests always run. GlobalRepository is added only with the Analyze
                 // command.
-                testCategory = TestCategory.Repository | ((_options.Command & Command.Analyze) != 0 ? TestCategory.GlobalRepository : TestCategory.None);
+                testCategory = TestCategory.RepositoryBasic | ((_options.Command & Command.Analyze) != 0 ? TestCategory.RepositoryAdvanced : TestCategory.None);
 
                 // Passes null for the table list, so the repository check is not narrowed by
                 // TableFilter.

@@ -20,7 +20,5 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces
         MetaData = DatabaseBasic | MetadataBasic,
         /// <summary>Advanced checks of the database schema and the metadata.</summary>
         GlobalMeta = DatabaseAdvanced | MetadataAdvanced,
-        Repository = RepositoryBasic,
-        GlobalRepository = RepositoryAdvanced
     }
 }

@@ -22,7 +22,6 @@ namespace TalbeVia.Security.Client.Api
 	{
 		UserSign = 1,
 		TimestampSign = 2,
-		ServerSign = TimestampSign,
 		SS_GETSIGNINFO_NO_SERIAL = 4,
 		SS_GETSIGNINFO_NO_KEYID = 8,
 		SS_GETSIGNINFO_NO_USERID = 16,

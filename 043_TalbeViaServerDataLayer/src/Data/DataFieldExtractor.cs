@@ -136,17 +136,17 @@ namespace TalbeVia.Server.DataLayer.Data
 
         FlushResult IDataWriterCallback.OnFlushChunk(IDataTableWriter table)
         {
-            return FlushResult.Default;
+            return FlushResult.OK;
         }
 
         FlushResult IDataWriterCallback.OnFlush(IDataTableWriter table)
         {
             if (Locked)
-                return FlushResult.Default;
+                return FlushResult.OK;
 
             // Marks copied rows unchanged so the snapshot shows no pending edits.
             _table.AcceptChanges();
-            return FlushResult.Default;
+            return FlushResult.OK;
         }
 
         #endregion

@@ -37,12 +37,12 @@ namespace TalbeVia.Server.DataLayer.Data
             Monitor();
             if (!_flushChunks)
             {
-                return FlushResult.None;
+                return FlushResult.OK;
             }
 
             if (!_dirty)
             {
-                return FlushResult.None;
+                return FlushResult.OK;
             }
 
             log.DebugFormat("FlushChunk. end load data. table={0}",OwnTable.TableName);
@@ -79,7 +79,7 @@ namespace TalbeVia.Server.DataLayer.Data
             // A non-None result from table listeners is returned as is, and the parent writer is
             // not notified.
             FlushResult result = FireFlush(this);
-            if (result != FlushResult.None)
+            if (result != FlushResult.OK)
             {
                 return result;
             }

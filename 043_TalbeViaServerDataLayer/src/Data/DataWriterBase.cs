@@ -225,7 +225,7 @@ namespace TalbeVia.Server.DataLayer.Data
     /// </summary>
     internal virtual FlushResult FireFinalFlush(DataTableWriter dataTableWriter)
     {
-      return FlushResult.None;
+      return FlushResult.OK;
     }
 
 

@@ -96,7 +96,7 @@ namespace TalbeVia.Server.DataLayer.Data
 
         public FlushResult OnFlushChunk(IDataTableWriter table)
         {
-            return FlushResult.Default;
+            return FlushResult.OK;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace TalbeVia.Server.DataLayer.Data
             if (!state.Dirty)
                 _logger.DebugFormat("<{0} requestID={1} />", table.DataTableName, _requestID);
             
-            return FlushResult.Default;
+            return FlushResult.OK;
         }
 
         #endregion

@@ -42,7 +42,7 @@ namespace TalbeVia.Server.DataLayer.Data
             log.DebugFormat("FlushChunk. table={0}, rows={1}", OwnTable.TableName, _rowsAdded);
             Monitor();
             // Nothing is buffered, so a chunk flush only reports the row count.
-            return FlushResult.None;
+            return FlushResult.OK;
         }
 
         public override FlushResult FinalFlush()
@@ -52,7 +52,7 @@ namespace TalbeVia.Server.DataLayer.Data
             // Always returns None, so no flush listeners or parent notifications are fired from
             // here.
             _writer.WriteTableEnd();
-            return FlushResult.None;
+            return FlushResult.OK;
         }
 
         private void Monitor()

@@ -231,14 +231,14 @@ namespace TalbeVia.Server.DataLayer.Data
 				for (int i = 0; i < _tableCallback.Count; i++)
 				{
 					FlushResult stopReason = _tableCallback[i].OnFlush(_this);
-					if (stopReason != FlushResult.None)
+					if (stopReason != FlushResult.OK)
 					{
 						log.InfoFormat("Flush blocked. table={0}",_name);
 						return stopReason;
 					}
 				}
 			}
-			return FlushResult.None;
+			return FlushResult.OK;
 		}
 
 		protected FlushResult FireChunkFlush(IDataTableWriter _this)
@@ -248,14 +248,14 @@ namespace TalbeVia.Server.DataLayer.Data
 				for (int i = 0; i < _tableCallback.Count; i++)
 				{
 					FlushResult stopReason = _tableCallback[i].OnFlushChunk(_this);
-					if (stopReason != FlushResult.None)
+					if (stopReason != FlushResult.OK)
 					{
 						log.InfoFormat("Flush blocked. table={0}", _name);
 						return stopReason;
 					}
 				}
 			}
-			return FlushResult.None;
+			return FlushResult.OK;
 		}
 
 		/// <summary>

@@ -8,9 +8,5 @@ namespace TalbeVia.Server.DataLayer.Interfaces
       NotTested,
       Failed,
       Passed,
-      // те же стадии под именами, которыми их читает FilterManager
-      Unknown = NotTested,
-      False = Failed,
-      True = Passed,
    }
 }

@@ -8,9 +8,6 @@ namespace TalbeVia.Server.DataLayer.Interfaces
       Stream,
       DataSet,
       String,
-      // XML-строка и файл (поток) под именами, которыми их выбирает GetNamedListRequest
-      Xml = String,
-      File = Stream
    }
 
    public enum ValueSource
@@ -23,8 +20,6 @@ namespace TalbeVia.Server.DataLayer.Interfaces
       //значение прилетело от cvvm репозитория (attributeEntry) и используется
       //только для создания и модификации - поведение отличается от Repository
       ServerCode,
-      //то же, что Client, под именем, которым его проверяет SqlBuilder
-      CLIENT = Client,
       //значение задано кодом сервера при построении запроса (AttributeEntry по умолчанию)
       Calculated,
       //источник значения не указан

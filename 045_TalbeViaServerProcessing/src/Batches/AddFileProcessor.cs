@@ -50,7 +50,7 @@ namespace TalbeVia.Server.Processing.Batches
       if (_addFileOperation.DocumentId != 0)
       {
         // A write lock is taken only when the document ID is known at parse time.
-        lockItems.Add(new LockItem(LockType.Write, _addFileOperation.DocumentId));
+        lockItems.Add(new LockItem(LockType.Exclusive, _addFileOperation.DocumentId));
         _docID.Add(new FutureSimpleValue<long>(_addFileOperation.DocumentId));
       }
 

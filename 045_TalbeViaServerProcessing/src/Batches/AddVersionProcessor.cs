@@ -58,8 +58,8 @@ namespace TalbeVia.Server.Processing.Batches
         long realDocID = Request.GetDocumentByFileID(realFileID, Container.DataManager);
         log.DebugFormat("Parse. Detected realFileID={0}, docID={1}", realFileID, realDocID);
 
-        lockItems.Add(new LockItem(LockType.Write, realFileID));
-        lockItems.Add(new LockItem(LockType.Read, realDocID));
+        lockItems.Add(new LockItem(LockType.Exclusive, realFileID));
+        lockItems.Add(new LockItem(LockType.Shared, realDocID));
 
         _fileID.Add(new FutureSimpleValue<long>(_addFileOperation.FileId));
       }

@@ -42,7 +42,7 @@ namespace TalbeVia.Server.Processing.Batches
           _deleteLogicallyOp.EntityName);
       }
 
-      lockItems.Add(new LockItem(LockType.Write, _deleteLogicallyOp.ObjectID));
+      lockItems.Add(new LockItem(LockType.Exclusive, _deleteLogicallyOp.ObjectID));
       FutureResult.Set((CompoundKey)_deleteLogicallyOp.ObjectID);
       return null;
     }

@@ -78,7 +78,7 @@ namespace TalbeVia.Server.Processing.Batches
                 if (objectId.HasValue)
                 {
                     var id = (long)objectId.Get();
-                    lockItems.Add(new LockItem(LockType.Write, id));
+                    lockItems.Add(new LockItem(LockType.Exclusive, id));
                     FutureResult.Set(id);
                     AddExtralocks(entity, id, lockItems);
                 }
@@ -93,7 +93,7 @@ namespace TalbeVia.Server.Processing.Batches
             if (entity.Name == "DOCUMENTFILE" || entity.Name == "VERSION")
             {
                 var docId = Request.GetDocumentByFileID(id, Container.DataManager);
-                lockItems.Add(new LockItem(LockType.Write, docId));    
+                lockItems.Add(new LockItem(LockType.Exclusive, docId));    
             }
         }
 

@@ -59,7 +59,7 @@ namespace TalbeVia.Server.Processing.Batches
 
 	    ReplaceMacros(_createOp.Members);
 	    // The journal is only read, so a read lock suffices.
-	    lockItems.Add(new LockItem(LockType.Read, _createOp.JournalID));
+	    lockItems.Add(new LockItem(LockType.Shared, _createOp.JournalID));
 	    
 	    // Publishes the new document's key as NEWDOCUMENT so later operations in the batch can
 	    // refer to it.

@@ -109,7 +109,7 @@ namespace TalbeVia.Server.Processing.Batches
                 if (futureVal.HasValue)
                 {
                     var id = (long)futureVal.Get();
-                    lockItems.Add(new LockItem(LockType.Write, id));
+                    lockItems.Add(new LockItem(LockType.Exclusive, id));
                     if (!_isVersioned)
                     {
                         FutureResult.Set(id);    
@@ -119,7 +119,7 @@ namespace TalbeVia.Server.Processing.Batches
             else
             {
                 var id = val.ConvertToLong();
-                lockItems.Add(new LockItem(LockType.Write, id));
+                lockItems.Add(new LockItem(LockType.Exclusive, id));
                 if (!_isVersioned)
                 {
                     FutureResult.Set(id);

@@ -252,7 +252,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                         continue;
                     }
 
-                    if (canMove == InstructionUtils.CheckResult.OK)
+                    if (canMove == InstructionUtils.CheckResult.Allowed)
                     {
                         log.DebugFormat(
                             "DeleteInstructionFolderRequest. Перемещаем. instrId={0}, from={1}, to={2}",

@@ -63,9 +63,9 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // The document is locked for reading, and the file and version for read-write, until
             // the block ends. The user locks taken further down are separate and are released
             // after this block.
-            using (Container.DataManager.LockService.SmartLock(versionInfo.DocumentID, LockType.READ,
-                                                                versionInfo.FileID, LockType.READ_WRITE,
-                                                                _versionID, LockType.READ_WRITE))
+            using (Container.DataManager.LockService.SmartLock(versionInfo.DocumentID, LockType.Shared,
+                                                                versionInfo.FileID, LockType.Exclusive,
+                                                                _versionID, LockType.Exclusive))
             {
                 // а если там новая версия вставилась после чтения наше документа - проверяем
                 var versionInfo2 = GetFileRequest.GetVersionInfo(Container.DataManager, _versionID);

@@ -166,10 +166,10 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 return true;
             }
 
-            ListResultType resultType = ListResultType.Xml;
+            ListResultType resultType = ListResultType.String;
             if (ResultSerialization == SerializationMode.STREAM)
             {
-                resultType = ListResultType.File;
+                resultType = ListResultType.Stream;
             }
             else if (ResultSerialization == SerializationMode.DATASET)
             {

@@ -39,7 +39,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // being locked.
             IEnumerable<long> documentIDs = GetDocumentList(_versionIDs);
             ILockServiceClient lockService = Container.DataManager.LockService;
-            using (lockService.LockIfFirst(documentIDs, LockType.Read))
+            using (lockService.LockIfFirst(documentIDs, LockType.Shared))
             using (var entry = Container.DataManager.CreateTransaction())
             {
                 var goodFiles = new List<long>();

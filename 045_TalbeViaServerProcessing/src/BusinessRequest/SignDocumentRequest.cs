@@ -169,7 +169,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
         public override void Execute()
         {
             // проверка на централизованную блокировку
-            using (Container.DataManager.LockService.LockIfFirst(_objectId, LockType.Write))
+            using (Container.DataManager.LockService.LockIfFirst(_objectId, LockType.Exclusive))
             {
                 // The transaction is nested inside the write lock, so it is disposed before the
                 // lock is released and no other writer can touch this document while changes are

@@ -70,7 +70,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 }
 
                 // Held for the whole check, lock, update, unlock and commit sequence.
-                using (Container.DataManager.LockService.LockIfFirst(_objectId, LockType.Write))
+                using (Container.DataManager.LockService.LockIfFirst(_objectId, LockType.Exclusive))
                 {
                     // Remembered so that the unlock step further down releases only a lock this
                     // request acquired. A lock the user held beforehand is kept.

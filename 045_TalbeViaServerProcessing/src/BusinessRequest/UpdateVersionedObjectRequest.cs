@@ -172,7 +172,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                     long realID = ObjectID.Value; 
                     keys = new Dictionary<string, object>();
                     keys[entity.SingleModelKey.Name] = realID;
-                    lType = LockType.Write;
+                    lType = LockType.Exclusive;
                 }
 
                 ILockServiceClient client = dataManager.LockService;

@@ -89,7 +89,7 @@ namespace TalbeVia.Server.Processing.Instructions
             // A lock is taken only when at least one ID is known. With both IDs at zero, NotZero
             // yields nothing and the lock type is None.
             LockType lockType = ((reportID > 0 || instructionID > 0)
-                ? LockType.Entity
+                ? LockType.Exclusive
                 : LockType.None);
             // Keeps the incoming instruction ID, because ExecuteRequests may replace
             // instructionID. The change tracker is then told about both the old and the resulting

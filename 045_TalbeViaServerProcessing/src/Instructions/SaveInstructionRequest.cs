@@ -60,8 +60,8 @@ namespace TalbeVia.Server.Processing.Instructions
 
             long id = instrRow.IsF_IDNull() ? 0 : instrRow.F_ID;
             using (Container.DataManager.LockService.LockIfFirst(id, id > 0 
-                ? LockType.LockLow // в критической секции должен быть нижний уровень, т.к. продолжение не-критичных операций с высоким уровн залочит поручение с SaveType.Edit
-                : LockType.LockConsistency)) // в режиме Consistency берутся 2 мьютекса и проверяется, что это случай полной согласованности
+                ? LockType.Exclusive // в критической секции должен быть нижний уровень, т.к. продолжение не-критичных операций с высоким уровн залочит поручение с SaveType.Edit
+                : LockType.Exclusive)) // в режиме Consistency берутся 2 мьютекса и проверяется, что это случай полной согласованности
             {
                 if (id > 0) // проверка перенесена сюда внутрь мьютекса для предотращения изменений в процессе 
                 {

@@ -82,7 +82,7 @@ namespace TalbeVia.Server.Processing.Instructions
                 oldInstructionID = (oldInstr.IsF_IDNull()) ? -1 : CommonUtils.ConvertTo<int>(oldInstr.F_ID);
             }
             // сначала лочим исходное поручение, потом создаем в БД новые поручения. 
-            using (var writeLock = LockClientExtenders.LockIfFirst(Container.DataManager.LockService, (long)oldInstructionID, (oldInstructionID > 0) ? LockType.Write : LockType.Read))
+            using (var writeLock = LockClientExtenders.LockIfFirst(Container.DataManager.LockService, (long)oldInstructionID, (oldInstructionID > 0) ? LockType.Exclusive : LockType.Shared))
             {
 
 

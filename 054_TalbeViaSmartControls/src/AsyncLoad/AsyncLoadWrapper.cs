@@ -123,9 +123,9 @@ namespace TalbeVia.SmartControls.AsyncLoad
             // Only Success is consulted here, not whether Error is set.
             if (!args.Success)
             {
-                return LoadResults.Error;
+                return LoadResults.UnknownFailure;
             }
-            return LoadResults.Success;
+            return LoadResults.Succeed;
         }
 
         protected void RegisterResult(AsyncLoadEventArgs args)

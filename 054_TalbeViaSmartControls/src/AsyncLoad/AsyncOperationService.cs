@@ -202,7 +202,7 @@ namespace TalbeVia.SmartControls.AsyncLoad
         private IAsyncEventSink _owner;
 
         private static readonly log4net.ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private static readonly AsyncOperationOptions _none = new AsyncOperationOptions( BlockMode.NONE, BlockMode.NONE );
+        private static readonly AsyncOperationOptions _none = new AsyncOperationOptions( BlockMode.None, BlockMode.None );
 
         //----------------------------
 
@@ -291,20 +291,20 @@ namespace TalbeVia.SmartControls.AsyncLoad
                     {
                         // Unknown values are treated as NONE.
                         default:
-                        case BlockMode.NONE:
+                        case BlockMode.None:
                             break;
 
-                        case BlockMode.SINGLE:
+                        case BlockMode.Wait:
                             lock_required = true;
                             break;
 
-                        case BlockMode.DOUBLE:
-                            return BlockMode.DOUBLE;
+                        case BlockMode.Block:
+                            return BlockMode.Block;
                     }
                 }
             }
 
-            return lock_required ? BlockMode.SINGLE : BlockMode.NONE;
+            return lock_required ? BlockMode.Wait : BlockMode.None;
         }
 
         /// <summary>

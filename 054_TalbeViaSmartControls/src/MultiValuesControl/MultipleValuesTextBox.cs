@@ -145,8 +145,8 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 
         public void SetVisibilityMode(MVTextBoxVisibilityMode mode)
         {
-            textEditControl.Visible = mode == MVTextBoxVisibilityMode.EditControlIsVisible;
-            labelControl.Visible = mode == MVTextBoxVisibilityMode.LabelControlIsVisible;
+            textEditControl.Visible = mode == MVTextBoxVisibilityMode.Editable;
+            labelControl.Visible = mode == MVTextBoxVisibilityMode.Recognized;
             // Focus moves to the editor only if the box already had focus, so switching modes
             // never takes focus from another control.
             if(textEditControl.Visible && IsFocused)

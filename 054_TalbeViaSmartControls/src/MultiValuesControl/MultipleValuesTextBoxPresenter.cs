@@ -162,13 +162,13 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 	        {
 	            _multipleValuesTextBox.BackColor = SystemColors.MenuHighlight;
 	            _multipleValuesTextBox.ControlForeColor = Color.White;
-	            SetVisibilityMode(MVTextBoxVisibilityMode.Normal);
+	            SetVisibilityMode(MVTextBoxVisibilityMode.Recognized);
 	        }
 	        else
 	        {
 	            _multipleValuesTextBox.BackColor = Color.Transparent;
 	            _multipleValuesTextBox.ControlForeColor = Recognized ? _recognizedForeColor : _notRecognizedForeColor;
-	            SetVisibilityMode(Recognized ? MVTextBoxVisibilityMode.Normal : MVTextBoxVisibilityMode.AutoExtent);
+	            SetVisibilityMode(Recognized ? MVTextBoxVisibilityMode.Recognized : MVTextBoxVisibilityMode.Editable);
 	        }
 	    }
 

@@ -14,25 +14,5 @@ namespace TalbeVia.SmartControls.Interfaces.MultiValuesControl
         /// Блоки - невидимы, EditControl - отображается.
         /// </summary>
         Editable,
-
-        /// <summary>
-        /// Блоки видны на лейбле (как Recognized).
-        /// </summary>
-        LabelControlIsVisible = Recognized,
-
-        /// <summary>
-        /// Виден EditControl (как Editable).
-        /// </summary>
-        EditControlIsVisible = Editable,
-
-        /// <summary>
-        /// Обычный вид: блоки на лейбле.
-        /// </summary>
-        Normal = Recognized,
-
-        /// <summary>
-        /// Ввод в EditControl, поле растет по мере ввода.
-        /// </summary>
-        AutoExtent = Editable
     };
 }

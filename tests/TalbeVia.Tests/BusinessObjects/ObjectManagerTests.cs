@@ -46,7 +46,7 @@ namespace TalbeVia.Tests.BusinessObjects
             public string ObjectType { get; }
             public CompoundKey ModelKey { get; set; }
             public string[] KeyNames => new[] { "ID" };
-            public ObjectState State => ObjectState.Loaded;
+            public ObjectState State => ObjectState.Unchanged;
             public IAttributeCollection Attributes => throw new NotSupportedException();
             public IEntity Entity => throw new NotSupportedException();
             public bool IsUserAViewer { get; set; }

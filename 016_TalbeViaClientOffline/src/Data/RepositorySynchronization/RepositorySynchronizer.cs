@@ -197,7 +197,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             {
                 // The parameters are added once, and only the command text and entity id change
                 // per entity.
-                command.AddParameter("@localStatus", LocalObjectState.Synchronized);
+                command.AddParameter("@localStatus", LocalObjectState.Unchanged);
                 command.AddParameter("@entityId", 0);
                 foreach (var schemaItem in _syncEntitySchems.Values.Where(si => si.NeedUpdate))
                 {
@@ -651,7 +651,7 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             var schema = _syncEntitySchems[entity.Name];
             var many2ManyChild = child as IMany2ManyChild;
 
-            var attributeType = many2ManyChild == null ? AttributeTypeEnum.List : AttributeTypeEnum.Many2ManyList;
+            var attributeType = many2ManyChild == null ? AttributeTypeEnum.List : AttributeTypeEnum.MultiList;
             var childEntity = child.Entity;
             
             // The list's source is the child entity's first model key, so a child without keys is

@@ -180,7 +180,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                                               },
                                               {
                                                   ObjectHeader.KEY_LOCAL_STATUS,
-                                                  ((int) LocalObjectState.Synchronized).ToString()
+                                                  ((int) LocalObjectState.Unchanged).ToString()
                                               }
                                           });
 

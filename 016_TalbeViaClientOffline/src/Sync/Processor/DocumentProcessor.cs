@@ -161,7 +161,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                         // sent that column.
                         var oheaderAttr = new Dictionary<string, string>()
                             {
-                                {"LocalStatus", ((int)LocalObjectState.Synchronized).ToString()},
+                                {"LocalStatus", ((int)LocalObjectState.Unchanged).ToString()},
                                 {"SyncMode", ((int)ObjectSyncMode.IfReferenced).ToString()},
                                 {"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}
                             };

@@ -135,7 +135,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                     var updates = new Dictionary<string, string> {
                         {ObjectHeader.KEY_LAST_SYNC_TIME, CommonUtils.DateToString(DateTime.Now)},
                         {ObjectHeader.KEY_SYNC_MODE, ((int) DocumentSyncMode.Full).ToString()},
-                        {ObjectHeader.KEY_LOCAL_STATUS, ((int) LocalObjectState.Synchronized).ToString()},
+                        {ObjectHeader.KEY_LOCAL_STATUS, ((int) LocalObjectState.Unchanged).ToString()},
                     };
                     if (table.Columns.Contains(ReservedProps.ServerLastUpdateTime))
                         updates.Add(ObjectHeader.KEY_S_LAST_UPDATE_TIME, CommonUtils.DateToString(CommonUtils.ConvertTo<DateTime>(row[ReservedProps.ServerLastUpdateTime])));

@@ -201,7 +201,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 							{
 								{CommonMemberNames.SyncMode, ((int) docRequiredLevel).ToString()},
 								{CommonMemberNames.LastSyncTime, CommonUtils.DateToString(DateTime.Now)},
-								{CommonMemberNames.LocalStatus, ((int) LocalObjectState.Actual).ToString()},
+								{CommonMemberNames.LocalStatus, ((int) LocalObjectState.Unchanged).ToString()},
 								{
 									CommonMemberNames.ServerLastUpdateTime,
 									CommonUtils.DateToString(documentRow[CommonMemberNames.ServerLastUpdateTime].ConvertTo<DateTime>())

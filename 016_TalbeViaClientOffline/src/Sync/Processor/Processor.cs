@@ -188,7 +188,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor {
 
         LocalStorage.SaveObject(key.Key, key.EntityName, newAttributes);
         var attributes = new Dictionary<string, string>
-            {{"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}, {"LocalStatus", ((int)LocalObjectState.Synchronized).ToString()}};
+            {{"LastSyncTime", CommonUtils.DateToString(DateTime.Now)}, {"LocalStatus", ((int)LocalObjectState.Unchanged).ToString()}};
         // ServerLastUpdateTime is recorded only when the server's table has that column.
         if (newAttributes.Table.Columns.Contains("ServerLastUpdateTime"))
           attributes.Add("ServerLastUpdateTime", CommonUtils.DateToString(CommonUtils.ConvertTo<DateTime>(newAttributes["ServerLastUpdateTime"])));

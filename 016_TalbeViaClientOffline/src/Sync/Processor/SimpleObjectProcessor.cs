@@ -119,7 +119,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 					if (table.Rows.Count > 0)
 					{
 						LocalStorage.SaveObject(keyInfo.Key, keyInfo.EntityName, table.Rows[0]);
-						var header = new System.Collections.Generic.Dictionary<string, string> { { CommonMemberNames.LocalStatus, ((int)LocalObjectState.Actual).ToString() }, { CommonMemberNames.LastSyncTime, CommonUtils.DateToString(DateTime.Now) } };
+						var header = new System.Collections.Generic.Dictionary<string, string> { { CommonMemberNames.LocalStatus, ((int)LocalObjectState.Unchanged).ToString() }, { CommonMemberNames.LastSyncTime, CommonUtils.DateToString(DateTime.Now) } };
 						// ServerLastUpdateTime goes into the header only when the response carries
 						// that column.
 						if (table.Columns.Contains(CommonMemberNames.ServerLastUpdateTime))

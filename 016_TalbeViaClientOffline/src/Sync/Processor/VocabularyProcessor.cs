@@ -145,7 +145,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 				heacdrInfo = new Dictionary<string, string>
 				{
 					{"LastSyncTime", CommonUtils.DateToString(DateTime.Now)},
-					{"LocalStatus", ((int)TalbeVia.BusinessObjects.Interfaces.LocalObjectState.Synchronized).ToString()},
+					{"LocalStatus", ((int)TalbeVia.BusinessObjects.Interfaces.LocalObjectState.Unchanged).ToString()},
 					{"SyncMode", CheckPolicy(childList.Entity, out childSyncAction) ? ((int)LocalSyncType.Vocabulary).ToString() : "0"},
 				};
 				// The header gets ServerLastUpdateTime only when the column exists. A DBNull value

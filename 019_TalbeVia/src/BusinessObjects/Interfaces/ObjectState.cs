@@ -19,18 +19,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// </summary>
 		RequestExecuting, //использутеся временный запрос, объект является кандидатом на автоматическое удаление
 		/// <summary>
-		/// Объект загружен и не изменен.
-		/// </summary>
-		Loaded = Unchanged,
-		/// <summary>
-		/// Объект изменен на клиенте.
-		/// </summary>
-		Modified = Changed,
-		/// <summary>
-		/// Объект требует перезагрузки.
-		/// </summary>
-		NeedsReload = NeedReload,
-		/// <summary>
 		/// Выполняется загрузка объекта.
 		/// </summary>
 		Loading = RequestExecuting + 1,
@@ -66,7 +54,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		Synchronization,
 		Replicated,
 		ReplicatedAndModified,
-		UnChanged = Unchanged,
 		WaitingRemove = ReplicatedAndModified + 1, //Объект помечен к удалению, удаление еще не выполнено
 		/// <summary>
 		/// Объект отсутствует на сервере.
@@ -114,8 +101,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
         Succeed,
         ModeNotSupported,
         UnknownFailure,
-        Success = Succeed,
-        Error = UnknownFailure,
         /// <summary>
         /// Загружать нечего.
         /// </summary>

@@ -59,15 +59,7 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// </summary>
         NoParse = 8,
 
-        /// <summary>
-        /// Без особых указаний.
-        /// </summary>
-        None = Default,
 
-        /// <summary>
-        /// Слияние данных.
-        /// </summary>
-        MergeData = Merge,
 
         /// <summary>
         /// Действие не задано: выбирается по виду данных.
@@ -99,10 +91,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
         /// </summary>
         AddDependantRelationsOnAdd = 14,
 
-        /// <summary>
-        /// Данные устанавливаются как есть (поведение по умолчанию).
-        /// </summary>
-        Set = Default,
 
         /// <summary>
         /// Разбираются атрибуты по умолчанию. Отдельный разряд: сочетается с Additional.

@@ -23,9 +23,5 @@ namespace TalbeVia.CommonTypes.Utils
     No,
     EntireString,
     Embedded,
-    /// <summary>Значение целиком - макрос (то же, что EntireString).</summary>
-    Macro = EntireString,
-    /// <summary>Макрос внутри текста (то же, что Embedded).</summary>
-    Other = Embedded,
   }
 }

@@ -2634,7 +2634,7 @@ namespace TalbeVia.DataProvider.Base
 
         private SqlBuilder.IValueCalculator GetCalculateValueStrategy(IAttributeEntry<IServerAttribute> entry, IQuery query)
         {
-            if (entry.Source == ValueSource.CLIENT)
+            if (entry.Source == ValueSource.Client)
             {
                 if (UseParameters)
                 {
@@ -3862,9 +3862,9 @@ namespace TalbeVia.DataProvider.Base
                 var detect = calculatedValue.DetectMacros();
                 switch (detect)
                 {
-                    case MacroCheckResult.Macro:
+                    case MacroCheckResult.EntireString:
                         return base.ResolvePublicMacros(attribute, calculatedValue, out result);
-                    case MacroCheckResult.Other:
+                    case MacroCheckResult.Embedded:
                         log.WarnFormat("Клиентские макросы в выражениях запрещены: атрибут [{0}.{1}], значение [{2}]",
                             attribute.Owner.Name, attribute.Name, calculatedValue);
                         break;

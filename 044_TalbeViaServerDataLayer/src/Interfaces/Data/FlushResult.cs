@@ -14,14 +14,6 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Data
       /// </summary>
       Blocked,
       /// <summary>
-      /// Те же штатные результаты под именами, которыми их возвращают писатели и обработчики.
-      /// </summary>
-      None = OK,
-      Ok = OK,
-      Default = OK,
-      Continue = OK,
-      Success = OK,
-      /// <summary>
       /// Получатель прекратил чтение: остальные строки не передаются.
       /// </summary>
       FinishReader,

@@ -10,20 +10,5 @@ namespace TalbeVia.Server.DataLayer.Interfaces.Locks
       Shared,
 
       Exclusive,
-
-      // те же блокировки под именами, которыми их читают обработчики запросов
-      NONE = None,
-      READ = Shared,
-      Read = Shared,
-      ReadLock = Shared,
-      WRITE = Exclusive,
-      Write = Exclusive,
-      WriteLock = Exclusive,
-      // сущность без блокировки не блокируется; остальные виды служба блокировок знает только как исключительные
-      Default = None,
-      Entity = Exclusive,
-      LockLow = Exclusive,
-      LockConsistency = Exclusive,
-      READ_WRITE = Exclusive
    }
 }

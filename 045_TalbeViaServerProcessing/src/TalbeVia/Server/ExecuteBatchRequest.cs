@@ -207,7 +207,7 @@ namespace TalbeVia.Server
                 LockType existing;
                 if (dict.TryGetValue(item.ObjectKey, out existing))
                 {
-                    if (existing == LockType.ReadLock && item.Type == LockType.WriteLock)
+                    if (existing == LockType.Shared && item.Type == LockType.Exclusive)
                     {
                         dict[item.ObjectKey] = item.Type;
                     }

@@ -8,11 +8,5 @@ namespace TalbeVia.Common.Client.Interfaces.VisualControlInterfaces
         None,
         Wait,
         Block,
-        NONE = None,
-        SINGLE = Wait,
-        DOUBLE = Block,
-        Unblocked = None,
-        ShowWaitingForm = Wait,
-        BlockForever = Block
     }
 }

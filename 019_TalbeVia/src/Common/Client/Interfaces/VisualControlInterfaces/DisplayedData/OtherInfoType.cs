@@ -7,8 +7,6 @@ namespace TalbeVia.Common.Client.Interfaces.VisualControlInterfaces.DisplayedDat
     {
         ObjectTypeName,
         ResourceName,
-        Type = ObjectTypeName,
-        Name = ResourceName,
         ImageName
     }
 }
