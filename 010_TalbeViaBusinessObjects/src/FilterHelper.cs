@@ -709,9 +709,9 @@ namespace TalbeVia.BusinessObjects
             string value = displayedValue;
             switch (type)
             {
-                case DataType.DtDate:
-                case DataType.DtTime:
-                case DataType.DtDateTime:
+                case DataType.Date:
+                case DataType.Time:
+                case DataType.DateTime:
                     DateTime intDT;
                     // The displayed value is parsed with the current culture; if parsing fails the
                     // text is returned as typed, so an invalid entry reaches storage unconverted.
@@ -719,11 +719,11 @@ namespace TalbeVia.BusinessObjects
                     {
                         if (isParameter) value = CommonUtils.DateToString(intDT);
                         else value = intDT.ToString(
-                                        (type == DataType.DtDateTime) ? InternalDateTimeFormat : InternalDateFormat,
+                                        (type == DataType.DateTime) ? InternalDateTimeFormat : InternalDateFormat,
                                         System.Globalization.CultureInfo.InvariantCulture);
                     }
                     break;
-                case DataType.DtDouble:
+                case DataType.Float:
                     double intDble;
                     if (double.TryParse(displayedValue, out intDble)) value = CommonUtils.DoubleToString(intDble);
                     break;
@@ -753,9 +753,9 @@ namespace TalbeVia.BusinessObjects
             Double dbleValue;
             switch (type)
             {
-                case DataType.DtDate:
-                case DataType.DtTime:
-                case DataType.DtDateTime:
+                case DataType.Date:
+                case DataType.Time:
+                case DataType.DateTime:
                     // Parameter dates go through CommonUtils instead of the internal patterns, so
                     // the two stored forms differ and must not be mixed between conditions and
                     // parameters.
@@ -775,7 +775,7 @@ namespace TalbeVia.BusinessObjects
                         // same pattern; a stored "05.03.2024" stays unchanged if it does not
                         // match, e.g. a date-only string checked against the date-time pattern.
                         if (DateTime.TryParseExact(internalValue,
-                                                   (type == DataType.DtDateTime) ? InternalDateTimeFormat : InternalDateFormat,
+                                                   (type == DataType.DateTime) ? InternalDateTimeFormat : InternalDateFormat,
                                                    System.Globalization.CultureInfo.InvariantCulture,
                                                    System.Globalization.DateTimeStyles.None,
                                                    out intDT))
@@ -783,13 +783,13 @@ namespace TalbeVia.BusinessObjects
                             string format = null;
                             switch (type)
                             {
-                                case DataType.DtTime:
+                                case DataType.Time:
                                     format = DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
                                     break;
-                                case DataType.DtDate:
+                                case DataType.Date:
                                     format = DateTimeFormatInfo.CurrentInfo.ShortDatePattern;
                                     break;
-                                case DataType.DtDateTime:
+                                case DataType.DateTime:
                                     // DtDateTime shows as the current culture's short date plus
                                     // short time, e.g. "05.03.2024 14:30" under a day-first
                                     // culture; DtTime shows time only even though it was parsed
@@ -803,7 +803,7 @@ namespace TalbeVia.BusinessObjects
                         }
                     }
                     break;
-                case DataType.DtDouble:
+                case DataType.Float:
                     // Doubles are stored in CommonUtils' format and shown with the current
                     // culture, so "1.5" stored may show as "1,5"; a value that fails to parse is
                     // returned unchanged.
@@ -920,10 +920,10 @@ namespace TalbeVia.BusinessObjects
                 }
                 catch (Exception)
                 {
-                    return DataType.DtString;
+                    return DataType.String;
                 }
             }
-            return DataType.DtString;
+            return DataType.String;
         }
 
         public static bool CheckIllegalSymbols(string name)

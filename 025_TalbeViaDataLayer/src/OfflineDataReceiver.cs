@@ -30,7 +30,7 @@ namespace TalbeVia.DataLayer
         public OfflineDataReceiver()
         {
             _id = 0;
-            _state = RequestState.Active;
+            _state = RequestState.InProgress;
         }
 
         #region Свойства

@@ -12,6 +12,5 @@ namespace TalbeVia.Offline.Common
         WaitingForFiles,
         NotFound,
         Waiting,
-        CompletedWithError = CompletedWithErrors
     }
 }

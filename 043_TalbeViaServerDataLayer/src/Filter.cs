@@ -567,7 +567,7 @@ namespace TalbeVia.Server.DataLayer
                     return d.ToString("dd.MM.yyyy");
                 case CommonTypes.DataType.DateTime:
                     return ((DateTime)val).ToString("dd.MM.yyyy HH:mm:ss");
-                case CommonTypes.DataType.Double:
+                case CommonTypes.DataType.Float:
                     return ((double)val).ToString();
                 default:
                     return value;
@@ -914,7 +914,7 @@ namespace TalbeVia.Server.DataLayer
                     return DataTypes.Date;
                 case CommonTypes.DataType.DateTime:
                     return DataTypes.DateTime;
-                case CommonTypes.DataType.Double:
+                case CommonTypes.DataType.Float:
                     return DataTypes.Double;
                 case CommonTypes.DataType.Integer:
                     return DataTypes.Integer;

@@ -27,26 +27,6 @@ namespace Talbevia.Client.CommonTypes.Connection
         /// Запрос отвергнут сервером
         /// </summary>
         Canceled,
-        /// <summary>
-        /// Запрос принят сервером и выполняется (имя, под которым состояние ведёт DataReceiver)
-        /// </summary>
-        Accepted = InProgress,
-        /// <summary>
-        /// Данные по запросу получены (имя, под которым состояние ведёт DataReceiver)
-        /// </summary>
-        Processed = Completed,
-        /// <summary>
-        /// Запрос еще не запускался (имя, под которым состояние ведёт загрузчик карточек)
-        /// </summary>
-        NotProcessedYet = Created,
-        /// <summary>
-        /// Запрос завершен (имя, под которым состояние ведёт загрузчик карточек)
-        /// </summary>
-        Complited = Completed,
-        /// <summary>
-        /// Запрос выполняется (имя, под которым состояние ведёт OfflineDataReceiver)
-        /// </summary>
-        Active = InProgress
     }
     /// <summary>
     /// Интерфейс для обработки запросов

@@ -39,18 +39,10 @@ namespace TalbeVia.CommonTypes
         /// Числовой
         /// </summary>
         Float = 7,
-        Double = Float,
 
         /// <summary>
         /// Дата-время
         /// </summary>
         DateTime = 8,
-
-        // Prefixed names of the same types (filter conditions).
-        DtString = String,
-        DtDate = Date,
-        DtTime = Time,
-        DtDateTime = DateTime,
-        DtDouble = Double
     }
 }

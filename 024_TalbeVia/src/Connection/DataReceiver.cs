@@ -24,7 +24,7 @@ namespace TalbeVia.Connection
 	///		<description>после создания объекта класса данного типа</description>
 	/// </item>
 	/// <item>
-	///		<term><see cref="RequestState.Processed"/></term>
+	///		<term><see cref="RequestState.Completed"/></term>
 	///		<description>после получения данных по запросу</description>
 	/// </item>
 	/// <item>
@@ -146,11 +146,11 @@ namespace TalbeVia.Connection
 			try
 			{
 				//Защита от повторного завершения
-				if (State == RequestState.Processed || State == RequestState.Canceled)
+				if (State == RequestState.Completed || State == RequestState.Canceled)
 					return;
 				lock (this)
 				{
-					_state = RequestState.Processed;
+					_state = RequestState.Completed;
 				}
 				if (RequestCompleted != null)
 					RequestCompleted(requestID);
@@ -181,7 +181,7 @@ namespace TalbeVia.Connection
 			{
 				// The state is set before the ID. TakeData and TakeDataLight pass data on only in
 				// Accepted, and only after this call can Completed and Canceled match _id.
-				_state = RequestState.Accepted;
+				_state = RequestState.InProgress;
 			}
 			log.Debug("Метод RequestAccepted, блокировка класса");
 			log.InfoFormat("Request Accepted, id={0}", requestID);
@@ -223,7 +223,7 @@ namespace TalbeVia.Connection
 			log.Debug("Метод TakeData, вход");
 			// Portions that arrive before acceptance or after completion or cancellation are
 			// dropped. The server always gets 0 back.
-			if (State != RequestState.Accepted)
+			if (State != RequestState.InProgress)
 				return 0;
 			if (DataReceived != null)
 			{
@@ -235,7 +235,7 @@ namespace TalbeVia.Connection
 		public void TakeDataLight(long requestID, IDictionary<CompoundKey, ILightData> data)
 		{
 			log.Debug("Метод TakeDataLight, вход");
-			if (State != RequestState.Accepted)
+			if (State != RequestState.InProgress)
 				return;
 			if (LightDataReceived != null)
 			{
@@ -308,7 +308,7 @@ namespace TalbeVia.Connection
 			try
 			{
 				//Защита от повторных ответов
-				if (State == RequestState.Processed || State == RequestState.Canceled)
+				if (State == RequestState.Completed || State == RequestState.Canceled)
 					return;
 				lock (this)
 				{

@@ -230,7 +230,7 @@ namespace TalbeVia.Designer.DataLayer
         /// </summary>
         public static bool Update(CardEntry cardEntry)
         {
-            RequestState executeRes = RequestState.NotProcessedYet;
+            RequestState executeRes = RequestState.Created;
             // Cleared so that GetIDFromLightData cannot read a result left by an earlier request.
             requestResult = null;
 
@@ -251,7 +251,7 @@ namespace TalbeVia.Designer.DataLayer
                 executeRes = ExecuteUpdateRequest(rb);
             }
 
-            bool res = (executeRes == RequestState.Complited);
+            bool res = (executeRes == RequestState.Completed);
             return res;
         }
 
@@ -270,7 +270,7 @@ namespace TalbeVia.Designer.DataLayer
             rootRecord["IsActive"] = (isActive ? "+" : "-");
 
             RequestState executeRes = ExecuteUpdateRequest(rb);
-            bool res = (executeRes == RequestState.Complited);
+            bool res = (executeRes == RequestState.Completed);
             if (res)
                 cardEntry.IsActive = isActive;
             return res;
@@ -290,7 +290,7 @@ namespace TalbeVia.Designer.DataLayer
             rootRecord["DisplayLabel"] = displayLabel;
 
             RequestState executeRes = ExecuteUpdateRequest(rb);
-            bool res = (executeRes == RequestState.Complited);
+            bool res = (executeRes == RequestState.Completed);
             if (res)
                 cardEntry.DisplayLabel = displayLabel;
             return res;

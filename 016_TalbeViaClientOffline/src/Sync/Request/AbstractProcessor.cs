@@ -39,7 +39,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
                     return ExecuteStatus.Waiting;
 
                 case RequestState.Completed:
-                case RequestState.CompletedWithError:
+                case RequestState.CompletedWithErrors:
                     return ExecuteStatus.Completed;
             }
             throw new CheckRequestErrorException("Запрос выполнен с ошибкой либо отменен", _log);
