@@ -6,6 +6,7 @@ namespace TalbeVia.BusinessObjects.Base.Utils { }
 namespace TalbeVia.BusinessObjects.BaseClasses { }
 namespace TalbeVia.BusinessObjects.DtoModel { }
 namespace TalbeVia.BusinessObjects.Dynamic { }
+namespace TalbeVia.BusinessObjects.Interfaces.FlexibleCard { }
 namespace TalbeVia.BusinessObjects.Interfaces.BaseTypesCollections { }
 namespace TalbeVia.BusinessObjects.Interfaces.LoadOptions { }
 namespace TalbeVia.BusinessObjects.Interfaces.RoleEditor { }
