@@ -21,6 +21,8 @@ namespace TalbeVia.BusinessObjects
         Read = 7,
         /// <summary> Отменено (8). </summary>
         Declined = 8,
+        /// <summary> Код не задаёт значение этого состояния: новое, отличное от известных (1-8). </summary>
+        InProgressEditing = 9,
         /// <summary> Код не задаёт значение этого состояния: новое, отличное от известных (1-9, 11). </summary>
         Delayed = 10,
         /// <summary> Проект, отправляемый первым получателем (второй код проекта, 11). </summary>

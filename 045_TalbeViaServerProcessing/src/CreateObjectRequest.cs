@@ -22,6 +22,7 @@ using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeCons
 using Entity = TalbeVia.Server.Repository.Entity;
 using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using Member = TalbeVia.Server.Repository.Member;
+using InstructionState = TalbeVia.BusinessObjects.InstructionState;
 
 namespace TalbeVia.Server.Processing
 {

@@ -13,6 +13,7 @@ using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
 using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
+using InstructionState = TalbeVia.BusinessObjects.InstructionState;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {
@@ -111,7 +112,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             AttributeConstraint cond1 = new AttributeConstraint(ConstraintOperations.Equal,
                                                                 entity.GetAttribute(
                                                                     "INSTRUCTIONSTATE"),
-                                                                (int) InstructionState.InProgress, false,
+                                                                (int) InstructionState.InWork, false,
                                                                 true);
             AttributeConstraint cond2 = new AttributeConstraint(ConstraintOperations.Equal,
                                                                 entity.GetAttribute(

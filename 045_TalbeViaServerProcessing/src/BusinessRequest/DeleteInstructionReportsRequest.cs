@@ -8,6 +8,7 @@ using TalbeVia.Server.DataLayer.Versions;
 using TalbeVia.Server.Repository.Constraints;
 using GroupConstraint = TalbeVia.Server.Repository.Constraints.GroupConstraint;
 using AttributeConstraint = TalbeVia.Server.Repository.Constraints.AttributeConstraint;
+using InstructionState = TalbeVia.BusinessObjects.InstructionState;
 
 namespace TalbeVia.Server.Processing.BusinessRequest
 {
@@ -53,7 +54,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 // One dictionary is shared by every per-report update, so none of them may change
                 // it.
                 var updateRequestParams = new Dictionary<string, object>();
-                updateRequestParams.Add("INSTRUCTIONSTATE", (int)InstructionState.removed);
+                updateRequestParams.Add("INSTRUCTIONSTATE", (int)InstructionState.Deleted);
                 foreach (DataRow kitem in dtReportIds.Rows)
                 {
                     var reportId = kitem.AsLong("ChildID");

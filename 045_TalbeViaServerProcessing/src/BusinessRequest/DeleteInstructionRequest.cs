@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using TalbeVia.Server.DataLayer.Interfaces.Locks;
 using TalbeVia.Server.DataLayer.Versions;
+using InstructionState = TalbeVia.BusinessObjects.InstructionState;
 namespace TalbeVia.Server.Processing.BusinessRequest
 {
     /// <summary>
@@ -31,7 +32,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 using (var transaction = this.Container.DataManager.CreateTransaction())
                 {
                     var updateRequestParams = new Dictionary<string, object>();
-                    updateRequestParams.Add("INSTRUCTIONSTATE", (int) InstructionState.removed);
+                    updateRequestParams.Add("INSTRUCTIONSTATE", (int) InstructionState.Deleted);
                     var updateReq = new UpdateInstructionRequest(Container, User, _instructionID, updateRequestParams);
                     // Runs as a child of this request so it joins the transaction opened above.
                     updateReq.Execute(this);
