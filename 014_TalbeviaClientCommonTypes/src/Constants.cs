@@ -1032,7 +1032,11 @@ namespace Talbevia.Client.CommonTypes
             /// <summary> Пользователи (таблица USER, как у FilterTableIdSelector). </summary>
             Usrs = 511,
             /// <summary> Документы: представление карточки документа по умолчанию (108, как у конвертера карточек). </summary>
-            DOCUMENTS = 108
+            DOCUMENTS = 108,
+            /// <summary> История (дерево); value not given by any source: a negative id, like FullTextSearch's marker, that no real table has. </summary>
+            HISTORY_TREE = -2,
+            /// <summary> Файлы RTF; value not given by any source: a negative id, like FullTextSearch's marker, that no real table has. </summary>
+            RTF_FILE = -3
         }
 
         public const string AttachedDocumentRef = "ATTACHEDDOCUMENT";

@@ -147,7 +147,7 @@ namespace TalbeVia.SmartControls
                 {
                     // ValueType holds the enum's integer as a string, so it is compared with the
                     // enum value's string.
-                    if (row["ValueType"].ToString() == ((int)OperandType.ValueParameter).ToString())
+                    if (row["ValueType"].ToString() == ((int)OperandType.Parameter).ToString())
                     {
                         int id = 0;
                         try
@@ -289,7 +289,7 @@ namespace TalbeVia.SmartControls
                 // grid's own DataRow before CreateCondition reads it, so the grid shows the fixed
                 // values afterwards. Relative rows get ValueType set to ValueDateTime, so a second
                 // call does not shift their dates again.
-                OperandType valueType = OperandType.ValueConstant;
+                OperandType valueType = OperandType.Value;
                 DataRow row = Grid.GetDataRow(i);
                 if (row["ValueType"] != DBNull.Value && !string.IsNullOrEmpty(row["ValueType"].ToString()))
                 {
@@ -298,7 +298,7 @@ namespace TalbeVia.SmartControls
                 
                 switch (valueType)
                 {
-                    case OperandType.ValueParameter:
+                    case OperandType.Parameter:
                         if (parameters.Count > 0 && !string.IsNullOrEmpty(row["ValueData"].ToString()))
                         {
                             DataTable tableColumns = links.CreateColumns(links.SelectTableID(row["TableName"].ToString(), linkTable));
@@ -324,7 +324,7 @@ namespace TalbeVia.SmartControls
 
                         break;
 
-                    case OperandType.ValueWith:
+                    case OperandType.CurrentDate:
                         if (row["ValueData"] != DBNull.Value && !string.IsNullOrEmpty(row["ValueData"].ToString()))
                         {
                             // ValueData holds a signed day offset from today. With -7 the row
@@ -336,7 +336,7 @@ namespace TalbeVia.SmartControls
                         row["ValueType"] = OperandType.ValueDateTime.ToString("d");
                         break;
 
-                    case OperandType.ValueMonth:
+                    case OperandType.CurrentMonth:
                         if (row["ValueData"] != DBNull.Value && !string.IsNullOrEmpty(row["ValueData"].ToString()))
                         {
                             // Month offset from today. With 2 the row becomes today plus two
@@ -346,7 +346,7 @@ namespace TalbeVia.SmartControls
                         row["ValueType"] = OperandType.ValueDateTime.ToString("d");
                         break;
 
-                    case OperandType.ValueYear:
+                    case OperandType.CurrentYear:
                         if (row["ValueData"] != DBNull.Value && !string.IsNullOrEmpty(row["ValueData"].ToString()))
                         {
                             // Year offset from today. With -1 the row becomes the same day one
@@ -356,7 +356,7 @@ namespace TalbeVia.SmartControls
                         row["ValueType"] = OperandType.ValueDateTime.ToString("d");
                         break;
 
-                    case OperandType.ValueCurrentUser:
+                    case OperandType.CurrentUser:
                         // The current user's name is fixed into the row when the filter is saved,
                         // not when it is run.
                         row["ValueData"] = ObjectManager.Instance.CurrentUser.Name;
@@ -456,7 +456,7 @@ namespace TalbeVia.SmartControls
             {
                 DataTable tempTable = colRelOper.Clone();
 
-                var filterExpr = string.Format("NumericID = {0}", (int)RelativeOperation.Contain);
+                var filterExpr = string.Format("NumericID = {0}", (int)RelativeOperation.Contains);
                 var filteredRows = colRelOper.Select(filterExpr);
 
                 foreach (var dataRow in filteredRows)
@@ -617,14 +617,14 @@ namespace TalbeVia.SmartControls
                         
                         switch ((OperandType)valType)
                         {
-                            case OperandType.ValueConstant:
+                            case OperandType.Value:
                                 {
                                     InitValueDataColumn(colName.ToString());
                                     e.RepositoryItem = cboValueData;
                                     break;
                                 }
 
-                            case OperandType.ValueParameter:
+                            case OperandType.Parameter:
                                 {
                                     // The host is asked first so that it can refresh
                                     // ParameterTable before the list is filtered by the column's
@@ -652,9 +652,9 @@ namespace TalbeVia.SmartControls
                                     e.RepositoryItem.ReadOnly = false;
                                     break;
                                 }
-                            case OperandType.ValueWith:
-                            case OperandType.ValueMonth:
-                            case OperandType.ValueYear:
+                            case OperandType.CurrentDate:
+                            case OperandType.CurrentMonth:
+                            case OperandType.CurrentYear:
                                 {
                                     e.RepositoryItem = editValueData;
                                     e.RepositoryItem.ReadOnly = false;
@@ -738,7 +738,7 @@ namespace TalbeVia.SmartControls
                 }
                 catch { }
 
-                if (valType == (int)OperandType.ValueParameter)
+                if (valType == (int)OperandType.Parameter)
                 {
                     if (GetParameters != null)
                         GetParameters(sender, e);
@@ -787,7 +787,7 @@ namespace TalbeVia.SmartControls
             if (tableID == -1)
             {
                 colName = "Text";
-                relOperID = (int)RelativeOperation.Contain;                
+                relOperID = (int)RelativeOperation.Contains;                
 
                 InitColumnName(GuidHelper.GetGuid(tableID));
                 InitRelOper("Text", GuidHelper.GetGuid(tableID));
@@ -833,10 +833,10 @@ namespace TalbeVia.SmartControls
                 var noUseValue = new List<RelativeOperation>
                 {
                     RelativeOperation.EqualToFirst,
-                    RelativeOperation.IsFilled
+                    RelativeOperation.NotBlank
                 };
 
-                // EqualToFirst and IsFilled take no value, so value type and value are cleared.
+                // EqualToFirst and NotBlank take no value, so value type and value are cleared.
                 if (noUseValue.Contains(relOper))
                 {
                     gridView.SetRowCellValue(gridView.FocusedRowHandle, "ValueType", string.Empty);
@@ -1054,7 +1054,7 @@ namespace TalbeVia.SmartControls
             this.grid.Name = "grid";
             this.grid.Size = new Size(657, 421);
             this.grid.TabIndex = 1;
-            this.grid.ViewCollection.AddRange(new BaseView[] { this.gridView });
+            this.grid.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] { this.gridView });
             // 
             // gridView
             // 

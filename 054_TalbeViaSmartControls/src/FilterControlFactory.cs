@@ -21,14 +21,14 @@ namespace TalbeVia.SmartControls
             // each new ControlClassType value needs its own case here.
             switch (controlType)
             {
-                case ControlClassType.edit:
+                case ControlClassType.TLDLblEdit:
                     return new TLDLblEdit();
-                case ControlClassType.date:
-                case ControlClassType.intdate:
+                case ControlClassType.TLDLblEditDate:
+                case ControlClassType.TLDLblDateTimeEdit:
                     return new TLDLblEditDate();
-                case ControlClassType.cmb:
+                case ControlClassType.TLDLblComboBox:
                     return new TLDLblComboBox();
-                case ControlClassType.selectrec:
+                case ControlClassType.TLDLblEditBtn:
                     return new TLDLblEditBtn();
                 default:
                     throw new LoggedArgumentOutOfRangeException(log, "Для типа параметра {0} не найден соответствующий класс контрола", controlType);

@@ -88,8 +88,8 @@ namespace TalbeVia.SmartControls
         public EventHandler CheckParameterForUsing;
         private readonly List<CommonTypes.ControlClassType> _multiSelectAvailableControlTypes = new List<CommonTypes.ControlClassType>
                                                                    {
-                                                                       CommonTypes.ControlClassType.ctUnitList,
-                                                                       CommonTypes.ControlClassType.ctTextBox
+                                                                       CommonTypes.ControlClassType.TLDLblEditBtn,
+                                                                       CommonTypes.ControlClassType.TLDLblEdit
                                                                    };
 
         public FilterParameterGrid()
@@ -138,7 +138,7 @@ namespace TalbeVia.SmartControls
 
                 TalbeVia.CommonTypes.ControlClassType controlClass = FilterHelper.GetControlClassType( dr[ "ControlClass" ].ToString() );
 
-                if ( controlClass == CommonTypes.ControlClassType.ctTableBox || controlClass == CommonTypes.ControlClassType.ctUnitList )
+                if ( controlClass == CommonTypes.ControlClassType.TLDLblComboBox || controlClass == CommonTypes.ControlClassType.TLDLblEditBtn )
                 {
                     if ( string.IsNullOrEmpty( dr[ "TableID" ].ToString() ) )
                     {
@@ -146,11 +146,11 @@ namespace TalbeVia.SmartControls
                     }
                 }
 
-                if ( controlClass == CommonTypes.ControlClassType.ctUnitList && string.IsNullOrEmpty( dr[ "ListStyle" ].ToString() ) )
+                if ( controlClass == CommonTypes.ControlClassType.TLDLblEditBtn && string.IsNullOrEmpty( dr[ "ListStyle" ].ToString() ) )
                 {
                     return GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "colView");
                 }
-                if ( controlClass == CommonTypes.ControlClassType.ctUnitList || controlClass == CommonTypes.ControlClassType.ctTextBox )
+                if ( controlClass == CommonTypes.ControlClassType.TLDLblEditBtn || controlClass == CommonTypes.ControlClassType.TLDLblEdit )
                 {
                     if ( string.IsNullOrEmpty( dr[ "MultiSelect" ].ToString() ) )
                     {
@@ -342,7 +342,7 @@ namespace TalbeVia.SmartControls
                 return;
 
             CommonTypes.ControlClassType controlClass = FilterHelper.GetControlClassType(cbo.EditValue.ToString());
-            if (controlClass == CommonTypes.ControlClassType.ctUnitList) return;
+            if (controlClass == CommonTypes.ControlClassType.TLDLblEditBtn) return;
 
             var dr = Grid.GetDataRow(Grid.FocusedRowHandle);
             dr["ListStyle"] = null;
@@ -354,7 +354,7 @@ namespace TalbeVia.SmartControls
                 }
             }
 
-            if ( controlClass == CommonTypes.ControlClassType.ctTableBox )
+            if ( controlClass == CommonTypes.ControlClassType.TLDLblComboBox )
             {
                 return;
             }
@@ -441,8 +441,8 @@ namespace TalbeVia.SmartControls
 
                     switch ( f )
                     {
-                        case CommonTypes.ControlClassType.ctTableBox:
-                        case CommonTypes.ControlClassType.ctUnitList:
+                        case CommonTypes.ControlClassType.TLDLblComboBox:
+                        case CommonTypes.ControlClassType.TLDLblEditBtn:
                             re.Enabled = true;
                             re.ReadOnly = false;
                             break;
@@ -452,7 +452,7 @@ namespace TalbeVia.SmartControls
 						    break;
                     }
 
-                    if ( column.FieldName == "ListStyle" && f == CommonTypes.ControlClassType.ctTableBox )
+                    if ( column.FieldName == "ListStyle" && f == CommonTypes.ControlClassType.TLDLblComboBox )
                     {
                         re.Enabled = false;
                         re.ReadOnly = true;
@@ -484,7 +484,7 @@ namespace TalbeVia.SmartControls
             //применение настроек колонок к гриду (установка редакторов, заголовков, ширины колонки, доступности редактирования
             ApplySchemaVisibleColumns();
 
-            if ( DisplayedFilter != null && DisplayedFilter.State != BusinessObjects.Interfaces.ObjectState.Delete )
+            if ( DisplayedFilter != null && DisplayedFilter.State != BusinessObjects.Interfaces.ObjectState.Deleted )
             {
                 DataTable dt = FilterHelper.TransformParameters( DisplayedFilter.Parameters );
                 Grid.GridControl.DataSource = dt;

@@ -3,6 +3,7 @@ using System.Linq;
 using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonConstants;
+using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
 
 namespace TalbeVia.SmartControls

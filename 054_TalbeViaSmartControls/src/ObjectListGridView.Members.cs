@@ -965,6 +965,18 @@ namespace TalbeVia.SmartControls
 
 		public string ParentVocabulary { get; set; }
 
+		/// <summary>
+		/// Binds a look-up editor to a list: its value and display members, and one drop-down column showing the display member.
+		/// </summary>
+		public static void FillComboBox( DataTable source, string valueMember, string displayMember, RepositoryItemLookUpEdit lookUp )
+		{
+			lookUp.Columns.Clear();
+			lookUp.Columns.Add( new LookUpColumnInfo( displayMember ) );
+			lookUp.DataSource = source;
+			lookUp.ValueMember = valueMember;
+			lookUp.DisplayMember = displayMember;
+		}
+
 		#endregion
 	}
 }

@@ -308,7 +308,9 @@ namespace TalbeVia.CommonConstants
             Common = 1,
             Consolidated = 2,
             CommonUser = 3,
-            ConsolidatedUser = 4
+            ConsolidatedUser = 4,
+            /// <summary>Папка документов; value not given by any source; next free value.</summary>
+            DocumentFolder = 5
         }
 
         /// <summary>

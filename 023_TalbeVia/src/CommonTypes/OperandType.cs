@@ -13,5 +13,7 @@ namespace TalbeVia.CommonTypes
     CurrentMonth,
     CurrentYear,
     CurrentUser,
+    /// <summary>A fixed date that a relative date was turned into; value not given by any source; next free value.</summary>
+    ValueDateTime,
   }
 }

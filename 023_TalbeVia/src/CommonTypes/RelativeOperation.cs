@@ -22,5 +22,7 @@ namespace TalbeVia.CommonTypes
     NotEndsWith = 14,
     Between = 15,
     NotBetween = 16,
+    /// <summary>A comparison that takes no value; value not given by any source; next free value.</summary>
+    EqualToFirst = 17,
   }
 }
