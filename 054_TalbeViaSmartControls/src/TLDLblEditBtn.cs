@@ -95,7 +95,7 @@ namespace TalbeVia.SmartControls
                 if (!string.IsNullOrEmpty(listName.TextLD))
                 {
 
-                    if (_paramType == DataType.Numeric)
+                    if (_paramType == DataType.Float)
                     {
                         List<string> res = new List<string>();
                         if (_multiSelect)
@@ -224,24 +224,24 @@ namespace TalbeVia.SmartControls
         /// <returns></returns>
         internal bool TryDefineAutoSearchMode(FilterParameterInfo parameter, out AutoSearchMode mode)
         {
-            // Only Off disables auto-search. Every other value returns true, so InitAutoSearch
-            // runs even when the chosen mode is Disable.
-            if (parameter.AutoSearch == FilterAutoSearchMode.Off)
+            // Only None disables auto-search. Every other value returns true, so InitAutoSearch
+            // runs even when the chosen mode is Deny.
+            if (parameter.AutoSearch == FilterAutoSearchMode.None)
             {
-                mode = AutoSearchMode.Disable;
+                mode = AutoSearchMode.Deny;
                 return false;
             }
             //если не задан явно, то берем из настроек
             if ((int)parameter.AutoSearch == -1)
             {
-                // When the setting is absent, Disable is used as the default.
-                mode = AppSettingsHelper.GetAppSettingsEnum("AutoSearchMode", AutoSearchMode.Disable);
+                // When the setting is absent, Deny is used as the default.
+                mode = AppSettingsHelper.GetAppSettingsEnum("AutoSearchMode", AutoSearchMode.Deny);
             }
 
             else
             {
                 mode = parameter.AutoSearch == FilterAutoSearchMode.On ?
-                    AutoSearchMode.Disable : AutoSearchMode.Show;
+                    AutoSearchMode.Deny : AutoSearchMode.Show;
             }
             return true;
         }
@@ -298,7 +298,7 @@ namespace TalbeVia.SmartControls
         {
             if (!string.IsNullOrEmpty(paramValue))
             {
-                if (_paramType == DataType.Numeric)
+                if (_paramType == DataType.Float)
                 {
                     if (_multiSelect)
                     {
@@ -379,7 +379,7 @@ namespace TalbeVia.SmartControls
             this.listName.Appearance.Options.UseBackColor = true;
             this.listName.Attribute = null;
             this.listName.Autosearch = false;
-            this.listName.AutoSearchMode = AutoSearchMode.Disable;
+            this.listName.AutoSearchMode = AutoSearchMode.Deny;
             this.listName.Dock = DockStyle.Bottom;
             this.listName.Filter = null;
             this.listName.FoundListMaxItems = 3;

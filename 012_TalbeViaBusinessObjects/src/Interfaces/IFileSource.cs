@@ -166,6 +166,14 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		StartWith,
 		Contains,
 		Deny,
+		/// <summary>
+		/// Распознавание введённых имён (MultipleValuesControl); value not given by any source; next free value.
+		/// </summary>
+		Normal,
+		/// <summary>
+		/// Автопоиск параметра фильтра, заданный не режимом On (TLDLblEditBtn); value not given by any source; next free value.
+		/// </summary>
+		Show,
 	}
 
 	/// <summary>

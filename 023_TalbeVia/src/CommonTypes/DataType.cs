@@ -44,5 +44,10 @@ namespace TalbeVia.CommonTypes
         /// Дата-время
         /// </summary>
         DateTime = 8,
+
+        /// <summary>
+        /// Привязка, значение берётся текстом (TLDLblEditBtn); value not given by any source; next free value.
+        /// </summary>
+        Binding = 9,
     }
 }

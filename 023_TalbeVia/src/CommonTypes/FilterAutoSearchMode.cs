@@ -21,5 +21,10 @@ namespace TalbeVia.CommonTypes
         /// Поиск по вхождению подстроки.
         /// </summary>
         Contains = 2,
+
+        /// <summary>
+        /// Автопоиск включён (TLDLblEditBtn); value not given by any source; next free value.
+        /// </summary>
+        On = 3,
     }
 }

@@ -201,7 +201,7 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 				var vocabularyNames = VocabularyAutoSearch.GetVocNames(MultipleValuesEditor.AutoSearchEntityNames);
 
 				using (var joinedDataSource = VocabularyAutoSearch.GetDataSource(vocabularyNames, _autoSearchFilter,
-				       	AutoSearchMode.Normal))
+				       	AutoSearchMode.Normal, null))
 				{
 					foreach (var box in MultipleValuesEditor.GetAllNotRecognBoxes())
 					{

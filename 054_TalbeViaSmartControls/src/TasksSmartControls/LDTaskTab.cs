@@ -86,7 +86,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
         public Boolean HasChanges()
         {
             // A new or already changed task counts as changed even if the picker was never edited.
-            if (_displayedTask.State == ObjectState.Added || _displayedTask.State == ObjectState.Changed)
+            if (_displayedTask.State == ObjectState.New || _displayedTask.State == ObjectState.Changed)
                 return true;
 
             if (lblExecuters.HasChanges()) return true;
@@ -109,7 +109,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
         public bool ApplyChanges()
         {
             // Only boxes the picker recognised are written back, and the result is always true.
-            _displayedTask.UpdateExecutorsBySubjectInfo(lblExecuters.GetRecognizedBoxes());
+            ((IExecutorsContainer)_displayedTask).UpdateExecutorsBySubjectInfo(lblExecuters.GetRecognizedBoxes());
             return true;
         }
 

@@ -26,7 +26,7 @@ using TalbeVia.VisualControls.Interfaces.AutoSearch;
 using TalbeVia.BusinessObjects.AutoSearch;
 using TalbeVia.BusinessObjects.Base;
 using ICustomFilter = TalbeVia.Common.Client.Interfaces.BusinessObjectInterfaces.ICustomFilter;
-using Log4NetHelper = TalbeVia.Common.Interfaces.CommonTypes.Utils.Log4NetHelper;
+using Log4NetHelper = TalbeVia.CommonTypes.Utils.LogHelper;
 
 namespace TalbeVia.SmartControls.TasksSmartControls
 {
@@ -34,7 +34,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
     /// Карточка задания
     /// </summary>
     [Designer("System.Windows.Forms.Design.ParentControlDesigner, System.Design", typeof(System.ComponentModel.Design.IDesigner))]
-    public class TaskCardControl : XtraUserControl, IFlexibleCardView
+    public class TaskCardControl : XtraUserControl, IFlexibleCardView, IViewContainer
     {
         #region Константы
 
@@ -810,7 +810,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
             {
                 return null;
             }
-            IAutoSearch autoSearch = new EntityAutoSearch(entityNames, searchableControl, popupContainer, maxItemsCount);
+            IAutoSearch autoSearch = new EntityAutoSearch(entityNames, searchableControl, popupContainer, maxItemsCount, null);
             // Created auto-searches are disposed in ReleaseAll together with the card.
             _disposableList.Add(autoSearch);
             return autoSearch;

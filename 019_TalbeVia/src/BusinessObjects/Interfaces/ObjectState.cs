@@ -90,7 +90,15 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект недоступен клиенту: его данные не показываются.
 		/// </summary>
-		ClientRestricted
+		ClientRestricted,
+		/// <summary>
+		/// Участник закрыт (код StateID элемента справочника; value not given by any source; next free value after Metadata = 31, Brief = 32).
+		/// </summary>
+		Closed = 33,
+		/// <summary>
+		/// Участник удалён (код StateID элемента справочника; value not given by any source; next free value).
+		/// </summary>
+		Removed = 34
 	}
 
     /// <summary>
