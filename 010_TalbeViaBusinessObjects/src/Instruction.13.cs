@@ -619,6 +619,12 @@ namespace TalbeVia.BusinessObjects
                     // receiver.
                     return (instr.IsProjectInstruction) && instr.ReceiverList.Count > 0;
                     #endregion
+                    #region rdbInstructions =41
+                // A quick report (approve or decline) is sent by the receiver of the task, so it is
+                // available only to the receiver or the receiver's replacer.
+                case InstructionConstants.RadioButtonsMode.QuickReportAvailable:
+                    return instr.CurrentUserOrReplacerIsReceiver;
+                    #endregion
 
                 default:
                     return false;

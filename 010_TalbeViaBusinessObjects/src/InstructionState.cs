@@ -29,5 +29,7 @@ namespace TalbeVia.BusinessObjects
         SendProject = 11,
         /// <summary> Код не задаёт значение этого состояния: новое, отличное от известных (1-11). </summary>
         InstructionExpired = 12,
+        /// <summary> Ожидание очереди в цепочке соисполнителей (CoWorkerTreeView); value not given by any source; next free value. </summary>
+        Wait = 13,
     }
 }

@@ -3,6 +3,7 @@
 namespace TalbeVia.BusinessObjects.ClientOperations { }
 namespace TalbeVia.BusinessObjects.CommonFormulas { }
 namespace TalbeVia.BusinessObjects.EntityRequests { }
+namespace TalbeVia.BusinessObjects.Entity { }
 namespace TalbeVia.BusinessObjects.Exceptions { }
 namespace TalbeVia.BusinessObjects.IDL { }
 namespace TalbeVia.BusinessObjects.Import { }

@@ -22,7 +22,6 @@ using log4net;
 using System.Reflection;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.SmartControls.Interfaces;
-using TalbeVia.BusinessObjects.Constants;
 
 
 namespace TalbeVia.SmartControls

@@ -21,6 +21,7 @@ using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.BusinessObjects.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
+using TalbeVia.CommonConstants;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.CommonTypes.Utils;
@@ -385,7 +386,7 @@ namespace TalbeVia.SmartControls
             // work or active, and has no RequestCOExecByDate state. Otherwise the whole panel is
             // hidden and the sizing below is skipped.
             bool showQuickInstrData = instructionPrimitive.IsTask && instructionPrimitive.IsDocOperaion && (instructionPrimitive.IsInWork || instructionPrimitive.IsActive) &&
-                                      !Instruction.GetInstructionState(instructionPrimitive, InstructionState.RequestCOExecByDate, false);
+                                      !Instruction.GetInstructionState(instructionPrimitive, InstructionConstants.RadioButtonsMode.RequestCOExecByDate, false);
             pnlQuickActions.Visible = showQuickInstrData;
 
             if (showQuickInstrData)
@@ -412,9 +413,9 @@ namespace TalbeVia.SmartControls
                 // && binds tighter than ||. The buttons are enabled when QuickReportAvailable is
                 // set, or when RequestCOReportByDate is set and CancelRequestCOReportByDate is
                 // not.
-                var quickInstrEnabled = Instruction.GetInstructionState(instructionPrimitive, InstructionState.QuickReportAvailable, false) ||
-                                        Instruction.GetInstructionState(instructionPrimitive,InstructionState.RequestCOReportByDate, false) &&
-                                         !Instruction.GetInstructionState(instructionPrimitive, InstructionState.CancelRequestCOReportByDate, false);
+                var quickInstrEnabled = Instruction.GetInstructionState(instructionPrimitive, InstructionConstants.RadioButtonsMode.QuickReportAvailable, false) ||
+                                        Instruction.GetInstructionState(instructionPrimitive,InstructionConstants.RadioButtonsMode.RequestCOReportByDate, false) &&
+                                         !Instruction.GetInstructionState(instructionPrimitive, InstructionConstants.RadioButtonsMode.CancelRequestCOReportByDate, false);
                 btnInstrQuickApprove.Enabled = quickInstrEnabled;
                 btnInstrQuickDecline.Enabled = quickInstrEnabled;
 

@@ -7,6 +7,7 @@ using TalbeVia.BusinessObjects.Base;
 using TalbeVia.BusinessObjects.Instructions;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes;
+using ServerTypes = TalbeVia.CommonTypes.ServerTypes;
 using TalbeVia.SmartControls.Helpers;
 using TalbeVia.SmartControls.Interfaces;
 

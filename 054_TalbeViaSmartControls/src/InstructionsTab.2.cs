@@ -174,6 +174,22 @@ namespace TalbeVia.SmartControls
 			CheckFocusedNode();
 			UpdateNoElementsStub();
 		}
+		/// <summary>
+		/// Ставит рамку на поручение; false, если его нет в отображаемом списке
+		/// </summary>
+		public bool SelectInstruction(long mailId)
+		{
+			return TryFocusObject(mailId) == mailId;
+		}
+
+		/// <summary>
+		/// Экспорт текущего вида: дерева или таблицы
+		/// </summary>
+		IExportableListAdapter IExportableListOwner.ExportableListAdapter
+		{
+			get { return _controller.CurrentViewType == ViewTypes.TreeList ? _treeListExportableAdapter : grid.GetExportableAdapter(); }
+		}
+
 		private void StateChangedForTree(object sender, StateChangedEventArgs e)
 		{
 			log.Debug("StateChangedForTreeList");

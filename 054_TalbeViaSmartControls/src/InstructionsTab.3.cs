@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
@@ -631,7 +632,7 @@ namespace TalbeVia.SmartControls
             }
             // The send itself succeeded. The warning only reports that the related document
             // operation could not be created.
-            if (sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.CreateFailed)
+            if (sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.Error)
             {
                 MessageBoxButtons value = MessageBoxButtons.OK;
                 ResourceMessageBox.ShowWarning(this, value, "wrnDocOperationAdd");
@@ -654,7 +655,7 @@ namespace TalbeVia.SmartControls
                 instruction.SetInitiator(DataSetTools.AsLong(dataRowView, "ID"));
                 ICustomDialog customDialog = BaseView.WindowManager.CreateCustomDialog();
                 TalbeVia.BusinessObjects.Instruction.SendSaveResult sendSaveResult = instruction.Send(customDialog, new WindowInfo(this));
-                if (sendSaveResult.Successful && sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.CreateFailed)
+                if (sendSaveResult.Successful && sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.Error)
                 {
                     MessageBoxButtons value = MessageBoxButtons.OK;
                     ResourceMessageBox.ShowWarning(this, value, "wrnDocOperationAdd");

@@ -71,11 +71,6 @@ namespace TalbeVia.SmartControls
             get { return false; }
         }
 
-        private ViewTypes CurrentViewType
-        {
-            get { return _controller.CurrentViewType; }
-        }
-
         /// <summary>
         /// Процедура запоминает конфигурацию закладки. 
         /// Она состоит из имени типа объекта и имени списка.
@@ -149,7 +144,7 @@ namespace TalbeVia.SmartControls
                 // Only the first selected row that is archived, not under control and not closed
                 // decides the result; rows after it are not checked, and rows that fail these
                 // tests are skipped.
-                bool isRestoreStatus = row.AsInt("State") == ((int)InstructionState.ToArchive);
+                bool isRestoreStatus = row.AsInt("State") == ((int)InstructionState.Read);
                 bool isReportStatus = row.AsString("UseControl") == "+"; // BIT_CONTROL
                 bool isClosed = row.AsString("ReportFlag") == "+"; // BIT_GO_CONTROL
 

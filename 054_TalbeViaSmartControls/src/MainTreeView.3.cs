@@ -166,7 +166,7 @@ namespace TalbeVia.SmartControls
 
 				// В папку с инструкцией  документ перетаскиваем контекстное меню с "заготовкой"
 				bool isInstructionFolderAndDataItemDocument = InstructionFolder.IsFolderOfClass(integrator,
-				                                                                                FolderClass.Instruction)
+				                                                                                FolderClass.Common)
 				                                              && firstDataItem is IDocument;
 				if (isInstructionFolderAndDataItemDocument)
 				{
@@ -287,7 +287,7 @@ namespace TalbeVia.SmartControls
 					{
 						MoveInstructionFolder(e);
 					}
-					if (InstructionFolder.IsFolderOfClass(integrator, FolderClass.Instruction)
+					if (InstructionFolder.IsFolderOfClass(integrator, FolderClass.Common)
 					    && e.Effect == DragDropEffects.Move)
 					{
 						_nodeContentView.RefreshEntireGrid();
@@ -547,19 +547,19 @@ namespace TalbeVia.SmartControls
 				}
 				switch (reason)
 				{
-					case OperationDeniedReason.FolderHasInstructionWithSameName:
+					case OperationDeniedReason.MessageExistsInDestinationForlder:
 						format = TalbeViaResourceManager.Instance.GetString(
 							"MessagesGroup", "errInstructionAlreadyExistsInFolder");
 						message = string.Format(format, folder.FolderName);
 						break;
-					case OperationDeniedReason.BaseFolderHasInstructionWithSameName:
+					case OperationDeniedReason.MessageExistsInDestinationBranch:
 						format = TalbeViaResourceManager.Instance.GetString(
 							"MessagesGroup", "errInstructionAlreadyExistsInBranch");
 
 						var baseType = folder.BaseFolderType;
 						message = string.Format(format, _instructionNodeInfoProvider.GetInstructionTypeName(baseType));
 						break;
-					case OperationDeniedReason.FolderHasIncompatibleTypes:
+					case OperationDeniedReason.TypesNotMatch:
 						format = TalbeViaResourceManager.Instance.GetString(
 							"MessagesGroup", "errUserFolderTypesNoMatchInstruction");
 
@@ -588,7 +588,7 @@ namespace TalbeVia.SmartControls
 				// type is always named, even if it is one of them.
 				types.Remove(InstructionType.IssueDate);
 				types.Remove(InstructionType.ManagersCommentAdded);
-				return types.Aggregate((string)null, AppendInstructionRoleName);
+				return types.Aggregate((string)null, AppendInstructionTypeName);
 			}
 		}
 
@@ -762,7 +762,7 @@ namespace TalbeVia.SmartControls
 			try
 			{
 				TreeFocusedNodeChanged2(sender, e);
-				if (IsInstructionsFolderSelected())
+				if (IsInstructionsSelected())
 				{ //актуализация счетчика на папке "На рассмотрении"
 					UpdateUnreadInstructionsCount(this, new EventArgs());
 				}

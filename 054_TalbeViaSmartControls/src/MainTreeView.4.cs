@@ -65,9 +65,9 @@ namespace TalbeVia.SmartControls
             //doc
             bool isNotBaseDocumentFolderSelected = IsNotBaseDocumentFolderSelected() && _tree.Focused;
             //docsearch
-            bool isDocumentSearchFolderSelected = IsDocumentSearchFolderSelected();
+            bool isDocumentSearchFolderSelected = IsDocumentSearchSelected();
             //armchive doc search
-            bool isDocumentArchiveSearchFolderSelected = IsDocumentArchiveSearchFolderSelected();
+            bool isDocumentArchiveSearchFolderSelected = IsDocumentArchiveSearchSelected();
 
             //docsearch
             bool isNotBaseDocumentSearchFolderSelected = IsNotBaseDocumentSearchFolderSelected() && _tree.Focused;

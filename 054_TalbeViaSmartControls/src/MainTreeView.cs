@@ -760,7 +760,7 @@ namespace TalbeVia.SmartControls
                 return currentNode.OperType;
             }
             // для папки поручений или ее подпапок
-            if (IsInstructionsFolderSelected())
+            if (IsInstructionsSelected())
             {
                 // Within instruction folders, the first matching subtree decides the type; a node
                 // under Inbox returns 28 even if a later test would also match.
@@ -828,7 +828,7 @@ namespace TalbeVia.SmartControls
             {
                 return 65;
             }
-            if (IsDeletedDocumentsFolderSelected())
+            if (IsLogicallyDeletedSelected())
             {
                 return 2140;
             }

@@ -59,6 +59,7 @@ namespace TalbeVia.SmartControls
 		private object _displayedGroupKey;
 		private GridWithFocusViewState _currentState = GridWithFocusViewState.Default;
 		private EventHandler<AsyncLoadEventArgs> fb;
+		private System.Drawing.Font _boldFont;
 
 		private readonly string lblTotalDefault = GetLabel( "lblTotal" );
 		private readonly string lblFilterDefault = GetLabel( "lblFilter" );
@@ -73,6 +74,7 @@ namespace TalbeVia.SmartControls
 			gridView.FocusedRowChanged += ( s, e ) => OnGridFocusedRowChanged();
 			gridView.SelectionChanged += ( s, e ) => OnGridSelectionChanged();
 			gridView.DoubleClick += ( s, e ) => FireItemActivate();
+			gridView.RowStyle += gridView_RowStyle;
 			toolTipMainController.GetActiveObjectInfo += toolTipMainController_GetActiveObjectInfo;
 			filterParameterPanel.ApplyFilterEvent += filterParameterPanel_ApplyFilterEvent;
 			filterParameterPanel.RepealFilterEvent += filterParameterPanel_RepealFilterEvent;
@@ -123,6 +125,14 @@ namespace TalbeVia.SmartControls
 		public event EventHandler<ListModifyEventArgs> AddedObjectToModel;
 		public event EventHandler<ListModifyEventArgs> DeletedObjectFromModel;
 		public event EventHandler<DisplayedGroupChangedEventArgs> DisplayedGroupChanged;
+		/// <summary>
+		/// Спрашивается для каждой строки: выделять ли её жирным шрифтом.
+		/// </summary>
+		public event ValidateBoldHandler ValidateBold;
+		/// <summary>
+		/// Возникает, когда на панели корреспондентов выбраны действующие или закрытые.
+		/// </summary>
+		internal event EventHandler<CorrespondentFilterEventArgs> CorrespondentFilterChanged;
 
 		/// <summary>
 		/// Обработчики отмены фильтра: через них выключается пользовательский фильтр, который сервер не принял.
@@ -490,6 +500,33 @@ namespace TalbeVia.SmartControls
 
 		private void rbActiveOrganizations_CheckedChanged( object sender, EventArgs e )
 		{
+			// Оба переключателя вызывают этот обработчик: сообщаем только о включённом.
+			if ( ( ( RadioButton ) sender ).Checked )
+			{
+				CorrespondentFilterChanged?.Invoke( this, new CorrespondentFilterEventArgs( CorrespondentFilter ) );
+			}
+		}
+
+		/// <summary>
+		/// Выбранный на панели фильтр корреспондентов.
+		/// </summary>
+		internal CorrespondentFilter CorrespondentFilter
+		{
+			get { return rbClosedOrganizations.Checked ? CorrespondentFilter.Closed : CorrespondentFilter.Active; }
+		}
+
+		private void gridView_RowStyle( object sender, RowStyleEventArgs e )
+		{
+			if ( ValidateBold == null )
+			{
+				return;
+			}
+			var args = new ValidateBoldEventArgs( false, gridView.GetDataRow( e.RowHandle ), ObjectType );
+			ValidateBold( this, args );
+			if ( args.isBold )
+			{
+				e.Appearance.Font = _boldFont ?? ( _boldFont = new System.Drawing.Font( grid.Font, System.Drawing.FontStyle.Bold ) );
+			}
 		}
 
 		/// <summary>
@@ -738,6 +775,14 @@ namespace TalbeVia.SmartControls
 		{
 			get { return _filterManager.ShowLogicalDeleted; }
 			set { _filterManager.ShowLogicalDeleted = value; }
+		}
+
+		/// <summary>
+		/// Можно ли применять ограничения по дате и прочтению: в папке поиска только после выполненного поиска.
+		/// </summary>
+		public bool AllowApplyingAdditionalFilters
+		{
+			get { return !IsDocSearchFolder || allowApplyingAdditionalFilters; }
 		}
 
 		public bool IsDocSearchFolder

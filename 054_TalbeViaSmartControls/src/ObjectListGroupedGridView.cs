@@ -19,6 +19,7 @@ namespace TalbeVia.SmartControls
 		private readonly ObjectListTree tree = new ObjectListTree();
 		private readonly ObjectListGridView grid = new ObjectListGridView();
 		private VocabularyFilterStrategyBase _filterStrategy;
+		private readonly Dictionary<string, object> _filters = new Dictionary<string, object>();
 
 		public ObjectListGroupedGridView()
 		{
@@ -173,6 +174,38 @@ namespace TalbeVia.SmartControls
 			return Count <= 0;
 		}
 
+		/// <summary>
+		/// Можно ли показать вместе с группой элементы её подгрупп: дерево групп иерархическое (строки связаны по ParentID).
+		/// </summary>
+		public bool ChildEmployeeVisible
+		{
+			get
+			{
+				var groups = tree.Tree.DataSource as DataTable;
+				return _filterStrategy != null && groups != null && groups.Columns.Contains( tree.Tree.ParentFieldName );
+			}
+		}
+
+		/// <summary>
+		/// Добавляет условие отбора к фильтру группы; условие без значения получает группу, выбранную в дереве, и таблицу групп.
+		/// </summary>
+		public void AddFilter( string name, object value )
+		{
+			_filters[ name ] = value;
+			ApplyGroupFilter();
+		}
+
+		/// <summary>
+		/// Снимает условие отбора, добавленное AddFilter.
+		/// </summary>
+		public void RemoveFilter( string name )
+		{
+			if ( _filters.Remove( name ) )
+			{
+				ApplyGroupFilter();
+			}
+		}
+
 		public void RefreshTree()
 		{
 			if ( _filterStrategy == null )
@@ -227,6 +260,17 @@ namespace TalbeVia.SmartControls
 			if ( TreeSelectedObject != null )
 			{
 				arguments.Add( "SelectedTreeObject", TreeSelectedObject );
+			}
+			foreach ( var filter in _filters )
+			{
+				if ( filter.Value != null )
+				{
+					arguments[ filter.Key ] = filter.Value;
+				}
+				else if ( TreeSelectedObject != null )
+				{
+					arguments[ filter.Key ] = new Tuple<IDocumentViewDocument, object>( TreeSelectedObject, tree.Tree.DataSource );
+				}
 			}
 			grid.RowFilter = _filterStrategy.BuildFilter( arguments, table );
 			FireSelectedObjectChanged();

@@ -441,7 +441,7 @@ namespace TalbeVia.SmartControls
                     return;
                 }
 
-                BaseView.WindowManager.OpenFiles(this, new List<IFileSource> {file}, document);
+                BaseView.WindowManager.OpenFiles(this, new List<IFileSource> {(IFileSource)file}, (IRuntimeDocument)document);
 
             }
             catch (Exception exception)

@@ -14,6 +14,7 @@ namespace TalbeVia.SmartControls
     using TalbeVia.BusinessObjects.Utils;
     using TalbeVia.CommonTypes;
     using TalbeVia.CommonTypes.Utils;
+    using TalbeVia.Common.Interfaces.CommonTypes.Utils;
     using TalbeVia.Common.Interfaces;
     using TalbeVia.Common.Interfaces.Exceptions;
     using TalbeVia.CommonTypes.ServerTypes;
@@ -389,7 +390,7 @@ namespace TalbeVia.SmartControls
                     ResourceMessageBox.ShowError(this, "errActionDocumentDeleted");
                 else
                 {
-                    var res = target.AddDocument(innerDocument);
+                    var res = (OperationResult)target.AddDocument(innerDocument);
                     res.DisplayProblems(this);
                 }
             }
@@ -600,7 +601,7 @@ namespace TalbeVia.SmartControls
 
                 // The dialog starts at the shortcut's current folder.
                 var destinationFolderId = WindowManager.OpenSelectFolderDialog(this, @"captionMoveShortcut", @"txtMoveShortcut", @"DOCUMENT",
-                                                 ((IBusinessObject)shortcut.ContainerList.Container).UID.ConvertToLong(),
+                                                 ((IIdentifiableBusinessObject)shortcut.ContainerList.Container).UID.ConvertToLong(),
                                                  null);
 
                 // An empty Guid converted the same way means the dialog was cancelled.

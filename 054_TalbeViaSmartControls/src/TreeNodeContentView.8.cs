@@ -557,8 +557,8 @@ namespace TalbeVia.SmartControls
             }
 
             StoreResult storeResult = entry.Store();
-            // Only OtherError is reported. Other store results go on to the refresh.
-            if (storeResult == StoreResult.OtherError)
+            // Only UnknownFailure is reported. Other store results go on to the refresh.
+            if (storeResult == StoreResult.UnknownFailure)
             {
                 ResourceMessageBox.ShowError(this,
                                              TalbeViaResourceManager.Instance.GetString(
@@ -610,7 +610,7 @@ namespace TalbeVia.SmartControls
             }
 
             StoreResult storeResult = entry.Store();
-            if (storeResult == StoreResult.OtherError)
+            if (storeResult == StoreResult.UnknownFailure)
             {
                 ResourceMessageBox.ShowError(this,
                                              TalbeViaResourceManager.Instance.GetString(

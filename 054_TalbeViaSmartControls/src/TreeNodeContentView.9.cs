@@ -14,6 +14,7 @@ using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.ServerTypes;
+using TalbeVia.CommonTypes.Utils;
 using TalbeVia.GuiBase;
 using TalbeVia.SmartControls.Interfaces;
 using TalbeVia.Security.Client;
@@ -427,8 +428,8 @@ namespace TalbeVia.SmartControls {
                     var res = instruction.Send(dialog, windowInfo);
 
                     if (res.Successful) {
-                        // TimeUp still counts as success, but the user is warned.
-                        if (res.DocumentOperationState == DocumentOperationStateType.TimeUp) {
+                        // A failed document operation still counts as a sent instruction, but the user is warned.
+                        if (res.DocumentOperationState == DocumentOperationStateType.Error) {
                             MessageBoxButtons buttons;
                             buttons = MessageBoxButtons.OK;
                             ResourceMessageBox.ShowWarning(this, buttons, "wrnDocOperationAdd");
@@ -458,7 +459,7 @@ namespace TalbeVia.SmartControls {
                 try {
                     var res = instruction.Send(dialog, new WindowInfo(this));
                     if (res.Successful) {
-                        if (res.DocumentOperationState == DocumentOperationStateType.TimeUp) {
+                        if (res.DocumentOperationState == DocumentOperationStateType.Error) {
                             MessageBoxButtons buttons;
                             buttons = MessageBoxButtons.OK;
                             ResourceMessageBox.ShowWarning(this, buttons, "wrnDocOperationAdd");

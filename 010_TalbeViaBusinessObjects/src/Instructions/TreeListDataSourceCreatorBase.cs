@@ -29,7 +29,13 @@ namespace TalbeVia.BusinessObjects.Instructions
 
             ProjectWithoutReceivers = 0x1,
 
-            VisibleOnlyByForwardFilter = 0x2
+            VisibleOnlyByForwardFilter = 0x2,
+
+            /// <summary>Строка - продолжение поручения (серым); value not given by any source; next free value.</summary>
+            InstructionContinue = 0x4,
+
+            /// <summary>Заголовок строки - продолжение (курсивом); value not given by any source; next free value.</summary>
+            HeadContinue = 0x8
         }
 
         public enum ViewSheafTypes

@@ -56,6 +56,11 @@ namespace TalbeVia.BusinessObjects.Interfaces
         IChild GetVocabularyByEntity(IEntity entity);
 
         /// <summary>
+        /// Creates a new item of the named vocabulary; null when there is no such list.
+        /// </summary>
+        IStorableBusinessObject CreateNewItem(string listName);
+
+        /// <summary>
         /// Collects the shared lists; ImportVocabularies takes such a collection back in.
         /// </summary>
         IList<ChildListsInfo> CollectSharedLists();

@@ -46,7 +46,9 @@ namespace TalbeVia.BusinessObjects.Interfaces
         GroupUser,
         SendingGroupDepartment,
         SendingGroupOrgPartner,
-        SendingGroupPartner
+        SendingGroupPartner,
+        /// <summary>Получатели рассылки (PanelOfChosenValues); value not given by any source; next free value.</summary>
+        MailingReceviers = 9
     }
 
     public class ViewResult

@@ -297,6 +297,14 @@ namespace TalbeVia.CommonConstants
             public const int ApprovalLinkedReport = 38;
             public const int ApprovalAllowedToExecute = 39;
             public const int CanShowProject = 40;
+            /// <summary>Быстрый отчёт (кнопки согласования/отклонения InstructionPreview) доступен; value not given by any source; next free value.</summary>
+            public const int QuickReportAvailable = 41;
+            /// <summary>Режим, который спрашивает InstructionPreview (в GetInstructionState нет своей ветви: false); value not given by any source; next free value.</summary>
+            public const int RequestCOExecByDate = 42;
+            /// <summary>Режим, который спрашивает InstructionPreview (в GetInstructionState нет своей ветви: false); value not given by any source; next free value.</summary>
+            public const int RequestCOReportByDate = 43;
+            /// <summary>Режим, который спрашивает InstructionPreview (в GetInstructionState нет своей ветви: false); value not given by any source; next free value.</summary>
+            public const int CancelRequestCOReportByDate = 44;
         }
 
         /// <summary>
@@ -308,7 +316,11 @@ namespace TalbeVia.CommonConstants
             Common = 1,
             Consolidated = 2,
             CommonUser = 3,
-            ConsolidatedUser = 4
+            ConsolidatedUser = 4,
+            /// <summary>Папка документов; value not given by any source; next free value.</summary>
+            DocumentFolder = 5,
+            /// <summary>Собственная папка поручений; value not given by any source; next free value.</summary>
+            Own = 6
         }
 
         /// <summary>

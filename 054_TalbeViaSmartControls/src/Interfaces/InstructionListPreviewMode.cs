@@ -9,6 +9,8 @@ namespace TalbeVia.SmartControls.Interfaces
     {
         Bottom,
         Right,
-        Off
+        Off,
+        /// <summary>Размещение выбирается по форме вкладки; value not given by any source; next free value.</summary>
+        Auto = 3
     }
 }

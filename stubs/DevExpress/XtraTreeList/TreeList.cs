@@ -70,23 +70,20 @@ namespace DevExpress.XtraTreeList
 	}
 
 	/// <summary>The selected nodes.</summary>
-	public class TreeListMultiSelection : IEnumerable
+	public class TreeListMultiSelection : CollectionBase
 	{
-		private readonly List<TreeListNode> _nodes = new List<TreeListNode>();
 		private readonly TreeList _treeList;
 
 		internal TreeListMultiSelection(TreeList treeList) { _treeList = treeList; }
 
-		public int Count { get { return _nodes.Count; } }
-		public TreeListNode this[int index] { get { return _nodes[index]; } }
-		public bool Contains(TreeListNode node) { return _nodes.Contains(node); }
-		public void Add(TreeListNode node) { if (node != null && !_nodes.Contains(node)) { if (!_treeList.OptionsSelection.MultiSelect) _nodes.Clear(); _nodes.Add(node); _treeList.RaiseSelectionChanged(); } }
+		public TreeListNode this[int index] { get { return (TreeListNode)InnerList[index]; } }
+		public bool Contains(TreeListNode node) { return InnerList.Contains(node); }
+		public void Add(TreeListNode node) { if (node != null && !InnerList.Contains(node)) { if (!_treeList.OptionsSelection.MultiSelect) InnerList.Clear(); InnerList.Add(node); _treeList.RaiseSelectionChanged(); } }
 		public void Add(IEnumerable nodes) { foreach (TreeListNode n in nodes) Add(n); }
-		public void Remove(TreeListNode node) { if (_nodes.Remove(node)) _treeList.RaiseSelectionChanged(); }
-		public void Clear() { if (_nodes.Count == 0) return; _nodes.Clear(); _treeList.RaiseSelectionChanged(); }
-		public void Set(TreeListNode node) { _nodes.Clear(); Add(node); }
-		public IEnumerator GetEnumerator() { return _nodes.GetEnumerator(); }
-		internal void Drop(TreeListNode node) { _nodes.Remove(node); }
+		public void Remove(TreeListNode node) { if (InnerList.Contains(node)) { InnerList.Remove(node); _treeList.RaiseSelectionChanged(); } }
+		public new void Clear() { if (InnerList.Count == 0) return; InnerList.Clear(); _treeList.RaiseSelectionChanged(); }
+		public void Set(TreeListNode node) { InnerList.Clear(); Add(node); }
+		internal void Drop(TreeListNode node) { InnerList.Remove(node); }
 	}
 
 	/// <summary>Tree of nodes with columns; loads a data source by KeyFieldName/ParentFieldName; raises focus, selection, expand and value events.</summary>
@@ -251,6 +248,25 @@ namespace DevExpress.XtraTreeList
 			node.ViewNode = null;
 			Selection.Drop(node);
 			if (wasFocused) FocusedNode = _view.SelectedNode != null ? (TreeListNode)_view.SelectedNode.Tag : null;
+		}
+
+		/// <summary>Deletes every selected node (with its children).</summary>
+		public void DeleteSelectedNodes()
+		{
+			BeginUpdate();
+			foreach (TreeListNode node in Selection.Cast<TreeListNode>().ToList()) DeleteNode(node);
+			EndUpdate();
+		}
+
+		/// <summary>Sizes each visible column to its widest caption or cell text.</summary>
+		public void BestFitColumns()
+		{
+			foreach (TreeListColumn column in VisibleColumns())
+			{
+				int width = TextRenderer.MeasureText(column.Caption ?? string.Empty, Font).Width;
+				NodesIterator.DoOperation(n => width = Math.Max(width, TextRenderer.MeasureText(n.GetDisplayText(column) ?? string.Empty, Font).Width));
+				column.Width = Math.Max(column.MinWidth, width + 8);
+			}
 		}
 
 		public void ClearNodes()
@@ -609,7 +625,8 @@ namespace DevExpress.XtraTreeList
 
 	public class FocusedNodeChangedEventArgs : NodeEventArgs
 	{
-		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { }
+		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
+		public TreeListNode OldNode { get; }
 	}
 	public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
 

@@ -90,7 +90,15 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// <summary>
 		/// Объект недоступен клиенту: его данные не показываются.
 		/// </summary>
-		ClientRestricted
+		ClientRestricted,
+		/// <summary>
+		/// Объект содержит только метаданные (value not given by any source; next free value).
+		/// </summary>
+		Metadata,
+		/// <summary>
+		/// Объект загружен в кратком виде (value not given by any source; next free value).
+		/// </summary>
+		Brief
 	}
 
     /// <summary>

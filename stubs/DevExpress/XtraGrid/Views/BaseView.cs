@@ -66,7 +66,7 @@ namespace DevExpress.XtraGrid.Views.Base
 	}
 
 	/// <summary>A view with columns and rows.</summary>
-	public class ColumnView : BaseView
+	public partial class ColumnView : BaseView
 	{
 		private int _focusedRowHandle = GridControl.InvalidRowHandle;
 		private bool _binding;
@@ -349,17 +349,18 @@ namespace DevExpress.XtraGrid.Views.Base
 			}
 		}
 
-		/// <summary>Hides the rows that the CustomRowFilter handlers reject.</summary>
+		/// <summary>Hides the rows that the column filters or the CustomRowFilter handlers reject.</summary>
 		private void ApplyFilter()
 		{
 			var grid = Grid;
-			if (grid == null || CustomRowFilter == null) return;
+			if (grid == null || (CustomRowFilter == null && !ActiveFilter.Used)) return;
 			var manager = grid.BindingContext != null && grid.DataSource != null ? grid.BindingContext[grid.DataSource, grid.DataMember] as CurrencyManager : null;
 			manager?.SuspendBinding();
 			foreach (DataGridViewRow row in grid.Rows)
 			{
 				var e = new RowFilterEventArgs(row.Index);
-				CustomRowFilter(this, e);
+				if (ActiveFilter.Used) { e.Visible = ActiveFilter.Fits(this, row.Index); e.Handled = true; }
+				CustomRowFilter?.Invoke(this, e);
 				if (e.Handled && row.Visible != e.Visible) { try { row.Visible = e.Visible; } catch (InvalidOperationException) { } }
 			}
 			manager?.ResumeBinding();

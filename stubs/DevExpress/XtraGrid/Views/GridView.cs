@@ -172,6 +172,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public object Images { get; set; }
 		public string FindFilterText { get; set; } = string.Empty;
 
+		/// <summary>The find panel is shown while it is allowed and either always visible or holding search text.</summary>
+		public bool IsFindPanelVisible { get { return OptionsFind.AllowFindPanel && (OptionsFind.AlwaysVisible || !string.IsNullOrEmpty(FindFilterText)); } }
+
 		private Control _activeEditor;
 
 		/// <summary>The control editing the focused cell, while one is shown.</summary>
