@@ -92,6 +92,14 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// </summary>
 		ClientRestricted,
 		/// <summary>
+		/// Объект содержит только метаданные (value not given by any source; next free value).
+		/// </summary>
+		Metadata,
+		/// <summary>
+		/// Объект загружен в кратком виде (value not given by any source; next free value).
+		/// </summary>
+		Brief,
+		/// <summary>
 		/// Участник закрыт (код StateID элемента справочника; value not given by any source; next free value after Metadata = 31, Brief = 32).
 		/// </summary>
 		Closed = 33,
