@@ -241,7 +241,7 @@ namespace TalbeVia.SmartControls
 
             var isJournal = DisplayedObject is Journal;
             bool isConsolidatedJournal = DisplayedObject is ConsolidatedJournal;
-            var isInstructionsFolder = InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Own);
+            var isInstructionsFolder = InstructionFolder.IsFolderOfClass(DisplayedObject, InstructionConstants.FolderClass.Common);
             var isProjectFolder = (DisplayedObject is DocumentProjectFolder);
             var isNotTopProjectFolder = isProjectFolder && ((DocumentProjectFolder)DisplayedObject).Parent != null;
             var isAutoFillProjectFolder = isProjectFolder && ((DocumentProjectFolder)DisplayedObject).IsAutoFillFolder;

@@ -318,9 +318,7 @@ namespace TalbeVia.CommonConstants
             CommonUser = 3,
             ConsolidatedUser = 4,
             /// <summary>Папка документов; value not given by any source; next free value.</summary>
-            DocumentFolder = 5,
-            /// <summary>Собственная папка поручений; value not given by any source; next free value.</summary>
-            Own = 6
+            DocumentFolder = 5
         }
 
         /// <summary>
