@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using TalbeVia.CommonTypes;
 
 namespace TalbeVia.SmartControls
@@ -26,6 +29,22 @@ namespace TalbeVia.SmartControls
         public virtual void ClearParameter()
         {
             _resultData = null;
+        }
+
+        /// <summary>
+        /// Раскладка простых контролов параметра: подпись над редактором; Enter в редакторе запрашивает фильтрацию.
+        /// </summary>
+        protected LabelControl LayOut(Control editor)
+        {
+            var label = new LabelControl { Dock = DockStyle.Fill, Name = "lblName", Padding = new Padding(0, 3, 0, 4) };
+            editor.Dock = DockStyle.Bottom;
+            editor.Size = new Size(150, 22);
+            editor.KeyDown += (sender, e) => ProcessKeyDown(e);
+            AutoSize = true;
+            MinimumSize = new Size(150, 40);
+            Controls.Add(editor);
+            Controls.Add(label);
+            return label;
         }
     }
 }

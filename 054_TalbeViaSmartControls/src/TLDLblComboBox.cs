@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using System.Drawing;
-using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using TalbeVia.BusinessObjects;
 using TalbeVia.BusinessObjects.Interfaces;
@@ -21,13 +19,7 @@ namespace TalbeVia.SmartControls
 
         public TLDLblComboBox()
         {
-            lblName = new LabelControl { Dock = DockStyle.Fill, Name = "lblName", Padding = new Padding(0, 3, 0, 4) };
-            cboValue = new ComboBoxEdit { Dock = DockStyle.Bottom, Name = "cboValue", Size = new Size(150, 22) };
-            cboValue.KeyDown += (sender, e) => ProcessKeyDown(e);
-            AutoSize = true;
-            MinimumSize = new Size(150, 40);
-            Controls.Add(cboValue);
-            Controls.Add(lblName);
+            lblName = LayOut(cboValue = new ComboBoxEdit { Name = "cboValue" });
         }
 
         public override string ResultData

@@ -1,6 +1,4 @@
 using System;
-using System.Drawing;
-using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using TalbeVia.CommonTypes;
 
@@ -16,13 +14,7 @@ namespace TalbeVia.SmartControls
 
         public TLDLblEdit()
         {
-            lblName = new LabelControl { Dock = DockStyle.Fill, Name = "lblName", Padding = new Padding(0, 3, 0, 4) };
-            txtValue = new TextEdit { Dock = DockStyle.Bottom, Name = "txtValue", Size = new Size(150, 22) };
-            txtValue.KeyDown += (sender, e) => ProcessKeyDown(e);
-            AutoSize = true;
-            MinimumSize = new Size(150, 40);
-            Controls.Add(txtValue);
-            Controls.Add(lblName);
+            lblName = LayOut(txtValue = new TextEdit { Name = "txtValue" });
         }
 
         public override string ResultData

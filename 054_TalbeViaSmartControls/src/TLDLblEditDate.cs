@@ -1,6 +1,4 @@
 using System;
-using System.Drawing;
-using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using TalbeVia.CommonTypes;
 using TalbeVia.CommonTypes.Utils;
@@ -17,13 +15,7 @@ namespace TalbeVia.SmartControls
 
         public TLDLblEditDate()
         {
-            lblName = new LabelControl { Dock = DockStyle.Fill, Name = "lblName", Padding = new Padding(0, 3, 0, 4) };
-            dateValue = new DateEdit { Dock = DockStyle.Bottom, Name = "dateValue", Size = new Size(150, 22) };
-            dateValue.KeyDown += (sender, e) => ProcessKeyDown(e);
-            AutoSize = true;
-            MinimumSize = new Size(150, 40);
-            Controls.Add(dateValue);
-            Controls.Add(lblName);
+            lblName = LayOut(dateValue = new DateEdit { Name = "dateValue" });
         }
 
         public override string ResultData
