@@ -20,12 +20,7 @@ namespace TalbeVia.BusinessObjects
             if (fileName == null)
                 return;
             FileHelper.CheckInFile(owner, this, fileName, isLastVersion, isReplaceMode, (sender, e) => finished(e), null);
-            if (IsMyLock)
-                UnlockObject();
-            Load("List");
-            ResetEditPath("REMEDITVERSION");
-            UpdateLockStatus();
-            CheckedOut = false;
+            ReleaseCheckOut();
         }
 
         /// <summary>
@@ -37,6 +32,14 @@ namespace TalbeVia.BusinessObjects
             if (ask && !BusinessLayerContext.AskUser(owner, new OperationResult(MessageType.Question,
                     ResourcesConstants.textUndoCheckOut, OperationResult.MessageButtonsType.YesNo)))
                 return;
+            ReleaseCheckOut();
+        }
+
+        /// <summary>
+        /// Конец редактирования: снимает свою блокировку, перечитывает список версий и путь редактирования.
+        /// </summary>
+        private void ReleaseCheckOut()
+        {
             if (IsMyLock)
                 UnlockObject();
             Load("List");
