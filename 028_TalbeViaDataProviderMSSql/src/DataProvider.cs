@@ -566,8 +566,8 @@ namespace TalbeVia.DataProvider.MSSql
 		/// <exception cref="System.ArgumentException">Unknown data type specified.</exception>
 		internal static SqlDbType ConvertType(DataTypes type)
 		{
-			// Dat, Date and DateTime all map to SQL datetime. Chr and both string types map to
-			// Unicode NVarChar. Bool and Enum are sent as VarBinary.
+			// Dat, Date and DateTime all map to SQL datetime. Chr and the string and text types
+			// map to Unicode NVarChar. Bool and Enum are sent as VarBinary.
 			switch (type)
 			{
 				case DataTypes.Dat:
@@ -576,20 +576,27 @@ namespace TalbeVia.DataProvider.MSSql
 					return SqlDbType.DateTime;
 
 				case DataTypes.Flt:
+				case DataTypes.Double:
 					return SqlDbType.Float;
 
                 case DataTypes.Int:
+				case DataTypes.Integer:
+				case DataTypes.Numeric:
 					return SqlDbType.Int;
 
                 case DataTypes.Long:
 					return SqlDbType.BigInt;
 
 				case DataTypes.HiRef:
+				case DataTypes.GUID:
 					return SqlDbType.UniqueIdentifier;
 
 				case DataTypes.Chr:
 				case DataTypes.Str32:
 				case DataTypes.Str2000:
+				case DataTypes.String:
+				case DataTypes.Text:
+				case DataTypes.LONGTEXT:
 					return SqlDbType.NVarChar;
 
 				case DataTypes.BLOB:

@@ -494,12 +494,17 @@ namespace TalbeVia.DataProvider.Oracle
                 case DataTypes.Time:
                     return OracleDbType.Date;
                 case DataTypes.Float:
+                case DataTypes.Double:
                     return OracleDbType.Double;
                 case DataTypes.Int:
                 case DataTypes.Long:
+                case DataTypes.Integer:
+                case DataTypes.Numeric:
+                case DataTypes.ENUM:
                     return OracleDbType.Number;
-                // IDs bind as text because ConvertValue turns them into a 32-character hex string.
+                // IDs and GUIDs bind as text, as ConvertValue makes them 32-character hex strings.
                 case DataTypes.ID:
+                case DataTypes.GUID:
                     return OracleDbType.VarChar;
                 case DataTypes.String:
                 case DataTypes.LocalizedString:
@@ -511,6 +516,7 @@ namespace TalbeVia.DataProvider.Oracle
                 case DataTypes.BINARY:
                     return OracleDbType.LongRaw;
                 case DataTypes.Text:
+                case DataTypes.LONGTEXT:
                     return OracleDbType.Clob;
                 case DataTypes.Cursor:
                     return OracleDbType.Cursor;
@@ -522,7 +528,7 @@ namespace TalbeVia.DataProvider.Oracle
 
         private static object ConvertValue(DataTypes type, object value)
         {
-            if (type == DataTypes.ID)
+            if (type == DataTypes.ID || type == DataTypes.GUID)
             {
                 // Guid.ToByteArray reverses the byte order of the first three groups, so
                 // "00112233-4455-6677-8899-aabbccddeeff" gives "33221100554477668899AABBCCDDEEFF".
