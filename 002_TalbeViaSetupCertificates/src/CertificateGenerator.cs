@@ -62,7 +62,7 @@ namespace TalbeVia.Setup.Certificates
 		private void GenerateCert()
 		{
 			var rsaKeyGenerator = new RsaKeyPairGenerator();
-			rsaKeyGenerator.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 1024));
+			rsaKeyGenerator.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 2048));
 			_keyPair = rsaKeyGenerator.GenerateKeyPair();
 
 			var u = _keyPair.Private;
@@ -93,7 +93,7 @@ namespace TalbeVia.Setup.Certificates
 			certGen.SetNotAfter(_validTo);
 			certGen.SetSubjectDN(subjectName);
 			certGen.SetPublicKey(pu);
-			certGen.SetSignatureAlgorithm("SHA1WITHRSA");
+			certGen.SetSignatureAlgorithm("SHA256WITHRSA");
 
 			var extendedKeyUsage = new ExtendedKeyUsage(new[]
 			{
