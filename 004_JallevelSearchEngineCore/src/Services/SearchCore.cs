@@ -52,10 +52,15 @@ namespace Jallevel.SearchEngine.Core.Services
 
             resultsDataTable = new DataTable();
             resultsDataTable.Load(relevantResults, LoadOption.OverwriteChanges);
+            receivedData = resultsDataTable;
 
             // Listeners receive the same table instance that is handed back through the out
             // parameter.
-            DataReceived(this, new DataEventArgs<DataTable>(resultsDataTable));
+            EventHandler<DataEventArgs<System.Data.DataTable>> handler = DataReceived;
+            if (handler != null)
+            {
+                handler(this, new DataEventArgs<DataTable>(resultsDataTable));
+            }
         }
 
         public SPSite Site { get; set; }
