@@ -76,6 +76,7 @@ namespace TalbeVia.BusinessObjects
 
 		private readonly object _stateLock = new object();
 		private readonly Queue<BatchResult> _batchQueue = new Queue<BatchResult>();
+		private int _runningBatches = 0;
 		private int _disposed = 0;
 
 		public void Dispose()
@@ -161,6 +162,9 @@ namespace TalbeVia.BusinessObjects
 
 			lock (_stateLock)
 			{
+				if (stateTask != null)
+					_runningBatches--;
+
 				// After Dispose, queued batches are cancelled instead of started, and the gate is
 				// left as it is.
 				if (IsDisposed)
@@ -181,7 +185,7 @@ namespace TalbeVia.BusinessObjects
 
 				// Drains the whole queue and starts every startable batch at once. Each one
 				// schedules another pass when it finishes, so the gate reopens only when a pass
-				// finds nothing to start.
+				// finds nothing to start and no batch is running.
 				while (_batchQueue.Count > 0)
 				{
 					var batchResult = _batchQueue.Dequeue();
@@ -192,6 +196,7 @@ namespace TalbeVia.BusinessObjects
 						continue;
 
 					hasBatches = true;
+					_runningBatches++;
 
 					log.InfoFormat("ProcessBatches. Start batch #{0}", batchResult.BatchNumber);
 
@@ -200,7 +205,7 @@ namespace TalbeVia.BusinessObjects
 					task.ContinueWith(ProcessBatches, CancellationToken.None).IgnoreExceptions();
 				}
 
-				if (!hasBatches)
+				if (!hasBatches && _runningBatches == 0)
 				{
 					log.Info("ProcessBatches. Queue is empty. Resume.");
 					_gateEvent.Set();
