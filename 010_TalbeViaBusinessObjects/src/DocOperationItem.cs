@@ -538,6 +538,10 @@ namespace TalbeVia.BusinessObjects
 					signatures.Add(file.ID, userSignature);
 				}
 				signature = CreateOperationSignature(GuidHelper.GetGuid(VocabulariesLists.Instance.GetOperTypeIDByName(markOperTypeName)), signatures);
+				if (signature == null)
+				{
+					throw new BusinessLayerException(log, "Не удалось получить подпись операции {0}", markOperTypeName);
+				}
 			}
 			IDictionary<OperationAttribute, object> instructionData = new Dictionary<OperationAttribute, object> { {OperationAttribute.ID, docOperationItem.InstructionID} };
 			IDictionary<DocOperationAttribute, object> docOperationData = new Dictionary<DocOperationAttribute, object> { {DocOperationAttribute.ID, docOperationItem.InstructionID} };
