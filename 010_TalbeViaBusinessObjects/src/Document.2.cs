@@ -446,7 +446,7 @@ namespace TalbeVia.BusinessObjects
                         if (file != null && file.CheckDeleteFileRights() && file.CheckFileStatusFlagRights("DeleteFlag"))
                         {
                             var delRes = sourceDocument.DeleteFile(GuidHelper.GetGuid(fileID));
-                            if (delRes.InfoType != MessageType.Error)
+                            if (delRes.InfoType == MessageType.Error)
                                 throw new BusinessLayerException(delRes.Message, log);
                         }
                     }
