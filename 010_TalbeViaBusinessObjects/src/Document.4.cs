@@ -441,9 +441,9 @@ namespace TalbeVia.BusinessObjects
                 this.newSheafsRequestID = requestID;
             this.UpdateDocumentFilesFullName(objectData);
             this.UpdateFilesInfo(objectData);
-            // objectData is used here without a null check. Stale version rows are cleared before
-            // the merge so that versions removed on the server do not survive it.
-            if (objectData.Tables.Contains("VERSIONS"))
+            // Stale version rows are cleared before the merge so that versions removed on the
+            // server do not survive it.
+            if (objectData != null && objectData.Tables.Contains("VERSIONS"))
             {
                 DataTable dataTable = this.Data.Tables["VERSIONS"];
                 if (dataTable != null)
@@ -570,7 +570,7 @@ namespace TalbeVia.BusinessObjects
                 // over the detached table, which has no rows.
                 if (dataTable2.Rows.Count == 0)
                     this.Data.Tables.Remove("FILES");
-                foreach (DataRow dataRow1 in (InternalDataCollectionBase)dataTable2.Rows)
+                foreach (DataRow dataRow1 in dataTable2.Rows.Cast<DataRow>().ToArray())
                 {
                     long num1 = DataSetTools.AsLong(dataRow1, "ID");
                     // A local row whose ID is present in the server data is already consistent and
@@ -632,7 +632,7 @@ namespace TalbeVia.BusinessObjects
 
         private void UpdateVersionsInfo(DataSet objectData)
         {
-            DataTable dataTable1 = objectData.Tables["FILES"];
+            DataTable dataTable1 = objectData == null ? (DataTable)null : objectData.Tables["FILES"];
             if (dataTable1 == null)
                 return;
             DataTable dataTable2 = objectData.Tables["VERSIONS"];
