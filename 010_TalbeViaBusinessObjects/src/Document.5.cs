@@ -409,12 +409,15 @@ namespace TalbeVia.BusinessObjects
             IList<IFileSource> result = new List<IFileSource>();
             IList<IFileSource> outdated = new List<IFileSource>();
             // Every element is cast to IDocumentViewDocument, so a source not implementing it
-            // throws InvalidCastException. Sources that are not FileVersion are dropped from the
-            // result entirely.
+            // throws InvalidCastException. Sources that are not FileVersion are added to the
+            // result without a version check.
             foreach (IDocumentViewDocument source in sources)
             {
                 if (!(source is FileVersion))
+                {
+                    result.Add((IFileSource)source);
                     continue;
+                }
 
                 FileVersion version = CommonUtils.Cast<FileVersion>(source);
                 version.LoadGeneric(GroupAttributes.MainAttributes);
