@@ -561,9 +561,9 @@ namespace TalbeVia.BusinessObjects
                             continue;
                         }
                     }
-                    // The version is taken from file_doc, not from the substituted file, so for a
-                    // deleted file it is the default version of the deleted record.
-                    file_ver = file_doc.DefaultVersion;
+                    // The version is taken from the file in use, so for a deleted file it comes
+                    // from its current counterpart.
+                    file_ver = ((IDocumentFile)file).DefaultVersion;
                 }
                 if (token.IsCancellationRequested)
                     return new OperationResult(MessageType.Warning);
