@@ -415,7 +415,10 @@ namespace TalbeVia.BusinessObjects
 							OperationResult.MessageButtonsType.YesNo,
 							Document.DocumentName));
 					if (!deleteResult)
+					{
+						Document.UnlockObject();
 						return false;
+					}
 				}
 
 				//Операция внутренего удаления документа в архив.
