@@ -430,7 +430,7 @@ namespace TalbeVia.BusinessObjects
 			Data.EndInit();
 			// The rebuilt rows are marked unchanged, so the derived table never shows pending
 			// edits. GetChangedLists also skips it.
-			Data.AcceptChanges();
+			documents?.AcceptChanges();
 			log.Debug("Метод BuildDocumentsTable, выход");
 		}
 
