@@ -96,6 +96,8 @@ namespace TalbeVia.BusinessObjects.DocumentStrategy
 		    string registrationNumber = Document.Attributes.GetString("RegistrationNumber");
 		    int registrationNumberIndex = Document.Attributes.GetInt("Number");
 
+		    try
+		    {
 			DataSource.MoveDocument(
 				Document.ID, destJournal.ID,
 				registrationNumber, 
@@ -113,7 +115,11 @@ namespace TalbeVia.BusinessObjects.DocumentStrategy
             // поскольку документ в модели уже был - создавался дубликат.
             ((IBusinessObjectFactory)ObjectManager.Instance).UnregisterObject( Document );
 
+		    }
+		    finally
+		    {
             ((RegularBusinessObject) Document).UnlockObject();
+		    }
 	    }
 
         // сокращенный вариант операции MoveToArchive
@@ -233,7 +239,7 @@ namespace TalbeVia.BusinessObjects.DocumentStrategy
 							numberTemplate, i);
 					}
 					res.Append(numberTemplate, i + 1, n - (i + 1));
-					i = n + 1;
+					i = n;
 				}
 				else if (c == '~')
 				{
@@ -245,7 +251,7 @@ namespace TalbeVia.BusinessObjects.DocumentStrategy
 							numberTemplate, i);
 					}
 					res.Append(SeqNumberClientMacro);
-					i += 3;
+					i += 2;
 				}
 				else
 				{
