@@ -317,7 +317,7 @@ namespace TalbeVia.BusinessObjects
                     return true;
                 }
 
-                if (this._content != null)
+                if (this.__content != null)
                 {
                     return true;
                 }
@@ -878,6 +878,7 @@ namespace TalbeVia.BusinessObjects
                 {
                     string fileName = this.SaveAsTempFile();
                     this.Storage.ImportFile(fileName);//безо всякого шифрования заливаем
+                    DeleteTempFileQuietly(fileName);
                 }
                 else
                 {
@@ -1716,7 +1717,7 @@ namespace TalbeVia.BusinessObjects
             var cryptUsers = GetCryptUserList();
 
             var users = cryptUsers.Values.ToArray();
-			string fileName, encryptFileName;
+			string fileName = null, encryptFileName = null;
 			try
 			{
 				if (action == "UPDATE")
@@ -1747,6 +1748,11 @@ namespace TalbeVia.BusinessObjects
                 if (scexp.ErrorCode == SecurityResult.MarkantError || scexp.ErrorCode == SecurityResult.MarkantNotFound)
                     scexp = new SecurityClientException(SecurityResult.UnexpectedDocServerError, scexp, log);
                 throw scexp;
+            }
+            finally
+            {
+                DeleteTempFileQuietly(fileName);
+                DeleteTempFileQuietly(encryptFileName);
             }
 
 			objectBuilder = objectBuilder.CreateChild("MARKANDS");
@@ -1781,10 +1787,11 @@ namespace TalbeVia.BusinessObjects
             Dictionary<long, CryptUserInfo> cryptUsers = this.GetCryptUserList();
 
             var users = cryptUsers.Values.ToArray();
+            string fileName = null, encryptFileName = null;
             try
             {
-                string fileName = CreateTempFile(OriginalTempFile, _content);
-                string encryptFileName = CreateTempFile(EncodedTempFile, null);
+                fileName = CreateTempFile(OriginalTempFile, _content);
+                encryptFileName = CreateTempFile(EncodedTempFile, null);
 
                 SecurityContext.Current.EncodeFile(fileName, encryptFileName, users);
 
@@ -1804,6 +1811,11 @@ namespace TalbeVia.BusinessObjects
                 if (scexp.ErrorCode == SecurityResult.MarkantError || scexp.ErrorCode == SecurityResult.MarkantNotFound)
                     throw new SecurityClientException(SecurityResult.UnexpectedDocServerError, scexp, log);
                 throw;
+            }
+            finally
+            {
+                DeleteTempFileQuietly(fileName);
+                DeleteTempFileQuietly(encryptFileName);
             }
 
             // The markand is kept only for the current user, so a later decode of this encoded
@@ -1833,6 +1845,20 @@ namespace TalbeVia.BusinessObjects
                 context.Operations.Add(markandInsert);
             }
         }
+
+		private static void DeleteTempFileQuietly(string tempFile)
+		{
+			if (String.IsNullOrEmpty(tempFile))
+				return;
+			try
+			{
+				File.Delete(tempFile);
+			}
+			catch (Exception e)
+			{
+				log.Error("Не удалось удалить временный файл", e);
+			}
+		}
 
 		private bool GetContent(bool throwError)
 		{
