@@ -362,15 +362,16 @@ namespace TalbeVia.BusinessObjects.Files
             log.InfoFormat("Метод JoinToLoad, filename = {0}, requestId = #{1}", _tempFileName, _requestID);
             using (var me = new ManualResetEvent(false))
             {
+                Exception loadError = null;
                 VoidCallback cbk = e =>
                 {
                     bool error;
+                    loadError = e;
                     if (!me.TrySetSafely(out error))
                     {
                         log.Warn("JoinToLoad. Callback");
                         return;
                     }
-                    if (e != null) Rethrow(e);
                 };
                 AddCallback(cbk);
                 // The load finished between the caller's check and registration, so the unused
@@ -386,6 +387,7 @@ namespace TalbeVia.BusinessObjects.Files
                     // если даже есть сообщение, то скорее всего, мы его можем не получить. Есть файл
                     return;
                 }
+                if (loadError != null) Rethrow(loadError);
                 if (!result)
                     throw new BusinessLayerException("Timeout or other error", log);
             }
@@ -451,6 +453,7 @@ namespace TalbeVia.BusinessObjects.Files
                     var throwUp = _callbacks == null;
                     SendCallback(exception);
                     if (throwUp) Rethrow(exception);
+                    return;
                 }
                 try
                 {
