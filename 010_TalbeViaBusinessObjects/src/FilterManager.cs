@@ -151,7 +151,8 @@ namespace TalbeVia.BusinessObjects
             }
 
             //перепроверка наложенных на узел ограничений
-            if (result.SubConstraints.Count == 0)
+            bool isShortcutFolder = container != null && container.Name == "DOCUMENTPROJECTFOLDER";
+            if (result.SubConstraints.Count == 0 && !isShortcutFolder)
             {
                 log.Info(
                     "BuildFilterConstraint: На текущий узел не наложено ни одного ограничения! Возвращаем пустой констрейнт!");
@@ -160,13 +161,13 @@ namespace TalbeVia.BusinessObjects
 
             // Shortcut folders hold references to documents, not the documents themselves. The
             // filter group is moved inside a query that keeps only entities whose ID appears in
-            // DOCUMENTSHORTCUT.DocID. This step runs after the empty check, so with no filters at
-            // all the shortcut query is never built.
-            if (container != null && container.Name == "DOCUMENTPROJECTFOLDER")
+            // DOCUMENTSHORTCUT.DocID. With no filters at all the shortcut query is still built,
+            // without an inner filter group.
+            if (isShortcutFolder)
             {
                 IReferenceAttribute refAttribute = ((IRepositoryManager)SessionContext.CurrentContext.RepositoryManager).CurrentRepository.GetEntity("DOCUMENTSHORTCUT").GetReference("DocID");
                 IAttribute iAttribute = entity.GetAttribute("ID");
-                return new InQueryConstraint(refAttribute, entity, iAttribute) { Constraint = result};
+                return new InQueryConstraint(refAttribute, entity, iAttribute) { Constraint = result.SubConstraints.Count == 0 ? null : result};
             }
             return result;
         }
