@@ -567,6 +567,8 @@ namespace TalbeVia.BusinessObjects
                 return false;
             }
 
+            try
+            {
             if (Attachment != null)
             {
                 // Загружаем документ с сервера
@@ -637,6 +639,15 @@ namespace TalbeVia.BusinessObjects
             // The operation rows must exist before signing, because SignOperations indexes
             // dsInstruction.Operations in step with the signature rows that SignInstructions adds.
             CreateOperations("OPENMESSAGE");
+            }
+            catch
+            {
+                ret = mainInstruction.UnLockInstruction();
+                log.Debug("INSTRUCTION.SendReport:Снятие блокировки поручения 2 код:" + ret);
+                ret = UnLockInstruction();
+                log.Debug("INSTRUCTION.SendReport:Снятие блокировки отчета 2 код:" + ret);
+                throw;
+            }
             try
             {
                 if (SecurityContext.Current.Enabled)
