@@ -60,9 +60,9 @@ namespace TalbeVia.BusinessObjects
 
             // Both the report and the instruction it answers must be locked; if either lock
             // returns a negative value a LockException is thrown. When the report locks but the
-            // instruction does not, the report's lock is not released on this path, because the
-            // finally block belongs to the try inside the success branch.
-            if (LockInstruction() >= 0 && sentInstruction.LockInstruction() >= 0)
+            // instruction does not, the report's lock is released before the exception is thrown.
+            bool reportLocked = LockInstruction() >= 0;
+            if (reportLocked && sentInstruction.LockInstruction() >= 0)
             {
                 log.Debug("INSTRUCTION.TakeReport:Отчет и поручения заблокированы.");
                 try
@@ -148,6 +148,10 @@ namespace TalbeVia.BusinessObjects
             else
             {
                 log.Debug("INSTRUCTION.TakeReport:Не удалось заблокировать поручение.");
+                if (reportLocked)
+                {
+                    UnLockInstruction();
+                }
                 throw new LockException("InstractionMsgLock", log);
             }
             return res;
