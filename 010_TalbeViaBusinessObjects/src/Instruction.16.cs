@@ -194,6 +194,7 @@ namespace TalbeVia.BusinessObjects
 			public MoveToFolderSaveResult(SendSaveResult sendSaveResult)
 			{
 				Successful = sendSaveResult.Successful;
+				ID = sendSaveResult.ID;
 				// Error is copied before the state so that the original state wins; in the other
 				// order the Error setter would overwrite it.
 				Error = sendSaveResult.Error;
