@@ -120,9 +120,7 @@ namespace TalbeVia.BusinessObjects
 
         public bool UpdateInstructionLink(Guid targetFolderId)
         {
-            // EndUpdate is reached only when no exception is thrown. A failure leaves the update
-            // started.
-            VocabulariesLists.Instance.BeginUpdate();
+            // EndUpdate is always called once the update has started, even when saving fails.
             NameValueCollection relationAttr = new NameValueCollection();
             // REGION: Увязывание сообщения через MAIL_ID
             Guid id = (Guid)Attributes["ID"];
@@ -136,6 +134,7 @@ namespace TalbeVia.BusinessObjects
             // REGION: добавление OWNER_ID (нужно для проверки прав доступа)
             relationAttr["OwnerID"] = currentUserId.ToString();
             relationAttr["ParentID"] = folderId.ToString();
+            VocabulariesLists.Instance.BeginUpdate();
             try
             {
                 SaveLocally();
@@ -146,7 +145,10 @@ namespace TalbeVia.BusinessObjects
                 string message = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "errInstructionMoveToFolderFromFolder");
                 throw new InstructionException(message, e, log);
             }
-            VocabulariesLists.Instance.EndUpdate();
+            finally
+            {
+                VocabulariesLists.Instance.EndUpdate();
+            }
             return true;
         }
 
@@ -478,6 +480,7 @@ namespace TalbeVia.BusinessObjects
         }
         public int InstructionTakeForWork()
         {
+            Instruction lockedInstruction = this;
             try
             {
                 ApplyChanges();
@@ -490,6 +493,7 @@ namespace TalbeVia.BusinessObjects
                     returnValue = RelationObject.LockInstruction();
                     if (returnValue >= 0)
                     {
+                        lockedInstruction = RelationObject;
                         // Copies the single instruction row back into the table with acceptChanges
                         // false, so the row goes to the server as a new unsaved row and not as an
                         // unchanged one.
@@ -573,7 +577,7 @@ namespace TalbeVia.BusinessObjects
                 // Each failure branch releases the lock so a failed take-into-work does not leave
                 // the instruction locked. UnLockInstruction catches its own errors, so this call
                 // cannot hide the original failure.
-                UnLockInstruction();
+                lockedInstruction.UnLockInstruction();
                 return -1;
             }
             catch (OperationDeniedException exception)
@@ -581,14 +585,14 @@ namespace TalbeVia.BusinessObjects
                 log.Error("InstructionTakeForWork: ", exception);
                 var message = exception.Reason == OperationDeniedReason.IncorrectState.ToString() ? "errTakeForWorkNotActive" : "errTakeForWork";
                 BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Warning, message));
-                UnLockInstruction();
+                lockedInstruction.UnLockInstruction();
                 return -1;
             }
             catch (Exception exception)
             {
                 log.Error("InstructionTakeForWork: ", exception);
                 BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Warning, "errTakeForWork"));
-                UnLockInstruction();
+                lockedInstruction.UnLockInstruction();
                 return -1;
             }
         }
