@@ -65,13 +65,21 @@ namespace TalbeVia.BusinessObjects
 		private void CheckRepeatedRequisitesPersonal(Instruction instruction, HashSet<Guid> repeatedReceivers)
 		{
 			var groupConstraint = new GroupConstraint(ConstraintGroups.And);
-			// In a repeated chain, only rows whose ID is greater than every sibling in the chain
-			// sent to the same receiver count. Sheaf types 1 and 2 are skipped. Earlier links of
-			// the chain are therefore not reported as repeats of it.
-			if (IsRepeatedChain)
+			// In a repeated chain, only rows whose ID is greater than the parent and every sibling
+			// in the chain sent to the same receiver count. Sheaf types 1 and 2 are skipped. The
+			// parent and earlier links of the chain are therefore not reported as repeats of it.
+			if (IsReplaced || IsRepeated)
+			{
+				var attrID = Entity.GetAttribute("ID");
+				var eliminateThis = new AttributeConstraint(ConstraintOperations.Great, attrID, Attributes.GetGuid("ID"));
+				groupConstraint.AddSubConstraint(eliminateThis);
+			}
+			else if (IsRepeatedChain)
 			{
 				var attrID = Entity.GetAttribute("ID");
 				var parentOriginal = GetInstruction(Attributes.GetLong("ParentID"));
+				var eliminateParent = new AttributeConstraint(ConstraintOperations.Great, attrID, parentOriginal.ID);
+				groupConstraint.SubConstraints.Add(eliminateParent);
 				var childs = parentOriginal["CHILDSHEAFS"];
 				// Children are loaded only when the collection is empty. An already populated
 				// collection is used as is.
