@@ -278,16 +278,22 @@ namespace TalbeVia.BusinessObjects.Instructions
         /// <summary>
         /// Walks MasterMailID links upward and returns the topmost instruction with the sheaf type
         /// of the last link crossed. It returns sheafTypeChild (-1 from the caller) when the start
-        /// has no master. No visited set is kept, so the master chain must end.
+        /// has no master. A visited set stops the walk when the master chain loops back.
         /// </summary>
         private KeyValuePair<long, int> FindRootInstruction(long instructionId, int sheafTypeChild, DataSet treeData)
         {
-            KeyValuePair<long, int> parent = FindParentInstruction(instructionId, treeData);
-            // A default pair (key 0) means no master row exists, so an id of 0 never acts as a
-            // parent.
-            if (parent.Key == 0)
-                return new KeyValuePair<long, int>(instructionId, sheafTypeChild);
-            return FindRootInstruction(parent.Key, parent.Value, treeData);
+            var visited = new HashSet<long>();
+            while (visited.Add(instructionId))
+            {
+                KeyValuePair<long, int> parent = FindParentInstruction(instructionId, treeData);
+                // A default pair (key 0) means no master row exists, so an id of 0 never acts as a
+                // parent.
+                if (parent.Key == 0)
+                    break;
+                instructionId = parent.Key;
+                sheafTypeChild = parent.Value;
+            }
+            return new KeyValuePair<long, int>(instructionId, sheafTypeChild);
         }
 
         private KeyValuePair<long, int> FindParentInstruction(long instructionId, DataSet treeData)
@@ -336,8 +342,8 @@ namespace TalbeVia.BusinessObjects.Instructions
             }
 
             // This is a lazy query, re-run against INSTRUCTIONS for every row tested below.
-            // Masters missing from INSTRUCTIONS are not in it, so they are returned only through
-            // the fallback on parentInSheaf.
+            // Masters missing from INSTRUCTIONS are not in it, so they are never returned as
+            // parents.
             IEnumerable<long> notDeletedIds =
                 treeData.Tables[InstructionsTableName].Select().Where(
                     x =>
@@ -355,7 +361,10 @@ namespace TalbeVia.BusinessObjects.Instructions
 
             //несмотря на то что мы знаем в каком родительском документе есть родитель, нам нужно найти самый "крайний" документ, в котором есть данное поручение
             //иначе: пролетел документ вверх и приехал еще выше
-            return new KeyValuePair<long, int>(CommonUtils.ConvertTo<long>(parentInSheaf["MasterMailID"]), ownerSheafType);
+            long fallbackParentId = CommonUtils.ConvertTo<long>(parentInSheaf["MasterMailID"]);
+            if (!treeData.Tables[InstructionsTableName].Select().Any(x => CommonUtils.ConvertTo<long>(x[IdColumnName]) == fallbackParentId))
+                return new KeyValuePair<long, int>();
+            return new KeyValuePair<long, int>(fallbackParentId, ownerSheafType);
         }
 
         private IDictionary<long, int> FindChildrenInstructions(long instructionId, DataSet treeData)
