@@ -215,7 +215,7 @@ namespace TalbeVia.BusinessObjects.Instructions
                     // the other, and pulls that instruction in. Type 2 rows are left to
                     // LinkGroupNodes, which hangs a whole group under an instruction instead of
                     // merging them. Each pass rescans the whole table.
-                    IEnumerable<InstructionTreeNode> accepptedNodes = rawData.Tables[SheafsTableName].Select().Where(r => currentGroup.Any(x => x.Id == r.AsLong(MasterMailIdColumnName) || x.Id == r.AsLong(SlaveMailIdColumnName)) && r.AsInt(SheafTypeIdColumnName) != 2 && remainingNodes.Any(x => x.Key == r.AsLong(MasterMailIdColumnName) || x.Key == r.AsLong(SlaveMailIdColumnName))).Select(x => remainingNodes.ContainsKey(x.AsLong(MasterMailIdColumnName)) ? remainingNodes[x.AsLong(MasterMailIdColumnName)] : remainingNodes[x.AsLong(SlaveMailIdColumnName)]).ToList();
+                    IEnumerable<InstructionTreeNode> accepptedNodes = rawData.Tables[SheafsTableName].Select().Where(r => currentGroup.Any(x => x.Id == r.AsLong(MasterMailIdColumnName) || x.Id == r.AsLong(SlaveMailIdColumnName)) && r.AsInt(SheafTypeIdColumnName) != 2 && remainingNodes.Any(x => x.Key == r.AsLong(MasterMailIdColumnName) || x.Key == r.AsLong(SlaveMailIdColumnName))).Select(x => remainingNodes.ContainsKey(x.AsLong(MasterMailIdColumnName)) ? remainingNodes[x.AsLong(MasterMailIdColumnName)] : remainingNodes[x.AsLong(SlaveMailIdColumnName)]).Distinct().ToList();
 
                     foreach (var accepptedNode in accepptedNodes)
                     {
