@@ -241,10 +241,10 @@ namespace TalbeVia.BusinessObjects.Instructions
         protected static DataTable ApplyFilterToTable(DataTable dataTable, string filterExpression)
         {
             var rows = dataTable.Select(filterExpression);
-            // An empty match returns the original table, because CopyToDataTable throws when there
-            // are no rows.
+            // An empty match returns an empty table with the original schema, because
+            // CopyToDataTable throws when there are no rows.
             if (rows.Length == 0)
-                return dataTable;
+                return dataTable.Clone();
 
             // Creates a new table; the copy carries no primary key.
             var result = rows.CopyToDataTable();

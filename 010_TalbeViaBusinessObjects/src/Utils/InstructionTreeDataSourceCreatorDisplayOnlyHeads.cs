@@ -110,7 +110,7 @@ namespace TalbeVia.BusinessObjects.Utils
             if (data1 == null)
                 data1 = CreateEmptyTable(instructionEntity);
 
-            // Keeps only rows with an ID; if none match, the table is returned unfiltered (see
+            // Keeps only rows with an ID; if none match, an empty table is returned (see
             // ApplyFilterToTable).
             return ApplyFilterToTable(data1, String.Format("{0} IS NOT NULL", TreeListDataSourceCreatorBase.IdColumnName));
         }
