@@ -428,10 +428,14 @@ namespace TalbeVia.BusinessObjects
             var result = new HashSet<long>();
             var allUsers = _vocabulariesList.GetVocabulary("USERS", false);
 
+            var departmentsUsers = new HashSet<long>();
+            foreach (var departmentId in Departments)
+                departmentsUsers.AddAll(GetGroupElements(departmentId, "DEPARTMENTS", "USERS"));
+
             foreach (var user in allUsers)
             {
                 var id = user.Attributes.GetLong("ID");
-                if (Departments.Contains(id))
+                if (departmentsUsers.Contains(id))
                     result.Add(id);
             }
 
