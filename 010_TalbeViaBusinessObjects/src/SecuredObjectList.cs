@@ -68,7 +68,10 @@ namespace TalbeVia.BusinessObjects
 			if (!IsInMode("ListItem"))
 				LoadGeneric(CommonTypes.ServerTypes.GroupAttributes.All);
 			if (this[listName] == null)
+			{
 				log.Error("В объекте отсутствует таблица прав на операции, проверьте репозиторий!");
+				return;
+			}
 			// Empty content is loaded once in RIGHTS mode, for either table, and then read again.
 			// A second null is only logged and the method does not throw.
 			var dt = IObjectListExtender._GetContent(this[listName]);
