@@ -29,9 +29,9 @@ namespace TalbeVia.BusinessObjects
 
         public ISessionInfo GetCurrentSession()
         {
-            // If no session change has arrived yet, _currentSession is null, and SessionInfo's
-            // constructor dereferences it.
-            return GetSessionInfo(_currentSession);
+            // If no session change has arrived yet, _currentSession is null and there is no
+            // session to report.
+            return _currentSession == null ? null : GetSessionInfo(_currentSession);
         }
 
         public void Dispose()
