@@ -184,7 +184,7 @@ namespace TalbeVia.BusinessObjects
                 row["ID"] = id;
                 row["Name"] = name;
                 row["FullName"] = fullName;
-                row["Surname"] = name; ;
+                row["Surname"] = surname; ;
                 row["CheckBox"] = true;
                 return row;
             }
