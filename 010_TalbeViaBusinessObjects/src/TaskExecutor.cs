@@ -101,7 +101,7 @@ namespace TalbeVia.BusinessObjects
     {
       get
       {
-        return GetReference("ExecutorID");
+        return GetReference("EXECUTOR");
       }
     }
 
