@@ -68,10 +68,14 @@ namespace TalbeVia.BusinessObjects.Utils
         {
             get
             {
-                // Built on each read. A file counts as opened for editing when it does not carry
-                // the read-only attribute on disk. File.GetAttributes throws if the file has been
-                // removed while it is still listed.
-                Dictionary<string, OpenedFileInfo> infos = openedFiles.ToDictionary(file => file.Key, file => new OpenedFileInfo { Id = ((IBusinessObject)file.Value._file).Attributes.GetGuid("ID").ConvertToLong(), IsOpenedForEditing = !((File.GetAttributes(file.Value._process.File.FilePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly) });
+                // Built on each read under syncRoot. A file counts as opened for editing when it
+                // exists and does not carry the read-only attribute on disk. A file removed while
+                // it is still listed counts as not opened for editing.
+                Dictionary<string, OpenedFileInfo> infos;
+                lock (syncRoot)
+                {
+                    infos = openedFiles.ToDictionary(file => file.Key, file => new OpenedFileInfo { Id = ((IBusinessObject)file.Value._file).Attributes.GetGuid("ID").ConvertToLong(), IsOpenedForEditing = File.Exists(file.Value._process.File.FilePath) && !((File.GetAttributes(file.Value._process.File.FilePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly) });
+                }
                 return infos;
             }
         }
@@ -394,11 +398,18 @@ namespace TalbeVia.BusinessObjects.Utils
                             if (finished != null) finished(s, e);
                         }
                     };
-                    // Unlike finishCallback, cancel does not run dfinal, so after a cancelled
-                    // check-in a lock taken here stays held and the edit path is not reset.
+                    // Like finishCallback, cancel runs dfinal, so after a cancelled check-in a
+                    // lock taken here is released and the edit path is reset.
                     AsyncEventHandler canceledCallback = (s, e) =>
                     {
-                        if (canceled != null) canceled(s, e);
+                        try
+                        {
+                            dfinal();
+                        }
+                        finally
+                        {
+                            if (canceled != null) canceled(s, e);
+                        }
                     };
 
                     if (!MayUpdateVersion(file))
