@@ -69,17 +69,18 @@ namespace TalbeVia.BusinessObjects.Utils
                 if (isNullData)
                 {
                     data1 = CreateEmptyTable(instructionEntity);
+                    // With fullRebuild the info provider is cleared once per call, on the first pack.
+                    if (fullRebuild)
+                        info.Clear();
                     isNullData = false;
                 }
-                // With fullRebuild the info provider is cleared once per pack, not once per call.
-                if (fullRebuild)
-                    info.Clear();
                 Type indexColumnType = data1.Columns[TreeListDataSourceCreatorBase.IdColumnName].DataType;
                 // Filled by ProcessInstruction with id to parent id pairs; a fresh map per pack.
                 Dictionary<long, long> processedIds = new Dictionary<long, long>();
 
                 foreach (InstructionMeta instruction in headResults)
                 {
+                    HashSet<long> earlierIds = new HashSet<long>(processedIds.Keys);
                     // True means the instruction needs no row of its own.
                     if (this.ProcessInstruction(instructionEntity, info, instruction, processedIds))
                         continue;
@@ -88,13 +89,12 @@ namespace TalbeVia.BusinessObjects.Utils
                     row1.EndEdit();
                     data1.Rows.Add(row1);
                     // Each pair becomes a copy of the head row re-keyed to the pair's id and
-                    // parent, so the head shows up under several parents. Pairs from earlier heads
-                    // in the same pack are added again, and a repeated id breaks the unique ID
-                    // key.
+                    // parent, so the head shows up under several parents. Only pairs collected for
+                    // this head are used.
                     foreach (KeyValuePair<long, long> pair in processedIds)
                     {
                         // A parent id of int.MaxValue or more gets no extra row.
-                        if (pair.Value >= int.MaxValue)
+                        if (pair.Value >= int.MaxValue || earlierIds.Contains(pair.Key))
                         {
                             continue;
                         }
