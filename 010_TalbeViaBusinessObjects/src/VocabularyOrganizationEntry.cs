@@ -153,9 +153,9 @@ namespace TalbeVia.BusinessObjects
                 if (attributes == null)
                     return;
 
-                // ObjectTypeID is only rewritten when the collection holds a "Bank" attribute. The
+                // ObjectTypeID is only rewritten when the collection holds an "ObjectTypeID" attribute. The
                 // compare goes by string value without case, so "44" and 44 count as equal.
-                if (!attributes.Contains("Bank"))
+                if (!attributes.Contains("ObjectTypeID"))
                     return;
 
 
@@ -198,9 +198,9 @@ namespace TalbeVia.BusinessObjects
                 if (attributes == null)
                     return;
 
-                // Same "Bank" attribute guard as the bank strategy, so both directions apply only
+                // Same "ObjectTypeID" attribute guard as the bank strategy, so both directions apply only
                 // to collections that carry it.
-                if (!attributes.Contains("Bank"))
+                if (!attributes.Contains("ObjectTypeID"))
                     return;
 
                 if (!CommonUtils.CompareByValue(attributes["ObjectTypeID"], ObjectTypeID, ValueCompareOptions.StringCaseInvariant))
