@@ -420,6 +420,8 @@ namespace TalbeVia.BusinessObjects.Base
 			if (State == PObjectState.New)
 				log.Error("Load(string): вызвана загрузка для нового объекта");
 			var request = BeginLoad(loadMode);
+			if (request == null)
+				return LoadResults.ModeNotSupported;
 			request.Execute();
 			log.Debug("Метод Load, выход");
 			return EndLoad(request);
@@ -873,7 +875,8 @@ namespace TalbeVia.BusinessObjects.Base
 					var tableType = Data.Tables[ObjectType];
 					var idType = tableType.Columns["ID"].DataType;
 					var c = columns.Add("ID", idType);
-					t.Rows[0]["ID"] = tableType.Rows[0]["ID"];
+					if (t.Rows.Count > 0)
+						t.Rows[0]["ID"] = tableType.Rows[0]["ID"];
 					t.PrimaryKey = new[] { c };
 					objectData.AcceptChanges();
 				}

@@ -355,6 +355,8 @@ namespace TalbeVia.BusinessObjects.Base
     {
       log.Debug("Метод Load, вход");
       var request = BeginLoad(loadMode, setLock);
+      if (request == null)
+        return LoadResults.ModeNotSupported;
       request.Execute();
       log.Debug("Метод Load, выход");
       return EndLoad(request);

@@ -723,6 +723,8 @@ namespace TalbeVia.BusinessObjects.Utils
          // This is a synchronous load: the begin handle is executed in place and then finished
          // through the supplier.
          IAsyncResultEx ar = BeginLoad(loadMode);
+         if (ar == null)
+            return LoadResults.ModeNotSupported;
          ar.Execute();
 
          return EndLoad(ar);
@@ -1584,6 +1586,8 @@ namespace TalbeVia.BusinessObjects.Utils
             log.Debug("Метод Load, вход");
 
             IAsyncResultEx ar = BeginLoad(loadMode, constraint);
+            if (ar == null)
+                return LoadResults.ModeNotSupported;
             ar.Execute();
 
             return EndLoad(ar);
