@@ -54,7 +54,12 @@ namespace TalbeVia.BusinessObjects.Base
         }
         protected System.Collections.ICollection ModifiableLists
         {
-            get { return _modifiableListsColl; }
+            get
+            {
+                if (_modifiableListsColl.Count == 0)
+                    FillModifiableLists(_modifiableListsColl);
+                return _modifiableListsColl;
+            }
         }
 
         #region IDataIntegrator Members
