@@ -712,6 +712,7 @@ namespace TalbeVia.BusinessObjects.Base
 				                 (loadMode == ServerTypes.GroupAttributes.ModelKey) ||
 				                 (loadMode == ServerTypes.GroupAttributes.Nothing);
 				FillTable(list.Name, !isWeakMode);
+				CallAsync(asyncCallback, asyncState, null, true);
 				return;
 			}
 			
@@ -785,11 +786,11 @@ namespace TalbeVia.BusinessObjects.Base
 				}
 			}
 
-			// Loads for unsaved objects return without calling asyncCallback. Callers waiting on
-			// it are not notified.
+			// An unsaved object has nothing on the server: the caller is notified at once.
 			if (State == ObjectState.New)
 			{
 				log.InfoFormat("LoadListAsync: загрузка списка {0} нового объекта {1}", list.Name, new BusinessObjectKey(this));
+				CallAsync(asyncCallback, asyncState, null, true);
 				return;
 			}
 			log.InfoFormat("LoadListAsync. list=[{0}], group={1}, sync={2}, members1={3}", 
