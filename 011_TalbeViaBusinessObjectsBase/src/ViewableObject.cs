@@ -203,8 +203,14 @@ namespace TalbeVia.BusinessObjects.Base
             // The whole fill runs inside one change block, so listeners get a single Changing
             // before it and a single Changed after it, however many attributes the base sets.
             BeginChange();
-            base.ReceiveData(objectData, requestID, options);
-            EndChange();
+            try
+            {
+                base.ReceiveData(objectData, requestID, options);
+            }
+            finally
+            {
+                EndChange();
+            }
             log.Debug("Метод ReceiveData, выход");
         }
 
@@ -347,8 +353,14 @@ namespace TalbeVia.BusinessObjects.Base
             // This block collapses the nested attribute changes made while parsing into one
             // Changing/Changed pair.
             this.BeginChange();
-            base.ParseData(data, options);
-            this.EndChange();
+            try
+            {
+                base.ParseData(data, options);
+            }
+            finally
+            {
+                this.EndChange();
+            }
             log.Debug("Метод ParseData(DataSet), выход");
         }
 
@@ -362,8 +374,14 @@ namespace TalbeVia.BusinessObjects.Base
         {
             log.Debug("Метод ParseData(DataTable), вход");
             this.BeginChange();
-            base.ParseData(data, options);
-            this.EndChange();
+            try
+            {
+                base.ParseData(data, options);
+            }
+            finally
+            {
+                this.EndChange();
+            }
             log.Debug("Метод ParseData(DataTable), выход");
         }
 
@@ -377,8 +395,14 @@ namespace TalbeVia.BusinessObjects.Base
         {
             log.Debug("Метод ParseData(DataRow), вход");
             this.BeginChange();
-            base.ParseData(data, options);
-            this.EndChange();
+            try
+            {
+                base.ParseData(data, options);
+            }
+            finally
+            {
+                this.EndChange();
+            }
             log.Debug("Метод ParseData(DataRow), выход");
         }
 
@@ -393,8 +417,15 @@ namespace TalbeVia.BusinessObjects.Base
             log.Debug("Метод Load, вход");
             // Loading is wrapped the same way, so one Changed follows the whole load.
             this.BeginChange();
-            LoadResults res= base.Load(loadMode);
-            this.EndChange();
+            LoadResults res;
+            try
+            {
+                res= base.Load(loadMode);
+            }
+            finally
+            {
+                this.EndChange();
+            }
             log.Debug("Метод Load, выход");
             return res;
         }
@@ -409,8 +440,15 @@ namespace TalbeVia.BusinessObjects.Base
             // Store is wrapped so that key and data updates made while saving produce one
             // Changing/Changed pair.
             this.BeginChange();
-            StoreResult res = base.Store();
-            this.EndChange();
+            StoreResult res;
+            try
+            {
+                res = base.Store();
+            }
+            finally
+            {
+                this.EndChange();
+            }
             log.Debug("Метод Store, вход");
             return res;
         }
@@ -534,10 +572,16 @@ namespace TalbeVia.BusinessObjects.Base
             // Changing nor Changed.
             if (requestAction != "LOCK" && requestAction != "UNLOCK")
                 BeginChange();
-            base.OnLightDataReceived(sender, e);
-            // The same test as above keeps BeginChange and EndChange paired.
-            if (requestAction != "LOCK" && requestAction != "UNLOCK")
-                EndChange();
+            try
+            {
+                base.OnLightDataReceived(sender, e);
+            }
+            finally
+            {
+                // The same test as above keeps BeginChange and EndChange paired.
+                if (requestAction != "LOCK" && requestAction != "UNLOCK")
+                    EndChange();
+            }
             log.Debug("Метод OnLightDataReceived, выход");
         }
 
