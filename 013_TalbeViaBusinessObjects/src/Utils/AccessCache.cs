@@ -48,20 +48,23 @@ namespace TalbeVia.BusinessObjects.Utils
 		public void ProcessCache()
 		{
 			log.Debug("ProcessCache");
-			// The short list keeps at most shortTicks buckets, while the long list below may reach
-			// longTicks plus one.
-			if (_shortCache.Count >= _shortTicks)
+			lock (_shortCache)
 			{
-				_shortCache.RemoveLast();
-				log.Debug("ProcessCache. Trim short");
+				// The short list keeps at most shortTicks buckets, while the long list below may reach
+				// longTicks plus one.
+				if (_shortCache.Count >= _shortTicks)
+				{
+					_shortCache.RemoveLast();
+					log.Debug("ProcessCache. Trim short");
+				}
+				_shortCache.AddFirst(new HashSet<object>());
+				if (_longCache.Count > _longTicks)
+				{
+					_longCache.RemoveLast();
+					log.Debug("ProcessCache. Trim long");
+				}
+				_longCache.AddFirst(new HashSet<object>());
 			}
-			_shortCache.AddFirst(new HashSet<object>());
-			if (_longCache.Count > _longTicks)
-			{
-				_longCache.RemoveLast();
-				log.Debug("ProcessCache. Trim long");
-			}
-			_longCache.AddFirst(new HashSet<object>());
 		}
 
 		public void Touch(object obj, bool longLiving)
@@ -74,13 +77,16 @@ namespace TalbeVia.BusinessObjects.Utils
 			{
 				return;
 			}
-			if (longLiving)
+			lock (_shortCache)
 			{
-				_longCache.First.Value.Add(obj);
-			}
-			else
-			{
-				_shortCache.First.Value.Add(obj);
+				if (longLiving)
+				{
+					_longCache.First.Value.Add(obj);
+				}
+				else
+				{
+					_shortCache.First.Value.Add(obj);
+				}
 			}
 		}
 
@@ -95,10 +101,13 @@ namespace TalbeVia.BusinessObjects.Utils
 
 		public void Clear()
 		{
-			_shortCache.Clear();
-			_longCache.Clear();
-			// Empty buckets are added again so that Touch after Clear still has a newest bucket.
-			ProcessCache();
+			lock (_shortCache)
+			{
+				_shortCache.Clear();
+				_longCache.Clear();
+				// Empty buckets are added again so that Touch after Clear still has a newest bucket.
+				ProcessCache();
+			}
 		}
 
 		public void Dispose()
