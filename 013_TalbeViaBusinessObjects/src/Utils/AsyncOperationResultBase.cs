@@ -88,7 +88,7 @@ namespace TalbeVia.BusinessObjects.Utils
                     cancellationToken = mre.Token;
                 }
                 
-                // Continuations run on the context captured when the handler is added, so
+                // Continuations run on the context, if any, captured when the handler is added, so
                 // subscribing from the UI thread means the handler runs there. Faulted or
                 // cancelled tasks never fire handlers.
                 _task.Task.ContinueWith(
@@ -97,7 +97,9 @@ namespace TalbeVia.BusinessObjects.Utils
                     TaskContinuationOptions.NotOnFaulted | 
                     TaskContinuationOptions.NotOnCanceled | 
                     TaskContinuationOptions.ExecuteSynchronously,
-                    TaskScheduler.FromCurrentSynchronizationContext());
+                    SynchronizationContext.Current != null
+                        ? TaskScheduler.FromCurrentSynchronizationContext()
+                        : TaskScheduler.Default);
             }
 
             remove
