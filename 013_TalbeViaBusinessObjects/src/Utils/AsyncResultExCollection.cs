@@ -40,9 +40,8 @@ namespace TalbeVia.BusinessObjects.Utils
         {
             base.Add(asyncResult);
             // Every call uses the same key, an action of string.Empty with no mode or list, so a
-            // second Add of this overload throws on the duplicate key after the request has
-            // already gone into the base collection.
-            _requestInfoToIDMap.Add(new RequestInfo(string.Empty), asyncResult.UID);
+            // later Add of this overload replaces the earlier request's map entry.
+            _requestInfoToIDMap[new RequestInfo(string.Empty)] = asyncResult.UID;
         }
 
         /// <summary>
@@ -216,10 +215,8 @@ namespace TalbeVia.BusinessObjects.Utils
         /// <param name="asyncResult">The <see cref="IAsyncResultEx"/> to remove.</param>
         public void Remove(IAsyncResultEx asyncResult)
         {
-            // Defaults to the empty-action key. If the UID is not found in the map, that key is
-            // removed instead, which can drop the entry created by Add(asyncResult) for a
-            // different request.
-            RequestInfo requestInfoKey = new RequestInfo(string.Empty);
+            // If the UID is not found in the map, no map entry is removed.
+            RequestInfo requestInfoKey = null;
             foreach (KeyValuePair<RequestInfo, Guid> keyValuePair in _requestInfoToIDMap)
             {
                 if (keyValuePair.Value == asyncResult.UID)
@@ -231,7 +228,11 @@ namespace TalbeVia.BusinessObjects.Utils
                 }
             }
 
-            _requestInfoToIDMap.Remove(requestInfoKey);
+            if (requestInfoKey != null)
+            {
+                _requestInfoToIDMap.Remove(requestInfoKey);
+            }
+
             base.Remove(asyncResult);
         }
 
