@@ -112,7 +112,7 @@ namespace TalbeVia.BusinessObjects.Utils
                 throw new BusinessLayerException(log, "атрибут [{0}] отсутствует; {1}", name, sourceRow.Table.TableName);
             }
 
-            lock (sourceRow.ItemArray.SyncRoot)
+            lock (sourceRow)
             {
                 if (!beginChangeRef(name, value))
                 {
