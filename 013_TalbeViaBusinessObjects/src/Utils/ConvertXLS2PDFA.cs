@@ -58,12 +58,14 @@ namespace TalbeVia.BusinessObjects.Utils
 			}
             finally
 			{
-                // Only the workbook is closed here; CloseAplication is not called, so the Excel
-                // instance is not quit or released by this method.
+                // The workbook is closed here, then CloseAplication quits and releases the Excel
+                // instance.
                 if (_mydoc != null)
                 {
                     _mydoc.Close();
+                    _mydoc = null;
                 }
+                CloseAplication();
 			}
 
 			return state;
