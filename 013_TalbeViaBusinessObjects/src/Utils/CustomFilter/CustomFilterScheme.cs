@@ -66,7 +66,7 @@ namespace TalbeVia.BusinessObjects.Utils.CustomFilter
 			IQueryBuilder result = list.Where();
 			foreach (Condition condition in filter.Items)
 			{
-				if (list.ItemEntity.Name != condition.ListName && condition.ListName.Length > 0)
+				if (!string.IsNullOrEmpty(condition.ListName) && list.ItemEntity.Name != condition.ListName)
 				{
 					log.DebugFormat("StringToFilter() Был передан фильтр для типа '{0}', не совпадающего с типом '{1}' сущности фильтруемого списка.\r\t{2}",
 						condition.ListName, list.ItemEntity.Name, filterXml);
