@@ -183,8 +183,9 @@ namespace TalbeVia.BusinessObjects.Utils
                 DataColumn[] dcol = new DataColumn[entity.ModelKeys.Count];
                 for (int i = 0; i < entity.ModelKeys.Count; i++)
                 {
-                    // If the options above did not create a key attribute's column, this lookup
-                    // returns null.
+                    // If the options above did not create a key attribute's column, it is added
+                    // here so the key can be defined.
+                    AddMemberColumn(table, (ISimpleDataMember)entity.ModelKeys[i], false);
                     DataColumn col = table.Columns[entity.ModelKeys[i].Name];
                     dcol[i] = col;
                 }
