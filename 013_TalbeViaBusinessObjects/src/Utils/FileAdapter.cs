@@ -24,6 +24,7 @@ namespace TalbeVia.BusinessObjects.Utils
             private DateTime _time;
             private readonly long _size;
             private readonly HashAlgorithm _crc32;
+            private readonly bool _hashed;
             #endregion  Private fields definition
             #region Private methods
 
@@ -42,6 +43,7 @@ namespace TalbeVia.BusinessObjects.Utils
                     {
                         _size = stream.Length;
                         _crc32.ComputeHash(stream);
+                        _hashed = true;
                     }
                     log.Debug("Конструктор ShortFileInfo, выход");
                 }
@@ -78,6 +80,11 @@ namespace TalbeVia.BusinessObjects.Utils
                 {
                     log.DebugFormat("Метод Equals(ShortFileInfo other), выход. Результат:{0}", true);
                     return true;
+                }
+                if (!_hashed || !other._hashed)
+                {
+                    log.DebugFormat("Метод Equals(ShortFileInfo other), выход. Результат:{0}", false);
+                    return false;
                 }
                 // Only the first four bytes of the hash are compared; time and size are checked
                 // after them.
