@@ -217,9 +217,8 @@ namespace TalbeVia.BusinessObjects.Utils
 		public virtual IEnumerator GetEnumerator()
 		{
 			log.Debug("Метод GetEnumerator, вход");
-			// This enumerates the dictionary itself, so the items are key/value pairs rather than
-			// the values CopyTo writes.
-			return InternalCollection.GetEnumerator();
+			// This enumerates the dictionary values, the same objects CopyTo writes.
+			return InternalCollection.Values.GetEnumerator();
 		}
 
 		#endregion ICollection Members
