@@ -648,7 +648,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 IQueryCriteria crit = new NotCriteria(node3.Query);
                 nodes.RemoveRange(nodes.Count - 2, 2);
                 nodes.Add(new Node(Node.NodeType.Query) { Query = crit });
-                TryToSqueezeGroups(false);
+                TryToSqueezeGroups(checkBracket);
             }
         }
 
@@ -677,6 +677,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
             {
                 throw new QueryException(log, "Значение атрибута не задано до позиции {0}\r\n[{1}]", _position, _query);
             }
+            var op = node2.Operation;
             // For "5 = x" the name is moved to the left, so the criteria always take (name,
             // operation, value).
             if (node3.Type == Node.NodeType.Name)
@@ -685,15 +686,28 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                 Node t = node3;
                 node3 = node1;
                 node1 = t;
+                op = MirrorOperation(op);
             }
 
             node1 = new Node(Node.NodeType.Query)
                         {
-                            Query = new AttributeCriteria(node1.Name, node2.Operation, node3.Value)
+                            Query = new AttributeCriteria(node1.Name, op, node3.Value)
                         };
 
             nodes.RemoveRange(nodes.Count - 3, 3);
             nodes.Add(node1);
+        }
+
+        private static Repo.ConstraintOperations MirrorOperation(Repo.ConstraintOperations op)
+        {
+            switch (op)
+            {
+                case Repo.ConstraintOperations.Great: return Repo.ConstraintOperations.Less;
+                case Repo.ConstraintOperations.Less: return Repo.ConstraintOperations.Great;
+                case Repo.ConstraintOperations.NotLess: return Repo.ConstraintOperations.NotGreat;
+                case Repo.ConstraintOperations.NotGreat: return Repo.ConstraintOperations.NotLess;
+                default: return op;
+            }
         }
 
         void SaveGroupOperation(Repo.ConstraintGroups opCode, int pos)
@@ -702,6 +716,7 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
             {
                 throw new QueryException(log, "Логический оператор не разрешен в позиции {0}\r\n[{1}]", pos, _query);
             }
+            TryToSqueezeGroups(false);
             nodes.Add(new Node(Node.NodeType.GroupOperator) { GroupOperation = opCode });
         }
         void SaveOperation(Repo.ConstraintOperations opCode, int pos)
