@@ -33,9 +33,10 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
         {
             if (_not)
             {
-                // Negation evaluates only the first child and ignores the group operator. With no
-                // children, First throws InvalidOperationException.
-                return !_child.First().Match(row);
+                // Negation applies to the result of the whole group under its operator.
+                return !(_group == ConstraintGroups.And
+                    ? _child.All(c => c.Match(row))
+                    : _group == ConstraintGroups.Or && _child.Any(c => c.Match(row)));
             }
             else
             {
