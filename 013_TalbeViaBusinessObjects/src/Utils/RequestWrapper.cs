@@ -713,9 +713,7 @@ namespace TalbeVia.BusinessObjects.Utils
 
             if (_requestHandle.Guid == sender.Guid)
             {
-                _isEventHandlersInvoking = true;
                 FireLightDataReceivedEvent(new DataEventArgs(this, lightDatas));
-                _isEventHandlersInvoking = false;
             }
             else
             {
