@@ -168,7 +168,7 @@ namespace TalbeVia.BusinessObjects.Utils
                 }
                 else if (attribute.Type == DataTypes.Double)
                 {
-                    attribFormat = "T";
+                    attribFormat = "G";
                 }
                 attribCaption = attribute.Caption;
                 width = attribute.DefaultWidth;
