@@ -130,11 +130,11 @@ namespace TalbeVia.BusinessObjects.Utils
 			}
 		}
 		/// <summary>
-		/// Always reports true, even for names that were never added.
+		/// Reports whether the providers table holds the given name.
 		/// </summary>
 		public bool Contains(string name)
 		{
-			return true;
+			return name != null && providersColl.ContainsKey(name);
 		}
 
 		public void AddProvider(string name, ISchemaProvider provider)
