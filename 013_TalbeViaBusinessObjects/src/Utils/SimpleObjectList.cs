@@ -1484,9 +1484,10 @@ namespace TalbeVia.BusinessObjects.Utils
             if (contained != null)
             {
                 // The object is linked to the supplier through the child description named after
-                // this list. This uses Entity, which is null when the supplier is not a business
-                // object.
-                contained.AddContainer(supplierRef, Entity.GetChild(listName));
+                // this list. When the supplier is not a business object, Entity is null and no
+                // child description is passed.
+                IEntity entity = Entity;
+                contained.AddContainer(supplierRef, entity != null ? entity.GetChild(listName) : null);
             }
         }
 
