@@ -248,10 +248,11 @@ namespace TalbeVia.BusinessObjects.Utils
                 existedPart = existedPart + Path.DirectorySeparatorChar;
 
             string extension = Path.GetExtension(existedFullName);
+            string baseName = Path.GetFileNameWithoutExtension(existedFullName);
 
             // Only the file name from getName is kept; the directory comes from the resolved
             // folder.
-            return withoutNumber ? existedPart + fullName + extension : existedPart + fullName + LimitSign + i + extension;
+            return withoutNumber ? existedPart + baseName + extension : existedPart + baseName + LimitSign + i + extension;
         }
     }
 }
