@@ -72,10 +72,15 @@ namespace TalbeVia.Client.Core.Utils
                 type = ExecIntervalType.Default;
                 fixedExecDatesSpecified = true;
             }
+            else if (code == 4)
+            {
+                type = ExecIntervalType.Default;
+                fixedExecDatesSpecified = false;
+            }
             else
             {
-                // Every code other than 1, 3 and int.MinValue decodes to WeekdaysOnly, including
-                // 4. Setting Default without fixed dates therefore reads back as WeekdaysOnly.
+                // Every code other than 1, 3, 4 and int.MinValue decodes to WeekdaysOnly.
+                // Setting Default without fixed dates is handled above and reads back as Default.
                 type = (code == 1 || code == 3) ? ExecIntervalType.CalendarDates : ExecIntervalType.WeekdaysOnly;
                 fixedExecDatesSpecified = (code == 2 || code == 3);
             }
