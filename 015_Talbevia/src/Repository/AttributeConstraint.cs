@@ -310,9 +310,9 @@ namespace TalbeVia.Repository
         public override IConstraint Clone()
         {
             if (Attribute != null)
-                return new AttributeConstraint(Operation, Attribute, Value, DatabaseValue, ConstantValue);
+                return new AttributeConstraint(Operation, Attribute, Value, DatabaseValue, ConstantValue) { WriteDefaults = WriteDefaults };
             else
-                return new AttributeConstraint(Operation, attributeName, Value, DatabaseValue, ConstantValue);
+                return new AttributeConstraint(Operation, attributeName, Value, DatabaseValue, ConstantValue) { WriteDefaults = WriteDefaults };
         }
 
         #region Конструкторы для приема данных из Javascript-a
