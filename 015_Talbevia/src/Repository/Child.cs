@@ -163,6 +163,8 @@ namespace TalbeVia.Repository
 					"' сущности '" + this.Owner.Name + "'", log);
 			}
 
+			this.viewOperationRight = string.IsNullOrEmpty(viewOperationName) ? null : (IOperationRight)repository.Rights[this.viewOperationName];
+
 			if(this.constraint != null)
 			{
 				this.constraint.UpdateData(childEntity, repository);
