@@ -190,7 +190,7 @@ namespace TalbeVia.Repository
 		{
 			if (sourceAttribute != null)
 			{
-				AttributeBuilder.SetLength(sourceAttribute, 0);
+				AttributeBuilder.SetLength(sourceAttribute, sourceAttribute.Length);
 			}
 		}
 
