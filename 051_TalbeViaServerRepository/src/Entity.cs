@@ -1022,10 +1022,9 @@ namespace TalbeVia.Server.Repository
             }
             else
             {
-                // With no parents, the combined list becomes the very same object as the own list,
-                // and the read-only views are rebuilt over it. After this, clearing the combined
-                // list in a later call also clears the own entries.
-                _defaultSortingAll = _defaultSortingSelf;
+                // With no parents, the combined list becomes a copy of the own list, and the
+                // read-only views are rebuilt over it.
+                _defaultSortingAll = new List<ServerSortEntry>(_defaultSortingSelf);
                 _defaultSortingRO = _defaultSortingAll.AsReadOnly();
                 _defaultSortingBaseRO = new ReadOnlyListCast<SortEntry, ServerSortEntry>(_defaultSortingAll);
             }

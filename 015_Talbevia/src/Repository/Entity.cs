@@ -507,10 +507,8 @@ namespace TalbeVia.Repository {
 				defaultSortingAll.AddRange(defaultSortingSelf);
 			}
 			else {
-				// Without parents, defaultSortingAll becomes the same list object as
-				// defaultSortingSelf. A later Clear on the parent path would then also clear the
-				// entity's own entries.
-				defaultSortingAll = defaultSortingSelf;
+				// Without parents, defaultSortingAll becomes a copy of defaultSortingSelf.
+				defaultSortingAll = new List<SortEntry>(defaultSortingSelf);
 			}
 			if (defaultSortingAll.Count > 1) {
 				// The final order is by attribute name, ignoring case, and the insertion order
