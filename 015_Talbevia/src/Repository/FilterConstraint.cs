@@ -97,10 +97,13 @@ namespace TalbeVia.Repository
         /// </summary>
         public override IConstraint Clone()
         {
+            FilterConstraint clone;
             if (this.Attribute != null)
-                return new FilterConstraint(this.Attribute, this.ID, this.IsDatabaseID);
+                clone = new FilterConstraint(this.Attribute, this.ID, this.IsDatabaseID);
             else
-                return new FilterConstraint(this._attributeName, this.ID, this.IsDatabaseID);
+                clone = new FilterConstraint(this._attributeName, this.ID, this.IsDatabaseID);
+            clone.filterParams.Add(this.filterParams);
+            return clone;
         }
     }
 }
