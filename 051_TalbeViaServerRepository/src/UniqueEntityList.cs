@@ -66,9 +66,8 @@ namespace TalbeVia.Server.Repository
 
         void ICollection<IServerEntity>.Add(IServerEntity item)
         {
-            // Adding the same object twice is ignored, but a different object with an existing
-            // name still throws ArgumentException from KeyedCollection.
-            if (!list.Contains(item)) list.Add(item);
+            // An entity whose name is already present is skipped instead of throwing.
+            if (!list.Contains(item.Name)) list.Add(item);
         }
 
         void ICollection<IServerEntity>.Clear()

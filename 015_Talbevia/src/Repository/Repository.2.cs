@@ -46,9 +46,9 @@ namespace TalbeVia.Repository
             void ICollection<IEntity>.Add(IEntity item)
             {
                 // Contains checks by key (the entity name), so an entity whose name is already
-                // present is silently skipped instead of throwing; a null item would make
-                // GetKeyForItem fail on item.Name.
-                if (!list.Contains(item)) list.Add(item);
+                // present is silently skipped instead of throwing; a null item would fail on
+                // item.Name.
+                if (!list.Contains(item.Name)) list.Add(item);
             }
 
             void ICollection<IEntity>.Clear()
