@@ -426,6 +426,8 @@ namespace TalbeVia.Repository
                 module.RemoveEntity(entity.Name);
             }
             entities.Source.Remove(entity.Name);
+            RemoveEntityType(entity);
+            IndexEntityTypes();
 
             log.Debug("Метод RemoveEntity(), выход");
         }
@@ -686,15 +688,38 @@ namespace TalbeVia.Repository
                 foreach (Entity entity in module.Entities)
                 {
                     entities.Source.Remove(entity.Name);
+                    RemoveEntityType(entity);
                 }
                 foreach (Entity entity in module.DeletedEntities)
                 {
                     entities.Source.Remove(entity.Name);
+                    RemoveEntityType(entity);
                 }
                 module.DeletedEntities.Clear();
+                IndexEntityTypes();
             }
 
             log.Debug("Метод RemoveModule(), выход");
+        }
+
+        private void RemoveEntityType(IEntity entity)
+        {
+            if (!string.IsNullOrEmpty(entity.Type) && entitiesType.ContainsKey(entity.Type)
+                && ReferenceEquals(entitiesType.Source[entity.Type], entity))
+            {
+                entitiesType.Source.Remove(entity.Type);
+            }
+        }
+
+        private void IndexEntityTypes()
+        {
+            foreach (Entity entity in entities.Source.Values)
+            {
+                if (!string.IsNullOrEmpty(entity.Type) && !entitiesType.ContainsKey(entity.Type))
+                {
+                    entitiesType.Source.Add(entity.Type, entity);
+                }
+            }
         }
 
         #endregion
