@@ -86,10 +86,10 @@ namespace TalbeVia.Client.Offline.Data
 			// moved by MoveFileToStorage.
 			string filePath = FileInStoragePath(fileInfo.Hash);
 
-			// Cast happens before clamping: a remaining length above int.MaxValue overflows here.
+			// The remaining length is clamped to size before the cast, so large files do not overflow.
 			// Example: Size=1000, offset=900, size=4096 gives 100 bytes; offset=1200 gives a
 			// negative value, clamped to an empty buffer.
-			int bufferLength = (int)(fileInfo.Size - offset);
+			int bufferLength = (int)Math.Min(fileInfo.Size - offset, (long)size);
 			// Offset at or past the end returns an empty array and the file is never opened, so a
 			// missing file is not detected in that case.
 			bufferLength = bufferLength < 0 ? 0 : Math.Min(bufferLength, size);
@@ -221,7 +221,7 @@ namespace TalbeVia.Client.Offline.Data
 			else
 			{
 				Log.WarnFormat("LocalStorage.CheckFile: файл {0} не соответствует запрошенному хэшу {1}.", fileName,
-					Delayed.ToString(new Delayed.Function(() => newFileInfo.Hash.ToHex())));
+					Delayed.ToString(new Delayed.Function(() => newFileInfo != null ? newFileInfo.Hash.ToHex() : string.Empty)));
 
 				// ThrowOnBadHash is checked before DeleteOnBadHash, so with both flags set the
 				// file is not deleted.
@@ -557,9 +557,8 @@ namespace TalbeVia.Client.Offline.Data
            
 						DirectoryInfo di = new DirectoryInfo(scriptsPath);
 						long currentNumber = number;
-						// Scripts run in name order, which matches numeric order only when the
-						// names have equal length, e.g. "002" before "010" but "10" before "9".
-						foreach(var file in di.GetFiles().OrderBy(f => f.Name))
+						// Scripts run in numeric order of their names, e.g. "9" before "10".
+						foreach(var file in di.GetFiles().OrderBy(f => { long n; return long.TryParse(f.Name.Replace(f.Extension, ""), out n) ? n : long.MinValue; }).ThenBy(f => f.Name))
 						{
 							long tmp;
 							// Only files whose name without extension parses as a number above the
