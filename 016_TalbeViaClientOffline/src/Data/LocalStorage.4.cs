@@ -90,7 +90,7 @@ namespace TalbeVia.Client.Offline.Data
                                 // reallocation, not correctness.
                                 var sb = new StringBuilder("UPDATE ObjectHeader SET EntityId=@newEntityId WHERE ".Length +
                                                            idParams.Sum(p => p.Key.Length + p.Value.ParameterName.Length + 1 + 5));
-                                sb.AppendFormat("UPDATE ObjectHeader SET EntityId=@newEntityId WHERE ");
+                                sb.AppendFormat("UPDATE {0} SET EntityId=@newEntityId WHERE ", entity.IsMKey == 1 ? "MKeyObjectHeader" : "ObjectHeader");
                                 foreach (var param in idParams)
                                 {
                                     sb.Append(param.Key);
@@ -130,7 +130,7 @@ namespace TalbeVia.Client.Offline.Data
                     // attribute that is absent or zero in this save leaves no reference behind.
                     cmd.CommandText = string.Format(
                         "DELETE FROM {0} WHERE {1}",
-                        id.Length == 1 ? "ObjectReference" : "MKeyObjectReference",
+                        entity.IsMKey == 1 ? "MKeyObjectReference" : "ObjectReference",
                         string.Join(" AND ", idParams.Select((keyParam) =>
                             string.Format("{0}={1}", keyParam.Key, keyParam.Value.ParameterName)).ToArray()));
                     cmd.AddOrUpdateParameters(param4Id.Values);
@@ -315,7 +315,8 @@ WHERE NOT EXISTS (SELECT 1 FROM ObjectHeader WHERE ObjectID=@referencedObjectId 
                 members.Where(attr => Attributes.SystemHeaderAttributes.ContainsKey(attr.Key))
                 .ToDictionary(attr => attr.Key, pair => pair.Value);
             if (headerMembers.Count > 0)
-                UpdateHeader(new BusinessObjectKey(objectType, objectId), headerMembers);
+                UpdateHeader(new BusinessObjectKey(objectType,
+                    Entities.GetEntity(objectType).IsMKey == 2 ? new CompoundKey(new long[1]) : objectId), headerMembers);
         }
 
         public bool UpdateHeader(BusinessObjectKey key, IDictionary<string, string> members)
@@ -323,9 +324,9 @@ WHERE NOT EXISTS (SELECT 1 FROM ObjectHeader WHERE ObjectID=@referencedObjectId 
             var entity = Entities.GetEntity(key.ObjectType);
             var paramsList = new List<DbParameter>();
             var paramsWhereList = new List<DbParameter>();
-            // The key length, not entity.IsMKey, decides the header layout here; unlike
+            // entity.IsMKey decides the header layout here; unlike
             // SetLocalStatus, missing parts are not padded with zeros.
-            if (key.Key.Length > 1)
+            if (entity.IsMKey == 1)
             {
                 for (var i = 0; i < key.Key.Length; i++)
                 {
