@@ -375,13 +375,13 @@ WHERE (a0.AttributeID={2}) AND (a1.AttributeID={3})";
 
 					var refAttr = Attributes.GetAttribute(entity.EntityId, sourceReference.Name);
 					var refSourceAttr = Attributes.GetAttribute(sourceEntity.EntityId, sourceSourceReference.Name);
-					// The field is read from the intermediate referenced object's ObjectRecord at
+					// The field is read from the ObjectRecord of the object reached through oref1 at
 					// the inner source attribute's row number. This query always uses
 					// ObjectRecord, even when that row number is 0.
 					string select0Sql = @"SELECT {0},{1} 
 FROM {2} oref0 
 JOIN ObjectReference oref1 ON oref1.ObjectID=oref0.ReferencedObjectID AND oref1.EntityIDForSQL=oref0.ReferencedEntityIDForSQL 
-JOIN ObjectRecord orec ON orec.ObjectID=oref0.ReferencedObjectID AND orec.EntityIDForSQL=oref0.ReferencedEntityIDForSQL 
+JOIN ObjectRecord orec ON orec.ObjectID=oref1.ReferencedObjectID AND orec.EntityIDForSQL=oref1.ReferencedEntityIDForSQL 
 JOIN Attribute a0 ON oref0.AttributeID=a0.AttributeID
 JOIN Attribute a1 ON oref1.AttributeID=a1.AttributeID
 WHERE orec.RowNumber={3} AND (a0.AttributeID={4}) AND (a1.AttributeID={5})";
