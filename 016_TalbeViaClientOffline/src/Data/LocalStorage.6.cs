@@ -134,9 +134,9 @@ namespace TalbeVia.Client.Offline.Data {
 				foreach (var subConstraint in groupConstraint.SubConstraints) {
 					subConstraintsArray[index++] = BuildConstraint(subConstraint, schema, command, listMode);
 				}
-				// Sub-conditions are joined with the group type name, for example " And ". No
-				// parentheses are added around the group.
-				return string.Join(string.Format(" {0} ", groupConstraint.GroupType.ToString()), subConstraintsArray);
+				// Sub-conditions are joined with the group type name, for example " And ". A
+				// non-empty group is wrapped in parentheses.
+				return subConstraintsArray.Length == 0 ? string.Empty : string.Format("({0})", string.Join(string.Format(" {0} ", groupConstraint.GroupType.ToString()), subConstraintsArray));
 			}
 
 			// Any constraint that is neither an attribute nor a group is rejected.
