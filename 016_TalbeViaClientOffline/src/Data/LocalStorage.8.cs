@@ -337,9 +337,9 @@ namespace TalbeVia.Client.Offline.Data
 					command.AddParameter("@entityId", Entities.GetEntity(objectType).EntityIdForSql);
 					command.AddParameter("@attributeId", listE.AttributeId);
 					var refIdParam = command.AddParameter("@referenceId", 0);
-					// @referenceEntityId is always 0 here, so only rows stored with
-					// ReferencedEntityIDForSQL = 0 match. Rows in ObjectMKeyList are not touched.
-					command.AddParameter("@referenceEntityId", 0);
+					// @referenceEntityId is the list target entity's EntityIdForSql, so only rows stored
+					// with that ReferencedEntityIDForSQL match. Rows in ObjectMKeyList are not touched.
+					command.AddParameter("@referenceEntityId", Entities.GetEntity(RepositoryManager.GetChild(objectType, listName).Entity.Name).EntityIdForSql);
 
 					foreach (var k in list)
 					{
@@ -460,7 +460,7 @@ namespace TalbeVia.Client.Offline.Data
 						}
 
 						// сохранение связей в списке на объект
-						AddToList(objectId, objectType, parentAttribute.Name, objectKeys, !merge);
+						AddToList(objectId, objectType, parentAttribute.Name, objectKeys, !merge && childTypeName == childTypeNames[0]);
 					}
 				}
 
