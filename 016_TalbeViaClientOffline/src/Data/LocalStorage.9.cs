@@ -598,11 +598,13 @@ namespace TalbeVia.Client.Offline.Data
                     }
                 }
             }
-            // The loop walks a snapshot of the direct dependents. Ids appended by deeper calls are
-            // not walked again at this level.
+            // The loop walks the list as it grows, one level per id. Each id is collected once, so
+            // ids already seen are not walked again.
             if (recursive)
-                foreach (var id in ids.ToArray())
-                    ids.AddRange(this.GetDependentRequests(id, newIdOnly, true, includeData).Select(r => r.ID));
+                for (var i = 0; i < ids.Count; i++)
+                    foreach (var dep in this.GetDependentRequests(ids[i], newIdOnly, false, false))
+                        if (dep.ID != requestId && !ids.Contains(dep.ID))
+                            ids.Add(dep.ID);
 
             // The collected ids are loaded in one final pass and ordered by Order.
             return this.GetRequestsById(ids.ToArray(), includeData);
