@@ -577,6 +577,8 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             ILocalAttribute exists;
 
             var attributeAlredyExists = schema.Attributes.TryGetValue(localAttribute.Name, out exists);
+            if (attributeAlredyExists)
+                localAttribute.AttributeId = exists.AttributeId;
             // An equal existing attribute is kept as it is. A differing one is updated and flags
             // the entity.
             var attributeAlreadyValid = attributeAlredyExists && exists.Equals(localAttribute);
@@ -683,7 +685,13 @@ namespace TalbeVia.Client.Offline.Data.RepositorySynchronization
             // Reusing the existing id lets Equals compare like with like and makes the update hit
             // the same row.
             if (attributeAlredyExists)
+            {
                 listAttribute.AttributeId = exists.AttributeId;
+                var existsList = exists as LocalListAttribute;
+                if (existsList != null)
+                    foreach (var detail in existsList.DetailAttributes)
+                        listAttribute.DetailAttributes.Add(detail);
+            }
 
             var attributeAlreadyValid = attributeAlredyExists && exists.Equals(listAttribute);
 
