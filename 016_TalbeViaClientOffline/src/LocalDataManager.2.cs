@@ -62,7 +62,8 @@ namespace TalbeVia.Client.Offline
             XmlNodeList actionNodes = LocalDataManagerHelper.GetActionNodes(requestDocument);
 
         // Every action node is handled in turn. READ answers on its own and skips the shared
-        // registration below, while any other node falls through and is queued.
+        // registration below, while any other node marks the request to be queued once.
+        var needsRegistration = false;
         foreach ( XmlNode actionNode in actionNodes)
         {
                switch (actionNode.Name)
@@ -94,15 +95,20 @@ namespace TalbeVia.Client.Offline
                    case "UPDATE":
                        IDictionary<CompoundKey, ILightData> newKeys = new Dictionary<CompoundKey, ILightData>();
                        // pks, fileVersions and files are declared before the loop and keep growing
-                       // over all UPDATE nodes. Each later registration therefore also carries the
-                       // keys and files of the earlier nodes.
-                       fromRequest = ParseUpdateRequest(actionNode, pks, fileVersions, files, newKeys);
+                       // over all UPDATE nodes. The single registration after the loop therefore
+                       // carries the keys, files and objects to return of all of them.
+                       var updateObjects = ParseUpdateRequest(actionNode, pks, fileVersions, files, newKeys);
+                       fromRequest = fromRequest == null ? updateObjects : fromRequest.Concat(updateObjects).ToArray();
                        receiver.TakeDataLight(CommonUtils.ConvertToLong(requestHandle.Guid), newKeys);
                        break;
                }
+               needsRegistration = true;
+            }
+            if (needsRegistration)
+            {
             
-              // This part also runs for actions other than READ and UPDATE. For those, fromRequest
-              // still holds the last UPDATE's value, or null.
+              // This part also runs for actions other than READ and UPDATE. fromRequest holds the
+              // objects of all UPDATE nodes, or null.
               IRequest request = null;
               var hasFiles = false;
               // When files were extracted, the serialized document is queued instead of the
