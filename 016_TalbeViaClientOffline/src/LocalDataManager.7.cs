@@ -239,6 +239,9 @@ namespace TalbeVia.Client.Offline
                 objectDataRequests.Add(fileDataRequest);
             }
 
+            if (fileResultObject == null)
+                return;
+
             //Парсинг списков(Только Versions)
             foreach (XmlNode listNode in objectNode.ChildNodes) //Может не содержать ни одного дочернего узла
             {
