@@ -225,7 +225,7 @@ namespace TalbeVia.Client.Offline
             {
                 //Удаление можно проверить только по состоянию объекта.
                 if (objectData.Data == null || objectData.Data.Tables.Count == 0 || 
-                    objectData.Data.Tables[objectData.ObjectType].Rows.Count == 0)
+                    (objectData.Data.Tables.Contains(objectData.ObjectType) && objectData.Data.Tables[objectData.ObjectType].Rows.Count == 0))
                 {
                     _localStorage.DeleteObject(objectData.ID, objectData.ObjectType, false);
                     log.DebugFormat("<LocalDataManager>: <HandleRequestCompleted> удаление объекта: запрос [{0}] ObjectID [{1}] ObjectType [{2}] ",
