@@ -86,7 +86,7 @@ namespace TalbeVia.Client.Offline
             // Stays at -1 when the key column is absent, which skips the storage lookup and yields
             // DateTime.MinValue.
             long objectId = -1;
-            if (objectAttributess.Table.Columns.Contains(entity.SingleModelKey.Name))
+            if (objectAttributess != null && objectAttributess.Table.Columns.Contains(entity.SingleModelKey.Name))
             {
                 objectId = CommonUtils.ConvertToLong(objectAttributess[entity.SingleModelKey.Name]);
             }
