@@ -677,7 +677,7 @@ namespace TalbeVia.Client.Offline
                                  GetListOptions options, DataSetCallback callback, bool sync)
         {
             log.Info("GetNamedList");
-            IDataManager manager = GetDefinedDataManager(null, containerType, null, null);
+            IDataManager manager = GetDefinedDataManager(null, null, containerID, containerType, listName);
             manager.GetNamedList(containerID, containerType, listName, skip, count, listMode, additionalMembers,
                                  listConstraint, options, callback, sync);
         }
