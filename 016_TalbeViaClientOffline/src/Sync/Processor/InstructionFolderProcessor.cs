@@ -128,6 +128,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                             res = ProcessInstructionList(item, data);
                             break;
                         case RequestTag.InstructionData:
+                        case RequestTag.SubfolderData:
                             res = ProcessInstructionFolderData(data);
                             break;
                         default:
