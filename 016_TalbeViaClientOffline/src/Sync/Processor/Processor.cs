@@ -167,8 +167,8 @@ namespace TalbeVia.Client.Offline.Sync.Processor {
 
       DataRow newAttributes = GetObjectAttributes(data.Data, "CURRENTUSER");
 
-      long newId = CommonUtils.ConvertToLong(newAttributes["ID"]);
-      long oldId = CommonUtils.ConvertToLong(oldAttributes["ID"]);
+      long newId = newAttributes == null ? CommonUtils.ConvertToLong(item.Key.ObjectID1) : CommonUtils.ConvertToLong(newAttributes["ID"]);
+      long oldId = oldAttributes == null || newAttributes == null ? newId : CommonUtils.ConvertToLong(oldAttributes["ID"]);
 
       // The local id is remapped before the key is rewritten and translated, so the save below
       // lands on the new id.
