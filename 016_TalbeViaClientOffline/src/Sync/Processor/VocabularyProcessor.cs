@@ -501,8 +501,10 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 
 		protected virtual IEnumerable<CompoundKey> GetDeleteListId(DataTable serverTableResult, DataTable localTableResult, string[] keys)
 		{
-			// Both tables must be non-null. Keys are compared through CompoundKey equality on the
-			// raw column values.
+			// Nothing is deleted when either table is missing. Keys are compared through
+			// CompoundKey equality on the raw column values.
+			if (serverTableResult == null || localTableResult == null)
+				return Enumerable.Empty<CompoundKey>();
 			var leftIds = from r in localTableResult.AsEnumerable()
 						  select CreateCompoundKey(keys, r);
 			var rightIds = from r in serverTableResult.AsEnumerable()
@@ -520,6 +522,8 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 			DataTable localTableResult, 
 			string[] keys)
 		{
+			if (serverTableResult == null)
+				return Enumerable.Empty<CompoundKey>();
 			var rights = serverTableResult.AsEnumerable();
 			return from sr in rights
 				   select CreateCompoundKey(keys, sr);
@@ -542,12 +546,14 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 
 		protected virtual IEnumerable<CompoundKey> GetObjectsUpdateListId(DataTable serverTableResult, DataTable localTableResult)
 		{
+			if (serverTableResult == null)
+				return Enumerable.Empty<CompoundKey>();
 			var serverID = serverTableResult.Columns["ID"];
 
 			var rightsVersions = serverTableResult.AsEnumerable();
 
 			// With no local rows every server ID is new, so the join is skipped.
-			if (localTableResult.Rows.Count == 0)
+			if (localTableResult == null || localTableResult.Rows.Count == 0)
 				return from sr in rightsVersions
 					   select new CompoundKey(sr[serverID]);
 
