@@ -198,7 +198,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
 
 			if(!isFilePersistent)
 			{
-				int offset = 0;
+				long offset = 0;
 				int chunkSize = GetChunkSize();
 
 				while (offset < localFileInfo.Size)
