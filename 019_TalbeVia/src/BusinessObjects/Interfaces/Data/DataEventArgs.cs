@@ -73,9 +73,8 @@ namespace TalbeVia.BusinessObjects.Interfaces.Data
         /// </remarks>
         public bool IsLight
         {
-            // Returns true for every instance, including those built with a DataSet, so it cannot
-            // tell which form is filled.
-            get { return true; }
+            // Returns true when the instance carries the light data form.
+            get { return this.lightDataRef != null; }
         }
 
         /// <summary>
