@@ -122,6 +122,7 @@ namespace TalbeVia.Common.Client.ExternalApi
         /// </summary>
         /// <param name="ownerFormHandle">Дескриптор окна-владельца</param>
         /// <param name="selectionInfo">Аргументы вызова</param>
+        [OperationContract(AsyncPattern = true)]
         [FaultContract(typeof(AccessDeniedFault))]
         [FaultContract(typeof(OperationDeniedFault))]
         [FaultContract(typeof(ValidationFault))]
