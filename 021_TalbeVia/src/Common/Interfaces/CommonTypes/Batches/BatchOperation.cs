@@ -44,9 +44,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Batches
 
 		public static string MakeIndexRef(int index)
 		{
-			// This closes the reference with IndexRefPrefix rather than IndexRefSuffix, so
-			// MakeIndexRef(2) gives "%OIDX=2%OIDX=".
-			return string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", IndexRefPrefix, index, IndexRefPrefix);
+			// This closes the reference with IndexRefSuffix, so
+			// MakeIndexRef(2) gives "%OIDX=2%".
+			return string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}", IndexRefPrefix, index, IndexRefSuffix);
 		}
 
 		/// <summary>
