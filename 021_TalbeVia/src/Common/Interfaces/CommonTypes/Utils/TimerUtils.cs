@@ -154,7 +154,8 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
             {
                 action = actionData;
                 // A period of -1 ms disables repetition, so the callback fires at most once.
-                timer = new Timer(Callback, this, time, TimeSpan.FromMilliseconds(-1));
+                timer = new Timer(Callback, this, -1, -1);
+                timer.Change(time, TimeSpan.FromMilliseconds(-1));
             }
 
 
@@ -376,11 +377,14 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
                 }
                 finally
                 {
-                    // Read after the lock is released. A Stop during the run leaves it false, so
+                    // Read under execLock again. A Stop during the run leaves it false, so
                     // the timer stays disarmed.
-                    if (started)
+                    lock (execLock)
                     {
-                        StartInternal(timeout);
+                        if (started)
+                        {
+                            StartInternal(timeout);
+                        }
                     }
                 }
             }
