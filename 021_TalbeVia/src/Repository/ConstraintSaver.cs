@@ -241,11 +241,10 @@ namespace TalbeVia.Repository
                 newElem = XmlUtils.AddChild(file, newElem, ConstrConstants.Parameters, log);
                 for (int i = 0; i < constraint.Parameters.Count; i++)
                 {
-                    // newElem is reassigned each pass, so every PARAMETER is nested inside the
-                    // previous one rather than being siblings under PARAMETERS.
-                    newElem = XmlUtils.AddChild(file, newElem, ConstrConstants.Parameter, log);
-                    XmlUtils.AddAttribute(file, newElem, ConstrConstants.ParamName, constraint.Parameters.GetKey(i), log);
-                    XmlUtils.AddAttribute(file, newElem, ConstrConstants.ParamValue, constraint.Parameters.Get(i), log);
+                    // Every PARAMETER is added as a sibling under PARAMETERS.
+                    XmlNode paramElem = XmlUtils.AddChild(file, newElem, ConstrConstants.Parameter, log);
+                    XmlUtils.AddAttribute(file, paramElem, ConstrConstants.ParamName, constraint.Parameters.GetKey(i), log);
+                    XmlUtils.AddAttribute(file, paramElem, ConstrConstants.ParamValue, constraint.Parameters.Get(i), log);
                 }
             }
         }
@@ -261,7 +260,7 @@ namespace TalbeVia.Repository
         /// <summary>
         /// Strings pass through; dates use the sortable "s" form; other enumerables are joined with
         /// commas, e.g. {1, 2, 3} gives "1,2,3" and an empty list gives "". Other values use
-        /// ToString with the current culture.
+        /// ToString with the invariant culture, as do list items.
         /// </summary>
         private static string GetFormattedValue(object value)
         {
@@ -277,14 +276,14 @@ namespace TalbeVia.Repository
             {
                 StringBuilder sb = new StringBuilder();
                 foreach(object item in evalue)
-                    sb.Append(item).Append(',');
+                    sb.Append(Convert.ToString(item, CultureInfo.InvariantCulture)).Append(',');
                 // Drops the trailing comma left by the loop.
                 if (sb.Length > 0)
                     sb.Remove(sb.Length - 1, 1);
                 return sb.ToString();
             }
 
-            return value.ToString();
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         private static string DateToString(DateTime value)
