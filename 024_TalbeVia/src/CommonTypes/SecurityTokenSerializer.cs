@@ -85,6 +85,10 @@ namespace TalbeVia.CommonTypes
             string _tokenXmlElementName;
             string _tokenXmlNamespace;
 
+            // Whole token element, root attributes included. Missing in data stored earlier.
+            [OptionalField]
+            string _tokenXmlOuter;
+
             // Используемый для подтверждения токен.
             // for Asymmetric, Federated keys 
             byte[] _proofToken;
@@ -110,8 +114,9 @@ namespace TalbeVia.CommonTypes
             /// <param name="token"></param>
             public GenericXmlSecurityTokenContainer(GenericXmlSecurityToken token)
             {
-                // Only the element name, namespace and inner XML are kept. Attributes on the root
-                // element itself are not stored, and GetToken rebuilds the element without them.
+                // The element name, namespace and inner XML are kept, together with the whole
+                // element so GetToken can rebuild it with the root attributes.
+                _tokenXmlOuter = token.TokenXml.OuterXml;
                 _tokenXmlNamespace = token.TokenXml.NamespaceURI;
                 _tokenXml = token.TokenXml.InnerXml;
                 _tokenXmlElementName = token.TokenXml.Name;
@@ -144,8 +149,19 @@ namespace TalbeVia.CommonTypes
             {
                 // The throwaway XmlDocument only creates the element. The element name may carry a
                 // prefix, which CreateElement splits off.
-                XmlElement element = new XmlDocument().CreateElement(_tokenXmlElementName, _tokenXmlNamespace);
-                element.InnerXml = _tokenXml;
+                XmlElement element;
+                if (_tokenXmlOuter != null)
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.PreserveWhitespace = true;
+                    doc.LoadXml(_tokenXmlOuter);
+                    element = doc.DocumentElement;
+                }
+                else
+                {
+                    element = new XmlDocument().CreateElement(_tokenXmlElementName, _tokenXmlNamespace);
+                    element.InnerXml = _tokenXml;
+                }
 
                 // The authorization policy collection is always rebuilt empty. Policies on the
                 // original token are not kept.
