@@ -188,11 +188,14 @@ namespace TalbeVia.DataLayer
             {
                 // Data sets are keyed by DataSetName: the first packet with a name is stored as it
                 // is, and later ones with the same name are merged into it.
-                DataSet dataSet = (DataSet)RequestData[data.DataSetName];
-                if (dataSet == null)
-                    RequestData.Add(data.DataSetName, data);
-                else
-                    dataSet.Merge(data);
+                if (_storeData)
+                {
+                    DataSet dataSet = (DataSet)RequestData[data.DataSetName];
+                    if (dataSet == null)
+                        RequestData.Add(data.DataSetName, data);
+                    else
+                        dataSet.Merge(data);
+                }
 
                 // DataReceived is raised inside the lock, so a subscriber calling GetDataSet on
                 // another thread waits until this handler returns.

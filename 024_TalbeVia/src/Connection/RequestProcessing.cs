@@ -376,13 +376,16 @@ namespace TalbeVia.Connection
 				// The first portion for a name is stored as is, and later ones with the same
 				// DataSetName are merged into it. Handlers get only the incoming portion and run
 				// while the lock is held.
-				saveData = (DataSet)RequestData[data.DataSetName];
-				if (saveData == null)
-                    RequestData.Add(data.DataSetName, data);
-				else 
-				{					
-					// Слить данные с имеющимися.
-					saveData.Merge(data);
+				if (_StoreData)
+				{
+					saveData = (DataSet)RequestData[data.DataSetName];
+					if (saveData == null)
+						RequestData.Add(data.DataSetName, data);
+					else 
+					{					
+						// Слить данные с имеющимися.
+						saveData.Merge(data);
+					}
 				}
 
 				// Скажем всем, что получены данные.
