@@ -254,7 +254,7 @@ namespace TalbeVia.DataLayer {
                 // null, so exceptions always travel to the posted callback instead of being thrown
                 // on the pool thread. The callback post is queued before any SessionInvalidation
                 // post. On a context that runs posts in order, the callback therefore runs first.
-                ThreadPool.QueueUserWorkItem(x => InvokeBusinessMethod(method, (output, exception, options) => SyncronizationContext.Post(y => callback(output, exception, options), null)));
+                ThreadPool.QueueUserWorkItem(x => InvokeBusinessMethod(method, (output, exception, options) => SyncronizationContext.Post(y => { if (callback != null) callback(output, exception, options); }, null)));
             }
         }
 
@@ -384,7 +384,7 @@ namespace TalbeVia.DataLayer {
             // the exception.
             var callback2 = new Callback<long>(delegate(long r, Exception e, ParseDataOptions o) { if (callback != null) callback((int)r, e, o); });
 
-            InvokeBusinessMethod(x=>x.GetObjectsCount(CurrentConnection.SessionID, objectType, constraint), callback2);
+            RunBusinessMethod(sync, x=>x.GetObjectsCount(CurrentConnection.SessionID, objectType, constraint), callback2);
         }
 
         public int GetObjectsCount(string objectType, string constraint) {
