@@ -27,13 +27,14 @@ namespace TalbeVia.DataLayer
 			public Collection(StreamSourceProvider owner)
 			{
 				_owner = owner;
+				_streams = new List<StreamSource>(owner._streams);
 			}
 
 			public IEnumerator<Stream> GetEnumerator()
 			{
 				// Each stream is opened lazily as the enumeration reaches it, and every
 				// enumeration opens fresh streams.
-				foreach (var source in _owner._streams)
+				foreach (var source in _streams)
 					yield return source.OpenStream();
 			}
 
@@ -50,14 +51,16 @@ namespace TalbeVia.DataLayer
 
 			public void Dispose()
 			{
-				// Disposing any collection empties the shared list, so the provider yields nothing
-				// from then on.
-				_owner._streams.Clear();
+				// Disposing a collection empties only its own copy of the list, so the provider
+				// and other collections are unaffected.
+				_streams.Clear();
 			}
 
 			#endregion
 
 			private readonly StreamSourceProvider _owner;
+
+			private readonly List<StreamSource> _streams;
 		}
 	}
 }
