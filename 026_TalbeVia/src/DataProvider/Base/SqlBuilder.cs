@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -3340,7 +3341,7 @@ namespace TalbeVia.DataProvider.Base
                                     
                                     if (owner.Command.Parameters.Contains(defaultName))
                                     {
-                                        object commandValue = ((IDbDataParameter)owner.Command.Parameters[defaultValue]).Value;
+                                        object commandValue = ((IDbDataParameter)owner.Command.Parameters[defaultName]).Value;
                                         if (Convert.ToInt64(commandValue) != idValue)
                                         {
                                             throw new SqlBuilderException(log,
@@ -3895,7 +3896,13 @@ namespace TalbeVia.DataProvider.Base
             {
                 if (_value != null)
                 {
-                    return _value.ToString();
+                    var text = _value.ToString();
+                    long number;
+                    if (CommonUtils.TryConvertTo(text, out number))
+                    {
+                        return number.ToString(CultureInfo.InvariantCulture);
+                    }
+                    return "'" + Unwrap(text).Replace("'", "''") + "'";
                 }
                 return string.Empty;
             }
