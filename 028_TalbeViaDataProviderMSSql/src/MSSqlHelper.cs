@@ -171,7 +171,10 @@ namespace TalbeVia.DataProvider.MSSql
 		public string FixNestedQuery(string nestedQuery, string parameterName)
 		{
 			// Вставим присваивание параметру 
-			return nestedQuery.Replace("SELECT", " SELECT " + parameterName + "=", StringComparison.OrdinalIgnoreCase);
+			int selectIndex = nestedQuery.IndexOf("SELECT", StringComparison.OrdinalIgnoreCase);
+			if (selectIndex < 0)
+				return nestedQuery;
+			return nestedQuery.Substring(0, selectIndex) + " SELECT " + parameterName + "=" + nestedQuery.Substring(selectIndex + "SELECT".Length);
 		}
 
 		/// <summary>

@@ -135,9 +135,20 @@ namespace TalbeVia.DataProvider.Oracle
         }
         public string FixNestedQuery(string nestedQuery, string parameterName)
         {
-            // Every case-sensitive "FROM" gets the INTO, so the text should hold a single
-            // upper-case FROM.
-            return nestedQuery.Replace("FROM", " INTO " + parameterName + " FROM ");
+            // Only the outer query gets the INTO: before the first case-sensitive "FROM" after its
+            // SELECT that is not inside the parentheses of an inner query.
+            int selectIndex = nestedQuery.IndexOf("SELECT", StringComparison.OrdinalIgnoreCase);
+            int depth = 0;
+            for (int i = selectIndex + 1; selectIndex >= 0 && i < nestedQuery.Length; i++)
+            {
+                if (nestedQuery[i] == '(')
+                    depth++;
+                else if (nestedQuery[i] == ')')
+                    depth--;
+                else if (depth == 0 && string.CompareOrdinal(nestedQuery, i, "FROM", 0, 4) == 0)
+                    return nestedQuery.Substring(0, i) + " INTO " + parameterName + " FROM " + nestedQuery.Substring(i + 4);
+            }
+            return nestedQuery;
         }
 
         public bool SkipSeqConstraints()
