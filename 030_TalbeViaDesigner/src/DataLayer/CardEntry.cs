@@ -168,7 +168,7 @@ namespace TalbeVia.Designer.DataLayer
         #region Privates
         /// <summary>
         /// Throws ApplicationException when the entity is unknown. If CardLoader fails, the error
-        /// is only logged and 0 is returned.
+        /// is logged and rethrown.
         /// </summary>
         private int GetObjectTypeID(string nameOfEntity)
         {
@@ -188,6 +188,7 @@ namespace TalbeVia.Designer.DataLayer
             catch (Exception ex)
             {
                 log.Error("Ошибка пр получении id сущности", ex);
+                throw;
             }
 
             if (ObjectTypeID != -1 && ObjectTypeID != id)
