@@ -241,8 +241,9 @@ namespace TalbeVia.Designer.DataLayer
             {
                 rb = CreateUpdateRequest(cardEntry, "CREATE");
                 executeRes = ExecuteUpdateRequest(rb);
-                // Runs even when the create did not complete, so it relies on light data having
-                // arrived.
+                // Runs only when the create completed and light data arrived.
+                if (executeRes != RequestState.Completed || requestResult == null)
+                    return false;
                 cardEntry.ID = GetIDFromLightData();
             }
             else
