@@ -231,8 +231,8 @@ namespace TalbeVia.Designer.Forms
         }
 
         /// <summary>
-        /// Closing is cancelled when the save prompt returns Cancel; Yes saves first but closes
-        /// even if the save reports an error.
+        /// Closing is cancelled when the save prompt returns Cancel; Yes saves first and closes
+        /// even if the save reports an error, but stays open when the user code is invalid.
         /// </summary>
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
@@ -240,7 +240,16 @@ namespace TalbeVia.Designer.Forms
             switch (result)
             {
                 case DialogResult.Yes:
-                    SaveToServer();
+                    try
+                    {
+                        SaveToServer();
+                    }
+                    catch (UserCodeException ex)
+                    {
+                        MessageBox.Show(ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        e.Cancel = true;
+                        break;
+                    }
                     DestroyDesigner();
                     base.OnClosing(e);
                     break;
@@ -495,7 +504,7 @@ namespace TalbeVia.Designer.Forms
 
         private void New()
         {
-            if (!DestroyDesigner())
+            if (!PromptSaveAndDestroyDesigner())
             {
                 return;
             }
@@ -511,7 +520,10 @@ namespace TalbeVia.Designer.Forms
             CreateDesigner(_loader);
             // Default property values are applied only for a brand new form, not for forms opened
             // from the server or a file.
-            _host.SetupDefaultPropertyValues();
+            if (_host != null)
+            {
+                _host.SetupDefaultPropertyValues();
+            }
         }
 
         /// <summary>
@@ -560,7 +572,7 @@ namespace TalbeVia.Designer.Forms
 
         private void OpenFromServer()
         {
-            if (!DestroyDesigner())
+            if (!PromptSaveAndDestroyDesigner())
             {
                 return;
             }
@@ -596,7 +608,7 @@ namespace TalbeVia.Designer.Forms
 
         private void OpenFromFile()
         {
-            if (!DestroyDesigner())
+            if (!PromptSaveAndDestroyDesigner())
             {
                 return;
             }
@@ -791,7 +803,7 @@ namespace TalbeVia.Designer.Forms
 
         private void miFormClose_Click(object sender, EventArgs e)
         {
-            DestroyDesigner();
+            PromptSaveAndDestroyDesigner();
         }
 
         private void miFormCardManage_Click(object sender, EventArgs e)
@@ -801,7 +813,7 @@ namespace TalbeVia.Designer.Forms
 
         private void miFormExit_Click(object sender, EventArgs e)
         {
-            if (DestroyDesigner())
+            if (PromptSaveAndDestroyDesigner())
             {
                 Close();
             }
@@ -984,7 +996,15 @@ namespace TalbeVia.Designer.Forms
                 DialogResult dr = PromptSaveToServer();
                 if (dr == DialogResult.Yes)
                 {
-                    SaveToServer();
+                    try
+                    {
+                        SaveToServer();
+                    }
+                    catch (UserCodeException ex)
+                    {
+                        MessageBox.Show(ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
+                    }
                 }
                 else
                 {
@@ -1052,6 +1072,10 @@ namespace TalbeVia.Designer.Forms
                         CreateDesignerWithoutUI(_loader, out openException);
                     }
                     catch
+                    {
+                        MarkErrorCard(curPackageItem, _wait_form, openException);
+                    }
+                    if (curPackageItem.Status != Status.Error && (_loader == null || !string.IsNullOrEmpty(openException)))
                     {
                         MarkErrorCard(curPackageItem, _wait_form, openException);
                     }
@@ -1128,7 +1152,7 @@ namespace TalbeVia.Designer.Forms
         private void LoadCardFromErrorPanel()
         {
             //если не получится разрушить дезайнер то загружать карту не надо
-            if (!DestroyDesigner())
+            if (!PromptSaveAndDestroyDesigner())
             {
                 return;
             }
@@ -1157,6 +1181,32 @@ namespace TalbeVia.Designer.Forms
             CardEntry loadedCard = errorCard.Card;
             _loader = new LDDesignerLoader(loadedCard);
             CreateDesigner(_loader);
+        }
+
+        /// <summary>
+        /// Offers to save unsaved changes before the designer is destroyed; Cancel or invalid user
+        /// code keeps the current card open.
+        /// </summary>
+        private bool PromptSaveAndDestroyDesigner()
+        {
+            DialogResult result = PromptSaveToServer();
+            if (result == DialogResult.Cancel)
+            {
+                return false;
+            }
+            if (result == DialogResult.Yes)
+            {
+                try
+                {
+                    SaveToServer();
+                }
+                catch (UserCodeException ex)
+                {
+                    MessageBox.Show(ex.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return false;
+                }
+            }
+            return DestroyDesigner();
         }
 
         /// <summary>
@@ -1875,7 +1925,7 @@ namespace TalbeVia.Designer.Forms
             this.miFormExit.Size = new System.Drawing.Size(260, 22);
             this.miFormExit.Text = "В&ыход";
             this.miFormExit.ToolTipText = "Закрыть редактор форм";
-            this.miFormExit.Click += new System.EventHandler(this.miFormClose_Click);
+            this.miFormExit.Click += new System.EventHandler(this.miFormExit_Click);
             // 
             // miEdit
             // 
