@@ -158,10 +158,10 @@ namespace TalbeVia.Designer.Host.CardPackageHandler
             img.AddImage(TalbeViaResourceManager.Instance.GetBitmap("FormsGroup", "Notrunned", new Size(16, 16)));
             cmbStatus.SmallImages = img;
             // The image indexes 0 to 3 follow the AddImage order above.
-            cmbStatus.Items.Add(new ImageComboBoxItem("error", Status.Error, 0));
-            cmbStatus.Items.Add(new ImageComboBoxItem("ok", Status.Compiled, 1));
-            cmbStatus.Items.Add(new ImageComboBoxItem("processing", Status.Processing, 2));
-            cmbStatus.Items.Add(new ImageComboBoxItem("notRunned", Status.NotRunned, 3));
+            cmbStatus.Items.Add(new ImageComboBoxItem("error", (int)Status.Error, 0));
+            cmbStatus.Items.Add(new ImageComboBoxItem("ok", (int)Status.Compiled, 1));
+            cmbStatus.Items.Add(new ImageComboBoxItem("processing", (int)Status.Proceed, 2));
+            cmbStatus.Items.Add(new ImageComboBoxItem("notRunned", (int)Status.NotRunned, 3));
             cmbStatus.GlyphAlignment = HorzAlignment.Center;
             view.Columns["status"].ColumnEdit = cmbStatus;
             view.Columns["status"].ShowButtonMode = ShowButtonModeEnum.ShowOnlyInEditor;
