@@ -208,7 +208,9 @@ namespace TalbeVia.Designer.Host
                     // looks up.
                     string className = compilerParams.MainClass + ".resources";
 
-                    tempClassResources = Path.Combine(bOUtilAssemblyFile, className);
+                    var resourcesDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+                    Directory.CreateDirectory(resourcesDir);
+                    tempClassResources = Path.Combine(resourcesDir, className);
 
                     using (BinaryWriter sw = new BinaryWriter(File.Create(tempClassResources)))
                     {
@@ -254,7 +256,10 @@ namespace TalbeVia.Designer.Host
                 if (tempkeyfile != null)
                     File.Delete(tempkeyfile);
                 if (tempClassResources != null)
+                {
                     File.Delete(tempClassResources);
+                    Directory.Delete(Path.GetDirectoryName(tempClassResources));
+                }
             }
         }
 
