@@ -100,8 +100,7 @@ namespace TalbeVia.Designer.Host.CodeParser
             List<string> usings = new List<string>();
             while (!finished)
             {
-                // A "using" inside the namespace body, such as a using statement, is also picked
-                // up.
+                // Only "using" keywords before the first class are taken as directives.
                 string usingText = FindUsingBlock(searchIndex, code, out searchIndex);
 
                 // Loop stops only when no further "using" is found; the returned text is the
@@ -122,18 +121,29 @@ namespace TalbeVia.Designer.Host.CodeParser
         private string FindUsingBlock(int startSearchPosition, string code, out int endBlockIndex)
         {
             int usingStart = code.IndexOf("using" , startSearchPosition);
-            if (usingStart == -1)
+            while (usingStart != -1 && !IsUsingKeyword(code, usingStart))
+            {
+                usingStart = code.IndexOf("using", usingStart + 1);
+            }
+            int classStart = code.IndexOf("class");
+            int usingEnds = usingStart == -1 ? -1 : code.IndexOf(";", usingStart);
+            if (usingStart == -1 || usingEnds == -1 || (classStart != -1 && usingStart > classStart))
             {
                 endBlockIndex = -1;
                 return string.Empty;
             }
 
-            int usingEnds = code.IndexOf(";", usingStart);
-            // Resumes one past the ';'. If no ';' follows, usingEnds is -1, the Substring length
-            // is negative and it throws.
+            // Resumes one past the ';'.
             endBlockIndex = usingEnds + 1;
 
             return code.Substring(usingStart + "using".Length , usingEnds - usingStart - "using".Length);
+        }
+
+        private static bool IsUsingKeyword(string code, int index)
+        {
+            int after = index + "using".Length;
+            bool startOk = index == 0 || !(char.IsLetterOrDigit(code[index - 1]) || code[index - 1] == '_');
+            return startOk && after < code.Length && char.IsWhiteSpace(code[after]);
         }
     }
 }
