@@ -58,8 +58,8 @@ namespace TalbeVia.Designer.Host.Controls {
 
       /// <summary>
       /// Tokens must be ordered by start. If none overlap, the same list is returned; otherwise a
-      /// new list keeps the first token of each overlapping run. Because of &lt;=, a token starting
-      /// exactly at the previous end also counts: 0-5, 5-8, 9-12 gives 0-5, 9-12.
+      /// new list keeps the first token of each overlapping run. Ends are exclusive, so a token starting
+      /// exactly at the previous end does not count: 0-5, 5-8, 7-12 gives 0-5, 5-8.
       /// </summary>
       public static Tc FastNormalize<Tc,Ti>(Tc sorceTokens, Func<Ti, int> start, Func<Ti, int> end)
         where Tc : System.Collections.IList, new() {
@@ -67,7 +67,7 @@ namespace TalbeVia.Designer.Host.Controls {
         bool overlapped = false;
         foreach (var item in sorceTokens.Cast<Ti>()) {
           // если текущий токен начинается раньше конца предыдущего. Данные не нормализованны.
-          if (start(item) <= lastEnd) {
+          if (start(item) < lastEnd) {
             overlapped = true;
             break;
           }
@@ -81,7 +81,7 @@ namespace TalbeVia.Designer.Host.Controls {
         var result = new Tc();
         foreach (var item in sorceTokens.Cast<Ti>()) {
           // перекрывающиеся токены пропускаем
-          if (start(item) > lastEnd) {
+          if (start(item) >= lastEnd) {
             lastEnd = end(item);
             result.Add(item);
           }
