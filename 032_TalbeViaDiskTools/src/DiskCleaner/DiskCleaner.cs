@@ -276,9 +276,15 @@ namespace TalbeVia.DiskTools.DiskCleaner
 					_log.Debug("Удаляем пустые директории группы: " + item);
 					try
 					{
-						// Uses item.Folder as given, without the resolution against the assembly
-						// directory that GetFileList applies to relative paths.
-						DirectoryInfo rootDir = new DirectoryInfo(item.Folder);
+						// A relative item.Folder is resolved against the assembly directory, the
+						// same way GetFileList resolves it.
+						string rootPath = item.Folder;
+						if (!System.IO.Path.IsPathRooted(rootPath))
+						{
+							Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+							rootPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(assembly.Location), rootPath);
+						}
+						DirectoryInfo rootDir = new DirectoryInfo(rootPath);
 						int founded;
 						int removed;
 						// false keeps the configured root folder itself even when it is empty;
