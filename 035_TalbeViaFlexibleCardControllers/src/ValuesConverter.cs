@@ -257,7 +257,7 @@ namespace TalbeVia.FlexibleCard.Controllers
 
             // Only configured columns that exist in the table are selected. The others still
             // appear in each row with the placeholder text.
-            if (attributeChoiceView is ITableView)
+            if (attributeChoiceView is ITableView && attributeChoiceView.AttributeColumns != null)
             {
                 var columns = attributeChoiceView.AttributeColumns;
                 foreach (AttributeColumn column in columns)
@@ -509,7 +509,7 @@ namespace TalbeVia.FlexibleCard.Controllers
                 members.Add(ParentValueAttr);
             }
             
-            if (attributeChoiceView is ITableView)
+            if (attributeChoiceView is ITableView && attributeChoiceView.AttributeColumns != null)
             {
                 var columns = attributeChoiceView.AttributeColumns;
                 foreach (AttributeColumn column in columns)
@@ -524,7 +524,7 @@ namespace TalbeVia.FlexibleCard.Controllers
             {
                 if (CommonUtils.ObjectsEqual(dataRow.GetObject(keyColumn), id))
                 {
-                    if (objectTypeCategory == ObjectCategory.Tree)
+                    if ((objectTypeCategory == ObjectCategory.Tree) && (!(attributeChoiceView is ITableView)))
                     {
                         if (attributeChoiceView is IListBox)
                         {
