@@ -107,7 +107,7 @@ namespace TalbeVia.FlexibleCard.Loader
             foreach (Type type in types)
             {
                 // Документарная карточка наследуется от CardBase.
-                if (type.BaseType.FullName.EndsWith(CardType))
+                if (type.BaseType != null && type.BaseType.FullName.EndsWith(CardType))
                 {
                     typeName = type.FullName;
                     break;

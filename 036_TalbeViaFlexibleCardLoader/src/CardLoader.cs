@@ -347,7 +347,7 @@ namespace TalbeVia.FlexibleCard.Loader
             int i = 0;
             foreach (Type type in loadedAssembly.GetTypes())
             {
-                if (type.BaseType.FullName.EndsWith("FlexibleCardBase"))// Документарная ГРК
+                if (type.BaseType != null && type.BaseType.FullName.EndsWith("FlexibleCardBase"))// Документарная ГРК
                 {
                     if (string.Empty == cardType)
                         cardType = type.FullName;
