@@ -628,9 +628,10 @@ namespace TalbeVia.FlexibleCard.Loader
             //Формат имени гибкой карточки Flex_number
             //Если найден ObjTypeID в имени сущности, то он и возвращается
             int pos = entityName.IndexOf("_");
-            if (pos >= 0 && entityName.Length > pos + 1)
+            long parsedTypeId;
+            if (pos >= 0 && entityName.Length > pos + 1 && long.TryParse(entityName.Substring(pos + 1), out parsedTypeId))
             {
-                return long.Parse(entityName.Substring(pos + 1));
+                return parsedTypeId;
             }
 
             var entity = Instance.RepositoryManager.GetEntity(entityName);
