@@ -310,6 +310,7 @@ namespace TalbeVia.GuiBase
 			Action action;
 			if (_actionMap.TryGetValue(item.Item1, out action))
 			{
+				_actionMap.Remove(item.Item1);
 				SafeExec(action);
 			}
 		}
