@@ -129,6 +129,8 @@ namespace TalbeVia.GuiBase
 		{
 			// The resolved text is a format string. With arguments, any literal brace in it must
 			// be doubled, or string.Format throws FormatException.
+			if (args == null || args.Length == 0)
+				return GetResourceString(resourceName);
 			return string.Format(GetResourceString(resourceName), args);
 		}
 
