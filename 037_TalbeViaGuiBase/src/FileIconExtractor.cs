@@ -34,7 +34,9 @@ namespace TalbeVia.GuiBase
 			{
 				// Icon.FromHandle does not take ownership of the handle, so disposing the Icon
 				// does not release the shell icon.
-				value = Icon.FromHandle(shinfo.hIcon);
+				using (Icon shellIcon = Icon.FromHandle(shinfo.hIcon))
+					value = (Icon)shellIcon.Clone();
+				Win32.DestroyIcon(shinfo.hIcon);
 			}
 			return value;
 		}
@@ -56,7 +58,9 @@ namespace TalbeVia.GuiBase
 			Icon value = null;
 			if (shinfo.hIcon != IntPtr.Zero)
 			{
-				value = Icon.FromHandle(shinfo.hIcon);
+				using (Icon shellIcon = Icon.FromHandle(shinfo.hIcon))
+					value = (Icon)shellIcon.Clone();
+				Win32.DestroyIcon(shinfo.hIcon);
 			}
 			return value;
 		}
@@ -107,6 +111,9 @@ namespace TalbeVia.GuiBase
                 ref SHFILEINFO psfi,
                 uint cbSizeFileInfo,
                 uint uFlags);
+
+            [DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
 
         /// <summary>
@@ -119,7 +126,7 @@ namespace TalbeVia.GuiBase
             /// Marshal.SizeOf and the returned fields will be wrong.
             /// </summary>
             public IntPtr hIcon;
-            public IntPtr iIcon;
+            public int iIcon;
             public uint dwAttributes;
             /// <summary>
             /// 260 matches the usual Windows path length limit; 80 is the fixed type-name buffer.
