@@ -46,9 +46,8 @@ namespace TalbeVia.GuiBase
         public new DialogMessageResult DialogResult
         {
             // Hides Form.DialogResult, so the ShowDialog result is ignored. Closing without a
-            // button keeps the field's value, which is Cancel on the first showing. The field is
-            // never reset, so a later showing closed from the title bar returns the earlier
-            // button.
+            // button keeps the field's value, which is Cancel on the first showing. DialogShow
+            // resets the field to Cancel before every showing.
             get { return dialogResult; }
         }
 
@@ -81,6 +80,7 @@ namespace TalbeVia.GuiBase
             // A new list on every showing drops ticks from earlier showings. The list is null
             // until this runs, so entries must not be ticked before the first DialogShow call.
             SelectedValues=new List<Guid>();
+            dialogResult = DialogMessageResult.Cancel;
 
             ShowDialog(owner);
             return dialogResult;
