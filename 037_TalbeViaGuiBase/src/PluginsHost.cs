@@ -148,19 +148,22 @@ namespace TalbeVia.GuiBase
             {
                 return;
             }
-            // An exception from any plugin stops notification of the remaining plugins and is
-            // discarded.
-            try
+            // An exception from any plugin is logged and the remaining plugins are still
+            // notified.
+            foreach (var plugin in _plugins)
             {
-                foreach (var plugin in _plugins)
+                try
                 {
                     if (plugin.FormNames.Contains(form.MefName))
                     {
                         plugin.OnFormCreated(new ComposableForm(form));
                     }
                 }
+                catch (Exception exc)
+                {
+                    log.Warn("Plugin OnFormCreated error", exc);
+                }
             }
-            catch (Exception) { }
         }
     }
 }
