@@ -285,18 +285,18 @@ namespace TalbeVia.GuiBase.Providers
                 var index = subItemActions.ItemLinks.IndexOf(link);
                 for (var i = index + 1; i < subItemActions.ItemLinks.Count + 1; i++)
                 {
-                    if (i >= subItemActions.ItemLinks.Count - 1 || (int)subItemActions.ItemLinks[i].Item.Tag != (int)subItemActions.ItemLinks[i + 1].Item.Tag)
+                    if (i >= subItemActions.ItemLinks.Count - 1 || !(subItemActions.ItemLinks[i].Item.Tag is int) || !(subItemActions.ItemLinks[i + 1].Item.Tag is int) || (int)subItemActions.ItemLinks[i].Item.Tag != (int)subItemActions.ItemLinks[i + 1].Item.Tag)
                         break;
 
-                    if ((int)subItemActions.ItemLinks[i].Item.Tag == (int)subItemActions.ItemLinks[index].Item.Tag)
+                    if (subItemActions.ItemLinks[index].Item.Tag is int && (int)subItemActions.ItemLinks[i].Item.Tag == (int)subItemActions.ItemLinks[index].Item.Tag)
                         return;
                 }
                 for (var i = index - 1; i >= 0; i--)
                 {
-                    if ((i <= 0) || (int)subItemActions.ItemLinks[i].Item.Tag != (int)subItemActions.ItemLinks[i - 1].Item.Tag)
+                    if ((i <= 0) || !(subItemActions.ItemLinks[i].Item.Tag is int) || !(subItemActions.ItemLinks[i - 1].Item.Tag is int) || (int)subItemActions.ItemLinks[i].Item.Tag != (int)subItemActions.ItemLinks[i - 1].Item.Tag)
                         break;
 
-                    if ((int)subItemActions.ItemLinks[i].Item.Tag == (int)subItemActions.ItemLinks[index].Item.Tag)
+                    if (subItemActions.ItemLinks[index].Item.Tag is int && (int)subItemActions.ItemLinks[i].Item.Tag == (int)subItemActions.ItemLinks[index].Item.Tag)
                         return;
                 }
                 subItemActions.ItemLinks.Remove(link);
