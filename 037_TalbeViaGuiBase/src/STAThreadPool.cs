@@ -276,9 +276,8 @@ namespace TalbeVia.GuiBase
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.IsBackground = true;
                 thread.Start();
-                // _thread is assigned only while it is still null, so later replacement threads do
-                // not overwrite it.
-                Interlocked.CompareExchange(ref _thread, thread, null);
+                // _thread always holds the latest started thread, so Dispose waits for the live one.
+                Interlocked.Exchange(ref _thread, thread);
             }
         }
     }
