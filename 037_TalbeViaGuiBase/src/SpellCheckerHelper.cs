@@ -88,9 +88,9 @@ namespace TalbeVia.GuiBase
                 ConfigurationHelper.UserConfig.SetConfigurationBool("SpellCheckerOptions", "SpellCheckerEnabled", _spellCheckingEnabled);
 
                 // Dictionaries stay empty when startup found checking disabled. Turning it on
-                // later calls Initialize.
+                // later loads them.
                 if (value && _storage.Dictionaries.Count == 0)
-                    Initialize();
+                    InternalInitialize();
             }
         }
 
@@ -147,8 +147,8 @@ namespace TalbeVia.GuiBase
             spellChecker.Dictionaries.AddRange(Instance.Dictionaries);
 
             spellChecker.SpellCheckMode = SpellCheckMode.AsYouType;
-            // The limit comes from SpellCheckerOptionsLimit, default 5. It stays 0 when checking
-            // was disabled at startup, because InternalInitialize returned before reading it.
+            // The limit comes from SpellCheckerOptionsLimit, default 5. It is read together with
+            // the dictionaries, also when checking is turned on after a disabled startup.
             spellChecker.CheckAsYouTypeOptions.SuggestionCount = _suggestionLimit;
 
             spellChecker.SetShowSpellCheckMenu(control, true);
