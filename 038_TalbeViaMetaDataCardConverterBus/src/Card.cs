@@ -208,7 +208,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                         // The key includes the formula, so the same column with a different
                         // formula counts as a separate field, for example "DOCS.NAME$" versus
                         // "DOCS.NAME$<formula>".
-                        String key = CardView.tablePaths[vc.TableAlias] + "." + vc.Name.ToUpper() + '$' + vc.Formula;
+                        String key = CardView.tablePaths[vc.TableAlias] + "." + (vc.Column ?? vc.Name).ToUpper() + '$' + vc.Formula;
                         // A field already provided by this card or an ancestor is skipped, so each
                         // field is added only once along the card chain.
                         if (allFields.Contains(key))
@@ -280,7 +280,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                     // but its name is still reserved below.
                     if (!(prop.SourceAttribute is IServerLinkedAttribute))
                     {
-                        allFieldsEntryString = join2path[prop.SourceReference.Join] + "." + prop.SourceReference.Column + '-' + prop.SourceReference.Entity.SingleDatabaseKey.Column + '.' + GetEntityJoinPath(prop.SourceAttribute.Join) + prop.SourceAttribute.Column + '$' + attr.FormatString;
+                        allFieldsEntryString = join2path[prop.SourceReference.Join] + "." + prop.SourceReference.Column + '-' + prop.SourceReference.Entity.SingleDatabaseKey.Column + '.' + GetEntityJoinPath(prop.SourceAttribute.Join) + "." + prop.SourceAttribute.Column + '$' + attr.FormatString;
                     }
                 }
                 else if (attr is IServerReferenceAttribute)
@@ -444,9 +444,16 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                     if (column != null && column.ReferenceTo != null && Processor.entitiesByTable.ContainsKey(column.ReferenceTo))
                     {
                         String columnName = column.UName;
-                        // The last two characters are dropped, for example "AUTHORID" becomes
-                        // "AUTHOR".
-                        columnName = columnName.Substring(0, columnName.Length - 2);
+                        // A name ending in "ID" loses the suffix and any other name gets "_REF",
+                        // for example "AUTHORID" becomes "AUTHOR".
+                        if (columnName.Length > 2 && columnName.LastIndexOf("ID") == columnName.Length - 2)
+                        {
+                            columnName = columnName.Substring(0, columnName.Length - 2);
+                        }
+                        else
+                        {
+                            columnName = columnName + "_REF";
+                        }
                         columnName = BuildUniqueEntityFieldAlias(columnName);
                         entityAttributes.Add(columnName);
                         ReferenceAttribute reference = entity.AddReference(columnName, "LinkedFields", column.Name, path2CardAlias[CardView.tablePaths[join.LeftTableAlias]], false, false, true, false, null, null, null, "Optional", "Optional", Processor.entitiesByTable[column.ReferenceTo].Name, VisibleIndex, column.Length.ToString(), KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
