@@ -154,11 +154,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             @"SELECT ldt.""ID"", ut.TABLE_NAME as TableName, ldt.""Name"", ""DefaultFields"", ldt.""DisplayLabel"" FROM LDTable ldt, USER_TABLES ut, LDDefaultFields df WHERE UPPER(ldt.""Name"") = ut.""TABLE_NAME""(+) AND ldt.""ID"" = df.""TableID""(+) AND ldt.""Deleted"" = '-'";
 
         /// <summary>
-        /// Unlike the Oracle query, Deleted is tested inside the LEFT JOIN condition, so deleted
-        /// tables still come back.
+        /// As in the Oracle query, Deleted is tested in the WHERE clause, so deleted
+        /// tables are not returned.
         /// </summary>
         public const string TablesQueryMSSQL =
-            @"SELECT ldt.ID, ut.TABLE_NAME as TableName, ldt.Name, DefaultFields, ldt.DisplayLabel FROM LDTable ldt LEFT OUTER JOIN INFORMATION_SCHEMA.TABLES ut ON (UPPER(ldt.Name) = ut.TABLE_NAME) LEFT OUTER JOIN LDDefaultFields df ON (ldt.ID = df.TableID AND ldt.Deleted = '-') ";
+            @"SELECT ldt.ID, ut.TABLE_NAME as TableName, ldt.Name, DefaultFields, ldt.DisplayLabel FROM LDTable ldt LEFT OUTER JOIN INFORMATION_SCHEMA.TABLES ut ON (UPPER(ldt.Name) = ut.TABLE_NAME) LEFT OUTER JOIN LDDefaultFields df ON (ldt.ID = df.TableID) WHERE ldt.Deleted = '-' ";
 
         /// <summary>
         /// Reference books are object types with ParentID 4 and a positive TableID. This column
