@@ -113,7 +113,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Patches
                     }
 
                     attribute.OwnerElement.RemoveAttributeNode(attribute);
-                    return;
+                    continue;
                 }
 
                 // A node without a parent, such as the document itself, cannot be removed from
