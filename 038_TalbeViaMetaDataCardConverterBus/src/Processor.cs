@@ -602,7 +602,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             }
             else if (DataProvider == DataProviderEnum.MSSQL)
             {
-                query = @"SELECT ldt.ID, ut.TABLE_NAME as TableName, ldt.Name, DefaultFields, ldt.DisplayLabel FROM LDTable ldt LEFT OUTER JOIN INFORMATION_SCHEMA.TABLES ut ON (UPPER(ldt.Name) = ut.TABLE_NAME) LEFT OUTER JOIN LDDefaultFields df ON (ldt.ID = df.TableID AND ldt.Deleted = '-') ";
+                query = @"SELECT ldt.ID, ut.TABLE_NAME as TableName, ldt.Name, DefaultFields, ldt.DisplayLabel FROM LDTable ldt LEFT OUTER JOIN INFORMATION_SCHEMA.TABLES ut ON (UPPER(ldt.Name) = ut.TABLE_NAME) LEFT OUTER JOIN LDDefaultFields df ON (ldt.ID = df.TableID) WHERE ldt.Deleted = '-' ";
             }
 
             using (IDataReader reader = GetRows(query))
@@ -910,6 +910,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             }
                         }
 
+                        if (relatedEntity == null)
+                        {
+                            RegisterParsingError("Для таблицы связи [{0}] не найдена связанная сущность", childMany.LinkTable.Name);
+                            continue;
+                        }
                         (entity as Entity).AddMany2ManyChild(childMany.Name, "AllAttributes", relatedEntity.Name, string.Empty, linkEntity.Name, leftJoin, rightJoin);
                         (entity as Entity).AddOne2ManyChild(childMany.Name + "_IN_LIST", "AllAttributes", linkEntity.Name, string.Empty, leftJoin, false);
                     }
@@ -1052,6 +1057,10 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                                 continue;
                             }
                             Table table = tablesByUName[joinName];
+                            if (entitiesByTable.ContainsKey(table) && ReferenceEquals(entitiesByTable[table], entity))
+                            {
+                                continue;
+                            }
                             if (undefinedTables.Contains(table))
                             {
                                 continue;
