@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
+using System.Linq;
 using System.Reflection;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.Exceptions;
@@ -106,7 +107,7 @@ select SPECIFIC_SCHEMA, SPECIFIC_NAME, PARAMETER_NAME, ORDINAL_POSITION, PARAMET
             // option are rolled back in memory before saving. For a deleted row the name must come
             // from the Original version, because the current values of a deleted row cannot be
             // read.
-            foreach (var optionRow in LDOPTION)
+            foreach (var optionRow in LDOPTION.ToArray())
             {
                 if (optionRow.RowState != DataRowState.Unchanged)
                 {
