@@ -50,6 +50,7 @@ select c.constraint_name, cc.OWNER, cc.TABLE_NAME, cc.COLUMN_NAME, rc.OWNER, rc.
     where c.constraint_type='R'
     and c.constraint_name = cc.constraint_name
     and c.r_constraint_name = rc.constraint_name
+    and cc.position = rc.position
 ";
 		private const string RoutinesQuery = @"select 'dbo', OBJECT_NAME, OBJECT_NAME from USER_PROCEDURES where OBJECT_TYPE IN ('PROCEDURE', 'FUNCTION')";
 		/// <summary>
@@ -87,7 +88,9 @@ select 'dbo', a.OBJECT_NAME, a.ARGUMENT_NAME, a.POSITION, a.IN_OUT, a.DATA_TYPE
 			// отменяем все изменения, которые не внесены в LDOPTION, т.к. изменения других элементов в отличие от LDOPTION
 			// не хранятся в БД, их ообновление в БД приведёт к исключениям библиотеки БД, т.к. других полей не существует
 			// Альтернатвиный вариант - не создавать вообще не в LDOPTION елементы, но нынешний TABLEADAPTER так просто не сможет этого сделать
-			foreach (LDOPTIONRow r in LDOPTION)
+			DataRow[] optionRows = new DataRow[LDOPTION.Rows.Count];
+			LDOPTION.Rows.CopyTo(optionRows, 0);
+			foreach (LDOPTIONRow r in optionRows)
 			{
 				if (r.RowState != DataRowState.Unchanged)
 				{
