@@ -116,12 +116,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
         {
             try
             {
-                // On failure the error is only logged and Repository keeps its previous value.
+                // On failure Repository keeps its previous value; the error is logged and rethrown.
                 Repository = LoadXML(ModulesPath, true, false);
             }
             catch (Exception ex)
             {
                 log.Warn("Ошибка при загрузке репозитория", ex);
+                throw;
             }
         }
 
