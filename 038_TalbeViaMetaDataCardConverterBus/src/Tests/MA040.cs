@@ -84,6 +84,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                 // tables 2, 3, ... in list order. Relations below use these positions, not table
                 // IDs.
                 var intNames = new SortedList<int, string>();
+                var intIds = new SortedList<int, int>();
                 LDTABLERow root = ldTables.FindByID(38);
                 if (root == null)
                 {
@@ -95,6 +96,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                     break;
                 }
                 intNames.Add(1, root.Name);
+                intIds.Add(1, 38);
                 int index = 2;
                 foreach (int tableId in tables)
                 {
@@ -106,6 +108,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                         continue;
                     }
                     intNames.Add(index, table.Name);
+                    intIds.Add(index, tableId);
                     index++;
                 }
 
@@ -131,31 +134,33 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                     // Ищем цепочку от таблицы документа до корневой таблицы LDERC
                     int lastPrimary = relation.Value;
                     // Follows the first outgoing relation from each primary until reaching
-                    // position 1. If two relations point at each other without reaching 1, this
-                    // loop does not end.
+                    // position 1. Positions already visited are not followed again, so a cycle
+                    // that does not reach 1 ends the walk with an error.
+                    var visited = new HashSet<int> { lastPrimary };
                     while (lastPrimary != 1)
                     {
                         IEnumerable<int> foundParentTable =
-                            relations.Where(pair => pair.Key == lastPrimary).Select(pair => pair.Value);
+                            relations.Where(pair => pair.Key == lastPrimary && !visited.Contains(pair.Value)).Select(pair => pair.Value);
                         if (foundParentTable.Any())
                         {
                             lastPrimary = foundParentTable.First();
+                            visited.Add(lastPrimary);
                             continue;
                         }
-                        // relation.Key is a position, not a table ID, so this lookup uses it as a
-                        // LDTABLE ID.
-                        LDTABLERow table = ldTables.FindByID(relation.Key);
+                        // relation.Key is a position, so it is mapped back to its LDTABLE ID for
+                        // this lookup.
+                        LDTABLERow table = ldTables.FindByID(intIds[relation.Key]);
                         if (table == null)
                         {
                             list.Add(TestResult.AttributeTestResult(
                                 ID, Severity.Error, null, null, null, null, "Не найдена таблица",
-                                "ID=" + relation.Key));
+                                "ID=" + intIds[relation.Key]));
                             break;
                         }
                         list.Add(TestResult.AttributeTestResult(
                             ID, Severity.Error, table.Name, null, null, null,
                             "Нарушена ссылочная целостность между таблицами, участвующими в формировании реквизитов типа документа",
-                            string.Format("rootID={0}, lastPrimary={1}", relation.Key, lastPrimary)));
+                            string.Format("rootID={0}, lastPrimary={1}", intIds[relation.Key], lastPrimary)));
                         break;
                     }
                 }
