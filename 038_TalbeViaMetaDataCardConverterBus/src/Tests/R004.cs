@@ -141,7 +141,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                             Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не совпадает направление параметра в репозитории и базе данных", paramrow.ParameterName));
                         }
 
-                        if (((IParameter)dbparam).DataType.DataType != EnumHelper.Parse<DataTypes>(paramrow.DataTypeName, true))
+                        if (((IParameter)dbparam).DataType.DataType != DataTypesConverter.Parse(ParamToRepoTypeName(paramrow.DataTypeName)))
                         {
                             Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не совпадает тип данных параметра в репозитории и базе данных", paramrow.ParameterName));
                         }
