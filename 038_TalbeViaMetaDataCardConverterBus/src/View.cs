@@ -409,7 +409,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
     {
       log.Debug("Метод ParseFrom(), вход");
       ICollection al = SplitClause(clauseStart, clauseFinish, ",");
-      Regex r = new Regex("^(((\"DBO\")|(DBO))\\.){0,1}(?<table>\\w+)\\s+(as\\s+){0,1}(?<alias>\\w+){0,1}$", RegexOptions.IgnoreCase);
+      Regex r = new Regex("^(((\"DBO\")|(DBO))\\.){0,1}(?<table>\\w+)(\\s+(as\\s+){0,1}(?<alias>\\w+)){0,1}$", RegexOptions.IgnoreCase);
       foreach (string s in al)
       {
         Match m = r.Match(s.Trim());
@@ -772,7 +772,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             // An ID = ID join from a root table shares the record key, so the joined table also
             // counts as a root. Its value is its position in assignedJoinOrder; the ID table
             // itself has -1.
-            if (rootTables.ContainsKey(j.LeftTableAlias) && j.LeftColumn.ToUpper() == "ID" && j.RightColumn == "ID")
+            if (rootTables.ContainsKey(j.LeftTableAlias) && j.LeftColumn.ToUpper() == "ID" && j.RightColumn.ToUpper() == "ID")
             {
               rootTables.Add(j.RightTableAlias, assignedJoinOrder.Count);
             }
@@ -807,7 +807,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
         assignedJoinOrder.Insert(0, rootTable);
         Join j = assignedJoins.GetByKey(realRootTable);
         j.Swap();
-        assignedJoins.Add(rootTable, j);
+        assignedJoins[rootTable] = j;
         assignedJoins.Remove(realRootTable);
       }
 
