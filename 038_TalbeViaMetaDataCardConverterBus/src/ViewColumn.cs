@@ -31,10 +31,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
         private static readonly Regex regexAll = new Regex("^\"{0,1}(?<table>\\w+)\"{0,1}\\.\\*$", RegexOptions.IgnoreCase);
 
         /// <summary>
-        /// Finds alias.column references that are followed by a comma, a closing parenthesis or an
-        /// operator; a reference at the very end of the formula is not matched.
+        /// Finds alias.column references that are followed by a comma, a closing parenthesis, an
+        /// operator or the end of the formula. An alias starts with a letter or '_', so a number
+        /// such as 1.5 is not taken for a reference.
         /// </summary>
-        private static readonly Regex regexEvalBody = new Regex("(?<alias>[a-zA-Z_0-9]+)\\.\"{0,1}(?<column>[a-zA-Z_0-9]+)\"{0,1}\\s*[,)\\-+*/|]", RegexOptions.IgnoreCase);
+        private static readonly Regex regexEvalBody = new Regex("(?<alias>[a-zA-Z_][a-zA-Z_0-9]*)\\.\"{0,1}(?<column>[a-zA-Z_0-9]+)\"{0,1}\\s*(?:[,)\\-+*/|]|$)", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewColumn"/> class.
