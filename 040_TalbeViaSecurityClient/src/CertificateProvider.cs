@@ -54,9 +54,9 @@ namespace TalbeVia.Security.Client
             // yields one "key=value" pair per line, so splitting on the newline gives one entry
             // per component.
             var decoded = Certificate.SubjectName.Decode(X500DistinguishedNameFlags.Reversed | X500DistinguishedNameFlags.UseNewLines).Split(new[] {Environment.NewLine }, StringSplitOptions.None);
-            // Only the text up to the second '=' is kept as the value, so a value that contains
-            // '=' is cut short; a key that appears twice makes ToDictionary throw.
-            return decoded.ToDictionary(part => part.Split(Equal.ToCharArray())[0], part => part.Split(Equal.ToCharArray())[1]);
+            // The value is everything after the first '='; when a key appears more than once
+            // the first value is kept.
+            return decoded.Select(part => part.Split(Equal.ToCharArray(), 2)).GroupBy(pair => pair[0]).ToDictionary(group => group.Key, group => group.First()[1]);
         }
         public string Name
         {
