@@ -483,17 +483,22 @@ namespace TalbeVia.Security.Client
 			}
 			if (Initialized) return;
 
-			// для инициализации библиотеки требуется определить параметры инициализации
-			// поэтому производится инициализация с чтением настроек
-			string userSID = CurrentUserInfo.SecurityID;
-			string prefix = Configuration.Prefix;
-			string container = Configuration.Container;
-			string password = Configuration.Password;
-
-			Initialize(userSID, container, prefix, password);
-			if (!Initialized)
+			lock (SyncRoot)
 			{
-				throw new SecurityClientException(SecurityResult.SS_RES_NOT_INITIALIZED, log);
+				if (Initialized) return;
+
+				// для инициализации библиотеки требуется определить параметры инициализации
+				// поэтому производится инициализация с чтением настроек
+				string userSID = CurrentUserInfo.SecurityID;
+				string prefix = Configuration.Prefix;
+				string container = Configuration.Container;
+				string password = Configuration.Password;
+
+				Initialize(userSID, container, prefix, password);
+				if (!Initialized)
+				{
+					throw new SecurityClientException(SecurityResult.SS_RES_NOT_INITIALIZED, log);
+				}
 			}
 		}
 
