@@ -978,6 +978,9 @@ namespace TalbeVia.Security.Client
 
             log.DebugFormat("OpenEncoder: encHandle {0}", encHandle);
 
+            try
+            {
+
             errorCode = CheckRecipients(encHandle, recipients);
             // Each pass is validated, so a recipient without a usable key stops the sequence
             // before any buffers are allocated.
@@ -1005,6 +1008,12 @@ namespace TalbeVia.Security.Client
             CheckCorrectness(errorCode, recipients);
 
             return encHandle;
+            }
+            catch
+            {
+                Api.CloseEncoder(encHandle);
+                throw;
+            }
         }
 
         /// <summary>
