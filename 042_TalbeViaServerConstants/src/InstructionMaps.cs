@@ -110,7 +110,7 @@ namespace TalbeVia.Server.Constants
             // OrdinalIgnoreCase makes two names that differ only in case the same key, and Add
             // throws on the second.
             var result = new Dictionary<String, InstructionType>(StringComparer.OrdinalIgnoreCase);
-            result.Add(InstructionBoxNames.CONTROLDISABLED, InstructionType.ControlDisabledArchive);
+            result.Add(InstructionBoxNames.CONTROLDISABLED, InstructionType.ControlDisabled);
             result.Add(InstructionBoxNames.DRAFTS, InstructionType.Drafts);
             result.Add(InstructionBoxNames.EXECUTIONCONTROL, InstructionType.Control);
             result.Add(InstructionBoxNames.EXECUTIONCONTROLARCHIVE, InstructionType.ControlArchive);
