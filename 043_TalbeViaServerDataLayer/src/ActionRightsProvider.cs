@@ -262,9 +262,14 @@ namespace TalbeVia.Server.DataLayer
                 return true;
             }
             // The stored value is ObjectTypeID, and it is passed to the stored method under that
-            // name. The indexer throws KeyNotFoundException if actionName is not cached for this
-            // object type, so callers must pass an action listed in ACTIONOPERTYPE for it.
-            long operTypeID = _rightsObjectTypes[entity.Type][actionName].ObjectTypeID;
+            // name. An action that is not cached for this object type needs no check and is
+            // allowed.
+            ActionOperTypeCacheItem cachedItem;
+            if (!_rightsObjectTypes[entity.Type].TryGetValue(actionName, out cachedItem))
+            {
+                return true;
+            }
+            long operTypeID = cachedItem.ObjectTypeID;
        
             IRepository rep = _dataManager.RepositoryManager.CurrentRepository;
             IEntity actionOperType = rep.GetEntity("ACTIONOPERTYPE");
@@ -347,7 +352,7 @@ namespace TalbeVia.Server.DataLayer
             { //отсутствует в списке
                 return null;
             }
-            // A missing action returns null here. HasActionRights throws for the same case.
+            // A missing action returns null here. HasActionRights allows the same case.
             if (!_rightsObjectTypes[entity.Type].ContainsKey(actionName))
             {   //отсутствует операция
                 return null;
