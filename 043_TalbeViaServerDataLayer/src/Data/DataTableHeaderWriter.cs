@@ -155,8 +155,14 @@ namespace TalbeVia.Server.DataLayer.Data
 			{
 				return;
 			}
-			// DataTable.Clone copies the schema but not the rows, so the restored table is empty.
-			_table = _tableTemplate.Clone();
+			// Temp columns are added back to the same table at their template positions.
+			foreach (DataColumn column in _tableTemplate.Columns)
+			{
+				if (!_table.Columns.Contains(column.ColumnName))
+				{
+					_table.Columns.Add(column.ColumnName, column.DataType).SetOrdinal(column.Ordinal);
+				}
+			}
 		}
 
 		public override void SetPrimaryKey(IList<string> keyColumns)
