@@ -291,7 +291,7 @@ namespace TalbeVia.Server.DataLayer
             if (query.CalculateCount)
                 count = ReadCount(_filterManager, _fullTextSearchProvider, _operationRightProvider, request, tableName, receiver, requestID);
 
-            // A count of -1 means the count query failed; no data is read and the receiver is not
+            // A negative count from the receiver means no data is read and the receiver is not
             // given a table. A count of 0, meaning no count was taken or nothing matched, makes
             // the first portion PortionSize rows.
             if (count >= 0)
@@ -395,14 +395,14 @@ namespace TalbeVia.Server.DataLayer
                     sqlLog.ErrorFormat("ReadCount: Ошибка при выполнении запроса\n{0}\n таймаут: {1}, ошибка:\n{2}", selectCommand.CommandText, selectCommand.CommandTimeout, exc);
                     srLog.ErrorFormat("Запрос {0} отменён из-за возникших ошибок: {1}", requestID, exc);
                     LogErrorDbCommand("ReadCount", selectCommand, exc);
-                    // A count failure is logged and turned into -1 instead of an exception.
+                    // A count failure is logged and reported as a ServerException.
                     // Validation errors are still rethrown.
-                    return -1;
+                    throw new ServerException("Ошибка при выполнении запроса", exc, log);
                 }
 
                 // The receiver may change the count it was given, and its result is what callers
                 // get back.
-                return receiver.TakeCount(requestID, request.dataSet.DataSetName, tableName, count);
+                return receiver.TakeCount(requestID, request.dataSet == null ? null : request.dataSet.DataSetName, tableName, count);
             }
         }
 
