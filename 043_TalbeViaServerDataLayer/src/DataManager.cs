@@ -1590,18 +1590,24 @@ namespace TalbeVia.Server.DataLayer
                 // Если есть параметры - то попытаемся извлечь из них данные для параметризррованного SQL
                 if (parameters.Count != 0)
                 {
-                    ExtractSQLParameters(reportID, parameters);
+                    lock (SQLConditions)
+                    {
+                        ExtractSQLParameters(reportID, parameters);
+                    }
                 }
             }
 
             private string GetSqlCondition(int reportID, int paramNum)
             {
                 string key = string.Format("{0}{1}", reportID, paramNum);
-                if (!SQLConditions.ContainsKey(key))
+                lock (SQLConditions)
                 {
-                    return string.Empty;
+                    if (!SQLConditions.ContainsKey(key))
+                    {
+                        return string.Empty;
+                    }
+                    return SQLConditions[key];
                 }
-                return SQLConditions[key];
             }
 
             private static IDbCommand CreateTransactionCommand(ConnectionHolder holder, string commandText)
