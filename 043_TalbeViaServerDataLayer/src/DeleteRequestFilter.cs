@@ -81,9 +81,9 @@ namespace TalbeVia.Server.DataLayer
       if (adjusted == null)
       {
         log.DebugFormat("ProcessRequest. Adjusted request {0} is empty.", request);
-        // This path reports completion with id 0 rather than requestID, both when nothing matched
+        // This path reports completion with requestID, both when nothing matched
         // and after a row-by-row delete.
-        receiver.Completed(0);
+        receiver.Completed(requestID);
         log.Debug("Метод ProcessRequest(), выход");
         return;
       }
