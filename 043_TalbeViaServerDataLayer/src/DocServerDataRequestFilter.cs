@@ -555,7 +555,7 @@ namespace TalbeVia.Server.DataLayer {
                     var tempID = DataSetTools.AsLong(row, this.request.Query.Entity.SingleDatabaseKey.Name);
                     string docID = this._dataManager.GetNewFileID(GuidHelper.GetGuid(tempID), CommonUtils.ConvertToLong(id), null, this._dataManager.RepositoryManager.CurrentRepository);
                     long tmpid = CommonUtils.ConvertToLong(docID);
-                    if (!((IDataManager)this._dataManager).CheckFileRight("GETVERSION", this.request.userData.SessionID, tmpid, null)) {
+                    if (this.request.userData == null || !((IDataManager)this._dataManager).CheckFileRight("GETVERSION", this.request.userData.SessionID, tmpid, null)) {
                         log.Error("Отсутствуют права на чтение файла '" + tmpid + "'!");
                         continue;
                     }
