@@ -73,14 +73,14 @@ namespace TalbeVia.Server.DataLayer
 
             if (request.Action == DataRequest.DELETE)
             {
-                AddChangeEvent(request, null);
+                AddChangeEvent(transaction, request, null);
                 base.ProcessRequest(transaction, request, receiver, requestID);
             }
             else
             {
                 var targetReceiver = new DataReceiverWrapper(receiver);
                 base.ProcessRequest(transaction, request, targetReceiver, requestID);
-                AddChangeEvent(request, targetReceiver);
+                AddChangeEvent(transaction, request, targetReceiver);
             }
 
             log.Debug("ProcessRequest, wrapped, return");
@@ -121,6 +121,14 @@ namespace TalbeVia.Server.DataLayer
         /// Добавить событие обмена при успешной записи
         /// </summary>
         private void AddChangeEvent(DataRequest request, DataReceiverWrapper wrapper)
+        {
+            AddChangeEvent(null, request, wrapper);
+        }
+
+        /// <summary>
+        /// Добавить событие обмена при успешной записи, в транзакции, если она задана
+        /// </summary>
+        private void AddChangeEvent(ITransactionEntry transaction, DataRequest request, DataReceiverWrapper wrapper)
         {
             if (!GetEnabled(request))
                 return;
@@ -191,7 +199,7 @@ namespace TalbeVia.Server.DataLayer
                     return;
             }
 
-            AddChangeEvent(entryKey, command, request.userData, request.Query.Entity.Repository);
+            AddChangeEvent(transaction, entryKey, command, request.userData, request.Query.Entity.Repository);
             log.Debug("AddChangeEvent, called, return");
         }
 
@@ -217,9 +225,9 @@ namespace TalbeVia.Server.DataLayer
         }
 
         /// <summary>
-        /// Добавляет событие обмена, вызывая метод OBJECT.AddChangeEvent
+        /// Добавляет событие обмена, вызывая метод OBJECT.AddChangeEvent, в транзакции, если она задана
         /// </summary>
-        private void AddChangeEvent(long objectID, int command, IUserData user, IRepository repository)
+        private void AddChangeEvent(ITransactionEntry transaction, long objectID, int command, IUserData user, IRepository repository)
         {
             log.InfoFormat("AddChangeEvent: id {0}, command {1}", objectID, command);
             IMethod method = repository.GetEntity("OBJECT").Methods["AddChangeEvent"];
@@ -234,7 +242,10 @@ namespace TalbeVia.Server.DataLayer
             var receiver = new SyncDataCollector();
             // Calling base skips this filter's own override, so the AddChangeEvent call is not
             // filtered again and cannot recurse.
-            base.ProcessRequest(request, receiver, 0);
+            if (transaction == null)
+                base.ProcessRequest(request, receiver, 0);
+            else
+                base.ProcessRequest(transaction, request, receiver, 0);
             // Single throws unless the call yields exactly one result.
             var result = (CallResult)receiver.DataLight.Values.Single();
             var id = (long)result.ReturnValue;
