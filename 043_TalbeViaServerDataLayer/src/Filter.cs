@@ -268,7 +268,7 @@ namespace TalbeVia.Server.DataLayer
             catch (Exception ex)
             {
                 log.Error(string.Format("Невозможно построить ограничение по фильтру {0}!", _filter.ID), ex);
-                return filterSql;
+                throw;
             }
         }
 
@@ -477,6 +477,10 @@ namespace TalbeVia.Server.DataLayer
                             totalConstraint.AddSubConstraint(constraint);
                         }
                     }
+                }
+                if (logicalGroupBuilding)
+                {
+                    totalConstraint.AddSubConstraint(groupConstraint);
                 }
             }
             catch (Exception ex)
