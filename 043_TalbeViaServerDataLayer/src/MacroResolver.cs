@@ -306,6 +306,12 @@ namespace TalbeVia.Server.DataLayer
 
         private ResolvedMacro GetWrappedMacro(string pattern, IValueWrapper wrapper)
         {
+            string tranlated;
+            if (_macroTranslator.TryGetValue(pattern, out tranlated))
+            {
+                pattern = tranlated;
+            }
+
             string wrappedMacro = pattern;
 
             switch (pattern)
