@@ -19,7 +19,7 @@ namespace TalbeVia.Server.DataLayer
 		{
 			_dataManager = dataManager;
 
-			_dataManager.Cache.RegisterCacheService<OperTypeInfo, string>(LoadOperType, true, "OPERTYPE");
+			_dataManager.Cache.RegisterCacheService<OperTypeInfo, string>(LoadOperType, true, "OPERTYPERIGHT");
 		}
 
 		/// <summary>
