@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Xml.XPath;
 using TalbeVia.CommonTypes;
@@ -174,7 +175,7 @@ namespace TalbeVia.Server.DataLayer.Reporting
 				}
 				else
 				{
-					sb.Append(parameter.Value);
+					sb.Append(SecurityElement.Escape(Convert.ToString(parameter.Value)));
 				}
 				sb.Append("</_");
 				sb.Append(parameter.Id);
@@ -182,7 +183,7 @@ namespace TalbeVia.Server.DataLayer.Reporting
 			}
 			if (!string.IsNullOrEmpty(templateDir))
 			{
-				sb.Append(string.Format("<TemplateDir>{0}</TemplateDir>", templateDir));
+				sb.Append(string.Format("<TemplateDir>{0}</TemplateDir>", SecurityElement.Escape(templateDir)));
 			}
 			sb.Append("</ReportParams>");
 			return sb.ToString();
