@@ -140,16 +140,16 @@ namespace TalbeVia.Server.DataLayer
                     // ones. The key is interned the same way as in AddSubstitution, so the lookup
                     // goes to the same entry.
                     string key = string.Intern("%PhysicalUserID%");
-                    // The cast assumes these macros hold boxed long values, as the constructors
-                    // store them.
-                    if (substitutionValues.ContainsKey(key) && (long)substitutionValues[key] != value)
+                    // The stored value is converted, since the server account keeps boxed int
+                    // values while the other constructor stores longs.
+                    if (substitutionValues.ContainsKey(key) && Convert.ToInt64(substitutionValues[key]) != value)
                     {
                         substitutionValues[key] = value;
                     }
                 }
                 {
                     string key = string.Intern("%Session.PhysicalUserID%");
-                    if (substitutionValues.ContainsKey(key) && (long)substitutionValues[key] != value)
+                    if (substitutionValues.ContainsKey(key) && Convert.ToInt64(substitutionValues[key]) != value)
                     {
                         substitutionValues[key] = value;
                     }
