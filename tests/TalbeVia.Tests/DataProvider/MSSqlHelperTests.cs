@@ -41,5 +41,14 @@ namespace TalbeVia.Tests.DataProvider
             Assert.Null(sql);
             Assert.Equal(0, command.Parameters.Count);
         }
+
+        [Fact]
+        public void ANestedQueryAssignsOnlyItsOuterSelectToTheVariable()
+        {
+            var sql = new MSSqlHelper().FixNestedQuery(
+                "SELECT MAX(F_NUM) FROM T_DOC WHERE F_JOURNAL IN (SELECT F_ID FROM T_JOURNAL)", "@A0");
+
+            Assert.Equal(" SELECT @A0= MAX(F_NUM) FROM T_DOC WHERE F_JOURNAL IN (SELECT F_ID FROM T_JOURNAL)", sql);
+        }
     }
 }

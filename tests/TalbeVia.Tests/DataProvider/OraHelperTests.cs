@@ -65,5 +65,14 @@ namespace TalbeVia.Tests.DataProvider
             Assert.Equal("begin :r := pkg.f ( :a, :b ); end;", helper.WrapMethodCall(call, null));
             Assert.Equal("/*user 7*/begin :r := pkg.f ( :a, :b ); end;", helper.WrapMethodCall(call, "user 7"));
         }
+
+        [Fact]
+        public void ANestedQueryStoresOnlyItsOuterSelectIntoTheVariable()
+        {
+            var sql = new OraHelper().FixNestedQuery(
+                "SELECT NVL((SELECT MAX(F_NUM) FROM T_DOC), 0) + 1 FROM T_JOURNAL WHERE F_ID IN (SELECT F_JOURNAL FROM T_DOC)", ":A0");
+
+            Assert.Equal("SELECT NVL((SELECT MAX(F_NUM) FROM T_DOC), 0) + 1  INTO :A0 FROM  T_JOURNAL WHERE F_ID IN (SELECT F_JOURNAL FROM T_DOC)", sql);
+        }
     }
 }

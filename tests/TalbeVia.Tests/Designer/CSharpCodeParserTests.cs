@@ -16,6 +16,15 @@ namespace TalbeVia.Tests.Designer
         }
 
         [Fact]
+        public void OnlyDirectivesBeforeTheClassAreTakenAsUsings()
+        {
+            var result = new CSharpCodeParser().TryParse(
+                "namespace A { using System.IO; class X { void M() { using (var s = File.OpenRead(\"a\")) { } } } }");
+
+            Assert.Equal(new[] { "System.IO" }, ((Namespace)result.Namespaces.Single()).Usings);
+        }
+
+        [Fact]
         public void UnbalancedBracesAreRejected()
         {
             var result = new CSharpCodeParser().TryParse("namespace A { class X { }");

@@ -38,5 +38,25 @@ namespace TalbeVia.Tests.Repository
             Assert.Equal(ConstraintOperations.StartsWith, loaded.Operation);
             Assert.Equal("Ab", loaded.Value);
         }
+
+        [Fact]
+        public void FractionsAreSavedWithAPointUnderARussianCultureSoAnInListLoadsBackItemForItem()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+            try
+            {
+                var saved = ConstraintSaver.ConstraintSave(AttributeConstraint.In("Sum", new[] { 1.5m, 2.25m }));
+                var loaded = (AttributeConstraint)ConstraintLoader.LoadXmlConstraints(saved);
+                Assert.Equal(new[] { "1.5", "2.25" }, loaded.Value);
+
+                saved = ConstraintSaver.ConstraintSave(AttributeConstraint.Equal("Sum", 1.5m));
+                Assert.Equal("1.5", ((AttributeConstraint)ConstraintLoader.LoadXmlConstraints(saved)).Value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

@@ -21,6 +21,8 @@ namespace TalbeVia.Tests.Setup
             Assert.Contains("OU=TalbeVia Application Server", certificate.Issuer);
             Assert.Equal(from.AddYears(5), certificate.NotAfter.ToUniversalTime());
             Assert.True(certificate.HasPrivateKey);
+            Assert.Equal(2048, certificate.PublicKey.Key.KeySize);
+            Assert.Equal("1.2.840.113549.1.1.11", certificate.SignatureAlgorithm.Value); // sha256RSA
             Assert.False(publicOnly.HasPrivateKey);
         }
     }

@@ -6,6 +6,11 @@ namespace TalbeVia.Tests.Visual
     using TalbeVia.VisualControls.Interfaces;
     using Xunit;
 
+    /// <summary>A card assembly may declare interfaces (types without a base type) before its card.</summary>
+    public interface ICardPart
+    {
+    }
+
     /// <summary>Base class a card type is recognised by (the loader matches the base name).</summary>
     public class FlexibleCardBase
     {
