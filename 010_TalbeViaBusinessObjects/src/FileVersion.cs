@@ -878,7 +878,7 @@ namespace TalbeVia.BusinessObjects
                 {
                     string fileName = this.SaveAsTempFile();
                     this.Storage.ImportFile(fileName);//безо всякого шифрования заливаем
-                    DeleteTempFileQuietly(fileName);
+                    BackgroundTasks.JobUtils.SafeDelete(fileName);
                 }
                 else
                 {
@@ -1751,8 +1751,8 @@ namespace TalbeVia.BusinessObjects
             }
             finally
             {
-                DeleteTempFileQuietly(fileName);
-                DeleteTempFileQuietly(encryptFileName);
+                BackgroundTasks.JobUtils.SafeDelete(fileName);
+                BackgroundTasks.JobUtils.SafeDelete(encryptFileName);
             }
 
 			objectBuilder = objectBuilder.CreateChild("MARKANDS");
@@ -1814,8 +1814,8 @@ namespace TalbeVia.BusinessObjects
             }
             finally
             {
-                DeleteTempFileQuietly(fileName);
-                DeleteTempFileQuietly(encryptFileName);
+                BackgroundTasks.JobUtils.SafeDelete(fileName);
+                BackgroundTasks.JobUtils.SafeDelete(encryptFileName);
             }
 
             // The markand is kept only for the current user, so a later decode of this encoded
@@ -1845,20 +1845,6 @@ namespace TalbeVia.BusinessObjects
                 context.Operations.Add(markandInsert);
             }
         }
-
-		private static void DeleteTempFileQuietly(string tempFile)
-		{
-			if (String.IsNullOrEmpty(tempFile))
-				return;
-			try
-			{
-				File.Delete(tempFile);
-			}
-			catch (Exception e)
-			{
-				log.Error("Не удалось удалить временный файл", e);
-			}
-		}
 
 		private bool GetContent(bool throwError)
 		{
