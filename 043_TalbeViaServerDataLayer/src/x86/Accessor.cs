@@ -386,13 +386,16 @@ namespace TalbeVia.Server.DataLayer.x86
         catch (System.ServiceModel.FaultException<ShutdownRequest>)
         {
           log.Info("От подсистемы получен запрос на перезапуск");
+          // With allowRecursion false no restart is made here; the error is logged and the try
+          // is used up.
           if (!allowRecursion)
           {
             log.Error("От подсистемы получен запрос на перезапуск в процессе инциализации");
           }
-          // Even with allowRecursion false the restart still happens; only the extra error log
-          // differs.
-          RestartProcess(process);
+          else
+          {
+            RestartProcess(process);
+          }
         }
         catch (System.ServiceModel.FaultException)
         {
