@@ -318,6 +318,7 @@ namespace TalbeVia.Server.DataLayer.x86
             AddCallHandler<DocumentServerMethodAttribute>(interception, "DocumentServer", "Ошибка при работе с сервером документов");
             AddCallHandler<ReportMethodAttribute>(interception, "Report", "Ошибка при работе с подсистемой отчетов");
             AddCallHandler<ExportMethodAttribute>(interception, "Export", "Ошибка при работе с подсистемой экспорта-импорта");
+            AddCallHandler<ImportMethodAttribute>(interception, "Import", "Ошибка при работе с подсистемой экспорта-импорта");
             AddCallHandler<SecurityMethodAttribute>(interception, "Security", "Ошибка при работе с подсистемой безопасности");
 
             var loggingPolicy = interception.AddPolicy("Logging");
