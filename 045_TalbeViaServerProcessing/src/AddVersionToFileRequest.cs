@@ -157,12 +157,12 @@ namespace TalbeVia.Server.Processing
 
                         // The current user stands as creator unless the row names one.
                         createdOn = (decimal)User.ID;
-                        var creatorID = rowVersion["CreatorID"].ToString();
+                        var creatorID = rowVersion[CreatorAttributeName].ToString();
                         if (!string.IsNullOrEmpty(creatorID))
                         {
                             // A Guid creator key is stored as a decimal so the attribute always
                             // gets a decimal.
-                            if (tableVersion.Columns["CreatorID"].DataType == typeof(Guid))
+                            if (tableVersion.Columns[CreatorAttributeName].DataType == typeof(Guid))
                                 createdOn = GuidHelper.ConvertToDecimal(GuidHelper.GetGuid(creatorID));
                             else
                                 createdOn = decimal.Parse(creatorID);
