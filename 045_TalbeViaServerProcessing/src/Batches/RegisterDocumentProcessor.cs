@@ -266,6 +266,10 @@ namespace TalbeVia.Server.Processing.Batches
           if (! baseOpsMap.TryGetValue(baseOpId, out fsOpId))
           {
             var r = _baseOperations.Rows.Find(baseOpId);
+            if (r == null)
+            {
+              continue;
+            }
             log.DebugFormat("копируем операцию {0}", baseOpId);
             var entity = dm.RepositoryManager.GetEntity("OPERATION");
             q = new WriteQuery(entity, null);
