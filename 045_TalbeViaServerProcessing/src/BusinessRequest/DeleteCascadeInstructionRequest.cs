@@ -58,6 +58,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                             UpdateInstrSheafTypeID(parentInstruction);
 
                     Response = isDeleted;
+                    if (!isDeleted)
+                        return;
                 }
                 else
                 {
@@ -65,8 +67,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                                                     "Пользователь не имеет права удалять данное поручение: instructionID = {0}",
                                                     _instructionID);
                 }
-                // Complete is reached even when the cascade reported no deletion, since that case
-                // is only logged. The access-denied throw above skips it.
+                // Complete is skipped when the cascade reported no deletion, so the chain activation
+                // is not committed. The access-denied throw above skips it too.
                 traCtx.Complete();
             }
         }
