@@ -211,8 +211,8 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             {
                 // With no begin date, today's date stands in as the start. For example, an end of
                 // 31.12 gives "c <today> по 31.12.yyyy". All three branches read the same option
-                // key, DeputyPeriodFromTo; the open-ended branch passes only one argument, so a
-                // configured two-placeholder value makes string.Format throw there.
+                // key, DeputyPeriodFromTo; the open-ended branch passes an empty second argument, so a
+                // configured two-placeholder value leaves the end blank there.
                 var text =GetOptionValue("DeputyPeriodFromTo", "c {0} по {1}", dataManager);
                 return string.Format(text, 
                                      DateTime.Now.Date.ToString("d", new System.Globalization.CultureInfo("ru-ru")), 
@@ -221,7 +221,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             if (endDate == DateTime.MinValue)
             {
                 var text = GetOptionValue("DeputyPeriodFromTo", "c {0}", dataManager);
-                return string.Format(text, beginDate.ToString("d", new CultureInfo("ru-ru")));
+                return string.Format(text, beginDate.ToString("d", new CultureInfo("ru-ru")), string.Empty);
             }
             var text2 = GetOptionValue("DeputyPeriodFromTo", "c {0} по {1}", dataManager);
             return string.Format(text2, 
