@@ -574,7 +574,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
 
             var attrSignOperID = objSignEntity.GetAttribute(Operation);
             var gcSignOperID = new AttributeConstraint(
-                ConstraintOperations.NotIn, 
+                ConstraintOperations.In, 
                 attrSignOperID, 
                 objs);
             writeQuery.AddConstraint(gcSignOperID);
