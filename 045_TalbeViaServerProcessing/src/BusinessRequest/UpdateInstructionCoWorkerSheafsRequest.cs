@@ -45,6 +45,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                           AttributeConstraint.Equal(parentRef, _oldInstructionID),
                           AttributeConstraint.Equal(childRef, _oldInstructionID))));
             query.AddAttribute(childRef);
+            query.AddAttribute(parentRef);
             var table = SimpleDataLoader.GetData(dataManager, query, User).DataTable;
 
             // No links means nothing to write, and no transaction is opened.
@@ -54,14 +55,20 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                 return;
             }
 
-            // Only the first row decides the direction. All matching links are then rewritten on
-            // that one side only.
-            var linkedInstructionID = table.Rows[0].AsLong(childRef.Name);
+            // Every side on which the old instruction appears has its links rewritten.
+            var isChild = false;
+            var isParent = false;
+            foreach (DataRow row in table.Rows)
+            {
+                isChild |= row.AsLong(childRef.Name) == _oldInstructionID;
+                isParent |= row.AsLong(parentRef.Name) == _oldInstructionID;
+            }
+            var queries = new List<WriteQuery>();
             WriteQuery wq;
             IDictionary<string, object> members;
-            // Here the old instruction is the child, so links holding it as ChildID get the new
-            // ID. Otherwise it is the parent, and its ParentID links are rewritten.
-            if (linkedInstructionID == _oldInstructionID)
+            // Where the old instruction is the child, links holding it as ChildID get the new
+            // ID. Where it is the parent, its ParentID links are rewritten.
+            if (isChild)
             {
                 log.Debug("Повтор поручения на соисполнителя");
                 wq = new WriteQuery(entity,
@@ -69,8 +76,11 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                          AttributeConstraint.In(sheafTypeRef, new[] { (int)SheafType.CoWorker, (int)SheafType.ParentChildInstruction }),
                          AttributeConstraint.Equal(childRef, _oldInstructionID)));
                 members = new Dictionary<string, object> { { childRef.Name, _newInstructionID } };
+                wq.Hints.UpdateKeys = true;
+                BuildUpdateQuery(wq, members);
+                queries.Add(wq);
             }
-            else
+            if (isParent)
             {
                 log.Debug("Повтор головного поручения");
                 wq = new WriteQuery(entity,
@@ -78,12 +88,14 @@ namespace TalbeVia.Server.Processing.BusinessRequest
                          AttributeConstraint.In(sheafTypeRef, new[] { (int)SheafType.CoWorker, (int)SheafType.ParentChildInstruction }),
                          AttributeConstraint.Equal(parentRef, _oldInstructionID)));
                 members = new Dictionary<string, object> { { parentRef.Name, _newInstructionID } };
+                wq.Hints.UpdateKeys = true;
+                BuildUpdateQuery(wq, members);
+                queries.Add(wq);
             }
-            wq.Hints.UpdateKeys = true;
-            BuildUpdateQuery(wq, members);
             using (var transaction = dataManager.CreateTransaction())
             {
-                SimpleDataLoader.UpdateData(dataManager, wq, User);
+                foreach (var q in queries)
+                    SimpleDataLoader.UpdateData(dataManager, q, User);
                 transaction.Complete();
             }
         }
