@@ -116,6 +116,8 @@ namespace TalbeVia.Server.Processing
                     if (!_members.ContainsKey("ID"))
                     {
                         log.WarnFormat("В коллекции параметров отсутствует ID сотрудника назначаемого заместителем.");
+                        Container.DataManager.CommitTransaction(transaction);
+                        ObjectID = Response.ConvertTo<int>();
                         return;
                     }
                     else
