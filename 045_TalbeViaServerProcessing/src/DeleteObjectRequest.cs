@@ -96,6 +96,12 @@ namespace TalbeVia.Server.Processing
                     {
                         log.WarnFormat("DeleteObjectRequest. Тип сущности {0} заменен на {1}, id={2}", deleteEntity.Name, unclearedEntity.Name, objectID);
                         deleteEntity = unclearedEntity;
+                        if (Container.DataManager.ActionRightsProvider.IsNeedToCheck(deleteEntity)
+                            && !Container.DataManager.ActionRightsProvider.HasActionRights(deleteEntity.Name, "DELETE", User))
+                        {
+                            log.DebugFormat("Недостаточно прав на удаление {0}", deleteEntity.Name);
+                            throw new AccessDeniedException("Недостаточно прав", log);
+                        }
                     }
                     else if (!deleteEntity.IsSuccessorOf(unclearedEntity))
                         throw new OperationDeniedException(log, "DeleteObjectRequest. Указанная сущность {0} и уточненная {1} не связаны друг с другом", deleteEntity.Name, unclearedEntity.Name);
@@ -188,7 +194,7 @@ namespace TalbeVia.Server.Processing
                 throw new OperationDeniedException(log,
                     "Элемент справочника не может быть удален, на него ссылаются документы или поручения.") { Reason = OperationDeniedReason.ReferentialIntegrity.ToString() };
             }
-            return true;
+            return false;
         }
 
         /// <summary>
