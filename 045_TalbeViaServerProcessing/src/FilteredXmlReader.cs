@@ -33,7 +33,7 @@ namespace TalbeVia.Server.Processing {
         /// wins, though both stay in the index lists.
         /// </summary>
         private Dictionary<string, string> _nameValue = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        private int _attributePosition;
+        private int _attributePosition = -1;
         /// <summary>
         /// Set once by Read or Close and never cleared, so filtering applies only to the element
         /// the reader was on when it was built.
@@ -107,9 +107,14 @@ namespace TalbeVia.Server.Processing {
             if (_skip)
                 return _source.MoveToAttribute(name);
 
-            // This only reports whether the name survived filtering. It does not reposition the
-            // source.
-            return _nameValue.ContainsKey(name);
+            // This reports whether the name survived filtering and moves the source onto the
+            // allowed attribute.
+            int index = _nameIndex.FindLastIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase));
+            if (index < 0)
+                return false;
+
+            MoveToAttribute(index);
+            return true;
         }
 
         public override bool MoveToAttribute(string name, string ns) {
@@ -134,7 +139,7 @@ namespace TalbeVia.Server.Processing {
             if (_skip)
                 return _source.MoveToNextAttribute();
 
-            // This relies on _attributePosition being set by an earlier positional move.
+            // On the element _attributePosition is -1, so the first call moves to attribute 0.
             _attributePosition++;
 
             if (_nameIndex.Count <= _attributePosition)
@@ -145,6 +150,8 @@ namespace TalbeVia.Server.Processing {
         }
 
         public override bool MoveToElement() {
+            if (!_skip)
+                _attributePosition = -1;
             return _source.MoveToElement();
         }
 
@@ -152,9 +159,9 @@ namespace TalbeVia.Server.Processing {
             if (_skip)
                 return _source.ReadAttributeValue();
 
-            // This reports whether the current filtered position is still inside the allowed
-            // attribute list.
-            return _attributePosition < _nameIndex.Count;
+            // This reads the value of the allowed attribute the source is on, and reports false
+            // on the element.
+            return _attributePosition >= 0 && _source.ReadAttributeValue();
         }
 
         public override bool Read() {
