@@ -96,6 +96,12 @@ namespace TalbeVia.Server.Processing
                 {
                     query.AddConstraint(subCnstr);
                 }
+
+                if (_constraint != null)
+                {
+                    _constraint.SetEntity(entity);
+                    query.AddConstraint(_constraint);
+                }
             }
 
             try
