@@ -231,13 +231,13 @@ namespace TalbeVia.Server.Processing
         }
 
         /// <summary>
-        /// Builds an AND group from the user's registers: an In condition on JournalID for the
+        /// Builds an OR group from the user's registers: an In condition on JournalID for the
         /// available register codes, plus one subquery per consolidated register that has a
         /// database filter. The group is empty when neither list yields anything.
         /// </summary>
         public static GroupConstraint GetAvailableJournalsConstraint(IUserData user, IDataManagerEx dataManager)
         {
-            var cnstr = new GroupConstraint(ConstraintGroups.And);
+            var cnstr = new GroupConstraint(ConstraintGroups.Or);
             var entity = dataManager.RepositoryManager.GetEntity("DOCUMENT");
             GroupConstraint fc;
             var journalCodes = JournalList.GetAvailableRegJournals(dataManager, user.Roles, out fc, user.ID);
@@ -252,7 +252,7 @@ namespace TalbeVia.Server.Processing
             var journals = JournalList.GetConsolidatedJournalsList(dataManager, user.Roles, user.ID);
             if (journals != null && journals.Count > 0)
             {
-                var cnstrGrp = new GroupConstraint(ConstraintGroups.And);
+                var cnstrGrp = new GroupConstraint(ConstraintGroups.Or);
 
                 var currAttr = entity.SingleModelKey;
                 foreach (var jlist in journals)
