@@ -227,6 +227,12 @@ namespace TalbeVia.Server.Processing
                     throw new TalbeVia.CommonTypes.Exceptions.ProcessingException(log, ex, "Возникли ошибки при получении списка {0}", child.Name);
                 }
                 DataTable table = innerDataSet.Tables[dummyEntity.Name];
+                DataTable existing = parentData.Tables[dummyEntity.Name];
+                if (existing != null)
+                {
+                    existing.Merge(table);
+                    return;
+                }
                 // The table is copied because a DataTable already owned by innerDataSet cannot be
                 // added to another DataSet.
                 parentData.Tables.Add(table.Copy());
