@@ -495,7 +495,9 @@ namespace TalbeVia.Server.Processing {
             }
             else {
                 IServerAttribute prmKey = entity.GetAttribute("Filter");
-                var c1 = new AttributeConstraint(ConstraintOperations.NotEqual, prmKey, null, false, true);
+                var c1 = new GroupConstraint(ConstraintGroups.Or,
+                    new AttributeConstraint(ConstraintOperations.IsNull, prmKey, null, false, true),
+                    AttributeConstraint.Equal(prmKey, 0L));
                 constraint = new GroupConstraint(ConstraintGroups.And, c1, innerQuery);
             }
             
