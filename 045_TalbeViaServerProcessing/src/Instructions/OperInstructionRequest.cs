@@ -860,8 +860,9 @@ namespace TalbeVia.Server.Processing.Instructions
             var sendTypeBuilder = new SendTypeBuilder(scalar);
             var sendType = sendTypeBuilder.SendType;
 
-            // Only the two phased send types continue; every other type returns -1.
-            if (sendType != MailSendingTypes.PhasedParallel && sendType != MailSendingTypes.PhasedOnecase)
+            // Only the phased send types continue; every other type returns -1.
+            if (sendType != MailSendingTypes.PhasedParallel && sendType != MailSendingTypes.PhasedOnecase
+                && sendType != MailSendingTypes.PhasedOnecaseByAgreement)
             {
                 log.Info("Веер");
                 return -1;
