@@ -328,7 +328,8 @@ namespace TalbeVia.Server.Processing
                     {
                         query.AddAttribute(detailAttribute);
                     }
-                    this.SetChildDetailRelation(parentEntity, child, query, parentData);
+                    if (parentData != null)
+                        this.SetChildDetailRelation(parentEntity, child, query, parentData);
                 }
             }
             if (constraint != null)
@@ -555,7 +556,7 @@ namespace TalbeVia.Server.Processing
                             break;
                         MemoryStream stream = new MemoryStream();
                         DataSerializer.SerializeDataSet(stream, data);
-                        Response = stream.GetBuffer();
+                        Response = stream.ToArray();
                         stream.Close();
                         stream.Dispose();
                     }
