@@ -171,7 +171,7 @@ namespace TalbeVia.Server.Processing
                     // The function is called now, while the template is built. Its result goes
                     // into the literal as text, not as a call.
                     var sql = ParseSqlRunFunction(dataManager, disclosedToken);
-                    nslv.Append(sql);
+                    nslv.Append(sql.Replace("'", "''"));
                 }
                 else if (CheckDiscloseToken(token, WriteConstants.StringMark,WriteConstants.StringMark, out disclosedToken))
                 {
@@ -282,7 +282,7 @@ namespace TalbeVia.Server.Processing
         /// </summary>
         static bool CheckDiscloseToken(string token, string prefix, string suffix, out string disclosedToken)
         {
-            bool resultFlag = token.StartsWith(prefix) && token.EndsWith(suffix);
+            bool resultFlag = token.Length >= prefix.Length + suffix.Length && token.StartsWith(prefix) && token.EndsWith(suffix);
             disclosedToken = resultFlag ? Disclose(token, prefix, suffix) : null;
             return resultFlag;
         }
