@@ -177,6 +177,11 @@ namespace TalbeVia.Server.Processing
             query.AddAttribute(svAttr);
             var result = SimpleDataLoader.GetData(Container.DataManager, query);
             var table = result.DataTable;
+            if (table.Rows.Count == 0)
+            {
+                log.DebugFormat("GetOption(`{0}`): не задан", name);
+                return string.Empty;
+            }
             // Only the first row matching the option name is read.
             object o = table.Rows[0][svAttr.Name];
             log.DebugFormat("GetOption(`{0}`): `{1}`", name, o);
