@@ -198,10 +198,10 @@ namespace TalbeVia.Server.Processing
                         // unchanged.
                         updateName = row["Name"].ToString();
                         int statusFile = int.Parse(row["StatusFile"].ToString());
-                        string creator = row["CreatorID"].ToString();
+                        string creator = row[creatorAttributeName].ToString();
                         if (!string.IsNullOrEmpty(creator))
                         {
-                            var creatorType = table.Columns["CreatorID"].DataType;
+                            var creatorType = table.Columns[creatorAttributeName].DataType;
                             if (creatorType == typeof(Guid))
                             {
                                 var cr = GuidHelper.ConvertToDecimal(GuidHelper.GetGuid(creator));
