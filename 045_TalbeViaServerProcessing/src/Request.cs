@@ -576,8 +576,8 @@ namespace TalbeVia.Server.Processing
       if (alreadyWasLocked) return true;
       
       bool unlocked = dataManager.Unlock(objectId, userData.ID, transaction);
-      // With a transaction, an unlock failure throws. Without one, the method only warns and
-      // returns false, even when Unlock succeeded.
+      // With a transaction, an unlock failure throws. Without one, a failure only warns and
+      // returns false.
       if (transaction != null)
       {
         if (!unlocked)
@@ -589,9 +589,10 @@ namespace TalbeVia.Server.Processing
       }
       else
       {
-        log.WarnFormat("Пользователь с ID = {0} не смог снять блокировку с объекта с ID = {1}",
-            userData.ID, objectId);
-        return false;
+        if (!unlocked)
+          log.WarnFormat("Пользователь с ID = {0} не смог снять блокировку с объекта с ID = {1}",
+              userData.ID, objectId);
+        return unlocked;
       }
     }
 
