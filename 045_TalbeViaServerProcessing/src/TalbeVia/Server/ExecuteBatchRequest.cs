@@ -112,7 +112,7 @@ namespace TalbeVia.Server
         {
             log.Debug("CreateBatchItems");
 
-            var items = _request.Operations.Select(i => new BatchItem { LocalID = i.LocalID, Tag = i.Tag, Processor = CreateProcessor(i, ctx) }).ToList();
+            var items = _request.Operations.Select(i => new BatchItem { LocalID = i != null ? i.LocalID : 0L, Tag = i != null ? i.Tag : null, Processor = CreateProcessor(i, ctx) }).ToList();
 
             for (int idx = 0; idx < items.Count; idx++)
             {
