@@ -148,9 +148,10 @@ namespace TalbeVia.Server.Processing {
 					
 					/// Заместитель
 					if (entity.Name == "DEPUTY" && (_members.ContainsKey("BeginDate") || _members.ContainsKey("EndDate"))) {
-						// Returning here skips CommitTransaction below.
+						// Without an ID the update is committed here and no notification is sent.
 						if (!_members.ContainsKey("ID")) {
 							log.WarnFormat("В коллекции параметров отсутствует ID сотрудника назначаемого заместителем.");
+							Container.DataManager.CommitTransaction(transaction);
 							return;
 						}
 						/// Посылаем уведомления
