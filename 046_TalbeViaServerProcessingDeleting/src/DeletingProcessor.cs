@@ -100,8 +100,8 @@ namespace TalbeVia.Server.Processing.Deleting
         /// <returns>Пакет, содержащий SQL-запросы</returns>
         public virtual DataRequest ProcessParReq(RequestInfo request)
         {
-            // Failures in translating or preparing the request are not rethrown. The receiver is
-            // told the request was canceled and null is returned.
+            // Failures in translating or preparing the request are rethrown. The receiver is
+            // told the request was canceled first.
             try
             {
                 // The stored DeleteRequest is reused by FindProcessor to run ExecuteParent.
@@ -112,7 +112,7 @@ namespace TalbeVia.Server.Processing.Deleting
                 log.Error("Ошибка при трансляции запроса на удаления объекта :", ex);
                 request.DataReceiver.Canceled(request.ID);
                 log.Debug("Метод ProcessParReq(RequestInfo), выход");
-                return null;
+                throw new ProcessingException("Ошибка при трансляции запроса на удаления объекта", ex, log);
             }
             try
             {
@@ -123,7 +123,7 @@ namespace TalbeVia.Server.Processing.Deleting
                 log.Error("Ошибка при обработке запроса на удаления объекта :", ex);
                 request.DataReceiver.Canceled(request.ID);
                 log.Debug("Метод ProcessParReq(RequestInfo), выход");
-                return null;
+                throw new ProcessingException("Ошибка при обработке запроса на удаления объекта", ex, log);
             }
         }
 
@@ -452,8 +452,8 @@ namespace TalbeVia.Server.Processing.Deleting
             xmlr.FixedDepth = fixedDepth;
 
             // If no element at the outer depth was met, the parent delete runs here, after all
-            // child elements have been handled. When ProcessParReq failed and returned null, this
-            // call is skipped.
+            // child elements have been handled. When ProcessParReq fails, it throws before any
+            // child element is handled.
             if (superlad != null)
             {
                 delParRequest.ExecuteParent(superlad, request);
