@@ -423,7 +423,8 @@ namespace TalbeVia.Server.Processing.Reading {
                     }
 
                     foreach (DataRow row in parentTable.Rows) {                        
-                            parentIDS.Add(row[constraintedParentAttribute.Name]);
+                            if (constraintedParentAttribute != null)
+                                parentIDS.Add(row[constraintedParentAttribute.Name]);
                     }
 
                     if (constraintedThisAttribute != null) {
