@@ -661,9 +661,9 @@ namespace TalbeVia.Server.Processing.Sign
                     foreach (IServerEntity parent in entity.Parents)
                     {
                         IServerEntity currentEntity = parent;
-                        // The loop ends at an ancestor whose Parents is null, and that ancestor
-                        // itself is never passed to base.AcceptObject.
-                        while (currentEntity.Parents != null)
+                        // The loop ends after the ancestor whose Parents is null has also been
+                        // passed to base.AcceptObject.
+                        while (currentEntity != null)
                         {
                             if (base.AcceptObject(currentEntity))
                             {
@@ -671,17 +671,20 @@ namespace TalbeVia.Server.Processing.Sign
                                 break;
                             }
 
-                            currentEntity = currentEntity.Parents[0];
+                            currentEntity = currentEntity.Parents != null ? currentEntity.Parents[0] : null;
                         }
 
                         if (result != null)
                             break;
                     }
+
+                    if (result == null)
+                        result = new SignDocumentProcessor(parentProcessor);
                 }
                 else
                 {
                     // An entity with no parents gets a SignDocumentProcessor directly. If a chain
-                    // was walked and no ancestor was accepted, null is returned.
+                    // was walked and no ancestor was accepted, a SignDocumentProcessor is created too.
                     result = new SignDocumentProcessor(parentProcessor);
                 }
             }
