@@ -384,11 +384,11 @@ namespace TalbeVia.Server.Processing.Writing
                         // XML becomes version 1.
                         CreateRequestsInfo(reader, versionRequests, "VERSION", true);
                     }
-                    else if (request.RequestXml.Name == "ESIGNS")
+                    else if (reader.Name == "ESIGNS")
                     {
                         CreateRequestsInfo(reader, esignRequests, "OBJECTESIGN", false);
                     }
-                    else if (request.RequestXml.Name == "MARKANDS")
+                    else if (reader.Name == "MARKANDS")
                     {
                         CreateRequestsInfo(reader, markandRequests, "MARKAND", false);
                     }
@@ -838,7 +838,7 @@ namespace TalbeVia.Server.Processing.Writing
             gr.AddSubConstraint(constraintDocId);
 
             IServerAttribute attributeFileNumber = serverEnt.GetAttribute("FileNumber");
-            var constraintFileNumber = new AttributeConstraint(ConstraintOperations.Equal, attributeFileNumber, file.NumberCurrentFile);
+            var constraintFileNumber = new AttributeConstraint(ConstraintOperations.Equal, attributeFileNumber, file.NumberNewFile);
 
             gr.AddSubConstraint(constraintFileNumber);
 
@@ -1491,7 +1491,7 @@ namespace TalbeVia.Server.Processing.Writing
                 string parentObjectId = request.RequestXml.GetAttribute("parentObjectID");
 
                 //копировать/вырезать можно только файлы и версии
-                if (parentObjectType != "VERSION" || parentObjectType != "DOCUMENTFILE")
+                if (parentObjectType != "VERSION" && parentObjectType != "DOCUMENTFILE")
                 {
 
                     string typeName = "DOCUMENTFILE";

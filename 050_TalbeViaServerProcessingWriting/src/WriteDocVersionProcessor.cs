@@ -1549,7 +1549,7 @@ namespace TalbeVia.Server.Processing.Writing
 
                 string parentType = request.RequestXml.GetAttribute("parentObjectType");
                 string parentId = request.RequestXml.GetAttribute("parentObjectID");
-                if (parentType != "VERSION" || parentType != "DOCUMENTFILE")
+                if (parentType != "VERSION" && parentType != "DOCUMENTFILE")
                 {
                     string nameVersion = "VERSION";
                     IServerEntity grand_DocumentVersion = Container.DataManager.RepositoryManager.CurrentRepository.GetEntity(nameVersion);
