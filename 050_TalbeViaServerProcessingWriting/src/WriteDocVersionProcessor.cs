@@ -1400,7 +1400,7 @@ namespace TalbeVia.Server.Processing.Writing
                 row = FileNumberTable.Rows[indexOfMinVersion];
                 file.nameFile = row["Name"].ToString();
                 file.statusFile = row.AsInt("StatusFile");
-                file.creatorID = row.AsLong("CreatorID");
+                file.creatorID = row.AsLong("CreatorRef");
 
                 if (row["CreateData"] != DBNull.Value)
                 {
