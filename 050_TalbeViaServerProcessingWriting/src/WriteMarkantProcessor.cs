@@ -73,7 +73,7 @@ namespace TalbeVia.Server.Processing.Writing
 
 					IServerAttribute markantAttributeClass = Action.Entity.GetAttribute(Markant);
 					IServerAttribute objectRefAttributeClass = Action.Entity.GetAttribute(MarkantObjectID);
-					IAttribute entityKey = Action.Entity.SingleDatabaseKey;
+					IServerAttribute entityKey = Action.Entity.GetAttribute("USER");
 
 					if (markantAttributeClass == null || objectRefAttributeClass == null || entityKey == null)
 					{
