@@ -73,21 +73,21 @@ namespace TalbeVia.Server.Processing.Writing
             {
                 if (entity.Parents != null)
                 {
-                    // Each direct parent is climbed only through Parents[0], while current.Parents
-                    // is not null. An ancestor with null Parents is never tested itself. For
-                    // example, with E→P1→G and G.Parents null, P1 is tested but G is not, and then
+                    // Each direct parent is climbed only through Parents[0], until an ancestor with
+                    // null Parents, which is tested too. For
+                    // example, with E→P1→G and G.Parents null, P1 and then G are tested, and then
                     // P2 is tried.
                     foreach (IServerEntity parent in entity.Parents) // порождаем от первого потока
                     {
                         IServerEntity current = parent;
-                        while (current.Parents != null) 
+                        while (current != null) 
                         {
                             if (base.AcceptObject(current))
                             {
                                 processor = base.CreateProcessor(current, parentProcessor);
                                 return processor;
                             }
-                            current = current.Parents[0]; // спускаемся только по первому потоку 
+                            current = current.Parents != null ? current.Parents[0] : null; // спускаемся только по первому потоку 
                         } 
                     }
                 }
