@@ -376,7 +376,10 @@ namespace TalbeVia.Server.Processing.Writing
                                     startReader.FixedDepth = startReader.Depth;
                                     try
                                     {
-                                        chilfInRequestProcessor.CreateChildProcessor(new RequestInfo(request, startReader), chilfInRequest, repository);
+                                        if (!chilfInRequestProcessor.CreateChildProcessor(new RequestInfo(request, startReader), chilfInRequest, repository))
+                                        {
+                                            throw new ProcessingException("Некорректный запрос.", log);
+                                        }
                                     }
                                     catch (Common.Interfaces.Exceptions.LoggedException)
                                     {
@@ -599,9 +602,9 @@ namespace TalbeVia.Server.Processing.Writing
 
             this.ProcessSaveObjectResult.SetSaveResult(SaveObjectResult.SaveResults.Success);
 
-            // The key returned by Execute replaces the result ID only when it has as many parts as
-            // the action's key.
-            if (this.Action.ObjectID.Length == currentInfoObjectID.Length)
+            // The key returned by Execute replaces the result ID when the action has no key, or
+            // when it has as many parts as the action's key.
+            if (this.Action.ObjectID == null || this.Action.ObjectID.Length == currentInfoObjectID.Length)
             {
                 this.ProcessSaveObjectResult.SetID(currentInfoObjectID);
             }
