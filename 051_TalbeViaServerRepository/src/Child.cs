@@ -174,6 +174,9 @@ namespace TalbeVia.Server.Repository
 				throw new RepositoryException( "Не удалось найти право '" + viewOperationName
 				                              + "' на просмотр дочернего отношения '" + Name + "' сущности '" + Owner.Name + "'", log );
 			
+			viewOperationRight = String.IsNullOrEmpty( viewOperationName ) ? null
+				: repository.Rights[ viewOperationName ] as IOperationRight;
+			
 			if ( constraint != null )
 				constraint.UpdateData( childEntity, repository );
 							
