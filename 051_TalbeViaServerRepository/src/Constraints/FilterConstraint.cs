@@ -126,11 +126,14 @@ namespace TalbeVia.Server.Repository.Constraints
         {
             // A resolved attribute is carried over; otherwise the copy keeps only the name and
             // needs UpdateData again.
+            FilterConstraint copy;
             if (Attribute != null)
             {
-                return new FilterConstraint(Attribute, ID, IsDatabaseID);
+                copy = new FilterConstraint(Attribute, ID, IsDatabaseID);
             }
-            return new FilterConstraint(_attributeName, ID, IsDatabaseID);
+            else copy = new FilterConstraint(_attributeName, ID, IsDatabaseID);
+            copy.filterParams.Add(filterParams);
+            return copy;
         }
     }
 }
