@@ -222,9 +222,11 @@ namespace TalbeVia.Server.Repository
                 columnIsModelKey = true;
             }
 
-            // Needs referencedModelPK, which is only set when the referenced entity has at least
-            // one model key.
-            _sourcePhysicalType = referencedModelPK.SourceAttribute.PhysicalType;
+            // Taken from referencedModelPK, which is only set when the referenced entity has at least
+            // one model key; otherwise it stays unset.
+            _sourcePhysicalType = referencedModelPK != null
+                ? referencedModelPK.SourceAttribute.PhysicalType
+                : default(DataTypes);
 
             // Indexes and length come from the referenced entity, after keys and type are known.
             FindVisibleIndexes(entityName);
