@@ -372,17 +372,19 @@ namespace TalbeVia.Server.Repository
             if (!string.IsNullOrEmpty(name) && modules.ContainsKey(name))
             {
                 // The module's entities and its deleted entities are both dropped from the name
-                // index. entitiesType is not touched here.
+                // index and, where they are the indexed entity for their type, from entitiesType.
                 RepositoryModule module = modules[name] as RepositoryModule;
                 module.Repository = null;
                 modules.Source.Remove(name);
                 foreach (Entity entity in module.Entities)
                 {
                     entities.Source.Remove(entity.Name);
+                    RemoveEntityType(entity);
                 }
                 foreach (Entity entity in module.DeletedEntities)
                 {
                     entities.Source.Remove(entity.Name);
+                    RemoveEntityType(entity);
                 }
                 module.DeletedEntities.Clear();
             }
@@ -433,7 +435,18 @@ namespace TalbeVia.Server.Repository
                 module.RemoveEntity(entity.Name);
             }
             entities.Source.Remove(entity.Name);
+            RemoveEntityType(entity as Entity);
             log.Debug("Метод RemoveEntity(), выход");
+        }
+
+        private void RemoveEntityType(Entity entity)
+        {
+            Entity indexed;
+            if (entity != null && !string.IsNullOrEmpty(entity.Type) &&
+                entitiesType.Source.TryGetValue(entity.Type, out indexed) && indexed == entity)
+            {
+                entitiesType.Source.Remove(entity.Type);
+            }
         }
 
         /// <summary>
