@@ -93,9 +93,8 @@ namespace TalbeVia.Server.Repository
         {
             log.Debug("Метод GetXML(), вход");
             IDictionary<string, XmlDocument> result = new SortedList<string, XmlDocument>();
-            // The group and module documents are always built with forServer true; the forServer
-            // argument is not passed on.
-            XmlDocument doc = RepositoryGroupToXmlDocument(true);
+            // The group and module documents are built with the given forServer argument.
+            XmlDocument doc = RepositoryGroupToXmlDocument(forServer);
             XmlAttribute generationRepository = doc.CreateAttribute("GenerationRepository");
             if (generateByView)
             {
@@ -109,7 +108,7 @@ namespace TalbeVia.Server.Repository
             result.Add("Groups", doc);
             foreach (var module in Repository.ServerModules)
             {
-                doc = RepositoryModuleToXmlDocument(module, true);
+                doc = RepositoryModuleToXmlDocument(module, forServer);
                 generationRepository = doc.CreateAttribute("GenerationRepository");
                 if (generateByView)
                 {
