@@ -116,6 +116,11 @@ namespace TalbeVia.Server.Security
                 return this._dataManager.CheckOper("EDITDOCUMENT", user.SessionID, oldObjID, transaction);
             }
 
+            if (action.Entity.IsSuccessorOf("REGISTEREDDOCUMENT"))
+            {
+                return this.CheckOper(action, "ContainerID", user, "EDITDOCUMENT", transaction);
+            }
+
             if (action.Entity.IsSuccessorOf("VERSION"))
             {
                 long oldObjID = QueryDatabase(
