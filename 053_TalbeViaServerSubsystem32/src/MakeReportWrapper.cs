@@ -90,6 +90,8 @@ namespace TalbeVia.Server.Subsystem32
                                 var extended = (IMainTenance)report;
                                 InitReportObject(extended, ltDebug);
                                 log.InfoFormat("MakeReport.Init Успешно инициализирован в расширенном режиме. LogeLevel={0}", GetLogType());
+                                lib = report;
+                                report = null;
                                 return;
                             }
                             catch (InvalidCastException)
