@@ -40,26 +40,34 @@ namespace TalbeVia.Server.Subsystem32.Unity
             log.DebugFormat("{0}. Вход", input.MethodBase.Name);
 
             // Targets that are not an ILocalService pass straight through, with no timer.
-            _service = input.Target as ILocalService;
-            if (_service == null)
+            var service = input.Target as ILocalService;
+            _service = service;
+            if (service == null)
                 return getNext()(input, getNext);
 
             // если сервис потребовал остановить - передаём это на хост
-            if (_service.ShutdownRequested && input.MethodBase.Name != "Exit")
+            if (service.ShutdownRequested && input.MethodBase.Name != "Exit")
             {
                 log.InfoFormat("Сервис запросил остановку. Передаем в хост");
                 return input.CreateExceptionMethodReturn(new FaultException<ShutdownRequest>(new ShutdownRequest()));
             }
 
             // запускаем таймер
-            _end = DateTime.Now.Add(timeout);
+            var end = DateTime.Now.Add(timeout);
+            _end = end;
             // Each call gets its own Timer, which holds the deadline and the method name.
-            var timerId = _service.RegisterTimer(new Timer(this, _end, input.MethodBase.Name));
+            var timerId = service.RegisterTimer(new Timer(this, service, end, input.MethodBase.Name));
 
-            var ret = getNext()(input, getNext);
-
-            // Not reached if the next handler throws.
-            _service.UnregisterTimer(timerId);
+            IMethodReturn ret;
+            try
+            {
+                ret = getNext()(input, getNext);
+            }
+            finally
+            {
+                // Also reached if the next handler throws.
+                service.UnregisterTimer(timerId);
+            }
 
             log.DebugFormat("{0}. Выход", input.MethodBase.Name);
             return ret;
@@ -94,10 +102,18 @@ namespace TalbeVia.Server.Subsystem32.Unity
             private readonly WatchDogInterceptor _owner;
             private readonly DateTime _end;
             private readonly string _methodName;
+            private readonly ILocalService _service;
+
+            public Timer(WatchDogInterceptor owner, ILocalService service, DateTime end, string methodName)
+                : this(owner, end, methodName)
+            {
+                _service = service;
+            }
 
             public Timer(WatchDogInterceptor owner, DateTime end, string methodName)
             {
                 _owner = owner;
+                _service = owner._service;
                 _end = end;
                 _methodName = methodName;
                 log.DebugFormat("Метод {0} должен быть завершен до {1}", methodName, end);
@@ -109,7 +125,7 @@ namespace TalbeVia.Server.Subsystem32.Unity
             /// </summary>
             public bool OnTimer(DateTime now)
             {
-                var service = _owner._service;
+                var service = _service;
                 if (now > _end && service != null)
                 {
                     log.WarnFormat("Метод {0} должен был закончить выполнение до {1} (допустимое время {2}). Запрашиваем остановку подсистемы", _methodName, _end, timeout);
