@@ -130,9 +130,9 @@ namespace TalbeVia.SmartControls.AutoSearch
             // Hovering moves the selection, so a left click picks the item under the pointer, and
             // CurrentItem reads that selection.
             listSearchItems.HotTrackSelectMode = HotTrackSelectMode.SelectItemOnHotTrack;
-            // The list shows items sorted by display text, so on-screen order can differ from the
-            // order given to SetItems.
-            listSearchItems.SortOrder = SortOrder.Ascending;
+            // The list shows items in the order given to SetItems, so arrow keys moving the binding
+            // source follow the on-screen order.
+            listSearchItems.SortOrder = SortOrder.None;
         }
 
         private void Subscribe()
