@@ -51,7 +51,12 @@ namespace TalbeVia.SmartControls.AutoSearch
         {
             int start, end;
             GetSubstringStartEndPosition(input, cursorPosition, separator, out start, out end);
-            return Trim(input.Substring(start, end - start));
+            var length = end - start;
+            if (length > 0 && input[end - 1] == separator)
+            {
+                length--;
+            }
+            return Trim(input.Substring(start, length));
         }
 
         private static void GetSubstringStartEndPosition(string input, int cursorPosition, char separator, out int start, out int end)
