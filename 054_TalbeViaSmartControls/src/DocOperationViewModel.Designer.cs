@@ -479,27 +479,26 @@ namespace TalbeVia.SmartControls
                         if(item.Attributes.GetLong("OperTypeID") == selected.Attributes.GetLong("OperTypeID"))
                         {
                             itemForUpdate.Add(item);
-                            break;
-                        }
-                    }
-                    foreach (DocOperationItem item in itemForUpdate)
-                    {
-                        item.UpdateOperationOrder(selectedOrderNum);
-                        this.docOperationController.SetOrderNum(item.ID, selectedOrderNum);
-                    }
-                    itemForUpdate.Clear();
-                    foreach (DocOperationItem item in this.docOperationController.DataSourceObject)
-                    {
-                        if(item.Attributes.GetInt("OrdOperNum") == selectedOrderNum + step)
-                        {
-                            itemForUpdate.Add(item);
-                            break;
                         }
                     }
                     foreach (DocOperationItem item in itemForUpdate)
                     {
                         item.UpdateOperationOrder(selectedOrderNum + step);
                         this.docOperationController.SetOrderNum(item.ID, selectedOrderNum + step);
+                    }
+                    itemForUpdate.Clear();
+                    foreach (DocOperationItem item in this.docOperationController.DataSourceObject)
+                    {
+                        if(item.Attributes.GetLong("OperTypeID") != selected.Attributes.GetLong("OperTypeID")
+                            && item.Attributes.GetInt("OrdOperNum") == selectedOrderNum + step)
+                        {
+                            itemForUpdate.Add(item);
+                        }
+                    }
+                    foreach (DocOperationItem item in itemForUpdate)
+                    {
+                        item.UpdateOperationOrder(selectedOrderNum);
+                        this.docOperationController.SetOrderNum(item.ID, selectedOrderNum);
                     }
                 }
             }
