@@ -347,6 +347,7 @@ namespace TalbeVia.SmartControls
 
             FileViewModel fileModel;
             ImageComboBoxItem item;
+            _files = new List<FileViewModel>();
 
             foreach (DataRow row in filesTable.Rows)
             {
