@@ -911,8 +911,8 @@ namespace TalbeVia.SmartControls
             bCert.Enabled = false;
             if (info != null)
             {
-                // _certificate is assigned only here, so with a null info it keeps its earlier
-                // value; both buttons and their handlers depend on it.
+                // _certificate is taken from info here and cleared when info is null; both
+                // buttons and their handlers depend on it.
                 _certificate = info.UserSignature.Certificate == null ? null : info.UserSignature.Certificate.RawData;
                 bCert.Enabled = _certificate != null;
                 if (info != null)
@@ -947,6 +947,13 @@ namespace TalbeVia.SmartControls
                 }
 
                 dateEditOperDate.EditValue = info.UserSignature.SignDate;
+            }
+            else
+            {
+                _certificate = null;
+                txtKey.Text = string.Empty;
+                txtCertificateNumber.Text = string.Empty;
+                txtIssuer.Text = string.Empty;
             }
             // SetNoCertificate fills only empty boxes, so names taken from the row or the
             // directory stay visible.
