@@ -252,9 +252,12 @@ namespace TalbeVia.SmartControls
 						}
 					}
 
-					// The default text set above is replaced by the joined, localized error
-					// messages, so the shown result is built only from errorList.
-					displayedResult = StringUtils.Join(errorList);
+					// When errors were collected, the default text set above is replaced by the
+					// joined, localized error messages.
+					if (errorList.Count > 0)
+					{
+						displayedResult = StringUtils.Join(errorList);
+					}
 					break;
 				default:
 					// Any SignCheckResult value not listed above stops the display with an
