@@ -550,8 +550,7 @@ namespace TalbeVia.SmartControls
             this.txtDocumentName.Text = opr.Attributes.GetString("DocName");			
 			
 			// SignInfo is disposed as soon as its three values are copied into controls. When it
-			// is null, the key, timestamp and user fields keep whatever the previous operation
-			// left in them.
+			// is null, the key, timestamp and user fields are cleared.
 			using (SignInfo sign = opr.GetSignatureInfo())
 			{
 				if (sign != null)
@@ -559,6 +558,12 @@ namespace TalbeVia.SmartControls
 					txtKey.Text = sign.KeyID;
 					dateEditSBDate.EditValue = sign.Timestamp;
 					txtSBKey.Text = sign.UserSID;
+				}
+				else
+				{
+					txtKey.Text = string.Empty;
+					dateEditSBDate.EditValue = null;
+					txtSBKey.Text = string.Empty;
 				}
 			}
 
