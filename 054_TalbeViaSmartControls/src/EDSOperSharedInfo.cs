@@ -327,12 +327,16 @@ namespace TalbeVia.SmartControls
 			}
 			
 			// The key text is read inside the using block because the sign info is disposed on
-			// exit; a null result skips the assignment and leaves the previous key shown.
+			// exit; a null result clears the key box.
 			using( TalbeVia.Security.Client.SignInfo signInfo = operation.GetSignatureInfo() )
 			{
 				if( signInfo != null )
 				{
 					this.textEditKey.Text = signInfo.KeyID;
+				}
+				else
+				{
+					this.textEditKey.Text = string.Empty;
 				}
 			}
 
