@@ -39,8 +39,8 @@ namespace TalbeVia.SmartControls.Exchange
 
 		public void OnDocumentFileSaveFailed(string documentRegistrationNumber)
 		{
-            // The registration number is accepted but not passed into the formatted message.
-            ResourceMessageBox.ShowErrorFormat(_windowOwner, "errDocumentFileSaveFailed");
+            // The registration number is passed into the formatted message.
+            ResourceMessageBox.ShowErrorFormat(_windowOwner, "errDocumentFileSaveFailed", documentRegistrationNumber);
 		}
 
 		#endregion
