@@ -111,17 +111,14 @@ namespace TalbeVia.SmartControls
 
 
         /// <summary>
-        /// Set once, from the first displayed object that is new, and kept after that. Stays null
+        /// Taken from the displayed object each time it is read. Stays null
         /// while the object is not new or is not a DocumentFile.
         /// </summary>
         private DocumentFile NewFile
         {
             get
             {
-                if (_newLocalFile == null && DisplayedObject.State == ObjectState.New)
-                {
-                    _newLocalFile = DisplayedObject as DocumentFile;
-                }
+                _newLocalFile = DisplayedObject.State == ObjectState.New ? DisplayedObject as DocumentFile : null;
                 return _newLocalFile;
             }
         }
