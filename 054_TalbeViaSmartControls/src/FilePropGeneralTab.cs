@@ -71,9 +71,9 @@ namespace TalbeVia.SmartControls
 		{
 			get
 			{
-				// The cast is cached once it succeeds; while DisplayedObject is not an IFileSource
+				// The cast is cached while DisplayedObject stays the same object; while DisplayedObject is not an IFileSource
 				// it is tried again on each read.
-				if (_displayedFile == null)
+				if (!ReferenceEquals(_displayedFile, DisplayedObject))
 				{
 					_displayedFile = DisplayedObject as IFileSource;
 				}
