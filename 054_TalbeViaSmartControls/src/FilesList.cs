@@ -186,7 +186,7 @@ namespace TalbeVia.SmartControls
                     }
                     DocumentFile docFile = null;
                     FileVersion version = null;
-                    IBusinessObject lvCurObject = CommonUtils.Cast<IRuntimeObjectList>(DisplayedObject)[(CompoundKey)dr.AsLong("ID")];
+                    IBusinessObject lvCurObject = CommonUtils.Cast<IRuntimeObjectList>(DisplayedObject)[(CompoundKey)dr.AsGuid("ID")];
                     if (lvCurObject is DocumentFile)
                     {
                         docFile = (DocumentFile)lvCurObject;
