@@ -360,7 +360,7 @@ namespace TalbeVia.SmartControls
                         // The current user's name is fixed into the row when the filter is saved,
                         // not when it is run.
                         row["ValueData"] = ObjectManager.Instance.CurrentUser.Name;
-                        row["ValueType"] = OperandType.ValueDateTime.ToString("d");
+                        row["ValueType"] = OperandType.Value.ToString("d");
                         break;
                 }
 
@@ -775,9 +775,13 @@ namespace TalbeVia.SmartControls
             LookUpEdit cboTableName = sender as LookUpEdit;
             if (cboTableName != null)
             {
-                // Assumes the lookup has a selected row. A null selection would throw here.
-                DataRow row = (cboTableName.GetSelectedDataRow() as DataRowView).Row;
-                tableID = CommonUtils.ConvertTo<long>(row["FromTableID"]);
+                // With no selected row, the table id stays 0.
+                DataRowView rowView = cboTableName.GetSelectedDataRow() as DataRowView;
+                if (rowView != null)
+                {
+                    DataRow row = rowView.Row;
+                    tableID = CommonUtils.ConvertTo<long>(row["FromTableID"]);
+                }
             }
 
             bool set = false;
