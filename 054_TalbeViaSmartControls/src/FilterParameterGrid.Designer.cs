@@ -341,7 +341,7 @@ namespace TalbeVia.SmartControls
             if ( cbo == null )
                 return;
 
-            CommonTypes.ControlClassType controlClass = FilterHelper.GetControlClassType(cbo.EditValue.ToString());
+            CommonTypes.ControlClassType controlClass = FilterHelper.GetControlClassType(Convert.ToString(cbo.EditValue));
             if (controlClass == CommonTypes.ControlClassType.TLDLblEditBtn) return;
 
             var dr = Grid.GetDataRow(Grid.FocusedRowHandle);
