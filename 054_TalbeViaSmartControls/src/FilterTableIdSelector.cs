@@ -17,8 +17,7 @@ namespace TalbeVia.SmartControls
         public static Guid SelectTableDbId(IDocumentViewDocument displayedObject)
         {
             var displayedList = displayedObject as IObjectList;
-            if (displayedList == null)
-                return Guid.Empty;
+            if (displayedList != null)
             // Fixed ids by entity name come first, so these lists never reach the ViewTableID
             // attribute or the OBJECTTYPES lookup below.
             switch (displayedList.ItemEntity.Name)
