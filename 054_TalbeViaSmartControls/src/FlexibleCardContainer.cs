@@ -591,10 +591,19 @@ namespace TalbeVia.SmartControls
                 {
                     flexibleCardInternal.BeforeDetach();
                 }
+                Control scrollContainer = cardControl.Parent;
                 Controls.Remove(cardControl);
+                if (scrollContainer != null && scrollContainer != this)
+                {
+                    Controls.Remove(scrollContainer);
+                }
                 cardRef.CardContainer = null;
                 cardRef = null;
                 cardControl.Dispose();
+                if (scrollContainer != null && scrollContainer != this)
+                {
+                    scrollContainer.Dispose();
+                }
             }
             DetachAsyncService();
             base.Disconnect(displayedObject);
