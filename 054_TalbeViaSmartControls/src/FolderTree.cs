@@ -342,7 +342,9 @@ namespace TalbeVia.SmartControls
             }
             foreach (TreeListNode node in forDelete)
             {
-                TreeNodeJournals.Nodes.Remove(node);
+                TreeListNode parent = node.ParentNode;
+                if (parent != null)
+                    parent.Nodes.Remove(node);
             }
         }
 
@@ -387,6 +389,8 @@ namespace TalbeVia.SmartControls
 
         void TreeRoot_KeyDown(object sender, KeyEventArgs e)
         {
+            if (((TreeList)sender).FocusedNode == null)
+                return;
             if (e.KeyCode == Keys.Left)
             {
                 ((TreeList)sender).FocusedNode.Expanded = false;
