@@ -98,9 +98,9 @@ namespace TalbeVia.SmartControls
         /// <param name="handler">Событие.</param>
         public void AddDropDownItemAndHandle(string text, EventHandler handler)
         {
-            // The handler is not attached to the created item here. It is only stored in the
+            // The handler is attached to the created item here and is also stored in the
             // dictionary, keyed by text.
-            DropDownItems.Items.Add(text);
+            DropDownItems.Items.Add(text, null, handler);
             // Adding the same text twice creates two menu items, but only the first handler is
             // recorded for that text.
             if (! _dropDownsEventHandlers.ContainsKey(text))
