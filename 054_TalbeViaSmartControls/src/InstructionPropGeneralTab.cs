@@ -186,12 +186,11 @@ namespace TalbeVia.SmartControls
                 txtIdentifier.Text = id.ToString();
             }
 
-            // Assumes the object is an Instruction. Any other business object throws
-            // InvalidCastException here.
-            var instruction = (Instruction) DisplayedObject;
+            // Null when the object is not an Instruction, for example an instruction folder.
+            var instruction = DisplayedObject as Instruction;
 
             //Дата исполнения
-            if (instruction.IsTask && instruction.RelationObject != null)
+            if (instruction != null && instruction.IsTask && instruction.RelationObject != null)
             {
                 // For a task with a related object, the execution date comes from the report
                 // collection, so ReportCollectionAttribute must be set for that case.
@@ -203,7 +202,7 @@ namespace TalbeVia.SmartControls
             }
 
             //URL
-            ubUrl.InitializeByBusinessObject(instruction);
+            ubUrl.InitializeByBusinessObject((IBusinessObject)DisplayedObject);
             
             // Runs only after every field is filled. The two early exits above skip the field
             // updates instead.
