@@ -205,7 +205,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             {
                 log.DebugFormat("AddButtons, добавляем уведомления #{0}", notice.Length);
                 // Taken before adding, so the stored pair is start and exclusive end. For example,
-                // 3 links followed by 2 added buttons gives {3, 5}. Only the first range recorded
+                // 3 links followed by 2 added buttons gives {3, 5}. Only the latest range recorded
                 // for a container name is kept.
                 int ntFrom = container.ItemLinks.Count;
                 AddButtonsGroup(container, notice, "'-' = UseControl", itemClickHandler, manager, idStartIndex);
@@ -213,6 +213,10 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 if (!FindBarItem(container.Name, noticeGroupIndexes))
                 {
                     noticeGroupIndexes.Add(container.Name, new[] { ntFrom, container.ItemLinks.Count });
+                }
+                else
+                {
+                    noticeGroupIndexes[container.Name] = new[] { ntFrom, container.ItemLinks.Count };
                 }
             }
 
