@@ -1320,6 +1320,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             if (string.IsNullOrEmpty(RightText))
             {
                 RightValue = null;
+                this.ChangedByUser = true;
                 return;
             }
 
@@ -1331,6 +1332,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 if (dateEdit != null)
                 {
                     RightValue = dateEdit.DateTime;
+                    this.ChangedByUser = true;
                     return;
                 }
             }
@@ -1340,12 +1342,14 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                 if (comboBox != null)
                 {
                     RightValue = comboBox.SelectedValue;
+                    this.ChangedByUser = true;
                     return;
                 }
             }
             else
             {
                 RightValue = RightText;
+                this.ChangedByUser = true;
             }
         }
 
