@@ -52,6 +52,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 			private int _position, _length;
 			private enumLinkActionType _linkType;
 			private Guid _guid;
+			// The open handler attached to each menu item, so the next popup replaces it.
+			private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<BarItem, ItemClickEventHandler> _openItemClicks = new System.Runtime.CompilerServices.ConditionalWeakTable<BarItem, ItemClickEventHandler>();
 
 			public LinkObject(IInstructionFormDataProvider dataProvider, string text, int position, int length, enumLinkActionType linkActionType, Guid guid)
 			{
@@ -121,6 +123,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                     case LinkExecutionType.ShowPopup:
                         {
                             var shortCutMenu = _form.GetShortCutMenuOfInfoPanel();
+                            shortCutMenu.BeforePopup -= ShortcutMenuForReport_BeforePopup;
+                            shortCutMenu.BeforePopup -= ShortcutMenuForInstruction_BeforePopup;
                             if(instruction.IsReport)
                             {
                                 shortCutMenu.BeforePopup += ShortcutMenuForReport_BeforePopup;
@@ -153,6 +157,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 		    private void ShortcutMenuForReport_BeforePopup(object sender, System.ComponentModel.CancelEventArgs e)
 		    {
 		        var shortCut = _form.GetShortCutMenuOfInfoPanel();
+		        shortCut.BeforePopup -= ShortcutMenuForReport_BeforePopup;
                 shortCut.MenuCaption = "Информация об отчете ";
 		        // Index i of this array captions ItemLinks[i]. The menu must have at most five
 		        // item links, or the loop throws.
@@ -167,12 +172,26 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 		        }
 
 		        // The first item link is taken to be the open command.
-		        shortCut.ItemLinks[0].Item.ItemClick += barMenuOpen_ItemClick;
+		        SetOpenItemClick(shortCut.ItemLinks[0].Item);
+		    }
+
+		    private void SetOpenItemClick(BarItem openItem)
+		    {
+		        ItemClickEventHandler previous;
+		        if (_openItemClicks.TryGetValue(openItem, out previous))
+		        {
+		            openItem.ItemClick -= previous;
+		            _openItemClicks.Remove(openItem);
+		        }
+		        ItemClickEventHandler handler = barMenuOpen_ItemClick;
+		        openItem.ItemClick += handler;
+		        _openItemClicks.Add(openItem, handler);
 		    }
 
             private void ShortcutMenuForInstruction_BeforePopup(object sender, System.ComponentModel.CancelEventArgs e)
             {
                 var shortCut = _form.GetShortCutMenuOfInfoPanel();
+                shortCut.BeforePopup -= ShortcutMenuForInstruction_BeforePopup;
 
                 shortCut.MenuCaption = TalbeViaResourceManager.Instance.GetString("PopupMenuGroup", "insructionShortCutMenuOfInfoPanel");
                 var barButtonCaptions = new string[]
@@ -189,7 +208,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
                     shortCut.ItemLinks[i].Caption = barButtonCaptions[i];
                 }
 
-                shortCut.ItemLinks[0].Item.ItemClick += barMenuOpen_ItemClick;
+                SetOpenItemClick(shortCut.ItemLinks[0].Item);
              }
 
 			private void userPropertiesExec()
