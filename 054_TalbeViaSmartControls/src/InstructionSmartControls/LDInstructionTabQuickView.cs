@@ -163,6 +163,11 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
         /// </summary>
         private void prepareGridView()
         {
+            if (this.quickView == null)
+            {
+                return;
+            }
+
             this.gridQuickViewView.Columns.Clear();
 
             this.gridQuickView.DataSource = quickView.DefaultView.ToTable(false, new String[] 
