@@ -73,11 +73,11 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo),
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo),
             new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo)});
-            this.ldDateEdit1.Properties.DisplayFormat.FormatString = "dd.MM.yyyy hh:mm";
+            this.ldDateEdit1.Properties.DisplayFormat.FormatString = "dd.MM.yyyy HH:mm";
             this.ldDateEdit1.Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            this.ldDateEdit1.Properties.EditFormat.FormatString = "dd.MM.yyyy hh:mm";
+            this.ldDateEdit1.Properties.EditFormat.FormatString = "dd.MM.yyyy HH:mm";
             this.ldDateEdit1.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
-            this.ldDateEdit1.Properties.Mask.EditMask = "dd.MM.yyyy hh:mm";
+            this.ldDateEdit1.Properties.Mask.EditMask = "dd.MM.yyyy HH:mm";
             // 
             // ldLabelControl2
             // 
