@@ -201,6 +201,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
         {
             var idp = InstructionDataProvider;
             var recieverListPanel = ldPanel1;
+            for (int i = recieverListPanel.Controls.Count - 1; i >= 0; i--)
+                recieverListPanel.Controls[i].Dispose();
             recieverListPanel.Controls.Clear();
             // Never added to the panel; it only supplies the width kept free for scrolling.
             var vert = new DevExpress.XtraEditors.VScrollBar();
