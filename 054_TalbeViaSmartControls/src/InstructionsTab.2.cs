@@ -403,9 +403,8 @@ namespace TalbeVia.SmartControls
 							treeList.Selection.Add(node);
 							substitutedSelectedIds.Add(realId);
 						}
-						// The loop stops after the first id in selectedIds, so at most one node is
-						// added to the selection and to substitutedSelectedIds.
-						break;
+						// Every id in selectedIds is processed, so each node found is added to
+						// the selection and to substitutedSelectedIds.
 					}
 
 					if (focusedId > 0)
@@ -1017,7 +1016,7 @@ namespace TalbeVia.SmartControls
 				TreeListSettingsManager.SetTreeListSettings(DocumentInstructionTabConfigNode, treeList);
 			}
 
-			config.SetConfigurationBool(DocumentInstructionTabConfigNode, FullRedirectionTreeFilterConfigNode, _displayFullRedirectionFilterState);
+			config.SetConfigurationBool(configSectionName, FullRedirectionTreeFilterConfigNode, _displayFullRedirectionFilterState);
 
 			switch (grid.InstructionReadFilterMode)
 			{
@@ -1032,12 +1031,12 @@ namespace TalbeVia.SmartControls
 					break;
 			}
 
-			config.SetConfigurationInt(DocumentInstructionTabConfigNode, PreviewModeConfigNode, (int)PreviewMode);
+			config.SetConfigurationInt(configSectionName, PreviewModeConfigNode, (int)PreviewMode);
 
 			// The splitter position is stored as "x;y", the format that LoadDisplaySettings splits
 			// on ';'.
 			var splitterPos = $"{_splitterPos.X};{_splitterPos.Y}";
-			config.SetConfigurationString(DocumentInstructionTabConfigNode, PreviewSplitterPositionConfigNode, splitterPos);
+			config.SetConfigurationString(configSectionName, PreviewSplitterPositionConfigNode, splitterPos);
 
 			config.SetConfigurationBool(DocumentInstructionTabConfigNode, ShowDeletedInstrAttr, grid.ShowDeleted);
 		}
