@@ -463,9 +463,10 @@ namespace TalbeVia.SmartControls
             {
                 return;
             }
-            // num keeps only the result of the last deletion, so the refresh depends on that last
-            // call. A negative id is skipped without changing num.
+            // Ids of successfully deleted instructions are collected, and their rows are removed
+            // after the loop. A negative id is skipped.
             int num = -1;
+            List<long> deletedIds = new List<long>();
             long[] fullSelectionIds = FullSelectionIds;
             TalbeVia.BusinessObjects.Instruction instruction;
             foreach (long num2 in fullSelectionIds)
@@ -476,13 +477,12 @@ namespace TalbeVia.SmartControls
                     num = BaseView.WindowManager.DeleteInstruction(FindForm(), instruction);
                     if (num >= 0)
                     {
-                        // This removes the focused row, not necessarily the row of the instruction
-                        // just deleted.
-                        DeleteSelectedDataRow();
+                        deletedIds.Add(num2);
                     }
                 }
             }
-            if (num >= 0)
+            this.DeleteDataRowsById(deletedIds);
+            if (deletedIds.Count > 0)
             {
                 RefreshGrid();
             }
