@@ -189,6 +189,7 @@ namespace TalbeVia.SmartControls
 
                 if (pos != -1)
                 {
+                    resNames.Clear();
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         DataRow row = dt.Rows[i];
@@ -374,6 +375,10 @@ namespace TalbeVia.SmartControls
             }
 
             FireSelectedObjectChanged();
+            if (e.Node == null)
+            {
+                return;
+            }
             long instrId = CommonUtils.ConvertTo<long>(e.Node[_treeListViewModel.IdFieldName]);
             FocusedId = instrId;
 
