@@ -275,7 +275,8 @@ namespace TalbeVia.SmartControls
             if (displayedInstructionObject != null)
             {
                 var rm = displayedInstructionObject.ReceiversManager;
-                rm.Updated -= OnReceiversListUpdated;
+                if (rm != null)
+                    rm.Updated -= OnReceiversListUpdated;
             }
 
             if (_lblExecAuditorEngine != null)
@@ -1975,7 +1976,7 @@ private void InitializeComponent()
 						ac.Tag = "undefined";
 						ac.RightText = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "undefined");
 					}
-					else if (ac.Name == ldExecutionDateEdit1.LdExecDate.Name)
+					else if (ac.Name == ldExecutionDateEdit1.LdExecutionTime.Name)
 					{
 						ac.Tag = "systemSettings";
 						ac.RightText = GuiBase.TalbeViaResourceManager.Instance.GetString("FormsGroup", "systemSettings");
