@@ -97,7 +97,11 @@ namespace TalbeVia.SmartControls
             // The settings manager is bound after this, so it always uses the tree that is
             // actually shown.
             if (treeList != null)
+            {
+                nbGroupContainerAll.Controls.Remove(_tree);
                 _tree = treeList;
+                nbGroupContainerAll.Controls.Add(_tree);
+            }
             _treeSettingsManager = new TreeSettingsManager(_tree);
         }
 
@@ -502,9 +506,9 @@ namespace TalbeVia.SmartControls
 			_tree.EndUnboundLoad();
 			_initialized = true;
             // When the active group produced no nodes, the pane switches to the combined group and
-            // rebuilds. The combined group is then active, so all four flags are set and the
+            // rebuilds. When the combined group is already active, no switch is made, so the
             // rebuild is not repeated for the same reason.
-            if (_tree.Nodes.Count == 0)
+            if (_tree.Nodes.Count == 0 && nbControlPane.ActiveGroup != nbGroupAll)
             {
                 nbControlPane.ActiveGroup = nbGroupAll;
                 InitializeTreeList();
