@@ -437,6 +437,12 @@ namespace TalbeVia.SmartControls
                     log.Debug("Метод MoveDocumentFolder, выход, Папка не определена");
                     return;
                 }
+                if (selectedNode == null)
+                {
+                    TreeBuilder.FillDocumentsFolders(TreeNodeSharedFolders, TreeNodePrivateFolders);
+                    selectedNode = TreeBuilder.FindNode(TreeNodeSharedFolders.Nodes, selectedFolderId) ?? TreeBuilder.FindNode(TreeNodePrivateFolders.Nodes, selectedFolderId);
+                    sourceNode = TreeBuilder.FindNode(_tree, sourceNodeId) ?? sourceNode;
+                }
             }
 
             // Rights are checked against both the source and the target. No attribute is changed
@@ -457,7 +463,14 @@ namespace TalbeVia.SmartControls
 
             // The tree node is moved only after the business object has been moved, so the view
             // follows the server state.
-            _tree.MoveNode(sourceNode, selectedNode);
+            if (selectedNode != null)
+            {
+                _tree.MoveNode(sourceNode, selectedNode);
+            }
+            else
+            {
+                RefreshDocumentsFolders(sourceNodeId);
+            }
         }
 
         private void DeleteDocumentFolder()
@@ -595,6 +608,10 @@ namespace TalbeVia.SmartControls
             {
                 log.Error("DeleteDocumentFolder: ", ex);
                 ResourceMessageBox.ShowError(this, ex.Message);
+            }
+            finally
+            {
+                selectedFolder.UnlockObject();
             }
         }
 
