@@ -458,7 +458,7 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 		{
             // The modifier state is remembered so that the following KeyPress for the same
             // keystroke is not forwarded to the host.
-            _serviceButtonClick = keyEventArgs.Alt || keyEventArgs.Control || keyEventArgs.Shift;
+            _serviceButtonClick = keyEventArgs.Alt || keyEventArgs.Control;
             if (!Recognized)
 				ProccessEnterOnUnrecognized(keyEventArgs, _textEditOrderedSubscriptionKeyDown);
 			_multipleValuesTextBox.OnMVTextBoxKeyDown(keyEventArgs);
@@ -484,7 +484,7 @@ namespace TalbeVia.SmartControls.MultiValuesControl
 				
 				// Marking the ordered subscription handled makes CanProccessTextEditControlKeyDown
 				// refuse the same key on the other path.
-				if (textEditOrderedSubscription.IsActive)
+				if (textEditOrderedSubscription != null && textEditOrderedSubscription.IsActive)
 					textEditOrderedSubscription.Handled = true;
 
 				RaiseEnterOnUnresolvedEvent();
