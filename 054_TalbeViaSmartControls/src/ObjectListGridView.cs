@@ -277,8 +277,8 @@ namespace TalbeVia.SmartControls
 			}
 			catch ( ReceiveDataException exp )
 			{
-				// A ReceiveDataException whose inner exception is not a ValidationException falls
-				// through without being rethrown, and no retry follows.
+				// A ReceiveDataException whose inner exception is not a ValidationException is
+				// rethrown, and no retry follows.
 				if ( exp.InnerException is ValidationException )
 				{
 					if ( ( ( ValidationException ) exp.InnerException ).Reason == "IncorrectSqlFilter" )
@@ -290,6 +290,10 @@ namespace TalbeVia.SmartControls
 					{
 						throw;
 					}
+				}
+				else
+				{
+					throw;
 				}
 			}
 			// The retry comes after the catch blocks, so the error box and the filter shutdown
@@ -626,8 +630,8 @@ namespace TalbeVia.SmartControls
 				{
 					recentUsedFiltersString += ";";
 				}
-				// Entries are stored as "id|name" and joined with ';'. A name holding either
-				// character would be split wrongly when the list is read back.
+				// Entries are stored as "id|name" and joined with ';'. A name holding ';' is cut
+				// short when the list is read back.
 				recentUsedFiltersString += recentUsedFilter.FilterID + "|" + recentUsedFilter.FilterName;
 			}
 
@@ -657,9 +661,13 @@ namespace TalbeVia.SmartControls
 				var configuration = recentUsedFilterArray.Split( ';' );
 				foreach ( string filter in configuration )
 				{
-					// The name is taken from index 1, so an entry without '|' makes this throw. A
+					// The name is everything after the first '|'. An entry without '|' is skipped. A
 					// failed parse leaves filterId at zero and still adds the entry.
-					var filterIdAndName = filter.Split( '|' );
+					var filterIdAndName = filter.Split( new[] { '|' }, 2 );
+					if ( filterIdAndName.Length < 2 )
+					{
+						continue;
+					}
 					decimal filterId;
 					decimal.TryParse( filterIdAndName[ 0 ], out filterId );
 					var recentUsedFilter = new FilterSimpleStructure( filterId, filterIdAndName[ 1 ] );
