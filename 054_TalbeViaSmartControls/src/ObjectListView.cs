@@ -178,7 +178,8 @@ namespace TalbeVia.SmartControls
         {
             get
             {
-                return base.IsLoaded && !(DisplayedList.Count < 0);
+                IRuntimeObjectList list = DisplayedList;
+                return base.IsLoaded && list != null && !(list.Count < 0);
             }
         }
 
