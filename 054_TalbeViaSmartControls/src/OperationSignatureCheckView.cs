@@ -635,11 +635,8 @@ namespace TalbeVia.SmartControls
             moveType = WdMovementType.wdMove;
             WordApp.Selection.EndKey(ref defaultTheme, ref moveType);
 
-			// paragraph1's range is reused for the closing "checked by" line in bold.
-			Range rng2 = paragraph1.Range;
-			rng2.Font.Size = 11;
-			rng2.Font.Name = "Arial";
-			rng2.Font.Bold = 1;
+			// The closing "checked by" line in bold goes at the end of the document.
+			Range rng2 = WordApp.Selection.Range;
         
 			var cU = ((BusinessObjects.Interfaces.IObjectManager)BusinessObjects.ObjectManager.Instance).CurrentUser;
 
@@ -648,6 +645,9 @@ namespace TalbeVia.SmartControls
 				string.Format(TalbeViaResourceManager.Instance.GetString(
 								BusinessObjectsGroup, CheckUser, string.Empty),
 							  cU == null ? "" : cU.Name);
+			rng2.Font.Size = 11;
+			rng2.Font.Name = "Arial";
+			rng2.Font.Bold = 1;
 
 			// Переходим в начало документа.
 			defaultTheme = WdUnits.wdStory;
