@@ -1223,6 +1223,14 @@ namespace TalbeVia.SmartControls
 
         private void FillOperationMenus()
         {
+            foreach (var link in SubItemAddOper.ItemLinks.Cast<BarItemLink>().ToList())
+            {
+                if (link.Item != null && link.Item.Tag is Tuple<Guid, String>)
+                {
+                    link.Item.ItemClick -= AddOperation_ClickHandler;
+                    link.Item.Dispose();
+                }
+            }
             SubItemAddOper.ItemLinks.Clear();
             var list = VocabulariesLists.Instance["OPERTYPES"];
             // Only operation types flagged IsWorkflow "+" get a menu entry. The ID suffix keeps
