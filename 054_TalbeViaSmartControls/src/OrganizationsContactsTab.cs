@@ -174,6 +174,10 @@ namespace TalbeVia.SmartControls
 		private void OnButtonCreateClick(object sender, EventArgs e)
 		{
 			IBusinessObject newMan = null;
+			if (_sourceContacts == null)
+			{
+				return;
+			}
 			try
 			{
 				newMan = _sourceContacts.CreateNewObject();
