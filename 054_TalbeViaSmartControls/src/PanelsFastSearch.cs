@@ -183,11 +183,11 @@ namespace TalbeVia.SmartControls
                 this.FindText.Clear();
             }
             Keys keyCode = e.KeyCode;
-            // A first Shift press is only recorded, so F3 pressed next raises the previous-match
-            // event.
-            if (!flShift && keyCode == Keys.ShiftKey)
+            // The flag follows the real Shift state, so F3 pressed with Shift held raises the
+            // previous-match event.
+            flShift = e.Shift;
+            if (keyCode == Keys.ShiftKey)
             {
-                flShift = true;
                 return;
             }
 
@@ -210,8 +210,8 @@ namespace TalbeVia.SmartControls
                     this.OnSearchLastEvent(this, panelFastSearchEventArgs);
                 }
             }
-            // Any other key resets the flag, so a Shift press affects only the key that follows
-            // it.
+            // The flag is cleared after each key and read again from the Shift state on the next
+            // one.
             flShift = false;
         }
 
