@@ -452,6 +452,7 @@ namespace TalbeVia.SmartControls
             {
                 this.SetReadOnly(this.txtName, true);
                 this.SetReadOnly(this.txtComment, true);
+                this.SetReadOnly(this.nudNumber, !this.IsUserHasRightToChangeNumber());
             }
             else
             {
