@@ -131,13 +131,14 @@ namespace TalbeVia.SmartControls
                 {
                     if (rightID.Equals(r["Right"]))
                     {
-                        // A "-" in DenyRight marks access; any other value sets the Deny box.
+                        // A "-" in DenyRight marks access; a cleared (DBNull) value leaves both boxes
+                        // unchecked; any other value sets the Deny box.
                         if (string.Compare(r["DenyRight"].ToString(), "-") == 0)
                         {
                             this.Grid.SetRowCellValue(index, "Access", 1);
                             this.Grid.SetRowCellValue(index, "Deny", 0);
                         }
-                        else
+                        else if (!Convert.IsDBNull(r["DenyRight"]))
                         {
                             this.Grid.SetRowCellValue(index, "Access", 0);
                             this.Grid.SetRowCellValue(index, "Deny", 1);
