@@ -260,7 +260,7 @@ namespace TalbeVia.SmartControls
         }
 
         /// <summary>
-        /// Each pass adds rows whose parent equals Guid.Empty or whose parent node already exists,
+        /// Each pass adds rows whose parent is empty, zero or Guid.Empty or whose parent node already exists,
         /// then recurses on the rows left. Example: for rows A (root), C (parent B) and B (parent
         /// A) in that order, pass one adds A and B, and pass two adds C.
         /// </summary>
@@ -271,7 +271,9 @@ namespace TalbeVia.SmartControls
             var inserted = new List<long>();
             foreach (var el in list)
             {
-                if (CommonUtils.ObjectsEqual(el.Value[ParentFieldName], Guid.Empty))
+                var parentId = el.Value[ParentFieldName];
+                if (parentId == DBNull.Value || CommonUtils.ObjectsEqual(parentId, Guid.Empty) ||
+                    el.Value.AsLong(ParentFieldName) == 0)
                     AddNode(el, null, inserted);
                 else
                 {
