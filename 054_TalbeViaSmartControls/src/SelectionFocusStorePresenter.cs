@@ -359,7 +359,7 @@ namespace TalbeVia.SmartControls
 
         public IDocumentViewDocument GetSelectedObject()
         {
-            if (_objectList._GetContent() == null || _objectList == null || _view == null)
+            if (_objectList == null || _objectList._GetContent() == null || _view == null)
                 return null;
             return _selectionFocusContext.RetrieveObject(_objectList, _view.DisplayedGroupKey, _view.ParentVocabulary);
         }
