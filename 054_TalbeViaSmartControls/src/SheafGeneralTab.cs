@@ -202,6 +202,7 @@ namespace TalbeVia.SmartControls
         {
             this.lblSourceDocRole.Text = string.Empty;
             this.lblTargetRole.Text = string.Empty;
+            _isParentMain = true;
 
             // Заполняем список типов связи по умолчанию
             this.FillSheafType();
