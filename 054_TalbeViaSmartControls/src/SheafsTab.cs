@@ -400,8 +400,11 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private void PopupMenuSheafs_BeforePopup(object sender, CancelEventArgs e)
         {
-            Point p = grid.Grid.GridControl.PointToClient(Cursor.Position);
-            GridHitInfo hi = grid.Grid.CalcHitInfo(p);
+            GridHitInfo hi;
+            if (grid.Visible)
+                hi = grid.Grid.CalcHitInfo(grid.Grid.GridControl.PointToClient(Cursor.Position));
+            else
+                hi = chainGrid.Grid.CalcHitInfo(chainGrid.Grid.GridControl.PointToClient(Cursor.Position));
             if (!hi.InRow && !hi.InRowCell && hi.HitTest != GridHitTest.EmptyRow)
                 e.Cancel = true;
         }
