@@ -98,7 +98,7 @@ namespace TalbeVia.SmartControls
                     if (_paramType == DataType.Float)
                     {
                         List<string> res = new List<string>();
-                        if (_multiSelect)
+                        if (_multiSelect && listName.Value.PhysicalValue != null)
                         {
                             // Multi-select physical values arrive comma-separated, but the result
                             // is joined with ';' below, the separator BuildDisplayedValue splits
