@@ -7,8 +7,8 @@ namespace TalbeVia.GuiBase
 		const int WM_LBUTTONDBLCLK = 0x203;
 
 		/// <summary>
-		/// Raises OnMouseDoubleClick for every left double-click message before normal handling, so
-		/// the event fires reliably.
+		/// Raises OnMouseDoubleClick for left double-click messages away from any item before normal
+		/// handling, so the event fires reliably.
 		/// </summary>
 		protected override void WndProc(ref Message m)
 		{
@@ -18,8 +18,11 @@ namespace TalbeVia.GuiBase
 				// y coordinate; the short cast keeps negative values.
 				var xCoord = (short)(int)m.LParam;
 				var yCoord = (short)((int)m.LParam >> 16);
-				var e = new MouseEventArgs(MouseButtons.Left, 2, xCoord, yCoord, 0);
-				OnMouseDoubleClick(e);
+				if (GetItemAt(xCoord, yCoord) == null)
+				{
+					var e = new MouseEventArgs(MouseButtons.Left, 2, xCoord, yCoord, 0);
+					OnMouseDoubleClick(e);
+				}
 			}
 			base.WndProc(ref m);
 		}
