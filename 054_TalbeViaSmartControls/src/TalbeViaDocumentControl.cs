@@ -37,6 +37,7 @@ namespace TalbeVia.SmartControls
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private RibbonControlMenu _ribbonMenu;
         private FileVersion _newVersion;
+        private Document _storeDocument;
 
         public TalbeViaDocumentControl()
         {
@@ -440,7 +441,7 @@ namespace TalbeVia.SmartControls
                 }
             }
 
-            if (files.Count < 1)
+            if (files.Count < 1 || CurrentDocument == null)
             {
                 return;
             }
@@ -561,6 +562,7 @@ namespace TalbeVia.SmartControls
                 // _newVersion holds the version created by this check-in until
                 // OnVersionStoreFinished or OnVersionStoreCanceled clears it. Only one pending
                 // version is tracked, so a second check-in before the callback replaces it.
+                _storeDocument = CurrentDocument;
                 _newVersion = FileHelper.CheckInFile(new WindowInfo(this), documentFile, path, noMajorVersion, false,
                                                     OnVersionStoreFinished, OnVersionStoreCanceled);
                 // Only a lock held by the current user is released here.
@@ -613,9 +615,14 @@ namespace TalbeVia.SmartControls
 
             // Marks the document for reload so its file list picks up the stored version. The
             // cancel path does not do this.
-            CurrentDocument.BeginUpdate();
-            CurrentDocument.NeedsReload = true;
-            CurrentDocument.EndUpdate();
+            var document = _storeDocument;
+            _storeDocument = null;
+            if (document != null)
+            {
+                document.BeginUpdate();
+                document.NeedsReload = true;
+                document.EndUpdate();
+            }
         }
 
         private void OnVersionStoreCanceled(object sender, AsyncEventArgs e)
@@ -634,6 +641,7 @@ namespace TalbeVia.SmartControls
             }
 
             _newVersion = null;
+            _storeDocument = null;
 
             e.AsyncResult.Finished -= OnVersionStoreFinished;
             e.AsyncResult.Canceled -= OnVersionStoreCanceled;
