@@ -97,6 +97,10 @@ namespace TalbeVia.SmartControls.TasksSmartControls
         /// Set once by ReleaseAll and never cleared.
         /// </summary>
         private bool _dataReleased;
+        /// <summary>
+        /// Set while FixTimeValues writes the period, so the period handler keeps the due date.
+        /// </summary>
+        private bool _updatingPeriod;
 
         #endregion
 
@@ -931,7 +935,7 @@ namespace TalbeVia.SmartControls.TasksSmartControls
 
         private void ldtbTaskExecPeriod_TextChanged(object sender, EventArgs e)
         {
-            if (ldtbTaskStartTime.Value.PhysicalValue is DateTime)
+            if (!_updatingPeriod && ldtbTaskStartTime.Value.PhysicalValue is DateTime)
             {
                 // The due date is the start date plus the period in whole days, keeping the time
                 // of day. For example, start 10 Mar 09:00 with period 5 gives 15 Mar 09:00. If the
@@ -1072,7 +1076,15 @@ namespace TalbeVia.SmartControls.TasksSmartControls
                 {
                     // The period is truncated to whole days. For example, start 1 Mar 09:00 and
                     // due 3 Mar 08:00 is 1.96 days, which gives 1.
-                    ldtbTaskExecPeriod.ValueLD = (int)(timeExec.Subtract(timeStart)).TotalDays;
+                    _updatingPeriod = true;
+                    try
+                    {
+                        ldtbTaskExecPeriod.ValueLD = (int)(timeExec.Subtract(timeStart)).TotalDays;
+                    }
+                    finally
+                    {
+                        _updatingPeriod = false;
+                    }
                 }
             }
         }
