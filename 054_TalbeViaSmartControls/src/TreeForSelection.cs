@@ -25,8 +25,7 @@ namespace TalbeVia.SmartControls
 
         public int SelectedNodesCount
         {
-            // Counts selectedNodes, so partly checked parents that were never fully checked are
-            // not included.
+            // Counts selectedNodes, so partly checked parents are not included.
             get { return selectedNodes.Count; }
         }
 
@@ -316,6 +315,15 @@ namespace TalbeVia.SmartControls
                     else
                     {
                         selectedList[parentObject] = result;
+
+                        if (result == 1 && !selectedNodes.Contains(parentObject))
+                        {
+                            selectedNodes.Add(parentObject);
+                        }
+                        else if (result == 2)
+                        {
+                            selectedNodes.Remove(parentObject);
+                        }
                     }
                 }
                 else
