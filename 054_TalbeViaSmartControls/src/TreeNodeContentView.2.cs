@@ -292,7 +292,7 @@ namespace TalbeVia.SmartControls {
             UpdateBarItemsStatus();
             if (tree.Visible)
             {
-                OnFocusChanged();
+                OnGridChanged();
             }
             log.Debug("Метод grid_GridChanged, выход");
         }
