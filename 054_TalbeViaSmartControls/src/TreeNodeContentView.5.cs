@@ -295,10 +295,10 @@ namespace TalbeVia.SmartControls
             _barButtonDocumentUndelete.Enabled = currentDocOnline && !shortcutSelected && oneSelected ? isDocAnnuled : false;
             _barButtonDocumentReregister.Enabled = (currentDocOnline || shortcutSelected) && oneSelected && !isDeletedDocsFolder && !isDocArchived &&
                                                    !isDocAnnuled;
-            // For shortcuts currentDocOnline may be false, yet currentDocument.IsArchived is still
-            // read here. In a consolidated journal, moving requires a single selection, while
+            // For shortcuts currentDocOnline may be false, so the archived state is read from
+            // isDocArchived. In a consolidated journal, moving requires a single selection, while
             // elsewhere any selection count is allowed.
-            _barButtonDocumentMoveDocument.Enabled = ((currentDocOnline || shortcutSelected) && !isDeletedDocsFolder && !isDocAnnuled && !currentDocument.IsArchived) &&
+            _barButtonDocumentMoveDocument.Enabled = ((currentDocOnline || shortcutSelected) && !isDeletedDocsFolder && !isDocAnnuled && !isDocArchived) &&
                                                      (isConsolidatedJournal ? oneSelected : true);
 
             if (shortcutSelected)
