@@ -589,11 +589,11 @@ namespace TalbeVia.SmartControls
             if (!FullSelection.Any())
                 return;
 
-            // The type of the first selected object decides the path, and the whole selection is
-            // cast to it, so a mixed selection throws InvalidCastException.
+            // The type of the first selected object decides the path, and only the selected
+            // objects of that type are moved.
             if (Document.IsDocumentOfType(FullSelection.First(), DocumentType.Base))
             {
-                WindowManager.MoveDocuments(this, FullSelection.Cast<Document>().ToList(), null, false);
+                WindowManager.MoveDocuments(this, FullSelection.OfType<Document>().ToList(), null, false);
             }
             else if (FullSelection.First() is DocumentShortcut)
             {
@@ -611,7 +611,7 @@ namespace TalbeVia.SmartControls
                 var destinationFolder = DocumentProjectFolder.GetInstance(destinationFolderId.GetGuid());
 
                 // Only the moved shortcuts are refreshed, by their ids, through the callback.
-                destinationFolder.MoveDocuments(FullSelection.Cast<DocumentShortcut>(), objs => RefreshGrid(@"DOCUMENTSHORTCUT", objs.Select(obj => obj.ID).ToArray()), new WindowInfo(this));
+                destinationFolder.MoveDocuments(FullSelection.OfType<DocumentShortcut>(), objs => RefreshGrid(@"DOCUMENTSHORTCUT", objs.Select(obj => obj.ID).ToArray()), new WindowInfo(this));
             }
         }
 
