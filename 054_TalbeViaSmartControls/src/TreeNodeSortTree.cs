@@ -741,7 +741,7 @@ namespace TalbeVia.SmartControls
                     
                     if (tree.FocusedNode != null)
                     {
-                        if (!string.IsNullOrEmpty(panelFilter))
+                        if (!string.IsNullOrEmpty(panelFilter) && (tree.Visible || !cbRedundant.Checked))
                         {
                             filterExpression += " and ";
                         }
@@ -750,13 +750,13 @@ namespace TalbeVia.SmartControls
                         {
                             // Departments are matched by the displayed name, not by ID.
                             // cbChildEmployees adds only direct children, not deeper descendants.
-                            filterExpression += string.Format("( DepartmentName = '{0}'", tree.FocusedNode.GetValue(0));
+                            filterExpression += string.Format("( DepartmentName = '{0}'", Convert.ToString(tree.FocusedNode.GetValue(0)).Replace("'", "''"));
 
                             if (cbChildEmployees.Checked)
                             {
                                 foreach (TreeListNode child in tree.FocusedNode.Nodes)                            
                                 {
-                                    filterExpression += string.Format(" or DepartmentName = '{0}'", child.GetValue(0));
+                                    filterExpression += string.Format(" or DepartmentName = '{0}'", Convert.ToString(child.GetValue(0)).Replace("'", "''"));
                                 }
                             }
 
@@ -778,6 +778,10 @@ namespace TalbeVia.SmartControls
                     {
                         if (!cbRedundant.Checked)
                         {
+                            if (!string.IsNullOrEmpty(panelFilter))
+                            {
+                                filterExpression += " and ";
+                            }
                             filterExpression += string.Format("({0} <> {1})", "StateID", 5);
                         }
                         _nodeContentView.ApplyStringFilter(filterExpression);
