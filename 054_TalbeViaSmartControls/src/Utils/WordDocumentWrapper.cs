@@ -118,7 +118,7 @@ namespace TalbeVia.SmartControls.Utils
                 Table table = _document.Tables[1];
                 // Walks from the last row down so a deletion does not shift rows not yet checked.
                 // Word rows are 1-based, so row 1 is included.
-                for (var i = table.Rows.Count - 1; i >= 1; i--)
+                for (var i = table.Rows.Count; i >= 1; i--)
                 {
                     var row = table.Rows[i];
                    
