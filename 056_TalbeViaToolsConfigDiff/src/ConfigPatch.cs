@@ -181,9 +181,13 @@ namespace TalbeVia.Tools.ConfigDiff
                 newPos.AddRange(pos);
                 // Each level appends its position; for example positions 2 then 5 mean the 5th
                 // child of the 2nd top-level node.
-                newPos.Add(Convert.ToInt32(attrMatch.Value));
+                int matchPos;
+                if (!int.TryParse(attrMatch.Value, out matchPos)) continue;
+                newPos.Add(matchPos);
 
                 var nodeKeyValue = GetNodeKeyValueByPosition(sourceXmlDiff, newPos);
+                // A text node has no name or key, so its operation keeps its position.
+                if (nodeKeyValue == null) continue;
                 XmlAttribute newAttrXName = patchXmlDoc.CreateAttribute(AttrNameXName);
                 newAttrXName.Value = nodeKeyValue.XName;
                 node.Attributes.Append(newAttrXName);
@@ -202,7 +206,7 @@ namespace TalbeVia.Tools.ConfigDiff
         }
 
         /// <summary>
-        /// Возвращает имя ноды и её ключ по позиции в XmlDiff.
+        /// Возвращает имя ноды и её ключ по позиции в XmlDiff или null, если узел не элемент.
         /// </summary>
         private static NodeKeyValue GetNodeKeyValueByPosition(XmlDiffDocument xmlDiff, List<int> pos)
         {
@@ -211,6 +215,7 @@ namespace TalbeVia.Tools.ConfigDiff
                 NodeKeyValue nodeKeyValue = new NodeKeyValue();
                 var foundNode = GetXmlNodeByPosition(xmlDiff.FirstChildNode, null, pos, 0);
                 if (foundNode == null) throw new Exception("Error getting node.");
+                if (!(foundNode is XmlDiffElement)) return null;
                 // The node is reparsed from its outer XML to read its name and attributes as an
                 // ordinary XmlDocument element.
                 var tempDoc = new XmlDocument();
@@ -258,15 +263,17 @@ namespace TalbeVia.Tools.ConfigDiff
         /// </summary>
         private static XmlDiffNode GetXmlNodeByPath(XmlDiffNode firstNode, XmlDiffNode foundNode, List<NodeKeyValue> path, int index)
         {
-            // Returns the last matched node once the whole path is consumed, or earlier if the
+            // Returns the last matched node once the whole path is consumed, or null if the
             // current level has no children.
-            if (firstNode == null || index >= path.Count) return foundNode;
+            if (index >= path.Count) return foundNode;
+            if (firstNode == null) return null;
 
             var curPathNode = path[index];
             XmlDiffNode curNode = firstNode;
             XmlDiffNode currentFoundNode = null;
             do
             {
+                if (!(curNode is XmlDiffElement)) { curNode = curNode._nextSibling; continue; }
                 var tempDoc = new XmlDocument();
                 tempDoc.LoadXml(curNode.OuterXml);
 
@@ -280,7 +287,7 @@ namespace TalbeVia.Tools.ConfigDiff
                 if (curPathNode.XKeySpecified && keyAttr == null) found = false;
                 // When several siblings match the same name and key, the last one in document
                 // order is used.
-                if (curPathNode.XKeySpecified && !string.Equals(keyAttr.Value, curPathNode.XKey)) found = false;
+                if (curPathNode.XKeySpecified && keyAttr != null && !string.Equals(keyAttr.Value, curPathNode.XKey)) found = false;
 
                 if (found) currentFoundNode = curNode;
                 curNode = curNode._nextSibling;

@@ -28,7 +28,9 @@ namespace Microsoft.XmlDiffPatch
 			int position = 0;
 			foreach (XmlNode child in _diff.Children(node))
 			{
-				var diffNode = new XmlDiffNode { Position = ++position, OuterXml = child.OuterXml };
+				var diffNode = child is XmlElement ? new XmlDiffElement() : new XmlDiffNode();
+				diffNode.Position = ++position;
+				diffNode.OuterXml = child.OuterXml;
 				if (previous == null)
 					parent.FirstChildNode = diffNode;
 				else
@@ -51,6 +53,13 @@ namespace Microsoft.XmlDiffPatch
 		public XmlDiffNode FirstChildNode { get; internal set; }
 
 		public string OuterXml { get; internal set; }
+	}
+
+	/// <summary>
+	/// A node of an XmlDiffDocument that stands for an element.
+	/// </summary>
+	public class XmlDiffElement : XmlDiffNode
+	{
 	}
 
 	/// <summary>
