@@ -72,10 +72,11 @@ namespace TalbeVia.VisualControls
 			if (imgBytes != null && imageBytes.Length > 0)
 			{
 				using (var stream = new MemoryStream(imgBytes))
+				using (var loaded = Image.FromStream(stream))
 				{
-					// The image is created from a stream that is closed as soon as this using
-					// block ends.
-					imgValue = Image.FromStream(stream);
+					// The image is copied from one read from a stream that is closed as soon as
+					// this using block ends, so the copy does not depend on that stream.
+					imgValue = new Bitmap(loaded);
 				}
 
 				UpdateControl(thisControl, imgValue);
