@@ -165,6 +165,7 @@ namespace TalbeVia.VisualControls
 			SetAvailableValues(ObjectListValues, infoField, true);
 			// Subscribing comes last because the fill path above goes through
 			// SetAvailableValues(values), which drops any existing subscription.
+			ObjectListValues = objectList;
 			SubscribeListChanged();
 		}
 
@@ -186,8 +187,8 @@ namespace TalbeVia.VisualControls
 			ObjectListValues = objectListWithFilter;
 			FillFromObjectListAsync();
 
-			// The fill callback goes through SetAvailableValues(values), which may clear
-			// ObjectListValues, so the list is assigned again before resubscribing.
+			// The list is subscribed right away; the fill callback restores the list and the
+			// subscription again after SetAvailableValues(values) clears them.
 			ObjectListValues = objectListWithFilter;
 			SubscribeListChanged();
 		}
@@ -235,6 +236,7 @@ namespace TalbeVia.VisualControls
 		/// </summary>
 		protected void FillFromObjectListAsync()
 		{
+			var objectList = ObjectListValues;
 			GetValuesFromObjectListAsync(true, (o, args) =>
 			{
 				// Results of any other type are logged and ignored, and the available values stay
@@ -246,6 +248,12 @@ namespace TalbeVia.VisualControls
 					return;
 				}
 				SetAvailableValues(values);
+				// A control disposed meanwhile is not subscribed again, as Dispose has released it.
+				if (objectList != null && !IsDisposed)
+				{
+					ObjectListValues = objectList;
+					SubscribeListChanged();
+				}
 			}, null);
 		}
 
