@@ -397,7 +397,7 @@ namespace TalbeVia.VisualControls
         private void UpdateProperties( bool isEditable )
         {
             timeEditTimeEditor.Visible = ShowTime;
-            dateEditDateEditor.Visible = !ShowTime;
+            dateEditDateEditor.Visible = true;
             _isEditable = isEditable;
             // Both editors always share one read-only state, and _isEditable must be set before
             // SetBackColor reads it.
@@ -578,7 +578,7 @@ namespace TalbeVia.VisualControls
             if( Regex.IsMatch( t, @"^\d*\.\d*\.$" ) )
             {
                 dateEditDateEditor.Text = FixDayAndMonthFormat( editText );
-                dateEditDateEditor.SelectionStart = 5;
+                dateEditDateEditor.SelectionStart = 6;
             }
 
         }
