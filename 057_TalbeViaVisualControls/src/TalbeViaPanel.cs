@@ -24,12 +24,16 @@ namespace TalbeVia.VisualControls
         private readonly ImageConverter imageSaver = new ImageConverter(OnSetImage);
 
         /// <summary>
-        /// Assigns through the control's BackgroundImage, which on this panel is the new property
-        /// below, so a loaded image reaches Appearance.Image too.
+        /// Assigns a loaded image to Appearance.Image when the control is this panel, else to the
+        /// control's BackgroundImage.
         /// </summary>
         private static void OnSetImage(Control control, Image image)
         {
-            control.BackgroundImage = image;
+            TalbeViaPanel panel = control as TalbeViaPanel;
+            if (panel != null)
+                panel.Appearance.Image = image;
+            else
+                control.BackgroundImage = image;
         }
 
         [Browsable(false)]
