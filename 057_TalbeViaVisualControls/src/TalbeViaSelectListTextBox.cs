@@ -1045,7 +1045,7 @@ namespace TalbeVia.VisualControls
         #region Available Values List
         protected override void SetAvailableValues(IObjectList objectListValues, string infoField, bool applyFilter)
 		{
-			FillValues(ObjectListValues, infoField, true);
+			FillValues(objectListValues, infoField, applyFilter);
 		}
 
         /// <summary>
