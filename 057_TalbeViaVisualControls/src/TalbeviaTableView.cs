@@ -756,7 +756,10 @@ namespace TalbeVia.VisualControls
 					log.DebugFormat("DeleteSelectedRow() Не удалось получить строку по индексу.");
 				}
 			}
-			_table.AcceptChanges();
+			if (!(Attribute is IOne2ManyChild))
+			{
+				_table.AcceptChanges();
+			}
 			_hasChanges = true;
 			// Order numbers are rewritten 1..n, so gaps left by deleted rows close up.
 			SetOrder();
@@ -1056,7 +1059,7 @@ namespace TalbeVia.VisualControls
 		private void ChangeRowPosition(int delta)
 		{
 			var rowHandle = _gridView.FocusedRowHandle;
-			var focusedRow = _gridView.GetDataRow(_gridView.ViewRowHandleToDataSourceIndex(rowHandle));
+			var focusedRow = _gridView.GetDataRow(rowHandle);
 			var rowIndex = _table.Rows.IndexOf(focusedRow);
 			// Moving past either end is ignored, so the top row cannot go up and the last row
 			// cannot go down.
