@@ -366,6 +366,10 @@ namespace TalbeVia.VisualControls
 					// unchanged.
 					this.SelectedIndex = -1;
 				}
+				else if (e.KeyCode == Keys.Enter)
+				{
+					IsItemSelected = true;
+				}
 				base.OnPreviewKeyDown(e);
 			}
 		}
@@ -390,9 +394,9 @@ namespace TalbeVia.VisualControls
 
 			editorService.DropDownControl(listBox);
 
-			// The site name of the picked table is stored in Table. With nothing selected, the old
-			// value is kept.
-			return listBox.SelectedItem != null ? ((ChildItem)listBox.SelectedItem).Child.Site.Name : value;
+			// The site name of the picked table is stored in Table. Unless an item was clicked or
+			// chosen with Enter, the old value is kept.
+			return listBox.IsItemSelected && listBox.SelectedItem != null ? ((ChildItem)listBox.SelectedItem).Child.Site.Name : value;
 		}
 
 		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)

@@ -48,6 +48,8 @@ namespace TalbeVia.VisualControls.TypeEditors
 			{
 				if (e.KeyCode == Keys.Escape)
 					this.SelectedIndex = -1;
+				else if (e.KeyCode == Keys.Enter)
+					this.IsItemSelected = true;
 				base.OnPreviewKeyDown (e);
 			}
 		}
@@ -117,9 +119,9 @@ namespace TalbeVia.VisualControls.TypeEditors
 			
 			edSvc.DropDownControl(listBox);
 			
-			// Escape clears the selection, so the property keeps its old value; otherwise the
-			// highlighted child is returned.
-			if (listBox.SelectedItem != null)
+			// Unless an item was clicked or chosen with Enter, the property keeps its old value;
+			// otherwise the highlighted child is returned.
+			if (listBox.IsItemSelected && listBox.SelectedItem != null)
 				return ((ChildItem)listBox.SelectedItem).Child;
 			else
 				return value;
