@@ -140,6 +140,11 @@ namespace BraleMex.DataAdapter
 						propertyValue = GuidHelper.ConvertToInt((Guid) propertyValue);
 						return true;
 					}
+
+					//числовое значение приводится к перечислению через его базовый тип
+					propertyValue = Enum.ToObject(destinationProperty.PropertyType,
+						Convert.ChangeType(propertyValue, Enum.GetUnderlyingType(destinationProperty.PropertyType)));
+					return true;
 				}
 
                 //по умолчанию пытаемся привести к типу стандартными средствами
