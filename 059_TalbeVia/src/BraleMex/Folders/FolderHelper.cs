@@ -90,7 +90,7 @@ namespace BraleMex.Folders
                 var instructions = Adapters.GetInstruction().GetObjectListFromXml(connection.Server.GetInstructionsListData(connection.SessionID, InstructionType.Incoming, folderID, -1, -1, GroupAttributes.FolderControl, null, null, GetListOptions.None, false), "INSTRUCTION");
                 foreach (var item in instructions)
                 {
-                    InstructionFacade.DeleteInstruction(connection, item.InstructionTypeID, true);
+                    InstructionFacade.DeleteInstruction(connection, item.InstructionID, true);
                 }
             }
 
