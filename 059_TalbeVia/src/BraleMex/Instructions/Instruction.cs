@@ -330,7 +330,7 @@ namespace BraleMex.Instructions
                 // give j = 1 and 2, which is two new rows.
                 for (int j = inputInstruction.Instructions.Count - 1; j < projectData.CoExecutorInstruction.Length; j++)
                 {
-                    var row = CreateInstruction(inputInstruction, projectData, projectData.CoExecutorInstruction[j], false, j);
+                    var row = CreateInstruction(inputInstruction, projectData, projectData.CoExecutorInstruction[j], false, j + 1);
                     inputInstruction.Instructions.AddInstructionsRow(row);
                 }
             }
