@@ -183,7 +183,7 @@ namespace BraleMex.Instructions
                 var firstRow = operationTable.Select().FirstOrDefault(x => info.OperationID == Convert.ToInt32(x["ID"]));
                 // VersionSpecified is true when the VersionESign column value of the operation row
                 // is not null.
-                info.VersionSpecified = firstRow["VersionESign"] != null;
+                info.VersionSpecified = !Convert.IsDBNull(firstRow["VersionESign"]);
             }
 
             return operationInfos.ToArray();
