@@ -485,7 +485,7 @@ namespace BraleMex.Utils
             Dictionary<String, String> refAttrNames = new Dictionary<string, string>();
 
             // найдем имя первичного ключа
-            String pkAttrName = entity.AllAttributes.FirstOrDefault(x => x.ModelPrimaryKey).Name;
+            String pkAttrName = entity.AllAttributes.Where(x => x.ModelPrimaryKey).Select(x => x.Name).FirstOrDefault();
             if (pkAttrName == null)
             {
                 log.WarnFormat("Не найден модельный идентификатор сущности: entityName=[{0}]", entity.Name);
@@ -1495,9 +1495,9 @@ namespace BraleMex.Utils
             
             string constraint = ConstraintSaver.ConstraintSave(maingc);
             
-            // только 2 поля: OperationID, SubstOperationID
+            // только 4 поля: ID, OperationID, SubstOperationID, MailID
             return conn.Server.GetObjectsListData(conn.SessionID, "DOCOPERATION", -1, -1, 
-                TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, new[] {"OperationID", "SubstOperationID"}, 
+                TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, new[] {"ID", "OperationID", "SubstOperationID", "MailID"}, 
                 constraint, null, TalbeVia.Common.Interfaces.CommonTypes.GetListOptions.None);
         }
 
