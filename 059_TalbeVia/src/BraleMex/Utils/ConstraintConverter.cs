@@ -97,7 +97,7 @@ namespace BraleMex.Utils
                 case ItemsChoiceType.FILTER:
                     var filterConstraint = item.Cast<ConstraintFilter>();
                     var constr = new FilterConstraint("INSTRUCTION", filterConstraint.FilterID);
-                    for (int i = 0; i < filterConstraint.PARAMETERS.Length; i++)
+                    for (int i = 0; filterConstraint.PARAMETERS != null && i < filterConstraint.PARAMETERS.Length; i++)
                     {
                         constr.Parameters.Add(filterConstraint.PARAMETERS[i].name, filterConstraint.PARAMETERS[i].value);
                     }
