@@ -121,7 +121,7 @@ namespace TalbeVia.Web.BusinessLogic.Instructions
 			if (memberInfo.OfType(InstructionReceiverObjectType.Department))
 			{
 				var user = BMHelper.GetUserInfo(connection, userId);
-				return user.ReceiverDepartments.Contains(userId);
+				return user.ReceiverDepartments.Contains(receiverId);
 			}
 
 			if (memberInfo.OfType(InstructionReceiverObjectType.Role))
