@@ -16,6 +16,7 @@ namespace TalbeVia.Web.BusinessLogic.Utils
 		private Stream _source;
 		private long _start;
 		private int _length;
+		private long _read;
 
 		public SubStream(Stream source, long start, int length)
 		{
@@ -56,7 +57,7 @@ namespace TalbeVia.Web.BusinessLogic.Utils
 		{
 			// Clamps count so a read never goes past start + length. Once the end is reached, it
 			// returns 0.
-			long currentPosition = _source.Position;
+			long currentPosition = _source.CanSeek ? _source.Position : _start + _read;
 			if (currentPosition + count >= _start + _length)
 			{
 				long size = _start + _length - currentPosition;
@@ -68,7 +69,9 @@ namespace TalbeVia.Web.BusinessLogic.Utils
 				count = (int)size;
 			}
 
-			return _source.Read(buffer, offset, count);
+			int read = _source.Read(buffer, offset, count);
+			_read += read;
+			return read;
 		}
 
 		public override void Write(byte[] buffer, int offset, int count)
