@@ -866,10 +866,12 @@ namespace TalbeVia.WebService
             string moduleString;
             try
             {
-                var connection = BMWebSession.GetServerConnection(Session);
-                // The module name comes first here and the session ID second, the reverse of the
-                // other server calls in this class.
-                moduleString = connection.Server.GetRepositoryModule(name, connection.SessionID);    
+                using (var connection = BMWebSession.GetServerConnection(Session))
+                {
+                    // The module name comes first here and the session ID second, the reverse of the
+                    // other server calls in this class.
+                    moduleString = connection.Server.GetRepositoryModule(name, connection.SessionID);    
+                }
             }
             catch (Exception ex)
             {
