@@ -113,9 +113,8 @@ namespace TalbeVia.WebService
 
                 BMWebSession.CreateSession(Session, login, password, version, false);
                 var prms = BMWebSession.GetSessionParameters(Session);
-                // The caller gets the result of SetVersion, not of the login. When the version is
-                // refused, the method returns false, yet the session created above stays open and
-                // its parameters are not written back.
+                // The result reports whether the login worked, whatever SetVersion reports. When
+                // the version is refused, the session parameters are not written back.
                 var res = prms.SetVersion(version);
                 if (res)
                 {
@@ -124,7 +123,7 @@ namespace TalbeVia.WebService
                     BMWebSession.SetSessionParameters(Session, prms);
                 }
                 
-                return res;
+                return true;
             }
             catch (WSAuthenticationException ex)
             {

@@ -179,10 +179,9 @@ namespace TalbeVia.WebService
 					BMWebSession.SetSessionParameters(Session, sessParams);
 				}
 
-				// The result is what SetVersion reports, not whether the login worked. A
-				// successful login can therefore still return false, while wrong credentials also
-				// return false.
-				return changed;
+				// The result reports whether the login worked, whatever SetVersion reports.
+				// Wrong credentials return false.
+				return true;
 			}
 			catch (WSAuthenticationException ex)
 			{
