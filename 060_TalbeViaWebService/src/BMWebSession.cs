@@ -65,7 +65,7 @@ namespace TalbeVia.WebService
                     var prms = session.GetSessionParameters();
                     // Parameters are written back to the session only when SetVersion reports a
                     // change.
-                    if (prms.SetVersion(null))
+                    if (prms.SetVersion(clientVersion != null ? clientVersion.ToString() : null))
                         session.SetSessionParameters(prms);
                     // This runs before the session keys are stored, so if it throws, the web
                     // session gets no UserSession or PhysUserID.
