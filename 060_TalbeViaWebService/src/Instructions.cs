@@ -589,7 +589,7 @@ namespace TalbeVia.WebService
                     // signature and the version can only come from instSign.
                     sign.OperationSign = instSign.OperationSign ?? signInfo.SignBody;
                     sign.OperationTypeID = instSign.OperationTypeID != 0 ? instSign.OperationTypeID
-                        : signInfo.OperationID;
+                        : signInfo.OperationTypeID;
                     sign.Version = instSign.Version;
                 }
                 else
