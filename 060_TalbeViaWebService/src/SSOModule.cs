@@ -22,7 +22,8 @@ namespace TalbeVia.WebService
       /// This holds the guids of tokens already accepted, so one token cannot sign a user in twice.
       /// It is pruned on every sign-in attempt.
       /// </summary>
-      private readonly TimebasedSet<string> _authGuids = new TimebasedSet<string>();
+      private static readonly TimebasedSet<string> _authGuids = new TimebasedSet<string>();
+      private static readonly object _authGuidsLock = new object();
       #region IHttpModule Members
 
       /// <summary>
@@ -129,13 +130,16 @@ namespace TalbeVia.WebService
 
             // The one-hour cutoff spans the whole 60-minute window in which a timestamp passes the
             // check above.
-            AuthGuids.RemoveBefore(new DateTimeOffset(DateTime.UtcNow.AddHours(-1)));
-            if (AuthGuids.Contains(guid))
+            lock (_authGuidsLock)
             {
-               throw new InvalidArgumentFault(log, "Токен уже был использован.");
-            }
+               AuthGuids.RemoveBefore(new DateTimeOffset(DateTime.UtcNow.AddHours(-1)));
+               if (AuthGuids.Contains(guid))
+               {
+                  throw new InvalidArgumentFault(log, "Токен уже был использован.");
+               }
 
-            AuthGuids.Add(guid);
+               AuthGuids.Add(guid);
+            }
 
             var identity = new GenericIdentity(user);
             var principal = new GenericPrincipal(identity, new[] { "NetworkUser" });
