@@ -4,6 +4,7 @@ using log4net;
 
 namespace TalbeVia.Reporting.Common.Exceptions
 {
+    [Serializable]
     public class ReportingStoreException : ReportingException
     {
         public ReportingStoreException(string message, ILog log)
