@@ -178,14 +178,17 @@ namespace TalbeVia.Reporting.Server
 
             IReport report = _reportCollection.Retrieve(request.Id);
 
-            // A missing report gives NOT_FOUND. A report that is present but not completed gets
-            // its status from GetReportCompletionStatus, with an empty stream.
+            // A missing report gives NOT_FOUND. A canceled or failed report gets its status from
+            // GetReportCompletionStatus, and a report still being prepared gives NOT_FOUND, both
+            // with an empty stream.
             if (report == null || report.State != ReportState.COMPLETED)
             {
                 log.DebugFormat("CheckReportCompletion. Выход. Отчет {0} не найден или не готов.", request.Id);
 
                 // Если состояния нет в кеше, то возвращаем ошибку 
-                CompletionStatus status = report == null ? CompletionStatus.NOT_FOUND : GetReportCompletionStatus(report);
+                CompletionStatus status = report == null || (report.State != ReportState.CANCELED && report.State != ReportState.ERROR)
+                    ? CompletionStatus.NOT_FOUND
+                    : GetReportCompletionStatus(report);
 
                 return new ReportCompletionResponse
                 {
