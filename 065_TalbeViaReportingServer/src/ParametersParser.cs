@@ -101,7 +101,7 @@ namespace TalbeVia.Reporting.Server
                     byte.TryParse(paramater.Value, out b);
                     return b;
                 case "CHAR":
-                    return paramater.Value.Length > 0 ? paramater.Value[0] : '\0';
+                    return !string.IsNullOrEmpty(paramater.Value) ? paramater.Value[0] : '\0';
                 case "DECIMAL":
                     decimal dec;
                     decimal.TryParse(paramater.Value, out dec);
