@@ -107,7 +107,12 @@ namespace TalbeVia.Reporting.Server
             
             // After PerformTask ends, an answer not yet set becomes Canceled, so the caller's task
             // always completes, even when PerformTask threw.
-            perform.ContinueWith(_ => tcs.TrySetCanceled());
+            perform.ContinueWith(_ =>
+                {
+                    tcs.TrySetCanceled();
+                    TaskContext finished;
+                    _reportContexts.TryRemove(report.Id, out finished);
+                });
 
             // The race between this timer and PerformTask is settled by TrySetResult: the first
             // caller wins and the other gets false.
