@@ -4,6 +4,7 @@ using System.Data.Objects.DataClasses;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
+[assembly: EdmRelationshipAttribute("LD3ReportingModel", "FK_LDREPORTNAMES_RPTTYPEID", "LDREPORTTYPE", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TalbeVia.Reporting.Server.Storage.MsSql.LDReportType), "LDREPORTNAMES", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TalbeVia.Reporting.Server.Storage.MsSql.LDReport), true)]
 namespace TalbeVia.Reporting.Server.Storage.MsSql
 {
     #region Entities

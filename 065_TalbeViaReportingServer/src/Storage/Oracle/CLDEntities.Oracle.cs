@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 [assembly: EdmSchemaAttribute()]
+[assembly: EdmRelationshipAttribute("TalbeVia.Reporting.Server.Storage.Oracle", "FK_LDREPORTNAMES_RPTTYPEID", "ReportType", System.Data.Metadata.Edm.RelationshipMultiplicity.One, typeof(TalbeVia.Reporting.Server.Storage.Oracle.LDReportType), "Reports", System.Data.Metadata.Edm.RelationshipMultiplicity.Many, typeof(TalbeVia.Reporting.Server.Storage.Oracle.LDReport), true)]
 namespace TalbeVia.Reporting.Server.Storage.Oracle
 {
     #region Объекты
