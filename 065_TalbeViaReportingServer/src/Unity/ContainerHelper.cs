@@ -33,11 +33,11 @@ namespace TalbeVia.Reporting.Server.Unity
                     {
                         if (_container == null)
                         {
-                            _container = CreateContainer();
+                            IUnityContainer container = CreateContainer();
 
-                            _container.RegisterType<IReportsProcessor, ReportsProcessor>();
+                            container.RegisterType<IReportsProcessor, ReportsProcessor>();
 
-                            _container.RegisterType<IReportsCollection, ReportsCollection>();
+                            container.RegisterType<IReportsCollection, ReportsCollection>();
 
                             // Получаем имя типа в зависимости от выбранного провайдера и регестрируем его в контейнере
                             Type type = null;
@@ -54,10 +54,12 @@ namespace TalbeVia.Reporting.Server.Unity
                                 log.Warn("Некорректно задан тип источника данных");
                                 throw new ConfigurationErrorsException("Некорректно задан тип источника данных");
                             }
-                            _container.RegisterType(typeof(IDbStorage), type);
+                            container.RegisterType(typeof(IDbStorage), type);
                             
                             // Этот метод должен выполняться в самом конце, когда все объекты уже зарегистрированы
-                            DecorateServer();
+                            DecorateServer(container);
+
+                            _container = container;
                         }
                     }
                 }
@@ -65,13 +67,13 @@ namespace TalbeVia.Reporting.Server.Unity
             }
         }
 
-        private static void DecorateServer()
+        private static void DecorateServer(IUnityContainer container)
         {
             // Virtual method interception applies only to virtual members, so only the virtual
             // service methods pass through the policy. InjectionConstructor selects the
             // three-argument constructor. The transient lifetime gives a new instance on each
             // Resolve.
-            _container.RegisterType<ElbeRen>(
+            container.RegisterType<ElbeRen>(
                 new TransientLifetimeManager(),
                 new Interceptor<VirtualMethodInterceptor>(),
                 new InterceptionBehavior<PolicyInjectionBehavior>(PolicyName),
