@@ -49,9 +49,9 @@ namespace TalbeVia.ServerService
             {
                 var appSettings = element.SelectSingleNode("descendant::appSettings/add[@key='ServiceName']");
 
-                XmlNode valueAttribute = appSettings.Attributes.GetNamedItem("value");
+                XmlNode valueAttribute = appSettings == null ? null : appSettings.Attributes.GetNamedItem("value");
 
-                string value = valueAttribute.Value;
+                string value = valueAttribute == null ? null : valueAttribute.Value;
                 // An empty value keeps the default "DorvaDor".
                 if (!String.IsNullOrEmpty(value))
                 {
