@@ -264,12 +264,13 @@ namespace FenreMex.Connect
                 var checkingTask = _clientProxy.ScanFile(defaultFileName);
 
                 Shift(Actions.BeginOperation);
+                var scanTimestamp = _timestamp;
 
-                log.InfoFormat("ScanFileAsync. file=[{0}], timestamp={1}", defaultFileName, _timestamp);
+                log.InfoFormat("ScanFileAsync. file=[{0}], timestamp={1}", defaultFileName, scanTimestamp);
                 // The continuation runs synchronously on the thread that completes the call, and
                 // CheckScan takes the lock itself, so none of this work runs under the lock held
                 // here.
-                checkingTask.ContinueWith(t => CheckScan(t, context, _timestamp), TaskContinuationOptions.ExecuteSynchronously);
+                checkingTask.ContinueWith(t => CheckScan(t, context, scanTimestamp), TaskContinuationOptions.ExecuteSynchronously);
                 return context.Task;
             }
         }
@@ -510,7 +511,10 @@ namespace FenreMex.Connect
                             // The ping task is stored here and stopped only by ClearConnection,
                             // which runs when leaving Connected or Scanning other than between the
                             // two.
-                            _pingTask = TimerUtils.StartPeriodicTask(_pingActiveTimeout, () => Ping());
+                            if (prevState != States.Scanning)
+                            {
+                                _pingTask = TimerUtils.StartPeriodicTask(_pingActiveTimeout, () => Ping());
+                            }
                             break;
 
                         case States.Closed:
