@@ -16,7 +16,7 @@ namespace CustomControls.OS
     public struct NMHDR
     {
         public IntPtr hwndFrom;
-        public uint idFrom;
+        public UIntPtr idFrom;
         public uint code;
     }
     /// <summary>
