@@ -148,13 +148,14 @@ namespace GarroTor
         /// </param>
         /// <returns></returns>
         public static Stream GetTempFileStream(string tempFileName, bool readWrite) {
-            if (tempFileName == null) {
+            bool generatedName = tempFileName == null;
+            if (generatedName) {
                 tempFileName = GetTempFileName();
             }
             // DeleteOnClose removes the file when the stream is disposed, so callers must copy out
             // anything they need before closing it.
             return new FileStream(tempFileName,
-                                readWrite ? FileMode.OpenOrCreate : FileMode.Open,
+                                readWrite || generatedName ? FileMode.OpenOrCreate : FileMode.Open,
                                 readWrite ? FileAccess.ReadWrite : FileAccess.Read,
                                 FileShare.None, 16384,
                                 FileOptions.DeleteOnClose);
