@@ -247,8 +247,11 @@ namespace GarroTor
                 {
                     // Re-arms only while the task is still started. A Stop that happens during the
                     // action prevents the re-arm.
-                    if (started)
-                        StartInternal();
+                    lock (configLock)
+                    {
+                        if (started)
+                            timer.Change(timeout, TimeSpan.FromMilliseconds(-1));
+                    }
                 }
             }
 
