@@ -103,7 +103,7 @@ namespace GarroTor.Logic.Clipboard
                     parameters.Param[0] = new EncoderParameter(
                         global::System.Drawing.Imaging.Encoder.SaveFlag,
                         (Int64)EncoderValue.MultiFrame);
-                    result = bitmap;
+                    result = (Image)bitmap.Clone();
                     result.Save(ms, codecInfo, parameters);
                 }
                 else
@@ -123,8 +123,7 @@ namespace GarroTor.Logic.Clipboard
 
             // A Flush finishes the multi-frame file; the stream is read only after this.
             result.SaveAdd(lastParameters);
-            // This disposes the first page bitmap in the list, so that list entry cannot be used
-            // afterwards.
+            // This disposes the copy of the first page; the bitmap in the list stays usable.
             result.Dispose();
             ms.Position = 0;
             return Image.FromStream(ms);
