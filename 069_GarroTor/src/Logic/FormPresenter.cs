@@ -2172,6 +2172,8 @@ namespace GarroTor.Logic
                     }
                 }
             }
+            else
+                return false;
             BarcodeInfo? barCode = null;
             if (InitParameters.BarcodeScanAuto)
             {
