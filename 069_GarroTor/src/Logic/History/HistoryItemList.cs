@@ -20,15 +20,15 @@ namespace GarroTor.Logic.History
         }
 
         /// <summary>
-        /// Undoes members in the order they were added; pages may repeat, and an empty group
+        /// Undoes members in the reverse of the order they were added; pages may repeat, and an empty group
         /// returns none.
         /// </summary>
         internal override int[] Undo(IImageProcessing processing)
         {
             List<int> temp = new List<int>();
-            foreach (HistoryItem item in _items)
+            for (int i = _items.Count - 1; i >= 0; i--)
             {
-                temp.AddRange(item.Undo(processing));
+                temp.AddRange(_items[i].Undo(processing));
             }
             return temp.ToArray();
         }
