@@ -61,10 +61,10 @@ namespace GarroTor.Logic.Net
         /// <returns> The System.Boolean. </returns>
         public override bool Brightness(int brightness, int contrast)
         {
-            // Each status stays NotImplemented when its value is 0, so the method returns true
-            // only when both contrast and brightness are nonzero and both calls succeed.
-            GdPictureStatus stat1 = GdPictureStatus.NotImplemented;
-            GdPictureStatus stat2 = GdPictureStatus.NotImplemented;
+            // Each status stays OK when its value is 0, so the method returns true
+            // when every adjustment that is performed succeeds.
+            GdPictureStatus stat1 = GdPictureStatus.OK;
+            GdPictureStatus stat2 = GdPictureStatus.OK;
 
             if (contrast != 0)
             {
