@@ -297,8 +297,8 @@ namespace GarroTor.Logic.Net
         /// </summary>        
         public virtual bool IsBlackAndWhiteImage
         {
-            // Uses _processor directly and reflects only the currently selected page.
-            get { return _processor.GetBitDepth(_gdImage) == 1; }
+            // Reflects only the currently selected page.
+            get { return Processor.GetBitDepth(_gdImage) == 1; }
         }
 
         /// <summary>
@@ -348,13 +348,13 @@ namespace GarroTor.Logic.Net
         {
             get
             {
-                return new SizeF(_processor.GetHorizontalResolution(GdImage),
-                                    _processor.GetVerticalResolution(GdImage));
+                return new SizeF(Processor.GetHorizontalResolution(GdImage),
+                                    Processor.GetVerticalResolution(GdImage));
             }
             set
             {
-                _processor.SetHorizontalResolution(GdImage, value.Width);
-                _processor.SetVerticalResolution(GdImage, value.Height);
+                Processor.SetHorizontalResolution(GdImage, value.Width);
+                Processor.SetVerticalResolution(GdImage, value.Height);
             }
         }
 
@@ -690,15 +690,15 @@ namespace GarroTor.Logic.Net
         /// </summary>
         public void Close()
         {
-            // A non-OK release is only logged; the GdImage assignment below still clears the
-            // field.
+            // A non-OK release is only logged; the field is still cleared below without a
+            // second release.
             var s = Processor.ReleaseGdPictureImage(GdImage);
             if (s != GdPictureStatus.OK)
             {
                 log.WarnFormat("Очистка документа завершилась со статусом {0}", s);
             }
 
-            GdImage = 0;
+            _gdImage = 0;
         }
 
         /// <summary>
@@ -879,8 +879,7 @@ namespace GarroTor.Logic.Net
         /// </summary>
         public void CloseTiffFile()
         {
-            // Uses _processor directly, so Processor must already have been created.
-            _processor.TiffCloseMultiPageFile(_gdImage);
+            Processor.TiffCloseMultiPageFile(_gdImage);
         }
         
         #endregion
