@@ -373,7 +373,7 @@ namespace GarroTor.Logic.Net
                             // duplex two blanks in a row are needed and the count must be even, so
                             // a blank back side alone (e.g. pages [5,0]) does not split, while
                             // [5,0,0,0] does.
-                            endImage = duplexMode ? countSkip == 2 && pages.Count % 2 == 0 : countSkip == 1;
+                            endImage = duplexMode ? countSkip >= 2 && pages.Count % 2 == 0 : countSkip == 1;
                             log.Info("endImage=" + endImage);
                             
                             _processor.ReleaseGdPictureImage(pageId);
@@ -399,9 +399,9 @@ namespace GarroTor.Logic.Net
 
                         if (endImage)
                         {
-                            // The split resets the skip counter, but pages is not cleared here, so
-                            // the list passed to the final CreateTiffFromPages after the loop
-                            // still holds every page gathered so far.
+                            // The split resets the skip counter, and CreateTiffFromPages clears
+                            // pages, so the next document and the final CreateTiffFromPages after
+                            // the loop hold only pages gathered after this split.
                             countSkip = 0;
                             int tiff;
                             if ((tiff = NetImagingCreator.CreateTiffFromPages(pages, true)) != 0)

@@ -281,10 +281,11 @@ namespace GarroTor.Logic.Net
                             pages.Add(0);
                             log.Info("pages.Add(0)");
 
-                            // In duplex a split needs both sides blank: two blanks in a row ending
-                            // on an even count. For example pages [5, 7, 0, 0] end a packet, while
-                            // [5, 0, 0] do not. In simplex one blank is enough.
-                            endImage = isDuplex ? blanks == 2 && pages.Count % 2 == 0 : blanks == 1;
+                            // In duplex a split needs both sides blank: two or more blanks in a row
+                            // ending on an even count. For example pages [5, 7, 0, 0] end a packet,
+                            // as do [5, 0, 0, 0], while [5, 0, 0] do not. In simplex one blank is
+                            // enough.
+                            endImage = isDuplex ? blanks >= 2 && pages.Count % 2 == 0 : blanks == 1;
 
                             log.Info("endImage=" + endImage);
 
