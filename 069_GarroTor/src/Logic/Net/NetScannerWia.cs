@@ -311,8 +311,8 @@ namespace GarroTor.Logic.Net
 
                         if (endImage)
                         {
-                            // Once a TIFF is built the pages list is not cleared here, so the next
-                            // packet and the final TIFF also start from these same pages.
+                            // CreateTiffFromPages clears the pages list, so the next packet and the
+                            // final TIFF start from new pages.
                             blanks = 0;
                             int tiff;
                             if ((tiff = NetImagingCreator.CreateTiffFromPages(pages, true)) != 0)
