@@ -790,9 +790,12 @@ namespace GarroTor
      return;
     int Index = documentBindingSource.Find(protocolDataSet.Document.idColumn.ColumnName, ID);
 
-    // The cast assumes the found row is a DataRowView with an integer BarCodeID; unlike the edit
-    // handler, there is no check here for a document without a barcode.
-    int BarCodeID = (int)((DataRowView)documentBindingSource[Index]).Row[protocolDataSet.Document.BarCodeIDColumn.ColumnName];
+    // The cast assumes the found row is a DataRowView; a document without an integer BarCodeID
+    // has no barcode to delete.
+    object oBarCodeID = ((DataRowView)documentBindingSource[Index]).Row[protocolDataSet.Document.BarCodeIDColumn.ColumnName];
+    if (!(oBarCodeID is int))
+     return;
+    int BarCodeID = (int)oBarCodeID;
 
     DialogResult dr = DevExpress.XtraEditors.XtraMessageBox.Show("Штрих-код документа " + _presenter.FileName + " будет удален. Продолжить?", "Внимание", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Warning);
     if (dr == System.Windows.Forms.DialogResult.Yes)
@@ -822,7 +825,10 @@ namespace GarroTor
 
     // The same assumption as in the delete handler: the selected document's BarCodeID must be a
     // non-null integer for this cast to succeed.
-    int BarCodeID = (int)((DataRowView)documentBindingSource[Index]).Row[protocolDataSet.Document.BarCodeIDColumn.ColumnName];
+    object oBarCodeID = ((DataRowView)documentBindingSource[Index]).Row[protocolDataSet.Document.BarCodeIDColumn.ColumnName];
+    if (!(oBarCodeID is int))
+     return;
+    int BarCodeID = (int)oBarCodeID;
     DataRow[] dataRows = protocolDataSet.BarCodes.Select("ID='" + BarCodeID + "'");
     if (dataRows.Length > 0)
     {
@@ -872,6 +878,7 @@ namespace GarroTor
    {
     Dictionary<int, string> listDocument = new Dictionary<int, string>();
     bool trueForAll = false;
+    bool cancelForAll = false;
     for (int SI = 0; SI < DocumentTreeList.Selection.Count; SI++)
     {
      listDocument[SI] = FunctionsClass.GetCurrentFileName(SI, DocumentTreeList);
@@ -887,6 +894,8 @@ namespace GarroTor
                       var id = (KeyValuePair<int, string>)item;
                       // Once the user ticks "for all" in the confirmation window, later documents
                       // are processed without asking again.
+                      if (cancelForAll)
+                       return null;
                       if (!trueForAll)
                       {
                        BarCodeAcceptScan wdwnd = new BarCodeAcceptScan(id.Value);
@@ -905,6 +914,7 @@ namespace GarroTor
                           Result = 3 //Отмена
                          };
                         }
+                        cancelForAll = true;
                         return null;
                        }
                       }
