@@ -52,6 +52,7 @@ namespace GarroTor
             // Until then the designer's limit of 0..10000 applies.
             MovePageTextSpinEdit.Properties.MinValue = MinPage;
             MovePageTextSpinEdit.Properties.MaxValue = MaxPage;
+            MovePageTextSpinEdit.Value = CurPage;
             string S = "Перемещение страницы PageNum из AllPages";
             string S1 = S.Replace("PageNum", Convert.ToString(CurPage));
             // Fills in the title placeholders. For example, CurPage 3 and MaxPage 12 give
