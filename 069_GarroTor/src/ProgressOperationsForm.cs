@@ -1199,7 +1199,7 @@ namespace GarroTor
                     }
                     else
                     {
-                        FunctionsClass.SetStateRowNode("4", i, 3, "Операция была отменена", DocumentTreeList, ImageIniParametrs, documentTableAdapter, operationsTableAdapter, ConnectedUserName);
+                        FunctionsClass.SetStateRowNode("3", i, 3, "Операция была отменена", DocumentTreeList, ImageIniParametrs, documentTableAdapter, operationsTableAdapter, ConnectedUserName);
                         SetPropsToGrid(i, 100, 3);
                         continue;
                     }
