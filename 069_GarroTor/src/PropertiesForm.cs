@@ -322,9 +322,10 @@ namespace GarroTor
             ImageIniParametrs.ConvertToPdfBeforExport = ConvertToPdfCEdt.Checked;
             ImageIniParametrs.AutoConnectFlag = AutoConnectCedt.Checked;
 
-            // Text shorter than 15 characters is parsed. Anything longer is stored as 999999999,
-            // and the box is rewritten to match.
-            if (MaxFileSizeTE.Text.Length < 15)
+            // Text shorter than 15 characters that fits an int is parsed. Anything else is stored
+            // as 999999999, and the box is rewritten to match.
+            if (MaxFileSizeTE.Text.Length < 15 && Convert.ToInt64(MaxFileSizeTE.Text) <= int.MaxValue
+                && Convert.ToInt64(MaxFileSizeTE.Text) >= int.MinValue)
             {
                 ImageIniParametrs.MaxFileSize = Convert.ToInt32(MaxFileSizeTE.Text);
             }
