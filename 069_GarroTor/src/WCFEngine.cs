@@ -232,6 +232,10 @@ namespace GarroTor
 
             public void InitScan(string defaultFileName)
             {
+                if (tsc.Task.IsCompleted)
+                {
+                    return;
+                }
                 try
                 {
                     if (_owner._instance == null || _owner._instance.IsDisposed)
