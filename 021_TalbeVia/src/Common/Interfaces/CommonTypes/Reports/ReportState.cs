@@ -10,11 +10,12 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Reports
         Ready,
         Success,
         Error,
-        ERROR,
         Canceled,
-        CANCELED,
-        COMPLETED,
         ServerFail,
         Timeout,
+        // The reporting server's service reads the states that ReportProxy sets under these names.
+        ERROR = Error,
+        CANCELED = Canceled,
+        COMPLETED = Ready,
     }
 }
