@@ -1,6 +1,7 @@
 namespace TalbeVia.Tests.ServerProcessing
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Runtime.CompilerServices;
@@ -10,6 +11,8 @@ namespace TalbeVia.Tests.ServerProcessing
     using TalbeVia.DataLayer;
     using TalbeVia.Server.Processing;
     using TalbeVia.Server.Processing.Locking;
+    using TalbeVia.Server.Processing.Sign;
+    using TalbeVia.Server.Processing.Writing;
     using TalbeVia.Server.Repository.Interfaces;
     using Xunit;
 
@@ -34,22 +37,56 @@ namespace TalbeVia.Tests.ServerProcessing
             }
         }
 
+        /// <summary>
+        /// A not abstract entity with the given name and parents (null for a root, as after the
+        /// repository has resolved its parents).
+        /// </summary>
+        private class Kind : IInterceptor
+        {
+            private readonly string _name;
+            private readonly IServerEntity[] _parents;
+
+            public Kind(string name, params IServerEntity[] parents)
+            {
+                _name = name;
+                _parents = parents;
+            }
+
+            public void Intercept(IInvocation invocation)
+            {
+                switch (invocation.Method.Name)
+                {
+                    case "get_Name": invocation.ReturnValue = _name; break;
+                    case "get_Parents": invocation.ReturnValue = _parents; break;
+                    default:
+                        var type = invocation.Method.ReturnType;
+                        invocation.ReturnValue = type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                        break;
+                }
+            }
+        }
+
         private static string ShippedFactories([CallerFilePath] string here = null)
         {
             return Path.Combine(Path.GetDirectoryName(here), "..", "..", "..", "045_TalbeViaServerProcessing", "config", "Factories.xml");
         }
 
-        [Fact]
-        public void LockAndUnlockActionsOfTheClientsRequestFindTheLockingProcessor()
+        private static List<IProcessorFactory> LoadShippedFactories()
         {
             var doc = new XmlDocument();
             doc.Load(ShippedFactories());
-            var factories = doc.GetElementsByTagName("FACTORY").Cast<XmlElement>().Select(node =>
+            return doc.GetElementsByTagName("FACTORY").Cast<XmlElement>().Select(node =>
             {
                 var factory = (IProcessorFactory)typeof(ProcessorFactory).Assembly.CreateInstance(node.GetAttribute("class"), false);
                 factory.LoadConfiguration(node);
                 return factory;
             }).ToList();
+        }
+
+        [Fact]
+        public void LockAndUnlockActionsOfTheClientsRequestFindTheLockingProcessor()
+        {
+            var factories = LoadShippedFactories();
             var entity = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IServerEntity>(new LockableDocument());
 
             var builder = new RequestBuilder(1, null, null);
@@ -61,6 +98,18 @@ namespace TalbeVia.Tests.ServerProcessing
                 Assert.True(factory != null, "no factory for " + action.Name);
                 Assert.IsType<LockingProcessor>(factory.CreateProcessor(entity, null));
             }
+        }
+
+        [Fact]
+        public void SignAndUpdateOfADocumentSubtypeFindTheProcessorsOfTheRootDocument()
+        {
+            var factories = LoadShippedFactories();
+            var proxies = new ProxyGenerator();
+            var document = proxies.CreateInterfaceProxyWithoutTarget<IServerEntity>(new Kind("DOCUMENT", null));
+            var registered = proxies.CreateInterfaceProxyWithoutTarget<IServerEntity>(new Kind("REGISTEREDDOCUMENT", document));
+
+            Assert.IsType<SignDocumentProcessor>(factories.First(f => f.ActionType == "SIGN").CreateProcessor(registered, null));
+            Assert.IsType<WriteDocProcessor>(factories.First(f => f.ActionType == "UPDATE").CreateProcessor(registered, null));
         }
     }
 }
