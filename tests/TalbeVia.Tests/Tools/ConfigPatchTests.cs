@@ -54,5 +54,36 @@ namespace TalbeVia.Tests.Tools
                 Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void OperationOnAnElementMissingUnderAnEmptyParentIsDropped()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "configdiff-" + Guid.NewGuid());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string a = Path.Combine(dir, "a.config"), b = Path.Combine(dir, "b.config");
+                string patch = Path.Combine(dir, "patch.xml"), universal = Path.Combine(dir, "universal.xml"), local = Path.Combine(dir, "local.xml");
+                File.WriteAllText(a, "<configuration><appSettings><add key=\"Port\" value=\"1\" /></appSettings></configuration>");
+                File.WriteAllText(b, "<configuration><appSettings /></configuration>");
+                // Made on a.config: change Port's value; b.config has no Port.
+                File.WriteAllText(patch, "<xd:xmldiff xmlns:xd=\"" + Xd + "\"><xd:node match=\"1\"><xd:node match=\"1\"><xd:node match=\"1\">" +
+                    "<xd:change match=\"@value\">2</xd:change></xd:node></xd:node></xd:node></xd:xmldiff>");
+
+                ConfigPatch.ToUniversal(a, patch, universal);
+                ConfigPatch.ToLocal(b, universal, local);
+
+                var ns = new XmlNamespaceManager(new NameTable());
+                ns.AddNamespace("xd", Xd);
+                var result = new XmlDocument();
+                result.Load(local);
+                Assert.NotNull(result.SelectSingleNode("/xd:xmldiff/xd:node/xd:node", ns));
+                Assert.Null(result.SelectSingleNode("//xd:change", ns));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
