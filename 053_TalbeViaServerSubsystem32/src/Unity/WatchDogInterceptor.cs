@@ -105,15 +105,9 @@ namespace TalbeVia.Server.Subsystem32.Unity
             private readonly ILocalService _service;
 
             public Timer(WatchDogInterceptor owner, ILocalService service, DateTime end, string methodName)
-                : this(owner, end, methodName)
-            {
-                _service = service;
-            }
-
-            public Timer(WatchDogInterceptor owner, DateTime end, string methodName)
             {
                 _owner = owner;
-                _service = owner._service;
+                _service = service;
                 _end = end;
                 _methodName = methodName;
                 log.DebugFormat("Метод {0} должен быть завершен до {1}", methodName, end);
