@@ -628,7 +628,7 @@ object[] paramsArray = new object[] {
             // Defaults are a bit depth of 32 and the same colour constant used by the
             // parameterless GifSetTransparency. Passing those values to the four-argument overload
             // is equivalent.
-            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, ((short)(32)), ((GdPicturePro5.Colors)(-16777216)));
+            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, 32, ((GdPicturePro5.Colors)(-16777216)));
             return retVal;
         }
         

@@ -48,7 +48,7 @@ namespace AxGdPicturePro5
 	        stdole.StdPicture retVal = this.ocx.GetPicture();
 	        // GetPictureFromIPicture converts the OLE picture into a managed Image, so the result
 	        // can be used with Windows Forms drawing and disposed like any Image.
-	        return ((System.Drawing.Image)(System.Windows.Forms.AxHost.GetPictureFromIPicture(retVal)));
+	        return System.Windows.Forms.AxHost.GetPictureFromIPicture(retVal);
 	    }
 	    
 	    public virtual System.Drawing.Image GetPictureFromGdPictureImage(int nImageID)
@@ -57,7 +57,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPictureFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        stdole.StdPicture retVal = this.ocx.GetPictureFromGdPictureImage(nImageID);
-	        return ((System.Drawing.Image)(System.Windows.Forms.AxHost.GetPictureFromIPicture(retVal)));
+	        return System.Windows.Forms.AxHost.GetPictureFromIPicture(retVal);
 	    }
 	    
 	    public virtual void DeletePictureObject(ref System.Drawing.Image oPictureObject)
@@ -70,7 +70,7 @@ namespace AxGdPicturePro5
 	        // what the component left in tmpoPictureObject.
 	        stdole.StdPicture tmpoPictureObject = ((stdole.StdPicture)(System.Windows.Forms.AxHost.GetIPictureFromPicture(oPictureObject)));
 	        this.ocx.DeletePictureObject(ref tmpoPictureObject);
-	        oPictureObject = ((System.Drawing.Image)(System.Windows.Forms.AxHost.GetPictureFromIPicture(tmpoPictureObject)));
+	        oPictureObject = System.Windows.Forms.AxHost.GetPictureFromIPicture(tmpoPictureObject);
 	    }
 	    
 	    public virtual int GetHBitmap()

@@ -43,7 +43,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromFile((string)sFilePath);
+            int returnValue = ocx.TiffCreateMultiPageFromFile(sFilePath);
         
             return returnValue;
         }
@@ -53,7 +53,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromFileICM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromFileICM((string)sFilePath);
+            int returnValue = ocx.TiffCreateMultiPageFromFileICM(sFilePath);
         
             return returnValue;
         }
@@ -63,7 +63,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromGdPictureImage((int)nImageID);
+            int returnValue = ocx.TiffCreateMultiPageFromGdPictureImage(nImageID);
         
             return returnValue;
         }
@@ -73,7 +73,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffIsMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            bool returnValue = ocx.TiffIsMultiPage((int)nImageID);
+            bool returnValue = ocx.TiffIsMultiPage(nImageID);
         
             return returnValue;
         }
@@ -87,7 +87,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAppendPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAppendPageFromFile((int)nImageID, (string)sFilePath);
+            GdPictureStatus returnValue = ocx.TiffAppendPageFromFile(nImageID, sFilePath);
         
             return returnValue;
         }
@@ -97,7 +97,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAppendPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAppendPageFromGdPictureImage((int)nImageID, (int)nAddImageID);
+            GdPictureStatus returnValue = ocx.TiffAppendPageFromGdPictureImage(nImageID, nAddImageID);
         
             return returnValue;
         }
@@ -111,7 +111,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffInsertPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffInsertPageFromFile((int)nImageID, (int)nPosition, (string)sFilePath);
+            GdPictureStatus returnValue = ocx.TiffInsertPageFromFile(nImageID, nPosition, sFilePath);
         
             return returnValue;
         }
@@ -121,7 +121,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffInsertPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffInsertPageFromGdPictureImage((int)nImageID, (int)nPosition, (int)nAddImageID);
+            GdPictureStatus returnValue = ocx.TiffInsertPageFromGdPictureImage(nImageID, nPosition, nAddImageID);
         
             return returnValue;
         }
@@ -131,7 +131,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSwapPages", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSwapPages((int)nImageID, (int)nPage1, (int)nPage2);
+            GdPictureStatus returnValue = ocx.TiffSwapPages(nImageID, nPage1, nPage2);
         
             return returnValue;
         }
@@ -141,7 +141,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffDeletePage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffDeletePage((int)nImageID, (int)nPage);
+            GdPictureStatus returnValue = ocx.TiffDeletePage(nImageID, nPage);
         
             return returnValue;
         }
@@ -153,7 +153,7 @@ namespace AxGdPicturePro5
             
             // The short overload always saves with LZW compression. Callers who need another
             // scheme must use the three-argument form.
-            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile((int)nImageID, (string)sFilePath, TifCompression.TiffCompressLZW);
+            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, TifCompression.TiffCompressLZW);
         
             return returnValue;
         }
@@ -163,7 +163,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveMultiPageToFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile((int)nImageID, (string)sFilePath, (TifCompression)nModeCompression);
+            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, nModeCompression);
         
             return returnValue;
         }
@@ -173,7 +173,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffGetPageCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffGetPageCount((int)nImageID);
+            int returnValue = ocx.TiffGetPageCount(nImageID);
         
             return returnValue;
         }
@@ -183,7 +183,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSelectPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSelectPage((int)nImageID, (int)nPage);
+            GdPictureStatus returnValue = ocx.TiffSelectPage(nImageID, nPage);
         
             return returnValue;
         }
@@ -198,7 +198,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveAsNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage((string)sFilePath, TifCompression.TiffCompressLZW);
+            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage(sFilePath, TifCompression.TiffCompressLZW);
         
             return returnValue;
         }
@@ -208,7 +208,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveAsNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage((string)sFilePath, (TifCompression)nModeCompression);
+            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage(sFilePath, nModeCompression);
         
             return returnValue;
         }
@@ -232,7 +232,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAddToNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAddToNativeMultiPage((int)nImageID);
+            GdPictureStatus returnValue = ocx.TiffAddToNativeMultiPage(nImageID);
         
             return returnValue;
         }
@@ -243,7 +243,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMerge2Files", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 
             // The three-path overload fixes the compression at LZW.
-            GdPictureStatus returnValue = ocx.TiffMerge2Files((string)sFilePath1, (string)sFilePath2, (string)sFileDest, TifCompression.TiffCompressLZW);
+            GdPictureStatus returnValue = ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, TifCompression.TiffCompressLZW);
         
             return returnValue;
         }
@@ -253,7 +253,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMerge2Files", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 
-            GdPictureStatus returnValue = ocx.TiffMerge2Files((string)sFilePath1, (string)sFilePath2, (string)sFileDest, (TifCompression)nModeCompression);
+            GdPictureStatus returnValue = ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, nModeCompression);
         
             return returnValue;
         }
@@ -267,7 +267,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMergeFiles", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, (string)sFileDest, TifCompression.TiffCompressLZW);
+            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, sFileDest, TifCompression.TiffCompressLZW);
         
             return returnValue;
         }
@@ -277,7 +277,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMergeFiles", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, (string)sFileDest, (TifCompression)nModeCompression);
+            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, sFileDest, nModeCompression);
         
             return returnValue;
         }
@@ -288,7 +288,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddFont", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
             // The short overload registers the font as neither bold nor italic.
-            int returnValue = ocx.PdfAddFont((string)sFontName, false, false);
+            int returnValue = ocx.PdfAddFont(sFontName, false, false);
         
             return returnValue;
         }
@@ -298,7 +298,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddFont", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddFont((string)sFontName, (bool)bBold, (bool)bItalic);
+            int returnValue = ocx.PdfAddFont(sFontName, bBold, bItalic);
         
             return returnValue;
         }
@@ -308,7 +308,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddImageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddImageFromFile((string)sImagePath);
+            int returnValue = ocx.PdfAddImageFromFile(sImagePath);
         
             return returnValue;
         }
@@ -318,7 +318,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddImageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddImageFromGdPictureImage((int)nImageID);
+            int returnValue = ocx.PdfAddImageFromGdPictureImage(nImageID);
         
             return returnValue;
         }
@@ -338,7 +338,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawArc", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawArc((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, (int)nStartAngle, (int)nEndAngle, (float)nRatio, (bool)bPie, (int)nRGBColor);
+            ocx.PdfDrawArc((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, nStartAngle, nEndAngle, (float)nRatio, bPie, nRGBColor);
         }
 
         public virtual void PdfDrawImage(int nPdfImageNo, float nDstX, float nDstY, float nWidth, float nHeight)
@@ -346,7 +346,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawImage((int)nPdfImageNo, (float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight);
+            ocx.PdfDrawImage(nPdfImageNo, (float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight);
         }
 
         public virtual float PdfGetImageHeight(int nPdfImageNo)
@@ -354,7 +354,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetImageHeight", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetImageHeight((int)nPdfImageNo);
+            float returnValue = (float)ocx.PdfGetImageHeight(nPdfImageNo);
         
             return returnValue;
         }
@@ -364,7 +364,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetImageWidth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetImageWidth((int)nPdfImageNo);
+            float returnValue = (float)ocx.PdfGetImageWidth(nPdfImageNo);
         
             return returnValue;
         }
@@ -384,7 +384,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawFillRectangle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawFillRectangle((float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight, (float)nBorderWidth, (int)nRGBColor, (float)nRay);
+            ocx.PdfDrawFillRectangle((float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight, (float)nBorderWidth, nRGBColor, (float)nRay);
         }
 
         public virtual void PdfDrawCircle(float nDstX, float nDstY, float nRay, float nBorderWidth)
@@ -401,7 +401,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawCircle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawCircle((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, (int)nRGBColor);
+            ocx.PdfDrawCircle((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, nRGBColor);
         }
 
         public virtual void PdfDrawFillCircle(float nDstX, float nDstY, float nRay, float nBorderWidth)
@@ -417,7 +417,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawFillCircle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawFillCircle((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, (int)nRGBColor);
+            ocx.PdfDrawFillCircle((float)nDstX, (float)nDstY, (float)nRay, (float)nBorderWidth, nRGBColor);
         }
 
         public virtual void PdfDrawCurve(float nDstX1, float nDstY1, float nDstX2, float nDstY2, float nDstX3, float nDstY3, float nBorderWidth)
@@ -433,7 +433,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawCurve", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawCurve((float)nDstX1, (float)nDstY1, (float)nDstX2, (float)nDstY2, (float)nDstX3, (float)nDstY3, (float)nBorderWidth, (int)nRGBColor);
+            ocx.PdfDrawCurve((float)nDstX1, (float)nDstY1, (float)nDstX2, (float)nDstY2, (float)nDstX3, (float)nDstY3, (float)nBorderWidth, nRGBColor);
         }
 
         public virtual void PdfDrawLine(float nDstX1, float nDstY1, float nDstX2, float nDstY2, float nBorderWidth)
@@ -449,7 +449,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawLine", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawLine((float)nDstX1, (float)nDstY1, (float)nDstX2, (float)nDstY2, (float)nBorderWidth, (int)nRGBColor);
+            ocx.PdfDrawLine((float)nDstX1, (float)nDstY1, (float)nDstX2, (float)nDstY2, (float)nBorderWidth, nRGBColor);
         }
 
         public virtual void PdfDrawRectangle(float nDstX, float nDstY, float nWidth, float nHeight, float nBorderWidth)
@@ -466,7 +466,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawRectangle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawRectangle((float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight, (float)nBorderWidth, (int)nRGBColor, (float)nRay);
+            ocx.PdfDrawRectangle((float)nDstX, (float)nDstY, (float)nWidth, (float)nHeight, (float)nBorderWidth, nRGBColor, (float)nRay);
         }
 
         public virtual void PdfDrawText(float nDstX, float nDstY, string sText, int nFontID, int nFontSize)
@@ -475,7 +475,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawText", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
             // The short text overload draws with rotation 0.
-            ocx.PdfDrawText((float)nDstX, (float)nDstY, (string)sText, (int)nFontID, (int)nFontSize, 0);
+            ocx.PdfDrawText((float)nDstX, (float)nDstY, sText, nFontID, nFontSize, 0);
         }
 
         public virtual void PdfDrawText(float nDstX, float nDstY, string sText, int nFontID, int nFontSize, int nRotation)
@@ -483,7 +483,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawText", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawText((float)nDstX, (float)nDstY, (string)sText, (int)nFontID, (int)nFontSize, (int)nRotation);
+            ocx.PdfDrawText((float)nDstX, (float)nDstY, sText, nFontID, nFontSize, nRotation);
         }
 
         public virtual float PdfGetTextWidth(string sText, int nFontID, int nFontSize)
@@ -491,7 +491,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetTextWidth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetTextWidth((string)sText, (int)nFontID, (int)nFontSize);
+            float returnValue = (float)ocx.PdfGetTextWidth(sText, nFontID, nFontSize);
         
             return returnValue;
         }
@@ -501,7 +501,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfDrawTextAlign", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            ocx.PdfDrawTextAlign((float)nDstX, (float)nDstY, (string)sText, (int)nFontID, (int)nFontSize, (int)nTextAlign);
+            ocx.PdfDrawTextAlign((float)nDstX, (float)nDstY, sText, nFontID, nFontSize, nTextAlign);
         }
 
         public virtual void PdfEndPage()
@@ -573,7 +573,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfNewPdf", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            bool returnValue = ocx.PdfNewPdf((string)sFilePath, (string)sTitle, (string)sCreator, (string)sAuthor, (string)sProducer);
+            bool returnValue = ocx.PdfNewPdf(sFilePath, sTitle, sCreator, sAuthor, sProducer);
         
             return returnValue;
         }
@@ -610,7 +610,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateFromMultipageTIFF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.PdfCreateFromMultipageTIFF((int)nImageID, (string)sPdfFileDest, (string)sTitle, (string)sCreator, (string)sAuthor, (string)sProducer);
+            GdPictureStatus returnValue = ocx.PdfCreateFromMultipageTIFF(nImageID, sPdfFileDest, sTitle, sCreator, sAuthor, sProducer);
         
             return returnValue;
         }
@@ -635,7 +635,7 @@ namespace AxGdPicturePro5
             // Converts the framework's opaque black to a packed ARGB int and casts it to the
             // component's color enum. Alpha is 255, so the fill is fully opaque. Anti-aliasing is
             // off for this overload.
-            GdPictureStatus returnValue = ocx.DrawFillRectangle((int)nDstLeft, (int)nDstTop, (int)nWidth, (int)nHeight, (GdPicturePro5.Colors)Color.Black.ToArgb(), false);
+            GdPictureStatus returnValue = ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, (GdPicturePro5.Colors)Color.Black.ToArgb(), false);
         
             return returnValue;
         }
@@ -645,7 +645,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawFillRectangle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawFillRectangle((int)nDstLeft, (int)nDstTop, (int)nWidth, (int)nHeight, (GdPicturePro5.Colors)nColorARGB, (bool)bAntiAlias);
+            GdPictureStatus returnValue = ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
         
             return returnValue;
         }
@@ -661,7 +661,7 @@ namespace AxGdPicturePro5
             
             // The point array is also passed by reference and forwarded without checking its
             // length or element type.
-            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, (int)nPenWidth, (GdPicturePro5.Colors)nStartColor, ref nEndColor, false);
+            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, false);
         
             return returnValue;
         }
@@ -671,7 +671,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawGradientCurves", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, (int)nPenWidth, (GdPicturePro5.Colors)nStartColor, ref nEndColor, (bool)bAntiAlias);
+            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, bAntiAlias);
         
             return returnValue;
         }
@@ -683,7 +683,7 @@ namespace AxGdPicturePro5
             
             // The short gradient line overload disables anti-aliasing. Everything else is
             // forwarded unchanged.
-            GdPictureStatus returnValue = ocx.DrawGradientLine((int)nSrcLeft, (int)nSrcTop, (int)nDstLeft, (int)nDstTop, (int)nPenWidth, (GdPicturePro5.Colors)nStartColor, (GdPicturePro5.Colors)nEndColor, false);
+            GdPictureStatus returnValue = ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, false);
         
             return returnValue;
         }
@@ -693,7 +693,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawGradientLine", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawGradientLine((int)nSrcLeft, (int)nSrcTop, (int)nDstLeft, (int)nDstTop, (int)nPenWidth, (GdPicturePro5.Colors)nStartColor, (GdPicturePro5.Colors)nEndColor, (bool)bAntiAlias);
+            GdPictureStatus returnValue = ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, bAntiAlias);
         
             return returnValue;
         }

@@ -484,7 +484,7 @@ namespace AxGdPicturePro5
 			// The caller's Image is replaced by a new managed picture built from the returned
 			// IPicture, so any reference the caller kept to the old Image no longer matches what
 			// it receives.
-			oInputPicture = (System.Drawing.Image)System.Windows.Forms.AxHost.GetPictureFromIPicture(ioInputPicture);
+			oInputPicture = System.Windows.Forms.AxHost.GetPictureFromIPicture(ioInputPicture);
 			return ret;
 		}
 		public virtual System.Int32 GetIcon(ref System.Drawing.Image oInputPicture,System.String sFileDest,System.Int32 nRGBTransparentColor)
@@ -498,7 +498,7 @@ namespace AxGdPicturePro5
 			// control leaves the picture untouched.
 			stdole.StdPicture ioInputPicture = (stdole.StdPicture)System.Windows.Forms.AxHost.GetIPictureFromPicture(oInputPicture);
 			System.Int32 ret = ocx.GetIcon(ref ioInputPicture, sFileDest,nRGBTransparentColor);
-			oInputPicture = (System.Drawing.Image)System.Windows.Forms.AxHost.GetPictureFromIPicture(ioInputPicture);
+			oInputPicture = System.Windows.Forms.AxHost.GetPictureFromIPicture(ioInputPicture);
 			return ret;
 		}
 		public virtual GdPicturePro5.GdPictureStatus UploadFileToFTP(string sFilePath, string sHost, string sPath)

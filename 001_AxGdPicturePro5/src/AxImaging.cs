@@ -41,9 +41,8 @@ namespace AxGdPicturePro5
 			// match the member so the error message names the right call.
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetAverageColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			// The cast is an identity conversion on an int result; the colour comes back as a
-			// packed int.
-			int ret	= (int)ocx.GetAverageColor();
+			// The colour comes back as a packed int.
+			int ret	= ocx.GetAverageColor();
 			return ret;
 		}
 
@@ -66,7 +65,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxParasite2x2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxParasite2x2();
+			GdPictureStatus ret= ocx.FxParasite2x2();
 			return ret;
 		}
 
@@ -74,7 +73,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesV();
+			GdPictureStatus ret= ocx.FxRemoveLinesV();
 			return ret;
 		}
 
@@ -82,7 +81,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesH();
+			GdPictureStatus ret= ocx.FxRemoveLinesH();
 			return ret;
 		}
 
@@ -90,7 +89,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesV2();
+			GdPictureStatus ret= ocx.FxRemoveLinesV2();
 			return ret;
 		}
 
@@ -98,7 +97,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesH2();
+			GdPictureStatus ret= ocx.FxRemoveLinesH2();
 			return ret;
 		}
 
@@ -106,7 +105,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesV3();
+			GdPictureStatus ret= ocx.FxRemoveLinesV3();
 			return ret;
 		}
 
@@ -114,7 +113,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.FxRemoveLinesH3();
+			GdPictureStatus ret= ocx.FxRemoveLinesH3();
 			return ret;
 		}
 
@@ -125,7 +124,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBarCodeTypeCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= (int)ocx.TwainGetAvailableBarCodeTypeCount();
+			int ret	= ocx.TwainGetAvailableBarCodeTypeCount();
 			return ret;
 		}
 
@@ -136,7 +135,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBarCodeTypeNo", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeType ret= (TwainBarCodeType)ocx.TwainGetAvailableBarCodeTypeNo((int)nNumber);
+			TwainBarCodeType ret= ocx.TwainGetAvailableBarCodeTypeNo(nNumber);
 			return ret;
 		}
 
@@ -147,7 +146,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= (int)ocx.TwainBarCodeGetCount();
+			int ret	= ocx.TwainBarCodeGetCount();
 			return ret;
 		}
 
@@ -158,7 +157,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetValue", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			string ret	= (string)ocx.TwainBarCodeGetValue((int)nBarCodeNo);
+			string ret	= ocx.TwainBarCodeGetValue(nBarCodeNo);
 			return ret;
 		}
 
@@ -169,7 +168,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetType", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeType ret= (TwainBarCodeType)ocx.TwainBarCodeGetType((int)nBarCodeNo);
+			TwainBarCodeType ret= ocx.TwainBarCodeGetType(nBarCodeNo);
 			return ret;
 		}
 
@@ -180,7 +179,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetXPos", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= (int)ocx.TwainBarCodeGetXPos((int)nBarCodeNo);
+			int ret	= ocx.TwainBarCodeGetXPos(nBarCodeNo);
 			return ret;
 		}
 
@@ -191,7 +190,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetYPos", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= (int)ocx.TwainBarCodeGetYPos((int)nBarCodeNo);
+			int ret	= ocx.TwainBarCodeGetYPos(nBarCodeNo);
 			return ret;
 		}
 
@@ -202,7 +201,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetConfidence", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= (int)ocx.TwainBarCodeGetConfidence((int)nBarCodeNo);
+			int ret	= ocx.TwainBarCodeGetConfidence(nBarCodeNo);
 			return ret;
 		}
 
@@ -213,7 +212,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetRotation", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeRotation ret= (TwainBarCodeRotation)ocx.TwainBarCodeGetRotation((int)nBarCodeNo);
+			TwainBarCodeRotation ret= ocx.TwainBarCodeGetRotation(nBarCodeNo);
 			return ret;
 		}
 
@@ -257,9 +256,8 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FloodFill", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			// The colour parameter is already of type Colors, so the cast changes nothing; it
-			// carries an ARGB value as its name says.
-			GdPictureStatus ret= (GdPictureStatus)ocx.FloodFill((int)nXStart, (int)nYStart, (Colors)nARGBColor);
+			// The colour parameter carries an ARGB value as its name says.
+			GdPictureStatus ret= ocx.FloodFill(nXStart, nYStart, nARGBColor);
 			return ret;
 		}
 
@@ -356,7 +354,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.PdfCreateFromMultipageTIFFEx((int)nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
+			GdPictureStatus ret= ocx.PdfCreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 			return ret;
 		}
 
@@ -400,9 +398,8 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfOCRCreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			// The dictionary cast is an identity conversion; the string result, possibly null, is
-			// returned as is.
-			string ret= ocx.PdfOCRCreateFromMultipageTIFFEx((int)nImageID, sFilePath, (TesseractDictionary)nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
+			// The string result, possibly null, is returned as is.
+			string ret= ocx.PdfOCRCreateFromMultipageTIFFEx(nImageID, sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 			return ret;
 		}
 
@@ -436,7 +433,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfACreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// Only metadata strings reach the PDF/A call; there is no encryption parameter to
 			// pass.
-			GdPictureStatus ret= (GdPictureStatus)ocx.PdfACreateFromMultipageTIFFEx((int)nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator);
+			GdPictureStatus ret= ocx.PdfACreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator);
 			return ret;
 		}
 
@@ -539,7 +536,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDFOCREx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			string ret= ocx.SaveAsPDFOCREx(sFilePath, (TesseractDictionary)nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
+			string ret= ocx.SaveAsPDFOCREx(sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 			return ret;
 		}
 
@@ -574,7 +571,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfStartEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.TwainPdfStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
+			GdPictureStatus ret= ocx.TwainPdfStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 			return ret;
 		}
 
@@ -609,7 +606,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfOCRStartEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.TwainPdfOCRStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
+			GdPictureStatus ret= ocx.TwainPdfOCRStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 			return ret;
 		}
 
@@ -677,9 +674,9 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateRights", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			// The bool casts are identity conversions. The eight flags must keep this order, since
-			// they are all of one type and a swap would compile.
-			PdfRight ret= (PdfRight)ocx.PdfCreateRights((bool)bCanPrint, (bool)bCanModify, (bool)bCanCopy, (bool)bCanAddNotes, (bool)bCanFillFields, (bool)bCanCopyAccess, (bool)bCanAssemble, (bool)bCanprintFull);
+			// The eight flags must keep this order, since they are all of one type and a swap would
+			// compile.
+			PdfRight ret= ocx.PdfCreateRights(bCanPrint, bCanModify, bCanCopy, bCanAddNotes, bCanFillFields, bCanCopyAccess, bCanAssemble, bCanprintFull);
 			return ret;
 		}
 
@@ -692,7 +689,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CropBordersEX2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The four ref values are handed straight to the control; whatever it writes into them
 			// reaches the caller.
-			GdPictureStatus ret= (GdPictureStatus)ocx.CropBordersEX2((int)nConfidence, (int)nPixelReference, ref nLeft, ref nTop, ref nWidth, ref nHeight);
+			GdPictureStatus ret= ocx.CropBordersEX2(nConfidence, nPixelReference, ref nLeft, ref nTop, ref nWidth, ref nHeight);
 			return ret;
 		}
 
@@ -703,7 +700,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo32BppPARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= (GdPictureStatus)ocx.ConvertTo32BppPARGB();
+			GdPictureStatus ret= ocx.ConvertTo32BppPARGB();
 			return ret;
 		}
 
@@ -728,7 +725,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsEXR", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// This wrapper offers no way to pick the compression; it always passes
 			// default(ExrCompression), the member with value 0.
-			GdPictureStatus ret= (GdPictureStatus)ocx.SaveAsEXR(sFilePath, default(ExrCompression));
+			GdPictureStatus ret= ocx.SaveAsEXR(sFilePath, default(ExrCompression));
 			return ret;
 		}
 	}
