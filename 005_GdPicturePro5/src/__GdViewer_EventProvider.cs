@@ -46,7 +46,7 @@ namespace GdPicturePro5
       // surfaces as an exception. m_ConnectionPoint then stays null, and the add that called Init
       // fails before anything is advised.
       m_ConnectionPointContainer.FindConnectionPoint(ref GUID,out pcpTmp);
-      m_ConnectionPoint = (IConnectionPoint) pcpTmp;
+      m_ConnectionPoint = pcpTmp;
       m_aEventSinkHelpers = new ArrayList();
     }
     
@@ -137,7 +137,7 @@ namespace GdPicturePro5
                     // the runtime wrapper and nulling both fields returns the provider to its
                     // starting state. The next add then runs Init again and gets a fresh
                     // connection point and an empty list.
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -208,7 +208,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -278,7 +278,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -348,7 +348,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -418,7 +418,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -488,7 +488,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -558,7 +558,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -628,7 +628,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -698,7 +698,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -767,7 +767,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -837,7 +837,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -907,7 +907,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -977,7 +977,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1047,7 +1047,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1117,7 +1117,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1187,7 +1187,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1257,7 +1257,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1326,7 +1326,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1395,7 +1395,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1465,7 +1465,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1535,7 +1535,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1605,7 +1605,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1675,7 +1675,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1744,7 +1744,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     
@@ -1814,7 +1814,7 @@ namespace GdPicturePro5
                     {
                       break;
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject((object) m_ConnectionPoint);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
                     m_ConnectionPoint = null;
                     m_aEventSinkHelpers = null;
                     

@@ -36,7 +36,7 @@ namespace GdPicturePro5
             IConnectionPoint ppCP = null;
             Guid riid = new Guid(new byte[] { 0x91, 0x24, 0x76, 0xae, 0x1c, 0xec, 0x22, 0x4b, 0xb8, 0x4f, 0x5b, 0x58, 0x5f, 0x75, 0x76, 250 });
             this.m_ConnectionPointContainer.FindConnectionPoint(ref riid, out ppCP);
-            this.m_ConnectionPoint = (IConnectionPoint)ppCP;
+            this.m_ConnectionPoint = ppCP;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
