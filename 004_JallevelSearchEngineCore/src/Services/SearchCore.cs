@@ -32,7 +32,7 @@ namespace Jallevel.SearchEngine.Core.Services
                 if (this.KeywordQuery == null)
                 {
                     this.Site = new SPSite(serverURI, null);
-                    this.KeywordQuery = new KeywordQuery(Site as SPSite);
+                    this.KeywordQuery = new KeywordQuery(Site);
                 }
             });
 
