@@ -609,7 +609,7 @@ namespace TalbeVia.Common.Client.ExternalApi
             apps = SelectPath(apps, _preferredVersion, _startOptions, lastRun);
             if (apps.Count == 0)
             {
-                throw new ApplicationNotFoundException("Не найден путь к TalbeVia3.exe. Запустите клиентское приложение хотя бы один раз.", (ILog) log);
+                throw new ApplicationNotFoundException("Не найден путь к TalbeVia3.exe. Запустите клиентское приложение хотя бы один раз.", log);
             }
         }
 
@@ -656,7 +656,7 @@ namespace TalbeVia.Common.Client.ExternalApi
         {
             try
             {
-                log.InfoFormat("CreateProxy. host=[{0}], user=[{1}]", (object) host, (object) userName);
+                log.InfoFormat("CreateProxy. host=[{0}], user=[{1}]", host, userName);
                 if (string.IsNullOrEmpty(host))
                 {
                     log.Warn("CreateProxy: no host argument.");
@@ -842,7 +842,7 @@ namespace TalbeVia.Common.Client.ExternalApi
             apps = SelectPath(apps, _preferredVersion, _startOptions, lastRun);
             if (apps.Count == 0)
             {
-                throw new ApplicationNotFoundException("Не обнаружено установленных клиентских приложений TalbeVia. Приложение TalbeVia3.exe должно быть запущено хотя бы 1 раз.", (ILog) log);
+                throw new ApplicationNotFoundException("Не обнаружено установленных клиентских приложений TalbeVia. Приложение TalbeVia3.exe должно быть запущено хотя бы 1 раз.", log);
             }
             var app = apps.First();
 
@@ -864,7 +864,7 @@ namespace TalbeVia.Common.Client.ExternalApi
                 if (!sendUserParams && _orignalServerUrl == null)
                 {
                     if (!_processFactory.StartProcess(process))
-                        throw new ExternalApiClientException((ILog) log, "Process [{0}] can not be started", localPath);
+                        throw new ExternalApiClientException(log, "Process [{0}] can not be started", localPath);
                     return;
                 }
 
@@ -891,7 +891,7 @@ namespace TalbeVia.Common.Client.ExternalApi
                 process.StartInfo.Arguments = sb.ToString();
 
                 if (!_processFactory.StartProcess(process))
-                    throw new ExternalApiClientException((ILog) log, "Process [{0}] can not be started", localPath);
+                    throw new ExternalApiClientException(log, "Process [{0}] can not be started", localPath);
             }
         }
 
