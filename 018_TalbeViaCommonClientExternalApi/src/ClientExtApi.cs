@@ -323,8 +323,7 @@ namespace TalbeVia.Common.Client.ExternalApi
             {
                 throw new OperationDeniedException("Already closed", log);
             }
-            Task<VocabularyResult> res = ExecuteOpAsync(p => p.SelectVocabularyAsync(ownerFormHandle, types, selectionInfo), "SelectVocabularyAsync: ownerFormHandle={0}, multiple={1}, types={2}", true, ownerFormHandle, Joined(types));
-            return res;
+            return ExecuteOpAsync(p => p.SelectVocabularyAsync(ownerFormHandle, types, selectionInfo), "SelectVocabularyAsync: ownerFormHandle={0}, multiple={1}, types={2}", true, ownerFormHandle, Joined(types));
         }
 
         public Task<IList<long>> SelectDocumentAsync(long ownerFormHandle, VocabularySelectionInfo selectionInfo)
@@ -334,8 +333,7 @@ namespace TalbeVia.Common.Client.ExternalApi
                 throw new OperationDeniedException("Already closed", log);
             }
 
-            var res = ExecuteOpAsync(p => p.SelectDocumentAsync(ownerFormHandle, selectionInfo), "SelectDocumentAsync: ownerFormHandle={0}, multiple{1}", true, ownerFormHandle);
-            return res;
+            return ExecuteOpAsync(p => p.SelectDocumentAsync(ownerFormHandle, selectionInfo), "SelectDocumentAsync: ownerFormHandle={0}, multiple{1}", true, ownerFormHandle);
         }
 
         public Task<IList<long>> SelectUserAsync(long ownerFormHandle, VocabularySelectionInfo selectionInfo)
@@ -344,8 +342,7 @@ namespace TalbeVia.Common.Client.ExternalApi
             {
                 throw new OperationDeniedException("Already closed", log);
             }
-            var res = ExecuteOpAsync(p => p.SelectUserAsync(ownerFormHandle, selectionInfo), "SelectUserAsync. ownerFormHandle={0}, multiple={1}", true, ownerFormHandle);
-            return res;
+            return ExecuteOpAsync(p => p.SelectUserAsync(ownerFormHandle, selectionInfo), "SelectUserAsync. ownerFormHandle={0}, multiple={1}", true, ownerFormHandle);
         }
 
         public Task<IList<long>> SelectJournalAsync(long ownerFormHandle, VocabularySelectionInfo selectionInfo)
@@ -354,8 +351,7 @@ namespace TalbeVia.Common.Client.ExternalApi
             {
                 throw new OperationDeniedException("Already closed", log);
             }
-            var res = ExecuteOpAsync(p => p.SelectJournalAsync(ownerFormHandle, selectionInfo), "SelectJournalAsync. ownerFormHandle={0}, multiple={1}", true, ownerFormHandle);
-            return res;
+            return ExecuteOpAsync(p => p.SelectJournalAsync(ownerFormHandle, selectionInfo), "SelectJournalAsync. ownerFormHandle={0}, multiple={1}", true, ownerFormHandle);
         }
 
         /// <summary>
