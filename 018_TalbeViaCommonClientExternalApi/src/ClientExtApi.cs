@@ -678,8 +678,8 @@ namespace TalbeVia.Common.Client.ExternalApi
         private bool ConnectToExtApiHost(string login, bool windowsAuth, Version preferedVersion, ConnectOptions connectOptions)
         {
             IList<LocalHostInfo> hosts = _processFactory.GetApiHosts();
-            string login1 = LocalRegistry.BuildUserName(login, windowsAuth);
-            hosts = PreSelectHosts(hosts, login1, preferedVersion, connectOptions);
+            string fullLogin = LocalRegistry.BuildUserName(login, windowsAuth);
+            hosts = PreSelectHosts(hosts, fullLogin, preferedVersion, connectOptions);
             bool connectInAuthState = !IsUserConnect(login, windowsAuth);
             Dictionary<string, ClientApiStates> hostStates;
             hosts = PingHosts(hosts, connectInAuthState, out hostStates);
