@@ -325,8 +325,7 @@ namespace TalbeVia.Common.Authentication
 				throw new ConnectionException("DecryptToken. Token is empty", log);
 
 			var tokenXml = token.TokenXml.OuterXml;
-			var loginResult = DecryptTokenOnServer(tokenXml);
-			return loginResult;
+			return DecryptTokenOnServer(tokenXml);
 		}
 
 		private LoginResult DecryptTokenOnServer(string tokenXml)
