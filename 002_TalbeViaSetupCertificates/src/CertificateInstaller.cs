@@ -20,8 +20,7 @@ namespace TalbeVia.Setup.Certificates
 		/// </summary>
 		public static int GetCertifcatesNumber()
 		{
-			var n = ExistDouble(SettingsHelper.SubjectName, StoreName.My, SettingsHelper.StoreLocation);
-			return n;
+			return ExistDouble(SettingsHelper.SubjectName, StoreName.My, SettingsHelper.StoreLocation);
 		}
 
 		/// <summary>
