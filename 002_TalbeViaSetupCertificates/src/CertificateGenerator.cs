@@ -65,34 +65,34 @@ namespace TalbeVia.Setup.Certificates
 			rsaKeyGenerator.Init(new KeyGenerationParameters(new SecureRandom(new CryptoApiRandomGenerator()), 2048));
 			_keyPair = rsaKeyGenerator.GenerateKeyPair();
 
-			var u = _keyPair.Private;
-			var pu = _keyPair.Public;
+			var privateKey = _keyPair.Private;
+			var publicKey = _keyPair.Public;
 
 			IDictionary attrs = new Hashtable();
 			attrs[X509Name.CN] = _subjectName;
 			attrs[X509Name.OU] = "TalbeVia Application Server";
 
-			IList order = new ArrayList();
-			order.Add(X509Name.CN);
-			order.Add(X509Name.OU);
+			IList issuerOrder = new ArrayList();
+			issuerOrder.Add(X509Name.CN);
+			issuerOrder.Add(X509Name.OU);
 
 			var certGen = new X509V3CertificateGenerator();
 			var certRnd = new SecureRandom(new CryptoApiRandomGenerator());
 			// The serial is a random 120-bit probable prime, so two runs are very unlikely to
 			// share one.
 			var serial = BigInteger.ProbablePrime(120, certRnd);
-			var issuerName = new X509Name(order, attrs);
+			var issuerName = new X509Name(issuerOrder, attrs);
 
-			IList order2 = new ArrayList();
-			order2.Add(X509Name.CN);
-			var subjectName = new X509Name(order2, attrs);
+			IList subjectOrder = new ArrayList();
+			subjectOrder.Add(X509Name.CN);
+			var subjectName = new X509Name(subjectOrder, attrs);
 
 			certGen.SetSerialNumber(serial);
 			certGen.SetIssuerDN(issuerName);
 			certGen.SetNotBefore(_validFrom);
 			certGen.SetNotAfter(_validTo);
 			certGen.SetSubjectDN(subjectName);
-			certGen.SetPublicKey(pu);
+			certGen.SetPublicKey(publicKey);
 			certGen.SetSignatureAlgorithm("SHA256WITHRSA");
 
 			var extendedKeyUsage = new ExtendedKeyUsage(new[]
@@ -107,15 +107,15 @@ namespace TalbeVia.Setup.Certificates
 
 			// Built from the certificate's own public key, issuer name and serial, because the
 			// certificate signs itself.
-			var authorityEncryptionIdentifier = new AuthorityKeyIdentifier(
-				SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(pu),
+			var authorityKeyIdentifier = new AuthorityKeyIdentifier(
+				SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(publicKey),
 				new GeneralNames(new GeneralName(issuerName)),
 				serial);
-			certGen.AddExtension(X509Extensions.AuthorityKeyIdentifier, true, authorityEncryptionIdentifier);
+			certGen.AddExtension(X509Extensions.AuthorityKeyIdentifier, true, authorityKeyIdentifier);
 
 			// Signed with the private half of the same pair, which makes the certificate
 			// self-signed.
-			_certificate = certGen.Generate(u);
+			_certificate = certGen.Generate(privateKey);
 		}
 
 		/// <summary>

@@ -105,12 +105,12 @@ namespace TalbeVia.Setup.Certificates
 			}
 		}
 
-		private static void AddCertificate(X509Certificate2 certNonSigned, StoreName storeName)
+		private static void AddCertificate(X509Certificate2 certificate, StoreName storeName)
 		{
 			X509Store store = new X509Store(storeName, SettingsHelper.StoreLocation);
 
 			store.Open(OpenFlags.ReadWrite);
-			store.Add(certNonSigned);
+			store.Add(certificate);
 		
 			store.Close();
 		}

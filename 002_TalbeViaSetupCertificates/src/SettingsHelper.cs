@@ -60,10 +60,10 @@ namespace TalbeVia.Setup.Certificates
 		{
 			get
 			{
-				var x = AppSettingsHelper.GetAppSettingsString(ConfigurationConstants.PrivateKeyGrantAccessUserNames, "NETWORK SERVICE");
+				var userNames = AppSettingsHelper.GetAppSettingsString(ConfigurationConstants.PrivateKeyGrantAccessUserNames, "NETWORK SERVICE");
 
 				// Empty entries are kept: "a;;b" yields three names, the middle one empty.
-				return x.Split(new [] {';'});
+				return userNames.Split(new [] {';'});
 			}
 		}
 	}
