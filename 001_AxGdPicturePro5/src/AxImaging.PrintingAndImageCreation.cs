@@ -352,7 +352,7 @@ namespace AxGdPicturePro5
             // The parameterless overload passes the same fixed colour constant that CreateNewImage
             // uses as its default background. Calling GifSetTransparency with that value gives the
             // same result.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifSetTransparency(((GdPicturePro5.Colors)(-16777216)));
+            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifSetTransparency(GdPicturePro5.Colors.Black);
             return retVal;
         }
         
@@ -628,7 +628,7 @@ object[] paramsArray = new object[] {
             // Defaults are a bit depth of 32 and the same colour constant used by the
             // parameterless GifSetTransparency. Passing those values to the four-argument overload
             // is equivalent.
-            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, 32, ((GdPicturePro5.Colors)(-16777216)));
+            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, 32, GdPicturePro5.Colors.Black);
             return retVal;
         }
         
