@@ -12,8 +12,7 @@ namespace AxGdPicturePro5 {
             }
             // The control reports failure through the returned status value rather than by
             // throwing, so callers must check it.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.SaveAsEXR(sFilePath, nCompression);
-            return ret;
+            return this.ocx.SaveAsEXR(sFilePath, nCompression);
         }
         
         public virtual void TwainSetDSMPath(string sDSMPath) {
@@ -27,16 +26,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderDoScan", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.Barcode1DReaderDoScan(scanMode);
-            return ret;
+            return this.ocx.Barcode1DReaderDoScan(scanMode);
         }
         
         public virtual int Barcode1DReaderGetBarcodeCount() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeCount();
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeCount();
         }
         
         /// <summary>
@@ -48,16 +45,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeType", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.Barcode1DReaderType ret = this.ocx.Barcode1DReaderGetBarcodeType(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeType(barCodeNo);
         }
         
         public virtual string Barcode1DReaderGetBarcodeValue(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeValue", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string ret = this.ocx.Barcode1DReaderGetBarcodeValue(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeValue(barCodeNo);
         }
         
         public virtual double Barcode1DReaderGetBarcodeSkewAngle(int barCodeNo) {
@@ -66,16 +61,14 @@ namespace AxGdPicturePro5 {
             }
             // The explicit cast to double keeps this wrapper's return type fixed at double
             // whatever numeric type the interface declares.
-            double ret = ((double)(this.ocx.Barcode1DReaderGetBarcodeSkewAngle(barCodeNo)));
-            return ret;
+            return ((double)(this.ocx.Barcode1DReaderGetBarcodeSkewAngle(barCodeNo)));
         }
         
         public virtual bool Barcode1DReaderBarcodeHasChecksum(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderBarcodeHasChecksum", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = this.ocx.Barcode1DReaderBarcodeHasChecksum(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderBarcodeHasChecksum(barCodeNo);
         }
         
         /// <summary>
@@ -86,64 +79,56 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeX1", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeX1(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeX1(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeY1(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeY1", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeY1(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeY1(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeX2(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeX2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeX2(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeX2(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeY2(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeY2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeY2(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeY2(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeX3(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeX3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeX3(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeX3(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeY3(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeY3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeY3(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeY3(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeX4(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeX4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeX4(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeX4(barCodeNo);
         }
         
         public virtual int Barcode1DReaderGetBarcodeY4(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Barcode1DReaderGetBarcodeY4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.Barcode1DReaderGetBarcodeY4(barCodeNo);
-            return ret;
+            return this.ocx.Barcode1DReaderGetBarcodeY4(barCodeNo);
         }
         
         /// <summary>
@@ -176,8 +161,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetLicenseNumber1DBarcodeRecognition", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = this.ocx.SetLicenseNumber1DBarcodeRecognition(sKey);
-            return ret;
+            return this.ocx.SetLicenseNumber1DBarcodeRecognition(sKey);
         }
         
         /// <summary>
@@ -188,16 +172,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderDoScan", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.BarcodeDataMatrixReaderDoScan(scanMode);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderDoScan(scanMode);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeCount() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeCount();
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeCount();
         }
         
         /// <summary>
@@ -208,8 +190,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeValue", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeValue(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeValue(barCodeNo);
         }
         
         /// <summary>
@@ -220,64 +201,56 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeX1", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeX1(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeX1(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeY1(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeY1", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeY1(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeY1(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeX2(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeX2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeX2(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeX2(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeY2(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeY2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeY2(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeY2(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeX3(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeX3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeX3(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeX3(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeY3(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeY3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeY3(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeY3(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeX4(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeX4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeX4(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeX4(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeY4(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeY4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeY4(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeY4(barCodeNo);
         }
         
         /// <summary>
@@ -288,16 +261,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeRows", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeRows(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeRows(barCodeNo);
         }
         
         public virtual int BarcodeDataMatrixReaderGetBarcodeColumns(int barCodeNo) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("BarcodeDataMatrixReaderGetBarcodeColumns", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.BarcodeDataMatrixReaderGetBarcodeColumns(barCodeNo);
-            return ret;
+            return this.ocx.BarcodeDataMatrixReaderGetBarcodeColumns(barCodeNo);
         }
         
         /// <summary>
@@ -318,8 +289,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetLicenseNumberDataMatrixBarcodeRecognition", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = this.ocx.SetLicenseNumberDataMatrixBarcodeRecognition(sKey);
-            return ret;
+            return this.ocx.SetLicenseNumberDataMatrixBarcodeRecognition(sKey);
         }
         
         /// <summary>
@@ -333,8 +303,7 @@ namespace AxGdPicturePro5 {
             }
             // The ref argument is forwarded as is, so whatever the control writes is visible to
             // the caller once this returns.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.CreateImageFromMemory(hMem, ref length);
-            return ret;
+            return this.ocx.CreateImageFromMemory(hMem, ref length);
         }
         
         /// <summary>
@@ -345,48 +314,42 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDilate4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxDilate4();
-            return ret;
+            return this.ocx.FxDilate4();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxErode8() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxErode8", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxErode8();
-            return ret;
+            return this.ocx.FxErode8();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxErode4() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxErode4", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxErode4();
-            return ret;
+            return this.ocx.FxErode4();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxDilateV() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDilateV", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxDilateV();
-            return ret;
+            return this.ocx.FxDilateV();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxDespeckle() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDespeckle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxDespeckle();
-            return ret;
+            return this.ocx.FxDespeckle();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxDespeckleMore() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDespeckleMore", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.FxDespeckleMore();
-            return ret;
+            return this.ocx.FxDespeckleMore();
         }
         
         public virtual int CreateImageFromMetaFile(string sFilePath) {
@@ -395,24 +358,21 @@ namespace AxGdPicturePro5 {
             }
             // This overload supplies a scale factor of 1, so the metafile is loaded at its native
             // size; the same effect as calling the two-argument form with 1F.
-            int ret = this.ocx.CreateImageFromMetaFile(sFilePath, 1F);
-            return ret;
+            return this.ocx.CreateImageFromMetaFile(sFilePath, 1F);
         }
         
         public virtual int CreateImageFromMetaFile(string sFilePath, float nScaleBy) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateImageFromMetaFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.CreateImageFromMetaFile(sFilePath, nScaleBy);
-            return ret;
+            return this.ocx.CreateImageFromMetaFile(sFilePath, nScaleBy);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SaveAsTIFFjpgEx(string sFilePath, int nQuality) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsTIFFjpgEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.SaveAsTIFFjpgEx(sFilePath, nQuality);
-            return ret;
+            return this.ocx.SaveAsTIFFjpgEx(sFilePath, nQuality);
         }
         
         public virtual int TwainAcquireToGdPictureImage() {
@@ -421,8 +381,7 @@ namespace AxGdPicturePro5 {
             }
             // This overload passes 0 as the window handle. Callers that need the acquisition UI
             // parented to a specific window must use the overload that takes the handle.
-            int ret = this.ocx.TwainAcquireToGdPictureImage(0);
-            return ret;
+            return this.ocx.TwainAcquireToGdPictureImage(0);
         }
         
         /// <summary>
@@ -433,8 +392,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainAcquireToGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.TwainAcquireToGdPictureImage(hwnd);
-            return ret;
+            return this.ocx.TwainAcquireToGdPictureImage(hwnd);
         }
         
         /// <summary>
@@ -467,8 +425,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetDib", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.GetDib();
-            return ret;
+            return this.ocx.GetDib();
         }
         
         public virtual void RemoveDib(int nDib) {
@@ -487,16 +444,14 @@ namespace AxGdPicturePro5 {
             }
             // This overload fixes the background colour at black; use the four-argument form for
             // any other fill.
-            int ret = this.ocx.CreateThumbnailHQEx(nImageID, nWidth, nHeight, GdPicturePro5.Colors.Black);
-            return ret;
+            return this.ocx.CreateThumbnailHQEx(nImageID, nWidth, nHeight, GdPicturePro5.Colors.Black);
         }
         
         public virtual int CreateThumbnailHQEx(int nImageID, int nWidth, int nHeight, GdPicturePro5.Colors nBackColor) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateThumbnailHQEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.CreateThumbnailHQEx(nImageID, nWidth, nHeight, nBackColor);
-            return ret;
+            return this.ocx.CreateThumbnailHQEx(nImageID, nWidth, nHeight, nBackColor);
         }
         
         /// <summary>
@@ -507,8 +462,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TransformJPEG", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.TransformJPEG(sInputFile, ref sOutputFile, nTransformation);
-            return ret;
+            return this.ocx.TransformJPEG(sInputFile, ref sOutputFile, nTransformation);
         }
         
         /// <summary>
@@ -519,8 +473,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AutoDeskew", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.AutoDeskew();
-            return ret;
+            return this.ocx.AutoDeskew();
         }
         
         public virtual double GetSkewAngle() {
@@ -529,8 +482,7 @@ namespace AxGdPicturePro5 {
             }
             // The cast to double is the same as for the barcode skew angle, so the public
             // signature does not depend on the interface's numeric type.
-            double ret = ((double)(this.ocx.GetSkewAngle()));
-            return ret;
+            return ((double)(this.ocx.GetSkewAngle()));
         }
         
         /// <summary>
@@ -541,8 +493,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ADRCreateTemplateEmpty", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.ADRCreateTemplateEmpty();
-            return ret;
+            return this.ocx.ADRCreateTemplateEmpty();
         }
         
         public virtual void ADRStartNewTemplateConfig() {
@@ -556,8 +507,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ADRGetTemplateImageCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.ADRGetTemplateImageCount(nTemplateID);
-            return ret;
+            return this.ocx.ADRGetTemplateImageCount(nTemplateID);
         }
         
         /// <summary>
@@ -616,8 +566,7 @@ namespace AxGdPicturePro5 {
             // The call goes through MethodInfo.Invoke, so any exception thrown by the control
             // arrives wrapped in a TargetInvocationException instead of the exception type the
             // direct-call overload would surface.
-            GdPicturePro5.GdPictureStatus ret = ((GdPicturePro5.GdPictureStatus)(pi.Invoke(this.ocx, prms)));
-            return ret;
+            return ((GdPicturePro5.GdPictureStatus)(pi.Invoke(this.ocx, prms)));
         }
         
         /// <summary>
@@ -628,16 +577,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfACreateFromMultipageTIFF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.PdfACreateFromMultipageTIFF(nImageID, sPdfFileDest, sTitle, sCreator, sAuthor, sProducer);
-            return ret;
+            return this.ocx.PdfACreateFromMultipageTIFF(nImageID, sPdfFileDest, sTitle, sCreator, sAuthor, sProducer);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SetColorKey(GdPicturePro5.Colors nColorLow, GdPicturePro5.Colors nColorHigh) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetColorKey", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.SetColorKey(nColorLow, nColorHigh);
-            return ret;
+            return this.ocx.SetColorKey(nColorLow, nColorHigh);
         }
 
         public virtual bool SaveAsPDFA(string sFilePath) {
@@ -660,8 +607,7 @@ namespace AxGdPicturePro5 {
             System.Reflection.MethodInfo pi = type.GetMethod("SaveAsPDFA");
             // The result is unboxed to bool, so the interface method must keep returning bool for
             // this cast to succeed.
-            bool ret = ((bool)(pi.Invoke(this.ocx, prms)));
-            return ret;
+            return ((bool)(pi.Invoke(this.ocx, prms)));
         }
         
         /// <summary>
@@ -672,8 +618,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDFA", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = this.ocx.SaveAsPDFA(sFilePath, sTitle, sCreator, sAuthor, sProducer);
-            return ret;
+            return this.ocx.SaveAsPDFA(sFilePath, sTitle, sCreator, sAuthor, sProducer);
         }
         
         public virtual GdPicturePro5.GdPictureStatus CropBlackBordersEx() {
@@ -682,16 +627,14 @@ namespace AxGdPicturePro5 {
             }
             // The parameterless form fixes confidence at 100 and skipped lines at 0, the same as
             // calling the two-argument overload with those values.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.CropBlackBordersEx(100, 0);
-            return ret;
+            return this.ocx.CropBlackBordersEx(100, 0);
         }
         
         public virtual GdPicturePro5.GdPictureStatus CropBlackBordersEx(int nConfidence, int nSkipLinesCount) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CropBlackBordersEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.CropBlackBordersEx(nConfidence, nSkipLinesCount);
-            return ret;
+            return this.ocx.CropBlackBordersEx(nConfidence, nSkipLinesCount);
         }
         
         /// <summary>
@@ -702,16 +645,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GifCreateMultiPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.GifCreateMultiPageFromFile(sFilePath);
-            return ret;
+            return this.ocx.GifCreateMultiPageFromFile(sFilePath);
         }
         
         public virtual int GifCreateMultiPageFromGdPictureImage(int nImageID) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GifCreateMultiPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = this.ocx.GifCreateMultiPageFromGdPictureImage(nImageID);
-            return ret;
+            return this.ocx.GifCreateMultiPageFromGdPictureImage(nImageID);
         }
         
         /// <summary>
@@ -721,8 +662,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GifSetLoopCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.GifSetLoopCount(nImageID, nLoopCount);
-            return ret;
+            return this.ocx.GifSetLoopCount(nImageID, nLoopCount);
         }
     }
 }

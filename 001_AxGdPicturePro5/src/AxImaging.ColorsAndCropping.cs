@@ -16,32 +16,27 @@ namespace AxGdPicturePro5 {
 			if (ocx == null) throw new InvalidActiveXStateException("SwapColorsRGBtoGBR", ActiveXInvokeKind.MethodInvoke);
 			// Status results are returned as-is, never turned into exceptions, so callers must
 			// inspect the GdPictureStatus themselves.
-			GdPicturePro5.GdPictureStatus _retval = ocx.SwapColorsRGBtoGBR();
-			return _retval;
+			return ocx.SwapColorsRGBtoGBR();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus SwapColorsRGBtoRBG() {
 			if (ocx == null) throw new InvalidActiveXStateException("SwapColorsRGBtoRBG", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.SwapColorsRGBtoRBG();
-			return _retval;
+			return ocx.SwapColorsRGBtoRBG();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus SwapColorsRGBtoBGR() {
 			if (ocx == null) throw new InvalidActiveXStateException("SwapColorsRGBtoBGR", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.SwapColorsRGBtoBGR();
-			return _retval;
+			return ocx.SwapColorsRGBtoBGR();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus SwapColorsRGBtoGRB() {
 			if (ocx == null) throw new InvalidActiveXStateException("SwapColorsRGBtoGRB", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.SwapColorsRGBtoGRB();
-			return _retval;
+			return ocx.SwapColorsRGBtoGRB();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus ColorPaletteConvertToHalftone() {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteConvertToHalftone", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.ColorPaletteConvertToHalftone();
-			return _retval;
+			return ocx.ColorPaletteConvertToHalftone();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus ColorPaletteSetTransparentColor() {
@@ -49,26 +44,22 @@ namespace AxGdPicturePro5 {
 			// The parameterless overload always passes this same fixed ARGB integer; callers who
 			// need another transparent colour must use the overload that takes nColorARGB, because
 			// this one offers no way to choose.
-			GdPicturePro5.GdPictureStatus _retval = ocx.ColorPaletteSetTransparentColor(-16777216);
-			return _retval;
+			return ocx.ColorPaletteSetTransparentColor(-16777216);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus ColorPaletteSetTransparentColor(int nColorARGB) {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteSetTransparentColor", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.ColorPaletteSetTransparentColor(nColorARGB);
-			return _retval;
+			return ocx.ColorPaletteSetTransparentColor(nColorARGB);
 		}
 
 		public virtual int ColorPaletteGetTransparentColor() {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteGetTransparentColor", ActiveXInvokeKind.MethodInvoke);
-			int _retval = ocx.ColorPaletteGetTransparentColor();
-			return _retval;
+			return ocx.ColorPaletteGetTransparentColor();
 		}
 
 		public virtual bool ColorPaletteHasTransparentColor() {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteHasTransparentColor", ActiveXInvokeKind.MethodInvoke);
-			bool _retval = ocx.ColorPaletteHasTransparentColor();
-			return _retval;
+			return ocx.ColorPaletteHasTransparentColor();
 		}
 
 		/// <summary>
@@ -78,20 +69,17 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual GdPicturePro5.GdPictureStatus ColorPaletteGet(ref Array nARGBColorsArray, ref int nEntriesCount) {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteGet", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.ColorPaletteGet(ref nARGBColorsArray, ref nEntriesCount);
-			return _retval;
+			return ocx.ColorPaletteGet(ref nARGBColorsArray, ref nEntriesCount);
 		}
 
 		public virtual GdPicturePro5.ColorPaletteType ColorPaletteGetType() {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteGetType", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.ColorPaletteType _retval = ocx.ColorPaletteGetType();
-			return _retval;
+			return ocx.ColorPaletteGetType();
 		}
 
 		public virtual int ColorPaletteGetColorsCount() {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteGetColorsCount", ActiveXInvokeKind.MethodInvoke);
-			int _retval = ocx.ColorPaletteGetColorsCount();
-			return _retval;
+			return ocx.ColorPaletteGetColorsCount();
 		}
 
 		/// <summary>
@@ -100,8 +88,7 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual GdPicturePro5.GdPictureStatus ColorPaletteSet(ref Array nARGBColorsArray) {
 			if (ocx == null) throw new InvalidActiveXStateException("ColorPaletteSet", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.ColorPaletteSet(ref nARGBColorsArray);
-			return _retval;
+			return ocx.ColorPaletteSet(ref nARGBColorsArray);
 		}
 
 		/// <summary>
@@ -194,14 +181,12 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual int argb(int nAlpha, int nRed, int nGreen, int nBlue) {
 			if (ocx == null) throw new InvalidActiveXStateException("argb", ActiveXInvokeKind.MethodInvoke);
-			int _retval = ocx.argb(nAlpha, nRed, nGreen, nBlue);
-			return _retval;
+			return ocx.argb(nAlpha, nRed, nGreen, nBlue);
 		}
 
 		public virtual int GetRGB(int nRed, int nGreen, int nBlue) {
 			if (ocx == null) throw new InvalidActiveXStateException("GetRGB", ActiveXInvokeKind.MethodInvoke);
-			int _retval = ocx.GetRGB(nRed, nGreen, nBlue);
-			return _retval;
+			return ocx.GetRGB(nRed, nGreen, nBlue);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropWhiteBorders() {
@@ -209,14 +194,12 @@ namespace AxGdPicturePro5 {
 			// The parameterless overload always sends 100 as nConfidence and 0 as nSkipLinesCount,
 			// so it behaves the same as calling CropWhiteBorders(100, 0) directly. Keep the two
 			// overloads in step if either default changes.
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropWhiteBorders(100, 0);
-			return _retval;
+			return ocx.CropWhiteBorders(100, 0);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropWhiteBorders(int nConfidence, int nSkipLinesCount) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropWhiteBorders", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropWhiteBorders(nConfidence, nSkipLinesCount);
-			return _retval;
+			return ocx.CropWhiteBorders(nConfidence, nSkipLinesCount);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBlackBorders() {
@@ -224,34 +207,29 @@ namespace AxGdPicturePro5 {
 			// These are the same defaults as CropWhiteBorders: confidence 100 and no skipped
 			// lines. Changing one set without the other makes the white and black border crops
 			// behave differently for callers who rely on the short forms.
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBlackBorders(100, 0);
-			return _retval;
+			return ocx.CropBlackBorders(100, 0);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBlackBorders(int nConfidence, int nSkipLinesCount) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropBlackBorders", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBlackBorders(nConfidence, nSkipLinesCount);
-			return _retval;
+			return ocx.CropBlackBorders(nConfidence, nSkipLinesCount);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBorders() {
 			if (ocx == null) throw new InvalidActiveXStateException("CropBorders", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBorders();
-			return _retval;
+			return ocx.CropBorders();
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBordersEX(int nConfidence) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropBordersEX", ActiveXInvokeKind.MethodInvoke);
 			// The one-argument form always fixes nPixelReference at 1 and passes the caller's
 			// confidence through unchanged.
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBordersEX(nConfidence, 1);
-			return _retval;
+			return ocx.CropBordersEX(nConfidence, 1);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBordersEX(int nConfidence, int nPixelReference) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropBordersEX", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBordersEX(nConfidence, nPixelReference);
-			return _retval;
+			return ocx.CropBordersEX(nConfidence, nPixelReference);
 		}
 
 		/// <summary>
@@ -260,8 +238,7 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual GdPicturePro5.GdPictureStatus Crop(int nSrcLeft, int nSrcTop, int nWidth, int nHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("Crop", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.Crop(nSrcLeft, nSrcTop, nWidth, nHeight);
-			return _retval;
+			return ocx.Crop(nSrcLeft, nSrcTop, nWidth, nHeight);
 		}
 
 		/// <summary>
@@ -270,26 +247,22 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual GdPicturePro5.GdPictureStatus CropTop(int nLines) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropTop", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropTop(nLines);
-			return _retval;
+			return ocx.CropTop(nLines);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropBottom(int nLines) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropBottom", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropBottom(nLines);
-			return _retval;
+			return ocx.CropBottom(nLines);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropLeft(int nLines) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropLeft", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropLeft(nLines);
-			return _retval;
+			return ocx.CropLeft(nLines);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus CropRight(int nLines) {
 			if (ocx == null) throw new InvalidActiveXStateException("CropRight", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.CropRight(nLines);
-			return _retval;
+			return ocx.CropRight(nLines);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageOnHDC(int nHDC, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight) {
@@ -297,28 +270,24 @@ namespace AxGdPicturePro5 {
 			// Every short overload of the display and draw calls falls back to bilinear
 			// interpolation. Callers who need another quality/speed trade-off must use the
 			// overload that takes nInterpolationMode.
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-			return _retval;
+			return ocx.DisplayImageOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageOnHDC(int nHDC, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageOnHDC", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
-			return _retval;
+			return ocx.DisplayImageOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageOnHwnd(int nHWND, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageOnHwnd", ActiveXInvokeKind.MethodInvoke);
 			// The window overload uses the same bilinear default as the device-context one, so
 			// both paint paths resample alike unless a mode is given.
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-			return _retval;
+			return ocx.DisplayImageOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageOnHwnd(int nHWND, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageOnHwnd", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
-			return _retval;
+			return ocx.DisplayImageOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageRectOnHDC(int nHDC, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight) {
@@ -326,26 +295,22 @@ namespace AxGdPicturePro5 {
 			// The destination rectangle (nDst*) and the source rectangle (nSrc*) are passed
 			// separately. If their widths or heights differ, the source region is scaled into the
 			// destination with the interpolation mode; here that mode is bilinear.
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageRectOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-			return _retval;
+			return ocx.DisplayImageRectOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageRectOnHDC(int nHDC, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageRectOnHDC", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageRectOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
-			return _retval;
+			return ocx.DisplayImageRectOnHDC(nHDC, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageRectOnHwnd(int nHWND, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageRectOnHwnd", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageRectOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-			return _retval;
+			return ocx.DisplayImageRectOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DisplayImageRectOnHwnd(int nHWND, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
 			if (ocx == null) throw new InvalidActiveXStateException("DisplayImageRectOnHwnd", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.DisplayImageRectOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
-			return _retval;
+			return ocx.DisplayImageRectOnHwnd(nHWND, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
 		}
 
 		/// <summary>
@@ -354,26 +319,22 @@ namespace AxGdPicturePro5 {
 		/// </summary>
 		public virtual string BarCodeGetChecksumEAN13(string sCode) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeGetChecksumEAN13", ActiveXInvokeKind.MethodInvoke);
-			string _retval = ocx.BarCodeGetChecksumEAN13(sCode);
-			return _retval;
+			return ocx.BarCodeGetChecksumEAN13(sCode);
 		}
 
 		public virtual bool BarCodeIsValidEAN13(string sCode) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeIsValidEAN13", ActiveXInvokeKind.MethodInvoke);
-			bool _retval = ocx.BarCodeIsValidEAN13(sCode);
-			return _retval;
+			return ocx.BarCodeIsValidEAN13(sCode);
 		}
 
 		public virtual string BarCodeGetChecksum25i(string sCode) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeGetChecksum25i", ActiveXInvokeKind.MethodInvoke);
-			string _retval = ocx.BarCodeGetChecksum25i(sCode);
-			return _retval;
+			return ocx.BarCodeGetChecksum25i(sCode);
 		}
 
 		public virtual string BarCodeGetChecksum39(string sCode) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeGetChecksum39", ActiveXInvokeKind.MethodInvoke);
-			string _retval = ocx.BarCodeGetChecksum39(sCode);
-			return _retval;
+			return ocx.BarCodeGetChecksum39(sCode);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw25i(string sCode, int nDstLeft, int nDstTop, int nHeight) {
@@ -381,63 +342,54 @@ namespace AxGdPicturePro5 {
 			// The short form never appends a checksum and always draws in
 			// GdPicturePro5.Colors.Black. Pass bAddCheckSum explicitly when the checksum digit is
 			// wanted.
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw25i(sCode, nDstLeft, nDstTop, nHeight, false, GdPicturePro5.Colors.Black);
-			return _retval;
+			return ocx.BarCodeDraw25i(sCode, nDstLeft, nDstTop, nHeight, false, GdPicturePro5.Colors.Black);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw25i(string sCode, int nDstLeft, int nDstTop, int nHeight, bool bAddCheckSum, GdPicturePro5.Colors nColorARGB) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDraw25i", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw25i(sCode, nDstLeft, nDstTop, nHeight, bAddCheckSum, nColorARGB);
-			return _retval;
+			return ocx.BarCodeDraw25i(sCode, nDstLeft, nDstTop, nHeight, bAddCheckSum, nColorARGB);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw39(string sCode, int nDstLeft, int nDstTop, int nHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDraw39", ActiveXInvokeKind.MethodInvoke);
 			// This uses the same defaults as BarCodeDraw25i: no checksum and black bars.
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw39(sCode, nDstLeft, nDstTop, nHeight, false, GdPicturePro5.Colors.Black);
-			return _retval;
+			return ocx.BarCodeDraw39(sCode, nDstLeft, nDstTop, nHeight, false, GdPicturePro5.Colors.Black);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw39(string sCode, int nDstLeft, int nDstTop, int nHeight, bool bAddCheckSum, GdPicturePro5.Colors nColorARGB) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDraw39", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw39(sCode, nDstLeft, nDstTop, nHeight, bAddCheckSum, nColorARGB);
-			return _retval;
+			return ocx.BarCodeDraw39(sCode, nDstLeft, nDstTop, nHeight, bAddCheckSum, nColorARGB);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw128(string sCode, int nDstLeft, int nDstTop, int nHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDraw128", ActiveXInvokeKind.MethodInvoke);
 			// The Code 128 draw call takes no checksum flag, so the short form only defaults the
 			// colour to black.
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw128(sCode, nDstLeft, nDstTop, nHeight, GdPicturePro5.Colors.Black);
-			return _retval;
+			return ocx.BarCodeDraw128(sCode, nDstLeft, nDstTop, nHeight, GdPicturePro5.Colors.Black);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDraw128(string sCode, int nDstLeft, int nDstTop, int nHeight, GdPicturePro5.Colors nColorARGB) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDraw128", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDraw128(sCode, nDstLeft, nDstTop, nHeight, nColorARGB);
-			return _retval;
+			return ocx.BarCodeDraw128(sCode, nDstLeft, nDstTop, nHeight, nColorARGB);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDrawEAN13(string sCode, int nDstLeft, int nDstTop, int nHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDrawEAN13", ActiveXInvokeKind.MethodInvoke);
 			// The short form passes 0 as nFontSize and black as the colour. Any text size other
 			// than the one 0 yields needs the full overload.
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDrawEAN13(sCode, nDstLeft, nDstTop, nHeight, 0, GdPicturePro5.Colors.Black);
-			return _retval;
+			return ocx.BarCodeDrawEAN13(sCode, nDstLeft, nDstTop, nHeight, 0, GdPicturePro5.Colors.Black);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus BarCodeDrawEAN13(string sCode, int nDstLeft, int nDstTop, int nHeight, int nFontSize, GdPicturePro5.Colors nColorARGB) {
 			if (ocx == null) throw new InvalidActiveXStateException("BarCodeDrawEAN13", ActiveXInvokeKind.MethodInvoke);
-			GdPicturePro5.GdPictureStatus _retval = ocx.BarCodeDrawEAN13(sCode, nDstLeft, nDstTop, nHeight, nFontSize, nColorARGB);
-			return _retval;
+			return ocx.BarCodeDrawEAN13(sCode, nDstLeft, nDstTop, nHeight, nFontSize, nColorARGB);
 		}
 
 		public virtual GdPicturePro5.GdPictureStatus DrawImage(int nImageID, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight) {
 			if (ocx == null) throw new InvalidActiveXStateException("DrawImage", ActiveXInvokeKind.MethodInvoke);
 			// DrawImage uses the same bilinear default as the display calls. nImageID names the
 			// source image drawn into the destination rectangle.
-			GdPicturePro5.GdPictureStatus _retval = ocx.DrawImage(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-			return _retval;
+			return ocx.DrawImage(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
 		}
 	}
 }

@@ -20,9 +20,7 @@ public partial class AxImaging:AxHost
 			throw new InvalidActiveXStateException("DrawGrid", ActiveXInvokeKind.MethodInvoke);
 		}
 		// Black is the colour used by every short drawing overload in this class.
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawGrid(nDstLeft, nDstTop, nWidth, nHeight, nHorizontalStep, nVerticalStep, nPenWidth, GdPicturePro5.Colors.Black);
-
-		return retVal;
+		return this.ocx.DrawGrid(nDstLeft, nDstTop, nWidth, nHeight, nHorizontalStep, nVerticalStep, nPenWidth, GdPicturePro5.Colors.Black);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawGrid(int nDstLeft, int nDstTop, int nWidth, int nHeight, int nHorizontalStep, int nVerticalStep, int nPenWidth, GdPicturePro5.Colors nColorARGB)
@@ -31,9 +29,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawGrid", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawGrid(nDstLeft, nDstTop, nWidth, nHeight, nHorizontalStep, nVerticalStep, nPenWidth, nColorARGB);
-
-		return retVal;
+		return this.ocx.DrawGrid(nDstLeft, nDstTop, nWidth, nHeight, nHorizontalStep, nVerticalStep, nPenWidth, nColorARGB);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth)
@@ -43,9 +39,7 @@ public partial class AxImaging:AxHost
 			throw new InvalidActiveXStateException("DrawLine", ActiveXInvokeKind.MethodInvoke);
 		}
 		// The short line overload fixes the colour to black and turns antialiasing off.
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, GdPicturePro5.Colors.Black, false);
-
-		return retVal;
+		return this.ocx.DrawLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, GdPicturePro5.Colors.Black, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -54,9 +48,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawLine", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nColorARGB, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nColorARGB, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawLineArrow(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth)
@@ -65,9 +57,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawLineArrow", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawLineArrow(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, GdPicturePro5.Colors.Black, false);
-
-		return retVal;
+		return this.ocx.DrawLineArrow(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, GdPicturePro5.Colors.Black, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawLineArrow(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -76,9 +66,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawLineArrow", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawLineArrow(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nColorARGB, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawLineArrow(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nColorARGB, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRectangle(int nDstLeft, int nDstTop, int nWidth, int nHeight, int nPenWidth)
@@ -87,9 +75,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRectangle(nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, GdPicturePro5.Colors.Black, false);
-
-		return retVal;
+		return this.ocx.DrawRectangle(nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, GdPicturePro5.Colors.Black, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRectangle(int nDstLeft, int nDstTop, int nWidth, int nHeight, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -98,9 +84,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRectangle(nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, nColorARGB, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawRectangle(nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, nColorARGB, bAntiAlias);
 	}
 
 	/// <summary>
@@ -113,9 +97,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedFillRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedFillRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, GdPicturePro5.Colors.Black, false);
-
-		return retVal;
+		return this.ocx.DrawRotatedFillRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, GdPicturePro5.Colors.Black, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedFillRectangle(float nAngle, int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -124,9 +106,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedFillRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedFillRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawRotatedFillRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedRectangle(float nAngle, int nDstLeft, int nDstTop, int nWidth, int nHeight, int nPenWidth)
@@ -135,9 +115,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, GdPicturePro5.Colors.Black, false);
-
-		return retVal;
+		return this.ocx.DrawRotatedRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, GdPicturePro5.Colors.Black, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedRectangle(float nAngle, int nDstLeft, int nDstTop, int nWidth, int nHeight, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -146,9 +124,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedRectangle", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, nColorARGB, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawRotatedRectangle(nAngle, nDstLeft, nDstTop, nWidth, nHeight, nPenWidth, nColorARGB, bAntiAlias);
 	}
 
 	/// <summary>
@@ -161,9 +137,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawSpotLight", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawSpotLight(nDstLeft, nDstTop, nRadiusX, nRadiusY, nHotX, nHotY, nFocusScale, nStartColor, nEndColor);
-
-		return retVal;
+		return this.ocx.DrawSpotLight(nDstLeft, nDstTop, nRadiusX, nRadiusY, nHotX, nHotY, nFocusScale, nStartColor, nEndColor);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTexturedLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, string sTextureFilePath)
@@ -173,9 +147,7 @@ public partial class AxImaging:AxHost
 			throw new InvalidActiveXStateException("DrawTexturedLine", ActiveXInvokeKind.MethodInvoke);
 		}
 		// Only antialiasing is defaulted, to false.
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTexturedLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, sTextureFilePath, false);
-
-		return retVal;
+		return this.ocx.DrawTexturedLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, sTextureFilePath, false);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTexturedLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, string sTextureFilePath, bool bAntiAlias)
@@ -184,9 +156,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTexturedLine", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTexturedLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, sTextureFilePath, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTexturedLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, sTextureFilePath, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedText(float nAngle, string sText, int nDstLeft, int nDstTop, int nFontSize)
@@ -212,9 +182,7 @@ public partial class AxImaging:AxHost
         // Invoke wraps any exception thrown by the control in a TargetInvocationException, unlike
         // the typed overloads, which let it pass through unwrapped; the cast assumes the boxed
         // result is a GdPictureStatus.
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedText(float nAngle, string sText, int nDstLeft, int nDstTop, int nFontSize, GdPicturePro5.FontStyle nFontStyle, GdPicturePro5.Colors nColorARGB, string sFontName, bool bAntiAlias)
@@ -223,9 +191,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedText", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedText(nAngle, sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nColorARGB, sFontName, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawRotatedText(nAngle, sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nColorARGB, sFontName, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedTextBackColor(float nAngle, string sText, int nDstLeft, int nDstTop, int nFontSize)
@@ -241,9 +207,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawRotatedTextBackColor");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawRotatedTextBackColor(float nAngle, string sText, int nDstLeft, int nDstTop, int nFontSize, GdPicturePro5.FontStyle nFontStyle, GdPicturePro5.Colors nColorARGB, string sFontName, GdPicturePro5.Colors nBackColor, bool bAntiAlias)
@@ -252,9 +216,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawRotatedTextBackColor", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawRotatedTextBackColor(nAngle, sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nColorARGB, sFontName, nBackColor, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawRotatedTextBackColor(nAngle, sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nColorARGB, sFontName, nBackColor, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawText(string sText, int nDstLeft, int nDstTop, int nFontSize)
@@ -269,9 +231,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawText");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawText(string sText, int nDstLeft, int nDstTop, int nFontSize, GdPicturePro5.FontStyle nFontStyle, GdPicturePro5.Colors nTextARGBColor, string sFontName, bool bAntiAlias)
@@ -280,9 +240,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawText", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawText(sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nTextARGBColor, sFontName, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawText(sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nTextARGBColor, sFontName, bAntiAlias);
 	}
 
 	/// <summary>
@@ -296,9 +254,7 @@ public partial class AxImaging:AxHost
 		}
 		// Measuring needs the font name and style explicitly; unlike the drawing overloads,
 		// nothing defaults to Arial or regular.
-		float retVal = (float)this.ocx.GetTextHeight(sText, sFontName, nFontSize, nFontStyle);
-
-		return retVal;
+		return (float)this.ocx.GetTextHeight(sText, sFontName, nFontSize, nFontStyle);
 	}
 
 	public virtual float GetTextWidth(string sText, string sFontName, int nFontSize, GdPicturePro5.FontStyle nFontStyle)
@@ -307,8 +263,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("GetTextWidth", ActiveXInvokeKind.MethodInvoke);
 		}
-		float retVal = (float)this.ocx.GetTextWidth(sText, sFontName, nFontSize, nFontStyle);
-		return retVal;
+		return (float)this.ocx.GetTextWidth(sText, sFontName, nFontSize, nFontStyle);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextBackColor(string sText, int nDstLeft, int nDstTop, int nFontSize)
@@ -323,9 +278,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawTextBackColor");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextBackColor(string sText, int nDstLeft, int nDstTop, int nFontSize, GdPicturePro5.FontStyle nFontStyle, GdPicturePro5.Colors nTextARGBColor, string sFontName, GdPicturePro5.Colors nBackColor, bool bAntiAlias)
@@ -334,9 +287,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTextBackColor", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTextBackColor(sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nTextARGBColor, sFontName, nBackColor, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTextBackColor(sText, nDstLeft, nDstTop, nFontSize, nFontStyle, nTextARGBColor, sFontName, nBackColor, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextBox(string sText, int nLeft, int nTop, int nWidth, int nHeight, int nFontSize)
@@ -352,9 +303,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawTextBox");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextBox(string sText, int nLeft, int nTop, int nWidth, int nHeight, int nFontSize, int nAlignment, GdPicturePro5.FontStyle nFontStyle, GdPicturePro5.Colors nTextARGBColor, string sFontName, bool bDrawTextBox, bool bAntiAlias)
@@ -363,9 +312,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTextBox", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTextBox(sText, nLeft, nTop, nWidth, nHeight, nFontSize, nAlignment, nFontStyle, nTextARGBColor, sFontName, bDrawTextBox, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTextBox(sText, nLeft, nTop, nWidth, nHeight, nFontSize, nAlignment, nFontStyle, nTextARGBColor, sFontName, bDrawTextBox, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextGradient(string sText, int nDstLeft, int nDstTop, GdPicturePro5.Colors nStartColor, GdPicturePro5.Colors nEndColor, int nFontSize)
@@ -380,9 +327,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawTextGradient");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextGradient(string sText, int nDstLeft, int nDstTop, GdPicturePro5.Colors nStartColor, GdPicturePro5.Colors nEndColor, int nFontSize, GdPicturePro5.FontStyle nFontStyle, string sFontName, bool bAntiAlias)
@@ -391,9 +336,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTextGradient", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTextGradient(sText, nDstLeft, nDstTop, nStartColor, nEndColor, nFontSize, nFontStyle, sFontName, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTextGradient(sText, nDstLeft, nDstTop, nStartColor, nEndColor, nFontSize, nFontStyle, sFontName, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextTexture(string sText, int nDstLeft, int nDstTop, string sTextureFilePath, int nFontSize)
@@ -408,9 +351,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawTextTexture");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextTexture(string sText, int nDstLeft, int nDstTop, string sTextureFilePath, int nFontSize, GdPicturePro5.FontStyle nFontStyle, string sFontName, bool bAntiAlias)
@@ -419,9 +360,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTextTexture", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTextTexture(sText, nDstLeft, nDstTop, sTextureFilePath, nFontSize, nFontStyle, sFontName, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTextTexture(sText, nDstLeft, nDstTop, sTextureFilePath, nFontSize, nFontStyle, sFontName, bAntiAlias);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextTextureFromGdPictureImage(string sText, int nDstLeft, int nDstTop, int nImageID, int nFontSize)
@@ -436,8 +375,7 @@ public partial class AxImaging:AxHost
 
         Type t = typeof(GdPicturePro5._Imaging);
         System.Reflection.MethodInfo mi = t.GetMethod("DrawTextTextureFromGdPictureImage");
-        GdPicturePro5.GdPictureStatus retVal = (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
-		return retVal;
+		return (GdPicturePro5.GdPictureStatus)mi.Invoke(ocx, _p);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus DrawTextTextureFromGdPictureImage(string sText, int nDstLeft, int nDstTop, int nImageID, int nFontSize, GdPicturePro5.FontStyle nFontStyle, string sFontName, bool bAntiAlias)
@@ -446,9 +384,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("DrawTextTextureFromGdPictureImage", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.DrawTextTextureFromGdPictureImage(sText, nDstLeft, nDstTop, nImageID, nFontSize, nFontStyle, sFontName, bAntiAlias);
-
-		return retVal;
+		return this.ocx.DrawTextTextureFromGdPictureImage(sText, nDstLeft, nDstTop, nImageID, nFontSize, nFontStyle, sFontName, bAntiAlias);
 	}
 
 	/// <summary>
@@ -486,8 +422,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("MatrixCreate3x3x", ActiveXInvokeKind.MethodInvoke);
 		}
-		int retVal = this.ocx.MatrixCreate3x3x(n1PixelValue, n2PixelValue, n3PixelValue, n4PixelValue, n5PixelValue, n6PixelValue, n7PixelValue, n8PixelValue, n9PixelValue);
-		return retVal;
+		return this.ocx.MatrixCreate3x3x(n1PixelValue, n2PixelValue, n3PixelValue, n4PixelValue, n5PixelValue, n6PixelValue, n7PixelValue, n8PixelValue, n9PixelValue);
 	}
 
 	/// <summary>
@@ -500,9 +435,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("MatrixFilter3x3x", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.MatrixFilter3x3x(nMatrix3x3xIN, nMatrix3x3xOUT);
-
-		return retVal;
+		return this.ocx.MatrixFilter3x3x(nMatrix3x3xIN, nMatrix3x3xOUT);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxParasite()
@@ -511,9 +444,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxParasite", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxParasite();
-
-		return retVal;
+		return this.ocx.FxParasite();
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxDilate8()
@@ -522,9 +453,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxDilate8", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxDilate8();
-
-		return retVal;
+		return this.ocx.FxDilate8();
 	}
 
 	/// <summary>
@@ -536,9 +465,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxTwirl", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxTwirl(nFactor);
-
-		return retVal;
+		return this.ocx.FxTwirl(nFactor);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxSwirl(float nFactor)
@@ -547,9 +474,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxSwirl", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxSwirl(nFactor);
-
-		return retVal;
+		return this.ocx.FxSwirl(nFactor);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxMirrorRounded()
@@ -558,9 +483,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxMirrorRounded", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxMirrorRounded();
-
-		return retVal;
+		return this.ocx.FxMirrorRounded();
 	}
 
 	/// <summary>
@@ -572,9 +495,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxhWaves", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxhWaves(nWidthWave, nHeightWave);
-
-		return retVal;
+		return this.ocx.FxhWaves(nWidthWave, nHeightWave);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxvWaves(int nWidthWave, int nHeightWave)
@@ -583,9 +504,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxvWaves", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxvWaves(nWidthWave, nHeightWave);
-
-		return retVal;
+		return this.ocx.FxvWaves(nWidthWave, nHeightWave);
 	}
 
 	public virtual GdPicturePro5.GdPictureStatus FxBlur()
@@ -594,9 +513,7 @@ public partial class AxImaging:AxHost
 		if ((this.ocx == null)) {
 			throw new InvalidActiveXStateException("FxBlur", ActiveXInvokeKind.MethodInvoke);
 		}
-		GdPicturePro5.GdPictureStatus retVal = this.ocx.FxBlur();
-
-		return retVal;
+		return this.ocx.FxBlur();
 	}
 
 } //end of root class

@@ -29,8 +29,7 @@ namespace AxGdPicturePro5
             }
             // The status is returned, not checked. Callers must inspect it to find out whether the
             // effect was applied.
-            GdPicturePro5.GdPictureStatus ret = ocx.FxScanLine();
-            return ret;
+            return ocx.FxScanLine();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxSepia()
@@ -39,8 +38,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxSepia", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxSepia();
-            return ret;
+            return ocx.FxSepia();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxColorize()
@@ -52,8 +50,7 @@ namespace AxGdPicturePro5
             // The parameterless overload always passes hue 0, saturation 50 and luminosity 100.
             // Callers who need other values must use the three-argument overload, so changing
             // these numbers changes every caller that relies on the default.
-            GdPicturePro5.GdPictureStatus ret = ocx.FxColorize(0f, 50f, 100f);
-            return ret;
+            return ocx.FxColorize(0f, 50f, 100f);
         }
 
         /// <summary>
@@ -67,8 +64,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxColorize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxColorize(nHue, nSaturation, nLuminosity);
-            return ret;
+            return ocx.FxColorize(nHue, nSaturation, nLuminosity);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxDilate()
@@ -77,8 +73,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDilate", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxDilate();
-            return ret;
+            return ocx.FxDilate();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxStretchContrast()
@@ -87,8 +82,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxStretchContrast", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxStretchContrast();
-            return ret;
+            return ocx.FxStretchContrast();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEqualizeIntensity()
@@ -97,8 +91,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEqualizeIntensity", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEqualizeIntensity();
-            return ret;
+            return ocx.FxEqualizeIntensity();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxNegative()
@@ -107,8 +100,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxNegative", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxNegative();
-            return ret;
+            return ocx.FxNegative();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxFire()
@@ -117,8 +109,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxFire", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxFire();
-            return ret;
+            return ocx.FxFire();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxRedEyesCorrection()
@@ -127,8 +118,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRedEyesCorrection", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxRedEyesCorrection();
-            return ret;
+            return ocx.FxRedEyesCorrection();
         }
 
         /// <summary>
@@ -141,8 +131,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxSoften", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxSoften(nSoftenValue);
-            return ret;
+            return ocx.FxSoften(nSoftenValue);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEmboss()
@@ -151,8 +140,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEmboss", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEmboss();
-            return ret;
+            return ocx.FxEmboss();
         }
 
         /// <summary>
@@ -165,8 +153,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEmbossColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEmbossColor(nRGBColor);
-            return ret;
+            return ocx.FxEmbossColor(nRGBColor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEmbossMore()
@@ -175,8 +162,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEmbossMore", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEmbossMore();
-            return ret;
+            return ocx.FxEmbossMore();
         }
 
         /// <summary>
@@ -188,8 +174,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEmbossMoreColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEmbossMoreColor(nRGBColor);
-            return ret;
+            return ocx.FxEmbossMoreColor(nRGBColor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEngrave()
@@ -198,8 +183,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEngrave", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEngrave();
-            return ret;
+            return ocx.FxEngrave();
         }
 
         /// <summary>
@@ -212,8 +196,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEngraveColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEngraveColor(nRGBColor);
-            return ret;
+            return ocx.FxEngraveColor(nRGBColor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEngraveMore()
@@ -222,8 +205,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEngraveMore", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEngraveMore();
-            return ret;
+            return ocx.FxEngraveMore();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEngraveMoreColor(int nRGBColor)
@@ -232,8 +214,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEngraveMoreColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEngraveMoreColor(nRGBColor);
-            return ret;
+            return ocx.FxEngraveMoreColor(nRGBColor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxEdgeEnhance()
@@ -242,8 +223,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxEdgeEnhance", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxEdgeEnhance();
-            return ret;
+            return ocx.FxEdgeEnhance();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxConnectedContour()
@@ -252,8 +232,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxConnectedContour", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxConnectedContour();
-            return ret;
+            return ocx.FxConnectedContour();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxAddNoise()
@@ -262,8 +241,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxAddNoise", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxAddNoise();
-            return ret;
+            return ocx.FxAddNoise();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxContour()
@@ -272,8 +250,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxContour", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxContour();
-            return ret;
+            return ocx.FxContour();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxRelief()
@@ -282,8 +259,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRelief", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxRelief();
-            return ret;
+            return ocx.FxRelief();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxErode()
@@ -292,8 +268,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxErode", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxErode();
-            return ret;
+            return ocx.FxErode();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxSharpen()
@@ -302,8 +277,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxSharpen", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxSharpen();
-            return ret;
+            return ocx.FxSharpen();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxSharpenMore()
@@ -312,8 +286,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxSharpenMore", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxSharpenMore();
-            return ret;
+            return ocx.FxSharpenMore();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxDiffuse()
@@ -322,8 +295,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDiffuse", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxDiffuse();
-            return ret;
+            return ocx.FxDiffuse();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxDiffuseMore()
@@ -332,8 +304,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxDiffuseMore", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxDiffuseMore();
-            return ret;
+            return ocx.FxDiffuseMore();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxSmooth()
@@ -342,8 +313,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxSmooth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxSmooth();
-            return ret;
+            return ocx.FxSmooth();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxAqua()
@@ -352,8 +322,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxAqua", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxAqua();
-            return ret;
+            return ocx.FxAqua();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxPixelize()
@@ -362,8 +331,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxPixelize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxPixelize();
-            return ret;
+            return ocx.FxPixelize();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxGrayscale()
@@ -372,8 +340,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxGrayscale", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxGrayscale();
-            return ret;
+            return ocx.FxGrayscale();
         }
 
         public virtual GdPicturePro5.GdPictureStatus FxBlackNWhite()
@@ -385,8 +352,7 @@ namespace AxGdPicturePro5
             // The parameterless overload always passes mode 1 as a 16-bit integer. The explicit
             // cast picks the Int16 parameter, so the call matches the component's signature rather
             // than an int overload.
-            GdPicturePro5.GdPictureStatus ret = ocx.FxBlackNWhite(((System.Int16)(1)));
-            return ret;
+            return ocx.FxBlackNWhite(((System.Int16)(1)));
         }
 
         /// <summary>
@@ -399,8 +365,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxBlackNWhite", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxBlackNWhite(nMode);
-            return ret;
+            return ocx.FxBlackNWhite(nMode);
         }
 
         /// <summary>
@@ -413,8 +378,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxBlackNWhiteT", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.FxBlackNWhiteT(nThreshold);
-            return ret;
+            return ocx.FxBlackNWhiteT(nThreshold);
         }
 
         /// <summary>
@@ -436,8 +400,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FontGetUnit", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.UnitMode ret = ocx.FontGetUnit();
-            return ret;
+            return ocx.FontGetUnit();
         }
 
         /// <summary>
@@ -450,8 +413,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FontGetCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.FontGetCount();
-            return ret;
+            return ocx.FontGetCount();
         }
 
         /// <summary>
@@ -464,8 +426,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FontGetName", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string ret = ocx.FontGetName(nFontNo);
-            return ret;
+            return ocx.FontGetName(nFontNo);
         }
 
         /// <summary>
@@ -478,8 +439,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FontIsStyleAvailable", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = ocx.FontIsStyleAvailable(sFontName, nFontStyle);
-            return ret;
+            return ocx.FontIsStyleAvailable(sFontName, nFontStyle);
         }
 
         /// <summary>
@@ -492,8 +452,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetWidth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetWidth();
-            return ret;
+            return ocx.GetWidth();
         }
 
         public virtual int GetHeight()
@@ -502,8 +461,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetHeight", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetHeight();
-            return ret;
+            return ocx.GetHeight();
         }
 
         public virtual float GetHeightMM()
@@ -515,8 +473,7 @@ namespace AxGdPicturePro5
             // The component's value is cast to float, so this wrapper's signature stays float
             // whatever numeric type the component returns. If that type is double, precision
             // beyond float is lost here.
-            float ret = ((float)(ocx.GetHeightMM()));
-            return ret;
+            return ((float)(ocx.GetHeightMM()));
         }
 
         public virtual float GetWidthMM()
@@ -527,8 +484,7 @@ namespace AxGdPicturePro5
             }
             // This is cast to float in the same way as the height in millimetres. The two getters
             // must stay consistent if either return type is changed.
-            float ret = ((float)(ocx.GetWidthMM()));
-            return ret;
+            return ((float)(ocx.GetWidthMM()));
         }
 
         public virtual string GetImageFormat()
@@ -537,8 +493,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetImageFormat", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string ret = ocx.GetImageFormat();
-            return ret;
+            return ocx.GetImageFormat();
         }
 
         public virtual string GetPixelFormatString()
@@ -547,8 +502,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelFormatString", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string ret = ocx.GetPixelFormatString();
-            return ret;
+            return ocx.GetPixelFormatString();
         }
 
         /// <summary>
@@ -561,8 +515,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelFormat", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.PixelFormats ret = ocx.GetPixelFormat();
-            return ret;
+            return ocx.GetPixelFormat();
         }
 
         public virtual int GetPixelDepth()
@@ -571,8 +524,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelDepth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetPixelDepth();
-            return ret;
+            return ocx.GetPixelDepth();
         }
 
         /// <summary>
@@ -584,8 +536,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IsPixelFormatIndexed", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = ocx.IsPixelFormatIndexed();
-            return ret;
+            return ocx.IsPixelFormatIndexed();
         }
 
         public virtual bool IsPixelFormatHasAlpha()
@@ -594,8 +545,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IsPixelFormatHasAlpha", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool ret = ocx.IsPixelFormatHasAlpha();
-            return ret;
+            return ocx.IsPixelFormatHasAlpha();
         }
 
         public virtual float GetHorizontalResolution()
@@ -606,8 +556,7 @@ namespace AxGdPicturePro5
             }
             // The horizontal resolution is cast to float. The matching SetHorizontalResolution
             // also takes a float, so a value read here can be passed back without conversion.
-            float ret = ((float)(ocx.GetHorizontalResolution()));
-            return ret;
+            return ((float)(ocx.GetHorizontalResolution()));
         }
 
         public virtual float GetVerticalResolution()
@@ -617,8 +566,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetVerticalResolution", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             // The vertical resolution is cast to float in the same way as the horizontal one.
-            float ret = ((float)(ocx.GetVerticalResolution()));
-            return ret;
+            return ((float)(ocx.GetVerticalResolution()));
         }
 
         /// <summary>
@@ -631,8 +579,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetHorizontalResolution", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetHorizontalResolution(nHorizontalresolution);
-            return ret;
+            return ocx.SetHorizontalResolution(nHorizontalresolution);
         }
 
         /// <summary>
@@ -645,8 +592,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetTransparencyColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetTransparencyColor(nColorARGB);
-            return ret;
+            return ocx.SetTransparencyColor(nColorARGB);
         }
 
         /// <summary>
@@ -658,8 +604,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetTransparency", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetTransparency(nTransparencyValue);
-            return ret;
+            return ocx.SetTransparency(nTransparencyValue);
         }
 
         /// <summary>
@@ -672,8 +617,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetBrightness", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetBrightness(nBrightnessPct);
-            return ret;
+            return ocx.SetBrightness(nBrightnessPct);
         }
 
         /// <summary>
@@ -685,8 +629,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetContrast", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetContrast(nContrastPct);
-            return ret;
+            return ocx.SetContrast(nContrastPct);
         }
 
         /// <summary>
@@ -699,8 +642,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetGammaCorrection", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetGammaCorrection(nGammaFactor);
-            return ret;
+            return ocx.SetGammaCorrection(nGammaFactor);
         }
 
         /// <summary>
@@ -712,8 +654,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetSaturation", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SetSaturation(nSaturationPct);
-            return ret;
+            return ocx.SetSaturation(nSaturationPct);
         }
 
         /// <summary>
@@ -727,8 +668,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CopyRegionToClipboard", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.CopyRegionToClipboard(nSrcLeft, nSrcTop, nWidth, nHeight);
-            return ret;
+            return ocx.CopyRegionToClipboard(nSrcLeft, nSrcTop, nWidth, nHeight);
         }
 
         /// <summary>
@@ -740,8 +680,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CopyToClipboard", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.CopyToClipboard();
-            return ret;
+            return ocx.CopyToClipboard();
         }
 
         /// <summary>
@@ -766,8 +705,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetColorChannelFlagsC", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetColorChannelFlagsC();
-            return ret;
+            return ocx.GetColorChannelFlagsC();
         }
 
         public virtual int GetColorChannelFlagsM()
@@ -776,8 +714,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetColorChannelFlagsM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetColorChannelFlagsM();
-            return ret;
+            return ocx.GetColorChannelFlagsM();
         }
 
         public virtual int GetColorChannelFlagsY()
@@ -786,8 +723,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetColorChannelFlagsY", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetColorChannelFlagsY();
-            return ret;
+            return ocx.GetColorChannelFlagsY();
         }
 
         public virtual int GetColorChannelFlagsK()
@@ -796,8 +732,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetColorChannelFlagsK", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int ret = ocx.GetColorChannelFlagsK();
-            return ret;
+            return ocx.GetColorChannelFlagsK();
         }
 
         /// <summary>
@@ -810,8 +745,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AdjustRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.AdjustRGB(nRedAdjust, nGreenAdjust, nBlueAdjust);
-            return ret;
+            return ocx.AdjustRGB(nRedAdjust, nGreenAdjust, nBlueAdjust);
         }
 
         /// <summary>
@@ -824,8 +758,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SwapColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SwapColor(nARGBColorSrc, nARGBColorDst);
-            return ret;
+            return ocx.SwapColor(nARGBColorSrc, nARGBColorDst);
         }
 
         /// <summary>
@@ -838,8 +771,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("KeepRedComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.KeepRedComponent();
-            return ret;
+            return ocx.KeepRedComponent();
         }
 
         public virtual GdPicturePro5.GdPictureStatus KeepGreenComponent()
@@ -848,8 +780,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("KeepGreenComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.KeepGreenComponent();
-            return ret;
+            return ocx.KeepGreenComponent();
         }
 
         public virtual GdPicturePro5.GdPictureStatus KeepBlueComponent()
@@ -858,8 +789,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("KeepBlueComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.KeepBlueComponent();
-            return ret;
+            return ocx.KeepBlueComponent();
         }
 
         public virtual GdPicturePro5.GdPictureStatus RemoveRedComponent()
@@ -868,8 +798,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("RemoveRedComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.RemoveRedComponent();
-            return ret;
+            return ocx.RemoveRedComponent();
         }
 
         public virtual GdPicturePro5.GdPictureStatus RemoveGreenComponent()
@@ -878,8 +807,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("RemoveGreenComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.RemoveGreenComponent();
-            return ret;
+            return ocx.RemoveGreenComponent();
         }
 
         public virtual GdPicturePro5.GdPictureStatus RemoveBlueComponent()
@@ -888,8 +816,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("RemoveBlueComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.RemoveBlueComponent();
-            return ret;
+            return ocx.RemoveBlueComponent();
         }
 
         /// <summary>
@@ -902,8 +829,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ScaleBlueComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.ScaleBlueComponent(nFactor);
-            return ret;
+            return ocx.ScaleBlueComponent(nFactor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus ScaleGreenComponent(float nFactor)
@@ -912,8 +838,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ScaleGreenComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.ScaleGreenComponent(nFactor);
-            return ret;
+            return ocx.ScaleGreenComponent(nFactor);
         }
 
         public virtual GdPicturePro5.GdPictureStatus ScaleRedComponent(float nFactor)
@@ -922,8 +847,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ScaleRedComponent", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.ScaleRedComponent(nFactor);
-            return ret;
+            return ocx.ScaleRedComponent(nFactor);
         }
 
         /// <summary>
@@ -936,8 +860,7 @@ namespace AxGdPicturePro5
             {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SwapColorsRGBtoBRG", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = ocx.SwapColorsRGBtoBRG();
-            return ret;
+            return ocx.SwapColorsRGBtoBRG();
         }
         #endregion
     }

@@ -20,8 +20,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifSelectPage(nImageID, nPage);
-				return ret;
+				return this.ocx.GifSelectPage(nImageID, nPage);
 			}
 		}
 
@@ -34,8 +33,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.GifGetPageTime(nImageID, nPage);
-				return ret;
+				return this.ocx.GifGetPageTime(nImageID, nPage);
 			}
 		}
 
@@ -48,8 +46,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifSetPageTime(nImageID, nPage, nPageTime);
-				return ret;
+				return this.ocx.GifSetPageTime(nImageID, nPage, nPageTime);
 			}
 		}
 
@@ -62,8 +59,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.GifGetPageCount(nImageID);
-				return ret;
+				return this.ocx.GifGetPageCount(nImageID);
 			}
 		}
 
@@ -76,8 +72,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				bool ret = this.ocx.GifIsMultiPage(nImageID);
-				return ret;
+				return this.ocx.GifIsMultiPage(nImageID);
 			}
 		}
 
@@ -90,8 +85,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				bool ret = this.ocx.GifIsEditableMultiPage(nImageID);
-				return ret;
+				return this.ocx.GifIsEditableMultiPage(nImageID);
 			}
 		}
 
@@ -104,8 +98,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifDeletePage(nImageID, nPage);
-				return ret;
+				return this.ocx.GifDeletePage(nImageID, nPage);
 			}
 		}
 
@@ -139,8 +132,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifSaveMultiPageToFile(nImageID, sFilePath);
-				return ret;
+				return this.ocx.GifSaveMultiPageToFile(nImageID, sFilePath);
 			}
 		}
 
@@ -153,8 +145,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifAppendPageFromFile(nImageID, sFilePath);
-				return ret;
+				return this.ocx.GifAppendPageFromFile(nImageID, sFilePath);
 			}
 		}
 
@@ -167,8 +158,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifAppendPageFromGdPictureImage(nImageID, nAddImageID);
-				return ret;
+				return this.ocx.GifAppendPageFromGdPictureImage(nImageID, nAddImageID);
 			}
 		}
 
@@ -184,8 +174,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifInsertPageFromFile(nImageID, nPosition, sFilePath);
-				return ret;
+				return this.ocx.GifInsertPageFromFile(nImageID, nPosition, sFilePath);
 			}
 		}
 
@@ -198,8 +187,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifInsertPageFromGdPictureImage(nImageID, nPosition, nAddImageID);
-				return ret;
+				return this.ocx.GifInsertPageFromGdPictureImage(nImageID, nPosition, nAddImageID);
 			}
 		}
 
@@ -216,8 +204,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifSwapPages(nImageID, nPage1, nPage2);
-				return ret;
+				return this.ocx.GifSwapPages(nImageID, nPage1, nPage2);
 			}
 		}
 
@@ -246,8 +233,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.PdfGetJpegQuality();
-				return ret;
+				return this.ocx.PdfGetJpegQuality();
 			}
 		}
 
@@ -264,8 +250,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GetPixelArray8bpp1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-				return ret;
+				return this.ocx.GetPixelArray8bpp1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
 			}
 		}
 
@@ -282,8 +267,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.SetPixelArray8bpp1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-				return ret;
+				return this.ocx.SetPixelArray8bpp1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
 			}
 		}
 
@@ -296,8 +280,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.ICCSetRGBProfile(sProfilePath);
-				return ret;
+				return this.ocx.ICCSetRGBProfile(sProfilePath);
 			}
 		}
 
@@ -326,8 +309,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				bool ret = this.ocx.TwainIsDeviceOnline();
-				return ret;
+				return this.ocx.TwainIsDeviceOnline();
 			}
 		}
 
@@ -344,8 +326,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				bool ret = this.ocx.TwainGetImageLayout(ref nLeft, ref nTop, ref nRight, ref nBottom);
-				return ret;
+				return this.ocx.TwainGetImageLayout(ref nLeft, ref nTop, ref nRight, ref nBottom);
 			}
 		}
 
@@ -380,8 +361,7 @@ namespace AxGdPicturePro5
 				// MethodInfo.Invoke writes ref results back into the _params array only, and that
 				// array is dropped here, so any values the control returns through the ref slots
 				// are lost to the caller; use the ref overload when they are needed.
-				GdPicturePro5.GdPictureStatus ret = (GdPicturePro5.GdPictureStatus)(invokee.Invoke(ocx, _params));
-				return ret;
+				return (GdPicturePro5.GdPictureStatus)(invokee.Invoke(ocx, _params));
 			}
 		}
 
@@ -398,8 +378,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.SupportFunc(nSupportID, ref nParamDouble1, ref nParamDouble2, ref nParamDouble3, ref nParamLong1, ref nParamLong2, ref nParamLong3, ref sParamString1, ref sParamString2, ref sParamString3);
-				return ret;
+				return this.ocx.SupportFunc(nSupportID, ref nParamDouble1, ref nParamDouble2, ref nParamDouble3, ref nParamLong1, ref nParamLong2, ref nParamLong3, ref sParamString1, ref sParamString2, ref sParamString3);
 			}
 		}
 
@@ -412,8 +391,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				string ret = this.ocx.Encode64String(sStringToEncode);
-				return ret;
+				return this.ocx.Encode64String(sStringToEncode);
 			}
 		}
 
@@ -426,8 +404,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				string ret = this.ocx.Decode64String(sStringToDecode);
-				return ret;
+				return this.ocx.Decode64String(sStringToDecode);
 			}
 		}
 
@@ -440,8 +417,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidth25i(sCode, nHeight, false);
-				return ret;
+				return this.ocx.BarCodeGetWidth25i(sCode, nHeight, false);
 			}
 		}
 
@@ -454,8 +430,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidth25i(sCode, nHeight, bAddCheckSum);
-				return ret;
+				return this.ocx.BarCodeGetWidth25i(sCode, nHeight, bAddCheckSum);
 			}
 		}
 
@@ -468,8 +443,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidth39(sCode, nHeight, false);
-				return ret;
+				return this.ocx.BarCodeGetWidth39(sCode, nHeight, false);
 			}
 		}
 
@@ -482,8 +456,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidth39(sCode, nHeight, bAddCheckSum);
-				return ret;
+				return this.ocx.BarCodeGetWidth39(sCode, nHeight, bAddCheckSum);
 			}
 		}
 
@@ -496,8 +469,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidth128(sCode, nHeight);
-				return ret;
+				return this.ocx.BarCodeGetWidth128(sCode, nHeight);
 			}
 		}
 
@@ -510,8 +482,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.BarCodeGetWidthEAN13(sCode, nHeight);
-				return ret;
+				return this.ocx.BarCodeGetWidthEAN13(sCode, nHeight);
 			}
 		}
 		/// <summary>
@@ -527,8 +498,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillClosedCurves(ref arPoints, nColorARGB, nTension, nFillMode, false);
-				return ret;
+				return this.ocx.DrawFillClosedCurves(ref arPoints, nColorARGB, nTension, nFillMode, false);
 			}
 		}
 
@@ -541,8 +511,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillClosedCurves(ref arPoints, nColorARGB, nTension, nFillMode, bAntiAlias);
-				return ret;
+				return this.ocx.DrawFillClosedCurves(ref arPoints, nColorARGB, nTension, nFillMode, bAntiAlias);
 			}
 		}
 
@@ -555,8 +524,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawClosedCurves(ref arPoints, nPenWidth, GdPicturePro5.Colors.clrBlack, false);
-				return ret;
+				return this.ocx.DrawClosedCurves(ref arPoints, nPenWidth, GdPicturePro5.Colors.clrBlack, false);
 			}
 		}
 
@@ -569,8 +537,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawClosedCurves(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
-				return ret;
+				return this.ocx.DrawClosedCurves(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
 			}
 		}
 
@@ -583,8 +550,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawPolygon(ref arPoints, nPenWidth, GdPicturePro5.Colors.clrBlack, false);
-				return ret;
+				return this.ocx.DrawPolygon(ref arPoints, nPenWidth, GdPicturePro5.Colors.clrBlack, false);
 			}
 		}
 
@@ -597,8 +563,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawPolygon(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
-				return ret;
+				return this.ocx.DrawPolygon(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
 			}
 		}
 
@@ -611,8 +576,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillPolygon(ref arPoints, nColorARGB, nFillMode, false);
-				return ret;
+				return this.ocx.DrawFillPolygon(ref arPoints, nColorARGB, nFillMode, false);
 			}
 		}
 
@@ -625,8 +589,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillPolygon(ref arPoints, nColorARGB, nFillMode, bAntiAlias);
-				return ret;
+				return this.ocx.DrawFillPolygon(ref arPoints, nColorARGB, nFillMode, bAntiAlias);
 			}
 		}
 
@@ -642,8 +605,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				GdPicturePro5.GdPictureStatus ret = this.ocx.GifSetPageDisposal(nImageID, nPage, nPageDisposal);
-				return ret;
+				return this.ocx.GifSetPageDisposal(nImageID, nPage, nPageDisposal);
 			}
 		}
 
@@ -656,8 +618,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.GifGetCurrentPage(nImageID);
-				return ret;
+				return this.ocx.GifGetCurrentPage(nImageID);
 			}
 		}
 
@@ -670,8 +631,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.TiffGetCurrentPage(nImageID);
-				return ret;
+				return this.ocx.TiffGetCurrentPage(nImageID);
 			}
 		}
 
@@ -717,8 +677,7 @@ namespace AxGdPicturePro5
 				System.Reflection.MethodInfo invokee = ocxType.GetMethod("PdfOCRCreateFromMultipageTIFF");
 				// Invoke returns object, so the cast to string yields null if the control returns
 				// no string; it does not throw.
-				string ret = (string)(invokee.Invoke(ocx, _params));
-				return ret;
+				return (string)(invokee.Invoke(ocx, _params));
 			}
 		}
 
@@ -735,8 +694,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				string ret = this.ocx.PdfOCRCreateFromMultipageTIFF(nImageID, sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sCreator, sAuthor, sProducer);
-				return ret;
+				return this.ocx.PdfOCRCreateFromMultipageTIFF(nImageID, sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sCreator, sAuthor, sProducer);
 			}
 		}
 
@@ -749,8 +707,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				float ret = (float)this.ocx.OCRTesseractGetCharConfidence(nCharNo);
-				return ret;
+				return (float)this.ocx.OCRTesseractGetCharConfidence(nCharNo);
 			}
 		}
 
@@ -763,8 +720,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharSpaces(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharSpaces(nCharNo);
 			}
 		}
 
@@ -777,8 +733,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharLine(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharLine(nCharNo);
 			}
 		}
 
@@ -791,8 +746,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharCode(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharCode(nCharNo);
 			}
 		}
 
@@ -805,8 +759,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharLeft(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharLeft(nCharNo);
 			}
 		}
 
@@ -819,8 +772,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharRight(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharRight(nCharNo);
 			}
 		}
 
@@ -833,8 +785,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharBottom(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharBottom(nCharNo);
 			}
 		}
 
@@ -847,8 +798,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharTop(nCharNo);
-				return ret;
+				return this.ocx.OCRTesseractGetCharTop(nCharNo);
 			}
 		}
 
@@ -865,8 +815,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				int ret = this.ocx.OCRTesseractGetCharCount();
-				return ret;
+				return this.ocx.OCRTesseractGetCharCount();
 			}
 		}
 
@@ -889,8 +838,7 @@ namespace AxGdPicturePro5
 				System.Reflection.MethodInfo invokee = ocxType.GetMethod("OCRTesseractDoOCR");
 				// Exceptions from the control arrive wrapped in a TargetInvocationException
 				// because the call goes through reflection.
-				string ret = (string)(invokee.Invoke(ocx, _params));
-				return ret;
+				return (string)(invokee.Invoke(ocx, _params));
 			}
 		}
 
@@ -903,8 +851,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				string ret = this.ocx.OCRTesseractDoOCR(nDictionary, sDictionaryPath, sCharWhiteList);
-				return ret;
+				return this.ocx.OCRTesseractDoOCR(nDictionary, sDictionaryPath, sCharWhiteList);
 			}
 		}
 
@@ -933,8 +880,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				short ret = this.ocx.PrintGetOrientation();
-				return ret;
+				return this.ocx.PrintGetOrientation();
 			}
 		}
 
@@ -960,8 +906,7 @@ namespace AxGdPicturePro5
 				// list and title, the fixed tool name for creator and author, empty producer.
 				System.Type ocxType = typeof(GdPicturePro5._Imaging);
 				System.Reflection.MethodInfo invokee = ocxType.GetMethod("SaveAsPDFOCR");
-				string ret = (string)(invokee.Invoke(ocx, _params));
-				return ret;
+				return (string)(invokee.Invoke(ocx, _params));
 			}
 		}
 
@@ -974,8 +919,7 @@ namespace AxGdPicturePro5
 			else
 			{
 				// Invoking through the CLR type of _Imaging.
-				string ret = this.ocx.SaveAsPDFOCR(sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sCreator, sAuthor, sProducer);
-				return ret;
+				return this.ocx.SaveAsPDFOCR(sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sCreator, sAuthor, sProducer);
 			}
 		}
 
@@ -1000,8 +944,7 @@ namespace AxGdPicturePro5
 				System.Reflection.MethodInfo invokee = ocxType.GetMethod("TwainPdfOCRStart");
 				// The boxed result is unboxed to GdPictureStatus; a null or differently typed
 				// return would throw here.
-				GdPicturePro5.GdPictureStatus ret = (GdPicturePro5.GdPictureStatus)(invokee.Invoke(ocx, _params));
-				return ret;
+				return (GdPicturePro5.GdPictureStatus)(invokee.Invoke(ocx, _params));
 			}
 		}
 	}

@@ -26,32 +26,28 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainUserClosedSource", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool returnValue = this.ocx.TwainUserClosedSource();
-            return returnValue;
+            return this.ocx.TwainUserClosedSource();
         }
         
         public virtual bool TwainLastXferFail() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainLastXferFail", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool returnValue = this.ocx.TwainLastXferFail();
-            return returnValue;
+            return this.ocx.TwainLastXferFail();
         }
         
         public virtual bool TwainEndAllXfers() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainEndAllXfers", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool returnValue = this.ocx.TwainEndAllXfers();
-            return returnValue;
+            return this.ocx.TwainEndAllXfers();
         }
         
         public virtual bool TwainEndXfer() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainEndXfer", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool returnValue = this.ocx.TwainEndXfer();
-            return returnValue;
+            return this.ocx.TwainEndXfer();
         }
         
         /// <summary>
@@ -65,8 +61,7 @@ namespace AxGdPicturePro5 {
             }
             // The int result is whatever the control returns; this wrapper does not compare it
             // with the array length.
-            int returnValue = this.ocx.TwainGetAvailableBrightness(ref arValues);
-            return returnValue;
+            return this.ocx.TwainGetAvailableBrightness(ref arValues);
         }
         
         /// <summary>
@@ -77,8 +72,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBrightnessCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableBrightnessCount();
-            return returnValue;
+            return this.ocx.TwainGetAvailableBrightnessCount();
         }
         
         /// <summary>
@@ -91,24 +85,21 @@ namespace AxGdPicturePro5 {
             }
             // A cast here cannot throw for a numeric source, but it can lose precision when the
             // source type is wider than double.
-            double returnValue = ((double)(this.ocx.TwainGetAvailableBrightnessNo(nNumber)));
-            return returnValue;
+            return ((double)(this.ocx.TwainGetAvailableBrightnessNo(nNumber)));
         }
         
         public virtual int TwainGetAvailableContrast(ref System.Array arValues) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableContrast", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableContrast(ref arValues);
-            return returnValue;
+            return this.ocx.TwainGetAvailableContrast(ref arValues);
         }
         
         public virtual int TwainGetAvailableContrastCount() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableContrastCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableContrastCount();
-            return returnValue;
+            return this.ocx.TwainGetAvailableContrastCount();
         }
         
         /// <summary>
@@ -119,24 +110,21 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableContrastNo", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            double returnValue = ((double)(this.ocx.TwainGetAvailableContrastNo(nNumber)));
-            return returnValue;
+            return ((double)(this.ocx.TwainGetAvailableContrastNo(nNumber)));
         }
         
         public virtual int TwainGetAvailableBitDepths(ref System.Array arValues) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBitDepths", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableBitDepths(ref arValues);
-            return returnValue;
+            return this.ocx.TwainGetAvailableBitDepths(ref arValues);
         }
         
         public virtual int TwainGetAvailableBitDepthsCount() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBitDepthsCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableBitDepthsCount();
-            return returnValue;
+            return this.ocx.TwainGetAvailableBitDepthsCount();
         }
         
         /// <summary>
@@ -147,24 +135,21 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBitDepthNo", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableBitDepthNo(nNumber);
-            return returnValue;
+            return this.ocx.TwainGetAvailableBitDepthNo(nNumber);
         }
         
         public virtual int TwainGetAvailablePixelTypes(ref System.Array arValues) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePixelTypes", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailablePixelTypes(ref arValues);
-            return returnValue;
+            return this.ocx.TwainGetAvailablePixelTypes(ref arValues);
         }
         
         public virtual int TwainGetAvailablePixelTypesCount() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePixelTypesCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailablePixelTypesCount();
-            return returnValue;
+            return this.ocx.TwainGetAvailablePixelTypesCount();
         }
         
         /// <summary>
@@ -175,8 +160,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePixelTypeNo", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.TwainPixelType returnValue = this.ocx.TwainGetAvailablePixelTypeNo(nNumber);
-            return returnValue;
+            return this.ocx.TwainGetAvailablePixelTypeNo(nNumber);
         }
         
         /// <summary>
@@ -187,8 +171,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableXResolutions", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.TwainGetAvailableXResolutions(ref arValues);
-            return returnValue;
+            return this.ocx.TwainGetAvailableXResolutions(ref arValues);
         }
         
         public virtual void PdfSetCharSpacing(float nCharSpacing) {
@@ -213,8 +196,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetCompressionLevel", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PdfGetCompressionLevel();
-            return returnValue;
+            return this.ocx.PdfGetCompressionLevel();
         }
         
         public virtual void PdfSetMeasurementUnits(int nUnitValue) {
@@ -235,8 +217,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetPageOrientation", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PdfGetPageOrientation();
-            return returnValue;
+            return this.ocx.PdfGetPageOrientation();
         }
         
         /// <summary>
@@ -267,8 +248,7 @@ namespace AxGdPicturePro5 {
             }
             // Narrowing to float can drop precision, so a value read back may differ slightly from
             // one set with PdfSetPageMargin.
-            float returnValue = ((float)(this.ocx.PdfGetPageMargin()));
-            return returnValue;
+            return ((float)(this.ocx.PdfGetPageMargin()));
         }
         
         /// <summary>
@@ -304,40 +284,35 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertToPixelFormatCR", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertToPixelFormatCR(nPixelDepth);
-            return returnValue;
+            return this.ocx.ConvertToPixelFormatCR(nPixelDepth);
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo1Bpp() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo1Bpp", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo1Bpp();
-            return returnValue;
+            return this.ocx.ConvertTo1Bpp();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo1BppFast() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo1BppFast", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo1BppFast();
-            return returnValue;
+            return this.ocx.ConvertTo1BppFast();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo4Bpp() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo4Bpp", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo4Bpp();
-            return returnValue;
+            return this.ocx.ConvertTo4Bpp();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo4Bpp16() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo4Bpp16", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo4Bpp16();
-            return returnValue;
+            return this.ocx.ConvertTo4Bpp16();
         }
         
         /// <summary>
@@ -348,16 +323,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo4BppPal", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo4BppPal(ref nARGBColorsArray);
-            return returnValue;
+            return this.ocx.ConvertTo4BppPal(ref nARGBColorsArray);
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo4BppQ() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo4BppQ", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo4BppQ();
-            return returnValue;
+            return this.ocx.ConvertTo4BppQ();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertBitonalToGrayScale() {
@@ -367,8 +340,7 @@ namespace AxGdPicturePro5 {
             // The parameterless overload always passes a soften value of 100, so it matches
             // calling ConvertBitonalToGrayScale(100); change both together if that default is
             // meant to move.
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertBitonalToGrayScale(100);
-            return returnValue;
+            return this.ocx.ConvertBitonalToGrayScale(100);
         }
         
         /// <summary>
@@ -378,40 +350,35 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertBitonalToGrayScale", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertBitonalToGrayScale(nSoftenValue);
-            return returnValue;
+            return this.ocx.ConvertBitonalToGrayScale(nSoftenValue);
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo8BppGrayScale() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo8BppGrayScale", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo8BppGrayScale();
-            return returnValue;
+            return this.ocx.ConvertTo8BppGrayScale();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo8BppGrayScaleAdv() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo8BppGrayScaleAdv", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo8BppGrayScaleAdv();
-            return returnValue;
+            return this.ocx.ConvertTo8BppGrayScaleAdv();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo8Bpp216() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo8Bpp216", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo8Bpp216();
-            return returnValue;
+            return this.ocx.ConvertTo8Bpp216();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo8BppQ() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo8BppQ", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo8BppQ();
-            return returnValue;
+            return this.ocx.ConvertTo8BppQ();
         }
         
         /// <summary>
@@ -421,64 +388,56 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("Quantize8Bpp", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.Quantize8Bpp(nColors);
-            return returnValue;
+            return this.ocx.Quantize8Bpp(nColors);
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo16BppRGB555() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo16BppRGB555", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo16BppRGB555();
-            return returnValue;
+            return this.ocx.ConvertTo16BppRGB555();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo16BppRGB565() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo16BppRGB565", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo16BppRGB565();
-            return returnValue;
+            return this.ocx.ConvertTo16BppRGB565();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo24BppRGB() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo24BppRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo24BppRGB();
-            return returnValue;
+            return this.ocx.ConvertTo24BppRGB();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo32BppARGB() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo32BppARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo32BppARGB();
-            return returnValue;
+            return this.ocx.ConvertTo32BppARGB();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo32BppRGB() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo32BppRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo32BppRGB();
-            return returnValue;
+            return this.ocx.ConvertTo32BppRGB();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo48BppRGB() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo48BppRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo48BppRGB();
-            return returnValue;
+            return this.ocx.ConvertTo48BppRGB();
         }
         
         public virtual GdPicturePro5.GdPictureStatus ConvertTo64BppARGB() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo64BppARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.ConvertTo64BppARGB();
-            return returnValue;
+            return this.ocx.ConvertTo64BppARGB();
         }
         
         /// <summary>
@@ -492,40 +451,35 @@ namespace AxGdPicturePro5 {
             }
             // arPixels goes by ref, so the filled array may be a new object; use the variable
             // after the call, not an earlier reference.
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.GetPixelArray2D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.GetPixelArray2D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GetPixelArray1D(ref System.Array arPixels, int nSrcLeft, int nSrcTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelArray1D", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.GetPixelArray1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.GetPixelArray1D(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GetPixelArrayBytesARGB(ref System.Array arPixels, int nSrcLeft, int nSrcTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelArrayBytesARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.GetPixelArrayBytesARGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.GetPixelArrayBytesARGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GetPixelArrayBytesRGB(ref System.Array arPixels, int nSrcLeft, int nSrcTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelArrayBytesRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.GetPixelArrayBytesRGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.GetPixelArrayBytesRGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GetPixelArrayARGB(ref System.Array arPixels, int nSrcLeft, int nSrcTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetPixelArrayARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.GetPixelArrayARGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.GetPixelArrayARGB(ref arPixels, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         /// <summary>
@@ -537,32 +491,28 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetPixelArrayARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.SetPixelArrayARGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.SetPixelArrayARGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SetPixelArray(ref System.Array arPixels, int nDstLeft, int nDstTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetPixelArray", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.SetPixelArray(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.SetPixelArray(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SetPixelArrayBytesARGB(ref System.Array arPixels, int nDstLeft, int nDstTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetPixelArrayBytesARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.SetPixelArrayBytesARGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.SetPixelArrayBytesARGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SetPixelArrayBytesRGB(ref System.Array arPixels, int nDstLeft, int nDstTop, int nWidth, int nHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetPixelArrayBytesRGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.SetPixelArrayBytesRGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
-            return returnValue;
+            return this.ocx.SetPixelArrayBytesRGB(ref arPixels, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         /// <summary>
@@ -573,8 +523,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PixelGetColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PixelGetColor(nSrcLeft, nSrcTop);
-            return returnValue;
+            return this.ocx.PixelGetColor(nSrcLeft, nSrcTop);
         }
         
         /// <summary>
@@ -584,16 +533,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PixelSetColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus returnValue = this.ocx.PixelSetColor(nDstLeft, nDstTop, nARGBColor);
-            return returnValue;
+            return this.ocx.PixelSetColor(nDstLeft, nDstTop, nARGBColor);
         }
         
         public virtual int PrintGetColorMode() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetColorMode", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PrintGetColorMode();
-            return returnValue;
+            return this.ocx.PrintGetColorMode();
         }
         
         /// <summary>
@@ -604,8 +551,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetDocumentName", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string returnValue = this.ocx.PrintGetDocumentName();
-            return returnValue;
+            return this.ocx.PrintGetDocumentName();
         }
         
         public virtual void PrintSetDocumentName(string sDocumentName) {
@@ -623,16 +569,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintSetPaperBin", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool returnValue = this.ocx.PrintSetPaperBin(nPaperBin);
-            return returnValue;
+            return this.ocx.PrintSetPaperBin(nPaperBin);
         }
         
         public virtual int PrintGetPaperBin() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetPaperBin", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PrintGetPaperBin();
-            return returnValue;
+            return this.ocx.PrintGetPaperBin();
         }
         
         public virtual void PrintSetColorMode(int nColorMode) {
@@ -657,16 +601,14 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetQuality", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.PrintQuality returnValue = this.ocx.PrintGetQuality();
-            return returnValue;
+            return this.ocx.PrintGetQuality();
         }
         
         public virtual GdPicturePro5.PrinterStatus PrintGetStat() {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetStat", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.PrinterStatus returnValue = this.ocx.PrintGetStat();
-            return returnValue;
+            return this.ocx.PrintGetStat();
         }
         
         public virtual void PrintSetQuality(GdPicturePro5.PrintQuality nQuality) {
@@ -690,8 +632,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PrintGetCopies", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int returnValue = this.ocx.PrintGetCopies();
-            return returnValue;
+            return this.ocx.PrintGetCopies();
         }
     }
 }

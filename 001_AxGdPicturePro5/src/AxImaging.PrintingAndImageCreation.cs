@@ -27,8 +27,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetDuplexMode", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.PrintGetDuplexMode();
-            return retVal;
+            return this.ocx.PrintGetDuplexMode();
         }
         
         /// <summary>
@@ -46,16 +45,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetActivePrinter", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string retVal = this.ocx.PrintGetActivePrinter();
-            return retVal;
+            return this.ocx.PrintGetActivePrinter();
         }
         
         public virtual int PrintGetPrintersCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetPrintersCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.PrintGetPrintersCount();
-            return retVal;
+            return this.ocx.PrintGetPrintersCount();
         }
         
         /// <summary>
@@ -66,24 +63,21 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetPrinterName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string retVal = this.ocx.PrintGetPrinterName(nPrinterNo);
-            return retVal;
+            return this.ocx.PrintGetPrinterName(nPrinterNo);
         }
         
         public virtual bool PrintImageDialog() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintImageDialog", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintImageDialog();
-            return retVal;
+            return this.ocx.PrintImageDialog();
         }
         
         public virtual bool PrintImageDialogFit() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintImageDialogFit", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintImageDialogFit();
-            return retVal;
+            return this.ocx.PrintImageDialogFit();
         }
         
         /// <summary>
@@ -94,8 +88,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintImageDialogBySize", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintImageDialogBySize(nDstLeft, nDstTop, nWidth, nHeight);
-            return retVal;
+            return this.ocx.PrintImageDialogBySize(nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual void PrintImage() {
@@ -120,16 +113,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintImage2Printer", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintImage2Printer(sPrinterName);
-            return retVal;
+            return this.ocx.PrintImage2Printer(sPrinterName);
         }
         
         public virtual bool PrintSetActivePrinter(string sPrinterName) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintSetActivePrinter", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintSetActivePrinter(sPrinterName);
-            return retVal;
+            return this.ocx.PrintSetActivePrinter(sPrinterName);
         }
         
         public virtual void PrintImageBySize(float nDstLeft, float nDstTop, float nWidth, float nHeight) {
@@ -147,8 +138,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintImageBySize2Printer", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.PrintImageBySize2Printer(sPrinterName, nDstLeft, nDstTop, nWidth, nHeight);
-            return retVal;
+            return this.ocx.PrintImageBySize2Printer(sPrinterName, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual void PrintSetStdPaperSize(int nPaperSize) {
@@ -171,8 +161,7 @@ namespace AxGdPicturePro5
             }
             // The control's return is explicitly converted to float, so any wider value it returns
             // is narrowed here and can lose precision.
-            float retVal = ((float)(this.ocx.PrintGetPaperHeight()));
-            return retVal;
+            return ((float)(this.ocx.PrintGetPaperHeight()));
         }
         
         public virtual float PrintGetPaperWidth() {
@@ -180,16 +169,14 @@ namespace AxGdPicturePro5
                 throw new AxHost.InvalidActiveXStateException("PrintGetPaperWidth", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             // Same narrowing conversion as PrintGetPaperHeight.
-            float retVal = ((float)(this.ocx.PrintGetPaperWidth()));
-            return retVal;
+            return ((float)(this.ocx.PrintGetPaperWidth()));
         }
         
         public virtual int PrintGetImageAlignment() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetImageAlignment", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.PrintGetImageAlignment();
-            return retVal;
+            return this.ocx.PrintGetImageAlignment();
         }
         
         public virtual void PrintSetImageAlignment(int nImageAlignment) {
@@ -210,8 +197,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("PrintGetPaperSize", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.PrintGetPaperSize();
-            return retVal;
+            return this.ocx.PrintGetPaperSize();
         }
         
         /// <summary>
@@ -233,8 +219,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("Rotate", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.Rotate(nRotation);
-            return retVal;
+            return this.ocx.Rotate(nRotation);
         }
         
         /// <summary>
@@ -245,8 +230,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("RotateAnglePreserveDimentions", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.RotateAnglePreserveDimentions(nAngle);
-            return retVal;
+            return this.ocx.RotateAnglePreserveDimentions(nAngle);
         }
         
         /// <summary>
@@ -257,16 +241,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("RotateAnglePreserveDimentionsBackColor", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.RotateAnglePreserveDimentionsBackColor(nAngle, nBackColor);
-            return retVal;
+            return this.ocx.RotateAnglePreserveDimentionsBackColor(nAngle, nBackColor);
         }
         
         public virtual GdPicturePro5.GdPictureStatus RotateAnglePreserveDimentionsCenter(float nAngle) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("RotateAnglePreserveDimentionsCenter", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.RotateAnglePreserveDimentionsCenter(nAngle);
-            return retVal;
+            return this.ocx.RotateAnglePreserveDimentionsCenter(nAngle);
         }
         
         /// <summary>
@@ -277,16 +259,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("RotateAnglePreserveDimentionsCenterBackColor", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.RotateAnglePreserveDimentionsCenterBackColor(nAngle, nBackColor);
-            return retVal;
+            return this.ocx.RotateAnglePreserveDimentionsCenterBackColor(nAngle, nBackColor);
         }
         
         public virtual GdPicturePro5.GdPictureStatus RotateAngle(float nAngle) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("RotateAngle", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.RotateAngle(nAngle);
-            return retVal;
+            return this.ocx.RotateAngle(nAngle);
         }
         
         /// <summary>
@@ -297,16 +277,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("SetVerticalResolution", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.SetVerticalResolution(nVerticalresolution);
-            return retVal;
+            return this.ocx.SetVerticalResolution(nVerticalresolution);
         }
         
         public virtual int GifGetFrameCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifGetFrameCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GifGetFrameCount();
-            return retVal;
+            return this.ocx.GifGetFrameCount();
         }
         
         /// <summary>
@@ -317,8 +295,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifGetLoopCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GifGetLoopCount(nImageID);
-            return retVal;
+            return this.ocx.GifGetLoopCount(nImageID);
         }
         
         /// <summary>
@@ -329,8 +306,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifGetFrameDelay", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifGetFrameDelay(ref arFrameDelay);
-            return retVal;
+            return this.ocx.GifGetFrameDelay(ref arFrameDelay);
         }
         
         /// <summary>
@@ -341,8 +317,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifSelectFrame", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifSelectFrame(nFrame);
-            return retVal;
+            return this.ocx.GifSelectFrame(nFrame);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GifSetTransparency() {
@@ -352,16 +327,14 @@ namespace AxGdPicturePro5
             // The parameterless overload passes the same fixed colour constant that CreateNewImage
             // uses as its default background. Calling GifSetTransparency with that value gives the
             // same result.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifSetTransparency(GdPicturePro5.Colors.Black);
-            return retVal;
+            return this.ocx.GifSetTransparency(GdPicturePro5.Colors.Black);
         }
         
         public virtual GdPicturePro5.GdPictureStatus GifSetTransparency(GdPicturePro5.Colors nColorARGB) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifSetTransparency", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.GifSetTransparency(nColorARGB);
-            return retVal;
+            return this.ocx.GifSetTransparency(nColorARGB);
         }
         
         /// <summary>
@@ -372,8 +345,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("GifDisplayAnimatedGif", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.GifDisplayAnimatedGif(nHDC, nDstLeft, nDstTop, nWidth, nHeight);
-            return retVal;
+            return this.ocx.GifDisplayAnimatedGif(nHDC, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         /// <summary>
@@ -384,24 +356,21 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateClonedImage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateClonedImage(nImageID);
-            return retVal;
+            return this.ocx.CreateClonedImage(nImageID);
         }
         
         public virtual int CreateClonedImageI(int nImageID) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateClonedImageI", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateClonedImageI(nImageID);
-            return retVal;
+            return this.ocx.CreateClonedImageI(nImageID);
         }
         
         public virtual int CreateClonedImageARGB(int nImageID) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateClonedImageARGB", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateClonedImageARGB(nImageID);
-            return retVal;
+            return this.ocx.CreateClonedImageARGB(nImageID);
         }
         
         /// <summary>
@@ -411,8 +380,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateClonedImageArea", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateClonedImageArea(nImageID, nSrcLeft, nSrcTop, nWidth, nHeight);
-            return retVal;
+            return this.ocx.CreateClonedImageArea(nImageID, nSrcLeft, nSrcTop, nWidth, nHeight);
         }
         
         /// <summary>
@@ -422,8 +390,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromByteArray", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromByteArray(ref arBytes);
-            return retVal;
+            return this.ocx.CreateImageFromByteArray(ref arBytes);
         }
         
         /// <summary>
@@ -433,16 +400,14 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromByteArrayICM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromByteArrayICM(ref arBytes);
-            return retVal;
+            return this.ocx.CreateImageFromByteArrayICM(ref arBytes);
         }
         
         public virtual int CreateImageFromClipboard() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromClipboard", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromClipboard();
-            return retVal;
+            return this.ocx.CreateImageFromClipboard();
         }
         
         /// <summary>
@@ -453,48 +418,42 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromDIB", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromDIB(nDib);
-            return retVal;
+            return this.ocx.CreateImageFromDIB(nDib);
         }
         
         public virtual int CreateImageFromGdiPlusImage(int nGdiPlusImage) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromGdiPlusImage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromGdiPlusImage(nGdiPlusImage);
-            return retVal;
+            return this.ocx.CreateImageFromGdiPlusImage(nGdiPlusImage);
         }
         
         public virtual int CreateImageFromFile(string sFilePath) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromFile", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromFile(sFilePath);
-            return retVal;
+            return this.ocx.CreateImageFromFile(sFilePath);
         }
         
         public virtual int CreateImageFromFileICM(string sFilePath) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromFileICM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromFileICM(sFilePath);
-            return retVal;
+            return this.ocx.CreateImageFromFileICM(sFilePath);
         }
         
         public virtual int CreateImageFromHBitmap(int hBitmap) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromHBitmap", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromHBitmap(hBitmap);
-            return retVal;
+            return this.ocx.CreateImageFromHBitmap(hBitmap);
         }
         
         public virtual int CreateImageFromHICON(int hicon) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromHICON", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromHICON(hicon);
-            return retVal;
+            return this.ocx.CreateImageFromHICON(hicon);
         }
         
         public virtual int CreateImageFromHwnd() {
@@ -503,16 +462,14 @@ namespace AxGdPicturePro5
             }
             // A window handle of 0 is passed through unchanged; the control decides what a zero
             // hwnd means. This overload is equivalent to calling CreateImageFromHwnd(0).
-            int retVal = this.ocx.CreateImageFromHwnd(0);
-            return retVal;
+            return this.ocx.CreateImageFromHwnd(0);
         }
         
         public virtual int CreateImageFromHwnd(int hwnd) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromHwnd", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromHwnd(hwnd);
-            return retVal;
+            return this.ocx.CreateImageFromHwnd(hwnd);
         }
         
         /// <summary>
@@ -523,8 +480,7 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromPicture", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromPicture(oPicture);
-            return retVal;
+            return this.ocx.CreateImageFromPicture(oPicture);
         }
         
         /// <summary>
@@ -535,32 +491,28 @@ namespace AxGdPicturePro5
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromStream", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromStream(oStream);
-            return retVal;
+            return this.ocx.CreateImageFromStream(oStream);
         }
         
         public virtual int CreateImageFromStreamICM(object oStream) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromStreamICM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromStreamICM(oStream);
-            return retVal;
+            return this.ocx.CreateImageFromStreamICM(oStream);
         }
         
         public virtual int CreateImageFromString(string sImageString) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromString", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromString(sImageString);
-            return retVal;
+            return this.ocx.CreateImageFromString(sImageString);
         }
         
         public virtual int CreateImageFromStringICM(string sImageString) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromStringICM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromStringICM(sImageString);
-            return retVal;
+            return this.ocx.CreateImageFromStringICM(sImageString);
         }
         
         public virtual int CreateImageFromFTP(string sHost, string sPath) {
@@ -583,8 +535,7 @@ object[] paramsArray = new object[] {
             System.Reflection.MethodInfo method = t.GetMethod("CreateImageFromFTP");
             // The boxed return value is unboxed with a direct cast, so the interface method must
             // return exactly an int.
-            int retVal = ((int)(method.Invoke(this.ocx, paramsArray)));
-			return retVal;
+			return ((int)(method.Invoke(this.ocx, paramsArray)));
         }
         
         /// <summary>
@@ -595,8 +546,7 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromFTP", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromFTP(sHost, sPath, sLogin, sPassword, nFTPPort);
-            return retVal;
+            return this.ocx.CreateImageFromFTP(sHost, sPath, sLogin, sPassword, nFTPPort);
         }
         
         public virtual int CreateImageFromURL(string sHost, string sPath) {
@@ -605,16 +555,14 @@ object[] paramsArray = new object[] {
             }
             // Port 80 is the standard HTTP port; calling the three-argument overload with 80
             // behaves the same as this one.
-            int retVal = this.ocx.CreateImageFromURL(sHost, sPath, 80);
-            return retVal;
+            return this.ocx.CreateImageFromURL(sHost, sPath, 80);
         }
         
         public virtual int CreateImageFromURL(string sHost, string sPath, int nHTTPPort) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateImageFromURL", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateImageFromURL(sHost, sPath, nHTTPPort);
-            return retVal;
+            return this.ocx.CreateImageFromURL(sHost, sPath, nHTTPPort);
         }
         
         /// <summary>
@@ -628,16 +576,14 @@ object[] paramsArray = new object[] {
             // Defaults are a bit depth of 32 and the same colour constant used by the
             // parameterless GifSetTransparency. Passing those values to the four-argument overload
             // is equivalent.
-            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, 32, GdPicturePro5.Colors.Black);
-            return retVal;
+            return this.ocx.CreateNewImage(nWidth, nHeight, 32, GdPicturePro5.Colors.Black);
         }
         
         public virtual int CreateNewImage(int nWidth, int nHeight, short nBitDepth, GdPicturePro5.Colors nBackColor) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("CreateNewImage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.CreateNewImage(nWidth, nHeight, nBitDepth, nBackColor);
-            return retVal;
+            return this.ocx.CreateNewImage(nWidth, nHeight, nBitDepth, nBackColor);
         }
         
         /// <summary>
@@ -657,24 +603,21 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRCreateTemplateFromFile", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRCreateTemplateFromFile(sFilePath);
-            return retVal;
+            return this.ocx.ADRCreateTemplateFromFile(sFilePath);
         }
         
         public virtual int ADRCreateTemplateFromFileICM(string sFilePath) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRCreateTemplateFromFileICM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRCreateTemplateFromFileICM(sFilePath);
-            return retVal;
+            return this.ocx.ADRCreateTemplateFromFileICM(sFilePath);
         }
         
         public virtual int ADRCreateTemplateFromGdPictureImage(int nImageID) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRCreateTemplateFromGdPictureImage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRCreateTemplateFromGdPictureImage(nImageID);
-            return retVal;
+            return this.ocx.ADRCreateTemplateFromGdPictureImage(nImageID);
         }
         
         /// <summary>
@@ -685,8 +628,7 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRAddImageToTemplate", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.ADRAddImageToTemplate(nTemplateID, nImageID);
-            return retVal;
+            return this.ocx.ADRAddImageToTemplate(nTemplateID, nImageID);
         }
         
         /// <summary>
@@ -697,16 +639,14 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRDeleteTemplate", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.ADRDeleteTemplate(nTemplateID);
-            return retVal;
+            return this.ocx.ADRDeleteTemplate(nTemplateID);
         }
         
         public virtual bool ADRSetTemplateTag(int nTemplateID, string sTemplateTag) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRSetTemplateTag", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.ADRSetTemplateTag(nTemplateID, sTemplateTag);
-            return retVal;
+            return this.ocx.ADRSetTemplateTag(nTemplateID, sTemplateTag);
         }
         
         /// <summary>
@@ -717,32 +657,28 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRLoadTemplateConfig", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.ADRLoadTemplateConfig(sFileConfig);
-            return retVal;
+            return this.ocx.ADRLoadTemplateConfig(sFileConfig);
         }
         
         public virtual bool ADRSaveTemplateConfig(string sFileConfig) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRSaveTemplateConfig", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.ADRSaveTemplateConfig(sFileConfig);
-            return retVal;
+            return this.ocx.ADRSaveTemplateConfig(sFileConfig);
         }
         
         public virtual string ADRGetTemplateTag(int nTemplateID) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRGetTemplateTag", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string retVal = this.ocx.ADRGetTemplateTag(nTemplateID);
-            return retVal;
+            return this.ocx.ADRGetTemplateTag(nTemplateID);
         }
         
         public virtual int ADRGetTemplateCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRGetTemplateCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRGetTemplateCount();
-            return retVal;
+            return this.ocx.ADRGetTemplateCount();
         }
         
         /// <summary>
@@ -753,8 +689,7 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRGetTemplateID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRGetTemplateID(nTemplateNo);
-            return retVal;
+            return this.ocx.ADRGetTemplateID(nTemplateNo);
         }
         
         /// <summary>
@@ -765,8 +700,7 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRGetCloserTemplateForGdPictureImage", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRGetCloserTemplateForGdPictureImage(nImageID);
-            return retVal;
+            return this.ocx.ADRGetCloserTemplateForGdPictureImage(nImageID);
         }
         
         /// <summary>
@@ -776,8 +710,7 @@ object[] paramsArray = new object[] {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ADRGetCloserTemplateForFile", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.ADRGetCloserTemplateForFile(sFilePath);
-            return retVal;
+            return this.ocx.ADRGetCloserTemplateForFile(sFilePath);
         }
     }
 }

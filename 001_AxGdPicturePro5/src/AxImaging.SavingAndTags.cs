@@ -18,8 +18,7 @@ namespace AxGdPicturePro5
 	        }
 	        // The returned int is a handle owned by the component; CloseNativeImage is the
 	        // matching release.
-	        int retVal = this.ocx.GetNativeImage();
-	        return retVal;
+	        return this.ocx.GetNativeImage();
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus CloseImage(int nImageID)
@@ -27,8 +26,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CloseImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.CloseImage(nImageID);
-	        return retVal;
+	        return this.ocx.CloseImage(nImageID);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus CloseNativeImage()
@@ -36,8 +34,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CloseNativeImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.CloseNativeImage();
-	        return retVal;
+	        return this.ocx.CloseNativeImage();
 	    }
 	    
 	    public virtual System.Drawing.Image GetPicture()
@@ -81,8 +78,7 @@ namespace AxGdPicturePro5
 	        // The returned int carries a GDI bitmap handle; DeleteHBitmap is the release call that
 	        // takes such a value. Passing it across the int boundary truncates it if a handle ever
 	        // needs more than 32 bits.
-	        int retVal = this.ocx.GetHBitmap();
-	        return retVal;
+	        return this.ocx.GetHBitmap();
 	    }
 	    
 	    public virtual int GetGdiplusImage()
@@ -90,8 +86,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetGdiplusImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.GetGdiplusImage();
-	        return retVal;
+	        return this.ocx.GetGdiplusImage();
 	    }
 	    
 	    public virtual void DeleteHBitmap(int nHbitmap)
@@ -109,8 +104,7 @@ namespace AxGdPicturePro5
 	        }
 	        // Like GetHBitmap, this returns a raw handle as an int, and its lifetime is not
 	        // managed by this wrapper.
-	        int retVal = this.ocx.GetHICON();
-	        return retVal;
+	        return this.ocx.GetHICON();
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsBmp(string sFilePath)
@@ -118,8 +112,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsBmp", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsBmp(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsBmp(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsWBMP(string sFilePath)
@@ -127,8 +120,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsWBMP", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsWBMP(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsWBMP(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsXPM(string sFilePath)
@@ -136,8 +128,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsXPM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsXPM(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsXPM(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsPNM(string sFilePath)
@@ -145,8 +136,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPNM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsPNM(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsPNM(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsByteArray(ref System.Array arBytes, ref int nBytesRead, string sImageFormat)
@@ -157,8 +147,7 @@ namespace AxGdPicturePro5
 	        // Passing 0 as the encoder parameter keeps the component's default for the chosen
 	        // format. arBytes and nBytesRead are passed by reference, so both hold the component's
 	        // output after the call.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsByteArray(ref arBytes, ref nBytesRead, sImageFormat, 0);
-	        return retVal;
+	        return this.ocx.SaveAsByteArray(ref arBytes, ref nBytesRead, sImageFormat, 0);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsByteArray(ref System.Array arBytes, ref int nBytesRead, string sImageFormat, int nEncoderParameter)
@@ -166,8 +155,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsByteArray", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsByteArray(ref arBytes, ref nBytesRead, sImageFormat, nEncoderParameter);
-	        return retVal;
+	        return this.ocx.SaveAsByteArray(ref arBytes, ref nBytesRead, sImageFormat, nEncoderParameter);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsICO(string sFilePath)
@@ -176,8 +164,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsICO", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // Here false with -1 means no colour is written as transparent.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsICO(sFilePath, false, -1);
-	        return retVal;
+	        return this.ocx.SaveAsICO(sFilePath, false, -1);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsICO(string sFilePath, bool bTransparentColor, int nTransparentColor)
@@ -185,8 +172,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsICO", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsICO(sFilePath, bTransparentColor, nTransparentColor);
-	        return retVal;
+	        return this.ocx.SaveAsICO(sFilePath, bTransparentColor, nTransparentColor);
 	    }
 	    
 	    public virtual bool SaveAsPDF(string sFilePath)
@@ -211,8 +197,7 @@ namespace AxGdPicturePro5
 	        // InvalidCastException if the interface method ever returns another type. Exceptions
 	        // raised inside the component arrive wrapped in TargetInvocationException, not as the
 	        // raw COM exception the direct overload would throw.
-	        bool retVal = ((bool)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
-	        return retVal;
+	        return ((bool)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
 	    }
 	    
 	    public virtual bool SaveAsPDF(string sFilePath, string sTitle, string sCreator, string sAuthor, string sProducer)
@@ -220,8 +205,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        bool retVal = this.ocx.SaveAsPDF(sFilePath, sTitle, sCreator, sAuthor, sProducer);
-	        return retVal;
+	        return this.ocx.SaveAsPDF(sFilePath, sTitle, sCreator, sAuthor, sProducer);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsGIF(string sFilePath)
@@ -229,8 +213,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsGIF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsGIF(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsGIF(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsGIFi(string sFilePath)
@@ -238,8 +221,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsGIFi", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsGIFi(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsGIFi(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsPNG(string sFilePath)
@@ -247,8 +229,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPNG", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsPNG(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsPNG(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsJPEG(string sFilePath)
@@ -258,8 +239,7 @@ namespace AxGdPicturePro5
 	        }
 	        // The default quality passed here is 75; the two-argument overload lets callers choose
 	        // another value.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJPEG(sFilePath, 75);
-	        return retVal;
+	        return this.ocx.SaveAsJPEG(sFilePath, 75);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsJPEG(string sFilePath, int nQuality)
@@ -267,8 +247,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsJPEG", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJPEG(sFilePath, nQuality);
-	        return retVal;
+	        return this.ocx.SaveAsJPEG(sFilePath, nQuality);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsTGA(string sFilePath)
@@ -276,8 +255,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsTGA", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsTGA(sFilePath);
-	        return retVal;
+	        return this.ocx.SaveAsTGA(sFilePath);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsJ2K(string sFilePath)
@@ -286,8 +264,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsJ2K", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // 16 is the default rate forwarded when no rate is given.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJ2K(sFilePath, 16);
-	        return retVal;
+	        return this.ocx.SaveAsJ2K(sFilePath, 16);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsJ2K(string sFilePath, int nRate)
@@ -295,8 +272,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsJ2K", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJ2K(sFilePath, nRate);
-	        return retVal;
+	        return this.ocx.SaveAsJ2K(sFilePath, nRate);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveToFTP(string sImageFormat, int nEncoderParameter, string sHost, string sPath)
@@ -320,8 +296,7 @@ namespace AxGdPicturePro5
 	        // compile time.
 	        System.Type oType = typeof(GdPicturePro5._Imaging);
 	        System.Reflection.MethodInfo oUnderlyingMethod = oType.GetMethod("SaveToFTP");
-	        GdPicturePro5.GdPictureStatus retVal = ((GdPicturePro5.GdPictureStatus)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
-	        return retVal;
+	        return ((GdPicturePro5.GdPictureStatus)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveToFTP(string sImageFormat, int nEncoderParameter, string sHost, string sPath, string sLogin, string sPassword, int nFTPPort)
@@ -329,8 +304,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveToFTP", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveToFTP(sImageFormat, nEncoderParameter, sHost, sPath, sLogin, sPassword, nFTPPort);
-	        return retVal;
+	        return this.ocx.SaveToFTP(sImageFormat, nEncoderParameter, sHost, sPath, sLogin, sPassword, nFTPPort);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsStream(ref object oStream, string sImageFormat)
@@ -340,8 +314,7 @@ namespace AxGdPicturePro5
 	        }
 	        // As with SaveAsByteArray, 0 keeps the encoder default; oStream is by reference, so
 	        // the component may replace the object the caller passed.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsStream(ref oStream, sImageFormat, 0);
-	        return retVal;
+	        return this.ocx.SaveAsStream(ref oStream, sImageFormat, 0);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsStream(ref object oStream, string sImageFormat, int nEncoderParameter)
@@ -349,8 +322,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsStream", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsStream(ref oStream, sImageFormat, nEncoderParameter);
-	        return retVal;
+	        return this.ocx.SaveAsStream(ref oStream, sImageFormat, nEncoderParameter);
 	    }
 	    
 	    public virtual string SaveAsString(string sImageFormat)
@@ -360,8 +332,7 @@ namespace AxGdPicturePro5
 	        }
 	        // The encoded image comes back as a string, not a file; 0 again selects the default
 	        // encoder setting.
-	        string retVal = this.ocx.SaveAsString(sImageFormat, 0);
-	        return retVal;
+	        return this.ocx.SaveAsString(sImageFormat, 0);
 	    }
 	    
 	    public virtual string SaveAsString(string sImageFormat, int nEncoderParameter)
@@ -369,8 +340,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsString", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        string retVal = this.ocx.SaveAsString(sImageFormat, nEncoderParameter);
-	        return retVal;
+	        return this.ocx.SaveAsString(sImageFormat, nEncoderParameter);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsTIFF(string sFilePath)
@@ -379,8 +349,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsTIFF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // With no compression given, LZW is the mode used.
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsTIFF(sFilePath, GdPicturePro5.TifCompression.TiffCompressionLZW);
-	        return retVal;
+	        return this.ocx.SaveAsTIFF(sFilePath, GdPicturePro5.TifCompression.TiffCompressionLZW);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus SaveAsTIFF(string sFilePath, GdPicturePro5.TifCompression nModeCompression)
@@ -388,8 +357,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsTIFF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsTIFF(sFilePath, nModeCompression);
-	        return retVal;
+	        return this.ocx.SaveAsTIFF(sFilePath, nModeCompression);
 	    }
 	    
 	    public virtual int CreateThumbnail(int nImageID, int nWidth, int nHeight)
@@ -399,8 +367,7 @@ namespace AxGdPicturePro5
 	        }
 	        // The result is an int image ID, so the thumbnail is a separate image; it should be
 	        // released with CloseImage like any other ID.
-	        int retVal = this.ocx.CreateThumbnail(nImageID, nWidth, nHeight);
-	        return retVal;
+	        return this.ocx.CreateThumbnail(nImageID, nWidth, nHeight);
 	    }
 	    
 	    public virtual int CreateThumbnailHQ(int nImageID, int nWidth, int nHeight)
@@ -408,8 +375,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateThumbnailHQ", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.CreateThumbnailHQ(nImageID, nWidth, nHeight);
-	        return retVal;
+	        return this.ocx.CreateThumbnailHQ(nImageID, nWidth, nHeight);
 	    }
 	    
 	    /// <summary>
@@ -429,8 +395,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.ExifTagCount();
-	        return retVal;
+	        return this.ocx.ExifTagCount();
 	    }
 	    
 	    public virtual int IPTCTagCount()
@@ -438,8 +403,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IPTCTagCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.IPTCTagCount();
-	        return retVal;
+	        return this.ocx.IPTCTagCount();
 	    }
 	    
 	    /// <summary>
@@ -452,8 +416,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagDelete", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.ExifTagDelete(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagDelete(nTagNo);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus ExifTagDeleteAll()
@@ -461,8 +424,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagDeleteAll", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.ExifTagDeleteAll();
-	        return retVal;
+	        return this.ocx.ExifTagDeleteAll();
 	    }
 	    
 	    /// <summary>
@@ -474,8 +436,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagGetID", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.ExifTagGetID(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagGetID(nTagNo);
 	    }
 	    
 	    public virtual int IPTCTagGetID(int nTagNo)
@@ -483,8 +444,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IPTCTagGetID", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.IPTCTagGetID(nTagNo);
-	        return retVal;
+	        return this.ocx.IPTCTagGetID(nTagNo);
 	    }
 	    
 	    public virtual int IPTCTagGetLength(int nTagNo)
@@ -492,8 +452,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IPTCTagGetLength", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.IPTCTagGetLength(nTagNo);
-	        return retVal;
+	        return this.ocx.IPTCTagGetLength(nTagNo);
 	    }
 	    
 	    public virtual int ExifTagGetLength(int nTagNo)
@@ -501,8 +460,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagGetLength", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.ExifTagGetLength(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagGetLength(nTagNo);
 	    }
 	    
 	    public virtual string ExifTagGetName(int nTagNo)
@@ -510,8 +468,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagGetName", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        string retVal = this.ocx.ExifTagGetName(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagGetName(nTagNo);
 	    }
 	    
 	    public virtual GdPicturePro5.TagTypes ExifTagGetType(int nTagNo)
@@ -519,8 +476,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagGetType", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.TagTypes retVal = this.ocx.ExifTagGetType(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagGetType(nTagNo);
 	    }
 	    
 	    public virtual GdPicturePro5.TagTypes IPTCTagGetType(int nTagNo)
@@ -528,8 +484,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IPTCTagGetType", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.TagTypes retVal = this.ocx.IPTCTagGetType(nTagNo);
-	        return retVal;
+	        return this.ocx.IPTCTagGetType(nTagNo);
 	    }
 	    
 	    public virtual string ExifTagGetValueString(int nTagNo)
@@ -537,8 +492,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagGetValueString", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        string retVal = this.ocx.ExifTagGetValueString(nTagNo);
-	        return retVal;
+	        return this.ocx.ExifTagGetValueString(nTagNo);
 	    }
 	    
 	    public virtual string IPTCTagGetValueString(int nTagNo)
@@ -546,8 +500,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("IPTCTagGetValueString", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        string retVal = this.ocx.IPTCTagGetValueString(nTagNo);
-	        return retVal;
+	        return this.ocx.IPTCTagGetValueString(nTagNo);
 	    }
 	    
 	    public virtual int ExifTagGetValueBytes(int nTagNo, ref System.Array arTagData)
@@ -557,8 +510,7 @@ namespace AxGdPicturePro5
 	        }
 	        // The tag bytes are returned through arTagData by reference; the int result is the
 	        // component's return value.
-	        int retVal = this.ocx.ExifTagGetValueBytes(nTagNo, ref arTagData);
-	        return retVal;
+	        return this.ocx.ExifTagGetValueBytes(nTagNo, ref arTagData);
 	    }
 	    
 	    public virtual string IPTCTagGetValueBytes(int nTagNo, ref System.Array arTagData)
@@ -568,8 +520,7 @@ namespace AxGdPicturePro5
 	        }
 	        // This IPTC getter returns a string while its Exif counterpart returns an int, so the
 	        // two cannot be swapped without changing the caller.
-	        string retVal = this.ocx.IPTCTagGetValueBytes(nTagNo, ref arTagData);
-	        return retVal;
+	        return this.ocx.IPTCTagGetValueBytes(nTagNo, ref arTagData);
 	    }
 	    
 	    /// <summary>
@@ -580,8 +531,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagSetValueBytes", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.ExifTagSetValueBytes(nTagID, nTagType, ref arTagData);
-	        return retVal;
+	        return this.ocx.ExifTagSetValueBytes(nTagID, nTagType, ref arTagData);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus ExifTagSetValueString(GdPicturePro5.Tags nTagID, GdPicturePro5.TagTypes nTagType, string sTagData)
@@ -589,8 +539,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ExifTagSetValueString", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.ExifTagSetValueString(nTagID, nTagType, sTagData);
-	        return retVal;
+	        return this.ocx.ExifTagSetValueString(nTagID, nTagType, sTagData);
 	    }
 	    
 	    public virtual int CreateImageFromTwain()
@@ -599,8 +548,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateImageFromTwain", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // 0 is passed as the window handle when none is given.
-	        int retVal = this.ocx.CreateImageFromTwain(0);
-	        return retVal;
+	        return this.ocx.CreateImageFromTwain(0);
 	    }
 	    
 	    public virtual int CreateImageFromTwain(int hwnd)
@@ -608,8 +556,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CreateImageFromTwain", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.CreateImageFromTwain(hwnd);
-	        return retVal;
+	        return this.ocx.CreateImageFromTwain(hwnd);
 	    }
 	    
 	    /// <summary>
@@ -633,8 +580,7 @@ namespace AxGdPicturePro5
 	        // TwainPdfStart signature on _Imaging only fails when this overload runs.
 	        System.Type oType = typeof(GdPicturePro5._Imaging);
 	        System.Reflection.MethodInfo oUnderlyingMethod = oType.GetMethod("TwainPdfStart");
-	        GdPicturePro5.GdPictureStatus retVal = ((GdPicturePro5.GdPictureStatus)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
-	        return retVal;
+	        return ((GdPicturePro5.GdPictureStatus)(oUnderlyingMethod.Invoke(this.ocx, paramsArray)));
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus TwainPdfStart(string sFilePath, string sTitle, string sCreator, string sAuthor, string sProducer)
@@ -642,8 +588,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfStart", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.TwainPdfStart(sFilePath, sTitle, sCreator, sAuthor, sProducer);
-	        return retVal;
+	        return this.ocx.TwainPdfStart(sFilePath, sTitle, sCreator, sAuthor, sProducer);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus TwainAddGdPictureImageToPdf(int nImageID)
@@ -651,8 +596,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainAddGdPictureImageToPdf", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.TwainAddGdPictureImageToPdf(nImageID);
-	        return retVal;
+	        return this.ocx.TwainAddGdPictureImageToPdf(nImageID);
 	    }
 	    
 	    public virtual GdPicturePro5.GdPictureStatus TwainPdfStop()
@@ -660,8 +604,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfStop", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        GdPicturePro5.GdPictureStatus retVal = this.ocx.TwainPdfStop();
-	        return retVal;
+	        return this.ocx.TwainPdfStop();
 	    }
 	    
 	    public virtual int TwainAcquireToDib()
@@ -670,8 +613,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainAcquireToDib", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // As with CreateImageFromTwain, 0 stands for no window handle.
-	        int retVal = this.ocx.TwainAcquireToDib(0);
-	        return retVal;
+	        return this.ocx.TwainAcquireToDib(0);
 	    }
 	    
 	    public virtual int TwainAcquireToDib(int hwnd)
@@ -679,8 +621,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainAcquireToDib", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        int retVal = this.ocx.TwainAcquireToDib(hwnd);
-	        return retVal;
+	        return this.ocx.TwainAcquireToDib(hwnd);
 	    }
 	    
 	    public virtual bool TwainCloseSource()
@@ -688,8 +629,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainCloseSource", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        bool retVal = this.ocx.TwainCloseSource();
-	        return retVal;
+	        return this.ocx.TwainCloseSource();
 	    }
 	    
 	    public virtual bool TwainCloseSourceManager()
@@ -698,8 +638,7 @@ namespace AxGdPicturePro5
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainCloseSourceManager", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
 	        // 0 is passed as the window handle for the parameterless overload.
-	        bool retVal = this.ocx.TwainCloseSourceManager(0);
-	        return retVal;
+	        return this.ocx.TwainCloseSourceManager(0);
 	    }
 	    
 	    public virtual bool TwainCloseSourceManager(int hwnd)
@@ -707,8 +646,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainCloseSourceManager", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        bool retVal = this.ocx.TwainCloseSourceManager(hwnd);
-	        return retVal;
+	        return this.ocx.TwainCloseSourceManager(hwnd);
 	    }
 	    
 	    public virtual void TwainDisableAutoSourceClose(bool bDisableAutoSourceClose)
@@ -726,8 +664,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainDisableSource", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        bool retVal = this.ocx.TwainDisableSource();
-	        return retVal;
+	        return this.ocx.TwainDisableSource();
 	    }
 	    
 	    public virtual bool TwainEnableDuplex(bool bDuplex)
@@ -735,8 +672,7 @@ namespace AxGdPicturePro5
 	        if ((this.ocx == null)) {
 	            throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainEnableDuplex", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 	        }
-	        bool retVal = this.ocx.TwainEnableDuplex(bDuplex);
-	        return retVal;
+	        return this.ocx.TwainEnableDuplex(bDuplex);
 	    }
 	}
 }

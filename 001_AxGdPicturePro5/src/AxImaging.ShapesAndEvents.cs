@@ -10,8 +10,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImage(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
-            return ret;
+            return this.ocx.DrawImage(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageTransparency(int nImageID, int nTransparency, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight) {
@@ -21,16 +20,14 @@ namespace AxGdPicturePro5 {
             // Only the interpolation mode is filled in here: Bilinear. The caller's transparency
             // and destination rectangle pass through unchanged, and the overload below lets a
             // caller choose another mode.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageTransparency(nImageID, nTransparency, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-            return ret;
+            return this.ocx.DrawImageTransparency(nImageID, nTransparency, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageTransparency(int nImageID, int nTransparency, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageTransparency", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageTransparency(nImageID, nTransparency, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
-            return ret;
+            return this.ocx.DrawImageTransparency(nImageID, nTransparency, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageTransparencyColor(int nImageID, GdPicturePro5.Colors nTransparentColor, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight) {
@@ -39,16 +36,14 @@ namespace AxGdPicturePro5 {
             }
             // The colour-key overload uses the same Bilinear default as DrawImageTransparency, so
             // a caller that omits the mode gets matching smoothing on both paths.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageTransparencyColor(nImageID, nTransparentColor, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-            return ret;
+            return this.ocx.DrawImageTransparencyColor(nImageID, nTransparentColor, nDstLeft, nDstTop, nDstWidth, nDstHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageTransparencyColor(int nImageID, GdPicturePro5.Colors nTransparentColor, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageTransparencyColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageTransparencyColor(nImageID, nTransparentColor, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
-            return ret;
+            return this.ocx.DrawImageTransparencyColor(nImageID, nTransparentColor, nDstLeft, nDstTop, nDstWidth, nDstHeight, nInterpolationMode);
         }
 
         /// <summary>
@@ -60,24 +55,21 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageClipped", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageClipped(nImageID, ref arPoints);
-            return ret;
+            return this.ocx.DrawImageClipped(nImageID, ref arPoints);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageRect(int nImageID, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageRect", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageRect(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
-            return ret;
+            return this.ocx.DrawImageRect(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, GdPicturePro5.InterpolationMode.InterpolationModeBilinear);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageRect(int nImageID, int nDstLeft, int nDstTop, int nDstWidth, int nDstHeight, int nSrcLeft, int nSrcTop, int nSrcWidth, int nSrcHeight, GdPicturePro5.InterpolationMode nInterpolationMode) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageRect", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageRect(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
-            return ret;
+            return this.ocx.DrawImageRect(nImageID, nDstLeft, nDstTop, nDstWidth, nDstHeight, nSrcLeft, nSrcTop, nSrcWidth, nSrcHeight, nInterpolationMode);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageSkewing(int nImageID, int nDstLeft1, int nDstTop1, int nDstLeft2, int nDstTop2, int nDstLeft3, int nDstTop3) {
@@ -87,16 +79,14 @@ namespace AxGdPicturePro5 {
             // Two defaults are filled in: Bilinear interpolation and no anti-aliasing. Only three
             // destination points are passed, so the control receives three corners of the target
             // shape rather than four.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageSkewing(nImageID, nDstLeft1, nDstTop1, nDstLeft2, nDstTop2, nDstLeft3, nDstTop3, GdPicturePro5.InterpolationMode.InterpolationModeBilinear, false);
-            return ret;
+            return this.ocx.DrawImageSkewing(nImageID, nDstLeft1, nDstTop1, nDstLeft2, nDstTop2, nDstLeft3, nDstTop3, GdPicturePro5.InterpolationMode.InterpolationModeBilinear, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawImageSkewing(int nImageID, int nDstLeft1, int nDstTop1, int nDstLeft2, int nDstTop2, int nDstLeft3, int nDstTop3, GdPicturePro5.InterpolationMode nInterpolationMode, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawImageSkewing", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawImageSkewing(nImageID, nDstLeft1, nDstTop1, nDstLeft2, nDstTop2, nDstLeft3, nDstTop3, nInterpolationMode, bAntiAlias);
-            return ret;
+            return this.ocx.DrawImageSkewing(nImageID, nDstLeft1, nDstTop1, nDstLeft2, nDstTop2, nDstLeft3, nDstTop3, nInterpolationMode, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawArc(int nDstLeft, int nDstTop, int nWidth, int nHeight, float nStartAngle, float nSweepAngle, int nPenWidth) {
@@ -105,32 +95,28 @@ namespace AxGdPicturePro5 {
             }
             // The short overloads for arcs, Bezier curves and curves default the colour to black
             // and turn anti-aliasing off. The pen width always comes from the caller.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawArc(nDstLeft, nDstTop, nWidth, nHeight, nStartAngle, nSweepAngle, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
-            return ret;
+            return this.ocx.DrawArc(nDstLeft, nDstTop, nWidth, nHeight, nStartAngle, nSweepAngle, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawArc(int nDstLeft, int nDstTop, int nWidth, int nHeight, float nStartAngle, float nSweepAngle, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawArc", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawArc(nDstLeft, nDstTop, nWidth, nHeight, nStartAngle, nSweepAngle, nPenWidth, nColorARGB, bAntiAlias);
-            return ret;
+            return this.ocx.DrawArc(nDstLeft, nDstTop, nWidth, nHeight, nStartAngle, nSweepAngle, nPenWidth, nColorARGB, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawBezier(int nLeft1, int nTop1, int nLeft2, int nTop2, int nLeft3, int nTop3, int nLeft4, int nTop4, int nPenWidth) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawBezier", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawBezier(nLeft1, nTop1, nLeft2, nTop2, nLeft3, nTop3, nLeft4, nTop4, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
-            return ret;
+            return this.ocx.DrawBezier(nLeft1, nTop1, nLeft2, nTop2, nLeft3, nTop3, nLeft4, nTop4, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawBezier(int nLeft1, int nTop1, int nLeft2, int nTop2, int nLeft3, int nTop3, int nLeft4, int nTop4, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawBezier", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawBezier(nLeft1, nTop1, nLeft2, nTop2, nLeft3, nTop3, nLeft4, nTop4, nPenWidth, nColorARGB, bAntiAlias);
-            return ret;
+            return this.ocx.DrawBezier(nLeft1, nTop1, nLeft2, nTop2, nLeft3, nTop3, nLeft4, nTop4, nPenWidth, nColorARGB, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawCircle(int nDstLeft, int nDstTop, int nDiameter, GdPicturePro5.Colors nColorARGB) {
@@ -139,16 +125,14 @@ namespace AxGdPicturePro5 {
             }
             // The outline shapes default the pen width to 1 and anti-aliasing to off. The colour
             // is required here, unlike DrawArc, where the colour is the value that gets defaulted.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, 1, false);
-            return ret;
+            return this.ocx.DrawCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, 1, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawCircle(int nDstLeft, int nDstTop, int nDiameter, GdPicturePro5.Colors nColorARGB, int nPenWidth, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawCircle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, nPenWidth, bAntiAlias);
-            return ret;
+            return this.ocx.DrawCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, nPenWidth, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawCurves(ref System.Array arPoints, int nPenWidth) {
@@ -157,32 +141,28 @@ namespace AxGdPicturePro5 {
             }
             // arPoints goes through by reference, as in DrawImageClipped, so any change the
             // control makes to it is visible to the caller.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawCurves(ref arPoints, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
-            return ret;
+            return this.ocx.DrawCurves(ref arPoints, nPenWidth, GdPicturePro5.Colors.ColorBlack, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawCurves(ref System.Array arPoints, int nPenWidth, GdPicturePro5.Colors nColorARGB, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawCurves", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawCurves(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
-            return ret;
+            return this.ocx.DrawCurves(ref arPoints, nPenWidth, nColorARGB, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawEllipse(int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawEllipse", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, 1, false);
-            return ret;
+            return this.ocx.DrawEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, 1, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawEllipse(int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB, int nPenWidth, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawEllipse", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, nPenWidth, bAntiAlias);
-            return ret;
+            return this.ocx.DrawEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, nPenWidth, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawFillCircle(int nDstLeft, int nDstTop, int nDiameter, GdPicturePro5.Colors nColorARGB) {
@@ -191,32 +171,28 @@ namespace AxGdPicturePro5 {
             }
             // Filled shapes take no pen width, so anti-aliasing is the only default supplied, and
             // it is off.
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, false);
-            return ret;
+            return this.ocx.DrawFillCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawFillCircle(int nDstLeft, int nDstTop, int nDiameter, GdPicturePro5.Colors nColorARGB, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawFillCircle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, bAntiAlias);
-            return ret;
+            return this.ocx.DrawFillCircle(nDstLeft, nDstTop, nDiameter, nColorARGB, bAntiAlias);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawFillEllipse(int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawFillEllipse", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, false);
-            return ret;
+            return this.ocx.DrawFillEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, false);
         }
 
         public virtual GdPicturePro5.GdPictureStatus DrawFillEllipse(int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB, bool bAntiAlias) {
             if ((this.ocx == null)) {
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawFillEllipse", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus ret = this.ocx.DrawFillEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
-            return ret;
+            return this.ocx.DrawFillEllipse(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
         }
 
         /// <summary>

@@ -18,9 +18,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ADRGetCloserTemplateForFileICM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.ADRGetCloserTemplateForFileICM(sFilePath);
-        
-            return returnValue;
+            return ocx.ADRGetCloserTemplateForFileICM(sFilePath);
         }
 
         public virtual double ADRGetLastRelevance()
@@ -29,9 +27,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ADRGetLastRelevance", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
             // The explicit cast to double keeps the public return type fixed to double.
-            double returnValue = (double)ocx.ADRGetLastRelevance();
-        
-            return returnValue;
+            return (double)ocx.ADRGetLastRelevance();
         }
 
         /// <summary>
@@ -43,9 +39,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromFile(sFilePath);
-        
-            return returnValue;
+            return ocx.TiffCreateMultiPageFromFile(sFilePath);
         }
 
         public virtual int TiffCreateMultiPageFromFileICM(string sFilePath)
@@ -53,9 +47,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromFileICM", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromFileICM(sFilePath);
-        
-            return returnValue;
+            return ocx.TiffCreateMultiPageFromFileICM(sFilePath);
         }
 
         public virtual int TiffCreateMultiPageFromGdPictureImage(int nImageID)
@@ -63,9 +55,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCreateMultiPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffCreateMultiPageFromGdPictureImage(nImageID);
-        
-            return returnValue;
+            return ocx.TiffCreateMultiPageFromGdPictureImage(nImageID);
         }
 
         public virtual bool TiffIsMultiPage(int nImageID)
@@ -73,9 +63,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffIsMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            bool returnValue = ocx.TiffIsMultiPage(nImageID);
-        
-            return returnValue;
+            return ocx.TiffIsMultiPage(nImageID);
         }
 
         /// <summary>
@@ -87,9 +75,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAppendPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAppendPageFromFile(nImageID, sFilePath);
-        
-            return returnValue;
+            return ocx.TiffAppendPageFromFile(nImageID, sFilePath);
         }
 
         public virtual GdPictureStatus TiffAppendPageFromGdPictureImage(int nImageID, int nAddImageID)
@@ -97,9 +83,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAppendPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAppendPageFromGdPictureImage(nImageID, nAddImageID);
-        
-            return returnValue;
+            return ocx.TiffAppendPageFromGdPictureImage(nImageID, nAddImageID);
         }
 
         /// <summary>
@@ -111,9 +95,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffInsertPageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffInsertPageFromFile(nImageID, nPosition, sFilePath);
-        
-            return returnValue;
+            return ocx.TiffInsertPageFromFile(nImageID, nPosition, sFilePath);
         }
 
         public virtual GdPictureStatus TiffInsertPageFromGdPictureImage(int nImageID, int nPosition, int nAddImageID)
@@ -121,9 +103,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffInsertPageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffInsertPageFromGdPictureImage(nImageID, nPosition, nAddImageID);
-        
-            return returnValue;
+            return ocx.TiffInsertPageFromGdPictureImage(nImageID, nPosition, nAddImageID);
         }
 
         public virtual GdPictureStatus TiffSwapPages(int nImageID, int nPage1, int nPage2)
@@ -131,9 +111,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSwapPages", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSwapPages(nImageID, nPage1, nPage2);
-        
-            return returnValue;
+            return ocx.TiffSwapPages(nImageID, nPage1, nPage2);
         }
 
         public virtual GdPictureStatus TiffDeletePage(int nImageID, int nPage)
@@ -141,9 +119,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffDeletePage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffDeletePage(nImageID, nPage);
-        
-            return returnValue;
+            return ocx.TiffDeletePage(nImageID, nPage);
         }
 
         public virtual GdPictureStatus TiffSaveMultiPageToFile(int nImageID, string sFilePath)
@@ -153,9 +129,7 @@ namespace AxGdPicturePro5
             
             // The short overload always saves with LZW compression. Callers who need another
             // scheme must use the three-argument form.
-            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, TifCompression.TiffCompressLZW);
-        
-            return returnValue;
+            return ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, TifCompression.TiffCompressLZW);
         }
 
         public virtual GdPictureStatus TiffSaveMultiPageToFile(int nImageID, string sFilePath, TifCompression nModeCompression)
@@ -163,9 +137,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveMultiPageToFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, nModeCompression);
-        
-            return returnValue;
+            return ocx.TiffSaveMultiPageToFile(nImageID, sFilePath, nModeCompression);
         }
 
         public virtual int TiffGetPageCount(int nImageID)
@@ -173,9 +145,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffGetPageCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.TiffGetPageCount(nImageID);
-        
-            return returnValue;
+            return ocx.TiffGetPageCount(nImageID);
         }
 
         public virtual GdPictureStatus TiffSelectPage(int nImageID, int nPage)
@@ -183,9 +153,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSelectPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSelectPage(nImageID, nPage);
-        
-            return returnValue;
+            return ocx.TiffSelectPage(nImageID, nPage);
         }
 
         /// <summary>
@@ -198,9 +166,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveAsNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage(sFilePath, TifCompression.TiffCompressLZW);
-        
-            return returnValue;
+            return ocx.TiffSaveAsNativeMultiPage(sFilePath, TifCompression.TiffCompressLZW);
         }
 
         public virtual GdPictureStatus TiffSaveAsNativeMultiPage(string sFilePath, TifCompression nModeCompression)
@@ -208,9 +174,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffSaveAsNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffSaveAsNativeMultiPage(sFilePath, nModeCompression);
-        
-            return returnValue;
+            return ocx.TiffSaveAsNativeMultiPage(sFilePath, nModeCompression);
         }
 
         /// <summary>
@@ -222,9 +186,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffCloseNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffCloseNativeMultiPage();
-        
-            return returnValue;
+            return ocx.TiffCloseNativeMultiPage();
         }
 
         public virtual GdPictureStatus TiffAddToNativeMultiPage(int nImageID)
@@ -232,9 +194,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffAddToNativeMultiPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffAddToNativeMultiPage(nImageID);
-        
-            return returnValue;
+            return ocx.TiffAddToNativeMultiPage(nImageID);
         }
 
         public virtual GdPictureStatus TiffMerge2Files(string sFilePath1, string sFilePath2, string sFileDest)
@@ -243,9 +203,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMerge2Files", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 
             // The three-path overload fixes the compression at LZW.
-            GdPictureStatus returnValue = ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, TifCompression.TiffCompressLZW);
-        
-            return returnValue;
+            return ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, TifCompression.TiffCompressLZW);
         }
 
         public virtual GdPictureStatus TiffMerge2Files(string sFilePath1, string sFilePath2, string sFileDest, TifCompression nModeCompression)
@@ -253,9 +211,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMerge2Files", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 
-            GdPictureStatus returnValue = ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, nModeCompression);
-        
-            return returnValue;
+            return ocx.TiffMerge2Files(sFilePath1, sFilePath2, sFileDest, nModeCompression);
         }
 
         /// <summary>
@@ -267,9 +223,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMergeFiles", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, sFileDest, TifCompression.TiffCompressLZW);
-        
-            return returnValue;
+            return ocx.TiffMergeFiles(ref sFilesPath, sFileDest, TifCompression.TiffCompressLZW);
         }
 
         public virtual GdPictureStatus TiffMergeFiles(ref Array sFilesPath, string sFileDest, TifCompression nModeCompression)
@@ -277,9 +231,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TiffMergeFiles", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.TiffMergeFiles(ref sFilesPath, sFileDest, nModeCompression);
-        
-            return returnValue;
+            return ocx.TiffMergeFiles(ref sFilesPath, sFileDest, nModeCompression);
         }
 
         public virtual int PdfAddFont(string sFontName)
@@ -288,9 +240,7 @@ namespace AxGdPicturePro5
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddFont", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
             // The short overload registers the font as neither bold nor italic.
-            int returnValue = ocx.PdfAddFont(sFontName, false, false);
-        
-            return returnValue;
+            return ocx.PdfAddFont(sFontName, false, false);
         }
 
         public virtual int PdfAddFont(string sFontName, bool bBold, bool bItalic)
@@ -298,9 +248,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddFont", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddFont(sFontName, bBold, bItalic);
-        
-            return returnValue;
+            return ocx.PdfAddFont(sFontName, bBold, bItalic);
         }
 
         public virtual int PdfAddImageFromFile(string sImagePath)
@@ -308,9 +256,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddImageFromFile", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddImageFromFile(sImagePath);
-        
-            return returnValue;
+            return ocx.PdfAddImageFromFile(sImagePath);
         }
 
         public virtual int PdfAddImageFromGdPictureImage(int nImageID)
@@ -318,9 +264,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfAddImageFromGdPictureImage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfAddImageFromGdPictureImage(nImageID);
-        
-            return returnValue;
+            return ocx.PdfAddImageFromGdPictureImage(nImageID);
         }
 
         public virtual void PdfDrawArc(float nDstX, float nDstY, float nRay, float nBorderWidth)
@@ -354,9 +298,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetImageHeight", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetImageHeight(nPdfImageNo);
-        
-            return returnValue;
+            return (float)ocx.PdfGetImageHeight(nPdfImageNo);
         }
 
         public virtual float PdfGetImageWidth(int nPdfImageNo)
@@ -364,9 +306,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetImageWidth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetImageWidth(nPdfImageNo);
-        
-            return returnValue;
+            return (float)ocx.PdfGetImageWidth(nPdfImageNo);
         }
 
         public virtual void PdfDrawFillRectangle(float nDstX, float nDstY, float nWidth, float nHeight, float nBorderWidth)
@@ -491,9 +431,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetTextWidth", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            float returnValue = (float)ocx.PdfGetTextWidth(sText, nFontID, nFontSize);
-        
-            return returnValue;
+            return (float)ocx.PdfGetTextWidth(sText, nFontID, nFontSize);
         }
 
         public virtual void PdfDrawTextAlign(float nDstX, float nDstY, string sText, int nFontID, int nFontSize, int nTextAlign)
@@ -517,9 +455,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfGetCurrentPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfGetCurrentPage();
-        
-            return returnValue;
+            return ocx.PdfGetCurrentPage();
         }
 
         /// <summary>
@@ -531,9 +467,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfNewPage", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            int returnValue = ocx.PdfNewPage();
-        
-            return returnValue;
+            return ocx.PdfNewPage();
         }
 
         public virtual bool PdfNewPdf(string sFilePath)
@@ -564,8 +498,7 @@ namespace AxGdPicturePro5
             // TargetInvocationException, not as they would from a direct call. The result is
             // unboxed to bool, so a different return type would fail here with
             // InvalidCastException.
-            bool returnValue = (bool)method.Invoke(ocx, args);
-            return returnValue;
+            return (bool)method.Invoke(ocx, args);
         }
 
         public virtual bool PdfNewPdf(string sFilePath, string sTitle, string sCreator, string sAuthor, string sProducer)
@@ -573,9 +506,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfNewPdf", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            bool returnValue = ocx.PdfNewPdf(sFilePath, sTitle, sCreator, sAuthor, sProducer);
-        
-            return returnValue;
+            return ocx.PdfNewPdf(sFilePath, sTitle, sCreator, sAuthor, sProducer);
         }
 
         public virtual GdPictureStatus PdfCreateFromMultipageTIFF(int nImageID, string sPdfFileDest)
@@ -601,8 +532,7 @@ namespace AxGdPicturePro5
             System.Reflection.MethodInfo method = _Imaging.GetMethod("PdfCreateFromMultipageTIFF");
             // The boxed result is cast to GdPictureStatus. Component failures arrive wrapped in
             // TargetInvocationException, not as the status value.
-            GdPictureStatus returnValue = (GdPictureStatus)method.Invoke(ocx, args);
-            return returnValue;
+            return (GdPictureStatus)method.Invoke(ocx, args);
         }
 
         public virtual GdPictureStatus PdfCreateFromMultipageTIFF(int nImageID, string sPdfFileDest, string sTitle, string sCreator, string sAuthor, string sProducer)
@@ -610,9 +540,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateFromMultipageTIFF", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.PdfCreateFromMultipageTIFF(nImageID, sPdfFileDest, sTitle, sCreator, sAuthor, sProducer);
-        
-            return returnValue;
+            return ocx.PdfCreateFromMultipageTIFF(nImageID, sPdfFileDest, sTitle, sCreator, sAuthor, sProducer);
         }
 
         /// <summary>
@@ -635,9 +563,7 @@ namespace AxGdPicturePro5
             // Converts the framework's opaque black to a packed ARGB int and casts it to the
             // component's color enum. Alpha is 255, so the fill is fully opaque. Anti-aliasing is
             // off for this overload.
-            GdPictureStatus returnValue = ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, (GdPicturePro5.Colors)Color.Black.ToArgb(), false);
-        
-            return returnValue;
+            return ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, (GdPicturePro5.Colors)Color.Black.ToArgb(), false);
         }
 
         public virtual GdPictureStatus DrawFillRectangle(int nDstLeft, int nDstTop, int nWidth, int nHeight, GdPicturePro5.Colors nColorARGB, bool bAntiAlias)
@@ -645,9 +571,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawFillRectangle", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
-        
-            return returnValue;
+            return ocx.DrawFillRectangle(nDstLeft, nDstTop, nWidth, nHeight, nColorARGB, bAntiAlias);
         }
 
         /// <summary>
@@ -661,9 +585,7 @@ namespace AxGdPicturePro5
             
             // The point array is also passed by reference and forwarded without checking its
             // length or element type.
-            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, false);
-        
-            return returnValue;
+            return ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, false);
         }
 
         public virtual GdPictureStatus DrawGradientCurves(ref Array arPoints, int nPenWidth, GdPicturePro5.Colors nStartColor, ref GdPicturePro5.Colors nEndColor, bool bAntiAlias)
@@ -671,9 +593,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawGradientCurves", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, bAntiAlias);
-        
-            return returnValue;
+            return ocx.DrawGradientCurves(ref arPoints, nPenWidth, nStartColor, ref nEndColor, bAntiAlias);
         }
 
         public virtual GdPictureStatus DrawGradientLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, GdPicturePro5.Colors nStartColor, GdPicturePro5.Colors nEndColor)
@@ -683,9 +603,7 @@ namespace AxGdPicturePro5
             
             // The short gradient line overload disables anti-aliasing. Everything else is
             // forwarded unchanged.
-            GdPictureStatus returnValue = ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, false);
-        
-            return returnValue;
+            return ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, false);
         }
 
         public virtual GdPictureStatus DrawGradientLine(int nSrcLeft, int nSrcTop, int nDstLeft, int nDstTop, int nPenWidth, GdPicturePro5.Colors nStartColor, GdPicturePro5.Colors nEndColor, bool bAntiAlias)
@@ -693,9 +611,7 @@ namespace AxGdPicturePro5
             if (ocx == null)
                 throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("DrawGradientLine", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
             
-            GdPictureStatus returnValue = ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, bAntiAlias);
-        
-            return returnValue;
+            return ocx.DrawGradientLine(nSrcLeft, nSrcTop, nDstLeft, nDstTop, nPenWidth, nStartColor, nEndColor, bAntiAlias);
         }
     }
 }

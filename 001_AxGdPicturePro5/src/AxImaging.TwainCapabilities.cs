@@ -15,8 +15,7 @@ namespace AxGdPicturePro5 {
             }
             // The window handle travels as a 32-bit int. A handle held as an IntPtr must be
             // narrowed by the caller before this call.
-            bool retVal = this.ocx.PrintImageDialogBySizeHWND(hwnd, nDstLeft, nDstTop, nWidth, nHeight);
-            return retVal;
+            return this.ocx.PrintImageDialogBySizeHWND(hwnd, nDstLeft, nDstTop, nWidth, nHeight);
         }
         
         public virtual int GetGdPictureImageDC(int nImageID) {
@@ -25,8 +24,7 @@ namespace AxGdPicturePro5 {
             }
             // The device context handle comes back as a 32-bit int. ReleaseGdPictureImageDC takes
             // an int hdc, so keep this value unchanged so it can be handed back there.
-            int retVal = this.ocx.GetGdPictureImageDC(nImageID);
-            return retVal;
+            return this.ocx.GetGdPictureImageDC(nImageID);
         }
         
         public virtual GdPicturePro5.GdPictureStatus ReleaseGdPictureImageDC(int hdc) {
@@ -35,16 +33,14 @@ namespace AxGdPicturePro5 {
             }
             // Pass the same int handle that GetGdPictureImageDC returned. This wrapper adds no
             // tracking of its own, so pairing the two calls is up to the caller.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.ReleaseGdPictureImageDC(hdc);
-            return retVal;
+            return this.ocx.ReleaseGdPictureImageDC(hdc);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SaveAsPBM(string sFilePath) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("SaveAsPBM", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsPBM(sFilePath);
-            return retVal;
+            return this.ocx.SaveAsPBM(sFilePath);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SaveAsJP2(string sFilePath) {
@@ -54,24 +50,21 @@ namespace AxGdPicturePro5 {
             // This overload always forwards a fixed rate of 16, so it behaves exactly like
             // SaveAsJP2(sFilePath, 16). If that default ever changes, change it here only, because
             // the two-argument overload passes the caller's rate through untouched.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJP2(sFilePath, 16);
-            return retVal;
+            return this.ocx.SaveAsJP2(sFilePath, 16);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SaveAsJP2(string sFilePath, int nRate) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("SaveAsJP2", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsJP2(sFilePath, nRate);
-            return retVal;
+            return this.ocx.SaveAsJP2(sFilePath, nRate);
         }
         
         public virtual GdPicturePro5.GdPictureStatus SaveAsTIFFjpg(string sFilePath) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("SaveAsTIFFjpg", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.SaveAsTIFFjpg(sFilePath);
-            return retVal;
+            return this.ocx.SaveAsTIFFjpg(sFilePath);
         }
         
         public virtual GdPicturePro5.GdPictureStatus TwainAcquireToFile(string sFilePath) {
@@ -81,8 +74,7 @@ namespace AxGdPicturePro5 {
             // This overload passes 0 as the window handle, so it behaves exactly like
             // TwainAcquireToFile(sFilePath, 0). Callers that need a specific owner window must use
             // the two-argument overload.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.TwainAcquireToFile(sFilePath, 0);
-            return retVal;
+            return this.ocx.TwainAcquireToFile(sFilePath, 0);
         }
         
         public virtual GdPicturePro5.GdPictureStatus TwainAcquireToFile(string sFilePath, int hwnd) {
@@ -91,8 +83,7 @@ namespace AxGdPicturePro5 {
             }
             // The caller's hwnd is forwarded unchanged, so a value of 0 here gives the same call
             // the one-argument overload makes.
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.TwainAcquireToFile(sFilePath, hwnd);
-            return retVal;
+            return this.ocx.TwainAcquireToFile(sFilePath, hwnd);
         }
         
         public virtual bool TwainLogStart(string sLogPath) {
@@ -101,8 +92,7 @@ namespace AxGdPicturePro5 {
             }
             // The result tells whether logging started. TwainLogStop takes no arguments, so it is
             // meant to end whatever this call began.
-            bool retVal = this.ocx.TwainLogStart(sLogPath);
-            return retVal;
+            return this.ocx.TwainLogStart(sLogPath);
         }
         
         public virtual void TwainLogStop() {
@@ -121,16 +111,14 @@ namespace AxGdPicturePro5 {
             // arValues is passed by reference, so the control may hand back a different array than
             // the one supplied. Callers should read the array again after the call rather than
             // keep a reference taken before it.
-            int retVal = this.ocx.TwainGetAvailableImageFileFormat(ref arValues);
-            return retVal;
+            return this.ocx.TwainGetAvailableImageFileFormat(ref arValues);
         }
         
         public virtual int TwainGetAvailableImageFileFormatCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableImageFileFormatCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetAvailableImageFileFormatCount();
-            return retVal;
+            return this.ocx.TwainGetAvailableImageFileFormatCount();
         }
         
         /// <summary>
@@ -141,8 +129,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableImageFileFormatNo", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.TwainImageFileFormats retVal = this.ocx.TwainGetAvailableImageFileFormatNo(nNumber);
-            return retVal;
+            return this.ocx.TwainGetAvailableImageFileFormatNo(nNumber);
         }
         
         public virtual bool TwainSetCurrentImageFileFormat(GdPicturePro5.TwainImageFileFormats nImageFileFormat) {
@@ -151,8 +138,7 @@ namespace AxGdPicturePro5 {
             }
             // The bool result reports whether the control accepted the format. A false leaves the
             // current format as the control had it.
-            bool retVal = this.ocx.TwainSetCurrentImageFileFormat(nImageFileFormat);
-            return retVal;
+            return this.ocx.TwainSetCurrentImageFileFormat(nImageFileFormat);
         }
         
         public virtual int TwainGetCurrentImageFileFormat() {
@@ -162,8 +148,7 @@ namespace AxGdPicturePro5 {
             // The file format is returned as a plain int, while TwainSetCurrentImageFileFormat
             // takes a TwainImageFileFormats. A caller round-tripping the value must cast it to
             // that type.
-            int retVal = this.ocx.TwainGetCurrentImageFileFormat();
-            return retVal;
+            return this.ocx.TwainGetCurrentImageFileFormat();
         }
         
         public virtual bool TwainSetCurrentCompression(GdPicturePro5.TwainCompression nCompression) {
@@ -172,8 +157,7 @@ namespace AxGdPicturePro5 {
             }
             // The result reports acceptance of the compression. Read it back with
             // TwainGetCurrentCompression to confirm.
-            bool retVal = this.ocx.TwainSetCurrentCompression(nCompression);
-            return retVal;
+            return this.ocx.TwainSetCurrentCompression(nCompression);
         }
         
         public virtual int TwainGetCurrentCompression() {
@@ -182,8 +166,7 @@ namespace AxGdPicturePro5 {
             }
             // Compression is read back as an int but set through the TwainCompression type in
             // TwainSetCurrentCompression. Cast the value when feeding it back.
-            int retVal = this.ocx.TwainGetCurrentCompression();
-            return retVal;
+            return this.ocx.TwainGetCurrentCompression();
         }
         
         public virtual int TwainGetAvailableCompression(ref Array arValues) {
@@ -192,16 +175,14 @@ namespace AxGdPicturePro5 {
             }
             // The available compressions come back through the referenced array. The int result is
             // the value the control returns alongside it.
-            int retVal = this.ocx.TwainGetAvailableCompression(ref arValues);
-            return retVal;
+            return this.ocx.TwainGetAvailableCompression(ref arValues);
         }
         
         public virtual int TwainGetAvailableCompressionCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableCompressionCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetAvailableCompressionCount();
-            return retVal;
+            return this.ocx.TwainGetAvailableCompressionCount();
         }
         
         /// <summary>
@@ -212,48 +193,42 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableCompressionNo", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.TwainCompression retVal = this.ocx.TwainGetAvailableCompressionNo(nNumber);
-            return retVal;
+            return this.ocx.TwainGetAvailableCompressionNo(nNumber);
         }
         
         public virtual bool TwainIsFileTransferModeAvailable() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsFileTransferModeAvailable", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsFileTransferModeAvailable();
-            return retVal;
+            return this.ocx.TwainIsFileTransferModeAvailable();
         }
         
         public virtual bool TwainIsAutomaticBorderDetectionEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutomaticBorderDetectionEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutomaticBorderDetectionEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutomaticBorderDetectionEnabled();
         }
         
         public virtual bool TwainIsAutomaticDeskewEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutomaticDeskewEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutomaticDeskewEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutomaticDeskewEnabled();
         }
         
         public virtual bool TwainIsAutomaticDiscardBlankPagesAvailable() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutomaticDiscardBlankPagesAvailable", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutomaticDiscardBlankPagesAvailable();
-            return retVal;
+            return this.ocx.TwainIsAutomaticDiscardBlankPagesAvailable();
         }
         
         public virtual bool TwainIsAutomaticDiscardBlankPagesEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutomaticDiscardBlankPagesEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutomaticDiscardBlankPagesEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutomaticDiscardBlankPagesEnabled();
         }
         
         public virtual bool TwainSetAutomaticDiscardBlankPages(bool bAutoDiscard) {
@@ -261,64 +236,56 @@ namespace AxGdPicturePro5 {
                 throw new AxHost.InvalidActiveXStateException("TwainSetAutomaticDiscardBlankPages", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             // The bool returned reports whether the setting was accepted.
-            bool retVal = this.ocx.TwainSetAutomaticDiscardBlankPages(bAutoDiscard);
-            return retVal;
+            return this.ocx.TwainSetAutomaticDiscardBlankPages(bAutoDiscard);
         }
         
         public virtual bool TwainIsAutomaticRotationEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutomaticRotationEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutomaticRotationEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutomaticRotationEnabled();
         }
         
         public virtual bool TwainIsAutoScanAvailable() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoScanAvailable", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoScanAvailable();
-            return retVal;
+            return this.ocx.TwainIsAutoScanAvailable();
         }
         
         public virtual bool TwainIsAutoScanEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoScanEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoScanEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutoScanEnabled();
         }
         
         public virtual bool TwainIsAutoFeedAvailable() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoFeedAvailable", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoFeedAvailable();
-            return retVal;
+            return this.ocx.TwainIsAutoFeedAvailable();
         }
         
         public virtual bool TwainIsAutoFeedEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoFeedEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoFeedEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutoFeedEnabled();
         }
         
         public virtual bool TwainIsAutoBrightnessAvailable() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoBrightnessAvailable", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoBrightnessAvailable();
-            return retVal;
+            return this.ocx.TwainIsAutoBrightnessAvailable();
         }
         
         public virtual bool TwainIsAutoBrightnessEnabled() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoBrightnessEnabled", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoBrightnessEnabled();
-            return retVal;
+            return this.ocx.TwainIsAutoBrightnessEnabled();
         }
         
         public virtual double CountColor(int nARGBColor) {
@@ -327,8 +294,7 @@ namespace AxGdPicturePro5 {
             }
             // The control's result is cast explicitly to double. The public signature therefore
             // stays double whatever numeric type the underlying interface reports.
-            double retVal = ((double)(this.ocx.CountColor(nARGBColor)));
-            return retVal;
+            return ((double)(this.ocx.CountColor(nARGBColor)));
         }
         
         public virtual double GetDistance(int nLeft1, int nTop1, int nLeft2, int nTop2) {
@@ -337,40 +303,35 @@ namespace AxGdPicturePro5 {
             }
             // The control's result is cast to double here as well, so the distance between the two
             // points is exposed as a double.
-            double retVal = ((double)(this.ocx.GetDistance(nLeft1, nTop1, nLeft2, nTop2)));
-            return retVal;
+            return ((double)(this.ocx.GetDistance(nLeft1, nTop1, nLeft2, nTop2)));
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxParasite4() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("FxParasite4", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.FxParasite4();
-            return retVal;
+            return this.ocx.FxParasite4();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxFillHoleV() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("FxFillHoleV", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.FxFillHoleV();
-            return retVal;
+            return this.ocx.FxFillHoleV();
         }
         
         public virtual GdPicturePro5.GdPictureStatus FxFillHoleH() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("FxFillHoleH", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.GdPictureStatus retVal = this.ocx.FxFillHoleH();
-            return retVal;
+            return this.ocx.FxFillHoleH();
         }
         
         public virtual int TwainGetAvailableXResolutionsCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableXResolutionsCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetAvailableXResolutionsCount();
-            return retVal;
+            return this.ocx.TwainGetAvailableXResolutionsCount();
         }
         
         public virtual int TwainGetAvailableXResolutionNo(int nNumber) {
@@ -379,8 +340,7 @@ namespace AxGdPicturePro5 {
             }
             // This wrapper does no bounds check on nNumber. Pair it with
             // TwainGetAvailableXResolutionsCount to stay in range.
-            int retVal = this.ocx.TwainGetAvailableXResolutionNo(nNumber);
-            return retVal;
+            return this.ocx.TwainGetAvailableXResolutionNo(nNumber);
         }
         
         public virtual int TwainGetAvailableYResolutions(ref Array arValues) {
@@ -389,16 +349,14 @@ namespace AxGdPicturePro5 {
             }
             // The Y resolutions are returned through arValues by reference. This is the array form
             // of the count-and-index pair below.
-            int retVal = this.ocx.TwainGetAvailableYResolutions(ref arValues);
-            return retVal;
+            return this.ocx.TwainGetAvailableYResolutions(ref arValues);
         }
         
         public virtual int TwainGetAvailableYResolutionsCount() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableYResolutionsCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetAvailableYResolutionsCount();
-            return retVal;
+            return this.ocx.TwainGetAvailableYResolutionsCount();
         }
         
         public virtual int TwainGetAvailableYResolutionNo(int nNumber) {
@@ -407,16 +365,14 @@ namespace AxGdPicturePro5 {
             }
             // The index is passed straight through. Keep it within the count that
             // TwainGetAvailableYResolutionsCount reports.
-            int retVal = this.ocx.TwainGetAvailableYResolutionNo(nNumber);
-            return retVal;
+            return this.ocx.TwainGetAvailableYResolutionNo(nNumber);
         }
         
         public virtual int TwainGetAvailableCapValuesCount(GdPicturePro5.TwainCapabilities nCap) {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetAvailableCapValuesCount", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetAvailableCapValuesCount(nCap);
-            return retVal;
+            return this.ocx.TwainGetAvailableCapValuesCount(nCap);
         }
         
         public virtual int TwainGetAvailableCapValuesNumeric(GdPicturePro5.TwainCapabilities nCap, ref Array arValues) {
@@ -425,8 +381,7 @@ namespace AxGdPicturePro5 {
             }
             // The capability values come back through arValues by reference, next to the int
             // result. Use the array the caller holds after the call, not one captured beforehand.
-            int retVal = this.ocx.TwainGetAvailableCapValuesNumeric(nCap, ref arValues);
-            return retVal;
+            return this.ocx.TwainGetAvailableCapValuesNumeric(nCap, ref arValues);
         }
         
         public virtual int TwainGetAvailableCapValuesString(GdPicturePro5.TwainCapabilities nCap, ref Array arValues) {
@@ -436,8 +391,7 @@ namespace AxGdPicturePro5 {
             // This is the string counterpart of TwainGetAvailableCapValuesNumeric. It uses the
             // same by-reference array contract, and the array is only meaningful for capabilities
             // the control reports as string-valued.
-            int retVal = this.ocx.TwainGetAvailableCapValuesString(nCap, ref arValues);
-            return retVal;
+            return this.ocx.TwainGetAvailableCapValuesString(nCap, ref arValues);
         }
         
         public virtual double TwainGetAvailableCapValueNoNumeric(GdPicturePro5.TwainCapabilities nCap, int nNumber) {
@@ -446,8 +400,7 @@ namespace AxGdPicturePro5 {
             }
             // The same explicit cast to double applies here. The per-index numeric value always
             // reaches the caller as a double.
-            double retVal = ((double)(this.ocx.TwainGetAvailableCapValueNoNumeric(nCap, nNumber)));
-            return retVal;
+            return ((double)(this.ocx.TwainGetAvailableCapValueNoNumeric(nCap, nNumber)));
         }
         
         public virtual string TwainGetAvailableCapValueNoString(GdPicturePro5.TwainCapabilities nCap, int nNumber) {
@@ -456,8 +409,7 @@ namespace AxGdPicturePro5 {
             }
             // Both the capability and the index are forwarded unchecked. The count from
             // TwainGetAvailableCapValuesCount for the same nCap is the limit to respect.
-            string retVal = this.ocx.TwainGetAvailableCapValueNoString(nCap, nNumber);
-            return retVal;
+            return this.ocx.TwainGetAvailableCapValueNoString(nCap, nNumber);
         }
         
         /// <summary>
@@ -469,8 +421,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCapCurrentNumeric", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainGetCapCurrentNumeric(nCap, ref nCurrentValue);
-            return retVal;
+            return this.ocx.TwainGetCapCurrentNumeric(nCap, ref nCurrentValue);
         }
         
         /// <summary>
@@ -482,8 +433,7 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCapRangeNumeric", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainGetCapRangeNumeric(nCap, ref nMinValue, ref nMaxValue, ref nStepValue);
-            return retVal;
+            return this.ocx.TwainGetCapRangeNumeric(nCap, ref nMinValue, ref nMaxValue, ref nStepValue);
         }
         
         /// <summary>
@@ -494,24 +444,21 @@ namespace AxGdPicturePro5 {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCapCurrentString", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainGetCapCurrentString(nCap, ref sCurrentValue);
-            return retVal;
+            return this.ocx.TwainGetCapCurrentString(nCap, ref sCurrentValue);
         }
         
         public virtual bool TwainHasFeeder() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainHasFeeder", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainHasFeeder();
-            return retVal;
+            return this.ocx.TwainHasFeeder();
         }
         
         public virtual bool TwainIsFeederSelected() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsFeederSelected", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsFeederSelected();
-            return retVal;
+            return this.ocx.TwainIsFeederSelected();
         }
         
         public virtual bool TwainSelectFeeder(bool bSelectFeeder) {
@@ -520,24 +467,21 @@ namespace AxGdPicturePro5 {
             }
             // The result reports whether the change was applied. TwainIsFeederSelected can confirm
             // the current state.
-            bool retVal = this.ocx.TwainSelectFeeder(bSelectFeeder);
-            return retVal;
+            return this.ocx.TwainSelectFeeder(bSelectFeeder);
         }
         
         public virtual bool TwainIsAutoFeedOn() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsAutoFeedOn", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsAutoFeedOn();
-            return retVal;
+            return this.ocx.TwainIsAutoFeedOn();
         }
         
         public virtual bool TwainIsFeederLoaded() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainIsFeederLoaded", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainIsFeederLoaded();
-            return retVal;
+            return this.ocx.TwainIsFeederLoaded();
         }
         
         public virtual bool TwainSetCapCurrentNumeric(GdPicturePro5.TwainCapabilities nCap, GdPicturePro5.TwainItemTypes nItemType, int nNewValue) {
@@ -548,8 +492,7 @@ namespace AxGdPicturePro5 {
             // TwainGetAvailableCapValueNoNumeric report values as double. A fractional value read
             // back from the control therefore cannot be written through this method without first
             // being converted to a whole number.
-            bool retVal = this.ocx.TwainSetCapCurrentNumeric(nCap, nItemType, nNewValue);
-            return retVal;
+            return this.ocx.TwainSetCapCurrentNumeric(nCap, nItemType, nNewValue);
         }
         
         public virtual bool TwainSetCapCurrentString(GdPicturePro5.TwainCapabilities nCap, GdPicturePro5.TwainItemTypes nItemType, string sNewValue) {
@@ -558,8 +501,7 @@ namespace AxGdPicturePro5 {
             }
             // The string value is forwarded with its item type. The bool reports whether the
             // control accepted it.
-            bool retVal = this.ocx.TwainSetCapCurrentString(nCap, nItemType, sNewValue);
-            return retVal;
+            return this.ocx.TwainSetCapCurrentString(nCap, nItemType, sNewValue);
         }
         
         public virtual bool TwainResetCap(GdPicturePro5.TwainCapabilities nCap) {
@@ -568,8 +510,7 @@ namespace AxGdPicturePro5 {
             }
             // This passes only the capability. Whatever value the reset leaves is decided by the
             // control.
-            bool retVal = this.ocx.TwainResetCap(nCap);
-            return retVal;
+            return this.ocx.TwainResetCap(nCap);
         }
         
         public virtual GdPicturePro5.TwainItemTypes TwainGetCapItemType(GdPicturePro5.TwainCapabilities nCap) {
@@ -578,24 +519,21 @@ namespace AxGdPicturePro5 {
             }
             // The item type returned here is the same type that TwainSetCapCurrentNumeric and
             // TwainSetCapCurrentString take as nItemType.
-            GdPicturePro5.TwainItemTypes retVal = this.ocx.TwainGetCapItemType(nCap);
-            return retVal;
+            return this.ocx.TwainGetCapItemType(nCap);
         }
         
         public virtual int TwainGetCurrentBitDepth() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentBitDepth", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentBitDepth();
-            return retVal;
+            return this.ocx.TwainGetCurrentBitDepth();
         }
         
         public virtual int TwainGetCurrentThreshold() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentThreshold", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentThreshold();
-            return retVal;
+            return this.ocx.TwainGetCurrentThreshold();
         }
         
         public virtual bool TwainSetCurrentThreshold(int nThreshold) {
@@ -604,24 +542,21 @@ namespace AxGdPicturePro5 {
             }
             // The threshold is sent as an int, the same type TwainGetCurrentThreshold returns, so
             // read and write round-trip without conversion.
-            bool retVal = this.ocx.TwainSetCurrentThreshold(nThreshold);
-            return retVal;
+            return this.ocx.TwainSetCurrentThreshold(nThreshold);
         }
         
         public virtual bool TwainHasCameraPreviewUI() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainHasCameraPreviewUI", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            bool retVal = this.ocx.TwainHasCameraPreviewUI();
-            return retVal;
+            return this.ocx.TwainHasCameraPreviewUI();
         }
         
         public virtual int TwainGetCurrentPlanarChunky() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentPlanarChunky", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentPlanarChunky();
-            return retVal;
+            return this.ocx.TwainGetCurrentPlanarChunky();
         }
         
         public virtual bool TwainSetCurrentPlanarChunky(int nPlanarChunky) {
@@ -629,16 +564,14 @@ namespace AxGdPicturePro5 {
                 throw new AxHost.InvalidActiveXStateException("TwainSetCurrentPlanarChunky", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             // Values are plain ints both ways, matching TwainGetCurrentPlanarChunky.
-            bool retVal = this.ocx.TwainSetCurrentPlanarChunky(nPlanarChunky);
-            return retVal;
+            return this.ocx.TwainSetCurrentPlanarChunky(nPlanarChunky);
         }
         
         public virtual int TwainGetCurrentPixelFlavor() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentPixelFlavor", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentPixelFlavor();
-            return retVal;
+            return this.ocx.TwainGetCurrentPixelFlavor();
         }
         
         public virtual bool TwainSetCurrentPixelFlavor(int nPixelFlavor) {
@@ -646,64 +579,56 @@ namespace AxGdPicturePro5 {
                 throw new AxHost.InvalidActiveXStateException("TwainSetCurrentPixelFlavor", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
             // This takes the same int form that TwainGetCurrentPixelFlavor returns.
-            bool retVal = this.ocx.TwainSetCurrentPixelFlavor(nPixelFlavor);
-            return retVal;
+            return this.ocx.TwainSetCurrentPixelFlavor(nPixelFlavor);
         }
         
         public virtual int TwainGetCurrentBrightness() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentBrightness", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentBrightness();
-            return retVal;
+            return this.ocx.TwainGetCurrentBrightness();
         }
         
         public virtual int TwainGetCurrentContrast() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentContrast", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentContrast();
-            return retVal;
+            return this.ocx.TwainGetCurrentContrast();
         }
         
         public virtual GdPicturePro5.TwainPixelType TwainGetCurrentPixelType() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentPixelType", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            GdPicturePro5.TwainPixelType retVal = this.ocx.TwainGetCurrentPixelType();
-            return retVal;
+            return this.ocx.TwainGetCurrentPixelType();
         }
         
         public virtual int TwainGetCurrentResolution() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentResolution", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetCurrentResolution();
-            return retVal;
+            return this.ocx.TwainGetCurrentResolution();
         }
         
         public virtual string TwainGetCurrentSourceName() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetCurrentSourceName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string retVal = this.ocx.TwainGetCurrentSourceName();
-            return retVal;
+            return this.ocx.TwainGetCurrentSourceName();
         }
         
         public virtual string TwainGetDefaultSourceName() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetDefaultSourceName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string retVal = this.ocx.TwainGetDefaultSourceName();
-            return retVal;
+            return this.ocx.TwainGetDefaultSourceName();
         }
         
         public virtual int TwainGetDuplexMode() {
             if ((this.ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TwainGetDuplexMode", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int retVal = this.ocx.TwainGetDuplexMode();
-            return retVal;
+            return this.ocx.TwainGetDuplexMode();
         }
     }
 }

@@ -19,8 +19,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetHideUI",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainGetHideUI();
-			return ret;
+			return ocx.TwainGetHideUI();
 		}
 		/// <summary>
 		/// The condition and result codes reflect the control's most recent Twain operation, so
@@ -32,8 +31,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetLastConditionCode",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.TwainConditionCode ret = ocx.TwainGetLastConditionCode();
-			return ret;
+			return ocx.TwainGetLastConditionCode();
 		}
 		public virtual GdPicturePro5.TwainResultCode TwainGetLastResultCode()
 		{
@@ -41,8 +39,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetLastResultCode",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.TwainResultCode ret = ocx.TwainGetLastResultCode();
-			return ret;
+			return ocx.TwainGetLastResultCode();
 		}
 		public virtual GdPicturePro5.TwainPaperSize TwainGetPaperSize()
 		{
@@ -50,8 +47,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetPaperSize",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.TwainPaperSize ret = ocx.TwainGetPaperSize();
-			return ret;
+			return ocx.TwainGetPaperSize();
 		}
 		/// <summary>
 		/// arValues is passed by reference, so the control may replace the caller's array; the
@@ -63,8 +59,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePaperSize",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Int32 ret = ocx.TwainGetAvailablePaperSize(ref arValues);
-			return ret;
+			return ocx.TwainGetAvailablePaperSize(ref arValues);
 		}
 		public virtual System.Int32 TwainGetAvailablePaperSizeCount()
 		{
@@ -72,8 +67,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePaperSizeCount",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Int32 ret = ocx.TwainGetAvailablePaperSizeCount();
-			return ret;
+			return ocx.TwainGetAvailablePaperSizeCount();
 		}
 		/// <summary>
 		/// nNumber is forwarded as given; no range check against TwainGetAvailablePaperSizeCount is
@@ -85,8 +79,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailablePaperSizeNo",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.TwainPaperSize ret = ocx.TwainGetAvailablePaperSizeNo(nNumber);
-			return ret;
+			return ocx.TwainGetAvailablePaperSizeNo(nNumber);
 		}
 		public virtual System.Double TwainGetPhysicalHeight()
 		{
@@ -94,8 +87,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetPhysicalHeight",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Double ret = ocx.TwainGetPhysicalHeight();
-			return ret;
+			return ocx.TwainGetPhysicalHeight();
 		}
 		public virtual System.Double TwainGetPhysicalWidth()
 		{
@@ -103,8 +95,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetPhysicalWidth",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Double ret = ocx.TwainGetPhysicalWidth();
-			return ret;
+			return ocx.TwainGetPhysicalWidth();
 		}
 		public virtual System.Int32 TwainGetSourceCount()
 		{
@@ -112,8 +103,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetSourceCount",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Int32 ret = ocx.TwainGetSourceCount();
-			return ret;
+			return ocx.TwainGetSourceCount();
 		}
 		/// <summary>
 		/// nSourceNo is forwarded unchecked; the valid range is whatever the control accepts
@@ -125,8 +115,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetSourceName",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.String ret = ocx.TwainGetSourceName(nSourceNo);
-			return ret;
+			return ocx.TwainGetSourceName(nSourceNo);
 		}
 		/// <summary>
 		/// Returns the control's current Twain state. Some setters may only take effect in certain
@@ -138,8 +127,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetState",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.TwainStatus ret = ocx.TwainGetState();
-			return ret;
+			return ocx.TwainGetState();
 		}
 		public virtual System.Boolean TwainIsAvailable()
 		{
@@ -147,8 +135,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAvailable",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsAvailable();
-			return ret;
+			return ocx.TwainIsAvailable();
 		}
 		public virtual System.Boolean TwainIsDuplexEnabled()
 		{
@@ -156,8 +143,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsDuplexEnabled",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsDuplexEnabled();
-			return ret;
+			return ocx.TwainIsDuplexEnabled();
 		}
 		public virtual System.Boolean TwainIsPixelTypeAvailable(GdPicturePro5.TwainPixelType nPixelType)
 		{
@@ -165,8 +151,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsPixelTypeAvailable",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsPixelTypeAvailable(nPixelType);
-			return ret;
+			return ocx.TwainIsPixelTypeAvailable(nPixelType);
 		}
 		public virtual System.Boolean TwainOpenDefaultSource()
 		{
@@ -174,8 +159,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainOpenDefaultSource",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainOpenDefaultSource();
-			return ret;
+			return ocx.TwainOpenDefaultSource();
 		}
 		public virtual System.Boolean TwainOpenSource(System.String sSourceName)
 		{
@@ -183,8 +167,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainOpenSource",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainOpenSource(sSourceName);
-			return ret;
+			return ocx.TwainOpenSource(sSourceName);
 		}
 		public virtual System.Boolean TwainResetImageLayout()
 		{
@@ -192,8 +175,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainResetImageLayout",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainResetImageLayout();
-			return ret;
+			return ocx.TwainResetImageLayout();
 		}
 		public virtual System.Boolean TwainSelectSource()
 		{
@@ -203,8 +185,7 @@ namespace AxGdPicturePro5
 			}
 			// Passes 0 as the window handle. Callers that need the dialog tied to a particular
 			// window use the overload that takes hwnd.
-			System.Boolean ret = ocx.TwainSelectSource(0);
-			return ret;
+			return ocx.TwainSelectSource(0);
 		}
 		public virtual System.Boolean TwainSelectSource(Int32 hwnd)
 		{
@@ -212,8 +193,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSelectSource",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSelectSource(hwnd);
-			return ret;
+			return ocx.TwainSelectSource(hwnd);
 		}
 		public virtual System.Boolean TwainSetAutoBrightness(System.Boolean bAutoBrightness)
 		{
@@ -221,8 +201,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutoBrightness",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutoBrightness(bAutoBrightness);
-			return ret;
+			return ocx.TwainSetAutoBrightness(bAutoBrightness);
 		}
 		public virtual System.Boolean TwainSetAutoFeed(System.Boolean bAutoFeed)
 		{
@@ -230,8 +209,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutoFeed",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutoFeed(bAutoFeed);
-			return ret;
+			return ocx.TwainSetAutoFeed(bAutoFeed);
 		}
 		public virtual System.Boolean TwainSetAutomaticBorderDetection(System.Boolean bAutoBorderDetect)
 		{
@@ -239,8 +217,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutomaticBorderDetection",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutomaticBorderDetection(bAutoBorderDetect);
-			return ret;
+			return ocx.TwainSetAutomaticBorderDetection(bAutoBorderDetect);
 		}
 		public virtual System.Boolean TwainIsAutomaticBorderDetectionAvailable()
 		{
@@ -248,8 +225,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAutomaticBorderDetectionAvailable",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsAutomaticBorderDetectionAvailable();
-			return ret;
+			return ocx.TwainIsAutomaticBorderDetectionAvailable();
 		}
 		public virtual System.Boolean TwainSetAutomaticDeskew(System.Boolean bAutoDeskew)
 		{
@@ -257,8 +233,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutomaticDeskew",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutomaticDeskew(bAutoDeskew);
-			return ret;
+			return ocx.TwainSetAutomaticDeskew(bAutoDeskew);
 		}
 		public virtual System.Boolean TwainIsAutomaticDeskewAvailable()
 		{
@@ -266,8 +241,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAutomaticDeskewAvailable",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsAutomaticDeskewAvailable();
-			return ret;
+			return ocx.TwainIsAutomaticDeskewAvailable();
 		}
 		public virtual System.Boolean TwainSetAutomaticRotation(System.Boolean bAutoRotate)
 		{
@@ -275,8 +249,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutomaticRotation",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutomaticRotation(bAutoRotate);
-			return ret;
+			return ocx.TwainSetAutomaticRotation(bAutoRotate);
 		}
 		public virtual System.Boolean TwainIsAutomaticRotationAvailable()
 		{
@@ -284,8 +257,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAutomaticRotationAvailable",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainIsAutomaticRotationAvailable();
-			return ret;
+			return ocx.TwainIsAutomaticRotationAvailable();
 		}
 		public virtual System.Boolean TwainSetAutoScan(System.Boolean bAutoScan)
 		{
@@ -293,8 +265,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutoScan",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetAutoScan(bAutoScan);
-			return ret;
+			return ocx.TwainSetAutoScan(bAutoScan);
 		}
 		public virtual System.Boolean TwainSetCurrentBitDepth(System.Int32 nBitDepth)
 		{
@@ -302,8 +273,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetCurrentBitDepth",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetCurrentBitDepth(nBitDepth);
-			return ret;
+			return ocx.TwainSetCurrentBitDepth(nBitDepth);
 		}
 		public virtual System.Boolean TwainSetCurrentBrightness(System.Int32 nBrightnessValue)
 		{
@@ -311,8 +281,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetCurrentBrightness",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetCurrentBrightness(nBrightnessValue);
-			return ret;
+			return ocx.TwainSetCurrentBrightness(nBrightnessValue);
 		}
 		public virtual System.Boolean TwainSetCurrentContrast(System.Int32 nContrastValue)
 		{
@@ -320,8 +289,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetCurrentContrast",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetCurrentContrast(nContrastValue);
-			return ret;
+			return ocx.TwainSetCurrentContrast(nContrastValue);
 		}
 		public virtual System.Boolean TwainSetCurrentPixelType(GdPicturePro5.TwainPixelType nPixelType)
 		{
@@ -329,8 +297,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetCurrentPixelType",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetCurrentPixelType(nPixelType);
-			return ret;
+			return ocx.TwainSetCurrentPixelType(nPixelType);
 		}
 		public virtual System.Boolean TwainSetCurrentResolution(System.Int32 nResolution)
 		{
@@ -338,8 +305,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetCurrentResolution",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetCurrentResolution(nResolution);
-			return ret;
+			return ocx.TwainSetCurrentResolution(nResolution);
 		}
 		/// <summary>
 		/// The Twain setters without a result give the caller no feedback; inspect state or the
@@ -371,8 +337,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetImageLayout",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetImageLayout(nLeft,nTop,nRight,nBottom);
-			return ret;
+			return ocx.TwainSetImageLayout(nLeft,nTop,nRight,nBottom);
 		}
 		public virtual void TwainSetHideUI(System.Boolean bHide)
 		{
@@ -388,8 +353,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetIndicators",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetIndicators(bShowIndicator);
-			return ret;
+			return ocx.TwainSetIndicators(bShowIndicator);
 		}
 		public virtual void TwainSetMultiTransfer(System.Boolean bMultiTransfer)
 		{
@@ -405,8 +369,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetPaperSize",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetPaperSize(nSize);
-			return ret;
+			return ocx.TwainSetPaperSize(nSize);
 		}
 		public virtual System.Boolean TwainSetXferCount(System.Int32 nXfers)
 		{
@@ -414,8 +377,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetXferCount",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainSetXferCount(nXfers);
-			return ret;
+			return ocx.TwainSetXferCount(nXfers);
 		}
 		public virtual System.Boolean TwainShowSetupDialogSource()
 		{
@@ -425,8 +387,7 @@ namespace AxGdPicturePro5
 			}
 			// Same as the parameterless source selector: sends 0 as the window handle, and the
 			// overload below lets the caller supply one.
-			System.Boolean ret = ocx.TwainShowSetupDialogSource(0);
-			return ret;
+			return ocx.TwainShowSetupDialogSource(0);
 		}
 		public virtual System.Boolean TwainShowSetupDialogSource(Int32 hwnd)
 		{
@@ -434,8 +395,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainShowSetupDialogSource",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainShowSetupDialogSource(hwnd);
-			return ret;
+			return ocx.TwainShowSetupDialogSource(hwnd);
 		}
 		/// <summary>
 		/// After unloading, sources must be opened again before further Twain capability calls.
@@ -446,8 +406,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainUnloadSourceManager",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Boolean ret = ocx.TwainUnloadSourceManager();
-			return ret;
+			return ocx.TwainUnloadSourceManager();
 		}
 		public virtual System.Double GetVersion()
 		{
@@ -455,8 +414,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetVersion",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			System.Double ret = ocx.GetVersion();
-			return ret;
+			return ocx.GetVersion();
 		}
 		public virtual System.Int32 GetIcon(ref System.Drawing.Image oInputPicture)
 		{
@@ -518,8 +476,7 @@ namespace AxGdPicturePro5
 			// Invoke returns a boxed value, and the cast assumes the interface method returns
 			// GdPictureStatus. An exception thrown inside the control arrives wrapped in
 			// TargetInvocationException, not in its original type.
-			GdPicturePro5.GdPictureStatus ret = (GdPicturePro5.GdPictureStatus)_UploadFileToFTPInfo.Invoke(ocx, _UploadFileToFTPParams);
-			return ret;
+			return (GdPicturePro5.GdPictureStatus)_UploadFileToFTPInfo.Invoke(ocx, _UploadFileToFTPParams);
 		}
 		public virtual GdPicturePro5.GdPictureStatus UploadFileToFTP(string sFilePath, string sHost, string sPath, string sLogin, string sPassword, int nFTPPort)
 		{
@@ -528,8 +485,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("UploadFileToFTP",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Login and password are forwarded as given; no validation happens here.
-			GdPicturePro5.GdPictureStatus ret = ocx.UploadFileToFTP(sFilePath,sHost,sPath,sLogin,sPassword,nFTPPort);
-			return ret;
+			return ocx.UploadFileToFTP(sFilePath,sHost,sPath,sLogin,sPassword,nFTPPort);
 		}
 		public virtual void SetHttpTransfertBufferSize(System.Int32 nBuffersize)
 		{
@@ -548,8 +504,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ClearImage",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.ClearImage(nColorARGB);
-			return ret;
+			return ocx.ClearImage(nColorARGB);
 		}
 		/// <summary>
 		/// nAngle and the fill colour are forwarded unchanged; the control decides how uncovered
@@ -561,8 +516,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("RotateAngleBackColor",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.RotateAngleBackColor(nAngle,nBackColor);
-			return ret;
+			return ocx.RotateAngleBackColor(nAngle,nBackColor);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeImage(System.Int32 nNewImageWidth, System.Int32 nNewImageHeight)
 		{
@@ -572,8 +526,7 @@ namespace AxGdPicturePro5
 			}
 			// This overload always uses bilinear interpolation; use the three-argument overload
 			// for another mode.
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeImage(nNewImageWidth,nNewImageHeight,GdPicturePro5.InterpolationMode.Bilinear);
-			return ret;
+			return ocx.ResizeImage(nNewImageWidth,nNewImageHeight,GdPicturePro5.InterpolationMode.Bilinear);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeImage(System.Int32 nNewImageWidth, System.Int32 nNewImageHeight, GdPicturePro5.InterpolationMode nInterpolationMode)
 		{
@@ -581,8 +534,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ResizeImage",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeImage(nNewImageWidth,nNewImageHeight,nInterpolationMode);
-			return ret;
+			return ocx.ResizeImage(nNewImageWidth,nNewImageHeight,nInterpolationMode);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeHeightRatio(System.Int32 nNewImageHeight)
 		{
@@ -592,8 +544,7 @@ namespace AxGdPicturePro5
 			}
 			// Fixed to bilinear interpolation, the same default the other resize and scale
 			// shortcuts use.
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeHeightRatio(nNewImageHeight,GdPicturePro5.InterpolationMode.Bilinear);
-			return ret;
+			return ocx.ResizeHeightRatio(nNewImageHeight,GdPicturePro5.InterpolationMode.Bilinear);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeHeightRatio(System.Int32 nNewImageHeight, GdPicturePro5.InterpolationMode nInterpolationMode)
 		{
@@ -601,8 +552,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ResizeHeightRatio",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeHeightRatio(nNewImageHeight,nInterpolationMode);
-			return ret;
+			return ocx.ResizeHeightRatio(nNewImageHeight,nInterpolationMode);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeWidthRatio(System.Int32 nNewImageWidth)
 		{
@@ -611,8 +561,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ResizeWidthRatio",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Fixed to bilinear interpolation; the other overload accepts an explicit mode.
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeWidthRatio(nNewImageWidth,GdPicturePro5.InterpolationMode.Bilinear);
-			return ret;
+			return ocx.ResizeWidthRatio(nNewImageWidth,GdPicturePro5.InterpolationMode.Bilinear);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ResizeWidthRatio(System.Int32 nNewImageWidth, GdPicturePro5.InterpolationMode nInterpolationMode)
 		{
@@ -620,8 +569,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ResizeWidthRatio",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.ResizeWidthRatio(nNewImageWidth,nInterpolationMode);
-			return ret;
+			return ocx.ResizeWidthRatio(nNewImageWidth,nInterpolationMode);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ScaleImage(System.Single nScalePercent)
 		{
@@ -630,8 +578,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ScaleImage",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Fixed to bilinear interpolation; nScalePercent is forwarded without validation.
-			GdPicturePro5.GdPictureStatus ret = ocx.ScaleImage(nScalePercent,GdPicturePro5.InterpolationMode.Bilinear);
-			return ret;
+			return ocx.ScaleImage(nScalePercent,GdPicturePro5.InterpolationMode.Bilinear);
 		}
 		public virtual GdPicturePro5.GdPictureStatus ScaleImage(System.Single nScalePercent, GdPicturePro5.InterpolationMode nInterpolationMode)
 		{
@@ -639,8 +586,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ScaleImage",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.ScaleImage(nScalePercent,nInterpolationMode);
-			return ret;
+			return ocx.ScaleImage(nScalePercent,nInterpolationMode);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorders(System.Int32 nBorderWidth)
 		{
@@ -649,8 +595,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorders",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// The one-argument border overloads all default the colour to black.
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorders(nBorderWidth, GdPicturePro5.Colors.Black);
-			return ret;
+			return ocx.AddBorders(nBorderWidth, GdPicturePro5.Colors.Black);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorders(System.Int32 nBorderWidth, GdPicturePro5.Colors nBorderColor)
 		{
@@ -658,8 +603,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorders",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorders(nBorderWidth,nBorderColor);
-			return ret;
+			return ocx.AddBorders(nBorderWidth,nBorderColor);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderTop(System.Int32 nBorderHeight)
 		{
@@ -668,8 +612,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderTop",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Defaults to black, matching the other single-argument border methods.
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderTop(nBorderHeight, GdPicturePro5.Colors.Black);
-			return ret;
+			return ocx.AddBorderTop(nBorderHeight, GdPicturePro5.Colors.Black);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderTop(System.Int32 nBorderHeight, GdPicturePro5.Colors nBorderColor)
 		{
@@ -677,8 +620,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderTop",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderTop(nBorderHeight,nBorderColor);
-			return ret;
+			return ocx.AddBorderTop(nBorderHeight,nBorderColor);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderBottom(System.Int32 nBorderHeight)
 		{
@@ -687,8 +629,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderBottom",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Defaults to black, matching the other single-argument border methods.
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderBottom(nBorderHeight, GdPicturePro5.Colors.Black);
-			return ret;
+			return ocx.AddBorderBottom(nBorderHeight, GdPicturePro5.Colors.Black);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderBottom(System.Int32 nBorderHeight, GdPicturePro5.Colors nBorderColor)
 		{
@@ -696,8 +637,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderBottom",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderBottom(nBorderHeight,nBorderColor);
-			return ret;
+			return ocx.AddBorderBottom(nBorderHeight,nBorderColor);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderLeft(System.Int32 nBorderWidth)
 		{
@@ -706,8 +646,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderLeft",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Defaults to black, matching the other single-argument border methods.
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderLeft(nBorderWidth, GdPicturePro5.Colors.Black);
-			return ret;
+			return ocx.AddBorderLeft(nBorderWidth, GdPicturePro5.Colors.Black);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderLeft(System.Int32 nBorderWidth, GdPicturePro5.Colors nBorderColor)
 		{
@@ -715,8 +654,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderLeft",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderLeft(nBorderWidth,nBorderColor);
-			return ret;
+			return ocx.AddBorderLeft(nBorderWidth,nBorderColor);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderRight(System.Int32 nBorderWidth)
 		{
@@ -725,8 +663,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderRight",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
 			// Defaults to black, matching the other single-argument border methods.
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderRight(nBorderWidth, GdPicturePro5.Colors.Black);
-			return ret;
+			return ocx.AddBorderRight(nBorderWidth, GdPicturePro5.Colors.Black);
 		}
 		public virtual GdPicturePro5.GdPictureStatus AddBorderRight(System.Int32 nBorderWidth, GdPicturePro5.Colors nBorderColor)
 		{
@@ -734,8 +671,7 @@ namespace AxGdPicturePro5
 			{
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("AddBorderRight",System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			}
-			GdPicturePro5.GdPictureStatus ret = ocx.AddBorderRight(nBorderWidth,nBorderColor);
-			return ret;
+			return ocx.AddBorderRight(nBorderWidth,nBorderColor);
 		}
 	}
 }

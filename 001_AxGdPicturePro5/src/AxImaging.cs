@@ -42,8 +42,7 @@ namespace AxGdPicturePro5
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("GetAverageColor", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The colour comes back as a packed int.
-			int ret	= ocx.GetAverageColor();
-			return ret;
+			return ocx.GetAverageColor();
 		}
 
 		/// <summary>
@@ -54,8 +53,7 @@ namespace AxGdPicturePro5
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SetLicenseNumberOCRTesseract", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The key goes to the control unchanged, including null or empty values.
-			bool ret= ocx.SetLicenseNumberOCRTesseract(sKey);
-			return ret;
+			return ocx.SetLicenseNumberOCRTesseract(sKey);
 		}
 
 		/// <summary>
@@ -65,56 +63,49 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxParasite2x2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxParasite2x2();
-			return ret;
+			return ocx.FxParasite2x2();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesV()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesV();
-			return ret;
+			return ocx.FxRemoveLinesV();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesH()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesH();
-			return ret;
+			return ocx.FxRemoveLinesH();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesV2()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesV2();
-			return ret;
+			return ocx.FxRemoveLinesV2();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesH2()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesH2();
-			return ret;
+			return ocx.FxRemoveLinesH2();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesV3()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesV3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesV3();
-			return ret;
+			return ocx.FxRemoveLinesV3();
 		}
 
 		public virtual GdPictureStatus FxRemoveLinesH3()
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FxRemoveLinesH3", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.FxRemoveLinesH3();
-			return ret;
+			return ocx.FxRemoveLinesH3();
 		}
 
 		/// <summary>
@@ -124,8 +115,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBarCodeTypeCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= ocx.TwainGetAvailableBarCodeTypeCount();
-			return ret;
+			return ocx.TwainGetAvailableBarCodeTypeCount();
 		}
 
 		/// <summary>
@@ -135,8 +125,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainGetAvailableBarCodeTypeNo", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeType ret= ocx.TwainGetAvailableBarCodeTypeNo(nNumber);
-			return ret;
+			return ocx.TwainGetAvailableBarCodeTypeNo(nNumber);
 		}
 
 		/// <summary>
@@ -146,8 +135,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetCount", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= ocx.TwainBarCodeGetCount();
-			return ret;
+			return ocx.TwainBarCodeGetCount();
 		}
 
 		/// <summary>
@@ -157,8 +145,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetValue", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			string ret	= ocx.TwainBarCodeGetValue(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetValue(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -168,8 +155,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetType", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeType ret= ocx.TwainBarCodeGetType(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetType(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -179,8 +165,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetXPos", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= ocx.TwainBarCodeGetXPos(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetXPos(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -190,8 +175,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetYPos", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= ocx.TwainBarCodeGetYPos(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetYPos(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -201,8 +185,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetConfidence", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			int ret	= ocx.TwainBarCodeGetConfidence(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetConfidence(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -212,8 +195,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainBarCodeGetRotation", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			TwainBarCodeRotation ret= ocx.TwainBarCodeGetRotation(nBarCodeNo);
-			return ret;
+			return ocx.TwainBarCodeGetRotation(nBarCodeNo);
 		}
 
 		/// <summary>
@@ -223,8 +205,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsBarcodeDetectionAvailable", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainIsBarcodeDetectionAvailable();
-			return ret;
+			return ocx.TwainIsBarcodeDetectionAvailable();
 		}
 
 		/// <summary>
@@ -234,8 +215,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsBarcodeDetectionEnabled", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainIsBarcodeDetectionEnabled();
-			return ret;
+			return ocx.TwainIsBarcodeDetectionEnabled();
 		}
 
 		/// <summary>
@@ -245,8 +225,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetBarcodeDetection", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainSetBarcodeDetection(bBarcodeDetection);
-			return ret;
+			return ocx.TwainSetBarcodeDetection(bBarcodeDetection);
 		}
 
 		/// <summary>
@@ -257,8 +236,7 @@ namespace AxGdPicturePro5
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("FloodFill", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The colour parameter carries an ARGB value as its name says.
-			GdPictureStatus ret= ocx.FloodFill(nXStart, nYStart, nARGBColor);
-			return ret;
+			return ocx.FloodFill(nXStart, nYStart, nARGBColor);
 		}
 
 		/// <summary>
@@ -300,8 +278,7 @@ namespace AxGdPicturePro5
 			// Exceptions thrown by the control arrive wrapped in TargetInvocationException here,
 			// unlike the direct call in the long overload. The unboxing cast throws if the call
 			// returns null.
-			bool ret = (bool)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (bool)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		/// <summary>
@@ -314,8 +291,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfNewPdfEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// Arguments go through in declared order; the short overload's array must keep this
 			// same order.
-			bool ret= ocx.PdfNewPdfEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.PdfNewPdfEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -346,16 +322,14 @@ namespace AxGdPicturePro5
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("PdfCreateFromMultipageTIFFEx");
 			// The boxed result is cast straight to GdPictureStatus, so a null return throws
 			// instead of giving a status.
-			GdPictureStatus ret = (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual GdPictureStatus PdfCreateFromMultipageTIFFEx(int nImageID, string sPdfFileDest, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.PdfCreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.PdfCreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -390,8 +364,7 @@ namespace AxGdPicturePro5
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("PdfOCRCreateFromMultipageTIFFEx");
 			// A null string return passes through unchanged here, since casting null to string
 			// does not throw.
-			string ret = (string)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (string)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual string PdfOCRCreateFromMultipageTIFFEx(int nImageID, string sFilePath, TesseractDictionary nDictionary, string sDictionaryPath, string sCharWhiteList, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
@@ -399,8 +372,7 @@ namespace AxGdPicturePro5
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfOCRCreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The string result, possibly null, is returned as is.
-			string ret= ocx.PdfOCRCreateFromMultipageTIFFEx(nImageID, sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.PdfOCRCreateFromMultipageTIFFEx(nImageID, sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -423,8 +395,7 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("PdfACreateFromMultipageTIFFEx");
-			GdPictureStatus ret = (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual GdPictureStatus PdfACreateFromMultipageTIFFEx(int nImageID, string sPdfFileDest, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator)
@@ -433,8 +404,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfACreateFromMultipageTIFFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// Only metadata strings reach the PDF/A call; there is no encryption parameter to
 			// pass.
-			GdPictureStatus ret= ocx.PdfACreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator);
-			return ret;
+			return ocx.PdfACreateFromMultipageTIFFEx(nImageID, sPdfFileDest, sTitle, sAuthor, sSubject, sKeywords, sCreator);
 		}
 
 		/// <summary>
@@ -458,16 +428,14 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("SaveAsPDFEx");
-			bool ret = (bool)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (bool)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual bool SaveAsPDFEx(string sFilePath, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDFEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.SaveAsPDFEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.SaveAsPDFEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -489,16 +457,14 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("SaveAsPDFAEx");
-			bool ret = (bool)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (bool)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual bool SaveAsPDFAEx(string sFilePath, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDFAEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.SaveAsPDFAEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator);
-			return ret;
+			return ocx.SaveAsPDFAEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator);
 		}
 
 		/// <summary>
@@ -528,16 +494,14 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("SaveAsPDFOCREx");
-			string ret = (string)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (string)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual string SaveAsPDFOCREx(string sFilePath, TesseractDictionary nDictionary, string sDictionaryPath, string sCharWhiteList, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsPDFOCREx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			string ret= ocx.SaveAsPDFOCREx(sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.SaveAsPDFOCREx(sFilePath, nDictionary, sDictionaryPath, sCharWhiteList, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -563,16 +527,14 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("TwainPdfStartEx");
-			GdPictureStatus ret = (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual GdPictureStatus TwainPdfStartEx(string sFilePath, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfStartEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.TwainPdfStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.TwainPdfStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -598,16 +560,14 @@ namespace AxGdPicturePro5
 
 			System.Type _type = typeof(_Imaging);
 			System.Reflection.MethodInfo _methodInfo = _type.GetMethod("TwainPdfOCRStartEx");
-			GdPictureStatus ret = (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
-			return ret;
+			return (GdPictureStatus)_methodInfo.Invoke(ocx, _parameters);
 		}
 
 		public virtual GdPictureStatus TwainPdfOCRStartEx(string sFilePath, string sTitle, string sAuthor, string sSubject, string sKeywords, string sCreator, PdfEncryption nPdfEncryption, PdfRight nPDFRight, string sUserpassWord, string sOwnerPassword)
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainPdfOCRStartEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.TwainPdfOCRStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
-			return ret;
+			return ocx.TwainPdfOCRStartEx(sFilePath, sTitle, sAuthor, sSubject, sKeywords, sCreator, nPdfEncryption, nPDFRight, sUserpassWord, sOwnerPassword);
 		}
 
 		/// <summary>
@@ -617,8 +577,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAutoSizeAvailable", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainIsAutoSizeAvailable();
-			return ret;
+			return ocx.TwainIsAutoSizeAvailable();
 		}
 
 		/// <summary>
@@ -628,8 +587,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainIsAutoSizeEnabled", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainIsAutoSizeEnabled();
-			return ret;
+			return ocx.TwainIsAutoSizeEnabled();
 		}
 
 		/// <summary>
@@ -639,8 +597,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("TwainSetAutoSize", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.TwainSetAutoSize(bAutoSize);
-			return ret;
+			return ocx.TwainSetAutoSize(bAutoSize);
 		}
 
 		/// <summary>
@@ -650,8 +607,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfSetMetadata", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			bool ret= ocx.PdfSetMetadata(sXMP);
-			return ret;
+			return ocx.PdfSetMetadata(sXMP);
 		}
 
 		/// <summary>
@@ -663,8 +619,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("OCRTesseractGetOrientation", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The control's result is converted to the Windows Forms RotateFlipType enum by value,
 			// with no range check.
-			RotateFlipType ret= (RotateFlipType)ocx.OCRTesseractGetOrientation(nDictionary, sDictionaryPath);
-			return ret;
+			return (RotateFlipType)ocx.OCRTesseractGetOrientation(nDictionary, sDictionaryPath);
 		}
 
 		/// <summary>
@@ -676,8 +631,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("PdfCreateRights", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The eight flags must keep this order, since they are all of one type and a swap would
 			// compile.
-			PdfRight ret= ocx.PdfCreateRights(bCanPrint, bCanModify, bCanCopy, bCanAddNotes, bCanFillFields, bCanCopyAccess, bCanAssemble, bCanprintFull);
-			return ret;
+			return ocx.PdfCreateRights(bCanPrint, bCanModify, bCanCopy, bCanAddNotes, bCanFillFields, bCanCopyAccess, bCanAssemble, bCanprintFull);
 		}
 
 		/// <summary>
@@ -689,8 +643,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("CropBordersEX2", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The four ref values are handed straight to the control; whatever it writes into them
 			// reaches the caller.
-			GdPictureStatus ret= ocx.CropBordersEX2(nConfidence, nPixelReference, ref nLeft, ref nTop, ref nWidth, ref nHeight);
-			return ret;
+			return ocx.CropBordersEX2(nConfidence, nPixelReference, ref nLeft, ref nTop, ref nWidth, ref nHeight);
 		}
 
 		/// <summary>
@@ -700,8 +653,7 @@ namespace AxGdPicturePro5
 		{
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("ConvertTo32BppPARGB", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
-			GdPictureStatus ret= ocx.ConvertTo32BppPARGB();
-			return ret;
+			return ocx.ConvertTo32BppPARGB();
 		}
 
 		/// <summary>
@@ -712,8 +664,7 @@ namespace AxGdPicturePro5
 			if (ocx == null)
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("OCRTesseractGetOrientationEx", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// The accuracy level is forwarded unchanged; this wrapper checks no range on it.
-			RotateFlipType ret= (RotateFlipType)ocx.OCRTesseractGetOrientationEx(nDictionary, sDictionaryPath, nAccuracyLevel);
-			return ret;
+			return (RotateFlipType)ocx.OCRTesseractGetOrientationEx(nDictionary, sDictionaryPath, nAccuracyLevel);
 		}
 
 		/// <summary>
@@ -725,8 +676,7 @@ namespace AxGdPicturePro5
 				throw new System.Windows.Forms.AxHost.InvalidActiveXStateException("SaveAsEXR", System.Windows.Forms.AxHost.ActiveXInvokeKind.MethodInvoke);
 			// This wrapper offers no way to pick the compression; it always passes
 			// default(ExrCompression), the member with value 0.
-			GdPictureStatus ret= ocx.SaveAsEXR(sFilePath, default(ExrCompression));
-			return ret;
+			return ocx.SaveAsEXR(sFilePath, default(ExrCompression));
 		}
 	}
 }
