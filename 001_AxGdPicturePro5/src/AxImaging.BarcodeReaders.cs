@@ -556,7 +556,6 @@ namespace AxGdPicturePro5 {
             paramsArray[3] = "GdPicture ToolKit";
             paramsArray[4] = "GdPicture ToolKit";
             paramsArray[5] = "";
-            object[] prms = paramsArray;
             // The target method is looked up by name on the interface type, so renaming or
             // overloading it on that interface would make GetMethod return null or throw an
             // ambiguous-match exception here, and the failure would only show up when this
@@ -566,7 +565,7 @@ namespace AxGdPicturePro5 {
             // The call goes through MethodInfo.Invoke, so any exception thrown by the control
             // arrives wrapped in a TargetInvocationException instead of the exception type the
             // direct-call overload would surface.
-            return ((GdPicturePro5.GdPictureStatus)(pi.Invoke(this.ocx, prms)));
+            return ((GdPicturePro5.GdPictureStatus)(pi.Invoke(this.ocx, paramsArray)));
         }
         
         /// <summary>
@@ -600,14 +599,13 @@ namespace AxGdPicturePro5 {
             paramsArray[2] = "GdPicture ToolKit";
             paramsArray[3] = "GdPicture ToolKit";
             paramsArray[4] = "";
-            object[] prms = paramsArray;
             System.Type type = typeof(GdPicturePro5._Imaging);
             // This looks the method up by name in the same way as the multipage TIFF overload
             // above, so the same rename and overload hazards apply.
             System.Reflection.MethodInfo pi = type.GetMethod("SaveAsPDFA");
             // The result is unboxed to bool, so the interface method must keep returning bool for
             // this cast to succeed.
-            return ((bool)(pi.Invoke(this.ocx, prms)));
+            return ((bool)(pi.Invoke(this.ocx, paramsArray)));
         }
         
         /// <summary>
