@@ -561,11 +561,11 @@ namespace AxGdPicturePro5 {
             // ambiguous-match exception here, and the failure would only show up when this
             // overload runs.
             System.Type type = typeof(GdPicturePro5._Imaging);
-            System.Reflection.MethodInfo pi = type.GetMethod("PdfACreateFromMultipageTIFF");
+            System.Reflection.MethodInfo method = type.GetMethod("PdfACreateFromMultipageTIFF");
             // The call goes through MethodInfo.Invoke, so any exception thrown by the control
             // arrives wrapped in a TargetInvocationException instead of the exception type the
             // direct-call overload would surface.
-            return ((GdPicturePro5.GdPictureStatus)(pi.Invoke(this.ocx, paramsArray)));
+            return ((GdPicturePro5.GdPictureStatus)(method.Invoke(this.ocx, paramsArray)));
         }
         
         /// <summary>
@@ -602,10 +602,10 @@ namespace AxGdPicturePro5 {
             System.Type type = typeof(GdPicturePro5._Imaging);
             // This looks the method up by name in the same way as the multipage TIFF overload
             // above, so the same rename and overload hazards apply.
-            System.Reflection.MethodInfo pi = type.GetMethod("SaveAsPDFA");
+            System.Reflection.MethodInfo method = type.GetMethod("SaveAsPDFA");
             // The result is unboxed to bool, so the interface method must keep returning bool for
             // this cast to succeed.
-            return ((bool)(pi.Invoke(this.ocx, paramsArray)));
+            return ((bool)(method.Invoke(this.ocx, paramsArray)));
         }
         
         /// <summary>
