@@ -127,22 +127,22 @@ namespace TalbeVia.BusinessObjects
 
         public static string BuildDocumentEntityName(DocumentType type, Guid cardID)
         {
-            string str = "";
+            string entityPrefix = "";
             switch (type)
             {
                 case DocumentType.Registered:
-                    str = "REGISTEREDARCHIVEDOCUMENT";
+                    entityPrefix = "REGISTEREDARCHIVEDOCUMENT";
                     break;
                 case DocumentType.Unregistered:
-                    str = "REGISTEREDDOCUMENT";
+                    entityPrefix = "REGISTEREDDOCUMENT";
                     break;
                 case DocumentType.Project:
-                    str = "DOCUMENTPROJECT";
+                    entityPrefix = "DOCUMENTPROJECT";
                     break;
             }
             // The name has the form entity prefix, underscore, then cardID converted to int. An
             // unlisted type gives an empty prefix, so the name starts with "_".
-            return str + "_" + CommonUtils.ConvertTo<int>(cardID);
+            return entityPrefix + "_" + CommonUtils.ConvertTo<int>(cardID);
         }
 
         protected override void RequestFinished(IAsyncResultEx request)
@@ -187,67 +187,67 @@ namespace TalbeVia.BusinessObjects
         {
             IModifiableRuntimeObjectList runtimeObjectList = this.Sheafs as IModifiableRuntimeObjectList;
             this.BeginChange();
-            DataTable dataTable1 = runtimeObjectList._GetContent();
-            if (dataTable1 == null)
+            DataTable sheafsTable = runtimeObjectList._GetContent();
+            if (sheafsTable == null)
             {
                 this.FillTable(runtimeObjectList.Name);
-                dataTable1 = runtimeObjectList._GetContent();
+                sheafsTable = runtimeObjectList._GetContent();
             }
             // The list is cleared and then refilled by merging, so links that have been removed on
             // the server do not linger from an earlier build.
-            dataTable1.Clear();
-            DataTable dataTable2 = this.Data.Tables["PARENTDOCUMENTS"];
-            if (dataTable2 != null)
+            sheafsTable.Clear();
+            DataTable parentsTable = this.Data.Tables["PARENTDOCUMENTS"];
+            if (parentsTable != null)
             {
                 // Copies are taken so that the renamed table and the added columns never change
                 // the source tables held in Data.
-                dataTable2 = dataTable2.Copy();
-                Document.EnsureStringColumn(dataTable2, "TargetRole");
-                Document.EnsureStringColumn(dataTable2, "TargetName");
-                Document.EnsureStringColumn(dataTable2, "SourceRole");
-                Document.EnsureStringColumn(dataTable2, "SourceName");
-                foreach (DataRow dataRow1 in (InternalDataCollectionBase)dataTable2.Rows)
+                parentsTable = parentsTable.Copy();
+                Document.EnsureStringColumn(parentsTable, "TargetRole");
+                Document.EnsureStringColumn(parentsTable, "TargetName");
+                Document.EnsureStringColumn(parentsTable, "SourceRole");
+                Document.EnsureStringColumn(parentsTable, "SourceName");
+                foreach (DataRow parentRow in (InternalDataCollectionBase)parentsTable.Rows)
                 {
-                    dataRow1["TargetRole"] = dataRow1["ParentRoleName"];
-                    dataRow1["TargetName"] = dataRow1["ParentName"];
-                    dataRow1["SourceRole"] = dataRow1["ChildRoleName"];
-                    dataRow1["SourceName"] = dataRow1["ChildName"];
+                    parentRow["TargetRole"] = parentRow["ParentRoleName"];
+                    parentRow["TargetName"] = parentRow["ParentName"];
+                    parentRow["SourceRole"] = parentRow["ChildRoleName"];
+                    parentRow["SourceName"] = parentRow["ChildName"];
                 }
                 // The copy is renamed to the list's table name so that Merge places its rows in
                 // the sheafs table and not back in the source table.
-                dataTable2.TableName = runtimeObjectList.Name;
-                DataMergeHelper.AdjustExternalColumnTypes(dataTable2, this.Data);
-                DataMergeHelper.Merge(dataTable2, this.Data);
+                parentsTable.TableName = runtimeObjectList.Name;
+                DataMergeHelper.AdjustExternalColumnTypes(parentsTable, this.Data);
+                DataMergeHelper.Merge(parentsTable, this.Data);
             }
-            DataTable dataTable3 = this.Data.Tables["CHILDDOCUMENTS"];
-            if (dataTable3 != null)
+            DataTable childrenTable = this.Data.Tables["CHILDDOCUMENTS"];
+            if (childrenTable != null)
             {
-                dataTable3 = dataTable3.Copy();
-                Document.EnsureStringColumn(dataTable3, "TargetRole");
-                Document.EnsureStringColumn(dataTable3, "TargetName");
-                Document.EnsureStringColumn(dataTable3, "SourceRole");
-                Document.EnsureStringColumn(dataTable3, "SourceName");
-                foreach (DataRow dataRow1 in (InternalDataCollectionBase)dataTable3.Rows)
+                childrenTable = childrenTable.Copy();
+                Document.EnsureStringColumn(childrenTable, "TargetRole");
+                Document.EnsureStringColumn(childrenTable, "TargetName");
+                Document.EnsureStringColumn(childrenTable, "SourceRole");
+                Document.EnsureStringColumn(childrenTable, "SourceName");
+                foreach (DataRow childRow in (InternalDataCollectionBase)childrenTable.Rows)
                 {
-                    dataRow1["SourceRole"] = dataRow1["ParentRoleName"];
-                    dataRow1["SourceName"] = dataRow1["ParentName"];
-                    dataRow1["TargetRole"] = dataRow1["ChildRoleName"];
-                    dataRow1["TargetName"] = dataRow1["ChildName"];
+                    childRow["SourceRole"] = childRow["ParentRoleName"];
+                    childRow["SourceName"] = childRow["ParentName"];
+                    childRow["TargetRole"] = childRow["ChildRoleName"];
+                    childRow["TargetName"] = childRow["ChildName"];
                 }
-                dataTable3.TableName = runtimeObjectList.Name;
-                DataMergeHelper.AdjustExternalColumnTypes(dataTable3, this.Data);
-                DataMergeHelper.Merge(dataTable3, this.Data);
+                childrenTable.TableName = runtimeObjectList.Name;
+                DataMergeHelper.AdjustExternalColumnTypes(childrenTable, this.Data);
+                DataMergeHelper.Merge(childrenTable, this.Data);
             }
-            DataTable dataTable4 = runtimeObjectList._GetContent();
+            DataTable mergedSheafsTable = runtimeObjectList._GetContent();
             // AcceptChanges marks the merged rows as unchanged so that they are never sent back to
             // the server as new sheafs.
-            dataTable4.AcceptChanges();
-            this.UnregisterListObjects(runtimeObjectList.Name, dataTable4, runtimeObjectList.ItemObjectType);
-            if (dataTable4.DefaultView != null)
+            mergedSheafsTable.AcceptChanges();
+            this.UnregisterListObjects(runtimeObjectList.Name, mergedSheafsTable, runtimeObjectList.ItemObjectType);
+            if (mergedSheafsTable.DefaultView != null)
             {
                 // DefaultView is sorted by TargetName, so the list shows related documents in
                 // alphabetical order.
-                dataTable4.DefaultView.Sort = "TargetName ASC";
+                mergedSheafsTable.DefaultView.Sort = "TargetName ASC";
             }
             runtimeObjectList.ListObjectChanged();
             this.EndChange();
@@ -372,9 +372,9 @@ namespace TalbeVia.BusinessObjects
                     DateTime editDateTime = ((RegularBusinessObject)instruction).GetLastEditDateTime(DateTime.MinValue);
                     // An instruction counts as changed if the edit time reported for it is later
                     // than the local one, or if no time is available (MinValue).
-                    bool flag1 = editDateTime > lastEditDateTime;
-                    bool flag2 = editDateTime == DateTime.MinValue;
-                    if (flag1 || flag2)
+                    bool editedLaterOnServer = editDateTime > lastEditDateTime;
+                    bool hasNoEditTime = editDateTime == DateTime.MinValue;
+                    if (editedLaterOnServer || hasNoEditTime)
                         return true;
                 }
             }
@@ -393,15 +393,15 @@ namespace TalbeVia.BusinessObjects
 
         protected override bool UpdateObjectData(DataRow objectData)
         {
-            bool flag = base.UpdateObjectData(objectData);
-            if (flag)
+            bool updated = base.UpdateObjectData(objectData);
+            if (updated)
             {
                 // The strategy is chosen from the EntityName held in the document's first table,
                 // read after the base update has applied the new data.
                 string entityName = this.Data.Tables[0].Rows[0]["EntityName"].ToString();
                 this.UpdateStrategy(entityName, objectData);
             }
-            return flag;
+            return updated;
         }
 
         protected override void ReceiveData(DataSet objectData, Exception exception, IRuntimeParseDataSchema options)
@@ -477,16 +477,16 @@ namespace TalbeVia.BusinessObjects
             if (!dataTable.Columns.Contains("EntityName") || !dataTable.Columns.Contains("CardID") || !dataTable.Columns.Contains("State"))
                 return false;
             DataRow dataRow = dataTable.Rows[0];
-            string str = (string)dataRow["EntityName"];
-            bool flag1 = this.EntityName != str;
-            if (flag1)
+            string receivedEntityName = (string)dataRow["EntityName"];
+            bool entityNameChanged = this.EntityName != receivedEntityName;
+            if (entityNameChanged)
                 this.Attributes.Add("CardID", dataRow["CardID"]);
-            dataTable.TableName = str;
-            this.Data.Tables[0].TableName = str;
-            bool flag2 = DataSetTools.AsInt(dataRow, "State") != this.Attributes.GetInt("State");
-            if (flag1)
+            dataTable.TableName = receivedEntityName;
+            this.Data.Tables[0].TableName = receivedEntityName;
+            bool stateChanged = DataSetTools.AsInt(dataRow, "State") != this.Attributes.GetInt("State");
+            if (entityNameChanged)
                 return true;
-            return flag2;
+            return stateChanged;
         }
 
         protected override void UpdateListElements(string listName, DataTable data, string itemEntityName)
@@ -515,33 +515,33 @@ namespace TalbeVia.BusinessObjects
         {
             if (objectData == null)
                 return;
-            DataTable dataTable1 = objectData.Tables["FILES"];
-            if (dataTable1 == null)
+            DataTable filesTable = objectData.Tables["FILES"];
+            if (filesTable == null)
                 return;
-            if (!dataTable1.Columns.Contains("Name") || !dataTable1.Columns.Contains("Extension") || !dataTable1.Columns.Contains("FullFileName"))
+            if (!filesTable.Columns.Contains("Name") || !filesTable.Columns.Contains("Extension") || !filesTable.Columns.Contains("FullFileName"))
             {
                 Document.log.Warn((object)"Метод UpdateDocumentFilesFullName, отсутствует необходимые колонки в таблице файлов документа");
             }
             else
             {
-                foreach (DataRow dataRow in (InternalDataCollectionBase)dataTable1.Rows)
+                foreach (DataRow dataRow in (InternalDataCollectionBase)filesTable.Rows)
                 {
-                    string s1 = DataSetTools.AsString(dataRow, "Name");
-                    string s2 = DataSetTools.AsString(dataRow, "Extension");
-                    string s3 = s1;
+                    string name = DataSetTools.AsString(dataRow, "Name");
+                    string extension = DataSetTools.AsString(dataRow, "Extension");
+                    string fullFileName = name;
                     // Name and Extension are joined with a dot only if the extension does not
                     // already begin with one. For example, "act" + "pdf" gives "act.pdf", and
                     // "act" + ".pdf" gives "act.pdf". With no extension the result is just the
                     // name.
-                    if (!string.IsNullOrEmpty(s2))
-                        s3 = s2[0] != '.' ? string.Format("{0}.{1}", (object)s1, (object)s2) : string.Format("{0}{1}", (object)s1, (object)s2);
+                    if (!string.IsNullOrEmpty(extension))
+                        fullFileName = extension[0] != '.' ? string.Format("{0}.{1}", (object)name, (object)extension) : string.Format("{0}{1}", (object)name, (object)extension);
                     dataRow.BeginEdit();
-                    dataRow["FullFileName"] = (object)s3;
+                    dataRow["FullFileName"] = (object)fullFileName;
                     dataRow.EndEdit();
                 }
                 // FullFileName is derived on the client, so the rows are accepted to keep it from
                 // appearing as a user change.
-                dataTable1.AcceptChanges();
+                filesTable.AcceptChanges();
             }
         }
 
@@ -554,13 +554,13 @@ namespace TalbeVia.BusinessObjects
         {
             if (objectData == null)
                 return;
-            DataTable dataTable1 = objectData.Tables["FILES"];
-            if (dataTable1 == null)
+            DataTable receivedFiles = objectData.Tables["FILES"];
+            if (receivedFiles == null)
                 return;
-            DataTable dataTable2 = this.Data.Tables["FILES"];
-            if (dataTable2 == null)
+            DataTable localFiles = this.Data.Tables["FILES"];
+            if (localFiles == null)
                 return;
-            if (!dataTable2.Columns.Contains("FileNumber"))
+            if (!localFiles.Columns.Contains("FileNumber"))
             {
                 Document.log.Warn((object)"Метод UpdateFilesInfo, отсутствует колонка с номерами файлов");
             }
@@ -568,37 +568,37 @@ namespace TalbeVia.BusinessObjects
             {
                 // An empty local FILES table is removed from the DataSet. The loop then still runs
                 // over the detached table, which has no rows.
-                if (dataTable2.Rows.Count == 0)
+                if (localFiles.Rows.Count == 0)
                     this.Data.Tables.Remove("FILES");
-                foreach (DataRow dataRow1 in dataTable2.Rows.Cast<DataRow>().ToArray())
+                foreach (DataRow localRow in localFiles.Rows.Cast<DataRow>().ToArray())
                 {
-                    long num1 = DataSetTools.AsLong(dataRow1, "ID");
+                    long localId = DataSetTools.AsLong(localRow, "ID");
                     // A local row whose ID is present in the server data is already consistent and
                     // is left to the normal merge.
-                    if (!(DataSetTools.FindEx(dataTable1.Rows, (object)num1) != null))
+                    if (!(DataSetTools.FindEx(receivedFiles.Rows, (object)localId) != null))
                     {
-                        DataRow[] dataRowArray = (DataRow[])null;
-                        object num2 = dataRow1["FileNumber"];
-                        if (!(num2 is DBNull))
-                            dataRowArray = DataSetUtils.SelectEqual(dataTable1, "FileNumber", num2);
-                        if (dataRowArray == null || dataRowArray.Length == 0)
+                        DataRow[] matchingRows = (DataRow[])null;
+                        object fileNumber = localRow["FileNumber"];
+                        if (!(fileNumber is DBNull))
+                            matchingRows = DataSetUtils.SelectEqual(receivedFiles, "FileNumber", fileNumber);
+                        if (matchingRows == null || matchingRows.Length == 0)
                         {
-                            if (dataRow1.RowState != DataRowState.Deleted)
-                                dataRow1.Delete();
+                            if (localRow.RowState != DataRowState.Deleted)
+                                localRow.Delete();
                         }
                         else
                         {
-                            DataRow fileData = dataRowArray[0];
-                            dataRow1.BeginEdit();
-                            dataRow1["ID"] = fileData["ID"];
-                            dataRow1.EndEdit();
+                            DataRow fileData = matchingRows[0];
+                            localRow.BeginEdit();
+                            localRow["ID"] = fileData["ID"];
+                            localRow.EndEdit();
                             // The file object is looked up by its old ID, because the object in
                             // memory still carries that key.
-                            Document.UpdateFile(num1, fileData);
+                            Document.UpdateFile(localId, fileData);
                         }
                     }
                 }
-                dataTable2.AcceptChanges();
+                localFiles.AcceptChanges();
             }
         }
 
@@ -609,10 +609,10 @@ namespace TalbeVia.BusinessObjects
             // The file list is reloaded before the search so that the returned object reflects the
             // server and not a stale copy. Null is returned when the file has been removed.
             this.Files.LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
-            IDocumentFile documentFile1 = this.Files.FirstOrDefault(file => ((IIdentifiableObject)file).ID == ((IIdentifiableObject)documentFile).ID) as IDocumentFile;
-            if (documentFile1 != null && ((ILoadable)documentFile1).State == ObjectState.Uncomplete)
-                ((ILoadable)documentFile1).LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
-            return documentFile1;
+            IDocumentFile actualFile = this.Files.FirstOrDefault(file => ((IIdentifiableObject)file).ID == ((IIdentifiableObject)documentFile).ID) as IDocumentFile;
+            if (actualFile != null && ((ILoadable)actualFile).State == ObjectState.Uncomplete)
+                ((ILoadable)actualFile).LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
+            return actualFile;
         }
 
         private static void UpdateFile(long oldID, DataRow fileData)
@@ -632,29 +632,29 @@ namespace TalbeVia.BusinessObjects
 
         private void UpdateVersionsInfo(DataSet objectData)
         {
-            DataTable dataTable1 = objectData == null ? (DataTable)null : objectData.Tables["FILES"];
-            if (dataTable1 == null)
+            DataTable receivedFiles = objectData == null ? (DataTable)null : objectData.Tables["FILES"];
+            if (receivedFiles == null)
                 return;
-            DataTable dataTable2 = objectData.Tables["VERSIONS"];
-            if (dataTable2 == null || this.Data == null)
+            DataTable receivedVersions = objectData.Tables["VERSIONS"];
+            if (receivedVersions == null || this.Data == null)
                 return;
-            DataTable dataTable3 = this.Data.Tables["FILES"];
-            if (dataTable3 == null)
+            DataTable localFiles = this.Data.Tables["FILES"];
+            if (localFiles == null)
                 return;
             // Each file object gets only those version rows whose FileID equals its ID, merged
             // into a separate table, so that files do not receive one another's versions.
-            foreach (DataRow dataRow1 in (InternalDataCollectionBase)dataTable3.Rows)
+            foreach (DataRow fileRow in (InternalDataCollectionBase)localFiles.Rows)
             {
-                IIdentifiableRuntimeBusinessObject runtimeBusinessObject = (IIdentifiableRuntimeBusinessObject)BusinessObject.Factory.FindBusinessObject(dataRow1, "DOCUMENTFILE");
+                IIdentifiableRuntimeBusinessObject runtimeBusinessObject = (IIdentifiableRuntimeBusinessObject)BusinessObject.Factory.FindBusinessObject(fileRow, "DOCUMENTFILE");
                 if (runtimeBusinessObject != null)
                 {
-                    DataRow[] dataRowArray = DataSetUtils.SelectEqual(dataTable2, "FileID", (object)((IIdentifiableObject)runtimeBusinessObject).ID);
-                    if (dataRowArray != null && dataRowArray.Length != 0)
+                    DataRow[] fileVersionRows = DataSetUtils.SelectEqual(receivedVersions, "FileID", (object)((IIdentifiableObject)runtimeBusinessObject).ID);
+                    if (fileVersionRows != null && fileVersionRows.Length != 0)
                     {
-                        DataTable dataTable4 = dataTable2.Clone();
-                        foreach (DataRow dataRow2 in dataRowArray)
-                            dataTable4.ImportRow(dataRow2);
-                        ((IRuntimeBusinessObject)runtimeBusinessObject).ParseData(dataTable4, ParseDataOptions.Merge);
+                        DataTable fileVersions = receivedVersions.Clone();
+                        foreach (DataRow versionRow in fileVersionRows)
+                            fileVersions.ImportRow(versionRow);
+                        ((IRuntimeBusinessObject)runtimeBusinessObject).ParseData(fileVersions, ParseDataOptions.Merge);
                     }
                 }
             }
@@ -670,81 +670,81 @@ namespace TalbeVia.BusinessObjects
             else
             {
                 Document.log.InfoFormat("InitLoadListAsync. Init parent+child sheafs load");
-                DataSet result1 = (DataSet)null;
-                Exception exception1 = (Exception)null;
-                ParseDataOptions dataOptions1 = default(ParseDataOptions);
-                bool completed1 = false;
-                DataSet result2 = (DataSet)null;
-                Exception exception2 = (Exception)null;
-                ParseDataOptions dataOptions2 = default(ParseDataOptions);
-                bool completed2 = false;
+                DataSet parentResult = (DataSet)null;
+                Exception parentException = (Exception)null;
+                ParseDataOptions parentOptions = default(ParseDataOptions);
+                bool parentCompleted = false;
+                DataSet childResult = (DataSet)null;
+                Exception childException = (Exception)null;
+                ParseDataOptions childOptions = default(ParseDataOptions);
+                bool childCompleted = false;
                 // Parent and child sheafs load as two independent requests; each callback records
                 // its own result and only the one that finishes second calls MergeReceivedSheafs,
                 // so the merge runs exactly once with both results, whichever order they arrive
                 // in.
-                DataSetCallback DsCallback = new DataSetCallback(delegate (DataSet result, Exception exception, ParseDataOptions dataOptions)
+                DataSetCallback parentCallback = new DataSetCallback(delegate (DataSet result, Exception exception, ParseDataOptions dataOptions)
                 {
-                    result1 = result;
-                    exception1 = exception;
-                    dataOptions1 = dataOptions;
-                    completed1 = true;
-                    if (!completed2)
+                    parentResult = result;
+                    parentException = exception;
+                    parentOptions = dataOptions;
+                    parentCompleted = true;
+                    if (!childCompleted)
                         return;
-                    this.MergeReceivedSheafs(result1, exception1, dataOptions1, result2, exception2, dataOptions2, dsc);
+                    this.MergeReceivedSheafs(parentResult, parentException, parentOptions, childResult, childException, childOptions, dsc);
                 });
-                DataSetCallback DsCallback2 = new DataSetCallback(delegate (DataSet result, Exception exception, ParseDataOptions dataOptions)
+                DataSetCallback childCallback = new DataSetCallback(delegate (DataSet result, Exception exception, ParseDataOptions dataOptions)
                 {
-                    result2 = result;
-                    exception2 = exception;
-                    dataOptions2 = dataOptions;
-                    completed2 = true;
-                    if (!completed1)
+                    childResult = result;
+                    childException = exception;
+                    childOptions = dataOptions;
+                    childCompleted = true;
+                    if (!parentCompleted)
                         return;
-                    this.MergeReceivedSheafs(result1, exception1, dataOptions1, result2, exception2, dataOptions2, dsc);
+                    this.MergeReceivedSheafs(parentResult, parentException, parentOptions, childResult, childException, childOptions, dsc);
                 });
                 // Both requests are started only after both callbacks exist, so a request that
                 // completes immediately still finds its partner's completed flag initialised to
                 // false.
-                base.InitLoadListAsync("PARENTDOCUMENTS", loadMode, options, (DataSetCallback)DsCallback);
-                base.InitLoadListAsync("CHILDDOCUMENTS", loadMode, options, (DataSetCallback)DsCallback2);
+                base.InitLoadListAsync("PARENTDOCUMENTS", loadMode, options, (DataSetCallback)parentCallback);
+                base.InitLoadListAsync("CHILDDOCUMENTS", loadMode, options, (DataSetCallback)childCallback);
             }
         }
 
-        private void MergeReceivedSheafs(DataSet result1, Exception exception1, ParseDataOptions dataOptions1, DataSet result2, Exception exception2, ParseDataOptions dataOptions2, DataSetCallback dsc)
+        private void MergeReceivedSheafs(DataSet parentResult, Exception parentException, ParseDataOptions parentOptions, DataSet childResult, Exception childException, ParseDataOptions childOptions, DataSetCallback dsc)
         {
             // A parent load error is reported first and the child error, if any, is then not
             // reported; with no callback the error is thrown, translated into a common error when
             // TranslateCommonErrors gives one.
-            if (exception1 != null)
+            if (parentException != null)
             {
-                Document.log.Info((object)"MergeReceivedSheafs. Parent sheafs load error", exception1);
+                Document.log.Info((object)"MergeReceivedSheafs. Parent sheafs load error", parentException);
                 if (dsc != null)
                 {
-                    dsc.Invoke(null, exception1, dataOptions1);
+                    dsc.Invoke(null, parentException, parentOptions);
                 }
                 else
                 {
-                    Exception ex = exception1.TranslateCommonErrors();
+                    Exception ex = parentException.TranslateCommonErrors();
                     if (ex != null)
                         throw ex;
-                    throw new BusinessLayerException("Parent sheafs load error", exception1, Document.log);
+                    throw new BusinessLayerException("Parent sheafs load error", parentException, Document.log);
                 }
             }
             else
             {
-                if (exception2 != null)
+                if (childException != null)
                 {
-                    Document.log.Info((object)"MergeReceivedSheafs. Child sheafs load error", exception2);
+                    Document.log.Info((object)"MergeReceivedSheafs. Child sheafs load error", childException);
                     if (dsc != null)
                     {
-                        dsc.Invoke(null, exception2, dataOptions2);
+                        dsc.Invoke(null, childException, childOptions);
                     }
                     else
                     {
-                        Exception ex = exception2.TranslateCommonErrors();
+                        Exception ex = childException.TranslateCommonErrors();
                         if (ex != null)
                             throw ex;
-                        throw new BusinessLayerException("Child sheafs load error", exception2, Document.log);
+                        throw new BusinessLayerException("Child sheafs load error", childException, Document.log);
                     }
                 }
                 else
@@ -753,8 +753,8 @@ namespace TalbeVia.BusinessObjects
                     // Both results are parsed into the document data before BuildSheafsTable,
                     // which reads the PARENTDOCUMENTS and CHILDDOCUMENTS tables to build the
                     // combined list.
-                    this.ParseData(result1, dataOptions1);
-                    this.ParseData(result2, dataOptions2);
+                    this.ParseData(parentResult, parentOptions);
+                    this.ParseData(childResult, childOptions);
                     this.BuildSheafsTable();
                     if (dsc == null)
                         return;
