@@ -42,13 +42,13 @@ namespace TalbeVia.BusinessObjects
             // Checking may write to rows, so notifications are suspended during the loop and the
             // changes are accepted at the end so that they are not sent back as edits.
             objectList._GetContent().BeginLoadData();
-            foreach (DataRow row in (InternalDataCollectionBase)objectList._GetContent().Rows)
+            foreach (DataRow row in objectList._GetContent().Rows)
             {
                 Guid guid = GuidHelper.GetGuid(row["VersionID"]);
                 IFileSource fileSource = CommonUtils.Cast<IFileSource>(this[(CompoundKey)guid], true);
                 if (fileSource == null)
                 {
-                    Document.log.WarnFormat("Версия отсутствует {0}", (object)guid);
+                    Document.log.WarnFormat("Версия отсутствует {0}", guid);
                     result = false;
                 }
                 else
@@ -60,7 +60,7 @@ namespace TalbeVia.BusinessObjects
                     }
                     catch (Exception ex)
                     {
-                        Document.log.Error((object)"Ошибка при проверке внешней подписи CheckExternalVersionsSignatures", ex);
+                        Document.log.Error("Ошибка при проверке внешней подписи CheckExternalVersionsSignatures", ex);
                         result = false;
                     }
                 }
@@ -90,7 +90,7 @@ namespace TalbeVia.BusinessObjects
 
         protected override StorableObject CreateObjectInstance(string listName, DataRow data)
         {
-            Document.log.Debug((object)"Метод CreateObjectInstance");
+            Document.log.Debug("Метод CreateObjectInstance");
             // Only FILES items are given a back-reference to this document; a failure to create
             // one is an error instead of a silent null.
             if (listName != "FILES")
@@ -206,7 +206,7 @@ namespace TalbeVia.BusinessObjects
                 Document.EnsureStringColumn(parentsTable, "TargetName");
                 Document.EnsureStringColumn(parentsTable, "SourceRole");
                 Document.EnsureStringColumn(parentsTable, "SourceName");
-                foreach (DataRow parentRow in (InternalDataCollectionBase)parentsTable.Rows)
+                foreach (DataRow parentRow in parentsTable.Rows)
                 {
                     parentRow["TargetRole"] = parentRow["ParentRoleName"];
                     parentRow["TargetName"] = parentRow["ParentName"];
@@ -227,7 +227,7 @@ namespace TalbeVia.BusinessObjects
                 Document.EnsureStringColumn(childrenTable, "TargetName");
                 Document.EnsureStringColumn(childrenTable, "SourceRole");
                 Document.EnsureStringColumn(childrenTable, "SourceName");
-                foreach (DataRow childRow in (InternalDataCollectionBase)childrenTable.Rows)
+                foreach (DataRow childRow in childrenTable.Rows)
                 {
                     childRow["SourceRole"] = childRow["ParentRoleName"];
                     childRow["SourceName"] = childRow["ParentName"];
@@ -272,8 +272,8 @@ namespace TalbeVia.BusinessObjects
             if (dataTable == null)
                 return;
             Document.EnsureStringColumn(dataTable, "Role");
-            foreach (DataRow dataRow in (InternalDataCollectionBase)dataTable.Rows)
-                dataRow["Role"] = (object)(dataRow["ParentRoleName"] + "-" + dataRow["ChildRoleName"]);
+            foreach (DataRow dataRow in dataTable.Rows)
+                dataRow["Role"] = dataRow["ParentRoleName"] + "-" + dataRow["ChildRoleName"];
             dataTable.AcceptChanges();
             if (dataTable.DefaultView != null)
             {
@@ -297,7 +297,7 @@ namespace TalbeVia.BusinessObjects
         public void RefreshSheafs()
         {
             if (this.State == ObjectState.New)
-                Document.log.InfoFormat("RefreshSheafs: загрузка связок нового документа {0}", (object)new BusinessObjectKey((IBusinessObject)this));
+                Document.log.InfoFormat("RefreshSheafs: загрузка связок нового документа {0}", new BusinessObjectKey((IBusinessObject)this));
             else
                 this.Load(GroupAttributes.LISTS, new string[3] { "CHAINSHEAFS", "CHILDDOCUMENTS", "PARENTDOCUMENTS" });
         }
@@ -312,7 +312,7 @@ namespace TalbeVia.BusinessObjects
             this.LoadWithInstructions();
             // Instruction objects already held in memory are updated from the fresh rows; rows for
             // which no object has been created are skipped.
-            foreach (DataRow data in (InternalDataCollectionBase)this.Data.Tables["INSTRUCTIONS"].Rows)
+            foreach (DataRow data in this.Data.Tables["INSTRUCTIONS"].Rows)
             {
                 IRuntimeBusinessObject runtimeBusinessObject = ((IBusinessObjectFactory)ObjectManager.Instance).FindBusinessObject(data, "INSTRUCTION") as IRuntimeBusinessObject;
                 if (runtimeBusinessObject != null)
@@ -345,7 +345,7 @@ namespace TalbeVia.BusinessObjects
         {
             try
             {
-                Document.log.Info((object)"DiagnoseSheafDoubling");
+                Document.log.Info("DiagnoseSheafDoubling");
                 Document document = (Document)sheaf.ParentDocument;
                 List<IStorable> newObjects = document.GetNewObjects("SHEAFS");
                 document = (Document)sheaf.ChildDocument;
@@ -354,11 +354,11 @@ namespace TalbeVia.BusinessObjects
                 // during diagnosis is also logged and never thrown.
                 if (newObjects.Count + list.Count <= 1)
                     return;
-                Document.log.WarnFormat("в связанных документах несколько связок - {0}", (object)(newObjects.Count + list.Count));
+                Document.log.WarnFormat("в связанных документах несколько связок - {0}", newObjects.Count + list.Count);
             }
             catch (Exception ex)
             {
-                Document.log.Warn((object)"DiagnoseSheafDoubling", ex);
+                Document.log.Warn("DiagnoseSheafDoubling", ex);
             }
         }
 
@@ -427,7 +427,7 @@ namespace TalbeVia.BusinessObjects
             // the state becomes NotFound.
             if (this.State != ObjectState.Complete)
                 return;
-            DataTable dataTable = objectData == null ? (DataTable)null : objectData.Tables["DOCUMENT"];
+            DataTable dataTable = objectData == null ? null : objectData.Tables["DOCUMENT"];
             if (dataTable != null && dataTable.Rows.Count != 0)
                 return;
             this.State = ObjectState.NotExist;
@@ -471,7 +471,7 @@ namespace TalbeVia.BusinessObjects
             // strategy change is made.
             if (dataTable.Rows.Count == 0)
             {
-                Document.log.WarnFormat("Документ {0} не загрузился", (object)this.ID);
+                Document.log.WarnFormat("Документ {0} не загрузился", this.ID);
                 return false;
             }
             if (!dataTable.Columns.Contains("EntityName") || !dataTable.Columns.Contains("CardID") || !dataTable.Columns.Contains("State"))
@@ -507,7 +507,7 @@ namespace TalbeVia.BusinessObjects
             DataColumn dataColumn = dataTable.Columns["Content"];
             if (dataColumn == null)
                 return;
-            dataColumn.Expression = (string)null;
+            dataColumn.Expression = null;
             dataColumn.ReadOnly = false;
         }
 
@@ -520,11 +520,11 @@ namespace TalbeVia.BusinessObjects
                 return;
             if (!filesTable.Columns.Contains("Name") || !filesTable.Columns.Contains("Extension") || !filesTable.Columns.Contains("FullFileName"))
             {
-                Document.log.Warn((object)"Метод UpdateDocumentFilesFullName, отсутствует необходимые колонки в таблице файлов документа");
+                Document.log.Warn("Метод UpdateDocumentFilesFullName, отсутствует необходимые колонки в таблице файлов документа");
             }
             else
             {
-                foreach (DataRow dataRow in (InternalDataCollectionBase)filesTable.Rows)
+                foreach (DataRow dataRow in filesTable.Rows)
                 {
                     string name = DataSetTools.AsString(dataRow, "Name");
                     string extension = DataSetTools.AsString(dataRow, "Extension");
@@ -534,9 +534,9 @@ namespace TalbeVia.BusinessObjects
                     // "act" + ".pdf" gives "act.pdf". With no extension the result is just the
                     // name.
                     if (!string.IsNullOrEmpty(extension))
-                        fullFileName = extension[0] != '.' ? string.Format("{0}.{1}", (object)name, (object)extension) : string.Format("{0}{1}", (object)name, (object)extension);
+                        fullFileName = extension[0] != '.' ? string.Format("{0}.{1}", name, extension) : string.Format("{0}{1}", name, extension);
                     dataRow.BeginEdit();
-                    dataRow["FullFileName"] = (object)fullFileName;
+                    dataRow["FullFileName"] = fullFileName;
                     dataRow.EndEdit();
                 }
                 // FullFileName is derived on the client, so the rows are accepted to keep it from
@@ -562,7 +562,7 @@ namespace TalbeVia.BusinessObjects
                 return;
             if (!localFiles.Columns.Contains("FileNumber"))
             {
-                Document.log.Warn((object)"Метод UpdateFilesInfo, отсутствует колонка с номерами файлов");
+                Document.log.Warn("Метод UpdateFilesInfo, отсутствует колонка с номерами файлов");
             }
             else
             {
@@ -577,7 +577,7 @@ namespace TalbeVia.BusinessObjects
                     // is left to the normal merge.
                     if (!(DataSetTools.FindEx(receivedFiles.Rows, (object)localId) != null))
                     {
-                        DataRow[] matchingRows = (DataRow[])null;
+                        DataRow[] matchingRows = null;
                         object fileNumber = localRow["FileNumber"];
                         if (!(fileNumber is DBNull))
                             matchingRows = DataSetUtils.SelectEqual(receivedFiles, "FileNumber", fileNumber);
@@ -605,7 +605,7 @@ namespace TalbeVia.BusinessObjects
         public IDocumentFile GetActualDocumentFile(IDocumentFile documentFile)
         {
             if (documentFile == null)
-                return (IDocumentFile)null;
+                return null;
             // The file list is reloaded before the search so that the returned object reflects the
             // server and not a stale copy. Null is returned when the file has been removed.
             this.Files.LoadGeneric(GroupAttributes.REFERENCES, new string[0]);
@@ -632,7 +632,7 @@ namespace TalbeVia.BusinessObjects
 
         private void UpdateVersionsInfo(DataSet objectData)
         {
-            DataTable receivedFiles = objectData == null ? (DataTable)null : objectData.Tables["FILES"];
+            DataTable receivedFiles = objectData == null ? null : objectData.Tables["FILES"];
             if (receivedFiles == null)
                 return;
             DataTable receivedVersions = objectData.Tables["VERSIONS"];
@@ -643,7 +643,7 @@ namespace TalbeVia.BusinessObjects
                 return;
             // Each file object gets only those version rows whose FileID equals its ID, merged
             // into a separate table, so that files do not receive one another's versions.
-            foreach (DataRow fileRow in (InternalDataCollectionBase)localFiles.Rows)
+            foreach (DataRow fileRow in localFiles.Rows)
             {
                 IIdentifiableRuntimeBusinessObject runtimeBusinessObject = (IIdentifiableRuntimeBusinessObject)BusinessObject.Factory.FindBusinessObject(fileRow, "DOCUMENTFILE");
                 if (runtimeBusinessObject != null)
@@ -662,7 +662,7 @@ namespace TalbeVia.BusinessObjects
 
         protected override void InitLoadListAsync(string listName, GroupAttributes loadMode, ILoadOptions options, DataSetCallback dsc)
         {
-            Document.log.InfoFormat("InitLoadListAsync. listName={0}", (object)listName);
+            Document.log.InfoFormat("InitLoadListAsync. listName={0}", listName);
             if (string.Compare(listName, "SHEAFS", StringComparison.OrdinalIgnoreCase) != 0)
             {
                 base.InitLoadListAsync(listName, loadMode, options, dsc);
@@ -670,12 +670,12 @@ namespace TalbeVia.BusinessObjects
             else
             {
                 Document.log.InfoFormat("InitLoadListAsync. Init parent+child sheafs load");
-                DataSet parentResult = (DataSet)null;
-                Exception parentException = (Exception)null;
+                DataSet parentResult = null;
+                Exception parentException = null;
                 ParseDataOptions parentOptions = default(ParseDataOptions);
                 bool parentCompleted = false;
-                DataSet childResult = (DataSet)null;
-                Exception childException = (Exception)null;
+                DataSet childResult = null;
+                Exception childException = null;
                 ParseDataOptions childOptions = default(ParseDataOptions);
                 bool childCompleted = false;
                 // Parent and child sheafs load as two independent requests; each callback records
@@ -705,8 +705,8 @@ namespace TalbeVia.BusinessObjects
                 // Both requests are started only after both callbacks exist, so a request that
                 // completes immediately still finds its partner's completed flag initialised to
                 // false.
-                base.InitLoadListAsync("PARENTDOCUMENTS", loadMode, options, (DataSetCallback)parentCallback);
-                base.InitLoadListAsync("CHILDDOCUMENTS", loadMode, options, (DataSetCallback)childCallback);
+                base.InitLoadListAsync("PARENTDOCUMENTS", loadMode, options, parentCallback);
+                base.InitLoadListAsync("CHILDDOCUMENTS", loadMode, options, childCallback);
             }
         }
 
@@ -717,7 +717,7 @@ namespace TalbeVia.BusinessObjects
             // TranslateCommonErrors gives one.
             if (parentException != null)
             {
-                Document.log.Info((object)"MergeReceivedSheafs. Parent sheafs load error", parentException);
+                Document.log.Info("MergeReceivedSheafs. Parent sheafs load error", parentException);
                 if (dsc != null)
                 {
                     dsc.Invoke(null, parentException, parentOptions);
@@ -734,7 +734,7 @@ namespace TalbeVia.BusinessObjects
             {
                 if (childException != null)
                 {
-                    Document.log.Info((object)"MergeReceivedSheafs. Child sheafs load error", childException);
+                    Document.log.Info("MergeReceivedSheafs. Child sheafs load error", childException);
                     if (dsc != null)
                     {
                         dsc.Invoke(null, childException, childOptions);
@@ -749,7 +749,7 @@ namespace TalbeVia.BusinessObjects
                 }
                 else
                 {
-                    Document.log.Info((object)"MergeReceivedSheafs. Start sheaf data parsing");
+                    Document.log.Info("MergeReceivedSheafs. Start sheaf data parsing");
                     // Both results are parsed into the document data before BuildSheafsTable,
                     // which reads the PARENTDOCUMENTS and CHILDDOCUMENTS tables to build the
                     // combined list.
