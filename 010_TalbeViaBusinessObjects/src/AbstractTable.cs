@@ -143,9 +143,9 @@ namespace TalbeVia.BusinessObjects
 		{
 			// Single quotes are doubled for the Select expression, and a null name is searched as
 			// empty. Only the first match is used.
-			DataRow[] row = links.Select("FromTableName= '" + (name ?? string.Empty).Replace("'", "''") + "'");
-			if (row.Length != 0)
-				return ((object)row[0]["FromTableID"]).GetGuid();
+			DataRow[] rows = links.Select("FromTableName= '" + (name ?? string.Empty).Replace("'", "''") + "'");
+			if (rows.Length != 0)
+				return rows[0]["FromTableID"].GetGuid();
 			else
 				return Guid.Empty;
 		}
