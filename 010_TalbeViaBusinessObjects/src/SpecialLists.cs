@@ -73,7 +73,7 @@ namespace TalbeVia.BusinessObjects
             get
             {
                 // The project tasks list is exposed as a modifiable list of tasks.
-                return CommonTools.Cast<IModifiableList<ITask>>((object)this["PROJECTTASKS"]);
+                return CommonTools.Cast<IModifiableList<ITask>>(this["PROJECTTASKS"]);
             }
         }
 

@@ -1585,7 +1585,7 @@ namespace TalbeVia.BusinessObjects.Instructions
             foreach (var subcolumn in ColumnNames)
             {
                 if (subcolumn == "SheafTypeID")
-                    row[subcolumn] = (object)node.SheafTypeId;
+                    row[subcolumn] = node.SheafTypeId;
                 else if (instructionId>0)
                     row[subcolumn] = GetInstructionAttribute<object>(instructionId, subcolumn, treeData);
             }
