@@ -1001,14 +1001,14 @@ namespace TalbeVia.BusinessObjects
         public static bool HasRightForUser(long rightID, int userID)
         {
             Instance["RIGHTLISTS"].EnsureMode(GroupAttributes.Standard);
-            var r_1 = Instance["RIGHTLISTS"].Eq("ID", GuidHelper.GetGuid(rightID));
-            if (r_1.Count() == 0) return true;
-            IBusinessObject right = r_1.Single();
+            var rightEntries = Instance["RIGHTLISTS"].Eq("ID", GuidHelper.GetGuid(rightID));
+            if (rightEntries.Count() == 0) return true;
+            IBusinessObject right = rightEntries.Single();
             if (!CommonUtils.ParseBoolean(right.Attributes["Enabled"].ToString())) return true;
 
             Instance["MEMBERRIGHTLIST"].EnsureMode(GroupAttributes.Standard);
-            var r_2 = Instance["MEMBERRIGHTLIST"].Eq("RightID", GuidHelper.GetGuid(rightID));
-            if (r_2.Count() == 0) return false;
+            var rightMembers = Instance["MEMBERRIGHTLIST"].Eq("RightID", GuidHelper.GetGuid(rightID));
+            if (rightMembers.Count() == 0) return false;
 
             IRuntimeObjectList users = Instance["USERS"];
             IList<Guid> ids = new List<Guid>();
@@ -1036,8 +1036,8 @@ namespace TalbeVia.BusinessObjects
             ids.Add(GuidHelper.GetGuid(userID));
 
             // есть записи о заданном праве
-            var r_3 = Instance["MEMBERRIGHTLIST"].Eq("RightID", GuidHelper.GetGuid(rightID)).In("MemberID", ids.ToArray());
-            if (r_3.Count() == 0) return false;
+            var userRightMembers = Instance["MEMBERRIGHTLIST"].Eq("RightID", GuidHelper.GetGuid(rightID)).In("MemberID", ids.ToArray());
+            if (userRightMembers.Count() == 0) return false;
 
             return true;
         }
