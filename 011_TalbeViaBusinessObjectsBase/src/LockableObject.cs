@@ -388,11 +388,11 @@ namespace TalbeVia.BusinessObjects.Base
           if (ObjectType != "INSTRUCTION")
             return;
         }
-        CommonTypes.ILightData lightDat1;
-        lightData.TryGetValue(UID, out lightDat1);
+        CommonTypes.ILightData receivedLightData;
+        lightData.TryGetValue(UID, out receivedLightData);
         // Only LockingResult entries carry lock state. A missing key or any other light data type
         // ends handling here.
-        var lightDat = lightDat1 as CommonTypes.LockingResult;
+        var lightDat = receivedLightData as CommonTypes.LockingResult;
         if (lightDat == null)
         {
           log.Warn("Метод ReceiveDataLight, выход, отсутствует информация об обновлении контейнера");
