@@ -288,8 +288,8 @@ namespace TalbeVia.BusinessObjects
             // reload, so they are returned as they are.
             if (this.State != ObjectState.New && this.State != ObjectState.NotExist)
             {
-                LoadSchema LS = new LoadSchema(GroupAttributes.LOCALREFERENCES, (List<IDataMember>)null, (Dictionary<IChild, IChildSchema>)null);
-                this.Load((ILoadSchema)LS, null, true, null, null);
+                LoadSchema loadSchema = new LoadSchema(GroupAttributes.LOCALREFERENCES, null, null);
+                this.Load(loadSchema, null, true, null, null);
             }
             return (IDocument)this;
         }
@@ -322,8 +322,8 @@ namespace TalbeVia.BusinessObjects
 
         public void LoadWithInstructions()
         {
-            LoadSchema LS = new LoadSchema("DOCUMENT", GroupAttributes.REFERENCES, new string[1] { "INSTRUCTIONS" }, null, null, null);
-            this.Load((ILoadSchema)LS, null, true, null, null);
+            LoadSchema loadSchema = new LoadSchema("DOCUMENT", GroupAttributes.REFERENCES, new string[1] { "INSTRUCTIONS" }, null, null, null);
+            this.Load(loadSchema, null, true, null, null);
         }
 
         public void RefreshDocumentInContainer()
