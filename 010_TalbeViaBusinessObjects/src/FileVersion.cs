@@ -1759,7 +1759,7 @@ namespace TalbeVia.BusinessObjects
 			// The old markand is cleared before the loop. If the current user's SID is not among
 			// the crypt users, _markand stays null after encoding.
 			_markand = null;
-			int num = 0;
+			int markandIndex = 0;
 			foreach (var pair in cryptUsers)
 			{
 				CryptUserInfo info = pair.Value;
@@ -1771,13 +1771,13 @@ namespace TalbeVia.BusinessObjects
 					_markand = info.Markand;
 				}
 
-				if (num > 0)
+				if (markandIndex > 0)
 					objectBuilder = objectBuilder.CreateNext();
 
 				objectBuilder["ID"] = pair.Key;
 				objectBuilder["Markant"] = Convert.ToBase64String(info.Markand);
 				objectBuilder["action"] = "CREATE";
-				num++;
+				markandIndex++;
 			}
 		}
         internal void EncodeFile(ObjectBatchContext context)

@@ -331,8 +331,8 @@ namespace TalbeVia.BusinessObjects
                 // and the whole message is shown. This exception is not rethrown, so the caller
                 // cannot tell the delete was refused.
                 int from = e.Message.IndexOf(".");
-                string str = e.Message.Substring(from + 1).Trim();
-                BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Information, str, OperationResult.MessageButtonsType.OK));
+                string userMessage = e.Message.Substring(from + 1).Trim();
+                BusinessLayerContext.ShowUserMessage(null, new OperationResult(MessageType.Information, userMessage, OperationResult.MessageButtonsType.OK));
             }
             catch (Exception e)
             {

@@ -673,11 +673,11 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
             else
                 rec.F_Subject = value.ToString();
 
-        var flag = attributes["TASK"];
-        if(flag == null)
+        var taskValue = attributes["TASK"];
+        if(taskValue == null)
             rec.SetF_TASKNull();
         else
-            rec.F_TASK = CommonUtils.ConvertToLong(flag);
+            rec.F_TASK = CommonUtils.ConvertToLong(taskValue);
 
         value = attributes["Copies"];
         if (value == null)

@@ -1352,17 +1352,17 @@ namespace TalbeVia.BusinessObjects.Base
 			{	
 				if (name == "ID")
 					return true;
-				bool flag = role.MayBeFilledOnClientForCreation();
-				if (!flag)
+				bool mayBeFilled = role.MayBeFilledOnClientForCreation();
+				if (!mayBeFilled)
 					log.Warn("Роль '" + role.createRoleToString + "' атрибута '" + attribute.Name + "' сущности '" + attribute.Owner.Name + "' не разрешает изменение значения атрибута.");
-				return flag;
+				return mayBeFilled;
 			}
 			else
 			{
-				bool flag = role.MayBeFilledOnClientForUpdate();
-				if (!flag)
+				bool mayBeFilled = role.MayBeFilledOnClientForUpdate();
+				if (!mayBeFilled)
 					log.Warn("Роль '" + role.updateRoleToString + "' атрибута '" + attribute.Name + "' сущности '" + attribute.Owner.Name + "' не разрешает изменение значения атрибута.");
-				return flag;
+				return mayBeFilled;
 			}
 		}
 
