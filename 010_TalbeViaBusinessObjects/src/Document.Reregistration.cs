@@ -571,7 +571,7 @@ namespace TalbeVia.BusinessObjects
                     state = row.AsInt("State");
                     // State 6 picks the logically deleted strategy whatever the card type is. A
                     // DBNull or missing State falls through to the card-type based choice.
-                    if (state == 6)
+                    if (state == (int)DocumentState.LogicalDeleted)
                     {
                         StateStrategy = new LogicallyDeletedDocumentStrategy(this);
                         return;

@@ -313,7 +313,7 @@ namespace TalbeVia.BusinessObjects
             string reportFlag = Attributes.GetString("ReportFlag");
             // Only active notices (State 2) with no control flag and no report flag can be
             // archived, and only by the receiver or the receiver's replacer. Anything else throws.
-            if (state == 2 && useControl == "-" && reportFlag == "-" && CurrentUserOrReplacerIsReceiver)
+            if (state == (int)InstructionState.Active && useControl == "-" && reportFlag == "-" && CurrentUserOrReplacerIsReceiver)
             {
                 State = ObjectState.ReadOnly;
                 DataSource.MoveInstructionToArchive(ID);

@@ -503,7 +503,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return this.Attributes.GetInt("State") == 2;
+                return this.Attributes.GetInt("State") == (int)InstructionState.Active;
             }
         }
 
@@ -520,7 +520,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return this.Attributes.GetInt("State") == 3;
+                return this.Attributes.GetInt("State") == (int)InstructionState.InWork;
             }
         }
 
@@ -554,7 +554,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return this.Attributes.GetInt("State") == 4;
+                return this.Attributes.GetInt("State") == (int)InstructionState.Fulfiled;
             }
         }
 
@@ -562,7 +562,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return this.Attributes.GetInt("State") == 5;
+                return this.Attributes.GetInt("State") == (int)InstructionState.Deleted;
             }
         }
 
@@ -570,7 +570,7 @@ namespace TalbeVia.BusinessObjects
         {
             get
             {
-                return this.Attributes.GetInt("State") == 8;
+                return this.Attributes.GetInt("State") == (int)InstructionState.Declined;
             }
         }
 
@@ -586,15 +586,15 @@ namespace TalbeVia.BusinessObjects
                 int state = this.Attributes.GetInt("State");
                 if (this.IsReport)
                 {
-                    return state == 6;
+                    return state == (int)InstructionState.Finished;
                 }
                 else if (this.IsNotification)
                 {
-                    return state == 7;
+                    return state == (int)InstructionState.Read;
                 }
                 else
                 {
-                    return state == 6;
+                    return state == (int)InstructionState.Finished;
                 }
             }
         }

@@ -183,7 +183,7 @@ public sealed partial class Instruction : ObjectList, IInstruction, INotificatio
         
         // Only a plain notice in state 7 can be restored: no control, not a report, and the
         // current user or a replacement is the receiver.
-        if (state == 7 && useControl == "-" && report == "-" && CurrentUserOrReplacerIsReceiver)
+        if (state == (int)InstructionState.Read && useControl == "-" && report == "-" && CurrentUserOrReplacerIsReceiver)
         {
             // The state is Updating only while the data source is written; if the update throws,
             // it stays Updating.
