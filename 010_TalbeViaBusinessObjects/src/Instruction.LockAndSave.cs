@@ -21,6 +21,7 @@ using TalbeVia.GuiBase;
 using TalbeVia.Repository.SQLTypes;
 using TalbeVia.Security.Client;
 using TalbeVia.Security.Client.Interfaces;
+using TalbeVia.CommonConstants;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -725,7 +726,7 @@ namespace TalbeVia.BusinessObjects
                     // A folder ID of 0 means no link is made. 2102 is also skipped and never
                     // linked.
                     long f = GuidHelper.ConvertToLong(FolderID);
-                    if (f != 0 && f != 2102)
+                    if (f != 0 && f != InstructionConstants.RootFolders.Drafts)
                         CreateInstructionLink(f);
                 }
 

@@ -14,6 +14,7 @@ namespace TalbeVia.BusinessObjects
     using TalbeVia.CommonTypes.Utils;
     using TalbeVia.CommonTypes.ServerTypes;
     using TalbeVia.GuiBase;
+    using TalbeVia.CommonConstants;
     #endregion
 
 
@@ -261,7 +262,7 @@ namespace TalbeVia.BusinessObjects
                 return ObjectManager.Instance.CurrentUser["EXECUTIONCONTROLARCHIVE"].UID;
             }
             else 
-                return GuidHelper.GetGuid(2102);
+                return GuidHelper.GetGuid(InstructionConstants.RootFolders.Drafts);
         }
 
         public string BaseFolderName

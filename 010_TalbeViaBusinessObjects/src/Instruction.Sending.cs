@@ -26,6 +26,7 @@ using TalbeVia.GuiBase;
 using TalbeVia.Security.Client;
 using TalbeVia.Common.Interfaces.CommonTypes;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
+using TalbeVia.CommonConstants;
 
 
 
@@ -243,8 +244,8 @@ namespace TalbeVia.BusinessObjects
             // A notice that is still active is moved from Arrived or Rejected (or folder 1999)
             // into Archived (or folder 2107) through MoveNoticeToArchive under a lock, not through
             // a plain folder move. Reports are excluded.
-            if ((sourceFolderId == 1999 || sourceFolder.BaseFolderType == InstructionType.Arrived || sourceFolder.BaseFolderType == InstructionType.Rejected) 
-                && (targetFolderId == 2107 || targetFolder.BaseFolderType == InstructionType.Archived)
+            if ((sourceFolderId == InstructionConstants.RootFolders.Inbox || sourceFolder.BaseFolderType == InstructionType.Arrived || sourceFolder.BaseFolderType == InstructionType.Rejected) 
+                && (targetFolderId == InstructionConstants.RootFolders.InboxArchive || targetFolder.BaseFolderType == InstructionType.Archived)
                 && IsNotification && !IsReport && IsActive)
             {
                 try
@@ -274,19 +275,19 @@ namespace TalbeVia.BusinessObjects
             // Moving a project (or a rejected project of any kind) into Outgoing means sending it.
             // The sent instruction lands in folder 2101 first and is then moved on if the target
             // is a different outgoing folder.
-            if (((sourceFolderId == 2102 || sourceFolder.BaseFolderType == InstructionType.Projects 
-               || (sourceFolder.BaseFolderType == InstructionType.Rejected && IsProjectAny)) && (targetFolderId == 2101 || targetFolder.BaseFolderType == InstructionType.Outgoing)))
+            if (((sourceFolderId == InstructionConstants.RootFolders.Drafts || sourceFolder.BaseFolderType == InstructionType.Projects 
+               || (sourceFolder.BaseFolderType == InstructionType.Rejected && IsProjectAny)) && (targetFolderId == InstructionConstants.RootFolders.SentItems || targetFolder.BaseFolderType == InstructionType.Outgoing)))
             {
                 SendSaveResult sendRes = Send(customDialog, windowInfo);
                 if (sendRes.Successful)
                 {
                     // The move uses sendRes.ID, the newly sent instruction, rather than this
                     // object's ID.
-                    if (targetFolderId != 2101)
+                    if (targetFolderId != InstructionConstants.RootFolders.SentItems)
                     {
                         try
                         {
-                            SessionContext.CurrentContext.DataSource.MoveInstructionToFolder(sendRes.ID, 2101, targetFolderId);
+                            SessionContext.CurrentContext.DataSource.MoveInstructionToFolder(sendRes.ID, InstructionConstants.RootFolders.SentItems, targetFolderId);
                         }
                         catch (Exception ex)
                         {
