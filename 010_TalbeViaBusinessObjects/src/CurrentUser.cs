@@ -15,6 +15,7 @@ using TalbeVia.CommonTypes.Utils;
 using TalbeVia.Common.Interfaces.CommonTypes.Utils;
 using GroupAttributes = TalbeVia.CommonTypes.ServerTypes.GroupAttributes;
 using TalbeVia.Repository;
+using TalbeVia.CommonConstants;
 
 namespace TalbeVia.BusinessObjects
 {
@@ -276,17 +277,17 @@ namespace TalbeVia.BusinessObjects
             // their IDs are set, or the indexers throw.
             base.FillLists(listCollection);
 
-            ((IModifiableRuntimeObjectList)listCollection["INBOX"]).setID(1999);
-            ((IModifiableRuntimeObjectList)listCollection["DRAFTS"]).setID(2102);
-            ((IModifiableRuntimeObjectList)listCollection["SENTITEMS"]).setID(2101);
-            ((IModifiableRuntimeObjectList)listCollection["UNDERCONTROL"]).setID(2103);
-            ((IModifiableRuntimeObjectList)listCollection["EXECUTIONCONTROL"]).setID(2104);
-            ((IModifiableRuntimeObjectList)listCollection["INITIATED"]).setID(2173);
-            ((IModifiableRuntimeObjectList)listCollection["INBOXARCHIVE"]).setID(2107);
-            ((IModifiableRuntimeObjectList)listCollection["SENTITEMSARCHIVE"]).setID(2108);
-            ((IModifiableRuntimeObjectList)listCollection["CONTROLDISABLED"]).setID(2109);
-            ((IModifiableRuntimeObjectList)listCollection["EXECUTIONCONTROLARCHIVE"]).setID(2110);
-            ((IModifiableRuntimeObjectList)listCollection["INITIATEDARCHIVE"]).setID(2174);
+            ((IModifiableRuntimeObjectList)listCollection["INBOX"]).setID(InstructionConstants.RootFolders.Inbox);
+            ((IModifiableRuntimeObjectList)listCollection["DRAFTS"]).setID(InstructionConstants.RootFolders.Drafts);
+            ((IModifiableRuntimeObjectList)listCollection["SENTITEMS"]).setID(InstructionConstants.RootFolders.SentItems);
+            ((IModifiableRuntimeObjectList)listCollection["UNDERCONTROL"]).setID(InstructionConstants.RootFolders.UnderControl);
+            ((IModifiableRuntimeObjectList)listCollection["EXECUTIONCONTROL"]).setID(InstructionConstants.RootFolders.ExecutionControl);
+            ((IModifiableRuntimeObjectList)listCollection["INITIATED"]).setID(InstructionConstants.RootFolders.Initiated);
+            ((IModifiableRuntimeObjectList)listCollection["INBOXARCHIVE"]).setID(InstructionConstants.RootFolders.InboxArchive);
+            ((IModifiableRuntimeObjectList)listCollection["SENTITEMSARCHIVE"]).setID(InstructionConstants.RootFolders.SentItemsArchive);
+            ((IModifiableRuntimeObjectList)listCollection["CONTROLDISABLED"]).setID(InstructionConstants.RootFolders.UnderControlArchive);
+            ((IModifiableRuntimeObjectList)listCollection["EXECUTIONCONTROLARCHIVE"]).setID(InstructionConstants.RootFolders.ExecutionControlArchive);
+            ((IModifiableRuntimeObjectList)listCollection["INITIATEDARCHIVE"]).setID(InstructionConstants.RootFolders.InitiatedArchive);
             
             log.Debug("Метод FillLists, выход");
         }

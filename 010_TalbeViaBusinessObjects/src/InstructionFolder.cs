@@ -47,19 +47,19 @@ namespace TalbeVia.BusinessObjects
 		// идентификаторы корневых папок, предопределенных в системе
 		private static readonly HashSet<int> _rootFoldersIDs = new HashSet<int>
 			{
-				1999,
-                2101,
-                2102,
-                2103,
-                2104,
-                2173,
-                2105,
-                2107,
-                2108,
-                2109,
-                2110,
-                2174,
-                2111
+				InstructionConstants.RootFolders.Inbox,
+                InstructionConstants.RootFolders.SentItems,
+                InstructionConstants.RootFolders.Drafts,
+                InstructionConstants.RootFolders.UnderControl,
+                InstructionConstants.RootFolders.ExecutionControl,
+                InstructionConstants.RootFolders.Initiated,
+                InstructionConstants.RootFolders.Other,
+                InstructionConstants.RootFolders.InboxArchive,
+                InstructionConstants.RootFolders.SentItemsArchive,
+                InstructionConstants.RootFolders.UnderControlArchive,
+                InstructionConstants.RootFolders.ExecutionControlArchive,
+                InstructionConstants.RootFolders.InitiatedArchive,
+                InstructionConstants.RootFolders.OtherArchive
             };
 
         private ISchemaProvider providerRef;
@@ -341,7 +341,7 @@ namespace TalbeVia.BusinessObjects
             {
                 // Only IDs 2100 and 2106 count as root folders here. The same two IDs end the
                 // upward walk in GetRootInstructionFolder.
-                return (ID == 2100 || ID == 2106);
+                return (ID == InstructionConstants.RootFolders.MailRoot || ID == InstructionConstants.RootFolders.ArchiveRoot);
             }
         }
 
@@ -350,7 +350,7 @@ namespace TalbeVia.BusinessObjects
             get
             {
                 // ID 2106 counts as an archive folder whatever its base type.
-                return InstructionUtils.IsArchiveInstructionType(BaseFolderType) || ID == 2106 ;
+                return InstructionUtils.IsArchiveInstructionType(BaseFolderType) || ID == InstructionConstants.RootFolders.ArchiveRoot ;
             }
         }
 
@@ -1113,8 +1113,8 @@ namespace TalbeVia.BusinessObjects
             InstructionFolder rootFolder = folder;
             InstructionFolder parentFolder = GetParentFolder( folder );
             if( parentFolder != null )
-                while( ( parentFolder.ID != 2100 ) &&
-                       ( parentFolder.ID != 2106 ) ) {
+                while( ( parentFolder.ID != InstructionConstants.RootFolders.MailRoot ) &&
+                       ( parentFolder.ID != InstructionConstants.RootFolders.ArchiveRoot ) ) {
                     rootFolder = parentFolder;
                     parentFolder = parentFolder.GetParentFolder();
                     if( parentFolder == null ) {
@@ -1513,8 +1513,8 @@ namespace TalbeVia.BusinessObjects
                 else if ((e.KeyState & 8) == 8) {
                     e.Effect = DragDropEffects.None;
                 }
-                else if (ID == 2100 && GetInstance(new CompoundKey(BaseFolderId)).BaseFolderType == InstructionType.SendUserInstructionsFolder ||
-                           ID == 2106 && GetInstance(new CompoundKey(BaseFolderId)).BaseFolderType == InstructionType.SendUserArchiveFolder)
+                else if (ID == InstructionConstants.RootFolders.MailRoot && GetInstance(new CompoundKey(BaseFolderId)).BaseFolderType == InstructionType.SendUserInstructionsFolder ||
+                           ID == InstructionConstants.RootFolders.ArchiveRoot && GetInstance(new CompoundKey(BaseFolderId)).BaseFolderType == InstructionType.SendUserArchiveFolder)
                 {
                     e.Effect = DragDropEffects.Move;
                     Cursor.Current = Utils.Cursors.MoveFolder;
