@@ -32,8 +32,8 @@ namespace TalbeVia.Client.Offline
         /// </summary>
         public event EventHandler SessionInvalidation
         {
-            add { kd += value; }
-            remove { kd -= value; }
+            add { sessionInvalidation += value; }
+            remove { sessionInvalidation -= value; }
         }
 
         public IRequestBuilder CreateRequestBuilder()

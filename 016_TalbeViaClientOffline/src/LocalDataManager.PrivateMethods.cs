@@ -178,18 +178,18 @@ namespace TalbeVia.Client.Offline
                            "[SynchronizedRegistrationRequest] mainObjectId {0} отсутствует в карте",
                            mainObjectId);
                         }
-                        var request1 = request as ICheckedRequest;
-                        if (request1 != null)
+                        var checkedRequest = request as ICheckedRequest;
+                        if (checkedRequest != null)
                         {
                             // The header is looked up by the original id first, then by the mapped
                             // one, because the stored object may carry either.
-                            var msb = _localStorage.GetHeader(mainObjectId);
-                            if (msb == null)
+                            var header = _localStorage.GetHeader(mainObjectId);
+                            if (header == null)
                             {
                                 if (keyMainObjectId != null)
                                 {
-                                    msb = _localStorage.GetHeader(keyMainObjectId);
-                                    if (msb == null)
+                                    header = _localStorage.GetHeader(keyMainObjectId);
+                                    if (header == null)
                                     {
                                         log.WarnFormat("Объект с идентификатором [{0}] и [{1}] не найден в ЛХД.",
                                             mainObjectId, keyMainObjectId);
@@ -197,17 +197,17 @@ namespace TalbeVia.Client.Offline
                                 }
 
                             }
-                            if (msb != null)
+                            if (header != null)
                             {
                                 log.DebugFormat(
                                     "Запросу присваивается новое время обновления. Старое время {0}, новое {1}.",
-                                    request1.LastUpdateTime, LocalDataManagerHelper.GetLastUpdateTime(msb));
+                                    checkedRequest.LastUpdateTime, LocalDataManagerHelper.GetLastUpdateTime(header));
 
                                 // A checked request takes its LastUpdateTime from the stored
                                 // header, so it carries the time held locally rather than the time
                                 // it was built with. If no header is found, the request keeps its
                                 // own time.
-                                request1.LastUpdateTime = LocalDataManagerHelper.GetLastUpdateTime(msb);
+                                checkedRequest.LastUpdateTime = LocalDataManagerHelper.GetLastUpdateTime(header);
                             }
                         }
 

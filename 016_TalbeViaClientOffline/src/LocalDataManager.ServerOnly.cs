@@ -75,7 +75,7 @@ namespace TalbeVia.Client.Offline
         /// Подписчики <see cref="SessionInvalidation"/>. Локальный менеджер сессии на сервере не
         /// держит, поэтому событие не возникает.
         /// </summary>
-        private EventHandler kd;
+        private EventHandler sessionInvalidation;
 
         /// <summary>
         /// Регистрирует запрос без связанных объектов и файлов.

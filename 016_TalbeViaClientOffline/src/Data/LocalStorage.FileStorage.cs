@@ -707,14 +707,14 @@ namespace TalbeVia.Client.Offline.Data
 			// An empty state list returns early because "IN ()" is not valid SQL.
 			if(states.Length == 0)
 				return new RequestData[0];
-			string states2 = String.Join(",", states.ToList().ConvertAll(state => ((int)state).ToString()).ToArray());
+			string stateValues = String.Join(",", states.ToList().ConvertAll(state => ((int)state).ToString()).ToArray());
 
 			using(IConnectionScope connectionScope = OpenConnectionScope())
 			{
 				using(DbCommand cmd = connectionScope.Connection.CreateCommand())
 				{
 					cmd.CommandText = String.Format("SELECT RequestID FROM Request WHERE State IN ({0}) ORDER BY [Order] LIMIT {1},{2};",
-						states2, Math.Max(0, skip), count);
+						stateValues, Math.Max(0, skip), count);
 					using(DbDataReader reader = cmd.ExecuteReader())
 					{
 						while(reader.Read())

@@ -422,10 +422,10 @@ namespace TalbeVia.Client.Offline.Data
                         DataRow row = dataSet.Tables[objectType].Rows[0];
                         IEntity entity = RepositoryManager.GetChild(objectType, key.Name).Entity;
                         string type = entity.Name;
-                        string[] members2 = entity.GetAllGroupMembers("ListItem").Select(a => a.Name).ToArray();
+                        string[] childMembers = entity.GetAllGroupMembers("ListItem").Select(a => a.Name).ToArray();
                         const int skipRows = -1;
                         const int countRows = -1;
-                        DataSet childDataTable = GetObjectList(type, members2, null, skipRows, countRows, new BusinessObjectKey(objectType, new CompoundKey(new[] { row[objectKeyAttribute.Name] })), Attributes.GetAttribute(objectType, key.Name), false);
+                        DataSet childDataTable = GetObjectList(type, childMembers, null, skipRows, countRows, new BusinessObjectKey(objectType, new CompoundKey(new[] { row[objectKeyAttribute.Name] })), Attributes.GetAttribute(objectType, key.Name), false);
                         DataTable childTable = childDataTable.Tables[0];
                         DataTable table;
                         if (dataSet.Tables.Contains(key.Name))

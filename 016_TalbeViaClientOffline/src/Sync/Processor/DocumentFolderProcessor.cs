@@ -254,9 +254,9 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                 });
 
                 ScheduleKeyInfo ki = new ScheduleKeyInfo { EntityName = entityName, Key = id };
-                ScheduleKey key2 = LocalStorage.TranslateKey(ki);
+                ScheduleKey documentKey = LocalStorage.TranslateKey(ki);
                 DateTime nextDocTime = Policy.NextReloadTime(DateTime.Now);
-                LocalStorage.SetItem(key2, SyncActions.Document, nextDocTime, SetItemOptions.Default);
+                LocalStorage.SetItem(documentKey, SyncActions.Document, nextDocTime, SetItemOptions.Default);
             }
 
             DateTime nextRun = Policy.NextFolderTime(DateTime.Now);

@@ -183,19 +183,19 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 			CreateRequestData requestData = CheckERC(data.ObjectData[0]);
 
 			log.DebugFormat("InstructionProcessor.ProcessInstructionDataTag Проверяем Project");
-			CreateRequestData requestData2 = CheckProject(data.ObjectData[0]);
+			CreateRequestData projectRequestData = CheckProject(data.ObjectData[0]);
 
 			
 			// Either check may yield no request. Continue drops nulls, so one null in the list is
 			// fine.
-			if (requestData == null && requestData2 == null)
+			if (requestData == null && projectRequestData == null)
 			{
 				log.DebugFormat("InstructionProcessor.ProcessInstructionDataTag Выход, так как оба реквеста нуллы");
 				return Complete();
 			}
 
 			log.DebugFormat("InstructionProcessor.ProcessInstructionDataTag выход");	
-			var requestsData = new List<CreateRequestData> { requestData, requestData2 };
+			var requestsData = new List<CreateRequestData> { requestData, projectRequestData };
 			return Continue(requestsData);
 		}
 

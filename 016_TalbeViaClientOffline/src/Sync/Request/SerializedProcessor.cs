@@ -50,8 +50,8 @@ namespace TalbeVia.Client.Offline.Sync.Request
                 // saved locally to be picked up later.
                 if ((this.Sync != null) && this.Sync.IsDisposing)
                 {
-                    BinarySerializer serializer2 = new BinarySerializer();
-                    this.LocalDataStorage.SetRequestResult(request.ID, serializer2.Serialize(syncMethodResult));
+                    BinarySerializer binarySerializer = new BinarySerializer();
+                    this.LocalDataStorage.SetRequestResult(request.ID, binarySerializer.Serialize(syncMethodResult));
                 }
             }
             return status;
