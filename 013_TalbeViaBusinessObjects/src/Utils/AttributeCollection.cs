@@ -721,14 +721,14 @@ namespace TalbeVia.BusinessObjects.Utils
 
         void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int arrayIndex)
         {
-            int count1 = 0;
+            int columnIndex = 0;
             var columns = sourceRow.Table.Columns;
-            int count2 = columns.Count;
+            int columnCount = columns.Count;
             // Copies until the array is full or the columns run out, without throwing on a short
             // array, and maps DBNull to null.
-            for (int index = arrayIndex; index < array.Length && count1 < count2; ++count1, ++index)
+            for (int index = arrayIndex; index < array.Length && columnIndex < columnCount; ++columnIndex, ++index)
             {
-                var pair = new KeyValuePair<string, object>(columns[count1].ColumnName, (object)this.sourceRow[count1] == System.DBNull.Value ? null : sourceRow[count1]);
+                var pair = new KeyValuePair<string, object>(columns[columnIndex].ColumnName, (object)this.sourceRow[columnIndex] == System.DBNull.Value ? null : sourceRow[columnIndex]);
                 array[index] = pair;
             }
         }
