@@ -720,25 +720,25 @@ namespace TalbeVia.Repository {
 				    // A view defined on this entity takes precedence over inherited ones. Among
 				    // parents, the first parent in list order that supplies a view for a name
 				    // wins.
-				    foreach (var view2 in entity._attributeViews) {
-					    if (_attributeViews.ContainsKey(view2.Key))
+				    foreach (var parentView in entity._attributeViews) {
+					    if (_attributeViews.ContainsKey(parentView.Key))
 						    continue;
 
-					    parentAttribute = GetAttribute(view2.Key);
+					    parentAttribute = GetAttribute(parentView.Key);
 					    // When the merged attribute of that name is owned by this entity, the
 					    // parent's view would describe a replaced attribute, so it is not
 					    // inherited.
 					    if(ReferenceEquals(parentAttribute.Owner, this))
 						    continue;
 
-					    currentAttribute = view2.Value.Attribute;
+					    currentAttribute = parentView.Value.Attribute;
 
 					    // The parent's view is reused only if it wraps the very attribute this
 					    // entity resolved. Otherwise the parent's overlay is rebuilt over this
 					    // entity's attribute.
-					    _attributeViews.Add(view2.Key, ReferenceEquals(currentAttribute, parentAttribute)
-							    ? view2.Value
-							    : new AttributeView(parentAttribute, view2.Value.Overlay)
+					    _attributeViews.Add(parentView.Key, ReferenceEquals(currentAttribute, parentAttribute)
+							    ? parentView.Value
+							    : new AttributeView(parentAttribute, parentView.Value.Overlay)
 					    );
 				    }
 
@@ -1028,8 +1028,8 @@ namespace TalbeVia.Repository {
 		    IList<IEntity> res = new UniqueEntityList();
 		    foreach (Entity entity in DirectChildEntities) {
 			    res.Add(entity);
-			    foreach (IEntity entity1 in entity.GetAllChildEntities()) {
-				    res.Add(entity1);
+			    foreach (IEntity childEntity in entity.GetAllChildEntities()) {
+				    res.Add(childEntity);
 			    }
 		    }
 

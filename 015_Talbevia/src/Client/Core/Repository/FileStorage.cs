@@ -48,14 +48,14 @@ namespace TalbeVia.Client.Core.Repository {
                 string name = Path.GetFileName(file);
                 // Strips the suffix. For example, "ModuleSalesNewRepository.xml" gives
                 // "ModuleSales", then "Sales" below, and "GroupsNewRepository.xml" gives "Groups".
-                string name2 = name.Substring(0, name.Length - SUFFIX.Length);
+                string moduleName = name.Substring(0, name.Length - SUFFIX.Length);
                 // A name without the prefix is kept whole, which is how the "Groups" file maps
                 // back to the module name "Groups".
-                if (name2.StartsWith(PREFIX, System.StringComparison.OrdinalIgnoreCase)) {
-                    name2 = name2.Substring(PREFIX.Length);
+                if (moduleName.StartsWith(PREFIX, System.StringComparison.OrdinalIgnoreCase)) {
+                    moduleName = moduleName.Substring(PREFIX.Length);
                 }
-                log.DebugFormat("GetModules. file found: {0}, module=[{1}]", name2, name);
-                res.Add(name2);
+                log.DebugFormat("GetModules. file found: {0}, module=[{1}]", moduleName, name);
+                res.Add(moduleName);
             }
             return res;
         }
