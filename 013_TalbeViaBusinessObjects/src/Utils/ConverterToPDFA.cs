@@ -108,8 +108,7 @@ namespace TalbeVia.BusinessObjects.Utils
             {
                 if (sourceFile != null)
                 {
-                    var convertResult = converter.ConvertFile(sourceFile, destinationFile);
-                    return convertResult;
+                    return converter.ConvertFile(sourceFile, destinationFile);
                 }
             }
             return ConvertionState.ErrorProcessed;

@@ -131,8 +131,7 @@ namespace TalbeVia.BusinessObjects.Utils
             }
 
             log.Debug("Метод RemoveObject, выход");
-            bool res = (Container as IObjectListSupplierEx).RemoveObject(Name, obj);
-            return res;
+            return (Container as IObjectListSupplierEx).RemoveObject(Name, obj);
         }
 
         public override bool AddObject(DataRow obj, string parentList)
@@ -149,8 +148,7 @@ namespace TalbeVia.BusinessObjects.Utils
             // A null parent list means this list itself.
             if (parentList == null)
                 parentList = Name;
-            bool res = (Container as IObjectListSupplierEx).AddObject(parentList, obj);
-            return res;
+            return (Container as IObjectListSupplierEx).AddObject(parentList, obj);
       
         }
 

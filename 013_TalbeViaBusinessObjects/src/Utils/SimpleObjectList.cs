@@ -518,8 +518,7 @@ namespace TalbeVia.BusinessObjects.Utils
             if (!(this.Container is IObjectListSupplierEx)) return false;
             // A null parent list name means the row is added to this list.
             if (parentList == null) parentList = this.Name;
-            bool success = (this.Container as IObjectListSupplierEx).AddObject(parentList, obj);
-            return success;
+            return (this.Container as IObjectListSupplierEx).AddObject(parentList, obj);
         }
         #endregion
 

@@ -154,14 +154,12 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
 
     public IQueryBuilder Not()
     {
-      var builder = new QueryBuilderNotScope(this);
-      return builder;
+      return new QueryBuilderNotScope(this);
     }
 
     public IQueryBuilder Begin()
     {
-      var builder = new QueryBuilder(this);
-      return builder;
+      return new QueryBuilder(this);
     }
 
     IQueryBuilder IQueryBuilder.End()
