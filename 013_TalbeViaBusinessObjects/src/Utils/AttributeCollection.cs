@@ -728,7 +728,7 @@ namespace TalbeVia.BusinessObjects.Utils
             // array, and maps DBNull to null.
             for (int index = arrayIndex; index < array.Length && columnIndex < columnCount; ++columnIndex, ++index)
             {
-                var pair = new KeyValuePair<string, object>(columns[columnIndex].ColumnName, (object)this.sourceRow[columnIndex] == System.DBNull.Value ? null : sourceRow[columnIndex]);
+                var pair = new KeyValuePair<string, object>(columns[columnIndex].ColumnName, this.sourceRow[columnIndex] == System.DBNull.Value ? null : sourceRow[columnIndex]);
                 array[index] = pair;
             }
         }
