@@ -210,8 +210,7 @@ namespace TalbeVia.Client.Offline
 
             try
             {
-                var dataSet = _localStorage.GetNamedList(0, "NAMESLIST", "NAMES", groupConstraint, members);
-                return dataSet;
+                return _localStorage.GetNamedList(0, "NAMESLIST", "NAMES", groupConstraint, members);
             }
             catch (Exception ex)
             {

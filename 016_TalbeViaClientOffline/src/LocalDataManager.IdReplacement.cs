@@ -351,8 +351,7 @@ namespace TalbeVia.Client.Offline {
             }
 
             Serializer s = new Serializer();
-            byte[] result = s.Serialize( request );
-            return result;
+            return s.Serialize( request );
         }
 
         private void ReplaceIds( XmlNodeList list, Dictionary<CompoundKey, CompoundKey> map ) {

@@ -58,8 +58,7 @@ namespace TalbeVia.Client.Offline
             IntPtr tempPtr = Marshal.SecureStringToBSTR(value);
             try
             {
-                string result = Marshal.PtrToStringBSTR(tempPtr);
-                return result;
+                return Marshal.PtrToStringBSTR(tempPtr);
             }
             finally
             {
@@ -120,8 +119,7 @@ namespace TalbeVia.Client.Offline
         internal static DateTime GetLastUpdateTime(long objectId, ILocalDataStorage localStorage)
         {
             ObjectHeader objectHeader = localStorage.GetObjectHeader(objectId);
-            DateTime lastUpdateTime = GetLastUpdateTime(objectHeader);
-            return lastUpdateTime;
+            return GetLastUpdateTime(objectHeader);
         }
 
         /// <summary>
@@ -349,8 +347,7 @@ namespace TalbeVia.Client.Offline
             string userId = userRow["ID"].ToString();
             // The stored ID is parsed as a CompoundKey and then cast to int, so the stored value
             // must be a single numeric key.
-            int currentUserId = (int)CommonUtils.ConvertTo<CompoundKey>(userId);
-            return currentUserId;
+            return (int)CommonUtils.ConvertTo<CompoundKey>(userId);
         }
 
         internal static DataRow GetObjectAttributes(DataSet attributesContainer)

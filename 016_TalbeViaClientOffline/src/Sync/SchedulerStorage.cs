@@ -19,8 +19,7 @@ namespace TalbeVia.Client.Offline.Sync
             DateTime startTime = DateTime.Now;
             double millisecValue = (nextRun - DateTime.Now).TotalMilliseconds;
             double rand = minBound + (maxBound - minBound) * r.NextDouble();
-            DateTime res = startTime.AddMilliseconds(rand * millisecValue);
-            return res;
+            return startTime.AddMilliseconds(rand * millisecValue);
         }
 
         public static ScheduleKey GetRepositoryKey()

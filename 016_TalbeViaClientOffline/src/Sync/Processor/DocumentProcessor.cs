@@ -291,8 +291,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
             // Math.Max makes the policy default a floor. A header value below it is raised to it,
             // and a higher one is kept. A missing header throws here, and ProcessData's catch
             // turns that into Fail with a retry time.
-            DocumentSyncLevel level = (DocumentSyncLevel)Math.Max(header.SyncMode, (int)Policy.DefaultDocumentLevel);
-            return level;
+            return (DocumentSyncLevel)Math.Max(header.SyncMode, (int)Policy.DefaultDocumentLevel);
         }
 
         /// <summary>

@@ -406,8 +406,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
                     needLoadRows.Add(serverRow);
             }
 
-            DataRow[] rows = needLoadRows.ToArray();
-            return rows;
+            return needLoadRows.ToArray();
         }
 
 

@@ -34,8 +34,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
                 {
                     // A result that does not deserialize to ProcessRequestResult leaves LightData
                     // empty but still completes the request.
-                    object obj2 = serializer.Deserialize(requestResult.SerializedResult);
-                    result = obj2 as ProcessRequestResult;
+                    result = serializer.Deserialize(requestResult.SerializedResult) as ProcessRequestResult;
                 }
                 syncMethodResult = new SyncMethodResult();
                 if (result != null)

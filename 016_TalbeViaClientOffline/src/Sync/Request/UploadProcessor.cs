@@ -311,8 +311,7 @@ namespace TalbeVia.Client.Offline.Sync.Request
 		/// </summary>
 		public ExecuteStatus Check(RequestData request, IAsyncAccessServer connection, out SyncMethodResult result)
 		{
-			ExecuteStatus status = Execute(request, connection, out result);
-			return status;
+			return Execute(request, connection, out result);
 		}
 
 		#endregion
