@@ -83,8 +83,7 @@ namespace TalbeVia.Client.Core.Repository {
             string shortname = isGroups
                     ? moduleName + SUFFIX
                     : PREFIX + moduleName + SUFFIX;
-            string filename = Path.Combine(_path, shortname);
-            return filename;
+            return Path.Combine(_path, shortname);
         }
         #endregion
     }
