@@ -157,14 +157,14 @@ namespace TalbeVia.Client.Offline.Data
         {
             // Link type 1 is read back as Depends in FillRequestsObjects, and GetDependentRequests
             // joins on it.
-            this.InsertRequestObjects(requestId, request.Depends, 1);
+            this.InsertRequestObjects(requestId, request.Depends, (int)RequestObjectLinkTypeEnum.Depends);
         }
 
         private void InsertRequestContains(Guid requestId, CreateRequestData request)
         {
             // Link type 0 is read back as Contains, and GetDependentRequests matches dependents
             // against it.
-            this.InsertRequestObjects(requestId, request.Contains, 0);
+            this.InsertRequestObjects(requestId, request.Contains, (int)RequestObjectLinkTypeEnum.Contains);
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace TalbeVia.Client.Offline.Data
                 }
             }
             else
-                this.InsertRequestObjects(requestId, request.Files, 2);
+                this.InsertRequestObjects(requestId, request.Files, (int)RequestObjectLinkTypeEnum.File);
         }
 
         private void UpdateRequestData(Guid id, CreateRequestData request)
