@@ -182,7 +182,7 @@ namespace TalbeVia.Client.Offline.Sync.Processor
 					localDocumentList.Any(syncDocument =>
 						syncDocument[CommonMemberNames.ID].ConvertToLong() == serverDocument[CommonMemberNames.ID].ConvertToLong() &&
 							(CompareDateTime(GetNotDbNullDateTime(syncDocument[CommonMemberNames.ServerLastUpdateTime]), GetNotDbNullDateTime(serverDocument[CommonMemberNames.ServerLastUpdateTime])) < 0 ||
-							 syncDocument[CommonMemberNames.LocalStatus].ConvertTo<int>() == 5)
+							 syncDocument[CommonMemberNames.LocalStatus].ConvertTo<int>() == (int)LocalObjectState.NeedReload)
 					)
 					|| !localDocumentList.Any(syncDocument => (syncDocument[CommonMemberNames.ID].ConvertToLong() == serverDocument[CommonMemberNames.ID].ConvertToLong()))
 				).ToList();
