@@ -85,7 +85,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                 // reaching Done.
                 if (objects.Count == 0)
                 {
-                    writer.Write(((short)23130));
+                    writer.Write(TokenNames.ENDTAG);
                     state = State.ObjectCompleted;
                     return;
                 }
@@ -102,7 +102,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                         objects[currentObject++] = null;
                     if (currentObject >= objects.Count)
                     {
-                        writer.Write(((short)23130));
+                        writer.Write(TokenNames.ENDTAG);
                         state = State.Done;
                         return;
                     }
@@ -226,7 +226,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
         private static void WriteTableHeader(BinaryWriter writer, DataTable table, out IList<short> columnTypes)
         {
             columnTypes = new List<short>();
-            writer.Write(((short)3));
+            writer.Write(TokenNames.TableHeader);
             var columnsCount = table.Columns.Count;
             // The column count is written as an int, but values above short.MaxValue are rejected
             // anyway.
@@ -250,12 +250,12 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                 var column = primaryKey[j];
                 writer.Write(column.ColumnName);
             }
-            writer.Write(((short)23130));
+            writer.Write(TokenNames.ENDTAG);
         }
 
         private void CompleteTable(BinaryWriter writer)
         {
-            writer.Write(((short)23130));
+            writer.Write(TokenNames.ENDTAG);
             state = State.TableCompleted;
         }
 
@@ -284,47 +284,47 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                 byte[] bytes;
                 switch (shorts[i])
                 {
-                    case 1:
+                    case DataTypes.String:
                         writer.Write(Convert.ToString(v));
                         break;
 
-                    case 2:
+                    case DataTypes.Int:
                         writer.Write(Convert.ToInt32(v));
                         break;
 
-                    case 3:
+                    case DataTypes.Short:
                         writer.Write(Convert.ToInt16(v));
                         break;
 
-                    case 4:
+                    case DataTypes.Long:
                         writer.Write(Convert.ToInt64(v));
                         break;
 
-                    case 5:
+                    case DataTypes.Byte:
                         writer.Write(Convert.ToByte(v));
                         break;
 
-                    case 6:
+                    case DataTypes.Guid:
                         bytes = ((Guid)v).ToByteArray();
                         writer.Write(bytes.Length);
                         writer.Write(bytes);
                         break;
 
-                    case 7:
+                    case DataTypes.Decimal:
                         writer.Write(Convert.ToDecimal(v));
                         break;
 
-                    case 8:
+                    case DataTypes.Double:
                         writer.Write(Convert.ToDouble(v));
                         break;
 
-                    case 11:
+                    case DataTypes.DateTime:
                         // Dates are stored as OLE Automation doubles, so precision is limited and
                         // the DateTime kind is lost.
                         writer.Write(Convert.ToDateTime(v).ToOADate());
                         break;
 
-                    case 10:
+                    case DataTypes.ByteArray:
                         bytes = ((byte[])v);
                         writer.Write(bytes.Length);
                         writer.Write(bytes);
@@ -371,26 +371,26 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
             {
                 if (name == null)
                     name = string.Empty;
-                writer.Write(((short)0));
+                writer.Write(TokenNames.Name);
                 writer.Write(name);
-                writer.Write(((short)23130));
+                writer.Write(TokenNames.ENDTAG);
             }
 
             public static void DatasetHeader(BinaryWriter writer, ITablesHolder ds)
             {
-                writer.Write(((short)1));
+                writer.Write(TokenNames.DataSet);
                 writer.Write(ds.DataSetName ?? "DataSet");
                 writer.Write(ds.Namespace ?? string.Empty);
             }
 
             public static void ItemEnd(BinaryWriter writer)
             {
-                writer.Write(((short)23130));
+                writer.Write(TokenNames.ENDTAG);
             }
 
             public static void TableHeader(BinaryWriter writer, DataTable table, out IList<short> columnTypes)
             {
-                writer.Write(((short)2));
+                writer.Write(TokenNames.DataTable);
                 writer.Write(table.TableName);
                 WriteTableHeader(writer, table, out columnTypes);
             }
@@ -401,10 +401,10 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
             /// </summary>
             public static void DataRow(BinaryWriter writer, IList<short> columnTypes, object[] values)
             {
-                writer.Write(((short)5));
+                writer.Write(TokenNames.DataRow);
                 WriteNullValues(writer, values);
                 WriteNotNullValues(columnTypes, writer, values);
-                writer.Write(((short)23130));
+                writer.Write(TokenNames.ENDTAG);
             }
         }
 
