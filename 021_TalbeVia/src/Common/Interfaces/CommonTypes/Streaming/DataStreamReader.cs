@@ -109,8 +109,8 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming
             var version = _reader.ReadInt16();
             switch (version)
             {
-                case 1: result = new StreamParserV1(_reader, _accumulator); break;
-                case 2: result = new StreamParserV2(_reader, _accumulator); break;
+                case StreamParserV1.ACCEPTABLE_FORMAT_VERSION: result = new StreamParserV1(_reader, _accumulator); break;
+                case StreamParserV2.ACCEPTABLE_FORMAT_VERSION: result = new StreamParserV2(_reader, _accumulator); break;
                 default: throw new OperationDeniedException(log, "Неподдерживаемый формат данных: {0}", version);
             }
             return result;
