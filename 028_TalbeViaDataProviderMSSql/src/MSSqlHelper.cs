@@ -328,7 +328,7 @@ namespace TalbeVia.DataProvider.MSSql
 
 			// split if needed
 			int c = 0;
-			StringBuilder str2 = new StringBuilder(8000);
+			StringBuilder currentLine = new StringBuilder(8000);
 			foreach (object obj in values)
 			{
 				var val = CommonUtils.ConvertTo(obj, typeof(int));
@@ -340,18 +340,18 @@ namespace TalbeVia.DataProvider.MSSql
 					// 800, 800 and 400.
 					if (c >= IN_VALUES_ITEMS)
 					{
-						lines.Add(str2.ToString());
+						lines.Add(currentLine.ToString());
 						c = 0;
-						str2.Clear();
+						currentLine.Clear();
 					}
-					if (str2.Length != 0)
-						str2.Append(',');
-					str2.Append(val);
+					if (currentLine.Length != 0)
+						currentLine.Append(',');
+					currentLine.Append(val);
 					c++;
 				}
 			}
-			if (str2.Length > 0)
-				lines.Add(str2.ToString());
+			if (currentLine.Length > 0)
+				lines.Add(currentLine.ToString());
 
 			// write now in statement header
 			StringBuilder sqlValues = new StringBuilder(330);
