@@ -15,8 +15,7 @@ namespace TalbeVia.DataProvider.Interface
         {
             StringBuilder result = new StringBuilder(target);
             resolver.ReplaceAll(result, wrapper);
-            string target2 = result.ToString();
-            return target2;
+            return result.ToString();
         }
 
         /// <summary>
