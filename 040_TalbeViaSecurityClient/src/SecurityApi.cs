@@ -70,8 +70,8 @@ namespace TalbeVia.Security.Client
                 // The library file name depends on the processor type, so an x86 machine loads the
                 // 32-bit file and an Amd64 machine the 64-bit one; any other type throws
                 // NotSupportedException before anything is loaded.
-                var foo = Path.Combine(path, GetSecurityLibraryName());
-                _dllHandle = Win32.LoadLibrary(foo);
+                var libraryPath = Path.Combine(path, GetSecurityLibraryName());
+                _dllHandle = Win32.LoadLibrary(libraryPath);
                 // GetLastWin32Error is valid here only because LoadLibrary is declared with
                 // SetLastError, and it has to be read before any other call can overwrite it.
                 if (_dllHandle == IntPtr.Zero)
