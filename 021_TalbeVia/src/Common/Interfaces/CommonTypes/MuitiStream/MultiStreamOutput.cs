@@ -186,8 +186,8 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.MuitiStream
                 }
                 else
                 {
-                    byte[] temp1 = BitConverter.GetBytes(len);
-                    Buffer.BlockCopy( temp1, 0, buffer, offset, temp1.Length );
+                    byte[] lengthBytes = BitConverter.GetBytes(len);
+                    Buffer.BlockCopy( lengthBytes, 0, buffer, offset, lengthBytes.Length );
                     // Advances past prefix and data together; for example, 500 data bytes use 504
                     // bytes of the buffer.
                     len += 4;
