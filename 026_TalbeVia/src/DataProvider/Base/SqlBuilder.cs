@@ -570,7 +570,7 @@ namespace TalbeVia.DataProvider.Base
             log.Debug("PrepareCall, вход");
 
             var callQuery = (ICallQuery)_query;
-            var method = BuildMethodCall((IDatabaseMethod)callQuery.Method, (IDictionary<string, object>)callQuery.Arguments, false);
+            var method = BuildMethodCall((IDatabaseMethod)callQuery.Method, callQuery.Arguments, false);
 
             _command.CommandText = _sqlVendorHelper.WrapMethodCall(method, _traceComments);
 
@@ -1805,7 +1805,7 @@ namespace TalbeVia.DataProvider.Base
             var att = AdjustAttributeInConstraint(constraint.Attribute.Cast<IServerAttribute>(), true);
             const ConstraintOperations operation1 = ConstraintOperations.Equal;
             var attributeSql = GetAttributeColumnSql(att);
-            var funcSql1 = BuildMethodCall((IDatabaseMethod)constraint.Function, (IDictionary<string, object>)constraint.ParameterValues, true);
+            var funcSql1 = BuildMethodCall((IDatabaseMethod)constraint.Function, constraint.ParameterValues, true);
 
             var sql = attributeSql + AddSpace(OperationSql(operation1)) + funcSql1;
 
@@ -1817,7 +1817,7 @@ namespace TalbeVia.DataProvider.Base
             var att = AdjustAttributeInConstraint(constraint.Attribute, true);
             var attributeSql = GetAttributeColumnSql(att);
             var method = (IDatabaseMethod)constraint.Function;
-            var methodCallSql = BuildMethodCall(method, (IDictionary<string, object>)constraint.ParameterValues, true);
+            var methodCallSql = BuildMethodCall(method, constraint.ParameterValues, true);
             var columnName = method.ListColumnName;
 
             if (StringUtils.IsNullOrEmpty(columnName))
