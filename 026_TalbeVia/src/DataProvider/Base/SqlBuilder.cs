@@ -1803,11 +1803,11 @@ namespace TalbeVia.DataProvider.Base
         private string MakeInFunctionConstraintEQUAL(IInFunctionConstraint constraint)
         {
             var att = AdjustAttributeInConstraint(constraint.Attribute.Cast<IServerAttribute>(), true);
-            const ConstraintOperations operation1 = ConstraintOperations.Equal;
+            const ConstraintOperations operation = ConstraintOperations.Equal;
             var attributeSql = GetAttributeColumnSql(att);
-            var funcSql1 = BuildMethodCall((IDatabaseMethod)constraint.Function, constraint.ParameterValues, true);
+            var funcSql = BuildMethodCall((IDatabaseMethod)constraint.Function, constraint.ParameterValues, true);
 
-            var sql = attributeSql + AddSpace(OperationSql(operation1)) + funcSql1;
+            var sql = attributeSql + AddSpace(OperationSql(operation)) + funcSql;
 
             return sql;
         }
