@@ -287,10 +287,10 @@ namespace TalbeVia.Connection
 			{
 				// Copying takes a snapshot of the sequence. An empty result is dropped, so Streams
 				// is either null or has at least one item.
-				List<StreamSource> streams2 = new List<StreamSource>(streams);
+				List<StreamSource> streamsCopy = new List<StreamSource>(streams);
 
-				if (streams2.Count > 0)
-					_streams = streams2;
+				if (streamsCopy.Count > 0)
+					_streams = streamsCopy;
 			}
 
 			SubscribeToAllEvents();
