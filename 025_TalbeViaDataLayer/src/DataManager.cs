@@ -382,9 +382,9 @@ namespace TalbeVia.DataLayer {
             // The server returns the count as a long. The cast keeps only the low 32 bits in an
             // unchecked context. A null callback makes the wrapper do nothing, which also swallows
             // the exception.
-            var callback2 = new Callback<long>(delegate(long r, Exception e, ParseDataOptions o) { if (callback != null) callback((int)r, e, o); });
+            var longCallback = new Callback<long>(delegate(long r, Exception e, ParseDataOptions o) { if (callback != null) callback((int)r, e, o); });
 
-            RunBusinessMethod(sync, x=>x.GetObjectsCount(CurrentConnection.SessionID, objectType, constraint), callback2);
+            RunBusinessMethod(sync, x=>x.GetObjectsCount(CurrentConnection.SessionID, objectType, constraint), longCallback);
         }
 
         public int GetObjectsCount(string objectType, string constraint) {
@@ -446,8 +446,8 @@ namespace TalbeVia.DataLayer {
         public void GetObjectsList(string objectType, int startPosition, int itemCount,
                                     GroupAttributes groupAttributes, string[] members, string constraint, Dictionary<string, ChildLoadMode> childModes, DataSetCallback callback,
                                     bool sync) {
-            var callback2 = new ServerMethodCall<DataSet>(delegate(IDorvaDorExtension x) { { { return x.GetObjectsListData(CurrentConnection.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, childModes, GetListOptions.None); } } });
-            RunBusinessMethod(sync, callback2, delegate(DataSet x, Exception y, ParseDataOptions o) {callback(x, y,o); });
+            var method = new ServerMethodCall<DataSet>(delegate(IDorvaDorExtension x) { { { return x.GetObjectsListData(CurrentConnection.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, childModes, GetListOptions.None); } } });
+            RunBusinessMethod(sync, method, delegate(DataSet x, Exception y, ParseDataOptions o) {callback(x, y,o); });
         }
 
         /// <summary>
