@@ -446,7 +446,7 @@ namespace TalbeVia.DataLayer {
         public void GetObjectsList(string objectType, int startPosition, int itemCount,
                                     GroupAttributes groupAttributes, string[] members, string constraint, Dictionary<string, ChildLoadMode> childModes, DataSetCallback callback,
                                     bool sync) {
-            var method = new ServerMethodCall<DataSet>(delegate(IDorvaDorExtension x) { { { return x.GetObjectsListData(CurrentConnection.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, childModes, GetListOptions.None); } } });
+            var method = new ServerMethodCall<DataSet>(delegate(IDorvaDorExtension x) { return x.GetObjectsListData(CurrentConnection.SessionID, objectType, startPosition, itemCount, groupAttributes, members, constraint, childModes, GetListOptions.None); });
             RunBusinessMethod(sync, method, delegate(DataSet x, Exception y, ParseDataOptions o) {callback(x, y,o); });
         }
 
