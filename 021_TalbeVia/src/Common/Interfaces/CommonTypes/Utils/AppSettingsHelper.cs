@@ -18,8 +18,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
             // A missing key yields null as the type name, so the choice of what to do without a
             // configured provider rests with CreateProviderFromTypeName.
             String providerTypeName = AppSettingsHelper.GetAppSettingsString(key, null);
-            var retVal = NameValueSettingsHelper.CreateProviderFromTypeName<T>(key, providerTypeName);
-            return retVal;
+            return NameValueSettingsHelper.CreateProviderFromTypeName<T>(key, providerTypeName);
         }
 
         /// <summary>
@@ -30,8 +29,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         /// <returns>value from app settings for specified key</returns>
         public static Int32 GetAppSettingsInt(String key, Int32 defaultValue)
         {
-            Int32 retVal = NameValueSettingsHelper.GetInt(ConfigurationManager.AppSettings, key, defaultValue);
-            return retVal;
+            return NameValueSettingsHelper.GetInt(ConfigurationManager.AppSettings, key, defaultValue);
         }
 
         /// <summary>
@@ -58,8 +56,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         /// <returns>value from app settings for specified key</returns>
         public static String GetAppSettingsString(String key, String defaultValue)
         {
-            String retVal = AppSettingsHelper.GetAppSettingsString(key, defaultValue, false);
-            return retVal;
+            return AppSettingsHelper.GetAppSettingsString(key, defaultValue, false);
         }
 
         /// <summary>
@@ -89,8 +86,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         /// <returns>value from app settings for specified key</returns>
         public static Boolean GetAppSettingsBool(String key, Boolean defaultValue)
         {
-            Boolean retVal = NameValueSettingsHelper.GetBool(ConfigurationManager.AppSettings, key, defaultValue);
-            return retVal;
+            return NameValueSettingsHelper.GetBool(ConfigurationManager.AppSettings, key, defaultValue);
         }
 
         /// <summary>
@@ -111,8 +107,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         /// <returns>value from app settings for specified key</returns>
         public static T GetAppSettingsEnum<T>(String key, T defaultValue)
         {
-            T retVal = NameValueSettingsHelper.GetEnum<T>(ConfigurationManager.AppSettings, key, defaultValue);
-            return retVal;
+            return NameValueSettingsHelper.GetEnum<T>(ConfigurationManager.AppSettings, key, defaultValue);
         }
 
         /// <summary>
@@ -123,8 +118,7 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
         /// <returns>value from app settings for specified key</returns>
         public static TimeSpan GetAppSettingsTimeSpan(String key, TimeSpan defaultValue)
         {
-            TimeSpan retVal = NameValueSettingsHelper.GetTimeSpan(ConfigurationManager.AppSettings, key, defaultValue);
-            return retVal;
+            return NameValueSettingsHelper.GetTimeSpan(ConfigurationManager.AppSettings, key, defaultValue);
         }
         
         /// <summary>
