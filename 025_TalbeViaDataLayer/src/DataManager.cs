@@ -1002,8 +1002,7 @@ namespace TalbeVia.DataLayer {
         }
 
         public SendMailResult SendInstruction(InstructionDataSet instructionDataSet, InstructionEditType instructionEditType) {
-            var result = InvokeBusinessMethod(x => x.SendInstruction(CurrentConnection.SessionID, instructionDataSet, instructionEditType));
-            return result;
+            return InvokeBusinessMethod(x => x.SendInstruction(CurrentConnection.SessionID, instructionDataSet, instructionEditType));
         }
 
         public SaveMailResult SaveInstruction(InstructionDataSet instructionDataSet, InstructionEditType instructionEditType) {
