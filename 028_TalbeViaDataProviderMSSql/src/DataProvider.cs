@@ -148,8 +148,7 @@ namespace TalbeVia.DataProvider.MSSql
 		{
 			// With no connection the command is unattached. Its Connection must be set before it
 			// is executed.
-			var result = connection == null ? new SqlCommand() : connection.CreateCommand();
-			return result;
+			return connection == null ? new SqlCommand() : connection.CreateCommand();
 		}
 
 		/// <summary>
