@@ -901,8 +901,7 @@ namespace TalbeVia.Security.Client
                     throw new SecurityClientException(error, errorDescription, log);
                 }
 
-                TSignatureInfoExW res = (TSignatureInfoExW)Marshal.PtrToStructure(infoPtr, typeof(TSignatureInfoExW));
-                return res;
+                return (TSignatureInfoExW)Marshal.PtrToStructure(infoPtr, typeof(TSignatureInfoExW));
             }
             finally
             {
