@@ -105,7 +105,7 @@ namespace TalbeVia.CommonTypes.Streaming
                 Type t = col.DataType;
                 // Only string and byte[] columns are walked row by row; all other types were
                 // already counted by CalculateFast.
-                if (!(t != typeof(string) && t != typeof(byte[])))
+                if (t == typeof(string) || t == typeof(byte[]))
                 {
                     foreach (DataRow row in rows)
                     {
