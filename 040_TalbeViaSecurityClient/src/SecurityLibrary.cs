@@ -491,7 +491,7 @@ namespace TalbeVia.Security.Client
         public void Initialize(string userSID, string container, string prefix, string password)
         {
             log.DebugFormat("Initialize: SID {0}, container {1}, prefix {2}, null password {3}",
-                userSID, container, prefix, password == null ? true : false);
+                userSID, container, prefix, password == null);
 
             // State is cleared first so a failed initialization does not leave a previous handle
             // or cached SID in use.
