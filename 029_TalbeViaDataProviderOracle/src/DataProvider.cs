@@ -360,19 +360,19 @@ namespace TalbeVia.DataProvider.Oracle
             switch (vendorException.Code)
             {
                 // ORA-00001 : unique constraint (string.string) violated
-                case 1:
+                case OraErrorCodes.INSERT_DUPLICATE_KEY_ROW_IN_OBJECT:
                 // ORA-02437: нарушение первичного ключа (имя_таблицы.имя_ключа)
-                case 2437:
+                case OraErrorCodes.VIOLATION_OF_UNIQUE_KEY_CONSTRAINT:
                     return new UniqueConstraintViolationException(vendorException.Message, executionError, log);
 
                 // ORA-02291: integrity constraint (name.string) violated - parent key not found
-                case 2291:
+                case OraErrorCodes.PARENT_KEY_NOT_FOUND:
                 // ORA-02292: integrity constraint (name.string) violated - child record found
-                case 2292:
+                case OraErrorCodes.REFERENTIAL_INTEGRITY_ON_DELETE:
                     return new ReferentialIntegrityViolationException(vendorException.Message, executionError, log);
 
                 // ORA-20001: {Message} 
-                case 20001:
+                case OraErrorCodes.RAISE_ERROR_DEFAULT:
                     // 20001 lies in the range used by RAISE_APPLICATION_ERROR, so the message is
                     // text raised by database code and is passed on together with its code.
                     return new RaiseErrorException(vendorException.Code, vendorException.Message, executionError, log);
