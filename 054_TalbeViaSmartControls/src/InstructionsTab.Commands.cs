@@ -55,17 +55,17 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private void OnInstructionRestoreFromArchive(object sender, ItemClickEventArgs args)
         {
-            List<TalbeVia.BusinessObjects.Instruction> list = new List<TalbeVia.BusinessObjects.Instruction>();
+            List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
             foreach (IViewableObject viewableObject in ((IEnumerable<IViewableObject>)grid.FullSelection))
             {
                 TalbeVia.BusinessObjects.Instruction instruction = viewableObject as TalbeVia.BusinessObjects.Instruction;
                 if (instruction != null)
                 {
-                    list.Add(instruction);
+                    instructions.Add(instruction);
                 }
             }
-            List<long> list2 = BaseView.WindowManager.InstructionsMakeActive(this, list);
-            if (list2 == null)
+            List<long> restoredIds = BaseView.WindowManager.InstructionsMakeActive(this, instructions);
+            if (restoredIds == null)
             {
                 return;
             }
@@ -73,17 +73,17 @@ namespace TalbeVia.SmartControls
             // For a batch, rows that were not restored are copied before the restored rows are
             // deleted, so the failure dialog can list them. Example: 5 selected and 3 restored
             // gives 2 rows in the table.
-            if (list.Count > 1)
+            if (instructions.Count > 1)
             {
                 DataTable selectedTable = GetSelectedTable();
                 if (selectedTable != null && selectedTable.Rows.Count > 0)
                 {
-                    DataRow[] array = selectedTable.Select();
-                    dataTable = array[0].Table.Clone();
-                    foreach (DataRow dataRow in array)
+                    DataRow[] rows = selectedTable.Select();
+                    dataTable = rows[0].Table.Clone();
+                    foreach (DataRow dataRow in rows)
                     {
-                        long num = CommonUtils.ConvertToLong(dataRow["ID"]);
-                        if (!list2.Contains(num))
+                        long id = CommonUtils.ConvertToLong(dataRow["ID"]);
+                        if (!restoredIds.Contains(id))
                         {
                             dataTable.Rows.Add(dataRow.ItemArray);
                         }
@@ -91,43 +91,43 @@ namespace TalbeVia.SmartControls
                 }
             }
             // Must run after the copy above, because deleting first would remove the source rows.
-            this.DeleteDataRowsById(list2);
-            if (list.Count > 1)
+            this.DeleteDataRowsById(restoredIds);
+            if (instructions.Count > 1)
             {
                 // Reports partial failure only for a batch. A single item gets no summary message
                 // here.
-                if (list.Count > list2.Count)
+                if (instructions.Count > restoredIds.Count)
                 {
                     string caption = TalbeViaResourceManager.Instance.GetString("FormsGroup", "captionInformation");
-                    string str = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgErrorMakeActiveFormat");
-                    string text = string.Format(str, list2.Count, list.Count);
-                    string text2 = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "captionErrorMakeActiveInstructionList");
+                    string messageFormat = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgErrorMakeActiveFormat");
+                    string message = string.Format(messageFormat, restoredIds.Count, instructions.Count);
+                    string detailsCaption = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "captionErrorMakeActiveInstructionList");
                     List<ColumnProperties> columnProperties = this.GetColumnProperties();
-                    foreach (ColumnProperties columnProperties2 in columnProperties)
+                    foreach (ColumnProperties column in columnProperties)
                     {
                         // Columns that were visible stay selectable in the details dialog but
                         // start hidden. Only creation date, state, text and type are shown, and
                         // those are locked.
-                        columnProperties2.AllowChange = columnProperties2.Visible || columnProperties2.AllowChange;
-                        columnProperties2.Visible = false;
-                        if (columnProperties2.FieldName == "CreateDateTime" || columnProperties2.FieldName == "StateName" || columnProperties2.FieldName == "Text" || columnProperties2.FieldName == "InstructionTypeName")
+                        column.AllowChange = column.Visible || column.AllowChange;
+                        column.Visible = false;
+                        if (column.FieldName == "CreateDateTime" || column.FieldName == "StateName" || column.FieldName == "Text" || column.FieldName == "InstructionTypeName")
                         {
-                            columnProperties2.Visible = true;
-                            columnProperties2.AllowChange = false;
+                            column.Visible = true;
+                            column.AllowChange = false;
                         }
                     }
                     // Passes the column list in full, because the dialog applies these visibility
                     // settings to the copied table.
-                    using (DetailsMessageBox detailsMessageBox = new DetailsMessageBox(caption, text, MessageBoxIcon.Exclamation, text2, dataTable, columnProperties, false))
+                    using (DetailsMessageBox detailsMessageBox = new DetailsMessageBox(caption, message, MessageBoxIcon.Exclamation, detailsCaption, dataTable, columnProperties, false))
                     {
                         detailsMessageBox.ShowDialog(this);
                     }
                 }
                 else
                 {
-                    string str2 = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgSuccessMakeActiveFormat");
-                    string text3 = string.Format(str2, list2.Count);
-                    ResourceMessageBox.ShowInfo(this, text3);
+                    string successFormat = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgSuccessMakeActiveFormat");
+                    string successMessage = string.Format(successFormat, restoredIds.Count);
+                    ResourceMessageBox.ShowInfo(this, successMessage);
                 }
             }
             this.RefreshGrid();
@@ -162,10 +162,10 @@ namespace TalbeVia.SmartControls
             }
             foreach (DataRow selectedDataRow in selectedDataRows)
             {
-                bool flag = DataSetTools.AsInt(selectedDataRow, "State") == 2;
-                bool flag2 = DataSetTools.AsString(selectedDataRow, "UseControl") == "+";
-                bool flag3 = DataSetTools.AsString(selectedDataRow, "ReportFlag") == "+";
-                if (flag && !flag2 && !flag3 && TalbeVia.BusinessObjects.Instruction.CheckIsCurrentUserOrReplacerReceiver(selectedDataRow))
+                bool isActive = DataSetTools.AsInt(selectedDataRow, "State") == 2;
+                bool isUnderControl = DataSetTools.AsString(selectedDataRow, "UseControl") == "+";
+                bool isClosed = DataSetTools.AsString(selectedDataRow, "ReportFlag") == "+";
+                if (isActive && !isUnderControl && !isClosed && TalbeVia.BusinessObjects.Instruction.CheckIsCurrentUserOrReplacerReceiver(selectedDataRow))
                 {
                     return true;
                 }
@@ -182,64 +182,64 @@ namespace TalbeVia.SmartControls
         private bool GetSelectedState(int stateMode, bool skipRelationObjectLoading = false)
         {
             ICurrentUser currentUser = ((IObjectManager)ObjectManager.Instance).CurrentUser;
-            Guid guid = currentUser.UserID.GetGuid();
+            Guid currentUserId = currentUser.UserID.GetGuid();
             TalbeVia.BusinessObjects.Instruction singleSelectedInstructionOrDefault = GetSingleSelectedInstructionOrDefault();
             if (singleSelectedInstructionOrDefault == null)
             {
                 return false;
             }
-            bool flag = false;
+            bool result = false;
             switch (stateMode)
             {
                 case 0:
-                    flag = singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork;
+                    result = singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork;
                     break;
                 case 1:
-                    flag = singleSelectedInstructionOrDefault.IsTask && singleSelectedInstructionOrDefault.IsActive && singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
+                    result = singleSelectedInstructionOrDefault.IsTask && singleSelectedInstructionOrDefault.IsActive && singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
                     break;
                 case 2:
                     {
                         // The single-selection test depends on the active view. The grid counts
                         // its selected rows, and the tree list counts its node selection.
-                        bool flag2 = (grid.SelectedCount == 1 && CurrentViewType == ViewTypes.Grid) || (((CollectionBase)treeList.Selection).Count == 1 && CurrentViewType == ViewTypes.TreeList);
-                        flag = flag2 && singleSelectedInstructionOrDefault.IsActive && !singleSelectedInstructionOrDefault.IsTask && !singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
+                        bool isSingleSelected = (grid.SelectedCount == 1 && CurrentViewType == ViewTypes.Grid) || (((CollectionBase)treeList.Selection).Count == 1 && CurrentViewType == ViewTypes.TreeList);
+                        result = isSingleSelected && singleSelectedInstructionOrDefault.IsActive && !singleSelectedInstructionOrDefault.IsTask && !singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
                         break;
                     }
                 case 3:
                     // This requires exactly one selected grid row even when the tree list view is
                     // active. It also requires the user to be the direct receiver; a replacer does
                     // not count here.
-                    flag = grid.SelectedCount == 1 && singleSelectedInstructionOrDefault.ReceiverID == guid && (singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork) && (singleSelectedInstructionOrDefault.IsTask || singleSelectedInstructionOrDefault.IsNotification || singleSelectedInstructionOrDefault.IsReport);
+                    result = grid.SelectedCount == 1 && singleSelectedInstructionOrDefault.ReceiverID == currentUserId && (singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork) && (singleSelectedInstructionOrDefault.IsTask || singleSelectedInstructionOrDefault.IsNotification || singleSelectedInstructionOrDefault.IsReport);
                     break;
                 case 4:
-                    flag = singleSelectedInstructionOrDefault.IsTask && (singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork) && (singleSelectedInstructionOrDefault.CreatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.CreatorID)));
+                    result = singleSelectedInstructionOrDefault.IsTask && (singleSelectedInstructionOrDefault.IsActive || singleSelectedInstructionOrDefault.IsInWork) && (singleSelectedInstructionOrDefault.CreatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.CreatorID)));
                     break;
                 case 5:
-                    flag = singleSelectedInstructionOrDefault.IsReport;
+                    result = singleSelectedInstructionOrDefault.IsReport;
                     break;
                 case 6:
-                    flag = singleSelectedInstructionOrDefault.InitiatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.InitiatorID));
+                    result = singleSelectedInstructionOrDefault.InitiatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.InitiatorID));
                     break;
                 case 7:
-                    flag = singleSelectedInstructionOrDefault.InitiatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.InitiatorID)) || singleSelectedInstructionOrDefault.CreatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.CreatorID)) || singleSelectedInstructionOrDefault.ReportReceiverID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.ReportReceiverID));
+                    result = singleSelectedInstructionOrDefault.InitiatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.InitiatorID)) || singleSelectedInstructionOrDefault.CreatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.CreatorID)) || singleSelectedInstructionOrDefault.ReportReceiverID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(singleSelectedInstructionOrDefault.ReportReceiverID));
                     break;
                 case 8:
-                    flag = singleSelectedInstructionOrDefault.IsProjectAny;
+                    result = singleSelectedInstructionOrDefault.IsProjectAny;
                     break;
                 case 9:
-                    flag = !singleSelectedInstructionOrDefault.IsUserAViewer;
+                    result = !singleSelectedInstructionOrDefault.IsUserAViewer;
                     break;
                 case 10:
-                    flag = singleSelectedInstructionOrDefault.IsUserAViewer;
+                    result = singleSelectedInstructionOrDefault.IsUserAViewer;
                     break;
                 case 11:
-                    flag = singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
+                    result = singleSelectedInstructionOrDefault.CurrentUserOrReplacerIsReceiver;
                     break;
                 case 12:
-                    flag = singleSelectedInstructionOrDefault.RelationObject != null && (singleSelectedInstructionOrDefault.RelationObject.IsActive || singleSelectedInstructionOrDefault.RelationObject.IsInWork);
+                    result = singleSelectedInstructionOrDefault.RelationObject != null && (singleSelectedInstructionOrDefault.RelationObject.IsActive || singleSelectedInstructionOrDefault.RelationObject.IsInWork);
                     break;
                 case 13:
-                    flag = grid.SelectedCount == 1;
+                    result = grid.SelectedCount == 1;
                     break;
                 case 14:
                     {
@@ -252,21 +252,21 @@ namespace TalbeVia.SmartControls
                         }
                         if (singleSelectedInstructionOrDefault.RelationObject == null)
                         {
-                            flag = false;
+                            result = false;
                             break;
                         }
                         // For a report, the roles are checked on the related instruction rather
                         // than on the report row itself.
                         TalbeVia.BusinessObjects.Instruction instruction = (!singleSelectedInstructionOrDefault.IsReport) ? singleSelectedInstructionOrDefault : singleSelectedInstructionOrDefault.RelationObject;
-                        bool flag3 = instruction.InitiatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.InitiatorID)) || instruction.CreatorID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.CreatorID)) || instruction.ReportReceiverID == guid || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.ReportReceiverID));
+                        bool isParticipant = instruction.InitiatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.InitiatorID)) || instruction.CreatorID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.CreatorID)) || instruction.ReportReceiverID == currentUserId || currentUser.IsAssistantFor(CommonUtils.ConvertToLong(instruction.ReportReceiverID));
                         // The check is true only when the selected item is done and the current
                         // user is initiator, creator or report receiver of the instruction chosen
                         // above, or an assistant of one of them.
-                        flag = (singleSelectedInstructionOrDefault.IsDone ? flag3 : false);
+                        result = (singleSelectedInstructionOrDefault.IsDone ? isParticipant : false);
                         break;
                     }
                 case 15:
-                    flag = singleSelectedInstructionOrDefault.IsTask;
+                    result = singleSelectedInstructionOrDefault.IsTask;
                     break;
                 case 16:
                     // Unlike mode 14, this reloads the relation object on every call unless
@@ -275,69 +275,69 @@ namespace TalbeVia.SmartControls
                     {
                         singleSelectedInstructionOrDefault.SetRelationObject(singleSelectedInstructionOrDefault.IsReport ? singleSelectedInstructionOrDefault.Attributes.GetLong("ParentID") : singleSelectedInstructionOrDefault.ID);
                     }
-                    flag = singleSelectedInstructionOrDefault.RelationObject != null;
+                    result = singleSelectedInstructionOrDefault.RelationObject != null;
                     break;
                 case 17:
-                    flag = singleSelectedInstructionOrDefault.CurrentUserIsReceiver || singleSelectedInstructionOrDefault.CreatorID == guid || singleSelectedInstructionOrDefault.ExecAuditorID == guid;
+                    result = singleSelectedInstructionOrDefault.CurrentUserIsReceiver || singleSelectedInstructionOrDefault.CreatorID == currentUserId || singleSelectedInstructionOrDefault.ExecAuditorID == currentUserId;
                     break;
                 case 19:
-                    flag = singleSelectedInstructionOrDefault.ExecAuditorID == guid;
+                    result = singleSelectedInstructionOrDefault.ExecAuditorID == currentUserId;
                     break;
                 case 20:
-                    flag = !singleSelectedInstructionOrDefault.RecieverAutomated;
+                    result = !singleSelectedInstructionOrDefault.RecieverAutomated;
                     break;
                 case 21:
-                    flag = singleSelectedInstructionOrDefault.IsReportDone;
+                    result = singleSelectedInstructionOrDefault.IsReportDone;
                     break;
                 case 22:
                     {
-                        long long2 = singleSelectedInstructionOrDefault.Attributes.GetLong("WorkerID");
+                        long workerId = singleSelectedInstructionOrDefault.Attributes.GetLong("WorkerID");
                         // Compares by converting the user's Guid to long, because "WorkerID" is
                         // stored as a long attribute.
-                        flag = (CommonUtils.ConvertToLong(guid) == long2 || currentUser.IsAssistantFor(long2));
+                        result = (CommonUtils.ConvertToLong(currentUserId) == workerId || currentUser.IsAssistantFor(workerId));
                         break;
                     }
                 case 23:
-                    flag = singleSelectedInstructionOrDefault.IsInWork;
+                    result = singleSelectedInstructionOrDefault.IsInWork;
                     break;
                 case 24:
-                    flag = singleSelectedInstructionOrDefault.IsActive;
+                    result = singleSelectedInstructionOrDefault.IsActive;
                     break;
                 case 25:
                     {
                         TalbeVia.BusinessObjects.Instruction parent = singleSelectedInstructionOrDefault.Parent;
-                        flag = (parent != null && parent.IsDone);
+                        result = (parent != null && parent.IsDone);
                         break;
                     }
                 case 26:
-                    flag = (singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.IsDone && singleSelectedInstructionOrDefault.RelationObject != null && singleSelectedInstructionOrDefault.RelationObject.Parent != null && singleSelectedInstructionOrDefault.RelationObject.Parent.IsRedirect && (singleSelectedInstructionOrDefault.RelationObject.Parent.IsInWork || singleSelectedInstructionOrDefault.RelationObject.Parent.IsActive));
+                    result = (singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.IsDone && singleSelectedInstructionOrDefault.RelationObject != null && singleSelectedInstructionOrDefault.RelationObject.Parent != null && singleSelectedInstructionOrDefault.RelationObject.Parent.IsRedirect && (singleSelectedInstructionOrDefault.RelationObject.Parent.IsInWork || singleSelectedInstructionOrDefault.RelationObject.Parent.IsActive));
                     break;
                 case 27:
-                    flag = singleSelectedInstructionOrDefault.IsDone;
+                    result = singleSelectedInstructionOrDefault.IsDone;
                     break;
                 case 28:
-                    flag = (singleSelectedInstructionOrDefault.IsProjectAny && (singleSelectedInstructionOrDefault.CurrentUserIsInitiator || singleSelectedInstructionOrDefault.CurrentUserIsCreator || singleSelectedInstructionOrDefault.IsCurrentUserReportReceiver));
+                    result = (singleSelectedInstructionOrDefault.IsProjectAny && (singleSelectedInstructionOrDefault.CurrentUserIsInitiator || singleSelectedInstructionOrDefault.CurrentUserIsCreator || singleSelectedInstructionOrDefault.IsCurrentUserReportReceiver));
                     break;
                 case 29:
-                    flag = singleSelectedInstructionOrDefault.IsCurrentUserOrReplacerObviousReceiver;
+                    result = singleSelectedInstructionOrDefault.IsCurrentUserOrReplacerObviousReceiver;
                     break;
                 case 30:
-                    flag = (singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.IsApproved);
+                    result = (singleSelectedInstructionOrDefault.IsReport && singleSelectedInstructionOrDefault.IsApproved);
                     break;
                 case 31:
-                    flag = singleSelectedInstructionOrDefault.IsEditRightEnabled;
+                    result = singleSelectedInstructionOrDefault.IsEditRightEnabled;
                     break;
                 case 32:
-                    flag = (singleSelectedInstructionOrDefault.IsActive && singleSelectedInstructionOrDefault.IsNotification && singleSelectedInstructionOrDefault.CurrentUserIsReceiver);
+                    result = (singleSelectedInstructionOrDefault.IsActive && singleSelectedInstructionOrDefault.IsNotification && singleSelectedInstructionOrDefault.CurrentUserIsReceiver);
                     break;
                 case 33:
                     // Returns directly instead of breaking; the result is the same as assigning
-                    // flag.
+                    // result.
                     return singleSelectedInstructionOrDefault.IsProjectInstruction && singleSelectedInstructionOrDefault.ReceiverList.Count > 0;
                 default:
                     return false;
             }
-            return flag;
+            return result;
         }
 
         /// <summary>
@@ -347,23 +347,23 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private TalbeVia.BusinessObjects.Instruction GetSingleSelectedInstructionOrDefault()
         {
-            long[] array = FullSelectionIds;
-            if (array == null || array.Count() > 1)
+            long[] selectedIds = FullSelectionIds;
+            if (selectedIds == null || selectedIds.Count() > 1)
             {
                 return null;
             }
-            if (array.Length == 0)
+            if (selectedIds.Length == 0)
             {
                 IViewableObject viewableObject = SelectedObject as IViewableObject;
                 if (viewableObject != null)
                 {
-                    array = new long[1]
+                    selectedIds = new long[1]
                     {
                         viewableObject.ID
                     };
                 }
             }
-            return _controller.GetInstructionByID(array.FirstOrDefault((long x) => x > 0));
+            return _controller.GetInstructionByID(selectedIds.FirstOrDefault((long x) => x > 0));
         }
 
         /// <summary>
@@ -386,8 +386,8 @@ namespace TalbeVia.SmartControls
             {
                 instruction.DocumentBinding = TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Manual;
             }
-            Form value = BaseView.WindowManager.OpenCard(SelectedObject as IIdentifiableBusinessObject);
-            if (value == null)
+            Form card = BaseView.WindowManager.OpenCard(SelectedObject as IIdentifiableBusinessObject);
+            if (card == null)
             {
                 instruction.UnLockInstruction();
             }
@@ -405,8 +405,8 @@ namespace TalbeVia.SmartControls
             // The grid refreshes only when no card is opened for the related object.
             if (instruction.RelationObject != null)
             {
-                Form value = BaseView.WindowManager.OpenCard(instruction.RelationObject);
-                if (value == null)
+                Form card = BaseView.WindowManager.OpenCard(instruction.RelationObject);
+                if (card == null)
                 {
                     RefreshGrid();
                 }
@@ -440,10 +440,10 @@ namespace TalbeVia.SmartControls
             // This cast throws if the focused object is not an Instruction; that case is outside
             // the try block.
             TalbeVia.BusinessObjects.Instruction instruction = (TalbeVia.BusinessObjects.Instruction)SelectedObject;
-            bool flag;
+            bool sent;
             try
             {
-                flag = instruction.SendProjectToMailClient(new WindowInfo(this));
+                sent = instruction.SendProjectToMailClient(new WindowInfo(this));
             }
             catch (Exception ex)
             {
@@ -451,7 +451,7 @@ namespace TalbeVia.SmartControls
                 ResourceMessageBox.ShowError(this, ex.Message);
                 return;
             }
-            if (flag)
+            if (sent)
             {
                 ResourceMessageBox.ShowInfo(this, "InstructionProjectSent");
             }
@@ -465,19 +465,19 @@ namespace TalbeVia.SmartControls
             }
             // Ids of successfully deleted instructions are collected, and their rows are removed
             // after the loop. A negative id is skipped.
-            int num = -1;
+            int result = -1;
             List<long> deletedIds = new List<long>();
             long[] fullSelectionIds = FullSelectionIds;
             TalbeVia.BusinessObjects.Instruction instruction;
-            foreach (long num2 in fullSelectionIds)
+            foreach (long id in fullSelectionIds)
             {
-                if (num2 >= 0)
+                if (id >= 0)
                 {
-                    instruction = _controller.GetInstructionByID(num2);
-                    num = BaseView.WindowManager.DeleteInstruction(FindForm(), instruction);
-                    if (num >= 0)
+                    instruction = _controller.GetInstructionByID(id);
+                    result = BaseView.WindowManager.DeleteInstruction(FindForm(), instruction);
+                    if (result >= 0)
                     {
-                        deletedIds.Add(num2);
+                        deletedIds.Add(id);
                     }
                 }
             }
@@ -496,27 +496,27 @@ namespace TalbeVia.SmartControls
         /// </summary>
         private void InstructionMoveToArchive()
         {
-            List<TalbeVia.BusinessObjects.Instruction> list = new List<TalbeVia.BusinessObjects.Instruction>();
+            List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
             long[] fullSelectionIds = FullSelectionIds;
             TalbeVia.BusinessObjects.Instruction instruction;
-            foreach (long num in fullSelectionIds)
+            foreach (long id in fullSelectionIds)
             {
-                if (num >= 0)
+                if (id >= 0)
                 {
-                    instruction = _controller.GetInstructionByID(num);
+                    instruction = _controller.GetInstructionByID(id);
                     if (instruction != null)
                     {
-                        list.Add(instruction);
+                        instructions.Add(instruction);
                     }
                 }
             }
-            List<long> list2 = BaseView.WindowManager.InstructionMoveToArchive(this, list);
-            if (list2 == null)
+            List<long> archivedIds = BaseView.WindowManager.InstructionMoveToArchive(this, instructions);
+            if (archivedIds == null)
             {
                 return;
             }
             DataTable dataTable = null;
-            if (list.Count > 1)
+            if (instructions.Count > 1)
             {
                 List<DataRow> selectedRows = grid.SelectedRows;
                 if (selectedRows != null && selectedRows.Count > 0)
@@ -524,24 +524,24 @@ namespace TalbeVia.SmartControls
                     dataTable = selectedRows[0].Table.Clone();
                     foreach (DataRow dataRow in selectedRows)
                     {
-                        long num2 = CommonUtils.ConvertToLong(dataRow["ID"]);
-                        if (!list2.Contains(num2))
+                        long rowId = CommonUtils.ConvertToLong(dataRow["ID"]);
+                        if (!archivedIds.Contains(rowId))
                         {
                             dataTable.Rows.Add(dataRow.ItemArray);
                         }
                     }
                 }
             }
-            this.DeleteDataRowsById(list2);
-            if (list.Count > 1)
+            this.DeleteDataRowsById(archivedIds);
+            if (instructions.Count > 1)
             {
-                if (list.Count > list2.Count)
+                if (instructions.Count > archivedIds.Count)
                 {
                     string caption = TalbeViaResourceManager.Instance.GetString("FormsGroup", "captionInformation");
-                    string str = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgErrorMoveToArchiveFormat");
-                    string text = string.Format(str, list2.Count, list.Count);
-                    string text2 = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "captionErrorMoveArchiveInstructionList");
-                    List<ColumnProperties> list3 = new List<ColumnProperties>();
+                    string messageFormat = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgErrorMoveToArchiveFormat");
+                    string message = string.Format(messageFormat, archivedIds.Count, instructions.Count);
+                    string detailsCaption = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "captionErrorMoveArchiveInstructionList");
+                    List<ColumnProperties> columns = new List<ColumnProperties>();
                     for (int j = 0; j < grid.gridView.Columns.Count; j++)
                     {
                         ColumnProperties columnProperties = new ColumnProperties();
@@ -556,18 +556,18 @@ namespace TalbeVia.SmartControls
                             columnProperties.Visible = true;
                             columnProperties.AllowChange = false;
                         }
-                        list3.Add(columnProperties);
+                        columns.Add(columnProperties);
                     }
-                    using (DetailsMessageBox detailsMessageBox = new DetailsMessageBox(caption, text, MessageBoxIcon.Exclamation, text2, dataTable, list3, false))
+                    using (DetailsMessageBox detailsMessageBox = new DetailsMessageBox(caption, message, MessageBoxIcon.Exclamation, detailsCaption, dataTable, columns, false))
                     {
                         detailsMessageBox.ShowDialog(this);
                     }
                 }
                 else
                 {
-                    string str2 = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgSuccessMoveToArchiveFormat");
-                    string text3 = string.Format(str2, list2.Count);
-                    ResourceMessageBox.ShowInfo(this, text3);
+                    string successFormat = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "msgSuccessMoveToArchiveFormat");
+                    string successMessage = string.Format(successFormat, archivedIds.Count);
+                    ResourceMessageBox.ShowInfo(this, successMessage);
                 }
             }
             this.RefreshGrid();
@@ -582,13 +582,13 @@ namespace TalbeVia.SmartControls
             }
             // The repeated copy must be lockable before it opens. Otherwise an error is shown and
             // nothing opens.
-            TalbeVia.BusinessObjects.Instruction instruction2 = instruction.CreateRepeatedInstruction();
-            if (instruction2.LockInstruction() < 0L)
+            TalbeVia.BusinessObjects.Instruction repeatedInstruction = instruction.CreateRepeatedInstruction();
+            if (repeatedInstruction.LockInstruction() < 0L)
             {
                 ResourceMessageBox.ShowError(this, "errReportRepeatLock");
                 return;
             }
-            BaseView.WindowManager.OpenNewInstruction(instruction2);
+            BaseView.WindowManager.OpenNewInstruction(repeatedInstruction);
         }
 
         private void InstructionRepeatChain()
@@ -600,10 +600,10 @@ namespace TalbeVia.SmartControls
             }
             try
             {
-                TalbeVia.BusinessObjects.Instruction obj = instruction.CreateRepeatedChain();
+                TalbeVia.BusinessObjects.Instruction chain = instruction.CreateRepeatedChain();
                 // The returned form is assumed to implement IEditableView. A failure here is
                 // logged and shown instead of being thrown.
-                Form form = BaseView.WindowManager.OpenNewInstruction(obj);
+                Form form = BaseView.WindowManager.OpenNewInstruction(chain);
                 ((IEditableView)form).BeginEdit();
             }
             catch (Exception e)
@@ -670,18 +670,18 @@ namespace TalbeVia.SmartControls
             {
                 return;
             }
-            List<TalbeVia.BusinessObjects.Instruction> list = new List<TalbeVia.BusinessObjects.Instruction>();
+            List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
             long[] fullSelectionIds = FullSelectionIds;
-            foreach (long num in fullSelectionIds)
+            foreach (long id in fullSelectionIds)
             {
-                if (num >= 0)
+                if (id >= 0)
                 {
-                    list.Add(_controller.GetInstructionByID(num));
+                    instructions.Add(_controller.GetInstructionByID(id));
                 }
             }
-            foreach (TalbeVia.BusinessObjects.Instruction item in list)
+            foreach (TalbeVia.BusinessObjects.Instruction item in instructions)
             {
-                object obj = item.Attributes.GetString("Subject");
+                object subject = item.Attributes.GetString("Subject");
                 // Only active or in-work tasks created by the current user or a replacer are
                 // recalled. Other selected items are skipped without a message.
                 if (item.IsTask && (item.IsActive || item.IsInWork) && item.CurrentUserOrReplacerIsCreator)
@@ -693,7 +693,7 @@ namespace TalbeVia.SmartControls
                     }
                     // The subject is added to the prompt only when it is not empty, quoted and
                     // with a leading space.
-                    DialogResult dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstruction", string.IsNullOrEmpty((string)obj) ? "" : " '" + obj + "'");
+                    DialogResult dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstruction", string.IsNullOrEmpty((string)subject) ? "" : " '" + subject + "'");
                     if (dialogResult == DialogResult.Yes)
                     {
                         // With co-executors, a second confirmation is needed for a responsible
@@ -702,11 +702,11 @@ namespace TalbeVia.SmartControls
                         {
                             if (item.IsResponsibleExecutor)
                             {
-                                dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstructionResponsible", obj);
+                                dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstructionResponsible", subject);
                             }
                             else if (item.IsChain)
                             {
-                                dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstructionChain", obj);
+                                dialogResult = ResourceMessageBox.ShowQuestionFormat(this, MessageBoxButtons.YesNo, "textRecallInstructionChain", subject);
                             }
                         }
                         if (dialogResult == DialogResult.Yes && item.RecallInstruction() != -1)
@@ -728,26 +728,26 @@ namespace TalbeVia.SmartControls
             {
                 return;
             }
-            List<TalbeVia.BusinessObjects.Instruction> list = new List<TalbeVia.BusinessObjects.Instruction>();
+            List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
             long[] fullSelectionIds = FullSelectionIds;
-            foreach (long num in fullSelectionIds)
+            foreach (long id in fullSelectionIds)
             {
-                if (num >= 0)
+                if (id >= 0)
                 {
-                    list.Add(_controller.GetInstructionByID(num));
+                    instructions.Add(_controller.GetInstructionByID(id));
                 }
             }
             // Only the first selected instruction is reassigned. This throws if no id is 0 or
             // more.
-            TalbeVia.BusinessObjects.Instruction instruction = list.First();
+            TalbeVia.BusinessObjects.Instruction instruction = instructions.First();
             if (instruction.LockInstruction() >= 0)
             {
-                TalbeVia.BusinessObjects.Instruction instruction2 = instruction.ReplaceInstruction(CommonTypes.ServerTypes.InstructionEditType.Replace);
-                instruction2.DocumentBinding = TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Manual;
+                TalbeVia.BusinessObjects.Instruction replacement = instruction.ReplaceInstruction(CommonTypes.ServerTypes.InstructionEditType.Replace);
+                replacement.DocumentBinding = TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Manual;
                 // The new replacement instruction is locked before its card opens for editing. The
                 // lock result is not checked.
-                instruction2.LockInstruction();
-                Form form = BaseView.WindowManager.OpenNewInstruction(instruction2, null);
+                replacement.LockInstruction();
+                Form form = BaseView.WindowManager.OpenNewInstruction(replacement, null);
                 ((IEditableView)form).BeginEdit();
             }
             else
@@ -762,26 +762,26 @@ namespace TalbeVia.SmartControls
             {
                 return;
             }
-            List<TalbeVia.BusinessObjects.Instruction> list = new List<TalbeVia.BusinessObjects.Instruction>();
+            List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
             long[] fullSelectionIds = FullSelectionIds;
-            foreach (long num in fullSelectionIds)
+            foreach (long id in fullSelectionIds)
             {
-                if (num >= 0)
+                if (id >= 0)
                 {
-                    list.Add(_controller.GetInstructionByID(num));
+                    instructions.Add(_controller.GetInstructionByID(id));
                 }
             }
-            bool flag = false;
+            bool takenForWork = false;
             // Each item is tried on its own. A refresh happens if at least one take-into-work call
             // returns 0 or more.
-            foreach (TalbeVia.BusinessObjects.Instruction item in list)
+            foreach (TalbeVia.BusinessObjects.Instruction item in instructions)
             {
                 if (item.InstructionTakeForWork() >= 0)
                 {
-                    flag = true;
+                    takenForWork = true;
                 }
             }
-            if (flag)
+            if (takenForWork)
             {
                 RefreshGrid();
             }
