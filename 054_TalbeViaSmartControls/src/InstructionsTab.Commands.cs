@@ -56,7 +56,7 @@ namespace TalbeVia.SmartControls
         private void OnInstructionRestoreFromArchive(object sender, ItemClickEventArgs args)
         {
             List<TalbeVia.BusinessObjects.Instruction> instructions = new List<TalbeVia.BusinessObjects.Instruction>();
-            foreach (IViewableObject viewableObject in ((IEnumerable<IViewableObject>)grid.FullSelection))
+            foreach (IViewableObject viewableObject in grid.FullSelection)
             {
                 TalbeVia.BusinessObjects.Instruction instruction = viewableObject as TalbeVia.BusinessObjects.Instruction;
                 if (instruction != null)
@@ -379,7 +379,7 @@ namespace TalbeVia.SmartControls
             TalbeVia.BusinessObjects.Instruction instruction = CommonUtils.Cast<TalbeVia.BusinessObjects.Instruction>(SelectedObject);
             if (instruction.LockInstruction() < 0)
             {
-                log.WarnFormat("Поручение {0} заблокировано другим пользователем", (object)instruction.ID);
+                log.WarnFormat("Поручение {0} заблокировано другим пользователем", instruction.ID);
             }
             // An unset binding mode is forced to Manual before the card opens.
             if (instruction.DocumentBinding == TalbeVia.BusinessObjects.Instruction.DocumentBindingMode.Default)
@@ -399,7 +399,7 @@ namespace TalbeVia.SmartControls
             TalbeVia.BusinessObjects.Instruction instruction = SelectedObject as TalbeVia.BusinessObjects.Instruction;
             if (instruction == null)
             {
-                log.WarnFormat("Выделенный объект не является порученим: Id={0}", (object)SelectedObject.UID.ConvertToInt());
+                log.WarnFormat("Выделенный объект не является порученим: Id={0}", SelectedObject.UID.ConvertToInt());
                 return;
             }
             // The grid refreshes only when no card is opened for the related object.
@@ -413,7 +413,7 @@ namespace TalbeVia.SmartControls
             }
             else
             {
-                log.WarnFormat("OpenReport. Для данного поручения отсутствует связанный объект: instructionId={0}", (object)instruction.UID.ConvertToInt());
+                log.WarnFormat("OpenReport. Для данного поручения отсутствует связанный объект: instructionId={0}", instruction.UID.ConvertToInt());
             }
         }
 
@@ -447,7 +447,7 @@ namespace TalbeVia.SmartControls
             }
             catch (Exception ex)
             {
-                log.Error((object)"barButtonInstructionSendProjectToMail_ItemClick: ", ex);
+                log.Error("barButtonInstructionSendProjectToMail_ItemClick: ", ex);
                 ResourceMessageBox.ShowError(this, ex.Message);
                 return;
             }
@@ -608,7 +608,7 @@ namespace TalbeVia.SmartControls
             }
             catch (Exception e)
             {
-                log.Error((object)"BarButtonRepeatChainItemClick: ", e);
+                log.Error("BarButtonRepeatChainItemClick: ", e);
                 ResourceMessageBox.ShowError(this, e.Message);
             }
         }
@@ -634,8 +634,7 @@ namespace TalbeVia.SmartControls
             // operation could not be created.
             if (sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.Error)
             {
-                MessageBoxButtons value = MessageBoxButtons.OK;
-                ResourceMessageBox.ShowWarning(this, value, "wrnDocOperationAdd");
+                ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "wrnDocOperationAdd");
             }
             RefreshGrid();
         }
@@ -657,8 +656,7 @@ namespace TalbeVia.SmartControls
                 TalbeVia.BusinessObjects.Instruction.SendSaveResult sendSaveResult = instruction.Send(customDialog, new WindowInfo(this));
                 if (sendSaveResult.Successful && sendSaveResult.DocumentOperationState == TalbeVia.BusinessObjects.Instruction.DocumentOperationResult.DocumentOperationStateType.Error)
                 {
-                    MessageBoxButtons value = MessageBoxButtons.OK;
-                    ResourceMessageBox.ShowWarning(this, value, "wrnDocOperationAdd");
+                    ResourceMessageBox.ShowWarning(this, MessageBoxButtons.OK, "wrnDocOperationAdd");
                 }
             }
         }
