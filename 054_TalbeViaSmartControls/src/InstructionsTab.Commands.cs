@@ -162,7 +162,7 @@ namespace TalbeVia.SmartControls
             }
             foreach (DataRow selectedDataRow in selectedDataRows)
             {
-                bool isActive = DataSetTools.AsInt(selectedDataRow, "State") == 2;
+                bool isActive = DataSetTools.AsInt(selectedDataRow, "State") == (int)InstructionState.Active;
                 bool isUnderControl = DataSetTools.AsString(selectedDataRow, "UseControl") == "+";
                 bool isClosed = DataSetTools.AsString(selectedDataRow, "ReportFlag") == "+";
                 if (isActive && !isUnderControl && !isClosed && TalbeVia.BusinessObjects.Instruction.CheckIsCurrentUserOrReplacerReceiver(selectedDataRow))

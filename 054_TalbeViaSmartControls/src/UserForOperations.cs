@@ -69,7 +69,7 @@ namespace TalbeVia.SmartControls
             InstructionID = DataSetTools.AsGuid(instruction, "ID");
             // Instruction state 11 is shown with the fixed MS_NOTACTIVE state name instead of the
             // row's resource name.
-            if (DataSetTools.AsLong(instruction, "State") == 11)
+            if (DataSetTools.AsLong(instruction, "State") == (int)InstructionState.SendProject)
             {
                 InstructionStateName = projectStateName;
             }

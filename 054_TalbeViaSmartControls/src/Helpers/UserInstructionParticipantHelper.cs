@@ -205,9 +205,9 @@ namespace TalbeVia.SmartControls.Helpers
                 return VersionedVocabularyEntry.CompareByIDWithVersions(userId, creatorId, "USER");
             }
             var relatedState = ObtainInstructionAttribute<int>(relatedInstructionData, "State");
-            var isRelatedProject = relatedState == 11
-                || relatedState == 1
-                || (relatedState == 3 && !origReportFlag);
+            var isRelatedProject = relatedState == (int)InstructionState.SendProject
+                || relatedState == (int)InstructionState.ProjectState
+                || (relatedState == (int)InstructionState.InWork && !origReportFlag);
             if (!isRelatedProject)
             {
                 return IsUserParticipantInNonProject(relatedInstructionData);
