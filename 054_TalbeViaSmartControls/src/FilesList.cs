@@ -743,8 +743,8 @@ namespace TalbeVia.SmartControls
                 if (!DocumentFilesOwner.CheckAccessLevel())
                 {
                     string message = TalbeViaResourceManager.Instance.GetString("MessagesGroup", "errFilePropertiesWrongAccessLevel");
-                    string s1 = ((BusinessObject)documentFile).Attributes.GetString("DocName");
-                    string result = string.Format(message, s1);
+                    string docName = ((BusinessObject)documentFile).Attributes.GetString("DocName");
+                    string result = string.Format(message, docName);
                     ResourceMessageBox.ShowError(this, "errCaption", result);
                     return;
 

@@ -75,8 +75,8 @@ namespace TalbeVia.SmartControls {
                         // off; a second failure of any kind is only logged.
                         try {
                             objectList.RefreshObjects(keys);
-                        } catch (Exception e2) {
-                            log.ErrorFormat("ReloadObjects. sync mode. ids={0}. Failed: {1}", ids.LogList(), e2);
+                        } catch (Exception retryError) {
+                            log.ErrorFormat("ReloadObjects. sync mode. ids={0}. Failed: {1}", ids.LogList(), retryError);
                         }
                     } else {
                         log.ErrorFormat("ReloadObjects. sync mode. ids={0}. Failed: {1}", ids.LogList(), e);

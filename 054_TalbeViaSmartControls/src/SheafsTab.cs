@@ -989,9 +989,9 @@ namespace TalbeVia.SmartControls
                 return;
             }
 
-            IBusinessObject obj0 = busObjs[0];
+            IBusinessObject firstObject = busObjs[0];
 
-            if (Document.IsDocumentOfType(obj0, DocumentType.Standard)) // факт драга на закладку приложений
+            if (Document.IsDocumentOfType(firstObject, DocumentType.Standard)) // факт драга на закладку приложений
             {
                 int busObjsLength = busObjs.Length;
 

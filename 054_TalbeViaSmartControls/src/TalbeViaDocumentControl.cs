@@ -184,9 +184,9 @@ namespace TalbeVia.SmartControls
                 // message box.
                 SecurityHelper.ShowError(ex, this, null);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                MessageBox.Show(ex2.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(ex.Message, "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
