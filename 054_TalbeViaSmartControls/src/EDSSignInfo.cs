@@ -438,53 +438,53 @@ namespace TalbeVia.SmartControls
 
 	        // The signature block starts right after the file rows, at row 6 or 4. Six increments
 	        // follow, so the last row written is 12 or 10 and matches the table size.
-	        int num = _isInternal ? 6 : 4;
-	        r = tbl.Cell(num,1).Range;
+	        int rowNumber = _isInternal ? 6 : 4;
+	        r = tbl.Cell(rowNumber,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup",EDSResult, String.Empty);//Результат ЭП
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.EDSResult;
-	        ++num;
+	        ++rowNumber;
 	        
-	        r = tbl.Cell(num,1).Range;
+	        r = tbl.Cell(rowNumber,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup",DateTimeSign, String.Empty);//Дата и время подписи
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.SignDate.ToString();
-	        ++num;
+	        ++rowNumber;
 	        
-	        r = tbl.Cell(num,1).Range;
+	        r = tbl.Cell(rowNumber,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup",EDSUser, String.Empty);//Пользователь, от имени которого сделана подпись
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.User;
-	        ++num;
+	        ++rowNumber;
 	        
-	        r = tbl.Cell(num,1).Range;
+	        r = tbl.Cell(rowNumber,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup",EDSOrganisation, String.Empty);//Организация
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.Organisation;
-	        ++ num;
+	        ++ rowNumber;
 
-	        r = tbl.Cell(num,1).Range;
+	        r = tbl.Cell(rowNumber,1).Range;
             r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSKeyID, String.Empty);//Идентификатор сертификата
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.Key;
-	        ++ num;
+	        ++ rowNumber;
 
-            r = tbl.Cell(num, 1).Range;
+            r = tbl.Cell(rowNumber, 1).Range;
             r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSCertificateNumber, String.Empty);//Серийный номер сертификата
 
-            r = tbl.Cell(num, 2).Range;
+            r = tbl.Cell(rowNumber, 2).Range;
             r.Text = edsDetails.CertificateNumber;
-            ++num;
+            ++rowNumber;
 
-            r = tbl.Cell(num,1).Range;
+            r = tbl.Cell(rowNumber,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup","SignatureCheckDetails", String.Empty);//Детали проверки подписи
 	        
-	        r = tbl.Cell(num,2).Range;
+	        r = tbl.Cell(rowNumber,2).Range;
 	        r.Text = edsDetails.Details;
 
 	        #region Легализация
@@ -742,11 +742,11 @@ namespace TalbeVia.SmartControls
             for (int i = 0; i < eds.Count; i++)
             {
                 IDataRow row = eds[i];
-                int num = i + 2;
-                r = tbl.Cell(num, 1).Range;
+                int rowNumber = i + 2;
+                r = tbl.Cell(rowNumber, 1).Range;
                 r.Font.Bold = 0;
                 r.Text = row.GetString("OperationName");
-                r = tbl.Cell(num, 2).Range;
+                r = tbl.Cell(rowNumber, 2).Range;
                 r.Font.Bold = 0;
                 string physicalUser = row.GetString("PhysicalUser");
                 r.Text = physicalUser;
@@ -762,17 +762,17 @@ namespace TalbeVia.SmartControls
                 if (physicalUserId > 0)
                 {
                     IBusinessObject physicalUserInfo = VocabulariesLists.Instance["USERS"].ForceGet((TalbeVia.CommonTypes.CompoundKey)physicalUserId, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Card);
-                    r = tbl.Cell(num, 3).Range;
+                    r = tbl.Cell(rowNumber, 3).Range;
                     r.Font.Bold = 0;
                     r.Text = physicalUserInfo.Attributes.GetString("DepartmentName");
                 }
-                r = tbl.Cell(num, 4).Range;
+                r = tbl.Cell(rowNumber, 4).Range;
                 r.Font.Bold = 0;
                 r.Text = row.GetString("SignDate");
-                r = tbl.Cell(num, 5).Range;
+                r = tbl.Cell(rowNumber, 5).Range;
                 r.Font.Bold = 0;
                 r.Text = row.GetString("ObjectName");
-                r = tbl.Cell(num, 6).Range;
+                r = tbl.Cell(rowNumber, 6).Range;
                 r.Font.Bold = 0;
                 var attribute = SessionContext.CurrentContext.RepositoryManager.GetAttribute(
                                     "OBJECTESIGN", "CheckSign");
@@ -821,24 +821,24 @@ namespace TalbeVia.SmartControls
                 for (int i = 0; i < ext.Count; i++)
                 {
                     IDataRow row = ext[i];
-                    int num = i + 2;
-                    r = tbl.Cell(num, 1).Range;
+                    int rowNumber = i + 2;
+                    r = tbl.Cell(rowNumber, 1).Range;
                     r.Font.Bold = 0;
                     r.Text = row.GetString("SignerName");
-                    r = tbl.Cell(num, 2).Range;
+                    r = tbl.Cell(rowNumber, 2).Range;
                     r.Font.Bold = 0;
                     r.Text = row.GetString("SignerOrganisation");
-                    r = tbl.Cell(num, 3).Range;
+                    r = tbl.Cell(rowNumber, 3).Range;
                     r.Font.Bold = 0;
                     r.Text = row.GetString("SignerDepartment");
-                    r = tbl.Cell(num, 4).Range;
+                    r = tbl.Cell(rowNumber, 4).Range;
                     r.Font.Bold = 0;
                     r.Text = row.GetString("SignDate");
-                    r = tbl.Cell(num, 5).Range;
+                    r = tbl.Cell(rowNumber, 5).Range;
                     r.Font.Bold = 0;
                     // FileName serves here as the field name of the external signature row.
                     r.Text = row.GetString(FileName);                    
-                    r = tbl.Cell(num, 6).Range;
+                    r = tbl.Cell(rowNumber, 6).Range;
                     r.Font.Bold = 0;
                     var attribute = SessionContext.CurrentContext.RepositoryManager.GetAttribute(
                                        "OBJECTESIGN", "CheckSign");
