@@ -224,8 +224,7 @@ namespace TalbeVia.SmartControls
 			var visibleFields = new[] { _treeListViewModel.HeadFieldName, "StateName", "CreateDateTime", "Priority", "StartDate", "ReceiverName", "ExecutionEndDate" };
 			var columnWidths = new Tuple<string, int>[] { };
 			var sortedColumns = visibleFields.Select(x => new Tuple<string, SortOrder>(x, SortOrder.None)).ToArray();
-			var result = new TreeListSettingsManager.TreeListSettings(visibleFields, columnWidths, sortedColumns);
-			return result;
+			return new TreeListSettingsManager.TreeListSettings(visibleFields, columnWidths, sortedColumns);
 		}
 
 		/// <summary>

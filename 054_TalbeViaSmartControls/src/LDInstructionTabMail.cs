@@ -1314,8 +1314,7 @@ private void InitializeComponent()
             LDAdvancedInputBox lc = sender as LDAdvancedInputBox;
             // Cancel works as a one-shot flag. A change raised while it is set is ignored once and
             // the flag is cleared.
-            bool flag = lc.Cancel;
-            if (flag)
+            if (lc.Cancel)
             {
                 lc.Cancel = false;
             }

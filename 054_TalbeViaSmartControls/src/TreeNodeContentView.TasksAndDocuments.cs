@@ -638,9 +638,7 @@ namespace TalbeVia.SmartControls
         {
             var document = (SelectedObject is DocumentShortcut) ? ((DocumentShortcut)SelectedObject).ReferencedDocument : (SelectedObject as Document);
 
-            var result = document.RestoreFromArchiveBussiness(new WindowInfo(this));
-
-            if (result)
+            if (document.RestoreFromArchiveBussiness(new WindowInfo(this)))
             {
                 WindowManager.RefreshDocumentTabs(document);
                 ResourceMessageBox.ShowInfoFormat(this, "msgRestoreDocumentFromArchiveCompleted", document.DocumentName);

@@ -267,8 +267,7 @@ namespace TalbeVia.SmartControls.AutoSearch
                     return new Point(0, 0);
                 // Location is relative to the parent, so the parent converts it to screen
                 // coordinates. The control must already be parented at this point.
-                var result = _searchingControl.Parent.PointToScreen(_searchingControl.Location);
-                return result;
+                return _searchingControl.Parent.PointToScreen(_searchingControl.Location);
             }
         }
 

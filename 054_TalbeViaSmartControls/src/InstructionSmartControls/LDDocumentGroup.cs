@@ -1418,8 +1418,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
         public override bool ValidateData()
         {
             // The plain check skips the existence lookups in the database.
-            bool res = ValidateData(false);
-            return res;            
+            return ValidateData(false);
         }
 
         /// <summary>
@@ -1493,7 +1492,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
             long docId = DocumentSelect.RightValue.ConvertTo<long>();
             Document attDoc = instructionDataProvider.DisplayedInstructionObject.Attachment as Document;
-            if (!(attDoc != null))
+            if (attDoc == null)
             {
                 return false;
             }
