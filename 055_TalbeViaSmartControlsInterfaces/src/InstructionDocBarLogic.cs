@@ -309,18 +309,18 @@ namespace TalbeVia.SmartControls.Interfaces
 
 			foreach (IDocumentSheaf sheaf in document.Sheafs)
 			{
-				IDocument document2;
+				IDocument linkedDocument;
 				// A sheaf joins two documents, so the item shows whichever side is not this
 				// document.
-				if (document.ID == sheaf.ChildDocument.ID) document2 = sheaf.ParentDocument;
-				else document2 = sheaf.ChildDocument;
+				if (document.ID == sheaf.ChildDocument.ID) linkedDocument = sheaf.ParentDocument;
+				else linkedDocument = sheaf.ChildDocument;
 
 				BarButtonItem item = new BarButtonItem();
-				item.Caption = document2.Title;
+				item.Caption = linkedDocument.Title;
 				item.Id = _barManager.GetNewItemId();
-				item.Name = document2.Title;
+				item.Name = linkedDocument.Title;
 				// Tag carries the linked document's ID for the openLinkedDoc handler.
-				item.Tag = document2.ID;
+				item.Tag = linkedDocument.ID;
 				item.ItemClick += openLinkedDoc;
 				linkedDocsItem.ItemLinks.Add(item);
 			}
@@ -393,12 +393,12 @@ namespace TalbeVia.SmartControls.Interfaces
 
 			foreach (IDocumentSheaf sheaf in document.Sheafs)
 			{
-				IDocument document2 = (document.ID == sheaf.ChildDocument.ID ? sheaf.ParentDocument : sheaf.ChildDocument);
+				IDocument linkedDocument = (document.ID == sheaf.ChildDocument.ID ? sheaf.ParentDocument : sheaf.ChildDocument);
 				items.Add(new BarButtonItem()
 				{
-					Caption = document2.Title,
+					Caption = linkedDocument.Title,
 					Name = name,
-					Tag = document2.ID
+					Tag = linkedDocument.ID
 				});
 			}
 			return items;
