@@ -538,16 +538,16 @@ namespace TalbeVia.SmartControls
             // Заполняем список файлов
             log.Debug("Заполняем список файлов");
 
-            var files1 = DisplayedDocument;
-            if (files1 != null)
+            var displayedDocument = DisplayedDocument;
+            if (displayedDocument != null)
             {
-                IObjectList files = files1["FILES"];
+                IObjectList files = displayedDocument["FILES"];
                 filesList.FillListFiles(files._GetContent(), files.ItemObjectType);
             }
 
             filesList.ResizeFilesList(filesList.Height);
 
-            var instructions = files1["INSTRUCTIONS"]; // Список резолюций по документу
+            var instructions = displayedDocument["INSTRUCTIONS"]; // Список резолюций по документу
             if (instructions != null && !DisplayedDocument.IsLogicalDeleted)
             {
                 // The grid is rebound only when the document is not in the Exists state.

@@ -742,9 +742,9 @@ namespace TalbeVia.SmartControls
             doc.Paragraphs.Add(ref missing);
             doc.Paragraphs.Add(ref missing);
 
-            IBusinessObject doc1 = ((Operation)this.DisplayedObject).GetReference("DOCUMENT");
+            IBusinessObject operationDocument = ((Operation)this.DisplayedObject).GetReference("DOCUMENT");
 
-            IAttributeCollection docAttributes = doc1.Attributes;
+            IAttributeCollection docAttributes = operationDocument.Attributes;
 
             par1.Range.Font.Italic = 0;
             par1.Range.Font.Size = 11;

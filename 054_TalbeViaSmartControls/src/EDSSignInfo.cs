@@ -670,8 +670,8 @@ namespace TalbeVia.SmartControls
                     if (doc.ProtectionType != Word.WdProtectionType.wdNoProtection)
                     {
                         log.Debug("PrintEDS. Защищенный режим");
-                        Word.Document doc2 = app.Documents.Add(ref missing, ref missing, ref missing, ref missing);
-                        paragraphs = doc2.Paragraphs;
+                        Word.Document unprotectedDoc = app.Documents.Add(ref missing, ref missing, ref missing, ref missing);
+                        paragraphs = unprotectedDoc.Paragraphs;
                         paragraph = paragraphs[1];
                         Word.Selection selection = app.Selection;
                         doc.Range(ref missing1, ref missing1).Copy();
@@ -681,8 +681,8 @@ namespace TalbeVia.SmartControls
                         // The original is closed without saving, so the protected file on disk is
                         // left untouched.
                         doc.Close(ref b, ref missing, ref missing);
-                        doc = doc2;
-                        paragraphs = doc2.Paragraphs;
+                        doc = unprotectedDoc;
+                        paragraphs = unprotectedDoc.Paragraphs;
                         paragraph = paragraphs[paragraphs.Count];
                     }
                 }

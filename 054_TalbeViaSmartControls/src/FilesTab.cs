@@ -747,13 +747,13 @@ namespace TalbeVia.SmartControls
                     // A deleted file is replaced by the document's actual counterpart. If there is
                     // none, or it is deleted too, an error is shown and no properties open.
                     Document doc = CommonUtils.Cast<Document>(((IBusinessObject)documentFile).GetReference("DocumentID"));
-                    IDocumentFile file1 = doc.GetActualDocumentFile(documentFile);
-                    if (file1 == null || file1.State == ObjectState.Deleted)
+                    IDocumentFile actualFile = doc.GetActualDocumentFile(documentFile);
+                    if (actualFile == null || actualFile.State == ObjectState.Deleted)
                     {
                         ResourceMessageBox.ShowErrorFormat(this, "errFilePropertyWasDeleted", documentFile.FullName);
                         return;
                     }
-                    documentFile = file1;
+                    documentFile = actualFile;
                 }
                 file = documentFile;
             }

@@ -578,9 +578,9 @@ namespace TalbeVia.SmartControls
 
             if (node.Tag is DataRow)
             {
-                IBusinessObject newObject1 = VocabulariesLists.Instance[node.Tag as DataRow];
+                IBusinessObject newObject = VocabulariesLists.Instance[node.Tag as DataRow];
                 log.Debug("Метод GetObjectFromNode, выход, возвращаем новый объект");
-                return newObject1 as T;
+                return newObject as T;
             }
 
             VocabularyListItem vocabularyItem = node.Tag as VocabularyListItem;

@@ -886,40 +886,40 @@ namespace TalbeVia.SmartControls
                 return;
             }
 
-            IAsyncLoadRequest loadRequest2 = null;
+            IAsyncLoadRequest newRequest = null;
             if (DisplayedObject != null)
             {
                 try
                 {
-                    loadRequest2 = this.CreateLoadObjectAsyncRequest(constraint);
+                    newRequest = this.CreateLoadObjectAsyncRequest(constraint);
                 }
                 catch (System.Exception ex)
                 {
                     log.Warn("Не удалось создать запрос на чтение данных. исключение: ", ex);
-                    loadRequest2 = null;
+                    newRequest = null;
                 }
             }
             else
             {
                 log.Warn("ссылка на отображаемый бизнес объект пуста");
             }
-            if (loadRequest2 == null)
+            if (newRequest == null)
             {
                 LoadFailed(new ErrorInfo("Не удалось создать запрос на чтение!"));
                 return;
             }
 
-            log.DebugFormat("LoadObjectDataAsync created Request.ID = {0}", loadRequest2.UID);
+            log.DebugFormat("LoadObjectDataAsync created Request.ID = {0}", newRequest.UID);
             // The request object is passed as state and cast back in the callback. This path never
             // sets loadRequestHandle, so the pending check above does not see requests started
             // here, and ProcessLoadResults ends with the null-handle warning.
-            loadRequest2.StartLoad(delegate(object sender, AsyncLoadEventArgs args)
+            newRequest.StartLoad(delegate(object sender, AsyncLoadEventArgs args)
                  {
                      this.ProcessLoadResults(
                          TalbeVia.SmartControls.AsyncLoad.AsyncLoadWrapper.GetLoadResult(args),
                          TalbeVia.CommonTypes.Utils.CommonUtils.Cast<TalbeVia.SmartControls.AsyncLoad.IAsyncLoadRequest>(args.State));
         },
-        loadRequest2);
+        newRequest);
         }
         /// <summary>
         /// обрабатывает закрытие малого запроса на чтение: вычисляет и сохраняет результат операции, сбрасывает loadRequestHandle, активирует ожидающие вызовы

@@ -111,14 +111,14 @@ namespace TalbeVia.SmartControls
 
             //Получение списка статусов файлов
             var fileStatuses = VocabulariesLists.Instance["FILESTATUSES"];
-            var ids2 = DisplayedJournal.Attributes.GetManyChild(PublishingFileStatusesAttr) ?? new List<long>();
+            var fileStatusIds = DisplayedJournal.Attributes.GetManyChild(PublishingFileStatusesAttr) ?? new List<long>();
             foreach (DataRow dRow in fileStatuses._GetContent().Rows)
             {
                 var id = (Guid) dRow["ID"];
-                var state = ids2.Contains(id.ConvertToLong()) ? CheckState.Checked : CheckState.Unchecked;
+                var state = fileStatusIds.Contains(id.ConvertToLong()) ? CheckState.Checked : CheckState.Unchecked;
                 ccbFileStatuses.Properties.Items.Add(id, (string)dRow["Name"], state, true);
             }
-            initialChecked = initialChecked || ids2.Count > 0;
+            initialChecked = initialChecked || fileStatusIds.Count > 0;
             chbPublishing.Checked = initialChecked;
             // The group is enabled here as well as in the handler, because the handler does not
             // run when Checked keeps its value.

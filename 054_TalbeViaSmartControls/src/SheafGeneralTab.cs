@@ -371,15 +371,15 @@ namespace TalbeVia.SmartControls
         /// </summary>
         public override bool HasChanges()
         {
-            bool identical = cboSheafType.SelectedItem != null;
-            bool identical2 = (DisplayedSheaf.Attributes.GetLong("SheafTypeID") != CommonTools.ConvertToLong(CommonTools.Cast<DictionaryEntryEx>(cboSheafType.SelectedItem).Key));
-            bool identical3 = (DisplayedSheaf.Attributes.GetString("Comments") != memoEditComment.Text);
+            bool hasSelectedType = cboSheafType.SelectedItem != null;
+            bool typeChanged = (DisplayedSheaf.Attributes.GetLong("SheafTypeID") != CommonTools.ConvertToLong(CommonTools.Cast<DictionaryEntryEx>(cboSheafType.SelectedItem).Key));
+            bool commentChanged = (DisplayedSheaf.Attributes.GetString("Comments") != memoEditComment.Text);
 
             // A change is reported when a selected type differs from the stored SheafTypeID or the
             // comment differs from the stored one. For example, stored type 3 with selected key 5
             // gives true even when _hasChanges is false. Otherwise only the flag set by document
             // choice, text edits or Reverse counts.
-            if ((identical && identical2) || identical3)
+            if ((hasSelectedType && typeChanged) || commentChanged)
                 return true;
 
             return _hasChanges;

@@ -354,8 +354,8 @@ namespace TalbeVia.SmartControls
 
             var entity = SessionContext.CurrentContext.RepositoryManager.CurrentRepository.GetEntity("DOCUMENT");
             var attr = entity.GetAttribute("ID");
-            var constraint1 = new AttributeConstraint(ConstraintOperations.Equal, attr, id, false, true);
-            return SessionContext.CurrentContext.DataSource.GetObjectsCount("DOCUMENT", ConstraintSaver.ConstraintSave(constraint1)) != 0;
+            var idConstraint = new AttributeConstraint(ConstraintOperations.Equal, attr, id, false, true);
+            return SessionContext.CurrentContext.DataSource.GetObjectsCount("DOCUMENT", ConstraintSaver.ConstraintSave(idConstraint)) != 0;
         }
 
         private void ShortcutMenuOfFiles_BeforePopup(object sender, CancelEventArgs e)

@@ -49,19 +49,19 @@ namespace TalbeVia.SmartControls.NewObjectNotifications
             // Nothing is raised when no key matched or no one subscribed.
             if (ids.Any() && NewObjects != null)
             {
-               var ids2 = new CompoundKey[ids.Count];
+               var keys = new CompoundKey[ids.Count];
                var e = ids.GetEnumerator();
-               // Advanced once before the loop and after each copy, so ids2 keeps list order: ids
-               // [5, 9] give ids2 [5, 9].
+               // Advanced once before the loop and after each copy, so keys keeps list order: ids
+               // [5, 9] give keys [5, 9].
                e.MoveNext();
 
-               for (int i = 0; i < ids2.Count(); ++i)
+               for (int i = 0; i < keys.Count(); ++i)
                {
-                  ids2[i] = (CompoundKey)e.Current;
+                  keys[i] = (CompoundKey)e.Current;
                   e.MoveNext();
                }
 
-               var neeNewObjEvnt = new NotifiedNewObjectsEventArgs(ids2);
+               var neeNewObjEvnt = new NotifiedNewObjectsEventArgs(keys);
                 NewObjects.Invoke(this, neeNewObjEvnt);
             }
         }

@@ -510,10 +510,10 @@ namespace TalbeVia.SmartControls.TasksSmartControls
                         addresseeBox.ClearValues();
                     }
                     
-                    var addresseeBoxes1 = lblExecuters.GetRecognizedBoxes();
+                    var recognizedExecutorBoxes = lblExecuters.GetRecognizedBoxes();
                     // Removal uses Except, so it relies on the boxes from this GetRecognizedBoxes
                     // call comparing equal to the ones collected earlier.
-                    var actualExecutors = addresseeBoxes1.ToList().Except(nonActualExecutors).ToList();
+                    var actualExecutors = recognizedExecutorBoxes.ToList().Except(nonActualExecutors).ToList();
                     lblExecuters.UpdateValues(actualExecutors);
                 }
                 return false;

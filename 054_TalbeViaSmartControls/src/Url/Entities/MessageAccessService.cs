@@ -34,10 +34,10 @@ namespace TalbeVia.SmartControls.Url.Entities
                 bool currentUserIsCreator = message.CreatorIsCurrentUser;
                 bool currentUserIsInitiator = message.InitiatorIsCurrentUser;
                 bool currentUserIsReceiver = message.ReceiverIsCurrentUser;
-                bool currentUserIsReceiver698 = message.ReportReceiverIsCurrentUser;
+                bool currentUserIsReportReceiver = message.ReportReceiverIsCurrentUser;
                 bool currentUserIsExecAuditor = message.ExecAuditorIsCurrentUser;
                 if (!currentUserIsCreator && !currentUserIsInitiator && !currentUserIsReceiver &&
-                    !currentUserIsReceiver698 && !currentUserIsExecAuditor)
+                    !currentUserIsReportReceiver && !currentUserIsExecAuditor)
                 {
                     return true;
                 }
