@@ -345,14 +345,14 @@ namespace TalbeVia.SmartControls
 			var doc = WordApp.Documents.Add(ref missing, ref missing, ref missing, ref missing);
 
 			Paragraphs paragraphs = doc.Paragraphs;
-			Paragraph paragraph1 = paragraphs[1];
-			paragraph1.Range.Text = TalbeViaResourceManager.Instance.GetString(
+			Paragraph titleParagraph = paragraphs[1];
+			titleParagraph.Range.Text = TalbeViaResourceManager.Instance.GetString(
 						BusinessObjectsGroup, EDSResultOper, string.Empty);
-			paragraph1.Range.Font.Size = 16;
-			paragraph1.Range.Font.Name = "Arial";
-			paragraph1.Range.Font.Italic = 1;
-			paragraph1.Range.Font.Bold = 0;
-			paragraph1.Alignment = WdParagraphAlignment.wdAlignParagraphCenter;
+			titleParagraph.Range.Font.Size = 16;
+			titleParagraph.Range.Font.Name = "Arial";
+			titleParagraph.Range.Font.Italic = 1;
+			titleParagraph.Range.Font.Bold = 0;
+			titleParagraph.Alignment = WdParagraphAlignment.wdAlignParagraphCenter;
 
 			object space = System.Reflection.Missing.Value;
 			// Two empty paragraphs after the title so the first table has room below it.
@@ -362,40 +362,40 @@ namespace TalbeVia.SmartControls
 			var document = ((BusinessObjects.Operation)DisplayedObject).GetReference("DOCUMENT");
 			var docAttrs = document.Attributes;
 
-			paragraph1.Range.Font.Italic = 0;
-			paragraph1.Range.Font.Size = 11;
-			paragraph1.Range.Font.Name = "Arial";
-			Range rng1 = paragraph1.Range;
+			titleParagraph.Range.Font.Italic = 0;
+			titleParagraph.Range.Font.Size = 11;
+			titleParagraph.Range.Font.Name = "Arial";
+			Range tableRange = titleParagraph.Range;
 			object defaultTableBehavior = WdDefaultTableBehavior.wdWord9TableBehavior;
 			object autoFitBehavior = WdAutoFitBehavior.wdAutoFitWindow;
 			// First table, 4 rows x 2 columns: check result, document number, registration date
 			// and journal, with a caption in column 1 and a value in column 2.
-			Table table = doc.Tables.Add(rng1, 4, 2, ref defaultTableBehavior, ref autoFitBehavior);
+			Table table = doc.Tables.Add(tableRange, 4, 2, ref defaultTableBehavior, ref autoFitBehavior);
 
-			Range range1 = table.Cell(1, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			Range cellRange = table.Cell(1, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, EDSResult, string.Empty);
-			range1 = table.Cell(1, 2).Range;
-			range1.Bold = 0;
-			range1.Text = _totalCheckResult.Text;
+			cellRange = table.Cell(1, 2).Range;
+			cellRange.Bold = 0;
+			cellRange.Text = _totalCheckResult.Text;
 
-			range1 = table.Cell(2, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = table.Cell(2, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, DocNumber, string.Empty);
-			range1 = table.Cell(2, 2).Range;
-			range1.Text = docAttrs.GetString("Number");
+			cellRange = table.Cell(2, 2).Range;
+			cellRange.Text = docAttrs.GetString("Number");
 
-			range1 = table.Cell(3, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = table.Cell(3, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, RegDate, string.Empty);
-			range1 = table.Cell(3, 2).Range;
-			range1.Text = docAttrs.GetString("RegistrationDate");
+			cellRange = table.Cell(3, 2).Range;
+			cellRange.Text = docAttrs.GetString("RegistrationDate");
 
-			range1 = table.Cell(4, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = table.Cell(4, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, DocJournal, string.Empty);
-			range1 = table.Cell(4, 2).Range;
-			range1.Text = docAttrs.GetString("JournalName");
+			cellRange = table.Cell(4, 2).Range;
+			cellRange.Text = docAttrs.GetString("JournalName");
 			
 
 			doc.Paragraphs.Add(ref space);
@@ -412,50 +412,50 @@ namespace TalbeVia.SmartControls
 	      
 			// Second table, 7 rows x 2 columns, filled from the on-screen controls and the details
 			// panel, so it matches what the view shows.
-			Table table2 = doc.Tables.Add(WordApp.Selection.Range, 7, 2, ref defaultTableBehavior,
+			Table operationTable = doc.Tables.Add(WordApp.Selection.Range, 7, 2, ref defaultTableBehavior,
 										  ref autoFitBehavior);
 
-			range1 = table2.Cell(1, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(1, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, DocOper, string.Empty);
-			range1 = table2.Cell(1, 2).Range;
-			range1.Text = txtEditOperationType.Text;
+			cellRange = operationTable.Cell(1, 2).Range;
+			cellRange.Text = txtEditOperationType.Text;
 
-			range1 = table2.Cell(2, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(2, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, DocOperDate, string.Empty);
-			range1 = table2.Cell(2, 2).Range;
-			range1.Text = datEditOperationDate.Text;
+			cellRange = operationTable.Cell(2, 2).Range;
+			cellRange.Text = datEditOperationDate.Text;
 
-			range1 = table2.Cell(3, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(3, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, EDSUser, string.Empty);
-			range1 = table2.Cell(3, 2).Range;
-			range1.Text = edsDetails.User;
+			cellRange = operationTable.Cell(3, 2).Range;
+			cellRange.Text = edsDetails.User;
 
-			range1 = table2.Cell(4, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(4, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, EDSOrganisation, string.Empty);
-			range1 = table2.Cell(4, 2).Range;
-			range1.Text = edsDetails.Organisation;
+			cellRange = operationTable.Cell(4, 2).Range;
+			cellRange.Text = edsDetails.Organisation;
 
-			range1 = table2.Cell(5, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(5, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, EDSKeyID, string.Empty);
-			range1 = table2.Cell(5, 2).Range;
-			range1.Text = edsDetails.Key;
+			cellRange = operationTable.Cell(5, 2).Range;
+			cellRange.Text = edsDetails.Key;
 
-			range1 = table2.Cell(6, 1).Range;
-			range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(6, 1).Range;
+			cellRange.Text = TalbeViaResourceManager.Instance.GetString(
 							BusinessObjectsGroup, EDSCertificateNumber, string.Empty);
-			range1 = table2.Cell(6, 2).Range;
-			range1.Text = edsDetails.CertificateNumber;
+			cellRange = operationTable.Cell(6, 2).Range;
+			cellRange.Text = edsDetails.CertificateNumber;
 
-			range1 = table2.Cell(7, 1).Range;
-            range1.Text = TalbeViaResourceManager.Instance.GetString(
+			cellRange = operationTable.Cell(7, 1).Range;
+            cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                         BusinessObjectsGroup, ResultOper, string.Empty);
-			range1 = table2.Cell(7, 2).Range;
-			range1.Text = edsDetails.EDSResult;
+			cellRange = operationTable.Cell(7, 2).Range;
+			cellRange.Text = edsDetails.EDSResult;
 
             // The legalization table is added only when there are legalization rows.
             if (edsDetails.LegalizeSignatures.Rows.Count > 0)
@@ -480,34 +480,34 @@ namespace TalbeVia.SmartControls
                 legalizeSignaturesTable.Cell(1, 2).Merge(legalizeSignaturesTable.Cell(1, 3));
                 legalizeSignaturesTable.Cell(1, 1).Merge(legalizeSignaturesTable.Cell(1, 2));
 
-                range1 = legalizeSignaturesTable.Cell(1, 1).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(1, 1).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSLegalize, string.Empty);
 
-                range1 = legalizeSignaturesTable.Cell(2, 1).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(2, 1).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSCheckResult, string.Empty);
 
-                range1 = legalizeSignaturesTable.Cell(2, 2).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(2, 2).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSLegalizeDate, string.Empty);
 
-                range1 = legalizeSignaturesTable.Cell(2, 3).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(2, 3).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSSignUser, string.Empty);
 
-                range1 = legalizeSignaturesTable.Cell(2, 4).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(2, 4).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSSerialNumber, string.Empty);
 
-                range1 = legalizeSignaturesTable.Cell(2, 5).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = legalizeSignaturesTable.Cell(2, 5).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSKeyID2, string.Empty);
 
                 // CheckSign values index this enum list. The enum's string value is used as a
@@ -521,21 +521,21 @@ namespace TalbeVia.SmartControls
                 {
                     var row = edsDetails.LegalizeSignatures.Rows[i];
 
-                    range1 = legalizeSignaturesTable.Cell(3 + i, 1).Range;
+                    cellRange = legalizeSignaturesTable.Cell(3 + i, 1).Range;
                     string checkResName = signEnumValues[DataSetTools.AsInt(row, "CheckSign")].StringValue;
-                    range1.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", checkResName, checkResName);
+                    cellRange.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", checkResName, checkResName);
 
-                    range1 = legalizeSignaturesTable.Cell(3 + i, 2).Range;
-                    range1.Text = DataSetTools.AsString(row, "LegalizeDate");
+                    cellRange = legalizeSignaturesTable.Cell(3 + i, 2).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "LegalizeDate");
 
-                    range1 = legalizeSignaturesTable.Cell(3 + i, 3).Range;
-                    range1.Text = DataSetTools.AsString(row, "SignerName");
+                    cellRange = legalizeSignaturesTable.Cell(3 + i, 3).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "SignerName");
 
-                    range1 = legalizeSignaturesTable.Cell(3 + i, 4).Range;
-                    range1.Text = DataSetTools.AsString(row, "CertificateNumber");
+                    cellRange = legalizeSignaturesTable.Cell(3 + i, 4).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "CertificateNumber");
 
-                    range1 = legalizeSignaturesTable.Cell(3 + i, 5).Range;
-                    range1.Text = DataSetTools.AsString(row, "KeyID");
+                    cellRange = legalizeSignaturesTable.Cell(3 + i, 5).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "KeyID");
                 }
             }
 
@@ -562,39 +562,39 @@ namespace TalbeVia.SmartControls
                 childObjectSignsTable.Cell(1, 2).Merge(childObjectSignsTable.Cell(1, 3));
                 childObjectSignsTable.Cell(1, 1).Merge(childObjectSignsTable.Cell(1, 2));
 
-                range1 = childObjectSignsTable.Cell(1, 1).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(1, 1).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSChildObject, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 1).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 1).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSChildObjectType, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 2).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 2).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSCheckResult, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 3).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 3).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSSignDate, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 4).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 4).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSSignUser, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 5).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 5).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSSerialNumber, string.Empty);
 
-                range1 = childObjectSignsTable.Cell(2, 6).Range;
-                range1.Font.Bold = 1;
-                range1.Text = TalbeViaResourceManager.Instance.GetString(
+                cellRange = childObjectSignsTable.Cell(2, 6).Range;
+                cellRange.Font.Bold = 1;
+                cellRange.Text = TalbeViaResourceManager.Instance.GetString(
                             BusinessObjectsGroup, EDSKeyID2, string.Empty);
 
                 var signEnumValues = TalbeVia.Repository.IRepositoryManagerExtender.GetAttribute(
@@ -607,24 +607,24 @@ namespace TalbeVia.SmartControls
                 {
                     var row = gridViewChildObjectSigns.gridView.GetDataRow(i);
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 1).Range;
-                    range1.Text = DataSetTools.AsString(row, "ObjectName");
+                    cellRange = childObjectSignsTable.Cell(3 + i, 1).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "ObjectName");
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 2).Range;
+                    cellRange = childObjectSignsTable.Cell(3 + i, 2).Range;
                     string checkResName = signEnumValues[DataSetTools.AsInt(row, "CheckSign")].StringValue;
-                    range1.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", checkResName, checkResName);
+                    cellRange.Text = TalbeViaResourceManager.Instance.GetString("FormsGroup", checkResName, checkResName);
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 3).Range;
-                    range1.Text = DataSetTools.AsString(row, "SignDate");
+                    cellRange = childObjectSignsTable.Cell(3 + i, 3).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "SignDate");
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 4).Range;
-                    range1.Text = DataSetTools.AsString(row, "PhysicalUser");
+                    cellRange = childObjectSignsTable.Cell(3 + i, 4).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "PhysicalUser");
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 5).Range;
-                    range1.Text = DataSetTools.AsString(row, "CertificateNumber");
+                    cellRange = childObjectSignsTable.Cell(3 + i, 5).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "CertificateNumber");
 
-                    range1 = childObjectSignsTable.Cell(3 + i, 6).Range;
-                    range1.Text = DataSetTools.AsString(row, "KeyID");
+                    cellRange = childObjectSignsTable.Cell(3 + i, 6).Range;
+                    cellRange.Text = DataSetTools.AsString(row, "KeyID");
                 }
             }
 
@@ -636,18 +636,18 @@ namespace TalbeVia.SmartControls
             WordApp.Selection.EndKey(ref defaultTheme, ref moveType);
 
 			// The closing "checked by" line in bold goes at the end of the document.
-			Range rng2 = WordApp.Selection.Range;
+			Range checkedByRange = WordApp.Selection.Range;
         
 			var cU = ((BusinessObjects.Interfaces.IObjectManager)BusinessObjects.ObjectManager.Instance).CurrentUser;
 
 			// With no current user, an empty name goes into the format.
-			rng2.Text =
+			checkedByRange.Text =
 				string.Format(TalbeViaResourceManager.Instance.GetString(
 								BusinessObjectsGroup, CheckUser, string.Empty),
 							  cU == null ? "" : cU.Name);
-			rng2.Font.Size = 11;
-			rng2.Font.Name = "Arial";
-			rng2.Font.Bold = 1;
+			checkedByRange.Font.Size = 11;
+			checkedByRange.Font.Name = "Arial";
+			checkedByRange.Font.Bold = 1;
 
 			// Переходим в начало документа.
 			defaultTheme = WdUnits.wdStory;
