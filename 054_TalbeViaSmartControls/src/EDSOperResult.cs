@@ -727,17 +727,17 @@ namespace TalbeVia.SmartControls
             MSWord.Paragraphs paragraphs = doc.Paragraphs;
             
 			//Заголовок
-			MSWord.Paragraph par1 = paragraphs[1];
+			MSWord.Paragraph firstParagraph = paragraphs[1];
             // The new document has exactly one paragraph, so paragraphs[1] is the title line.
-            par1.Range.Text = TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSResultOper, string.Empty);
-            par1.Range.Font.Size = 16;
-            par1.Range.Font.Name = "Arial";
-            par1.Range.Font.Italic = 1;
-            par1.Range.Font.Bold  = 0;
-            par1.Alignment = MSWord.WdParagraphAlignment.wdAlignParagraphCenter;
+            firstParagraph.Range.Text = TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSResultOper, string.Empty);
+            firstParagraph.Range.Font.Size = 16;
+            firstParagraph.Range.Font.Name = "Arial";
+            firstParagraph.Range.Font.Italic = 1;
+            firstParagraph.Range.Font.Bold  = 0;
+            firstParagraph.Alignment = MSWord.WdParagraphAlignment.wdAlignParagraphCenter;
             object missing = System.Reflection.Missing.Value;
 
-            // The two empty paragraphs move the title off par1. The font changes below then apply
+            // The two empty paragraphs move the title off firstParagraph. The font changes below then apply
             // to what becomes the first table.
             doc.Paragraphs.Add(ref missing);
             doc.Paragraphs.Add(ref missing);
@@ -746,15 +746,15 @@ namespace TalbeVia.SmartControls
 
             IAttributeCollection docAttributes = operationDocument.Attributes;
 
-            par1.Range.Font.Italic = 0;
-            par1.Range.Font.Size = 11;
-            par1.Range.Font.Name = "Arial";
+            firstParagraph.Range.Font.Italic = 0;
+            firstParagraph.Range.Font.Size = 11;
+            firstParagraph.Range.Font.Name = "Arial";
 
             #region Свойства документа
-            MSWord.Range paragraph0Range = par1.Range;
+            MSWord.Range paragraph0Range = firstParagraph.Range;
             object optDefaultTableBehavior = MSWord.WdDefaultTableBehavior.wdWord9TableBehavior;
             object optAutoFitBehavior = MSWord.WdAutoFitBehavior.wdAutoFitWindow;
-            // The first table replaces par1's range. From here on, par1 refers to whatever
+            // The first table replaces firstParagraph's range. From here on, firstParagraph refers to whatever
             // paragraph now comes first in the document, not to the title.
             MSWord.Table tbl = doc.Tables.Add(paragraph0Range, 4, 2, ref optDefaultTableBehavior, ref optAutoFitBehavior);
 
@@ -839,15 +839,15 @@ namespace TalbeVia.SmartControls
             wordApp.Selection.EndKey(ref what, ref move);
             #endregion
 
-            // By this point par1 is again the first paragraph. Its text is replaced by the
+            // By this point firstParagraph is again the first paragraph. Its text is replaced by the
             // "checked by" line, formatted with the current user's name, or an empty name when
             // there is no current user.
-            par1.Range.Font.Size = 11;
-            par1.Range.Font.Name = "Arial";
-            par1.Range.Font.Bold = 1;
+            firstParagraph.Range.Font.Size = 11;
+            firstParagraph.Range.Font.Name = "Arial";
+            firstParagraph.Range.Font.Bold = 1;
 			
 			ICurrentUser user = ((IObjectManager)ObjectManager.Instance).CurrentUser;       	
-			par1.Range.Text = string.Format(TalbeViaResourceManager.Instance.
+			firstParagraph.Range.Text = string.Format(TalbeViaResourceManager.Instance.
                 GetString("BusinessObjectsGroup", CheckUser, string.Empty),
                 user == null ? "" : user.Name);           
 

@@ -392,13 +392,13 @@ namespace TalbeVia.SmartControls
 	        paragraph.Range.Font.Size = 11;
 	        paragraph.Range.Font.Name = "Arial";
 
-	        Word.Range range1 = paragraph.Range;
+	        Word.Range tableRange = paragraph.Range;
 	        object oh = Word.WdDefaultTableBehavior.wdWord9TableBehavior;
 	        object oa = Word.WdAutoFitBehavior.wdAutoFitWindow;
 	        // Row count follows the fill below: 3 file rows, plus 2 action rows when internal,
 	        // plus 7 signature rows. That gives 3+2+7 = 12 internal and 3+7 = 10 external. Adding
 	        // or removing a row here means changing both counts and the start index further down.
-	        var tbl = doc.Tables.Add(range1, _isInternal ? 12 : 10, 2, ref oh, ref oa);
+	        var tbl = doc.Tables.Add(tableRange, _isInternal ? 12 : 10, 2, ref oh, ref oa);
 
 	        var r = tbl.Cell(1,1).Range;
 	        r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup",DocName, String.Empty);//Имя документа
@@ -565,9 +565,9 @@ namespace TalbeVia.SmartControls
 	        doc.Paragraphs.Add(ref pMissing);
 	        doc.Paragraphs.Add(ref pMissing);
             //Перемещаемся в конец документа.
-            object untiMovetoEnd1 = Word.WdUnits.wdStory;
-            object move1 = Word.WdMovementType.wdMove;
-            app.Selection.EndKey(ref untiMovetoEnd1, ref move1);
+            object untiMovetoDocEnd = Word.WdUnits.wdStory;
+            object moveEnd = Word.WdMovementType.wdMove;
+            app.Selection.EndKey(ref untiMovetoDocEnd, ref moveEnd);
 
 	        paragraph.Range.Font.Size = 11;
 	        paragraph.Range.Font.Name = "Arial";
@@ -579,9 +579,9 @@ namespace TalbeVia.SmartControls
 
             //Перемещаемся в начало документа.
 	        object untiMovetoHome = Word.WdUnits.wdStory;
-	        object move2 = Word.WdMovementType.wdMove;
+	        object moveHome = Word.WdMovementType.wdMove;
 	        // The selection goes back to the start so Word opens on the top of the document.
-	        app.Selection.HomeKey(ref untiMovetoHome, ref move2);
+	        app.Selection.HomeKey(ref untiMovetoHome, ref moveHome);
 			
             app.Visible = true;
             // A minimized window is restored first, otherwise Activate would not bring it into
@@ -603,7 +603,7 @@ namespace TalbeVia.SmartControls
             //Инициализация Word, создание документа
             Word.Application app;
             object missing = Type.Missing;
-            object missing1 = Missing.Value;
+            object missingValue = Missing.Value;
             try
             {
                 app = (Word.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
@@ -647,8 +647,8 @@ namespace TalbeVia.SmartControls
                         File.Delete(fileName.ToString());
                     }
 
-                    doc.Paragraphs.Add(ref missing1);
-                    doc.Paragraphs.Add(ref missing1);
+                    doc.Paragraphs.Add(ref missingValue);
+                    doc.Paragraphs.Add(ref missingValue);
                 }
                 else //Документ MS Word
                 {
@@ -661,8 +661,8 @@ namespace TalbeVia.SmartControls
                                              ref missing);
                     // Two empty paragraphs are appended and the last one is taken, so the
                     // signature block goes after the file's own content.
-                    doc.Paragraphs.Add(ref missing1);
-                    doc.Paragraphs.Add(ref missing1);
+                    doc.Paragraphs.Add(ref missingValue);
+                    doc.Paragraphs.Add(ref missingValue);
                     paragraphs = doc.Paragraphs;
                     paragraph = paragraphs[paragraphs.Count];
                     // A protected document cannot be edited. Its content is moved into a new
@@ -674,7 +674,7 @@ namespace TalbeVia.SmartControls
                         paragraphs = unprotectedDoc.Paragraphs;
                         paragraph = paragraphs[1];
                         Word.Selection selection = app.Selection;
-                        doc.Range(ref missing1, ref missing1).Copy();
+                        doc.Range(ref missingValue, ref missingValue).Copy();
                         selection.PasteAndFormat(Word.WdRecoveryType.wdFormatOriginalFormatting);
                         //Закрываем исходный документ.
                         object b = false;
@@ -701,14 +701,14 @@ namespace TalbeVia.SmartControls
             paragraph.Range.Font.Italic = 0;
             paragraph.Range.Font.Bold = 1;
             paragraph.Alignment = Word.WdParagraphAlignment.wdAlignParagraphLeft;
-            doc.Paragraphs.Add(ref missing1);
+            doc.Paragraphs.Add(ref missingValue);
             paragraph.Range.Font.Italic = 0;
             paragraph.Range.Font.Bold = 1;
             paragraph.Range.Font.Size = 9;
             paragraph.Range.Font.Name = "Arial";
             paragraph.Range.Text = documentName;
-            doc.Paragraphs.Add(ref missing1);
-            doc.Paragraphs.Add(ref missing1);
+            doc.Paragraphs.Add(ref missingValue);
+            doc.Paragraphs.Add(ref missingValue);
             // The internal heading is printed only when an external table follows, so it serves to
             // tell the two tables apart. With internal signatures alone, no heading appears.
             if (ext != null && ext.Count > 0)
@@ -720,13 +720,13 @@ namespace TalbeVia.SmartControls
                 paragraph.Range.Font.Name = "Arial";
                 paragraph.Alignment = Word.WdParagraphAlignment.wdAlignParagraphCenter;
                 paragraph.Range.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSInternalList, String.Empty);
-                doc.Paragraphs.Add(ref missing1);
+                doc.Paragraphs.Add(ref missingValue);
             }
-            Word.Range range1 = paragraph.Range;
+            Word.Range tableRange = paragraph.Range;
             object oh = Word.WdDefaultTableBehavior.wdWord9TableBehavior;
             object oa = Word.WdAutoFitBehavior.wdAutoFitWindow;
             // One header row plus one row per internal signature, in 6 columns.
-            Word.Table tbl = doc.Tables.Add(range1, eds.Count + 1, 6, ref oh, ref oa);
+            Word.Table tbl = doc.Tables.Add(tableRange, eds.Count + 1, 6, ref oh, ref oa);
             Word.Range r = tbl.Cell(1, 1).Range;
             r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSAction, String.Empty);//Действие
             r = tbl.Cell(1, 2).Range;
@@ -792,20 +792,20 @@ namespace TalbeVia.SmartControls
 
             if (ext != null && ext.Count > 0)
             {
-                doc.Paragraphs.Add(ref missing1);
+                doc.Paragraphs.Add(ref missingValue);
                 paragraph.Range.Font.Italic = 0;
                 paragraph.Range.Font.Bold = 1;
                 paragraph.Range.Font.Size = 9;
                 paragraph.Range.Font.Name = "Arial";
                 paragraph.Alignment = Word.WdParagraphAlignment.wdAlignParagraphCenter;
                 paragraph.Range.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSExternalList, String.Empty);
-                doc.Paragraphs.Add(ref missing1);
-                range1 = paragraph.Range;
+                doc.Paragraphs.Add(ref missingValue);
+                tableRange = paragraph.Range;
                 oh = Word.WdDefaultTableBehavior.wdWord9TableBehavior;
                 oa = Word.WdAutoFitBehavior.wdAutoFitWindow;
                 // One header row plus one row per external signature, in the same 6-column layout
                 // as the internal table.
-                tbl = doc.Tables.Add(range1, ext.Count + 1, 6, ref oh, ref oa);
+                tbl = doc.Tables.Add(tableRange, ext.Count + 1, 6, ref oh, ref oa);
                 r = tbl.Cell(1, 1).Range;
                 r.Text = GuiBase.TalbeViaResourceManager.Instance.GetString("BusinessObjectsGroup", EDSSignUser, String.Empty);//Пользователь, подписавший документ
                 r = tbl.Cell(1, 2).Range;
@@ -854,7 +854,7 @@ namespace TalbeVia.SmartControls
                     }
                 }
             }
-            doc.Paragraphs.Add(ref missing1);
+            doc.Paragraphs.Add(ref missingValue);
 
             //Перемещаемся в конец документа.
             object untiMovetoEnd = Word.WdUnits.wdStory;
@@ -869,8 +869,8 @@ namespace TalbeVia.SmartControls
 
             //Перемещаемся в начало документа.
             object untiMovetoHome = Word.WdUnits.wdStory;
-            object move1 = Word.WdMovementType.wdMove;
-            app.Selection.HomeKey(ref untiMovetoHome, ref move1);
+            object moveHome = Word.WdMovementType.wdMove;
+            app.Selection.HomeKey(ref untiMovetoHome, ref moveHome);
             app.Visible = true;
             if (app.WindowState == Word.WdWindowState.wdWindowStateMinimize)
             {
