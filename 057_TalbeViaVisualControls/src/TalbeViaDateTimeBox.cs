@@ -525,15 +525,15 @@ namespace TalbeVia.VisualControls
         /// </summary>
         private string FixDayAndMonthFormat( string text )
         {
-            string t1 = FixDayFormat(text);
+            string dayFixedText = FixDayFormat(text);
 
-            if ( !Regex.IsMatch( t1, @"^\d\d\.\d\d\..*" ) )
+            if ( !Regex.IsMatch( dayFixedText, @"^\d\d\.\d\d\..*" ) )
             {
-                if ( Regex.IsMatch( t1, @"^\d\d\.\d\..*" ) )
-                    return t1.Insert(3, "0");
-                return t1.Insert(3, "01");
+                if ( Regex.IsMatch( dayFixedText, @"^\d\d\.\d\..*" ) )
+                    return dayFixedText.Insert(3, "0");
+                return dayFixedText.Insert(3, "01");
             }
-            return t1;
+            return dayFixedText;
         }
 
         #endregion

@@ -170,13 +170,13 @@ namespace TalbeVia.VisualControls
 				return;
 			}
 
-			var value0 = value.First();
-			_value = value0;
+			var firstValue = value.First();
+			_value = firstValue;
             
 			// Rows are cleared before the null check, so a value with a null physical value leaves
 			// the grid empty.
 			_table.Rows.Clear();
-            if (value0.PhysicalValue == null)
+            if (firstValue.PhysicalValue == null)
             {
                 return;
             }
@@ -213,11 +213,11 @@ namespace TalbeVia.VisualControls
 			{
 				// One-to-many rows are imported from the passed table, which is also kept as the
 				// baseline for HasChanges.
-				AddDataRowsFromTable(value0.PhysicalValue as DataTable);
+				AddDataRowsFromTable(firstValue.PhysicalValue as DataTable);
 			}
 			else // LinkedAttribute
 			{
-				var valueGuid = GuidHelper.GetGuid(value0.PhysicalValue.ToString());
+				var valueGuid = GuidHelper.GetGuid(firstValue.PhysicalValue.ToString());
 				AddDataRow(valueGuid);
 			}
 
