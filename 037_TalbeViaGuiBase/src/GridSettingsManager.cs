@@ -235,11 +235,11 @@ namespace TalbeVia.GuiBase
                 get
                 {
                     string result = string.Empty;
-                    foreach (string text2 in this.LockColumns)
+                    foreach (string lockColumn in this.LockColumns)
                     {
                         if (result != string.Empty)
                             result += GridSettings.ExternalSeparator;
-                        result += text2;
+                        result += lockColumn;
                     }
                     return result;
                 }

@@ -78,7 +78,7 @@ namespace TalbeVia.GuiBase
             // Replace removes every occurrence of the prefix, not only the leading one, so a key
             // that itself contains "Param_" is read back shortened.
             return node.ChildNodes.Cast<XmlNode>()
-                .Select(node1 => new ParamWithValue(node1.Name.Replace(ParamPrefix, ""), node1.InnerText))
+                .Select(paramNode => new ParamWithValue(paramNode.Name.Replace(ParamPrefix, ""), paramNode.InnerText))
                 .ToList();
         }
 
