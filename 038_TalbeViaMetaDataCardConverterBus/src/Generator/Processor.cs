@@ -195,11 +195,11 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Generator
 
                 // Passes null for the table list, so the repository check is not narrowed by
                 // TableFilter.
-                var result2 = _analyzer.Analyze(testCategory, new TestContext(databaseSchema, metadataModel, repository, Severity.Warning, null));
+                var repositoryResult = _analyzer.Analyze(testCategory, new TestContext(databaseSchema, metadataModel, repository, Severity.Warning, null));
                 // Concat is deferred, so analyzeResult now yields the metadata findings followed
                 // by the repository findings whenever it is enumerated.
-                analyzeResult = analyzeResult.Concat(result2);
-                foreach (var r in result2)
+                analyzeResult = analyzeResult.Concat(repositoryResult);
+                foreach (var r in repositoryResult)
                 {
                     // Stops at the first critical finding. With IgnoreSchemaErrors the loop just
                     // ends, so later critical findings are not logged and execution continues.
@@ -217,9 +217,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Generator
                     }
                 }
 
-                if (result2.Any())
+                if (repositoryResult.Any())
                 {
-                    log.InfoFormat(@"Проверка корректности репозитория - [{0} замечаний]", result2.Count);
+                    log.InfoFormat(@"Проверка корректности репозитория - [{0} замечаний]", repositoryResult.Count);
                 }
                 else
                 {
