@@ -573,16 +573,16 @@ namespace TalbeVia.Client
 			{
 				dataSource.CreateOfflineDB(server, login);
 			}
-			catch (WrongOfflineDBException ex2)
+			catch (WrongOfflineDBException wrongDbException)
 			{
 				// A wrong database with no server recorded is recreated without asking.
-				if (string.IsNullOrEmpty(ex2.Server))
+				if (string.IsNullOrEmpty(wrongDbException.Server))
 				{
 					dataSource.CreateOfflineDB(server, login);
 				}
 				else
 				{
-					DialogResult result = ShowWrongOfflineDBForm(ex2.Server, ex2.Login);
+					DialogResult result = ShowWrongOfflineDBForm(wrongDbException.Server, wrongDbException.Login);
 					if (result == DialogResult.Yes)
 					{
 						dataSource.CreateOfflineDB(server, login);
