@@ -54,12 +54,12 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
 
             // Groups are read before checking Success; on a failed match they are empty strings,
             // and the fields keep their defaults (nulls and IsInner false).
-            string temp1 = match.Groups["leftTable"].Value;
-            string temp2 = match.Groups["rightTable"].Value;
-            string temp3 = match.Groups["leftColumn"].Value;
-            string temp4 = match.Groups["rightColumn"].Value;
-            string temp5 = match.Groups["leftPlus"].Value;
-            string temp6 = match.Groups["rightPlus"].Value;
+            string leftTable = match.Groups["leftTable"].Value;
+            string rightTable = match.Groups["rightTable"].Value;
+            string leftColumn = match.Groups["leftColumn"].Value;
+            string rightColumn = match.Groups["rightColumn"].Value;
+            string leftPlus = match.Groups["leftPlus"].Value;
+            string rightPlus = match.Groups["rightPlus"].Value;
 
             // The checks run in order and only the first failure is logged; the fields stay unset
             // on any failure.
@@ -68,36 +68,36 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                 log.Error("Не удалось распарсить терм '" + text + "' в поле WHERE представления '" + view.Name + "'");
             }
 
-            else if (!view.Tables.ContainsKey(temp1))
+            else if (!view.Tables.ContainsKey(leftTable))
             {
-                log.Error("Таблица '" + temp1 + "' присутствует в терме '" + text + "' поля WHERE, но отсутствует в поле FROM представления '" + view.Name +"'!");
+                log.Error("Таблица '" + leftTable + "' присутствует в терме '" + text + "' поля WHERE, но отсутствует в поле FROM представления '" + view.Name +"'!");
             }
 
-            else if (!view.Tables.ContainsKey(temp2))
+            else if (!view.Tables.ContainsKey(rightTable))
             {
-                log.Error("Таблица '" + temp2 + "' присутствует в терме '" + text + "' поля WHERE, но отсутствует в поле FROM представления '" + view.Name + "'!");
+                log.Error("Таблица '" + rightTable + "' присутствует в терме '" + text + "' поля WHERE, но отсутствует в поле FROM представления '" + view.Name + "'!");
             }
 
-            else if (!String.IsNullOrEmpty(temp5) && !String.IsNullOrEmpty(temp6)) 
+            else if (!String.IsNullOrEmpty(leftPlus) && !String.IsNullOrEmpty(rightPlus)) 
             {
                 log.Error("Полное внешнее соединение терме '" + text + "' поля WHERE представления '" + view.Name + "'!");
             }
 
-            else if (String.IsNullOrEmpty(temp6))
+            else if (String.IsNullOrEmpty(rightPlus))
             {
-                LeftTableAlias = temp2;
-                RightTableAlias = temp1;
-                LeftColumn = temp4;
-                RightColumn = temp3;
-                IsInner = String.IsNullOrEmpty(temp5);
+                LeftTableAlias = rightTable;
+                RightTableAlias = leftTable;
+                LeftColumn = rightColumn;
+                RightColumn = leftColumn;
+                IsInner = String.IsNullOrEmpty(leftPlus);
             }
 
             else
             {
-                LeftTableAlias = temp1;
-                RightTableAlias = temp2;
-                LeftColumn = temp3;
-                RightColumn = temp4;
+                LeftTableAlias = leftTable;
+                RightTableAlias = rightTable;
+                LeftColumn = leftColumn;
+                RightColumn = rightColumn;
                 IsInner = false;
             }
 
