@@ -36,7 +36,7 @@ namespace TalbeVia.Designer.Host.CardPackageHandler
             // it.
             DataGridViewSourceInitialization();
             DataGridViewInitialization();
-            btnCancel.Click += (param0, param1) =>
+            btnCancel.Click += (sender, e) =>
             {
                 Hide();
             };
