@@ -333,13 +333,13 @@ namespace TalbeVia.GuiBase
                     if (column2 != null) { column2.Width = (int)entry.Value; }
                 }
                 int index = 0;
-                foreach (ColumnEntry entry2 in this.VisibleColumns)
+                foreach (ColumnEntry columnEntry in this.VisibleColumns)
                 {
-                    column2 = grid.Columns.ColumnByFieldName(entry2.FieldName);
+                    column2 = grid.Columns.ColumnByFieldName(columnEntry.FieldName);
                     if (column2 != null)
                     {
-                        if (entry2.IsCaptionOverlayed && column2.Caption != entry2.Caption)
-                            column2.Caption = entry2.Caption;
+                        if (columnEntry.IsCaptionOverlayed && column2.Caption != columnEntry.Caption)
+                            column2.Caption = columnEntry.Caption;
 
                         // The index advances only for columns that were found, so visible indexes
                         // stay contiguous when a stored field is gone.
@@ -353,27 +353,27 @@ namespace TalbeVia.GuiBase
                 #endregion
 
                 index = 0;
-                foreach (SortEntry entry3 in this.GroupColumns)
+                foreach (SortEntry groupEntry in this.GroupColumns)
                 {
-                    column2 = grid.Columns.ColumnByFieldName(entry3.Field);
+                    column2 = grid.Columns.ColumnByFieldName(groupEntry.Field);
                     if (column2 != null)
                     {
                         column2.GroupIndex = index++;
-                        column2.SortOrder = entry3.Order;
+                        column2.SortOrder = groupEntry.Order;
                     }
                 }
-                foreach (DictionaryEntry entry4 in this.AutoRowFilterColumns)
+                foreach (DictionaryEntry filterEntry in this.AutoRowFilterColumns)
                 {
-                    column2 = grid.Columns.ColumnByFieldName(entry4.Key.ToString());
+                    column2 = grid.Columns.ColumnByFieldName(filterEntry.Key.ToString());
                     if (column2 != null)
                     {
-                        grid.SetRowCellValue(GridControl.AutoFilterRowHandle, column2, entry4.Value);
+                        grid.SetRowCellValue(GridControl.AutoFilterRowHandle, column2, filterEntry.Value);
                     }
                 }
                 index = 0;
-                foreach (string str in this.LockColumns)
+                foreach (string lockColumn in this.LockColumns)
                 {
-                    column2 = grid.Columns.ColumnByFieldName(str);
+                    column2 = grid.Columns.ColumnByFieldName(lockColumn);
                     if (column2 != null)
                     {
                         // Unlike ApplyDefault, this also stops the user from hiding a locked
@@ -422,38 +422,38 @@ namespace TalbeVia.GuiBase
                         column2.Visible = false;
                     }
                 int index = 0;
-                foreach (ColumnEntry entry2 in this.VisibleColumns)
+                foreach (ColumnEntry columnEntry in this.VisibleColumns)
                 {
-                    column = grid.Columns.ColumnByFieldName(entry2.FieldName);
+                    column = grid.Columns.ColumnByFieldName(columnEntry.FieldName);
                     if (column != null)
                     {
-                        if (entry2.IsCaptionOverlayed && column.Caption != entry2.Caption)
-                            column.Caption = entry2.Caption;
+                        if (columnEntry.IsCaptionOverlayed && column.Caption != columnEntry.Caption)
+                            column.Caption = columnEntry.Caption;
 
                         column.VisibleIndex = index++;
                     }
                 }
-                foreach (SortEntry entry3 in this.SortColumns)
+                foreach (SortEntry sortEntry in this.SortColumns)
                 {
-                    column = grid.Columns.ColumnByFieldName(entry3.Field);
+                    column = grid.Columns.ColumnByFieldName(sortEntry.Field);
                     if (column != null)
                     {
-                        column.SortOrder = entry3.Order;
+                        column.SortOrder = sortEntry.Order;
                     }
                 }
                 index = 0;
-                foreach (SortEntry entry3 in this.GroupColumns)
+                foreach (SortEntry groupEntry in this.GroupColumns)
                 {
-                    column = grid.Columns.ColumnByFieldName(entry3.Field);
+                    column = grid.Columns.ColumnByFieldName(groupEntry.Field);
                     if (column != null)
                     {
                         column.GroupIndex = index++;
-                        column.SortOrder = entry3.Order;
+                        column.SortOrder = groupEntry.Order;
                     }
                 }
-                foreach (string str in this.LockColumns)
+                foreach (string lockColumn in this.LockColumns)
                 {
-                    column = grid.Columns.ColumnByFieldName(str);
+                    column = grid.Columns.ColumnByFieldName(lockColumn);
                     if (column != null)
                     {
                         column.OptionsColumn.AllowMove = false;
