@@ -484,8 +484,7 @@ namespace TalbeVia.GuiBase
 
         public static object GetGridSettings(string configurationNode, string defaultSortingSubsection)
         {
-            string configurationNode2 = configurationNode;
-            string widths = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.Widths, string.Empty);
+            string widths = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.Widths, string.Empty);
             // A layout without widths or visible columns counts as not saved, including one saved
             // from a grid with no columns.
             if (string.IsNullOrEmpty(widths))
@@ -493,13 +492,13 @@ namespace TalbeVia.GuiBase
                 return null;
             }
 
-            string visible = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.Visible, string.Empty);
+            string visible = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.Visible, string.Empty);
             if (string.IsNullOrEmpty(visible))
                 return null;
-            string sorting = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.Sorting, string.Empty);
-            string grouping = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.Grouping, string.Empty);
-            string locking = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.Locking, string.Empty);
-            string autofilterrow = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode2, GridSettingsManager.AutoFilterRow, string.Empty);
+            string sorting = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.Sorting, string.Empty);
+            string grouping = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.Grouping, string.Empty);
+            string locking = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.Locking, string.Empty);
+            string autofilterrow = ConfigurationHelper.UserConfig.GetConfigurationString(configurationNode, GridSettingsManager.AutoFilterRow, string.Empty);
             if (NeedDefaultSorting(defaultSortingSubsection, sorting))
             {
                 // The configured default sorting is used only when the user has none, so a user's
@@ -539,13 +538,12 @@ namespace TalbeVia.GuiBase
         {
             if (grid == null) { return; }
             GridSettings tSettings = new GridSettings(grid, schema);
-            string configurationNode2 = configurationNode;
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.Widths, tSettings.ColumnWidthsString);
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.Visible, tSettings.VisibleColumnsString);
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.Sorting, tSettings.SortColumnsString);
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.Grouping, tSettings.GroupColumnsString);
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.Locking, tSettings.LockColumnsString);
-            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode2, GridSettingsManager.AutoFilterRow, tSettings.AutoFilterRowString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.Widths, tSettings.ColumnWidthsString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.Visible, tSettings.VisibleColumnsString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.Sorting, tSettings.SortColumnsString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.Grouping, tSettings.GroupColumnsString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.Locking, tSettings.LockColumnsString);
+            ConfigurationHelper.UserConfig.SetConfigurationString(configurationNode, GridSettingsManager.AutoFilterRow, tSettings.AutoFilterRowString);
         }
 
         /// <summary>
