@@ -334,15 +334,15 @@ namespace TalbeVia.Designer.DataLayer
             childRecord.LoadMode = loadMode;
 
             IEntity entityDef = ((IRepositoryManager)ObjectManager.Instance.RepositoryManager).CurrentRepository.GetEntity(FlexibleCardEntity);
-            IAttribute att1 = entityDef.GetAttribute("ObjTypeID");
-            AttributeConstraint ac1 = new AttributeConstraint(ConstraintOperations.Equal, att1, GetCardTypeID(entityName, typeName), false, false);
-            IAttribute att2 = entityDef.GetAttribute("UseCase");
-            AttributeConstraint ac2 = new AttributeConstraint(ConstraintOperations.Equal, att2, useCase, false, false);
+            IAttribute objTypeAttribute = entityDef.GetAttribute("ObjTypeID");
+            AttributeConstraint objTypeConstraint = new AttributeConstraint(ConstraintOperations.Equal, objTypeAttribute, GetCardTypeID(entityName, typeName), false, false);
+            IAttribute useCaseAttribute = entityDef.GetAttribute("UseCase");
+            AttributeConstraint useCaseConstraint = new AttributeConstraint(ConstraintOperations.Equal, useCaseAttribute, useCase, false, false);
 
             GroupConstraint gc =
                    new GroupConstraint(ConstraintGroups.And, new IConstraint[] { });
-            gc.AddSubConstraint(ac1);
-            gc.AddSubConstraint(ac2);
+            gc.AddSubConstraint(objTypeConstraint);
+            gc.AddSubConstraint(useCaseConstraint);
 
             childRecord.Constraint = gc;
 
