@@ -405,23 +405,23 @@ namespace TalbeVia.Designer.Host
         {
             con.Statements.Add(new CodeSnippetExpression(@"this.CurrentOperation = documentMode;"));
 
-            CodeThisReferenceExpression refThis1 = new CodeThisReferenceExpression();
-            CodeMethodReferenceExpression methodVerifyInitializeComponent = new CodeMethodReferenceExpression(refThis1, "InitializeComponent");
+            CodeThisReferenceExpression refThisOfInitializeComponent = new CodeThisReferenceExpression();
+            CodeMethodReferenceExpression methodVerifyInitializeComponent = new CodeMethodReferenceExpression(refThisOfInitializeComponent, "InitializeComponent");
             CodeMethodInvokeExpression methodInvoke = new CodeMethodInvokeExpression(methodVerifyInitializeComponent);
             con.Statements.Add(methodInvoke);
 
 
-            CodeThisReferenceExpression refThisOfCode2 = new CodeThisReferenceExpression();
-            CodeMethodReferenceExpression methodAdditionalInitlialize = new CodeMethodReferenceExpression(refThisOfCode2, "AdditionalInitialize");
-            CodeMethodInvokeExpression methodInvokeofCode2 = new CodeMethodInvokeExpression(methodAdditionalInitlialize);
-            con.Statements.Add(methodInvokeofCode2);
+            CodeThisReferenceExpression refThisOfAdditionalInitialize = new CodeThisReferenceExpression();
+            CodeMethodReferenceExpression methodAdditionalInitlialize = new CodeMethodReferenceExpression(refThisOfAdditionalInitialize, "AdditionalInitialize");
+            CodeMethodInvokeExpression methodInvokeAdditionalInitialize = new CodeMethodInvokeExpression(methodAdditionalInitlialize);
+            con.Statements.Add(methodInvokeAdditionalInitialize);
 
-            CodeThisReferenceExpression refThisOfCode3 = new CodeThisReferenceExpression();
-            CodeMethodReferenceExpression methodCreateControllers = new CodeMethodReferenceExpression(refThisOfCode3, "CreateControllers");
+            CodeThisReferenceExpression refThisOfCreateControllers = new CodeThisReferenceExpression();
+            CodeMethodReferenceExpression methodCreateControllers = new CodeMethodReferenceExpression(refThisOfCreateControllers, "CreateControllers");
             CodeExpression[] parameters = new CodeExpression[] { new CodeSnippetExpression("this.Control.Controls") };
             
-            CodeMethodInvokeExpression methodInvoke3 = new CodeMethodInvokeExpression(methodCreateControllers, parameters);
-            con.Statements.Add(methodInvoke3);
+            CodeMethodInvokeExpression methodInvokeCreateControllers = new CodeMethodInvokeExpression(methodCreateControllers, parameters);
+            con.Statements.Add(methodInvokeCreateControllers);
         }
 
         /// <summary>
