@@ -522,12 +522,12 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                             ReferenceAttribute reference = entity.AddReference(columnName, "LinkedFields", column.Column, path2CardAlias[CardView.tablePaths[column.TableAlias]], false, false, true, false, null, null, null, "Optional", "Optional", Processor.entitiesByTable[c.ReferenceTo].Name, VisibleIndex, "0", KeyNumber, ParentFieldName, DataTypes.String, AutoSearchIndex);
                             reference.AddLinkedAttribute(column.Name, "LinkedFields", "ID", SortModes.None, null, null, 0, null, null, null, null, null, VisibleIndex,AutoSearchIndex);
 
-                            ReferenceRecord rr1 = new ReferenceRecord();
-                            rr1.path = path;
-                            rr1.reference = reference;
-                            rr1.referencedEntity = Processor.entitiesByTable[c.ReferenceTo];
-                            rr1.card = this;
-                            path2ReferenceRecord.Add(path, rr1);
+                            ReferenceRecord newRecord = new ReferenceRecord();
+                            newRecord.path = path;
+                            newRecord.reference = reference;
+                            newRecord.referencedEntity = Processor.entitiesByTable[c.ReferenceTo];
+                            newRecord.card = this;
+                            path2ReferenceRecord.Add(path, newRecord);
                         }
                     }
                     else
@@ -770,8 +770,8 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                     IServerLinkedAttribute attrLinked = attr as IServerLinkedAttribute;
                     if (!(attrLinked.SourceAttribute is IServerLinkedAttribute) && attrLinked.SourceAttribute.Column.ToUpper() == column.ToUpper())
                     {
-                        String path1 = GetEntityJoinPath(attrLinked.SourceReference.Join) + '.' + attrLinked.SourceReference.Column.ToUpper() + "-ID." + GetEntityJoinPath(attrLinked.SourceAttribute.Join);
-                        if (path1 == tablePath)
+                        String linkedPath = GetEntityJoinPath(attrLinked.SourceReference.Join) + '.' + attrLinked.SourceReference.Column.ToUpper() + "-ID." + GetEntityJoinPath(attrLinked.SourceAttribute.Join);
+                        if (linkedPath == tablePath)
                         {
                             return attr;
                         }

@@ -641,9 +641,9 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
         /// </summary>
         public static void SetAttributeType(TalbeVia.Repository.IAttribute attr, DataTypes type)
         {
-            Attribute attr1 = (Attribute)attr;
+            Attribute serverAttribute = (Attribute)attr;
 
-            attr1.Type = type;
+            serverAttribute.Type = type;
         }
 
         /// <summary>

@@ -346,29 +346,29 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
     /// </summary>
     private int FindClauseWithoutException(string s)
     {
-      int foundAt1 = -1;
+      int topLevelFoundAt = -1;
       int foundAt = normalizedBody.IndexOf(s);
 
       while (foundAt >= 0)
       {
         if (charLevels[foundAt] == 0)
         {
-          if (foundAt1 >= 0)
+          if (topLevelFoundAt >= 0)
             throw new Exception("Служебное слово '" + s + "' встречается более одного раза");
 
-          foundAt1 = foundAt;
+          topLevelFoundAt = foundAt;
         }
         foundAt = normalizedBody.IndexOf(s, foundAt + 1);
       }
-      return foundAt1;
+      return topLevelFoundAt;
     }
 
     private int FindClause(string clauseWord)
     {
-      int foundAt1 = FindClauseWithoutException(clauseWord);
-      if (foundAt1 < 0)
+      int topLevelFoundAt = FindClauseWithoutException(clauseWord);
+      if (topLevelFoundAt < 0)
         throw new Exception("Служебное слово '" + clauseWord + "' не найдено");
-      return foundAt1;
+      return topLevelFoundAt;
     }
 
     /// <summary>
