@@ -80,8 +80,7 @@ namespace TalbeVia.FlexibleCardConverter.BusinessLogic
       {
         throw new DirectoryNotFoundException();
       }
-      var fileArray = Directory.GetFiles(directoryPath, "*.xml");
-      return fileArray;
+      return Directory.GetFiles(directoryPath, "*.xml");
     }
     
   }
