@@ -252,8 +252,7 @@ namespace TalbeVia.Designer.DataLayer
                 executeRes = ExecuteUpdateRequest(rb);
             }
 
-            bool res = (executeRes == RequestState.Completed);
-            return res;
+            return executeRes == RequestState.Completed;
         }
 
         /// <summary>
