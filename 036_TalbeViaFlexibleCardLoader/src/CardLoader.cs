@@ -221,8 +221,7 @@ namespace TalbeVia.FlexibleCard.Loader
            
             if (dr == null) return null;
            
-            Version version = GetVersion(dr);
-            return version;
+            return GetVersion(dr);
           
         }//GetCardVersionFromServer()
 
@@ -537,8 +536,7 @@ namespace TalbeVia.FlexibleCard.Loader
                 return null;
             }
 
-            DataRow row = dtCards.Rows[0];
-            return row;
+            return dtCards.Rows[0];
         }//GetCardDataFromServer
         #endregion
 
