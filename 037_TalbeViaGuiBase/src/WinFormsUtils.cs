@@ -51,8 +51,7 @@ namespace TalbeVia.GuiBase
             // colour is resolved against the active look and feel, so the result changes with the
             // skin.
             var color = CommonColors.GetSystemColor(colorType);
-            var result = LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, color);
-            return result;
+            return LookAndFeelHelper.GetSystemColor(UserLookAndFeel.Default.ActiveLookAndFeel, color);
         }
 
 
@@ -432,8 +431,7 @@ namespace TalbeVia.GuiBase
             var skinButtonName = CommonSkins.SkinButton;
             var buttonParams = skin[skinButtonName];
             // The result is the skin's Control colour.
-            var color = skin.Colors[CommonColors.Control];
-            return color;
+            return skin.Colors[CommonColors.Control];
         }
 
 
