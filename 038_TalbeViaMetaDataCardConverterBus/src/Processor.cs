@@ -468,8 +468,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             try
             {
                 // The reader is returned open; the caller owns it and must dispose it.
-                IDataReader reader = command.ExecuteReader();
-                return reader;
+                return command.ExecuteReader();
             }
             catch (Exception ex)
             {

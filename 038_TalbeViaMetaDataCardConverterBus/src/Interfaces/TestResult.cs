@@ -31,8 +31,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Interfaces
             // This is the only place IsMethodCheck becomes true. The arguments are the same as for
             // attribute results, so readers must use this flag, not the filled-in fields, to tell
             // method checks from attribute checks.
-            var testResult = new TestResult(testID, severity, tableName, columnName, entityName, attributeName, text, detailedDescription){IsMethodCheck = true};
-            return testResult;
+            return new TestResult(testID, severity, tableName, columnName, entityName, attributeName, text, detailedDescription){IsMethodCheck = true};
         }
 
         #endregion static

@@ -113,8 +113,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Providers
         {
             // Every model gets the same registered database provider; there is no other setup
             // step.
-            TModelClass model = new TModelClass {DatabaseProvider = _provider}; ;
-            return model;
+            return new TModelClass {DatabaseProvider = _provider};
         }
     }
 }
