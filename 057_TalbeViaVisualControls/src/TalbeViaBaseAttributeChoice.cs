@@ -280,8 +280,7 @@ namespace TalbeVia.VisualControls
 		/// <param name="controller"></param>
 		private static IList<AttributeValue> GetValuesFromObjectList(bool applyFilter, string infoField, IObjectList list, ICustomFilter customFilter, IController controller)
 		{
-			var availableValues = applyFilter ? ((IValuesConverter)controller).FromObjectList(list, customFilter, infoField) : ((IValuesConverter)controller).FromObjectList(list, infoField);
-			return availableValues;
+			return applyFilter ? ((IValuesConverter)controller).FromObjectList(list, customFilter, infoField) : ((IValuesConverter)controller).FromObjectList(list, infoField);
 		}
 
 		/// <summary>
@@ -386,8 +385,7 @@ namespace TalbeVia.VisualControls
 
 			_newObjectGuidChangedSubscription = new GuidChangedSubscription(idDoc, NewObjectCreated);
 			// The card opens read-only exactly when the list is read-only.
-			IForm form = Application.WindowManager.Show(idDoc, ObjectListIsReadOnly);
-			return form;
+			return Application.WindowManager.Show(idDoc, ObjectListIsReadOnly);
 		}
 
 		/// <summary>

@@ -559,8 +559,7 @@ namespace TalbeVia.VisualControls
                     log.ErrorFormat("В поле {1} не найдено значение по id = {0}. В поле задан словарь: {2}", val, Name, ObjectListValues != null ? ObjectListValues.Name : string.Format("null. Возможно установили значения через SetAvailibleValues. {0}", "См. документ http://docs.example/SDK/Описание TalbeVia API версии 3.0.docx"));
                 }
             }
-            string modifiedString = GetText(texts);
-            return modifiedString;
+            return GetText(texts);
         }
         
         [DefaultValue(true)]

@@ -52,8 +52,7 @@ namespace TalbeVia.VisualControls.TypeConverters
 					string time = DateTime.Parse((string)value, CultureInfo.InvariantCulture).ToShortTimeString();
 					// The date and time strings were both produced in the current culture, so the
 					// joined text is parsed without the invariant culture.
-					DateTime result = DateTime.Parse(date + " " + time);
-					return result;
+					return DateTime.Parse(date + " " + time);
 				}
 				catch
 				{
