@@ -361,8 +361,7 @@ namespace TalbeVia.Client
 		private static DialogResult ShowWrongOfflineDBFormSync(string server, string login)
 		{
 			WrongOfflineDBForm frm = new WrongOfflineDBForm(server, login);
-			DialogResult result = frm.ShowDialog();
-			return result;
+			return frm.ShowDialog();
 		}
 
 		private void InitializeApplication(object state)
