@@ -435,8 +435,8 @@ namespace TalbeVia.VisualControls
             // On failure the error is shown, the editor goes back to the last value that passed
             // the check, and focus returns to the editor. Validating then cancels, so the user
             // cannot leave the field.
-            bool flag = CheckAndSaveCorrectDateValue();
-            if( !flag )
+            bool isDateCorrect = CheckAndSaveCorrectDateValue();
+            if( !isDateCorrect )
             {
                 ResourceMessageBox.ShowError( this, "msgErrorDateInField" );
 
@@ -444,7 +444,7 @@ namespace TalbeVia.VisualControls
                 dateEditDateEditor.Focus();
             }
 
-            return flag;
+            return isDateCorrect;
         }
 
         private void SetValueForDateEdit(DateTime? val)

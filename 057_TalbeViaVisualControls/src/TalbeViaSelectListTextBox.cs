@@ -1287,12 +1287,12 @@ namespace TalbeVia.VisualControls
         protected override bool CanDisplayAttribute(IDataMember attr)
         {
             if (attr == null) return false;
-            var flag = attr is ILinkedAttribute || attr is IReferenceAttribute || attr is IMany2ManyChild;
-            if (!flag)
+            var canDisplayAttribute = attr is ILinkedAttribute || attr is IReferenceAttribute || attr is IMany2ManyChild;
+            if (!canDisplayAttribute)
             {
                 ResourceMessageBox.ShowError(this, "Неверно задано значение свойства Attribute" + Environment.NewLine + "Элемент управления 'Текстовое поле с выбором из списка' предназначен для работы со Ссылочными, Связанными и Множественными реквизитами");
             }
-            return flag;
+            return canDisplayAttribute;
         }
 
         protected override bool CanEditAttribute(IDataMember attr)
