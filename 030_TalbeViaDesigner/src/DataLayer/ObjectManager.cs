@@ -174,8 +174,7 @@ namespace TalbeVia.Designer.DataLayer
                 IRequestProcessing processing = builder.Prepare();
                 // StoreData is set before Execute; GetDataSet below reads the stored result.
                 processing.StoreData = true;
-                bool result = builder.Execute();
-                if (!result)
+                if (!builder.Execute())
                 {
                     log.Error("Метод GetObjectTypeID: не удалось запустить запрос на выполнение действия чтения.");
                     return -1;
