@@ -34,9 +34,7 @@ namespace TalbeVia.GuiBase
 
                 case SecurityResult.SS_RES_CONTEXT_DYNALOAD:
                 case SecurityResult.SS_RES_CERT_REPOSITORY_NOT_FOUND:
-                // Raw code values without a named member are grouped with the named cases they
-                // share a message with.
-                case (SecurityResult)7:
+                case SecurityResult.SS_RES_CONTAINER_NOT_FOUND:
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityContainerNotFound");
                     // The exception text becomes string details, so ShowError opens the details
                     // dialog instead of a plain box.
@@ -52,7 +50,7 @@ namespace TalbeVia.GuiBase
                     break;
 
                 case SecurityResult.SS_RES_NO_ACTIVE_KEY:
-                case (SecurityResult)156:
+                case SecurityResult.SS_RES_CONTEXT_NO_KEY:
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityNoActiveKey");
                     result.SetResult(se.Message);
                     break;
@@ -82,14 +80,14 @@ namespace TalbeVia.GuiBase
                     }
                     break;
 
-                case (SecurityResult)159:
+                case SecurityResult.SS_RES_CONTEXT_WRONG_USER_ID:
                     // Reads the current security context when the result is built; the file name
                     // of the container and the current user name fill the message parameters.
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityContextWrongUserID") { AdditionalText = new object[] { 
                       System.IO.Path.GetFileName(SecurityContext.Current.Container), SecurityContext.Current.CurrentUserInfo.Name } };
                     break;
 
-                case (SecurityResult)(-200):
+                case SecurityResult.SS_RES_RECURSION:
                     result = new OperationResult(MessageType.MessageReadonly, "errSecurityRecursion");
                     break;
 
