@@ -33,7 +33,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             {
                 // The card with ID 100 maps to "DOCUMENT". Any other card maps to "DOCUMENT_" plus
                 // its ID, for example 250 gives "DOCUMENT_250".
-                return ID == 100 ? "DOCUMENT" : "DOCUMENT_" + ID;
+                return ID == Constants.DocumentEntityID ? "DOCUMENT" : "DOCUMENT_" + ID;
             }
         }
         public readonly Table table;
@@ -123,7 +123,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             }
             // This only logs. With Parent null, the card is then seeded from the "DOCUMENT" entity
             // like the root.
-            if (ID != 100 && Parent == null)
+            if (ID != Constants.DocumentEntityID && Parent == null)
             {
                 log.Error("Не найдена родительская карточка для карточки '" + Caption + "'('" + Name + "')', ParentID=" + ParentID);
             }

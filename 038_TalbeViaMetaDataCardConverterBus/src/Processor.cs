@@ -852,7 +852,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
                 decimal typeId = child2M.Key;
                 // Type id 100 maps to the base DOCUMENT entity; any other id maps to
                 // DOCUMENT_<id>, e.g. 15 gives DOCUMENT_15.
-                IEntity entity = RGenRepositoryManager.InternalInstance.Repository.GetEntity(typeId == 100 ? "DOCUMENT" : "DOCUMENT_" + typeId);
+                IEntity entity = RGenRepositoryManager.InternalInstance.Repository.GetEntity(typeId == Constants.DocumentEntityID ? "DOCUMENT" : "DOCUMENT_" + typeId);
 
                 foreach (ChildMany childMany in child2M.Value)
                 {

@@ -70,14 +70,14 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
             // skipped.
             foreach (LDOBJECTTYPERow row in context.MetadataModel.LDOBJECTTYPE)
             {
-                if (!row.IsObjTpCategoryIDNull() && row.ObjTpCategoryID == 3)
+                if (!row.IsObjTpCategoryIDNull() && row.ObjTpCategoryID == Constants.DocumentTypeCategory)
                 {
                     LDOBJECTTYPERow objectTypeRow = row;
                     // Walks up ParentID until ID 100 is reached or the chain ends in a null parent
                     // or a ParentID with no row. A type whose own ID is 100 passes at once. A
                     // cycle that never reaches 100 loops forever, since visited rows are not
                     // tracked.
-                    while (objectTypeRow != null && objectTypeRow.ID != 100)
+                    while (objectTypeRow != null && objectTypeRow.ID != Constants.DocumentEntityID)
                     {
                         LDOBJECTTYPERow parentObjectTypeRow = objectTypeRow.IsParentIDNull()
                             ? null

@@ -38,13 +38,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
             foreach (LDOBJECTTYPERow objectType in context.MetadataModel.LDOBJECTTYPE)
             {
                 if (objectType.IsObjTpCategoryIDNull()) continue;
-                if (objectType.ObjTpCategoryID != 3) continue; // документы
+                if (objectType.ObjTpCategoryID != Constants.DocumentTypeCategory) continue; // документы
                 var tables = new List<int>();
                 LDOBJECTTYPERow current = objectType;
                 // Walking stops at type 100; a missing parent or a parent ID not found sets
                 // current to null, which means the type does not descend from 100. A cycle in
                 // ParentID that avoids 100 would never end this loop.
-                while (current != null && current.ID != 100)
+                while (current != null && current.ID != Constants.DocumentEntityID)
                 {
                     // The tables list keeps first-seen order with no duplicates, so the same table
                     // is never numbered twice below.

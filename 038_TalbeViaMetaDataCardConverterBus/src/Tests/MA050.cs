@@ -60,13 +60,13 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
             {
                 // Only object types in category 3 are checked, and type 100 is skipped both here
                 // and as the stop point of the ancestor walk below.
-                if (!objectType.IsObjTpCategoryIDNull() && objectType.ObjTpCategoryID == 3 && objectType.ID != 100)
+                if (!objectType.IsObjTpCategoryIDNull() && objectType.ObjTpCategoryID == Constants.DocumentTypeCategory && objectType.ID != Constants.DocumentEntityID)
                 {
                     List<int> tableIdReferenceList = new List<int>();
                     // Walks from the type up through its parents, stopping at type 100, at a null
                     // ParentID, or when FindByID returns null for an unknown parent. Nothing
                     // guards against a parent cycle, so a loop in ParentID would never end.
-                    for (LDOBJECTTYPERow objectTypeTable = objectType; objectTypeTable != null && objectTypeTable.ID != 100; objectTypeTable = context.MetadataModel.LDOBJECTTYPE.FindByID(objectTypeTable.ParentID))
+                    for (LDOBJECTTYPERow objectTypeTable = objectType; objectTypeTable != null && objectTypeTable.ID != Constants.DocumentEntityID; objectTypeTable = context.MetadataModel.LDOBJECTTYPE.FindByID(objectTypeTable.ParentID))
                     {
                         // Each table is recorded once, and table 38 is never added, so its columns
                         // are never checked.

@@ -48,7 +48,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
             // ParentID 4 or belong to ObjTpCategoryID 3, minus the service tables listed above.
             var mainTables =
                 (from ty in context.MetadataModel.LDOBJECTTYPE
-                 where !ty.IsTableIDNull() && (!ty.IsParentIDNull() && ty.ParentID == 4 || !ty.IsObjTpCategoryIDNull() && ty.ObjTpCategoryID == 3) && ty.ID > 100
+                 where !ty.IsTableIDNull() && (!ty.IsParentIDNull() && ty.ParentID == 4 || !ty.IsObjTpCategoryIDNull() && ty.ObjTpCategoryID == Constants.DocumentTypeCategory) && ty.ID > 100
                  join t in context.MetadataModel.LDTABLE on ty.TableID equals t.ID
                  where !t.IsDeleted && t.Type == "T" && !excludedTables.Contains(t.Name, _ci)
                  select t);
