@@ -332,7 +332,7 @@ namespace TalbeVia.Designer.DataLayer
             childRecord.TableName = FlexibleCardsTable;
             childRecord.LoadMode = loadMode;
 
-            IEntity entityDef = ((IRepositoryManager)ObjectManager.Instance.RepositoryManager).CurrentRepository.GetEntity(FlexibleCardEntity);
+            IEntity entityDef = ObjectManager.Instance.RepositoryManager.CurrentRepository.GetEntity(FlexibleCardEntity);
             IAttribute objTypeAttribute = entityDef.GetAttribute("ObjTypeID");
             AttributeConstraint objTypeConstraint = new AttributeConstraint(ConstraintOperations.Equal, objTypeAttribute, GetCardTypeID(entityName, typeName), false, false);
             IAttribute useCaseAttribute = entityDef.GetAttribute("UseCase");
@@ -366,7 +366,7 @@ namespace TalbeVia.Designer.DataLayer
             childRecord.TableName = FlexibleCardsTable;
             childRecord.LoadMode = loadMode;
 
-            IEntity entityDef = ((IRepositoryManager)ObjectManager.Instance.RepositoryManager).CurrentRepository.GetEntity(FlexibleCardEntity);
+            IEntity entityDef = ObjectManager.Instance.RepositoryManager.CurrentRepository.GetEntity(FlexibleCardEntity);
             IAttribute att = entityDef.GetAttribute("ID");
             AttributeConstraint ac = new AttributeConstraint(ConstraintOperations.Equal, att, ID, false, false);
             childRecord.Constraint = ac;

@@ -183,7 +183,7 @@ namespace TalbeVia.Designer.DataLayer
                 // Blocks until the read action finishes.
                 processing.WaitForComplete();
 
-                DataSet set = (DataSet)processing.GetDataSet("ObjectTypesDataSet");
+                DataSet set = processing.GetDataSet("ObjectTypesDataSet");
                 if (set == null)
                 {
                     log.Error("Метод GetObjectTypeID: не удалось получить данные с сервера.");
