@@ -79,7 +79,7 @@ namespace TalbeVia.Designer.Forms
         {
             // A new wrapper is built on each read. An owner that is not an IEntity is passed in as
             // null.
-            get { return new EntityTypeDescriptor(child.Owner as IEntity); }
+            get { return new EntityTypeDescriptor(child.Owner); }
             set
             {
             }
@@ -89,7 +89,7 @@ namespace TalbeVia.Designer.Forms
         [PropertyDisplayName("Объекты списка")]
         public EntityTypeDescriptor ListEntity
         {
-            get { return new EntityTypeDescriptor(child.Entity as IEntity); }
+            get { return new EntityTypeDescriptor(child.Entity); }
             set
             {
             }

@@ -76,7 +76,7 @@ namespace TalbeVia.Designer.Forms
         [TypeConverter(typeof(ExpandableObjectConverter))]  
         public EntityTypeDescriptor Owner
         {
-            get { return new EntityTypeDescriptor(child.Owner as IEntity); }
+            get { return new EntityTypeDescriptor(child.Owner); }
             set
             {
             }
@@ -88,7 +88,7 @@ namespace TalbeVia.Designer.Forms
         {
             // A new wrapper is built on each read. A list entity that is not an IEntity becomes
             // null.
-            get { return new EntityTypeDescriptor(child.Entity as IEntity); }
+            get { return new EntityTypeDescriptor(child.Entity); }
             set
             {
             }

@@ -487,7 +487,7 @@ namespace TalbeVia.Designer.Host
                     // A method is added only when the event has both a bound name and method code.
                     if (methodName != null && mtdCode != null)
                     {
-                        CodeMemberMethod method = ((DesignerHost)_host).UseMethod(component, bindings.GetEvent(prop), (string)methodName, mtdCode);
+                        CodeMemberMethod method = ((DesignerHost)_host).UseMethod(component, bindings.GetEvent(prop), methodName, mtdCode);
                         td.Members.Add(method);
                     }
                 }

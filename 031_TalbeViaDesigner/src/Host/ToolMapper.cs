@@ -242,8 +242,8 @@ namespace TalbeVia.Designer.Host
                 AttributeTypeDescriptor attd = this.nodeObject as AttributeTypeDescriptor;
                 if (attd == null)
                     return;
-                Repository.IAttribute attrDef = attd.Attribute as Repository.IAttribute;
-                control.Attribute = ((Repository.IDataMember) attrDef);
+                Repository.IAttribute attrDef = attd.Attribute;
+                control.Attribute = attrDef;
                 return;
             }
 
@@ -252,11 +252,11 @@ namespace TalbeVia.Designer.Host
                 ReferenceAttributeTypeDescriptor refattr = this.parentNodeObject as ReferenceAttributeTypeDescriptor;
                 if (refattr == null)
                     return;
-                Repository.IReferenceAttribute attrDef = refattr.ReferenceAttribute as Repository.IReferenceAttribute;
+                Repository.IReferenceAttribute attrDef = refattr.ReferenceAttribute;
                 // Пришлось хранить контекс равным ссылочному типу реквизита, вместо дочерней связи. отвязанной от типа,
                 // потому что тогда можно было бы использвать реквизиты ссылочного типа, не добавленные на форму
                 
-                control.Attribute = ((Repository.IDataMember) attrDef);
+                control.Attribute = attrDef;
                 
                 // The control is bound to the reference attribute itself, and the child descriptor
                 // only supplies SourceChild. This lets the control use reference-type fields that
@@ -281,8 +281,8 @@ namespace TalbeVia.Designer.Host
                 if (linkattr == null)
                     return;
 
-                Repository.ILinkedAttribute attrDef = linkattr.LinkedAttribute as Repository.ILinkedAttribute;
-                control.Attribute = ((Repository.IDataMember)attrDef);
+                Repository.ILinkedAttribute attrDef = linkattr.LinkedAttribute;
+                control.Attribute = attrDef;
 
                 if (control is TalbeViaSelectListTextBox)
                 {
@@ -302,8 +302,8 @@ namespace TalbeVia.Designer.Host
                 // node type itself decided this branch.
                 Many2ManyChildTypeDescriptor m2mchild = this.nodeObject as Many2ManyChildTypeDescriptor;
 
-                Repository.IChild attrDef = m2mchild.Child as Repository.IChild;
-                control.Attribute = ((Repository.IDataMember)(attrDef));
+                Repository.IChild attrDef = m2mchild.Child;
+                control.Attribute = attrDef;
 
                 if (control is TalbeViaSelectListTextBox)
                     (control as TalbeViaSelectListTextBox).Multiselect = true;
@@ -314,8 +314,8 @@ namespace TalbeVia.Designer.Host
             {
                 One2ManyChildTypeDescriptor o2mchild = this.nodeObject as One2ManyChildTypeDescriptor;
 
-                Repository.IChild attrDef = o2mchild.Child as Repository.IChild;
-                control.Attribute = ((Repository.IDataMember)(attrDef));
+                Repository.IChild attrDef = o2mchild.Child;
+                control.Attribute = attrDef;
 
                 if (control is TalbeViaSelectListTextBox)
                     (control as TalbeViaSelectListTextBox).Multiselect = true;

@@ -95,7 +95,7 @@ namespace TalbeVia.Designer.Host.CardPackageHandler
             {
                 // Requires SessionContext.CurrentContext and its repository to be ready when the
                 // manager is built.
-                var rootEntity = ((IRepositoryManager)SessionContext.CurrentContext.RepositoryManager).CurrentRepository.GetEntity(entityName);
+                var rootEntity = SessionContext.CurrentContext.RepositoryManager.CurrentRepository.GetEntity(entityName);
                 FillNodeChildsDerived(rootEntity);
             }
 
