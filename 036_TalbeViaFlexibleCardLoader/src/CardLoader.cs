@@ -208,7 +208,7 @@ namespace TalbeVia.FlexibleCard.Loader
           
             var result = cardEntry.CreateCard(documentMode);
             if (result != null)
-                (result as ICurrentDocumentOperation).CurrentOperation = documentMode;
+                result.CurrentOperation = documentMode;
             return result;
         }
         #endregion
