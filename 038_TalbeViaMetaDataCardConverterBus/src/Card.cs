@@ -423,7 +423,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic
             }
             foreach (String joinAlias in joinAliases)
             {
-                Join join = ((IDictionary<String, Join>)CardView.assignedJoins).GetByKey(joinAlias);
+                Join join = CardView.assignedJoins.GetByKey(joinAlias);
                 if (join == null)
                 {
                     log.Error("Не удалось найти соединение в карточке '" + Name + "'");

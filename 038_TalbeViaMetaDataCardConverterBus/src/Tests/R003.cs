@@ -52,7 +52,7 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
 						if (parent.ModelKeys.Count != 1)
 						{
 							result.Add(TestResult.AttributeTestResult(ID, Severity.Error, child.RootJoin.Table,
-								((ISimpleDataMember)child.SingleModelKey).Column, child.Name, child.SingleModelKey.Name,
+								child.SingleModelKey.Column, child.Name, child.SingleModelKey.Name,
 								"Состав ключей у родительского и дочернего типа не совпадает", child + " : " + parent));
 						}
 					}

@@ -136,12 +136,12 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                             continue;
                         }
 
-                        if (((IParameter)dbparam).Direction != GetParamDirection(paramrow.Direction))
+                        if (dbparam.Direction != GetParamDirection(paramrow.Direction))
                         {
                             Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не совпадает направление параметра в репозитории и базе данных", paramrow.ParameterName));
                         }
 
-                        if (((IParameter)dbparam).DataType.DataType != DataTypesConverter.Parse(ParamToRepoTypeName(paramrow.DataTypeName)))
+                        if (dbparam.DataType.DataType != DataTypesConverter.Parse(ParamToRepoTypeName(paramrow.DataTypeName)))
                         {
                             Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не совпадает тип данных параметра в репозитории и базе данных", paramrow.ParameterName));
                         }
@@ -159,12 +159,12 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Tests
                         var paramTable = context.DatabaseSchema.DBParameter;
                         paramTable.CaseSensitive = false;
                         var paramrows = (Schemas.DatabaseSchema.DBParameterRow[])paramTable.Select(
-                            String.Format("RoutineQName = '{0}'  AND ParameterName = '{1}'", procrow.RoutineQName.Replace("'", "''"), ((IParameter)param).Name.Replace("'", "''")));
+                            String.Format("RoutineQName = '{0}'  AND ParameterName = '{1}'", procrow.RoutineQName.Replace("'", "''"), param.Name.Replace("'", "''")));
                         var paramrow = paramrows != null && paramrows.Length > 0 ? paramrows[0] : null;
 
                         if (paramrow == null)
                         {
-                            Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не найден параметр в базе данных", ((IParameter)param).Name));
+                            Result.Add(TestResult.MethodTestResult(ID, Severity.Error, String.Empty, String.Empty, entity.Name, methodpair.Key, "Не найден параметр в базе данных", param.Name));
                         }
                     }
                 }

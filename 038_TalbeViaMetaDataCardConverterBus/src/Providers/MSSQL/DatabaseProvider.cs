@@ -34,11 +34,10 @@ namespace TalbeVia.MetaData.CardConverter.BusinessLogic.Providers.MSSQL
                 connectionStringBuilder.Password = _options.Password;
             }
 
-            // Zero or a negative value leaves the builder's default timeout in place. The cast to
-            // int assumes the configured value fits the int range.
+            // Zero or a negative value leaves the builder's default timeout in place.
             if (_options.ConnectionTimeout > 0)
             {
-                connectionStringBuilder.ConnectTimeout = (int)_options.ConnectionTimeout;
+                connectionStringBuilder.ConnectTimeout = _options.ConnectionTimeout;
             }
 
             return connectionStringBuilder;
