@@ -214,8 +214,7 @@ namespace TalbeVia.VisualControls
 			// The old subscription is disposed first so repeated calls never leave more than one
 			// handler attached.
 			UnsubscribeListChanged();
-			// ObjectListValues must implement IDocumentViewDocument, otherwise this cast throws.
-			_listChangedSubscription = new ChangedSubscription((IDocumentViewDocument)ObjectListValues, objectList_Changed);
+			_listChangedSubscription = new ChangedSubscription(ObjectListValues, objectList_Changed);
 		}
 
 		/// <summary>

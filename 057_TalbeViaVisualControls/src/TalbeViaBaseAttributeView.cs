@@ -152,7 +152,7 @@ namespace TalbeVia.VisualControls
 
             if (Attribute is IDetailAttribute)
             {
-                return ((IChild)((IDetailAttribute)Attribute).SourceChild).Entity.Name;
+                return ((IDetailAttribute)Attribute).SourceChild.Entity.Name;
             }
 
             throw new NotImplementedException();
@@ -445,12 +445,12 @@ namespace TalbeVia.VisualControls
 
         public bool CheckMemberRight(int rightID)
         {
-            if (ParentFlexibleCard == null || ((IController)ParentFlexibleCard).CurrentUser == null)
+            if (ParentFlexibleCard == null || ParentFlexibleCard.CurrentUser == null)
             {
                 log.WarnFormat("Невозможно проверить права пользователя! Идентификатор права: [{0}]", rightID);
                 return false;
             }
-            return ((IController)ParentFlexibleCard).CurrentUser.HasMemberRight(rightID);
+            return ParentFlexibleCard.CurrentUser.HasMemberRight(rightID);
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]

@@ -794,7 +794,7 @@ namespace TalbeVia.VisualControls
 				else
 				{
 					ResourceMessageBox.ShowWarningFormat(ParentForm, MessageBoxButtons.OK, "errNoRightsVocView",
-						((IBusinessObject) viewableObject).Entity.Caption);
+						viewableObject.Entity.Caption);
 				}
 			}
 			SelectFocusedRow();

@@ -78,11 +78,11 @@ namespace TalbeVia.VisualControls.TypeEditors
             var tnSimpleAttribute = rootEntity.Nodes.Add("Простые реквизиты");
             foreach (var attribute in attributes)
                 if (attribute.GetType() == typeof(TalbeVia.Repository.Attribute)
-                    && IsExistDataType(((ISimpleDataMember)attribute).Type, dataTypeAttribute)
-                    && IsLinkedWithEntity(((IMember)attribute).Owner.Name, availableEntities))
+                    && IsExistDataType(attribute.Type, dataTypeAttribute)
+                    && IsLinkedWithEntity(attribute.Owner.Name, availableEntities))
                 {
                     var attr = (IDataMember)attribute;
-                    var tn = new TreeNode((((IMember)attr).Caption.Trim() == "") ? ((IMember)attr).Name : ((IMember)attr).Caption);
+                    var tn = new TreeNode((attr.Caption.Trim() == "") ? attr.Name : attr.Caption);
                     tnSimpleAttribute.Nodes.Add(tn);
                     tn.Tag = attribute;
                 }
@@ -100,12 +100,12 @@ namespace TalbeVia.VisualControls.TypeEditors
                     if (child is IMany2ManyChild)
                         entity = (child as IMany2ManyChild).ToRef.Entity;
                     if (child is IOne2ManyChild)
-                        entity = ((IChild)(child as IOne2ManyChild)).Entity;
+                        entity = (child as IOne2ManyChild).Entity;
 
                     if (IsLinkedWithEntity(entity.Name, availableEntities)
                         && !IsLinkedWithCategory(entity, disabledCategories))
                     {
-                        var tn = new TreeNode((((IMember)child).Caption.Trim() == "") ? ((IMember)child).Name : ((IMember)child).Caption);
+                        var tn = new TreeNode((child.Caption.Trim() == "") ? child.Name : child.Caption);
                         tnChilds.Nodes.Add(tn);
                         tn.Tag = child;
                     }
@@ -117,10 +117,10 @@ namespace TalbeVia.VisualControls.TypeEditors
             var tnReferenceAttribute = rootEntity.Nodes.Add("Ссылочные реквизиты");
             foreach (var attribute in attributes)
                 if (attribute is ReferenceAttribute
-                    && IsLinkedWithEntity(((IReferenceAttribute)(attribute as IReferenceAttribute)).Entity.Name, availableEntities)
-                    && !IsLinkedWithCategory(((IReferenceAttribute)(attribute as IReferenceAttribute)).Entity, disabledCategories))
+                    && IsLinkedWithEntity((attribute as IReferenceAttribute).Entity.Name, availableEntities)
+                    && !IsLinkedWithCategory((attribute as IReferenceAttribute).Entity, disabledCategories))
                 {
-                    var tn = new TreeNode((((IMember)attribute).Caption.Trim() == "") ? ((IMember)attribute).Name : ((IMember)attribute).Caption);
+                    var tn = new TreeNode((attribute.Caption.Trim() == "") ? attribute.Name : attribute.Caption);
                     tnReferenceAttribute.Nodes.Add(tn);
                     tn.Tag = attribute;
                 }
@@ -132,11 +132,11 @@ namespace TalbeVia.VisualControls.TypeEditors
             var tnLinkedAttribute = rootEntity.Nodes.Add("Связанные реквизиты");
             foreach (var attribute in attributes)
                 if (attribute.GetType() == typeof(LinkedAttribute)
-                    && IsExistDataType(((ISimpleDataMember)((ILinkedAttribute)((LinkedAttribute)attribute)).SourceAttribute).Type, dataTypeAttribute)
+                    && IsExistDataType(((ILinkedAttribute)((LinkedAttribute)attribute)).SourceAttribute.Type, dataTypeAttribute)
                     && IsLinkedWithEntity(((ILinkedAttribute)((LinkedAttribute)attribute)).SourceReference.Entity.Name, availableEntities)
                     && !IsLinkedWithCategory(((ILinkedAttribute)((LinkedAttribute)attribute)).SourceReference.Entity, disabledCategories))
                 {
-                    var tn = new TreeNode((((IMember)attribute).Caption.Trim() == "") ? ((IMember)attribute).Name : ((IMember)attribute).Caption);
+                    var tn = new TreeNode((attribute.Caption.Trim() == "") ? attribute.Name : attribute.Caption);
                     tnLinkedAttribute.Nodes.Add(tn);
                     tn.Tag = attribute;
                 }        
