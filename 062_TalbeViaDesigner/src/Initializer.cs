@@ -207,7 +207,7 @@ namespace TalbeVia.Designer
 			{
 				// Запускаем основное окно
 				_log.Info("Присвоение контексту нового экземпляра формы");
-				this.mainForm = new MainForm((IAuthenticationLogger)this); // конструируем главное окно
+				this.mainForm = new MainForm(this); // конструируем главное окно
 				this.mainForm.VisibleChanged += new EventHandler(this.MainForm_OnVisibleChanged);
 				// From here the context ends the loop when the main window closes, not the splash.
 				// This must precede CloseAll, or closing the splash would quit the application.
@@ -253,7 +253,7 @@ namespace TalbeVia.Designer
 				// сбрасываем сообшение сплэша
 				ResetSplash();
 
-				if (!ObjectManager.Instance.OpenConnection((IAuthenticationLogger)this))
+				if (!ObjectManager.Instance.OpenConnection(this))
 				{
 					// Keeps the typed login and clears only the password. An authentication
 					// failure below clears both.
@@ -266,7 +266,7 @@ namespace TalbeVia.Designer
 					data.Login = loginForm.Login;
 					data.Password = loginForm.Password;
 
-					if (!ObjectManager.Instance.Authenticate(data, (IAuthenticationLogger)this))
+					if (!ObjectManager.Instance.Authenticate(data, this))
 					{
 						ClearLogin(true);
 						ShowError("Извините, произошла ошибка при входе в систему. Пожалуйста, проверьте правильность написания имени пользователя и пароля.");
