@@ -310,11 +310,11 @@ namespace TalbeVia.Server.Processing.Instructions
             if (string.IsNullOrEmpty(operTypeName))
                 return;
 
-            var members0 = new Dictionary<string, object>();
-            members0.Add("Text", "завершена успешно");
-            members0.Add("OPERATIONTYPE", Container.DataManager.OperationTypes.GetOperTypeID(operTypeName));
-            members0.Add("OBJECT", objectID);
-            var addOper = new CreateObjectRequestOperation("OPERATION", Container, User, members0);
+            var members = new Dictionary<string, object>();
+            members.Add("Text", "завершена успешно");
+            members.Add("OPERATIONTYPE", Container.DataManager.OperationTypes.GetOperTypeID(operTypeName));
+            members.Add("OBJECT", objectID);
+            var addOper = new CreateObjectRequestOperation("OPERATION", Container, User, members);
             Requests.Add(addOper);
             // Only the first row of INSTRUCTIONESIGNS is used. A missing table or an empty table
             // leaves the operation unsigned.
@@ -324,13 +324,13 @@ namespace TalbeVia.Server.Processing.Instructions
             var signRow = signTable.FirstRow();
             if (signRow == null)
                 return;
-            members0 = new Dictionary<string, object>();
+            members = new Dictionary<string, object>();
             // The sign requests are queued after the operation, so its future ID is resolved by
             // the time they run.
-            CreateObjectSign(objectID, addOper.GetFutureID(), members0, signRow);
-            members0 = new Dictionary<string, object>();
-            members0.Add("Operation", addOper.GetFutureID());
-            Requests.Add(new CreateObjectRequestOperationESign("OPERATIONESIGN", Container, User, "ACTIVATEMESSAGE", members0));
+            CreateObjectSign(objectID, addOper.GetFutureID(), members, signRow);
+            members = new Dictionary<string, object>();
+            members.Add("Operation", addOper.GetFutureID());
+            Requests.Add(new CreateObjectRequestOperationESign("OPERATIONESIGN", Container, User, "ACTIVATEMESSAGE", members));
         }
 
         /// <summary>
@@ -339,33 +339,33 @@ namespace TalbeVia.Server.Processing.Instructions
         /// </summary>
         protected void AddOperation(IFutureValue objectID, InstructionDataSet.OperationsRow operation, int instructionIndex)
         {
-            var members0 = new Dictionary<string, object>();
-            members0.Add("Text", "завершена успешно");
-            members0.Add("OPERATIONTYPE", operation.TypeID);
-            members0.Add("OBJECT", objectID);
+            var members = new Dictionary<string, object>();
+            members.Add("Text", "завершена успешно");
+            members.Add("OPERATIONTYPE", operation.TypeID);
+            members.Add("OBJECT", objectID);
             if (!operation.IsSignatureVersionNull())
             {
-                members0.Add("VersionESign", operation.SignatureVersion);
+                members.Add("VersionESign", operation.SignatureVersion);
             }
-            var addOper = new CreateObjectRequestOperation("OPERATION", Container, User, members0);
+            var addOper = new CreateObjectRequestOperation("OPERATION", Container, User, members);
             Requests.Add(addOper);
-            members0 = new Dictionary<string, object>();
+            members = new Dictionary<string, object>();
             // The DataTableCollection indexer returns null for a missing table, which is why this
             // checks for null instead of calling Contains.
             var rs = instructionList.Tables["INSTRUCTIONESIGNS"];
             if (rs != null && rs.Rows.Count!=0)
             {
                 var row = rs.Rows[instructionIndex];
-                CreateObjectSign(objectID, addOper.GetFutureID(), members0, row);
+                CreateObjectSign(objectID, addOper.GetFutureID(), members, row);
             }
             // The operation's own signature is stored as a separate OPERATIONESIGN only when it is
             // present.
             if (!operation.IsSignatureNull())
             {
-                members0 = new Dictionary<string, object>();
-                members0.Add("Sign", operation.Signature);
-                members0.Add("Operation", addOper.GetFutureID());
-                Requests.Add(new CreateObjectRequestOperationESign("OPERATIONESIGN", Container, User, null, members0));
+                members = new Dictionary<string, object>();
+                members.Add("Sign", operation.Signature);
+                members.Add("Operation", addOper.GetFutureID());
+                Requests.Add(new CreateObjectRequestOperationESign("OPERATIONESIGN", Container, User, null, members));
             }
         }
 
@@ -391,10 +391,10 @@ namespace TalbeVia.Server.Processing.Instructions
         {
             foreach (DataRow row in table_att.Rows)
             {
-                var members0 = new Dictionary<string, object>();
-                members0.Add("MailID", requestMail.GetFutureID());
-                members0.Add("VersionID", row.AsInt(columnFileID));
-                requestMail.SubRequests.Add(new CreateObjectRequestMail("LDMAILVERSION", Container, User, members0));
+                var members = new Dictionary<string, object>();
+                members.Add("MailID", requestMail.GetFutureID());
+                members.Add("VersionID", row.AsInt(columnFileID));
+                requestMail.SubRequests.Add(new CreateObjectRequestMail("LDMAILVERSION", Container, User, members));
             }
         }
 
@@ -405,18 +405,18 @@ namespace TalbeVia.Server.Processing.Instructions
         /// </summary>
         protected void AddAttachedFiles(UpdateObjectRequestMail requestMail, DataTable table_att, string columnFileID)
         {
-            var members0 = new Dictionary<string, object>();
-            members0.Add("MailID", requestMail.InstructionID);
-            var delRequest = new DeleteMany2ManyRequest("LDMAILVERSION", Container, User, members0);
+            var members = new Dictionary<string, object>();
+            members.Add("MailID", requestMail.InstructionID);
+            var delRequest = new DeleteMany2ManyRequest("LDMAILVERSION", Container, User, members);
             delRequest.Hints.SkipRangeCheck = true;
             requestMail.SubRequests.Add(delRequest);
 
             foreach (DataRow row in table_att.Rows)
             {
-                members0 = new Dictionary<string, object>();
-                members0.Add("MailID", requestMail.InstructionID);
-                members0.Add("VersionID", row.AsInt(columnFileID));
-                requestMail.SubRequests.Add(new CreateObjectRequestMail("LDMAILVERSION", Container, User, members0));
+                members = new Dictionary<string, object>();
+                members.Add("MailID", requestMail.InstructionID);
+                members.Add("VersionID", row.AsInt(columnFileID));
+                requestMail.SubRequests.Add(new CreateObjectRequestMail("LDMAILVERSION", Container, User, members));
             }
         }
 
