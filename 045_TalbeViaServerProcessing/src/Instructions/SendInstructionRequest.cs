@@ -252,8 +252,8 @@ namespace TalbeVia.Server.Processing.Instructions
                 }
                 #endregion
 
-                var row1 = receiveRows[0].ItemArray;
-                var queryFields1 = new Dictionary<string, object>();
+                var rowValues = receiveRows[0].ItemArray;
+                var queryFields = new Dictionary<string, object>();
                 var needLock = true;
 
                 if (oldInstructionId > 0)
@@ -267,11 +267,11 @@ namespace TalbeVia.Server.Processing.Instructions
                     // Remembers whether this call took the lock, so the unlock inside the
                     // transaction matches it.
                     needLock = UpdateInstructionRequest.LockIf(Container.DataManager, User, oldInstructionId, null);
-                    queryFields1.Add("INSTRUCTIONSTATE", 5);
+                    queryFields.Add("INSTRUCTIONSTATE", 5);
 
                     if (_mode == InstructionEditType.DelegateWithReplaceEachOther)
                     {
-                        var chainRequest = new UpdateInstructionChainRequest(Container, User, oldInstructionId, queryFields1);
+                        var chainRequest = new UpdateInstructionChainRequest(Container, User, oldInstructionId, queryFields);
                         Requests.Add(chainRequest);
                         // A deferred lambda is used because the chain request only knows the
                         // updated ids after it has run.
@@ -279,7 +279,7 @@ namespace TalbeVia.Server.Processing.Instructions
                     }
                     else if (NeedToDeletePrevious(_mode))
                     {
-                        Requests.Add(new UpdateInstructionRequest(Container, User, oldInstructionId, queryFields1));
+                        Requests.Add(new UpdateInstructionRequest(Container, User, oldInstructionId, queryFields));
                     }
                     else
                     {
@@ -291,7 +291,7 @@ namespace TalbeVia.Server.Processing.Instructions
 
                 // A new dictionary is needed here rather than Clear(), because the update requests
                 // queued above still hold the old one and read it only when they run.
-                queryFields1 = new Dictionary<string, object>();
+                queryFields = new Dictionary<string, object>();
 
                 for (int fldIndex = 0; fldIndex < ColumnEntity.Count; fldIndex++)
                 {
@@ -306,13 +306,13 @@ namespace TalbeVia.Server.Processing.Instructions
                     {
                         index = columns.IndexOf(dtName);
                     }
-                    object value1 = row1[index];
+                    object value = rowValues[index];
                     switch (dbName)
                     {
                         case "INSTRUCTIONSTATE":
                             // The root instruction always starts in state 2, whatever the incoming
                             // row holds.
-                            value1 = 2;
+                            value = 2;
                             break;
                         case "ParentID":
                             // ParentID and a sheaf type by mode are set only when there is a
@@ -323,20 +323,20 @@ namespace TalbeVia.Server.Processing.Instructions
                             }
                             else
                             {
-                                value1 = oldInstructionId;
+                                value = oldInstructionId;
                             }
-                            queryFields1.Add("SheafTypeId", GetSheafTypeByMode(_mode));
+                            queryFields.Add("SheafTypeId", GetSheafTypeByMode(_mode));
                             break;
                         default:
                             // Null values are left out of the create rather than written as nulls.
-                            if (IsDbNull(value1, serverEntity, dbName))
+                            if (IsDbNull(value, serverEntity, dbName))
                             {
                                 log.DebugFormat("Execute. Skip updating null ref: [{0}]", dbName);
                                 continue;
                             }
                             break;
                     }
-                    queryFields1.Add(dbName, value1);
+                    queryFields.Add(dbName, value);
                 }
                 //6416-15 использование ObjectID вместо AttachedDocument. При получении использовать AttachedDocument при сохранении - ObjectID.
                 //6416-15 Так же нужно добавить ERCID.
@@ -345,33 +345,33 @@ namespace TalbeVia.Server.Processing.Instructions
                 // missing or not positive. For example, ATTACHEDDOCUMENT 42 with ObjectID 0 gives
                 // ObjectID 42 and ERCID 42. If ERCID is already among the copied fields, Add
                 // throws.
-                if (queryFields1.ContainsKey("ATTACHEDDOCUMENT"))
+                if (queryFields.ContainsKey("ATTACHEDDOCUMENT"))
                 {
-                    attachedDocument = CommonUtils.ConvertTo<long>(queryFields1["ATTACHEDDOCUMENT"]);
-                    queryFields1.Add("ERCID", attachedDocument);
+                    attachedDocument = CommonUtils.ConvertTo<long>(queryFields["ATTACHEDDOCUMENT"]);
+                    queryFields.Add("ERCID", attachedDocument);
                 }
                 long objectId = 0;
-                if (queryFields1.ContainsKey("ObjectID"))
+                if (queryFields.ContainsKey("ObjectID"))
                 {
-                    objectId = CommonUtils.ConvertTo<long>(queryFields1["ObjectID"]);
+                    objectId = CommonUtils.ConvertTo<long>(queryFields["ObjectID"]);
                 }
                 if (attachedDocument > 0 && objectId <= 0)
                 {
-                    if (queryFields1.ContainsKey("ObjectID"))
+                    if (queryFields.ContainsKey("ObjectID"))
                     {
-                        queryFields1["ObjectID"] = attachedDocument;
+                        queryFields["ObjectID"] = attachedDocument;
                     }
                     else
                     {
-                        queryFields1.Add("ObjectID", attachedDocument);    
+                        queryFields.Add("ObjectID", attachedDocument);    
                     }
                 }
                 
                 // SheafTypeId must exist as a key, so the create always sends the field, null by
                 // default.
-                if (!queryFields1.ContainsKey("SheafTypeId"))
+                if (!queryFields.ContainsKey("SheafTypeId"))
                 {
-                    queryFields1.Add("SheafTypeId", null);
+                    queryFields.Add("SheafTypeId", null);
                 }
                 if (_mode == InstructionEditType.DelegateWithControl || _mode == InstructionEditType.DelegateWithReplaceEachOther)
                 {
@@ -379,22 +379,22 @@ namespace TalbeVia.Server.Processing.Instructions
                     // A missing instruction gives null, and null > 0 is false, so the field
                     // becomes null. A stored 0 also becomes null. This overrides the value set
                     // from the mode when ParentID was copied.
-                    queryFields1["SheafTypeId"] = (oldInstructionStateNullable > 0) ? oldInstructionStateNullable : null;
+                    queryFields["SheafTypeId"] = (oldInstructionStateNullable > 0) ? oldInstructionStateNullable : null;
                 }
                 else if (instructionList.Tables[0].Rows.Count > 1)
                 {
                     //6416-47 - тип биржи, который мы объявляем до того, как создаем группу рассылки.
                     if (sendTypeReadonly.HasResponsibleExecutive)
                     {
-                        queryFields1["SheafTypeId"] = 8;
+                        queryFields["SheafTypeId"] = 8;
                     }
                     else if (sendTypeReadonly.IsChain)
                     {
-                        queryFields1["SheafTypeId"] = 9;
+                        queryFields["SheafTypeId"] = 9;
                     }
                 }
 
-                Requests.Add(new CreateObjectRequestMail("INSTRUCTION", Container, User, queryFields1));
+                Requests.Add(new CreateObjectRequestMail("INSTRUCTION", Container, User, queryFields));
                 // The root create request is kept because each child gets its future id as
                 // ParentID, and GenerateLinkUpdates attaches to it. It must therefore be set
                 // before the recipient loop.
@@ -419,12 +419,12 @@ namespace TalbeVia.Server.Processing.Instructions
                 if (oldInstructionId > 0)
                 {
                     //DO-18: Добавление поручения в бирку.
-                    queryFields1 = new Dictionary<string, object>();
-                    queryFields1.Add("ParentID", oldInstructionId);
-                    queryFields1.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeByMode(_mode));
+                    queryFields = new Dictionary<string, object>();
+                    queryFields.Add("ParentID", oldInstructionId);
+                    queryFields.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeByMode(_mode));
                     // ChildID is a future id, resolved only when the queued root create has run.
-                    queryFields1.Add("ChildID", request.GetFutureID());
-                    Requests.Add(new CreateObjectRequestMail("INSTRUCTIONSHEAF", Container, User, queryFields1));
+                    queryFields.Add("ChildID", request.GetFutureID());
+                    Requests.Add(new CreateObjectRequestMail("INSTRUCTIONSHEAF", Container, User, queryFields));
                     if (_mode == InstructionEditType.DelegateWithControl)
                     {
                         GenerateLinkUpdates(oldInstructionId);
@@ -433,14 +433,14 @@ namespace TalbeVia.Server.Processing.Instructions
 
 
                 //6416-47 prepare
-                int index0 = 0;
+                int operationIndex = 0;
                 if (_dataSetInstr == null||_dataSetInstr.Operations.Count == 0)
                 {
                     AddOperation(request.GetFutureID(), operationTypeName);
                 }
                 else
                 {
-                    AddOperation(request.GetFutureID(), _dataSetInstr.Operations[index0], index0);
+                    AddOperation(request.GetFutureID(), _dataSetInstr.Operations[operationIndex], operationIndex);
                 }
                 // Duplicates are removed once. The same file table is then attached to the root
                 // and to every child.
@@ -463,18 +463,18 @@ namespace TalbeVia.Server.Processing.Instructions
                             order = i;
                             row.SetField<int>("Order", order);
                         }
-                        row1 = row.ItemArray;
-                        queryFields1 = new Dictionary<string, object>();
-                        queryFields1.Add("INSTRUCTIONSTATE", 5);
-                        var idValue = row1[columns.IndexOf("ID")];
+                        rowValues = row.ItemArray;
+                        queryFields = new Dictionary<string, object>();
+                        queryFields.Add("INSTRUCTIONSTATE", 5);
+                        var idValue = rowValues[columns.IndexOf("ID")];
                         // A DBNull id becomes int.MinValue, so rows without a stored instruction
                         // are never marked as replaced.
                         idValue = (Convert.IsDBNull(idValue) ? int.MinValue : CommonUtils.ConvertTo<int>(idValue));
                         if (NeedToDeletePrevious(_mode) && (int)idValue > 0)
                         {
-                            Requests.Add(new UpdateInstructionRequest(Container, User, (int)idValue, queryFields1));
+                            Requests.Add(new UpdateInstructionRequest(Container, User, (int)idValue, queryFields));
                         }
-                        queryFields1 = new Dictionary<string, object>();
+                        queryFields = new Dictionary<string, object>();
                         for (int fldIndex = 0; fldIndex < ColumnEntity.Count; ++fldIndex)
                         {
                             string dbName = ColumnEntity.Get(fldIndex);
@@ -486,7 +486,7 @@ namespace TalbeVia.Server.Processing.Instructions
                                 index = columns.IndexOf(dtName);
                             }
 
-                            object value1 = row1[index];
+                            object value = rowValues[index];
                             switch (dbName)
                             {
                                 case "INSTRUCTIONSTATE":
@@ -494,54 +494,54 @@ namespace TalbeVia.Server.Processing.Instructions
                                     // only the children after the first in order start in state 1.
                                     // For example, personal mode with orders 1, 2 and 3 gives
                                     // states 2, 1 and 1. Every other child starts in state 2.
-                                    value1 = ((order > 1 && personalMode) || acquaint) ? 1 : 2;
+                                    value = ((order > 1 && personalMode) || acquaint) ? 1 : 2;
                                     break;
                                 case "ParentID":
                                     // The parent is passed to CreateObjectRequestWithParentID as
                                     // the root's future id, so the row's own ParentID is ignored.
                                     continue;
                                 default:
-                                    if (IsDbNull(value1, serverEntity, dbName))
+                                    if (IsDbNull(value, serverEntity, dbName))
                                     {
                                         log.DebugFormat("Execute. Skip updating null ref: [{0}]", dbName);
                                         continue;
                                     }
                                     break;
                             }
-                            queryFields1.Add(dbName, value1);
+                            queryFields.Add(dbName, value);
                         }
                         //6416-15 использование ObjectID вместо AttachedDocument. При получении использовать AttachedDocument при сохранении - ObjectID.
                         //6416-15 Так же нужно добавить ERCID.
                         attachedDocument = 0;
                         // Same ATTACHEDDOCUMENT, ERCID and ObjectID rule as for the root
                         // instruction, applied to each child.
-                        if (queryFields1.ContainsKey("ATTACHEDDOCUMENT"))
+                        if (queryFields.ContainsKey("ATTACHEDDOCUMENT"))
                         {
-                            attachedDocument = CommonUtils.ConvertTo<long>(queryFields1["ATTACHEDDOCUMENT"]);
-                            queryFields1.Add("ERCID", attachedDocument);
+                            attachedDocument = CommonUtils.ConvertTo<long>(queryFields["ATTACHEDDOCUMENT"]);
+                            queryFields.Add("ERCID", attachedDocument);
                         }
                         objectId = 0;
-                        if (queryFields1.ContainsKey("ObjectID"))
+                        if (queryFields.ContainsKey("ObjectID"))
                         {
-                            objectId = CommonUtils.ConvertTo<long>(queryFields1["ObjectID"]);
+                            objectId = CommonUtils.ConvertTo<long>(queryFields["ObjectID"]);
                         }
                         if (attachedDocument > 0 && objectId <= 0)
                         {
-                            if (queryFields1.ContainsKey("ObjectID"))
+                            if (queryFields.ContainsKey("ObjectID"))
                             {
-                                queryFields1["ObjectID"] = attachedDocument;
+                                queryFields["ObjectID"] = attachedDocument;
                             }
                             else
                             {
-                                queryFields1.Add("ObjectID", attachedDocument);                                
+                                queryFields.Add("ObjectID", attachedDocument);                                
                             }
                         }
                         // Registration children get no sheaf type. All other children get 9.
                         if (!moveToDocflow)
                         {
-                            queryFields1.Add("SheafTypeId", 9);
+                            queryFields.Add("SheafTypeId", 9);
                         }
-                        Requests.Add(new CreateObjectRequestWithParentID("INSTRUCTION", Container, User, createRootMailRequest.GetFutureID(), queryFields1));
+                        Requests.Add(new CreateObjectRequestWithParentID("INSTRUCTION", Container, User, createRootMailRequest.GetFutureID(), queryFields));
                         request = (CreateObjectRequestMail)Requests[Requests.Count - 1];
                         createMailItemRequests.Add(request);
 
@@ -557,58 +557,58 @@ namespace TalbeVia.Server.Processing.Instructions
                         }
                         #endregion
 
-                        // index0 pairs each instruction with the operation row at the same
+                        // operationIndex pairs each instruction with the operation row at the same
                         // position: row 0 goes to the root and row i to child i. When operations
                         // are supplied, there must be at least as many as recipients. With 3
                         // recipients and 2 operations, the third recipient throws.
-                        index0++;
+                        operationIndex++;
                         if (_dataSetInstr == null || _dataSetInstr.Operations.Count == 0)
                         {
                             AddOperation(request.GetFutureID(), operationTypeName);
                         }
                         else
                         {
-                            if (index0 >= _dataSetInstr.Operations.Count)
+                            if (operationIndex >= _dataSetInstr.Operations.Count)
                             {
                                 throw new ValidationException(log,
                                                               "Число операций меньше, чем число отправляемых поручений, id={0}",
                                                               oldInstructionId);
                             }
-                            AddOperation(request.GetFutureID(), _dataSetInstr.Operations[index0], index0);
+                            AddOperation(request.GetFutureID(), _dataSetInstr.Operations[operationIndex], operationIndex);
                         }
                         AddAttachedFiles(request, attachTable, "FileID");
 
-                        queryFields1 = new Dictionary<string, object> {{"ParentID", createRootMailRequest.GetFutureID()}};
+                        queryFields = new Dictionary<string, object> {{"ParentID", createRootMailRequest.GetFutureID()}};
                         // Checked in this order: personal mode with an order, then registration,
                         // then acquaint, then plain co-execution. Order is stored only for
                         // personal mode and for acquaint.
                         if (order > 0 && personalMode)
                         {
-                            queryFields1.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
-                            queryFields1.Add("Order", order);
-                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields1));
+                            queryFields.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
+                            queryFields.Add("Order", order);
+                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields));
 
                         }
                         else if (moveToDocflow) //если переадресовывают на регистрацию
                         {
-                            queryFields1.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeByMode(InstructionEditType.InstructionSaveToDocflow));
-                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields1));
+                            queryFields.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeByMode(InstructionEditType.InstructionSaveToDocflow));
+                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields));
                         }
                         else if (acquaint)//если переадресовывают на ознакомление
                         {
-                            queryFields1.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
+                            queryFields.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
 
                             if (order > 0)
                             {
-                                queryFields1.Add("Order", order);
+                                queryFields.Add("Order", order);
                             }
 
-                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields1));
+                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields));
                         }
                         else
                         {
-                            queryFields1.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
-                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields1));
+                            queryFields.Add("INSTRUCTIONSHEAFTYPE", GetSheafTypeCoExec());
+                            Requests.Add(new CreateObjectRequestWithChildID("INSTRUCTIONSHEAF", Container, User, request.GetFutureID(), queryFields));
                         }
                     } // loop over Receiver table
                 }
@@ -618,10 +618,10 @@ namespace TalbeVia.Server.Processing.Instructions
                     {
                         // Queued after all creates, so the old instruction is marked as forwarded
                         // in the same transaction.
-                        queryFields1 = new Dictionary<string, object>();
-                        queryFields1.Add("RedirectFlag", 1);
+                        queryFields = new Dictionary<string, object>();
+                        queryFields.Add("RedirectFlag", 1);
 
-                        var updateReq = new UpdateInstructionRequest(Container, User, oldInstructionId, queryFields1);
+                        var updateReq = new UpdateInstructionRequest(Container, User, oldInstructionId, queryFields);
                         Requests.Add(updateReq);
                     }
                 }
