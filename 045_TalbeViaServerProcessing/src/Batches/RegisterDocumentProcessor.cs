@@ -302,12 +302,12 @@ namespace TalbeVia.Server.Processing.Batches
                                 											 (ITransactionEntry)null);
           docOpNames.Add("pOperationID", opID);
         }
-        var cq0 = new CallQuery(newDocOpMethod, docOpNames);
-        var cres0 = dm.CallMethod(cq0, this.User);
-        log.DebugFormat("операция ЛС {0}", cres0.ReturnValue);
+        var callQuery = new CallQuery(newDocOpMethod, docOpNames);
+        var callResult = dm.CallMethod(callQuery, this.User);
+        log.DebugFormat("операция ЛС {0}", callResult.ReturnValue);
 	      // SignDate is not passed to newDocumentOperation, so it is written afterwards by
 	      // updating the created row.
-	      q1 = new WriteQuery(docOpEntity, AttributeConstraint.Equal(docOpEntity.SingleModelKey, cres0.ReturnValue));
+	      q1 = new WriteQuery(docOpEntity, AttributeConstraint.Equal(docOpEntity.SingleModelKey, callResult.ReturnValue));
 	      q1.AddAttribute("SignDate", row["SignDate"]);
 	      dm.UpdateData(q1, User);
       }
