@@ -422,16 +422,16 @@ namespace TalbeVia.Server.Repository
                             {
                                 if (z.Attribute.Name == field.Name)
                                 {
-                                    string str1 = "";
+                                    string sortSign = "";
                                     if (z.SortMode == SortModes.Ascending)
                                     {
-                                        str1 = "+";
+                                        sortSign = "+";
                                     }
                                     else if (z.SortMode == SortModes.Descending)
                                     {
-                                        str1 = "-";
+                                        sortSign = "-";
                                     }
-                                    XmlUtils.AddAttributeIfNotNull(file, fieldElem, "sort", str1, log);
+                                    XmlUtils.AddAttributeIfNotNull(file, fieldElem, "sort", sortSign, log);
                                 }
                             }
                         }
@@ -790,16 +790,16 @@ namespace TalbeVia.Server.Repository
                         {
                             if (z.Attribute.Name == linked.Name)
                             {
-                                string str1 = "";
+                                string sortSign = "";
                                 if (z.SortMode == SortModes.Ascending)
                                 {
-                                    str1 = "+";
+                                    sortSign = "+";
                                 }
                                 else if (z.SortMode == SortModes.Descending)
                                 {
-                                    str1 = "-";
+                                    sortSign = "-";
                                 }
-                                XmlUtils.AddAttributeIfNotNull(file, newElem1, "sort", str1, log);
+                                XmlUtils.AddAttributeIfNotNull(file, newElem1, "sort", sortSign, log);
                             }
                         }
                     }
