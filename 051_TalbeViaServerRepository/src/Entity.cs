@@ -2027,8 +2027,8 @@ namespace TalbeVia.Server.Repository
             if (entity2.IsSuccessorOf(entity1))
                 return false;
 
-            int num1 = -1;
-            int num2 = -1;
+            int index1 = -1;
+            int index2 = -1;
 
             foreach (string parentName in _parentNames)
             {
@@ -2036,24 +2036,24 @@ namespace TalbeVia.Server.Repository
                 if (entity3.IsSuccessorOf(entity1))
                 {
                     int anum1 = _parentNames.IndexOf(parentName);
-                    if (num1 == -1 || anum1 < num1)
-                        num1 = anum1;
+                    if (index1 == -1 || anum1 < index1)
+                        index1 = anum1;
                 }
                 if (entity3.IsSuccessorOf(entity2))
                 {
                     int anum2 = _parentNames.IndexOf(parentName);
-                    if (num2 == -1 || anum2 < num2)
-                        num2 = anum2;
+                    if (index2 == -1 || anum2 < index2)
+                        index2 = anum2;
                 }
             }
 
-            if (num1 == -1 || num2 == -1)
+            if (index1 == -1 || index2 == -1)
                 throw new Exception("Сущности " + entity1.Name + ", " + entity2.Name + " должны являться предками хотя бы для одной сущности среди ближайщих предков сущности " + _name);
 
-            if (num1 == num2)
+            if (index1 == index2)
                 throw new Exception("Для сущности " + _name + " создана слишком сложная иерархия множественного наследования");
 
-            return num1 < num2;
+            return index1 < index2;
         }
 
         private void AddParent(IServerEntity entityForParent)
@@ -2090,16 +2090,16 @@ namespace TalbeVia.Server.Repository
             /// For objects that are not SortEntry, the arguments are compared in swapped order,
             /// which gives the reverse of the normal order.
             /// </summary>
-            public int Compare(object x1, object y1)
+            public int Compare(object x, object y)
             {
-                if (x1 is SortEntry && y1 is SortEntry)
+                if (x is SortEntry && y is SortEntry)
                 {
-                    SortEntry sortEntry1 = x1 as SortEntry;
-                    SortEntry sortEntry2 = y1 as SortEntry;
+                    SortEntry sortEntry1 = x as SortEntry;
+                    SortEntry sortEntry2 = y as SortEntry;
                     return comparer.Compare(sortEntry1.Attribute.Name, sortEntry2.Attribute.Name);
                 }
                 else
-                    return comparer.Compare(y1, x1);
+                    return comparer.Compare(y, x);
             }
 
             private SortEntryClass()
