@@ -176,7 +176,7 @@ namespace TalbeVia.Server.Processing
             var documentState = GetDocumentState(documentId, dataManager);
             switch (documentState)
             {
-                case 5:
+                case DocStates.Archived:
                     var e1 =
                         new Common.Interfaces.Exceptions.OperationDeniedException(log,
                             "У документа ИД={0} невозможно изменить файлы: документ был перемешен в архив.",
@@ -186,7 +186,7 @@ namespace TalbeVia.Server.Processing
                             .ToString();
                     throw e1;
 
-                case 6:
+                case DocStates.Deleting:
                     var e2 =
                         new Common.Interfaces.Exceptions.OperationDeniedException(log,
                             "У документа ИД={0} невозможно изменить файлы: документ был логически удален.",

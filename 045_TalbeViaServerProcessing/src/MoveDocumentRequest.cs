@@ -46,7 +46,7 @@ namespace TalbeVia.Server.Processing
             {
                 long documentState = GetDocumentState(_documentID);
                 // State 6 is rejected before any transaction is opened.
-                if (documentState == 6)
+                if (documentState == DocStates.Deleting)
                 {
                     throw new OperationDeniedException(
                         "Невозможно переместить документ ИД=" + _documentID

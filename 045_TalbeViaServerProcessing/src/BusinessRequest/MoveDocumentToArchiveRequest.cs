@@ -63,7 +63,7 @@ namespace TalbeVia.Server.Processing.BusinessRequest
             // A logically deleted document (state 6) is rejected before the transaction is opened,
             // so nothing is locked in that case.
             var state = GetDocumentState(_documentID);
-            if (state == 6L)
+            if (state == DocStates.Deleting)
             {
                 throw new OperationDeniedException(
                     String.Format("Невозможно переместить в архив документ ИД={0}: документ был логически удален."
