@@ -142,7 +142,7 @@ namespace TalbeVia.Server.DataLayer.Interfaces
         /// <param name="l2">Правый операнд</param>
         public static bool operator !=(Long2 l1, Long2 l2)
         {
-            return !(l1.CompareTo(l2) == 0);
+            return l1.CompareTo(l2) != 0;
         }
         #endregion
 
