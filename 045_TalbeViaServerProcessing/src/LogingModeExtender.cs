@@ -7,7 +7,7 @@ namespace TalbeVia.Server.Processing
         /// </summary>
         public static bool LogSucessEnabled(this LoggingMode mode)
         {
-            return !((mode & LoggingMode.Success) == 0);
+            return (mode & LoggingMode.Success) != 0;
         }
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace TalbeVia.Server.Processing
         /// </summary>
         public static bool LogErrorEnabled(this LoggingMode mode)
         {
-            return !((mode & LoggingMode.Error) == 0);    
+            return (mode & LoggingMode.Error) != 0;    
         }
     }
 
