@@ -156,7 +156,7 @@ namespace TalbeVia.Server.Processing.Deleting
                     throw new ProcessingException("Не удалось прочитать идентификатор объекта!", log);
                 }
                 // Any keepLock attribute turns the flag on, whatever its value, even "false".
-                isKeepLockEnable = !(request.RequestXml.GetAttribute("keepLock") == null);
+                isKeepLockEnable = request.RequestXml.GetAttribute("keepLock") != null;
                 if (!CommonUtils.MoveToNextElement(request.RequestXml))
                 {
                     log.Error("Не удалось найти элемент с описанием объекта");
