@@ -333,7 +333,7 @@ namespace TalbeVia.Server.Repository
                     {
                         // Ordinal, case-sensitive comparison: only the exact suffix "$DBID" drops
                         // the attribute from FIELDS; "$dbid" is written like any other field.
-                        var hasSuffix = !(String.Compare(str.Substring(sindex, suffix.Length), suffix) != 0);
+                        var hasSuffix = String.Compare(str.Substring(sindex, suffix.Length), suffix) == 0;
                         if (hasSuffix)
                         {
                             continue;
