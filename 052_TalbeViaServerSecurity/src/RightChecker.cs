@@ -99,7 +99,7 @@ namespace TalbeVia.Server.Security
         private bool HasSignRight(ActionInfo action, IUserData user, ITransactionEntry transaction)
         {
             long oldObjID = QueryDatabase(action.Entity, user, action.ObjectID, null, transaction, this._dataManager, false);
-            return !(oldObjID == 0);
+            return oldObjID != 0;
         }
 
         private bool HasUpdateRight(ActionInfo action, IUserData user, ITransactionEntry transaction)
