@@ -691,7 +691,7 @@ namespace TalbeVia.Server.DataLayer
                     LogDebugDbCommand(updateCommand);
                     srLog.DebugFormat("UpdateData, Запрос {0} сгенерен и отправлен на выполнение\n{1}", requestID, updateCommand.CommandText);
                     updateCommand.ExecuteNonQuery();
-                    IDbDataParameter resultParameter = (IDbDataParameter)Provider.GetResultParameter(updateCommand);
+                    IDbDataParameter resultParameter = Provider.GetResultParameter(updateCommand);
                     if (resultParameter != null)
                     {
                         id = GuidHelper.GetGuid(resultParameter.Value);
@@ -760,7 +760,7 @@ namespace TalbeVia.Server.DataLayer
                         // A scalar return value is read from the extra parameter marked IsResult
                         // after ExecuteNonQuery. If no such parameter is declared, an exception is
                         // thrown even though the call has already run.
-                        IDatabaseParameter resultExtraParameter = (IDatabaseParameter) method.ExtraDatabaseParameters.FirstOrDefault(p => p.IsResult);
+                        IDatabaseParameter resultExtraParameter = method.ExtraDatabaseParameters.FirstOrDefault(p => p.IsResult);
                         if (resultExtraParameter == null)
                         {
                             throw new ServerException("Метод возвращает значение, но выходной параметр не объявлен", log);

@@ -496,7 +496,7 @@ namespace TalbeVia.Server.DataLayer {
                     if(queriedTable != null) {
                         log.DebugFormat("Получено записей: {0}", queriedTable.Rows.Count);
                         foreach (DataRow row in queriedTable.Rows) {
-                            retval = (byte[])CommonUtils.ConvertTo<byte[]>(row["Markant"]);
+                            retval = CommonUtils.ConvertTo<byte[]>(row["Markant"]);
                             break;
                         }   
                     }

@@ -213,7 +213,7 @@ namespace TalbeVia.Server.DataLayer
             if (filter.IsSQL)
                 return constraint;
             // в противном случае переводим констрэйнт в формат работающий на уровне слоя репозитория и возвращаем его наружу, далее исполнение идет в случае SimpleConstraint
-            return filter.TranslateFilterToConstraint(constraint.Parameters, (IServerEntity)entity ?? CommonUtils.Cast<IServerEntity>(constraint.Attribute.Owner, true));
+            return filter.TranslateFilterToConstraint(constraint.Parameters, entity ?? CommonUtils.Cast<IServerEntity>(constraint.Attribute.Owner, true));
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace TalbeVia.Server.DataLayer
                 if (filter.VerificationStage == FilterVerificationStage.NotTested)
                 {
                     // ссылка на объект требуется для того чтобы обеспечить работу локализованных имен
-                    IServerEntity referenceEntity = (IServerEntity)dataManager.RepositoryManager.CurrentRepository.GetEntity(FILTER);
+                    IServerEntity referenceEntity = dataManager.RepositoryManager.CurrentRepository.GetEntity(FILTER);
                     // VerifyFilter runs on query.Entity here, because no entity is passed.
                     filter.VerificationStage = VerifyFilter(filter, query, null)
                                                    ? FilterVerificationStage.Passed

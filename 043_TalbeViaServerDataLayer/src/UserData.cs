@@ -544,7 +544,7 @@ namespace TalbeVia.Server.DataLayer
             }
             else if (value is ICollection)
             {
-                return ResolvedMacro.FromText((string)fallbackTexts[macro]);
+                return ResolvedMacro.FromText(fallbackTexts[macro]);
             }
             else
             {
