@@ -88,7 +88,7 @@ namespace TalbeVia.Server.Processing.Instructions
 
                 if (_dataSetInstr != null)
                 {
-                    var dataSetInstr = (InstructionDataSet)_dataSetInstr;
+                    var dataSetInstr = _dataSetInstr;
                     // Checked before any table is built, so an empty recipient list fails before
                     // anything is queued.
                     if (dataSetInstr.Instructions.Rows.Count == 0)

@@ -293,7 +293,7 @@ namespace TalbeVia.Server.Processing.Tasks
             if (oneMany != null)
             {
                 // АТрибут-ссылка
-                var refAttr = (IServerReferenceAttribute)oneMany.OwnerReference;
+                var refAttr = oneMany.OwnerReference;
                 var owner = refAttr.Owner;
                 // composite keys not supported now
                 if (owner.ModelKeys.Count != 1)
