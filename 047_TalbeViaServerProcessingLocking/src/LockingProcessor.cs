@@ -183,8 +183,8 @@ namespace TalbeVia.Server.Processing.Locking
 
             if (entity.Name == "DOCUMENTFILE")
             {
-                var newID = dataManager.GetNewFileID((long)objectGuid, null, dataManager.RepositoryManager.CurrentRepository);
-                if (newID != (long)objectGuid)
+                var newID = dataManager.GetNewFileID(objectGuid, null, dataManager.RepositoryManager.CurrentRepository);
+                if (newID != objectGuid)
                     return false;
             }
 
