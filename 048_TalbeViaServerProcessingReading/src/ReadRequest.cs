@@ -555,7 +555,7 @@ namespace TalbeVia.Server.Processing.Reading {
                         AddLoadingMembers();
                         AddAllRequirementAttibutes();
                         foreach (IAttributeEntry<IServerAttribute> descriptionPart in query.Attributes) {
-                            _query.AddAttribute((IServerAttribute)_entity.GetAttribute(descriptionPart.Attribute.Name), descriptionPart.SortMode, descriptionPart.IncludeInResult);
+                            _query.AddAttribute(_entity.GetAttribute(descriptionPart.Attribute.Name), descriptionPart.SortMode, descriptionPart.IncludeInResult);
                         }
                     }
 
