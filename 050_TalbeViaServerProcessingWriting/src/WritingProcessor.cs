@@ -307,7 +307,7 @@ namespace TalbeVia.Server.Processing.Writing
                                     {
                                         if (Action.Child != null)
                                         {
-                                            chilfInRequest = (IServerChild)Action.ParentAction.Entity.GetChild(Action.Child.Name);
+                                            chilfInRequest = Action.ParentAction.Entity.GetChild(Action.Child.Name);
                                         }
                                         else
                                         {
