@@ -175,7 +175,7 @@ namespace TalbeVia.Server.Repository
 				                              + "' на просмотр дочернего отношения '" + Name + "' сущности '" + Owner.Name + "'", log );
 			
 			viewOperationRight = String.IsNullOrEmpty( viewOperationName ) ? null
-				: repository.Rights[ viewOperationName ] as IOperationRight;
+				: repository.Rights[ viewOperationName ];
 			
 			if ( constraint != null )
 				constraint.UpdateData( childEntity, repository );

@@ -1084,7 +1084,7 @@ namespace TalbeVia.Server.Repository
                         // The keys map combines model keys and database keys without duplicates:
                         // an attribute that is both counts once. The value stored is only a
                         // placeholder.
-                        keys[attribute] = (object)1;
+                        keys[attribute] = 1;
                     }
                     if (attribute.DatabasePrimaryKey)
                     {
@@ -1093,7 +1093,7 @@ namespace TalbeVia.Server.Repository
                         // guaranteed, so the order of _databaseKeys can differ from the order of
                         // the model keys.
                         dbKeys[attribute.Column] = attribute;
-                        keys[attribute] = (object)1;
+                        keys[attribute] = 1;
                     }
                     if (attribute.AutoSearchIndex >= 0)
                     {
@@ -1909,7 +1909,7 @@ namespace TalbeVia.Server.Repository
                 {
                     if (member is ILinkedAttribute)
                     {
-                        string pname = ((ILinkedAttribute)(member as ILinkedAttribute)).SourceReference.Name;
+                        string pname = (member as ILinkedAttribute).SourceReference.Name;
                         if (reference.Name.Equals(pname))
                         {
                             deleteMembers.Add(member.Name);
