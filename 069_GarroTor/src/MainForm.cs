@@ -75,7 +75,7 @@ namespace GarroTor
         private FormPresenter _presenter;
 
         /// <summary>
-        /// Handlers of the OnSave event (the delegate type is declared in MainForm.7.cs).
+        /// Handlers of the OnSave event (the delegate type is declared in MainForm.LogAndDelegates.cs).
         /// </summary>
         OnSaveEventDelegate ab;
 
