@@ -356,8 +356,8 @@ namespace BraleMex.Instructions
                     singleInstructionData.OperationESigns = InstructionFacade.GetSignedOperationsArray(connection, singleInstructionData.InstructionID);
                 if (openSigns)
                 {
-                    List<SignInfo> list3 = Adapters.GetSign().GetObjectList(instructionsDataSet.Tables["INSTRUCTIONESIGNS"]);
-                    singleInstructionData.ESigns = list3.ToArray();
+                    List<SignInfo> signs = Adapters.GetSign().GetObjectList(instructionsDataSet.Tables["INSTRUCTIONESIGNS"]);
+                    singleInstructionData.ESigns = signs.ToArray();
                 }
                 if (openFiles)
                 {
@@ -1382,7 +1382,7 @@ namespace BraleMex.Instructions
             var withParentIDFilter = new AttributeConstraint(ConstraintOperations.Equal, parentIdAttribute, parentID ?? oneOfInstruction, false, false);
 
             // The child query reads rows 0 to 100, so at most that many children are returned.
-            var ds1 = connection.Server.GetObjectsListData(connection.SessionID, entityName, 0, 100, GroupAttributes.Children,
+            var childrenData = connection.Server.GetObjectsListData(connection.SessionID, entityName, 0, 100, GroupAttributes.Children,
                 new string[] { "ID" }, ConstraintSaver.ConstraintSave(withParentIDFilter), null, GetListOptions.None);
             List<int> result = new List<int>();
             if (parentID == null)
@@ -1393,7 +1393,7 @@ namespace BraleMex.Instructions
             {
                 result.Add((int)CommonUtils.ConvertTo(parentID, typeof(int)));
             }
-            foreach (DataRow row in ds1.Tables["INSTRUCTION"].Rows)
+            foreach (DataRow row in childrenData.Tables["INSTRUCTION"].Rows)
             {
                 result.Add((int)CommonUtils.ConvertTo(row["ID"], typeof(int)));
             }
