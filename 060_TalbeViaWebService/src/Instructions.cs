@@ -887,7 +887,7 @@ namespace TalbeVia.WebService
                     if (newdDepth > 1 && parentFolderID == 0)
                         newdDepth--;
 
-                    List<FolderInfo> result2;
+                    List<FolderInfo> subFolders;
 
                     // With several roots, each root's subfolders are fetched by its own ID and
                     // appended after all the roots. With a single entry, the subfolders are
@@ -895,11 +895,11 @@ namespace TalbeVia.WebService
                     // ID. The result therefore lists the roots first and then their descendants.
                     if (folderList.Count > 1)
                     {
-                        result2 = new List<FolderInfo>();
+                        subFolders = new List<FolderInfo>();
 
                         foreach (FolderInfo info in folderList)
-                            result2.AddRange(FolderHelper.GetSubFolderList(connection, info.ID, newdDepth, enableUserFolders));
-                        folderList.AddRange(result2);
+                            subFolders.AddRange(FolderHelper.GetSubFolderList(connection, info.ID, newdDepth, enableUserFolders));
+                        folderList.AddRange(subFolders);
                     }
                     else
                         folderList.AddRange(FolderHelper.GetSubFolderList(connection, parentFolderID, newdDepth, enableUserFolders));
