@@ -899,9 +899,9 @@ namespace GarroTor
                       if (!trueForAll)
                       {
                        BarCodeAcceptScan wdwnd = new BarCodeAcceptScan(id.Value);
-                       var dr1 = wdwnd.ShowDialog();
+                       var acceptResult = wdwnd.ShowDialog();
                        trueForAll = wdwnd.ForAll;
-                       if (dr1 == System.Windows.Forms.DialogResult.Cancel)
+                       if (acceptResult == System.Windows.Forms.DialogResult.Cancel)
                        {
                         // Result 3 logs a single cancelled document; cancelling with "for all"
                         // returns null, which writes no log entry for this or later documents.

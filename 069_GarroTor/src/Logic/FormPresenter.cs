@@ -2926,16 +2926,16 @@ namespace GarroTor.Logic
                     // nonzero limit turns on size control in mode 1.
                     if (!this._initParameters.WasFirstConnect)
                     {
-                        object temp2 = "";
-                        int tmpInt = 0, tmpInt1 = 0;
-                        ImageTransmiter.GetTalbeviaParametrs(ref tmpInt, ref tmpInt1, ref temp2);
-                        string tmp3 = Convert.ToString(temp2);
+                        object defJournalName = "";
+                        int defJournalId = 0, maxFileSize = 0;
+                        ImageTransmiter.GetTalbeviaParametrs(ref defJournalId, ref maxFileSize, ref defJournalName);
+                        string journalName = Convert.ToString(defJournalName);
                         this._initParameters.SelectDossierMode = 3;
-                        this._initParameters.DefJournalId = tmpInt;
-                        this._initParameters.ExportJournalID = tmpInt;
-                        this._initParameters.Comments = tmp3;
-                        this._initParameters.ExportJournalName = tmp3;
-                        this._initParameters.MaxFileSize = tmpInt1;
+                        this._initParameters.DefJournalId = defJournalId;
+                        this._initParameters.ExportJournalID = defJournalId;
+                        this._initParameters.Comments = journalName;
+                        this._initParameters.ExportJournalName = journalName;
+                        this._initParameters.MaxFileSize = maxFileSize;
                         if (this._initParameters.MaxFileSize != 0) { this._initParameters.ControlMaxFileSize = 1; }
                         this._initParameters.WasFirstConnect = true;
                     }
