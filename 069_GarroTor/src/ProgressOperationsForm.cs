@@ -853,8 +853,8 @@ namespace GarroTor
                 // the original file.
                 FunctionsClass.CopyFile(FileName, FilePath);
 
-                object obj = null;
-                object obj1 = null;
+                object ocrApplication = null;
+                object batchOcrApplication = null;
 
                 if (ImageIniParametrs.RecognizeSystem == 0|ImageIniParametrs.RecognizeSystem == 1)
                 {
@@ -862,11 +862,11 @@ namespace GarroTor
                     {
                         if (ImageIniParametrs.RecognizeSystem == 0)
                         {
-                            obj = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader6.Application"));
+                            ocrApplication = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader6.Application"));
                         }
                         else if (ImageIniParametrs.RecognizeSystem == 1)
                         {
-                            obj = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader7.Application"));
+                            ocrApplication = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader7.Application"));
                         }
                     }
                     catch (Exception ex)
@@ -880,11 +880,11 @@ namespace GarroTor
                     // Начинаем работу
                     try
                     {
-                        obj.GetType().InvokeMember("Visible", System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { false });
-                        obj.GetType().InvokeMember("ShowMessages", System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { false });
-                        obj.GetType().InvokeMember("ShowErrors", System.Reflection.BindingFlags.SetProperty, null, obj, new object[] { false });
-                        object BatchDocument = obj.GetType().InvokeMember("Batch", System.Reflection.BindingFlags.GetProperty, null, obj, null);
-                        object IsBatchFolder = obj.GetType().InvokeMember("IsBatchFolder", System.Reflection.BindingFlags.InvokeMethod, null, obj, new object[] { path});
+                        ocrApplication.GetType().InvokeMember("Visible", System.Reflection.BindingFlags.SetProperty, null, ocrApplication, new object[] { false });
+                        ocrApplication.GetType().InvokeMember("ShowMessages", System.Reflection.BindingFlags.SetProperty, null, ocrApplication, new object[] { false });
+                        ocrApplication.GetType().InvokeMember("ShowErrors", System.Reflection.BindingFlags.SetProperty, null, ocrApplication, new object[] { false });
+                        object BatchDocument = ocrApplication.GetType().InvokeMember("Batch", System.Reflection.BindingFlags.GetProperty, null, ocrApplication, null);
+                        object IsBatchFolder = ocrApplication.GetType().InvokeMember("IsBatchFolder", System.Reflection.BindingFlags.InvokeMethod, null, ocrApplication, new object[] { path});
                        
                         if (!Convert.ToBoolean(IsBatchFolder))
                         {
@@ -894,7 +894,7 @@ namespace GarroTor
                         }
                         BatchDocument.GetType().InvokeMember("Open", System.Reflection.BindingFlags.InvokeMethod, null, BatchDocument, new object[] { path });
                         object BatchPages = BatchDocument.GetType().InvokeMember("Pages", System.Reflection.BindingFlags.GetProperty, null, BatchDocument, null);
-                        object ArecognizedPagesCollection = obj.GetType().InvokeMember("CreateBatchPagesCollection", System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
+                        object ArecognizedPagesCollection = ocrApplication.GetType().InvokeMember("CreateBatchPagesCollection", System.Reflection.BindingFlags.InvokeMethod, null, ocrApplication, null);
 
                         object ApageCount = BatchPages.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, BatchPages, null);
                         for (int i = 0; i <= Convert.ToInt32(ApageCount) - 1; i++)
@@ -906,7 +906,7 @@ namespace GarroTor
                         int pageCount3 = Convert.ToInt32(page);
                         ArecognizedPagesCollection = null;
 
-                        object BatchFilesCollection = obj.GetType().InvokeMember("CreateStringsCollection", System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
+                        object BatchFilesCollection = ocrApplication.GetType().InvokeMember("CreateStringsCollection", System.Reflection.BindingFlags.InvokeMethod, null, ocrApplication, null);
                         BatchFilesCollection.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, BatchFilesCollection, new object[] { FilePath });
                         BatchDocument.GetType().InvokeMember("AddImages", System.Reflection.BindingFlags.InvokeMethod, null, BatchDocument, new object[] {  BatchFilesCollection });
 
@@ -914,7 +914,7 @@ namespace GarroTor
                         // pages still unrecognized in the batch.
                         BatchDocument.GetType().InvokeMember("RecognizeAllUnrecognizedPages", System.Reflection.BindingFlags.InvokeMethod, null, BatchDocument, null);
 
-                        ArecognizedPagesCollection = obj.GetType().InvokeMember("CreateBatchPagesCollection", System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
+                        ArecognizedPagesCollection = ocrApplication.GetType().InvokeMember("CreateBatchPagesCollection", System.Reflection.BindingFlags.InvokeMethod, null, ocrApplication, null);
 
                         object ApageCount2 = BatchPages.GetType().InvokeMember("Count", System.Reflection.BindingFlags.GetProperty, null, BatchPages, null);
                         for (int i = 0; i <= Convert.ToInt32(ApageCount2) - 1; i++)
@@ -934,7 +934,7 @@ namespace GarroTor
                     {
                         // Quit runs in finally so the COM server process is told to exit even when
                         // a step above throws.
-                        obj.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, obj, null);
+                        ocrApplication.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, ocrApplication, null);
                     }
                 }
                 if (ImageIniParametrs.RecognizeSystem == 9999)
@@ -943,7 +943,7 @@ namespace GarroTor
                     {
                         try
                         {
-                            obj1 = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader.Application.4"));
+                            batchOcrApplication = Activator.CreateInstance(Type.GetTypeFromProgID("FineReader.Application.4"));
                         }
                         catch (Exception ex)
                         {
@@ -952,22 +952,22 @@ namespace GarroTor
                             return result = false;
                         }
 
-                        obj1.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, obj1, new object[] { "FINEREADER_SERIAL_NUMBER" });
+                        batchOcrApplication.GetType().InvokeMember("Initialize", System.Reflection.BindingFlags.InvokeMethod, null, batchOcrApplication, new object[] { "FINEREADER_SERIAL_NUMBER" });
                         Application.DoEvents();
 
-                        object AWinHandle = obj1.GetType().InvokeMember("hWnd", System.Reflection.BindingFlags.GetProperty, null, obj1, null);
+                        object AWinHandle = batchOcrApplication.GetType().InvokeMember("hWnd", System.Reflection.BindingFlags.GetProperty, null, batchOcrApplication, null);
                         int WinHandle1 = Convert.ToInt32(AWinHandle);
-                        obj1.GetType().InvokeMember("AddHotKey", System.Reflection.BindingFlags.InvokeMethod, null, obj1, new object[] { WinHandle1, lw, false, false, false });
+                        batchOcrApplication.GetType().InvokeMember("AddHotKey", System.Reflection.BindingFlags.InvokeMethod, null, batchOcrApplication, new object[] { WinHandle1, lw, false, false, false });
                         
                         // Visibility follows the caller's flag, and this engine runs interactively
                         // with messages shown.
-                        obj1.GetType().InvokeMember("Visible", System.Reflection.BindingFlags.SetProperty, null, obj1, new object[] { AVisible });
-                        obj1.GetType().InvokeMember("ShowMessages", System.Reflection.BindingFlags.SetProperty, null, obj1, new object[] { true });
-                        obj1.GetType().InvokeMember("Interactive", System.Reflection.BindingFlags.SetProperty, null, obj1, new object[] { true });
-                        obj1.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.SetProperty, null, obj1, new object[] { "Batch Recognize" + FileName });
+                        batchOcrApplication.GetType().InvokeMember("Visible", System.Reflection.BindingFlags.SetProperty, null, batchOcrApplication, new object[] { AVisible });
+                        batchOcrApplication.GetType().InvokeMember("ShowMessages", System.Reflection.BindingFlags.SetProperty, null, batchOcrApplication, new object[] { true });
+                        batchOcrApplication.GetType().InvokeMember("Interactive", System.Reflection.BindingFlags.SetProperty, null, batchOcrApplication, new object[] { true });
+                        batchOcrApplication.GetType().InvokeMember("Caption", System.Reflection.BindingFlags.SetProperty, null, batchOcrApplication, new object[] { "Batch Recognize" + FileName });
 
                        
-                        object ABatchDocument = obj1.GetType().InvokeMember("BatchDocument", System.Reflection.BindingFlags.GetProperty, null, obj1, null);
+                        object ABatchDocument = batchOcrApplication.GetType().InvokeMember("BatchDocument", System.Reflection.BindingFlags.GetProperty, null, batchOcrApplication, null);
                         object APages = ABatchDocument.GetType().InvokeMember("Pages", System.Reflection.BindingFlags.GetProperty, null, ABatchDocument, null);
                         
                         APages.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod, null, APages, new object[] { FilePath , true });
@@ -982,16 +982,16 @@ namespace GarroTor
                             Application.DoEvents();
                         }
 
-                        object ADocPgNum = obj1.GetType().InvokeMember("PageNumber", System.Reflection.BindingFlags.GetProperty, null, obj1, null);
+                        object ADocPgNum = batchOcrApplication.GetType().InvokeMember("PageNumber", System.Reflection.BindingFlags.GetProperty, null, batchOcrApplication, null);
                         ADocPgNum.GetType().InvokeMember("SetSelection", System.Reflection.BindingFlags.InvokeMethod, null, ADocPgNum, new object[] { AnewCollection });
 
                         ABatchDocument.GetType().InvokeMember("ExportToFile", System.Reflection.BindingFlags.InvokeMethod, null, ABatchDocument, new object[] { NewFileName, errorType, errorType1, false, AnewCollection }); 
                     }
                     finally
                     {
-                        if (obj1 != null)
+                        if (batchOcrApplication != null)
                         {
-                            obj1.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, obj1, null);
+                            batchOcrApplication.GetType().InvokeMember("Quit", System.Reflection.BindingFlags.InvokeMethod, null, batchOcrApplication, null);
                         }
                     }
                 }
