@@ -83,19 +83,19 @@ namespace GarroTor
    log.Info("Метод FitToHeightButtonItem_ItemClick");
    // Negative arguments select a zoom command rather than a percentage: -2 fits to height, -4
    // zooms out and -3 zooms in. The trackbar passes its positive value straight through.
-   _presenter.OnZoomButtonClick(-2);
+   _presenter.OnZoomButtonClick(ZoomKind.Height);
   }
 
   private void ZoomOutButtonItem_ItemClick(object sender, ItemClickEventArgs e)
   {
    log.Info("Метод ZoomOutButtonItem_ItemClick");
-   _presenter.OnZoomButtonClick(-4);
+   _presenter.OnZoomButtonClick(ZoomKind.Out);
   }
 
   private void ZoomInButtonItem_ItemClick(object sender, ItemClickEventArgs e)
   {
    log.Info("Метод ZoomInButtonItem_ItemClick");
-   _presenter.OnZoomButtonClick(-3);
+   _presenter.OnZoomButtonClick(ZoomKind.In);
   }
 
   void EraseCheckItem_CheckedChanged(object sender, ItemClickEventArgs e)

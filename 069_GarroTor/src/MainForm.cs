@@ -596,7 +596,7 @@ namespace GarroTor
         private void FitToViewerBBtn_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             log.Info("Метод FitToViewerBBtn_ItemClick");
-            _presenter.OnZoomButtonClick(0);
+            _presenter.OnZoomButtonClick(ZoomKind.All);
         }
 
         /// <summary>
@@ -607,7 +607,7 @@ namespace GarroTor
         private void FitToWidthButtonItem_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             log.Info("Метод FitToWidthButtonItem_ItemClick");
-            _presenter.OnZoomButtonClick(-1);
+            _presenter.OnZoomButtonClick(ZoomKind.Width);
         }
     }
 }
