@@ -242,8 +242,7 @@ namespace BraleMex.Folders
             bool isRoot;
             InstructionType folderType;
             GetFolderType(connection, folderID, out folderType, out isRoot);
-            var result = IsArchive(folderType);
-            return result;
+            return IsArchive(folderType);
         }
 
         private static void PopulateSubFolderList(ITalbeViaConnection connection, int parentFolderID, int depth, bool includeRoot, List<FolderInfo> folderInfoList)

@@ -1336,8 +1336,7 @@ namespace BraleMex.Instructions
             gcb.AddRelationConstraint("RightID", "RIGHTLIST", "ID", rightListGCB.Constraint);
             gcb.AddEqualConstraint("MemberID", string.Format("%{0}%", "UserID"));
             string constraint = gcb.ConstraintXML;
-            DataSet result = connection.Server.GetObjectsListData(connection.SessionID, "MEMBERRIGHTS", -1, -1, GroupAttributes.Parents, null, constraint, null, GetListOptions.None);
-            return result;
+            return connection.Server.GetObjectsListData(connection.SessionID, "MEMBERRIGHTS", -1, -1, GroupAttributes.Parents, null, constraint, null, GetListOptions.None);
         }
 
         /// <summary>

@@ -1304,8 +1304,7 @@ namespace BraleMex.Utils
             System.Type sysType = GetSystemValueType(schemaType.Value);
             // ChangeType widens to the target type. Int16 and Int32 become Int64, and Single
             // becomes Double.
-            Object ret = System.Convert.ChangeType(value, sysType);
-            return ret;
+            return System.Convert.ChangeType(value, sysType);
         }
 
         /// <summary>

@@ -219,8 +219,7 @@ namespace TalbeVia.Web.BusinessLogic
             {
                 // Enum.Parse also accepts numeric text, so "2" selects FillESigns; invalid text
                 // throws and is turned into null below.
-                Flags val = (Flags)Enum.Parse(typeof(Flags), name.Trim(), true);
-                return val;
+                return (Flags)Enum.Parse(typeof(Flags), name.Trim(), true);
             }
             catch (Exception)
             {
