@@ -363,8 +363,7 @@ namespace TalbeVia.WebService
                     // parameter whose value is null.
                     Utils.RefreshSession(connection);
                     var prms = BMWebSession.GetSessionParameters(Session);
-                    var res = prms.GetValue(name);
-                    return res;
+                    return prms.GetValue(name);
                 }
             }
             catch (Exception)

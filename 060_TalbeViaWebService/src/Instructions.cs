@@ -1489,8 +1489,7 @@ namespace TalbeVia.WebService
                             connection.Server.SendInstruction(connection.SessionID, source,
                                 InstructionEditType.ProjectOperSend);
                         // One project can yield several mail IDs, and each long is cast to int.
-                        int[] retVal = res.MailIDs.Select(i => (int) i).ToArray();
-                        return retVal;
+                        return res.MailIDs.Select(i => (int) i).ToArray();
                     }
                     throw new ObjectNotFoundFault("Проекта с идентификатором {0} не существует в БД", projectID);
                 }
