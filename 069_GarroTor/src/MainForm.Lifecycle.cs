@@ -836,8 +836,7 @@ namespace GarroTor
             var colid = DocumentTreeList.Columns.ColumnByFieldName("id");
             // Reads from the selection, not from the node list; Arow is an index within Selection.
             var id = DocumentTreeList.Selection[Arow].GetValue(colid);
-            var aid = Convert.ToInt32(id);
-            return aid;
+            return Convert.ToInt32(id);
         }
 
         private int GetNodeDocumentID(int Arow)
@@ -846,8 +845,7 @@ namespace GarroTor
             var colid = DocumentTreeList.Columns.ColumnByFieldName("id");
             // Arow here is an index into Nodes; a null id converts to 0.
             var id = DocumentTreeList.Nodes[Arow].GetValue(colid);
-            var aid = Convert.ToInt32(id);
-            return aid;
+            return Convert.ToInt32(id);
         }
 
       
@@ -865,8 +863,7 @@ namespace GarroTor
             var colid = DocumentTreeList.Columns.ColumnByName("colControlMaxFileSize");
             var id = DocumentTreeList.Selection[Arow].GetValue(colid);
             // Throws if the flag column holds no value, as id is then null.
-            var AState = id.ToString();
-            return AState;
+            return id.ToString();
         }
 
      
@@ -876,8 +873,7 @@ namespace GarroTor
             var colid = DocumentTreeList.Columns.ColumnByFieldName("FileSize");
             var id = DocumentTreeList.Nodes[Arow].GetValue(colid);
             // Returns the FileSize cell as text for the size check; a null cell throws.
-            var AState = id.ToString();
-            return AState;
+            return id.ToString();
         }
 
         #endregion
