@@ -1918,7 +1918,7 @@ namespace BraleMex.Utils
             {
                 return false;
             }
-            IRepositoryServer server = connection.Server as IRepositoryServer;
+            IRepositoryServer server = connection.Server;
             if (server == null)
             {
                 return false;
@@ -2235,8 +2235,8 @@ namespace BraleMex.Utils
 
             // формируем constraint
             IEntity userRolesEntity = WebRepositoryManager.GetEntity("USERROLES");
-            IReferenceAttribute userRef = (IReferenceAttribute)userRolesEntity.GetReference("MemberID");
-            IReferenceAttribute roleRef = (IReferenceAttribute)userRolesEntity.GetReference("RoleID");
+            IReferenceAttribute userRef = userRolesEntity.GetReference("MemberID");
+            IReferenceAttribute roleRef = userRolesEntity.GetReference("RoleID");
             AttributeConstraint constraint1 = AttributeConstraint.Equal(userRef, userId);
             AttributeConstraint constraint2 = AttributeConstraint.Equal(roleRef, roleId);
 
