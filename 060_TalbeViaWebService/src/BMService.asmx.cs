@@ -1731,7 +1731,7 @@ namespace TalbeVia.WebService
                     
                     var count = c.Server.GetFolderInstructionsCount(c.SessionID, folderID, constraint);
 
-                    result = (int)count;    
+                    result = count;    
                 }
                 
                 return result;
@@ -1799,7 +1799,7 @@ namespace TalbeVia.WebService
                     constraint = Folder.AdjustConstraint(constraint, isArchive);
                     var count = c.Server.GetInstructionsCount(c.SessionID, instructionType, -1, constraint);
 
-                    result = (int)count;    
+                    result = count;    
                 }
                 
                 return result;

@@ -68,7 +68,7 @@ namespace TalbeVia.WebService
                 using (IDisposableTalbeViaConnection conn = BMWebSession.GetServerConnection(Session))
                 {
                     Guid sessionId = conn.SessionID;
-                    repVersions = ((IRepositoryServer)conn.Server).GetRepositoryVersion(sessionId);
+                    repVersions = conn.Server.GetRepositoryVersion(sessionId);
                 }
 
                 // Both arrays are filled in the dictionary's enumeration order, so moduleNames[i]

@@ -286,7 +286,7 @@ namespace TalbeVia.WebService
                 if (entName != String.Empty)
                 {
                     // This relies on the repository prepared by EnsureRepository in GetData.
-                    var entity = ((IRepositoryManager)WebRepositoryManager.Instance).CurrentRepository.GetEntity(entName);
+                    var entity = WebRepositoryManager.Instance.CurrentRepository.GetEntity(entName);
                     if (entity != null)
                     {
                         var attr = entity.GetAttribute(attrName);

@@ -26,7 +26,7 @@ namespace TalbeVia.WebService
             // back to the pool only once.
             if (_poolable != null)
             {
-                ((IDisposable)_poolable).Dispose();//disposing returns it to the pool
+                _poolable.Dispose();//disposing returns it to the pool
                 _poolable = null;
             }
         }

@@ -860,7 +860,7 @@ namespace TalbeVia.WebService
                             log.InfoFormat("GetFolderList Подпапки входной папки являются системными");
                             DataSet dSet = FolderHelper.GetFoldersDataSet(connection,
                                 parentFolderID, GroupAttributes.Fixed, new string[] { colCreator, colCreateTime });
-                            List<FolderInfo> result = ((DataTableMapper<FolderInfo>)Adapters.GetFolder()).GetObjectList(dSet.Tables["INSTRUCTIONFOLDER"]);
+                            List<FolderInfo> result = Adapters.GetFolder().GetObjectList(dSet.Tables["INSTRUCTIONFOLDER"]);
 
                             if (result != null && result.Count > 0)
                                 rootInfo = result[0];
@@ -1209,7 +1209,7 @@ namespace TalbeVia.WebService
                     {
                         InstructionDataSet source = Instruction.TransformInstruction(dSet.Tables[tableName], false,
                             BMHelper.GetOperTypeID(connection, "EDITMESSAGE"));
-                        List<SingleInstructionData> tempResult = ((DataTableMapper<SingleInstructionData>)Adapters.GetInstruction()).GetObjectList(dSet.Tables[tableName]);
+                        List<SingleInstructionData> tempResult = Adapters.GetInstruction().GetObjectList(dSet.Tables[tableName]);
                         // Only the report's creator may update it, and the check runs before the
                         // row is changed.
                         if (tempResult[0].CreatorID != BMHelper.GetCurrentUser(connection))
@@ -1816,7 +1816,7 @@ namespace TalbeVia.WebService
                     // Создание успешно, по node-идентификатору мы получаем свойства вновь созданной папки
                     DataSet dSet = FolderHelper.GetFoldersDataSet(connection, id, GroupAttributes.Fixed,
                          new[] { "Creator", "CreateDateTime" });
-                    var folderInfos = ((DataTableMapper<FolderInfo>)Adapters.GetFolder()).GetObjectArray(dSet.Tables["INSTRUCTIONFOLDER"]);
+                    var folderInfos = Adapters.GetFolder().GetObjectArray(dSet.Tables["INSTRUCTIONFOLDER"]);
                     if (folderInfos != null && folderInfos.Length > 0)
                         return folderInfos[0];
                     throw new ObjectNotFoundFault("Не удалось создать дочернюю папку для {0} и именем {1}", parentFolderID, name);

@@ -131,9 +131,9 @@ namespace TalbeVia.WebService
                 // groups, just to resolve the number.
                 DataSet documentBaseData = cnx.Server.GetObjectsListData(
                     cnx.SessionID, "DOCUMENT",
-                    -1, -1, ServerTypes.GroupAttributes.None, (string[])null,
+                    -1, -1, ServerTypes.GroupAttributes.None, null,
                     ConstraintSaver.ConstraintSave(ac),
-                        (Dictionary<string, ChildLoadMode>)null,
+                        null,
                         GetListOptions.None);
 
                 if (documentBaseData == null || documentBaseData.Tables.Count == 0 || documentBaseData.Tables[0].Rows.Count == 0)
@@ -176,9 +176,9 @@ namespace TalbeVia.WebService
                    -1,
                    -1,
                    ServerTypes.GroupAttributes.All,
-                   (string[])null,
+                   null,
                    ConstraintSaver.ConstraintSave(ac),
-                   (Dictionary<string, ChildLoadMode>)null,
+                   null,
                     GetListOptions.None);
 
                 BMHelper.DumpDataset("GetFileAttributesById", fileId, fileAttributesData);
@@ -224,7 +224,7 @@ namespace TalbeVia.WebService
         {
             using (var cnx = BMWebSession.GetServerConnection(context.Session))
             {
-                BMHelper.EnsureRepository((ITalbeViaConnection)cnx);
+                BMHelper.EnsureRepository(cnx);
             }
         }
     }
