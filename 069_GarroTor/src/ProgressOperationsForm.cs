@@ -372,7 +372,7 @@ namespace GarroTor
                                     // FileSize1 becomes kilobytes by integer division: 1536000
                                     // bytes gives 1500. The size check below compares this value
                                     // with MaxFileSize.
-                                    FileSize1 = (long)(f.Length / 1024);
+                                    FileSize1 = f.Length / 1024;
                                 }
                                 else
                                 {
