@@ -381,17 +381,17 @@ namespace GarroTor
 			log.Info("Метод GetRecognizeFileName");
 			string FilePathName = "";
 
-			TreeListColumn column2 = DocumentTreeList.Columns.ColumnByFieldName("FileName");
-			TreeListColumn column3 = DocumentTreeList.Columns.ColumnByFieldName("FilePath");
-			TreeListColumn column4 = DocumentTreeList.Columns.ColumnByFieldName("RecognizeExtention");
+			TreeListColumn fileNameColumn = DocumentTreeList.Columns.ColumnByFieldName("FileName");
+			TreeListColumn filePathColumn = DocumentTreeList.Columns.ColumnByFieldName("FilePath");
+			TreeListColumn extentionColumn = DocumentTreeList.Columns.ColumnByFieldName("RecognizeExtention");
 
 			// Arow indexes the current selection, not the top-level node list as in
 			// GetRecognizeFileNameNode.
-			object s = DocumentTreeList.Selection[Arow].GetValue(column2);
+			object s = DocumentTreeList.Selection[Arow].GetValue(fileNameColumn);
 			string FileName = s.ToString();
-			object p = DocumentTreeList.Selection[Arow].GetValue(column3);
+			object p = DocumentTreeList.Selection[Arow].GetValue(filePathColumn);
 			string Path = p.ToString();
-			object e = DocumentTreeList.Selection[Arow].GetValue(column4);
+			object e = DocumentTreeList.Selection[Arow].GetValue(extentionColumn);
 			string extention = e.ToString();
 
 			// Tries Path\FileName+ext first and falls back to the "_R" suffix without checking
@@ -412,15 +412,15 @@ namespace GarroTor
 
 			string FilePathName = "";
 
-			TreeListColumn column2 = DocumentTreeList.Columns.ColumnByFieldName("FileName");
-			TreeListColumn column3 = DocumentTreeList.Columns.ColumnByFieldName("FilePath");
-			TreeListColumn column4 = DocumentTreeList.Columns.ColumnByFieldName("RecognizeExtention");
+			TreeListColumn fileNameColumn = DocumentTreeList.Columns.ColumnByFieldName("FileName");
+			TreeListColumn filePathColumn = DocumentTreeList.Columns.ColumnByFieldName("FilePath");
+			TreeListColumn extentionColumn = DocumentTreeList.Columns.ColumnByFieldName("RecognizeExtention");
 
-			object s = DocumentTreeList.Nodes[Arow].GetValue(column2);
+			object s = DocumentTreeList.Nodes[Arow].GetValue(fileNameColumn);
 			string FileName = s.ToString();
-			object p = DocumentTreeList.Nodes[Arow].GetValue(column3);
+			object p = DocumentTreeList.Nodes[Arow].GetValue(filePathColumn);
 			string Path = p.ToString();
-			object e = DocumentTreeList.Nodes[Arow].GetValue(column4);
+			object e = DocumentTreeList.Nodes[Arow].GetValue(extentionColumn);
 			string extention = e.ToString();
 
 			FilePathName = System.IO.Path.Combine(Path, FileName + extention);
@@ -434,13 +434,11 @@ namespace GarroTor
 		public string GetStateNode(int Arow)
 		{
 			log.Info("Метод GetStateNode");
-			TreeListColumn column2 = DocumentTreeList.Columns.ColumnByFieldName("StateID");
+			TreeListColumn stateColumn = DocumentTreeList.Columns.ColumnByFieldName("StateID");
 
 			// A null cell value throws here, because ToString is called on it.
-			object s = DocumentTreeList.Nodes[Arow].GetValue(column2);
-			string FileName = s.ToString();
-
-			return FileName;
+			object s = DocumentTreeList.Nodes[Arow].GetValue(stateColumn);
+			return s.ToString();
 		}
 
 		public void ConnectionToTalbeVia(bool Reconect)
