@@ -44,8 +44,8 @@ namespace BraleMex.DataAdapter
                 // Reads properties of T, not of the type argument. This agrees only because the
                 // constructor always passes typeof(T).
                 PropertyInfo[] infoArray = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                foreach (PropertyInfo info2 in infoArray)
-                    reflectionCache[info2.Name] = info2;
+                foreach (PropertyInfo property in infoArray)
+                    reflectionCache[property.Name] = property;
                 
                 _typesCache[type] = reflectionCache;
                 return reflectionCache;

@@ -917,14 +917,14 @@ namespace BraleMex.Instructions
             // becoming empty arrays.
             if (markantTable != null)
             {
-                foreach (FileInfo info4 in files)
-                    info4.Markant = Adapters.GetMarkant().GetObjectArray(markantTable.FindAll("ObjectRef", info4.FileVersionID));
+                foreach (FileInfo file in files)
+                    file.Markant = Adapters.GetMarkant().GetObjectArray(markantTable.FindAll("ObjectRef", file.FileVersionID));
             }
 
             if (openSigns)
             {
-                foreach (FileInfo info2 in files)
-                    info2.ESign = Adapters.GetFileSigns(connection, info2.FileVersionID);
+                foreach (FileInfo file in files)
+                    file.ESign = Adapters.GetFileSigns(connection, file.FileVersionID);
             }
             return files;
         }

@@ -2237,10 +2237,10 @@ namespace BraleMex.Utils
             IEntity userRolesEntity = WebRepositoryManager.GetEntity("USERROLES");
             IReferenceAttribute userRef = userRolesEntity.GetReference("MemberID");
             IReferenceAttribute roleRef = userRolesEntity.GetReference("RoleID");
-            AttributeConstraint constraint1 = AttributeConstraint.Equal(userRef, userId);
-            AttributeConstraint constraint2 = AttributeConstraint.Equal(roleRef, roleId);
+            AttributeConstraint userConstraint = AttributeConstraint.Equal(userRef, userId);
+            AttributeConstraint roleConstraint = AttributeConstraint.Equal(roleRef, roleId);
 
-            IConstraint searchRoleConstraint = GroupConstraint.Combine(constraint1, constraint2);
+            IConstraint searchRoleConstraint = GroupConstraint.Combine(userConstraint, roleConstraint);
 
             // выполняем запрос
             DataSet ds = connection.Server.GetObjectsListData(connection.SessionID, "USERROLES", -1, -1, TalbeVia.CommonTypes.ServerTypes.GroupAttributes.Table, null,
