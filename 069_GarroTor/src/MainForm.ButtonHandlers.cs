@@ -57,11 +57,11 @@ namespace GarroTor
   {
    add
    {
-    ab += value;
+    onSaveHandlers += value;
    }
    remove
    {
-    ab -= value;
+    onSaveHandlers -= value;
    }
   }
 

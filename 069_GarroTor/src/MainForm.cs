@@ -77,7 +77,7 @@ namespace GarroTor
         /// <summary>
         /// Handlers of the OnSave event (the delegate type is declared in MainForm.LogAndDelegates.cs).
         /// </summary>
-        OnSaveEventDelegate ab;
+        OnSaveEventDelegate onSaveHandlers;
 
         /// <summary>
         /// Busy flag shared with the presenter. It is public because other code reads and writes it
