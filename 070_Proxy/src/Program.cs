@@ -30,7 +30,7 @@ namespace Proxy
             File.AppendAllText(strLogFile, strLog, enc);
         }
 
-        static string ProcessArchive(string outfilename, string args0, string arg_name)
+        static string ProcessArchive(string outfilename, string docPath, string arg_name)
         {
             try
             {
@@ -46,14 +46,14 @@ namespace Proxy
                     File.Delete(result);
                 if(String.IsNullOrEmpty(args))
                 {
-                    args = args0;
+                    args = docPath;
                 }
                 else
                 {
                     // A configured "args-*" template gets {0} as the document path and {1} as the
                     // temp directory; with no template the document path alone is passed to the
                     // tool.
-                    args = String.Format(args, args0, tempDocXsDir);
+                    args = String.Format(args, docPath, tempDocXsDir);
                 }
                 WriteLog(String.Format("Start: {0} {1}",  exe, args), 0);
                 ProcessStartInfo prinfo = new ProcessStartInfo(exe, args);
