@@ -150,19 +150,19 @@ namespace TalbeVia.Server.DataLayer
 		}
 
 		/// <summary>
-		/// An entity is recorded only once its constraint is added. Each constraint is therefore
-		/// added once even when several parents reach it.
+		/// An entity is recorded when first visited. Each constraint is therefore added once even
+		/// when several parents reach it, and a cycle of parents ends.
 		/// </summary>
 		internal static bool AddConstraints(IEntity entity, IQuery query, ICollection<IEntity> entities)
 		{
 			bool atLeastOne = false;
 			if (!entities.Contains(entity))
 			{
+				entities.Add(entity);
 				if (entity.RightConstraint != null)
 				{
 					atLeastOne = true;
 					query.AddConstraint(entity.RightConstraint);
-					entities.Add(entity);
 				}
 
 				if (entity.Parents != null)

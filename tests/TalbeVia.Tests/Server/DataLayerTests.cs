@@ -135,6 +135,31 @@ namespace TalbeVia.Tests.Server
             }
         }
 
+        /// <summary>
+        /// Members that fail once asked more than ten times, so that an endless walk ends.
+        /// </summary>
+        private class Bounded : Members
+        {
+            public override void Intercept(IInvocation invocation)
+            {
+                if (Calls.Count > 10)
+                    throw new InvalidOperationException("asked without end");
+                base.Intercept(invocation);
+            }
+        }
+
+        [Fact]
+        public void ReadOfEntitiesThatAreEachOthersParentsWithoutRightConstraintsEnds()
+        {
+            var first = new Bounded();
+            var second = new Bounded();
+            var firstEntity = Proxies.CreateInterfaceProxyWithoutTarget<IEntity>(first);
+            first.Values["get_Parents"] = new List<IEntity> { Proxies.CreateInterfaceProxyWithoutTarget<IEntity>(second) };
+            second.Values["get_Parents"] = new List<IEntity> { firstEntity };
+
+            Assert.False(SecurityRequestFilter.AddConstraints(firstEntity, null, new HashSet<IEntity>()));
+        }
+
         [Fact]
         public void ActionWithoutRightSettingsOfItsObjectTypeIsAllowed()
         {
