@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using log4net;
 using TalbeVia.CommonConstants;
 using TalbeVia.CommonTypes;
@@ -1424,11 +1425,11 @@ namespace TalbeVia.Server.DataLayer
                     }
                     if (string.IsNullOrEmpty(parentField))
                     {
-                        command.CommandText = string.Format("SELECT {0}, {1} FROM {2}", keyField, infoField, tableName);
+                        command.CommandText = string.Format("SELECT {0}, {1} FROM {2}", SqlName(keyField), SqlName(infoField), SqlName(tableName));
                     }
                     else
                     {
-                        command.CommandText = string.Format("SELECT {0}, {1}, {2} FROM {3}", keyField, infoField, parentField, tableName);
+                        command.CommandText = string.Format("SELECT {0}, {1}, {2} FROM {3}", SqlName(keyField), SqlName(infoField), SqlName(parentField), SqlName(tableName));
                     }
 
                     string condition = GetSqlCondition(reportID, paramNum);
@@ -1448,6 +1449,19 @@ namespace TalbeVia.Server.DataLayer
                     }
                     return result.Tables[0];
                 }
+            }
+
+            // Table and field names come from the client and cannot be parameters, so each must be
+            // a plain name, optionally dotted and quoted, before it goes into the statement.
+            private static readonly Regex SqlNamePattern = new Regex(@"^([\w$#]+|""[^""]+""|\[[^\]]+\])(\.([\w$#]+|""[^""]+""|\[[^\]]+\]))*\z");
+
+            private static string SqlName(string name)
+            {
+                if (name == null || !SqlNamePattern.IsMatch(name))
+                {
+                    throw new LoggedException(log, "Недопустимое имя таблицы или поля в списке значений параметра отчета: {0}", name);
+                }
+                return name;
             }
             #endregion
             #region Reports
