@@ -233,7 +233,8 @@ namespace TalbeVia.Server.Processing
         /// <summary>
         /// Builds an OR group from the user's registers: an In condition on JournalID for the
         /// available register codes, plus one subquery per consolidated register that has a
-        /// database filter. The group is empty when neither list yields anything.
+        /// database filter. When neither list yields anything, the group holds only a blocking
+        /// condition, so no document matches.
         /// </summary>
         public static GroupConstraint GetAvailableJournalsConstraint(IUserData user, IDataManagerEx dataManager)
         {
@@ -286,6 +287,9 @@ namespace TalbeVia.Server.Processing
                 if (cnstrGrp.SubConstraints.Count > 0)
                     cnstr.AddSubConstraint(cnstrGrp);
             }
+
+            if (cnstr.SubConstraints.Count == 0)
+                cnstr.AddSubConstraint(SystemConstraint.Blocking);
             return cnstr;
         }
 
