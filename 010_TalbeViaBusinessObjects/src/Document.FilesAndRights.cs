@@ -644,10 +644,10 @@ namespace TalbeVia.BusinessObjects
                     usersBySid.Add(sid, userId);
             }
 
-            // Unlike the list overload, when no user has a SID the input is returned unchanged, so
-            // every user counts as allowed rather than none.
+            // As in the list overload, when no user has a SID the security service is not called
+            // and no user counts as allowed.
             if (usersBySid.Count == 0)
-                return userIds;
+                return new List<int>();
 
             // Each SID returned by the security service is mapped back to its user. A SID not in
             // the request would throw KeyNotFoundException here.

@@ -25,6 +25,7 @@ namespace TalbeVia.Tests.BusinessObjects
         private static readonly ThreadLocalProvider Provider = new ThreadLocalProvider();
         private readonly ISessionContext _previous;
         private readonly RepositoryClass _repository = new RepositoryClass();
+        private IRuntimeObjectManager _objectManager;
 
         public SessionStandIn(Func<string, object[], object> dataSource, params RepositoryModule[] modules)
         {
@@ -37,7 +38,12 @@ namespace TalbeVia.Tests.BusinessObjects
         }
 
         public IDataManager DataSource { get; }
-        public IRuntimeObjectManager ObjectManager => throw new NotSupportedException();
+        /// <summary>The object manager a test gives; none unless set.</summary>
+        public IRuntimeObjectManager ObjectManager
+        {
+            get => _objectManager ?? throw new NotSupportedException();
+            set => _objectManager = value;
+        }
         public IClientRepositoryManager RepositoryManager => this;
         public ExecutionStage ExecutionStage { get; set; }
         public IRepository CurrentRepository => _repository;
