@@ -106,7 +106,7 @@ namespace TalbeVia.BusinessObjects
         /// <summary>
         /// Builds attribute &gt;= startDate AND attribute &lt;= endTime + 1 day. End dates are
         /// midnight values, so the extra day takes in the whole last day; e.g. 31 Mar gives the
-        /// bound 1 Apr 00:00.
+        /// bound 1 Apr 00:00. An endTime of DateTime.MaxValue is an open end and adds no upper bound.
         /// </summary>
         public static IConstraint BuildConstraint(IEntity entity, DateTime startDate, DateTime endTime)
         {
@@ -120,11 +120,15 @@ namespace TalbeVia.BusinessObjects
             var groupConstraint = new GroupConstraint(ConstraintGroups.And);
             var startDateConstraint = new AttributeConstraint(ConstraintOperations.NotLess, dateAttribute, startDate, true, _dateFilterAsConstants);
             startDateConstraint.WriteDefaults = true;
-            var endDateConstraint = new AttributeConstraint(ConstraintOperations.NotGreat, dateAttribute, endTime.AddDays(1) /*закладываем последний день в период с запасом*/, true, _dateFilterAsConstants);
-            endDateConstraint.WriteDefaults = true;
-
             groupConstraint.AddSubConstraint(startDateConstraint);
-            groupConstraint.AddSubConstraint(endDateConstraint);
+
+            // MaxValue has no next day, so AddDays(1) would throw.
+            if (endTime != DateTime.MaxValue)
+            {
+                var endDateConstraint = new AttributeConstraint(ConstraintOperations.NotGreat, dateAttribute, endTime.AddDays(1) /*закладываем последний день в период с запасом*/, true, _dateFilterAsConstants);
+                endDateConstraint.WriteDefaults = true;
+                groupConstraint.AddSubConstraint(endDateConstraint);
+            }
 
             return groupConstraint;
         }

@@ -40,5 +40,28 @@ namespace TalbeVia.Tests.BusinessObjects
                 Assert.Null(shortcuts.Constraint);
             }
         }
+
+        [Fact]
+        public void ACustomPeriodWithAnEmptySavedEndDateIsOpenAtTheEnd()
+        {
+            var module = new RepositoryModule("MAIN");
+            Entity folder = AddEntity(module, "DOCUMENTFOLDER");
+            folder.AddAttribute("CreateDateTime", DataTypes.DateTime, "Main", "CreateDateTime", false, false, false, false, null, null,
+                SortModes.None, "CreateDateTime", "", 100, "1", "", 0, "");
+
+            using (new SessionStandIn((method, args) => throw new NotSupportedException(method), module))
+            {
+                // As GetSettings leaves a custom period saved with a start date and no end date.
+                var filter = new DateFilterStructure(DateFilterType.CustomDaysPeriod)
+                {
+                    Enabled = true, StartDate = new DateTime(2024, 3, 1), EndDate = DateTime.MaxValue
+                };
+
+                var range = Assert.IsType<GroupConstraint>(filter.TranslateToConstraint(folder));
+                var start = Assert.IsType<AttributeConstraint>(Assert.Single(range.SubConstraints));
+                Assert.Equal(ConstraintOperations.NotLess, start.Operation);
+                Assert.Equal(new DateTime(2024, 3, 1), start.Value);
+            }
+        }
     }
 }
