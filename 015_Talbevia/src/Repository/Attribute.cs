@@ -72,11 +72,11 @@ namespace TalbeVia.Repository
 				{
 					this.type = DataTypes.Integer;
 				}
-				else if(column == "UID")
+				else if(this.column == "UID")
 				{
 					this.type = DataTypes.GUID;
 				}
-				else if(column.LastIndexOf("ID") == (column.Length - 2))
+				else if(this.column.LastIndexOf("ID") == (this.column.Length - 2))
 				{
 					this.type = DataTypes.Integer;
 				}

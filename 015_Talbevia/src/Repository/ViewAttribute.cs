@@ -102,10 +102,10 @@ namespace TalbeVia.Repository
             if (type == DefinitionTypes.DataTypes.Unknown)
             {
                 // Если это поле UID, то его тип int64
-                if (column == "UID")
+                if (this.column == "UID")
                     this.type = DefinitionTypes.DataTypes.Integer;
                 // Если это поле заканчивается на ID, то его тип - Guid
-                else if (column.LastIndexOf("ID") == column.Length - 2)
+                else if (this.column.LastIndexOf("ID") == this.column.Length - 2)
                     this.type = DefinitionTypes.DataTypes.GUID;
                     // Во всех остальных случаях это строка
                 else

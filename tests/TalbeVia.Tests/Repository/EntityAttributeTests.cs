@@ -26,6 +26,12 @@ namespace TalbeVia.Tests.Repository
             Assert.Equal(DataTypes.Integer, entity.GetOnlyThisEntityAttribute("owner").Type);
             Assert.Equal(DataTypes.GUID, entity.GetOnlyThisEntityAttribute("Key").Type);
             Assert.Equal(DataTypes.String, entity.GetOnlyThisEntityAttribute("Title").Type);
+
+            // With no column given, the column is the attribute's name and the type comes from it.
+            Add(entity, "AuthorID", null);
+            Assert.Equal("AuthorID", entity.GetOnlyThisEntityAttribute("AuthorID").Column);
+            Assert.Equal(DataTypes.Integer, entity.GetOnlyThisEntityAttribute("AuthorID").Type);
+            Assert.Equal(DataTypes.GUID, new ViewAttribute(entity, "ShownID", DataTypes.Unknown, "Main", null, -1, 0, "").Type);
         }
     }
 }
