@@ -170,8 +170,8 @@ namespace TalbeVia.Client.Offline
 			{
 				throw new LocalDataException(string.Format("Документ с идентификатором <{0}> не найден в локальном хранилище.", documentID), log);				
 			}
-			//Пометка объекта как локально удаляемого
-			_localStorage.SetLocalStatus(documentID, header.EntityName, LocalObjectState.Deleted);
+			//Пометка объекта как локально изменённого: восстановление ещё не отправлено на сервер
+			_localStorage.SetLocalStatus(documentID, header.EntityName, LocalObjectState.Modified);
 			log.DebugFormat("<LocalDataManager>: документ [{0}] LastServerUpdateTime [{1}]", documentID, header.ServerLastUpdateTime);
 			DateTime lastUpdateTime = LocalDataManagerHelper.GetLastUpdateTime(header);
 
