@@ -80,13 +80,11 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                 Write.StreamHeader(writer);
                 state = State.NewObject;
                 ResetObjectState();
-                // An empty list ends the stream on the first call, but the state is left at
-                // ObjectCompleted, so the next call writes the end marker a second time before
-                // reaching Done.
+                // An empty list ends the stream on the first call.
                 if (objects.Count == 0)
                 {
                     writer.Write(TokenNames.ENDTAG);
-                    state = State.ObjectCompleted;
+                    state = State.Done;
                     return;
                 }
             }

@@ -1,0 +1,25 @@
+namespace TalbeVia.Tests.CommonTypes
+{
+    using System.Collections.Generic;
+    using System.Data;
+    using System.IO;
+    using TalbeVia.Common.Interfaces.CommonTypes.Streaming;
+    using TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing;
+    using Xunit;
+
+    public class WritingContextV1Tests
+    {
+        [Fact]
+        public void EmptyInputEndsTheStreamOnceAcrossCalls()
+        {
+            var context = new WritingContextV1(new Dictionary<string, DataSet>(), default(StreamOptions));
+            var stream = new MemoryStream();
+
+            context.WriteToStream(stream);
+            var lengthAfterFirstCall = stream.Length;
+            context.WriteToStream(stream);
+
+            Assert.Equal(lengthAfterFirstCall, stream.Length);
+        }
+    }
+}
