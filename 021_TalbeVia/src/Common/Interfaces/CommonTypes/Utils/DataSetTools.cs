@@ -313,9 +313,11 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils {
         }
 
         public static DataRow[] SelectWhere(this DataTable table, IConstraint constraint) {
-            // An empty filter makes Select return every row, so conditions that were dropped
-            // during translation widen the result instead of narrowing it.
-            return table.Select(BuildFilter(constraint, table));
+            string filter = BuildFilter(constraint, table);
+            // An empty filter would make Select return every row, so a constraint whose
+            // conditions were all dropped during translation selects none.
+            if (constraint != null && filter.Length == 0) return new DataRow[0];
+            return table.Select(filter);
         }
 
         /// <summary>
