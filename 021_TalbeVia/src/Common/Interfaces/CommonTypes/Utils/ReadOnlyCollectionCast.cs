@@ -69,12 +69,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
             }
         }
 
-        /// <summary>
-        /// Removes from the wrapped collection even though IsReadOnly is true.
-        /// </summary>
         public bool Remove(Tc item)
         {
-            return item is Ti && Source.Remove((Ti)item);
+            throw new NotSupportedException();
         }
 
         public int Count
