@@ -16,5 +16,15 @@ namespace TalbeVia.Tests.CommonTypes
             Assert.Throws<NotSupportedException>(() => wrapper.Remove("a"));
             Assert.Equal(new[] { "a", "b" }, source);
         }
+
+        [Fact]
+        public void ListWrapperRefusesRemoveAndKeepsTheSource()
+        {
+            var source = new List<string> { "a", "b" };
+            IList<object> wrapper = new ReadOnlyListCast<object, string>(source);
+
+            Assert.Throws<NotSupportedException>(() => wrapper.Remove("a"));
+            Assert.Equal(new[] { "a", "b" }, source);
+        }
     }
 }

@@ -77,13 +77,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Utils
             }
         }
 
-        /// <summary>
-        /// Unlike Add and RemoveAt, this removes from the wrapped list despite IsReadOnly being
-        /// true.
-        /// </summary>
         public bool Remove(Tc item)
         {
-            return item is Ti && Source.Remove((Ti)item);
+            throw new NotSupportedException();
         }
 
         public int Count
