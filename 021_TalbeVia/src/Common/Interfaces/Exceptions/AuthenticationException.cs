@@ -1,10 +1,10 @@
+using System.Runtime.Serialization;
 using log4net;
 
 namespace TalbeVia.Common.Interfaces.Exceptions
 {
     /// <summary>
-    /// Marked serializable but declares no serialization constructor, so the sub-code travels only
-    /// through the base Exception's Data dictionary.
+    /// The sub-code travels through the base Exception's Data dictionary.
     /// </summary>
     [System.Serializable]
     public class AuthenticationException : LoggedException
@@ -26,6 +26,11 @@ namespace TalbeVia.Common.Interfaces.Exceptions
         }
 
         public AuthenticationException(string message, System.Exception innerException, ILog log) : base(message, innerException, log)
+        {
+        }
+
+        protected AuthenticationException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     } //AuthenticationException
