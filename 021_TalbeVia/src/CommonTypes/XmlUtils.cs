@@ -244,12 +244,12 @@ namespace TalbeVia.CommonTypes {
             }
 
             var writerSettings = new XmlWriterSettings { Indent = true, Encoding = Encoding.UTF8 };
-            // The writer opens and truncates the file before the XML is parsed, so content that
-            // cannot be parsed leaves an empty or partial file.
+            // The XML is parsed before the writer opens and truncates the file, so content that
+            // cannot be parsed leaves an existing file unchanged.
+            var xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.LoadXml(xml);
             using (var writer = XmlWriter.Create(fileName, writerSettings)) {
-                var xmlDoc = new XmlDocument();
-                xmlDoc.XmlResolver = null;
-                xmlDoc.LoadXml(xml);
                 xmlDoc.Save(writer);
             }
         }
