@@ -131,7 +131,8 @@ namespace TalbeVia.CommonTypes
 					new DataColumn("F_DeliveryNotice", typeof(string)),
 					new DataColumn("F_NextChainID", typeof(long)),
 					new DataColumn("F_ChildCount", typeof(int)),
-					new DataColumn("F_OperationID", typeof(long)))
+					new DataColumn("F_OperationID", typeof(long)),
+					new DataColumn("F_ERCID", typeof(long)))
 			{
 			}
 
@@ -176,6 +177,9 @@ namespace TalbeVia.CommonTypes
 			public long F_ATTACHEDDOCUMENT { get { return (long)this["F_ATTACHEDDOCUMENT"]; } set { this["F_ATTACHEDDOCUMENT"] = value; } }
 			public bool IsF_ATTACHEDDOCUMENTNull() { return IsNull("F_ATTACHEDDOCUMENT"); }
 			public void SetF_ATTACHEDDOCUMENTNull() { this["F_ATTACHEDDOCUMENT"] = DBNull.Value; }
+			public long F_ERCID { get { return (long)this["F_ERCID"]; } set { this["F_ERCID"] = value; } }
+			public bool IsF_ERCIDNull() { return IsNull("F_ERCID"); }
+			public void SetF_ERCIDNull() { this["F_ERCID"] = DBNull.Value; }
 			public int F_Order { get { return (int)this["F_Order"]; } set { this["F_Order"] = value; } }
 			public bool IsF_OrderNull() { return IsNull("F_Order"); }
 			public void SetF_OrderNull() { this["F_Order"] = DBNull.Value; }

@@ -57,6 +57,12 @@ namespace TalbeVia.CommonTypes.Extenders
 				return;
 			}
 
+			// The base form goes to F_ERCID; zero means no base form, and the column is set to null.
+			if (baseTaskDocumentID != 0)
+				row.F_ERCID = baseTaskDocumentID;
+			else
+				row.SetF_ERCIDNull();
+
 			if (attachedDocumentID != 0)
 			{
 				row.F_ATTACHEDDOCUMENT = attachedDocumentID;
