@@ -385,12 +385,12 @@ namespace System
         /// <param name="list">List to dump</param>
         public static object LogList(this IEnumerable<string> list)
         {
-            // Returns the delegate itself, not a Delayed.ToString wrapper, and a null list is not
-            // checked here.
-            return new Delayed.Function(delegate
+            // The items are joined only when the message is formatted; a null list is not checked
+            // here.
+            return Delayed.ToString(new Delayed.Function(delegate
             {
                 return string.Join(",", list);
-            });
+            }));
         }
         
         /// <summary>
