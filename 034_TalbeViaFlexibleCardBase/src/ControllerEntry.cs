@@ -64,8 +64,11 @@ namespace TalbeVia.FlexibleCard.Base
 
         public TalbeVia.VisualControls.Interfaces.IController CreateController(IControlledView view)
         {
-            // Yields null if the type does not implement IController. Constructor exceptions
-            // arrive wrapped in TargetInvocationException.
+            // Yields null if the type's CheckCompatibility rejects the view or the type does not
+            // implement IController. Constructor exceptions arrive wrapped in
+            // TargetInvocationException.
+            if (!CheckCompatibility(view))
+                return null;
             return Constructor.Invoke(new object[]{view}) as IController;
         }
 
