@@ -28,6 +28,7 @@ namespace TalbeVia.GuiBase.Providers
         private readonly Form winForm;
         private readonly ILocalizableForm form;
         private bool localizationDone;
+        private bool localizationSuspended;
 
         public LocalizationProvider(ILocalizableForm form)
         {
@@ -115,16 +116,18 @@ namespace TalbeVia.GuiBase.Providers
 
         public void SuspendLocalization()
         {
-            // Marks localization as done without loading anything, so a later EnsureLocalization
-            // is skipped.
-            localizationDone = true;
+            // Form initialization then skips loading; a later EnsureLocalization still loads.
+            localizationSuspended = true;
         }
 
         #endregion Resource loading
 
         void IInitializableProvider.OnFormInitialized()
         {
-            EnsureLocalization();
+            if (!localizationSuspended)
+            {
+                EnsureLocalization();
+            }
         }
 
         void IInitializableProvider.OnCollectionChanged()
