@@ -72,15 +72,15 @@ namespace TalbeVia.Server.Repository
       // Inference order matters. A database key becomes Numeric even if its column is UID. Next, a
       // column of exactly "UID" becomes UID. Then a column ending in upper-case "ID" (e.g.
       // "OWNER_ID", or "ID" itself), or any reference attribute, becomes Numeric. Anything else
-      // falls back to String with a warning. The tests use the column argument, not this.column
-      // set above.
+      // falls back to String with a warning. The tests use this.column set above, which falls
+      // back to the name when no column is given.
       if ( type == DataTypes.Unknown )
       {
         if ( dbPK )
           this.type = DataTypes.Numeric;
-        else if ( column == "UID" )
+        else if ( this.column == "UID" )
           this.type = DataTypes.GUID;       
-        else if (column.LastIndexOf("ID") == column.Length - 2 || this is IReferenceAttribute)
+        else if (this.column.LastIndexOf("ID") == this.column.Length - 2 || this is IReferenceAttribute)
           this.type=DataTypes.Numeric;
         else
         {
