@@ -52,8 +52,8 @@ namespace TalbeVia.Server.Processing
         public override void Execute()
         {
             var repo = Container.DataManager.RepositoryManager.CurrentRepository;
-            // Positive IDs take a Read lock; zero or negative IDs take a Write lock.
-            LockType lockType = _instructionID > 0 ? LockType.Shared : LockType.Exclusive;
+            // Positive IDs take a Write lock; zero or negative IDs take a Read lock.
+            LockType lockType = _instructionID > 0 ? LockType.Exclusive : LockType.Shared;
             using (Container.DataManager.LockService.LockIfFirst(_instructionID, lockType))
             {
                 // External requests need a positive ID and an instruction whose state still allows
