@@ -168,8 +168,9 @@ namespace TalbeVia.Server
                         if (repItem != null)
                         {
                             log.DebugFormat("ExecuteBatch. Op#{0} replace processor", idx);
-                            // Replacing the processor through the setter rebuilds the item's
-                            // merged future around the new processor's FutureResult.
+                            // Replacing the processor through the setter swaps the new
+                            // processor's FutureResult into the item's merged future, the one the
+                            // context already holds.
                             item.Processor = repItem;
                         }
                     }
@@ -324,7 +325,7 @@ namespace TalbeVia.Server
         private class BatchItem
         {
             private readonly FutureSimpleValue<CompoundKey> _localResult = new FutureSimpleValue<CompoundKey>();
-            private FutureMergedValue<CompoundKey> _itemResult;
+            private readonly FutureMergedValue<CompoundKey> _itemResult;
             private IBatchProcessor _processor;
 
             public BatchItem()
@@ -346,15 +347,15 @@ namespace TalbeVia.Server
                 }
                 set
                 {
-                    _processor = value;
-                    if (_processor == null)
+                    if (_processor != null)
                     {
-                        // With no processor, only the locally set value feeds the result.
-                        _itemResult = new FutureMergedValue<CompoundKey>(_localResult);
+                        _itemResult.Remove(_processor.FutureResult);
                     }
-                    else
+                    _processor = value;
+                    // With no processor, only the locally set value feeds the result.
+                    if (_processor != null)
                     {
-                        _itemResult = new FutureMergedValue<CompoundKey>(_localResult, _processor.FutureResult);
+                        _itemResult.Add(_processor.FutureResult);
                     }
                 }
             }
