@@ -201,7 +201,7 @@ namespace TalbeVia.Server.Processing.Instructions
                     {
                         throw new LoggedArgumentNullException(log, "Получатель не задан в поручении #{0}, id={1}", i, DataSetTools.AsLong(receiveRows[i], "ID"));
                     }
-                    TypeName = string.Empty;
+                    GetObjectType(receiver);
                     var objectType = GetObjectTypeNameEnum(TypeName);
                     switch (objectType)
                     {
