@@ -550,10 +550,9 @@ namespace TalbeVia.SmartControls
             var instructions = displayedDocument["INSTRUCTIONS"]; // Список резолюций по документу
             if (instructions != null && !DisplayedDocument.IsLogicalDeleted)
             {
-                // The grid is rebound only when the document is not in the Exists state.
-                // Otherwise it keeps what it already holds, and the button below follows that
-                // count.
-                if (DisplayedDocument.State != ObjectState.Exists)
+                // The grid is rebound for every document already on the server; only a new
+                // document, whose resolutions cannot be loaded, keeps what the grid holds.
+                if (DisplayedDocument.State != ObjectState.New)
                 {
                     if (instructions.Count < 0) instructions.Load("Instructions");
                     instructionGrid1.DisplayedObject = instructions;
