@@ -454,12 +454,12 @@ namespace TalbeVia.SmartControls
                 // помечаем, что файл больше не редактируется:
                 documentFile.OpenedForEditing = false;
 
-                // For an unmodified file, cleanup runs only when the parent file is not in the
-                // Loaded state. A Loaded file is left untouched.
+                // For an unmodified file, cleanup runs unless the parent file is new and so was
+                // never locked on the server.
                 if (!modified)
                 {
                     // Пометка файла на "изменялся" отсутствует
-                    if (documentFile.State != ObjectState.Unchanged)
+                    if (documentFile.State != ObjectState.New)
                     {
                         // И файл новый, то убираем лок и перезагружаем только версию и файл , чтобы не сбить нумерацию
                         if(isReg)

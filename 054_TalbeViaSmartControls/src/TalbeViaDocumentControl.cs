@@ -527,9 +527,9 @@ namespace TalbeVia.SmartControls
                 documentFile.OpenedForEditing = false;
                 if (modified == false)
                 {
-                    // Locks are released and the file reloaded only when it has left the Loaded
-                    // state. A file still Loaded is left as is.
-                    if (documentFile.State != ObjectState.Unchanged)
+                    // Locks are released and the file reloaded unless it is new and so was never
+                    // locked on the server.
+                    if (documentFile.State != ObjectState.New)
                     {
                         if (isFileVersion)
                         {

@@ -1018,11 +1018,11 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
                 docFile.OpenedForEditing = false;
 
-                // Without changes the file is only reloaded and unlocked when its state is not
-                // Full; a Full file is left as it is.
+                // Without changes the file is only unlocked and reloaded, unless it is new and so
+                // was never locked on the server.
                 if (!modified)
                 {
-                    if (docFile.State != ObjectState.Complete)
+                    if (docFile.State != ObjectState.New)
                     {
                         if (isVersion)
                         {
