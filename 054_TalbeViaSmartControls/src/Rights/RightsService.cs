@@ -147,15 +147,14 @@ namespace TalbeVia.SmartControls.Rights
         public CurrentRightsState GetCurrentRights(Guid objectId)
         {
             // Reuse the snapshot only when it was built for this same id; otherwise it is rebuilt
-            // for the currently selected member, not for the id passed in.
+            // for the id passed in.
             if (_lastRights != null && _lastRights.ObjectId == objectId)
             {
                 return _lastRights;
             }
             else
             {
-                Guid selectedId = _rightsProvider.GetSelectedMemberId();
-                return UpdateLastRigths(selectedId);
+                return UpdateLastRigths(objectId);
             }
         }
 
