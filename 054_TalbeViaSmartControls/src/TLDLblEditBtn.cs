@@ -240,8 +240,9 @@ namespace TalbeVia.SmartControls
 
             else
             {
-                mode = parameter.AutoSearch == FilterAutoSearchMode.On ?
-                    AutoSearchMode.Deny : AutoSearchMode.Show;
+                // An explicit search kind is kept; On, which names no kind, searches from the start.
+                mode = parameter.AutoSearch == FilterAutoSearchMode.Contains ?
+                    AutoSearchMode.Contains : AutoSearchMode.StartWith;
             }
             return true;
         }
