@@ -75,7 +75,7 @@ namespace TalbeVia.Reporting.Server
 
         private static object Parse(ReportParameter paramater)
         {
-            switch (paramater.Type.ToUpperInvariant())
+            switch (IsCollection(paramater) ? "COLLECTION" : paramater.Type.ToUpperInvariant())
             {
                 case "COLLECTION":
                     return paramater.Value ?? "";

@@ -46,5 +46,19 @@ namespace TalbeVia.Tests.Reporting
             Assert.Equal(true, report.Dictionary.AllObjects.OfType<Parameter>().Single(p => p.Name == "Approved").Value);
             Assert.Throws<Exception>(() => ParseAndSet(report, new ReportParameter { Title = "X", Type = "MONEY", Value = "1" }));
         }
+
+        [Fact]
+        public void ACollectionTypeWithAPrefixIsWrittenIntoTheQueryAndSetAsText()
+        {
+            var report = new Report();
+            report.Load(new MemoryStream(Encoding.UTF8.GetBytes("<Report><Dictionary><MsSqlDataConnection Name=\"Db\" ConnectionString=\"\">" +
+                "<TableDataSource Name=\"Docs\" SelectCommand=\"select * from DOCS d where 1 = 1 /*# d.ID IN Ids */\" />" +
+                "</MsSqlDataConnection></Dictionary></Report>")));
+
+            ParseAndSet(report, new ReportParameter { Title = "Ids", Type = "IntCollection", Value = "5, 7" });
+
+            Assert.Equal("select * from DOCS d where 1 = 1  AND d.ID IN (5, 7) ", report.Dictionary.AllObjects.OfType<TableDataSource>().Single().SelectCommand);
+            Assert.Equal("5, 7", report.Dictionary.AllObjects.OfType<Parameter>().Single(p => p.Name == "Ids").Value);
+        }
     }
 }
