@@ -130,9 +130,9 @@ namespace TalbeVia.Reporting.Server
                 State = CommonTypes.Reports.ReportState.Preparing;
             }
 
-            SetReportConnection();
             try
             {
+                SetReportConnection();
                 SetParameters();
             }
             catch (Exception exc)
