@@ -2496,7 +2496,7 @@ namespace GarroTor.Logic
             if (File.Exists(fileName))
             {
                 using (var processor = _library.GetProcessorByFileName(FileMode.Fastest, fileName))
-                    if (processor.LoadImageFromFile(fileName))
+                    if (processor != null && processor.LoadImageFromFile(fileName))
                         return ScanBarcode(processor, InitParameters.BarcodePageNum, GetInitParametersReactangle(processor.Size));
             }
 

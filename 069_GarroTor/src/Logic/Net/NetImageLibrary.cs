@@ -79,8 +79,8 @@ namespace GarroTor.Logic.Net
         public IImageProcessing GetProcessorByFileName(FileMode mode, string fileName)
         {                     
             var type = FileManager.GetFileTypeByName(fileName);
-            // An unrecognized file type gives null, and GetImage then builds a NetImage with a
-            // null processor.
+            // An unrecognized file type gives null; GetImage then uses the Tiff processor, so a
+            // file the library cannot read fails to load like any unreadable image.
             return type == null ? null : GetProcessorByImageType(mode, type.Value);
         }
 
@@ -125,7 +125,7 @@ namespace GarroTor.Logic.Net
                 // PDFs get a separate image type; the processor created above is not used.
                 return new NetPdfImage(_viewer, 0, _preview, 0);
             }
-            return new NetImage(_viewer, _preview, p);
+            return new NetImage(_viewer, _preview, p ?? GetProcessorByImageType(mode, FileType.Tiff));
         }
 
         public IScanner GetScanner(IniParametrs iniParams)
