@@ -78,8 +78,9 @@ namespace GarroTor.Logic.Pdf
         {
             if (_processing.LoadImageFromFile(fileName))
             {
-                // Page 0 is never the cached page, so this forces the preview to render the newly
-                // loaded document.
+                // Page 0 is never the cached page, so this forces the viewer and the preview to
+                // render page 1 of the newly loaded document.
+                _viewer.SetPage(0);
                 _preview.SetPage(0);
                 return true;
             }

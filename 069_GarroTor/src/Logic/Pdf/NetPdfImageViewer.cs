@@ -32,6 +32,8 @@ namespace GarroTor.Logic.Pdf
             // number first.
             if (GdPicturePdf == null || page == _currentPage)
                 return;
+            // Page 0 is never the cached page: it shows page 1 afresh, for a newly loaded document.
+            page = System.Math.Max(page, 1);
 
             // The previous bitmap is released before the new one is rendered; if selecting the
             // page then fails, the viewer keeps pointing at the released image.
