@@ -57,12 +57,11 @@ namespace Proxy
                 }
                 WriteLog(String.Format("Start: {0} {1}",  exe, args), 0);
                 ProcessStartInfo prinfo = new ProcessStartInfo(exe, args);
-                Process p = Process.Start(prinfo);
-                p.EnableRaisingEvents = true;
+                Process p = new Process { StartInfo = prinfo, EnableRaisingEvents = true };
                 p.Exited += new EventHandler(process_Exited);
-                // Blocks until process_Exited sets the shared event; the handler is attached after
-                // Start, so an exit before line 56 relies on Process raising Exited once
-                // EnableRaisingEvents is set on an already exited process.
+                p.Start();
+                // Blocks until process_Exited sets the shared event; the handler is attached before
+                // Start, so even a tool that exits at once cannot raise Exited unseen.
                 exited.WaitOne();
                 // A non-zero exit code from the tool becomes this program's exit code, and "" is
                 // returned so the caller's File.Exists check fails.
