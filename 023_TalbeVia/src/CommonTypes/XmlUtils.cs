@@ -160,13 +160,13 @@ namespace TalbeVia.CommonTypes
             paramSettings.Indent = true;
             paramSettings.Encoding = Encoding.UTF8;
 
+            XmlDocument document = new XmlDocument();
+            document.XmlResolver = null;
+            // The text is parsed before the writer opens and truncates the file, so invalid XML
+            // leaves an existing file unchanged; the saved file is reindented and encoded as UTF-8.
+            document.LoadXml(xml);
             using (XmlWriter writer = XmlWriter.Create(fileName, paramSettings))
             {
-                XmlDocument document = new XmlDocument();
-                document.XmlResolver = null;
-                // The text is parsed before saving so the file is reindented and encoded as UTF-8;
-                // invalid XML throws after the writer has already created the file.
-                document.LoadXml(xml);
                 document.Save(writer);
             }
         }
