@@ -1,5 +1,6 @@
 namespace TalbeVia.Tests.CommonTypes
 {
+    using System;
     using System.Collections.Generic;
     using System.Data;
     using System.IO;
@@ -20,6 +21,18 @@ namespace TalbeVia.Tests.CommonTypes
             context.WriteToStream(stream);
 
             Assert.Equal(lengthAfterFirstCall, stream.Length);
+        }
+
+        [Fact]
+        public void ANameWithoutADataSetAsTheLastEntryStillEndsTheStream()
+        {
+            var context = new WritingContextV1(new Dictionary<string, DataSet> { { "Result", null } }, default(StreamOptions));
+            var stream = new MemoryStream();
+
+            context.WriteToStream(stream);
+
+            var bytes = stream.ToArray();
+            Assert.Equal(23130, BitConverter.ToInt16(bytes, bytes.Length - 2));
         }
     }
 }

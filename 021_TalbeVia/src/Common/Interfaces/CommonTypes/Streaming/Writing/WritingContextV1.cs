@@ -126,8 +126,9 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
                         else
                         {
                             // Entries that are neither a holder, a name nor a data set are skipped
-                            // without writing anything.
-                            currentObject++;
+                            // without writing anything, as a completed object, so a skipped last
+                            // entry still ends the stream.
+                            state = State.ObjectCompleted;
                             continue;
                         }
                     }
