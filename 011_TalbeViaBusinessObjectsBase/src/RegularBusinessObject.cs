@@ -149,8 +149,8 @@ namespace TalbeVia.BusinessObjects.Base
       get
       {
         var dt = Attributes.GetDateTime(
-          "LastEditDate", DateTime.MinValue, DateTime.MinValue);
-        // Same mapping as CreationDate, read from the LastEditDate attribute.
+          "LastEditDateTime", DateTime.MinValue, DateTime.MinValue);
+        // Same mapping as CreationDate, read from the LastEditDateTime attribute.
         if (dt == DateTime.MinValue)
           return null;
         return dt;
