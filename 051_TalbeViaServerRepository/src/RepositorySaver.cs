@@ -542,7 +542,13 @@ namespace TalbeVia.Server.Repository
                 XmlUtils.AddAttribute(file, xmlNode, "column", field.Column, log);
             }
            
-            XmlUtils.AddAttribute(file, xmlNode, "join", field.Column, log);
+            // Writes the alias of the join the view field is read from; an entity with no root
+            // join gives none, and no join attribute is written.
+            var join = ((IServerViewAttribute)field).Join;
+            if (join != null)
+            {
+                XmlUtils.AddAttribute(file, xmlNode, "join", join.Alias, log);
+            }
 
             // Maps the name of the view field's type to the type string used in the XML. An empty
             // name leaves type as the empty string; any name not listed stops the whole save with
