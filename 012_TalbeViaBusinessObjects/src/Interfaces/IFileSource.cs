@@ -170,10 +170,6 @@ namespace TalbeVia.BusinessObjects.Interfaces
 		/// Распознавание введённых имён (MultipleValuesControl); value not given by any source; next free value.
 		/// </summary>
 		Normal,
-		/// <summary>
-		/// Автопоиск параметра фильтра, заданный не режимом On (TLDLblEditBtn); value not given by any source; next free value.
-		/// </summary>
-		Show,
 	}
 
 	/// <summary>
