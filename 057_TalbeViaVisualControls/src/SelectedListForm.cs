@@ -384,9 +384,9 @@ namespace TalbeVia.VisualControls
 
             if (LoadMode.MultiSelectMode)
             {
-                if (AvailableItems[0].PhysicalValue == null)
+                if (SelectedItems.Count == 0 || SelectedItems[0].PhysicalValue == null)
                     return Guid.Empty.ToString();
-                return AvailableItems[0].PhysicalValue.ToString();
+                return SelectedItems[0].PhysicalValue.ToString();
             }
 
             List<AttributeValue> range = AvailableGridSelectedItems;
