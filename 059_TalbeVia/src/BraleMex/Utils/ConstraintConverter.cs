@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using TalbeVia.Repository;
 using TalbeVia.WebServices.Server.Interfaces;
@@ -110,8 +111,11 @@ namespace BraleMex.Utils
                     return new NotConstraint(notChildConstraint);
                 case ItemsChoiceType.AND:
                 case ItemsChoiceType.OR:
-                    var groupConstraint = item as ConstraintGroups;
-                    return ToBMServiceConstraint(groupConstraint);
+                    var groupConstraint = ToBMServiceConstraint(item as ConstraintGroups);
+                    // The group is built as AND; an OR group takes its sub-constraints into an OR group.
+                    return itemChoice == ItemsChoiceType.OR
+                        ? new GroupConstraint(TalbeVia.Repository.ConstraintGroups.Or, groupConstraint.SubConstraints.ToArray())
+                        : groupConstraint;
                 default:
                     throw new InvalidOperationException("Неизвестное значение перечисления ItemsChoiceType");
             }

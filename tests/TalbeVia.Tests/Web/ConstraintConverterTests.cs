@@ -1,0 +1,32 @@
+using BraleMex.Utils;
+using TalbeVia.Repository;
+using TalbeVia.WebServices.Server.Interfaces;
+using Xunit;
+using WebGroup = TalbeVia.WebServices.Server.Interfaces.ConstraintGroups;
+
+namespace TalbeVia.Tests.Web
+{
+    /// <summary>
+    /// A web filter is turned into repository constraints; an OR group of conditions stays an OR group.
+    /// </summary>
+    public class ConstraintConverterTests
+    {
+        [Fact]
+        public void OrGroupBecomesAnOrGroupOfItsConditions()
+        {
+            var or = new WebGroup
+            {
+                Items = new object[] { new ConstraintFilter { FilterID = 3 }, new ConstraintFilter { FilterID = 4 } },
+                ItemsElementName = new[] { ItemsChoiceType.FILTER, ItemsChoiceType.FILTER }
+            };
+            var filter = new WebGroup { Items = new object[] { or }, ItemsElementName = new[] { ItemsChoiceType.OR } };
+
+            var result = ConstraintConverter.ToBMServiceConstraint(filter);
+
+            Assert.Equal(TalbeVia.Repository.ConstraintGroups.And, result.GroupType);
+            var group = Assert.IsType<GroupConstraint>(Assert.Single(result.SubConstraints));
+            Assert.Equal(TalbeVia.Repository.ConstraintGroups.Or, group.GroupType);
+            Assert.Equal(new long[] { 3, 4 }, new[] { ((FilterConstraint)group.SubConstraints[0]).ID, ((FilterConstraint)group.SubConstraints[1]).ID });
+        }
+    }
+}
