@@ -73,6 +73,7 @@ namespace BraleMex.Utils
                 case ItemsChoiceType.GREAT:
                 case ItemsChoiceType.IN:
                 case ItemsChoiceType.LESS:
+                case ItemsChoiceType.LIKE:
                 case ItemsChoiceType.NOTEQUAL:
                 case ItemsChoiceType.NOTGREAT:
                 case ItemsChoiceType.NOTLESS:
