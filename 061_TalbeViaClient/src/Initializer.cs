@@ -371,7 +371,7 @@ namespace TalbeVia.Client
 				ShowError("captionError", "errLoginUserName");
 			}
 			// Retries until it succeeds or the user cancels. Once CurrentUser is set, a retry
-			// skips the login prompt and only rebuilds the window or the offline database.
+			// skips the login prompt and only rebuilds the window.
 			do
 			{
 				try
@@ -416,9 +416,10 @@ namespace TalbeVia.Client
 					{
 						deputyStore.Remove();
 					}
-					if (!EnsureOfflineDatabase(loginData))
+					// The window is built and the splash is closed, so only the offline database is
+					// tried again, with the same login data.
+					while (!EnsureOfflineDatabase(loginData))
 					{
-						continue;
 					}
 					Log.InfoFormat("InitializeApplication: инициализация завершена, общее время {0}", DateTime.UtcNow - _startTime);
 				}
