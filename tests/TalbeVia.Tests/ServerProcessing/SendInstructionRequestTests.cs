@@ -27,7 +27,7 @@ namespace TalbeVia.Tests.ServerProcessing
                 var name = invocation.Method.Name;
                 var type = invocation.Method.ReturnType;
                 if (name == "GetAttribute")
-                    invocation.ReturnValue = Proxies.CreateInterfaceProxyWithoutTarget<IServerAttribute>(new Named((string)invocation.Arguments[0]));
+                    invocation.ReturnValue = Proxies.CreateInterfaceProxyWithoutTarget<IServerAttribute>(new SignDocumentRequestTests.Named((string)invocation.Arguments[0]));
                 else if (name == "FindEntityByType")
                     invocation.ReturnValue = null;
                 else if (name == "ProcessRequest")
@@ -49,25 +49,6 @@ namespace TalbeVia.Tests.ServerProcessing
                     table.LoadDataRow(new object[] { "Mailgroup" });
                 table.FinalFlush();
                 receiver.Completed(0);
-            }
-        }
-
-        private class Named : IInterceptor
-        {
-            private readonly string _name;
-
-            public Named(string name)
-            {
-                _name = name;
-            }
-
-            public void Intercept(IInvocation invocation)
-            {
-                var type = invocation.Method.ReturnType;
-                if (invocation.Method.Name == "get_Name")
-                    invocation.ReturnValue = _name;
-                else if (type.IsValueType && type != typeof(void))
-                    invocation.ReturnValue = System.Activator.CreateInstance(type);
             }
         }
 

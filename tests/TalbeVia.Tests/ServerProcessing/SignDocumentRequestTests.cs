@@ -57,7 +57,7 @@ namespace TalbeVia.Tests.ServerProcessing
             }
         }
 
-        private class Named : IInterceptor
+        internal class Named : IInterceptor
         {
             private readonly string _name;
 
