@@ -77,7 +77,7 @@ namespace TalbeVia.Server.DataLayer
         log.Debug("Метод ProcessRequest(), выход");
         return;
       }
-      var adjusted = AdjustRequest(transaction, request, receiver);
+      var adjusted = AdjustRequest(transaction, request, receiver, requestID);
       if (adjusted == null)
       {
         log.DebugFormat("ProcessRequest. Adjusted request {0} is empty.", request);
@@ -143,14 +143,15 @@ namespace TalbeVia.Server.DataLayer
     /// <param name="transaction">транзакция</param>
     /// <param name="sourceRequest"></param>
     /// <param name="receiver"></param>
+    /// <param name="requestID">уникальный идентификатор запроса</param>
     /// <returns></returns>
-    private DataRequest AdjustRequest(ITransactionEntry transaction, DataRequest sourceRequest, IServerDataReceiver receiver)
+    private DataRequest AdjustRequest(ITransactionEntry transaction, DataRequest sourceRequest, IServerDataReceiver receiver, long requestID)
     {
       var readRequest = BuildReadRequest(sourceRequest);
       var collector = new SyncDataCollector();
       base.ProcessRequest(transaction, readRequest, collector, 0);
       collector.WaitForCompletion();
-      return PostProcessRequest(transaction, sourceRequest, collector, receiver);
+      return PostProcessRequest(transaction, sourceRequest, collector, receiver, requestID);
     }
 
     /// <summary>
@@ -235,8 +236,9 @@ namespace TalbeVia.Server.DataLayer
     /// <param name="sourceRequest">исходный запрос</param>
     /// <param name="collector">Результат выборки</param>
     /// <param name="receiver">получатель данных удаления</param>
+    /// <param name="requestID">уникальный идентификатор запроса</param>
     /// <returns></returns>
-    private DataRequest PostProcessRequest(ITransactionEntry transaction, DataRequest sourceRequest, SyncDataCollector collector, IServerDataReceiver receiver)
+    private DataRequest PostProcessRequest(ITransactionEntry transaction, DataRequest sourceRequest, SyncDataCollector collector, IServerDataReceiver receiver, long requestID)
     {
       if (collector.DataTable == null || collector.DataTable.Rows.Count == 0)
       {
@@ -274,7 +276,7 @@ namespace TalbeVia.Server.DataLayer
         }
         // Per-row requests carry no userData, so their processing below sees no user.
         var delRequest = new DataRequest(DataRequest.DELETE, delQuery);
-        base.ProcessRequest(transaction, delRequest, wrapper, 0);
+        base.ProcessRequest(transaction, delRequest, wrapper, requestID);
       }
       // Any cancellation during the loop aborts the whole request; rows already deleted depend on
       // the transaction rolling back.

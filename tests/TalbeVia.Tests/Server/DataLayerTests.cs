@@ -242,14 +242,26 @@ namespace TalbeVia.Tests.Server
         }
 
         /// <summary>
-        /// The database as the delete filter's read sees it: a table without rows.
+        /// The database as the delete filter sees it: a read gives a table of Rows rows (none by
+        /// default), a delete gives the light data of one row.
         /// </summary>
-        private class NothingFound : EmptyDataRequestFilter
+        private class RowsFound : EmptyDataRequestFilter
         {
+            public int Rows;
+
             public override void ProcessRequest(ITransactionEntry transaction, DataRequest request, IServerDataReceiver receiver, long requestID)
             {
+                if (request.Action == DataRequest.DELETE)
+                {
+                    receiver.TakeDataLight(requestID, new Dictionary<CompoundKey, ILightData> { { new CompoundKey(1L), null } });
+                    receiver.Completed(requestID);
+                    return;
+                }
                 var table = receiver.GetDataWriter(requestID).GetTableWriter(request.DataTableName);
+                table.AddColumn("ID", typeof(long));
                 table.CompleteHeader();
+                for (long row = 1; row <= Rows; row++)
+                    table.LoadDataRow(new object[] { row });
                 table.FinalFlush();
                 receiver.Completed(requestID);
             }
@@ -258,7 +270,7 @@ namespace TalbeVia.Tests.Server
         [Fact]
         public void DeleteThatMatchesNothingCompletesTheCallersRequest()
         {
-            var filter = new DeleteRequestFilter { NextFilter = new NothingFound() };
+            var filter = new DeleteRequestFilter { NextFilter = new RowsFound() };
             var request = new DataRequest(DataRequest.DELETE, new DeleteQuery(Entity("DOCUMENT"))) { userData = User(42) };
             request.Query.Hints.SkipRightConstraintsApply = true;
             var receiver = new Members();
@@ -266,6 +278,19 @@ namespace TalbeVia.Tests.Server
             filter.ProcessRequest(null, request, Proxies.CreateInterfaceProxyWithoutTarget<IServerDataReceiver>(receiver), 17);
 
             Assert.Equal(new[] { "Completed(17)" }, receiver.Calls);
+        }
+
+        [Fact]
+        public void DeleteThatMatchesSeveralRowsGivesTheirDataUnderTheCallersRequest()
+        {
+            var filter = new DeleteRequestFilter { NextFilter = new RowsFound { Rows = 2 } };
+            var request = new DataRequest(DataRequest.DELETE, new DeleteQuery(Entity("DOCUMENT"))) { userData = User(42) };
+            request.Query.Hints.SkipRightConstraintsApply = true;
+            var receiver = new Members();
+
+            filter.ProcessRequest(null, request, Proxies.CreateInterfaceProxyWithoutTarget<IServerDataReceiver>(receiver), 17);
+
+            Assert.Equal(new[] { "TakeDataLight(17", "Completed(17)" }, receiver.Calls.Select(call => call.Split(',')[0]));
         }
     }
 }
