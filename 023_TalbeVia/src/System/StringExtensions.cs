@@ -406,8 +406,11 @@ namespace System
         public static string Replace(this string original, string oldValue, string newValue, StringComparison comparisonType)
         {
             int startIndex = 0;
-            // Matches using the supplied comparison. An empty oldValue would match at every
-            // position without advancing, so the loop would never end.
+            // An empty oldValue would match at every position without advancing, so it is refused
+            // as string.Replace refuses it.
+            if (oldValue == string.Empty)
+                throw new ArgumentException("String cannot be of zero length.", "oldValue");
+            // Matches using the supplied comparison.
             int index = original.IndexOf(oldValue, comparisonType);
 
             StringBuilder output = new StringBuilder(original.Length + 100);
