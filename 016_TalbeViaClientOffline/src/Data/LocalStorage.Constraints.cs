@@ -65,8 +65,8 @@ namespace TalbeVia.Client.Offline.Data {
 				} else {
 					var valuesCast = values.Cast<object>().ToList();
 					// The type of the first element decides how the whole list is rendered. An
-					// empty list makes First() throw InvalidOperationException.
-					var firstValueType = valuesCast.First().GetType();
+					// empty list has no type and gives no parameters, so "IN ()" matches nothing.
+					var firstValueType = valuesCast.Count == 0 ? null : valuesCast.First().GetType();
 					if(firstValueType == typeof(int) || firstValueType == typeof(long) || firstValueType == typeof(decimal) || firstValueType == typeof(double) || firstValueType == typeof(float)) {
 						// Numeric lists are written into the SQL as comma-separated literals, with
 						// no parameters.
