@@ -34,5 +34,17 @@ namespace TalbeVia.Tests.CommonTypes
             var bytes = stream.ToArray();
             Assert.Equal(23130, BitConverter.ToInt16(bytes, bytes.Length - 2));
         }
+
+        [Fact]
+        public void LooseTablesAreWrittenToTheEndWhenSentTablesAreRemoved()
+        {
+            var context = new WritingContextV1(StreamOptions.RemoveSentTable, new DataTable("First"), new DataTable("Second"));
+            var stream = new MemoryStream();
+
+            context.WriteToStream(stream);
+
+            var bytes = stream.ToArray();
+            Assert.Equal(23130, BitConverter.ToInt16(bytes, bytes.Length - 2));
+        }
     }
 }

@@ -516,11 +516,11 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
         /// </summary>
         internal class TablesHolder : ITablesHolder
         {
-            private DataTable[] _dataTables;
+            private List<DataTable> _dataTables;
 
             public TablesHolder(params DataTable[] dataTables)
             {
-                _dataTables = dataTables;
+                _dataTables = new List<DataTable>(dataTables);
             }
 
             #region ITablesHolder Members
@@ -537,8 +537,8 @@ namespace TalbeVia.Common.Interfaces.CommonTypes.Streaming.Writing
 
             public IList<DataTable> Tables
             {
-                // The array is returned as the list, so RemoveAt throws NotSupportedException;
-                // RemoveSentTable cannot be used with loose tables.
+                // The holder's own copy of the tables is returned, so RemoveSentTable removes a
+                // sent table from it and leaves the caller's array as it was.
                 get { return _dataTables; }
             }
 
