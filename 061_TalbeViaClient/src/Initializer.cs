@@ -371,13 +371,14 @@ namespace TalbeVia.Client
 				ShowError("captionError", "errLoginUserName");
 			}
 			// Retries until it succeeds or the user cancels. Once CurrentUser is set, a retry
-			// skips the login prompt and only rebuilds the window.
+			// skips the login prompt and only rebuilds the window, with the login data kept from
+			// the pass that logged in.
+			ConnectionData loginData = null;
 			do
 			{
 				try
 				{
 					_startTime = DateTime.UtcNow;
-					ConnectionData loginData = null;
 					if (ObjectManager.Instance.CurrentUser == null)
 					{
 						loginData = Login();
