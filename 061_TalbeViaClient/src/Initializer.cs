@@ -370,16 +370,16 @@ namespace TalbeVia.Client
 			{
 				ShowError("captionError", "errLoginUserName");
 			}
-			// Retries until it succeeds or the user cancels. Once CurrentUser is set, a retry
-			// skips the login prompt and only rebuilds the window, with the login data kept from
-			// the pass that logged in.
+			// Retries until it succeeds or the user cancels. After an error a retry keeps the
+			// login data of the pass that logged in and skips the login prompt; after a failed
+			// main window it shows the prompt again, where the user can cancel.
 			ConnectionData loginData = null;
 			do
 			{
 				try
 				{
 					_startTime = DateTime.UtcNow;
-					if (ObjectManager.Instance.CurrentUser == null)
+					if (loginData == null)
 					{
 						loginData = Login();
 						if (loginData == null)
@@ -403,6 +403,9 @@ namespace TalbeVia.Client
 					}
 					if (!CreateMainWindow())
 					{
+						// Like a failed quick login, the next pass shows the full login dialog.
+						loginData = null;
+						_loginForm.LoginMode = LoginForm.LoginModeType.Full;
 						continue;
 					}
 					CloseSplash();
