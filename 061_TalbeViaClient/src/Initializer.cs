@@ -364,6 +364,14 @@ namespace TalbeVia.Client
 			return frm.ShowDialog();
 		}
 
+		private DialogResult ShowLastModeWasInDeputySync(string deputyUserName)
+		{
+			using (LastModeWasInDeputyMessageBox frm = new LastModeWasInDeputyMessageBox(deputyUserName))
+			{
+				return frm.ShowDialog(_splashForm);
+			}
+		}
+
 		private void InitializeApplication(object state)
 		{
 			if (_userNameEmptyParameter)
@@ -449,29 +457,27 @@ namespace TalbeVia.Client
 				deputyLogger.ShowError(null);
 				return deputyLogger.ContinueInitialization;
 			}
-			using (LastModeWasInDeputyMessageBox frm = new LastModeWasInDeputyMessageBox(deputyUserName))
+			// Asked on the GUI thread, over the splash. Any answer but Yes returns true, and
+			// startup goes on as the signed-in user.
+			if ((DialogResult)InvokeMethod(new Func<string, DialogResult>(ShowLastModeWasInDeputySync), new object[] { deputyUserName }) == DialogResult.Yes)
 			{
-				// Any answer but Yes returns true, and startup goes on as the signed-in user.
-				if (frm.ShowDialog() == DialogResult.Yes)
+				DeputyModeLogger logger = new DeputyModeLogger(null, this, deputyUserName);
+				ThreadTuple result = new ThreadTuple
 				{
-					DeputyModeLogger logger = new DeputyModeLogger(null, this, deputyUserName);
-					ThreadTuple result = new ThreadTuple
+					State = true
+				};
+				// Send runs synchronously, so result.State is final when read below. It stays
+				// true unless deputy setup fails, and then the logger decides whether startup
+				// continues.
+				SessionContext.CurrentContext.DataSource.SyncronizationContext.Send(delegate(object state)
+				{
+					ObjectManager objectManager = ObjectManager.Instance as ObjectManager;
+					if (!objectManager.SetupDeputyUser(deputyObjId, logger))
 					{
-						State = true
-					};
-					// Send runs synchronously, so result.State is final when read below. It stays
-					// true unless deputy setup fails, and then the logger decides whether startup
-					// continues.
-					SessionContext.CurrentContext.DataSource.SyncronizationContext.Send(delegate(object state)
-					{
-						ObjectManager objectManager = ObjectManager.Instance as ObjectManager;
-						if (!objectManager.SetupDeputyUser(deputyObjId, logger))
-						{
-							(state as ThreadTuple).State = logger.ContinueInitialization;
-						}
-					}, result);
-					return result.State;
-				}
+						(state as ThreadTuple).State = logger.ContinueInitialization;
+					}
+				}, result);
+				return result.State;
 			}
 			return true;
 		}
