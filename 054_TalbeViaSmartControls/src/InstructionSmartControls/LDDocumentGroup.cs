@@ -484,7 +484,7 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
 
             var doc = InstructionDataProvider.AttachedDocument;
 
-            if (!doc.Contains(childListName))
+            if (doc == null || !doc.Contains(childListName))
                 return;
 
             // The attached document is loaded before its file list is read; without content
