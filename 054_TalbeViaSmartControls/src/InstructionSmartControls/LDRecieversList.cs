@@ -323,7 +323,8 @@ namespace TalbeVia.SmartControls.InstructionSmartControls
         {
             // The list stays hidden unless a link with this ID is found and focused.
             Visible = false;
-            this.RecieverListFill(InstructionDataProvider.SelectedUserRows, instructionDataProvider.DisplayedInstructionObject["FILES"]);
+            // As in SetExecutiveFont, a null selection fills an empty list.
+            this.RecieverListFill(InstructionDataProvider.SelectedUserRows ?? new ReceiverCollection(), instructionDataProvider.DisplayedInstructionObject["FILES"]);
             foreach (Control c in ldPanel1.Controls)
             {
                 if (c is LDHyperLinkEdit)
