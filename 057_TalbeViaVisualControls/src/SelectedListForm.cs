@@ -1110,7 +1110,11 @@ namespace TalbeVia.VisualControls
 
             AvailableItems.Clear();
             treeViewEnabledElements.Nodes.Clear();
+            // SetEnabledObjects keeps the filtered list it is given; the full list is put back,
+            // so the next type chosen is filtered from all entries again.
+            var allObjects = _enableObjectsList;
             SetEnabledObjects(objects);
+            _enableObjectsList = allObjects;
         }
 
         /// <summary>
