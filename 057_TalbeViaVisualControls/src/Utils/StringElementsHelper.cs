@@ -96,11 +96,13 @@ namespace TalbeVia.VisualControls.Utils
 		{
 			int start = GetElementStartIndex(text, index, false);
 			int end = GetElementEndIndex(text, index);
-			// The separator that ends the element is consumed with it, so the text after it is
-			// appended directly.
+			// The separator that ends the element is consumed with it and put back after the new
+			// element, so the new element stays apart from the text after it.
+			bool separatorConsumed = false;
 			if (end < text.Length && text[end] == ElementsSeparator)
 			{
 				end++;
+				separatorConsumed = true;
 			}
 			
 			StringBuilder newStr = new StringBuilder(text.Substring(0, start));
@@ -112,8 +114,12 @@ namespace TalbeVia.VisualControls.Utils
 			}
 			newStr.Append(element.Trim());
 			// The cursor goes right after the inserted element and before the remaining text; "a;
-			// b;c" at index 4 with "X" gives "a; Xc" and 4.
+			// b;c" at index 4 with "X" gives "a; X;c" and 4.
 			newIndex = newStr.Length;
+			if (separatorConsumed)
+			{
+				newStr.Append(ElementsSeparator);
+			}
 			newStr.Append(text.Substring(end));            
 			return newStr.ToString();
 		}
