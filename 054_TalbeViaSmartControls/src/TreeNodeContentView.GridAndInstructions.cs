@@ -617,7 +617,8 @@ namespace TalbeVia.SmartControls {
         /// <summary>
         /// Two passes over the selection. The first locks every instruction and stops at the first
         /// failed lock, before any replacement is made. Instructions locked before that failure
-        /// stay locked. The second pass works only on instructions in State 2 or 3.
+        /// are unlocked again. The second pass works only on instructions in State 2 or 3; the
+        /// instructions it opens no replacement for are unlocked after it.
         /// </summary>
         public void InstructionReplace() {
             var instructions = new List<Instruction>();
@@ -628,6 +629,8 @@ namespace TalbeVia.SmartControls {
                 if (inst != null)
                     if (inst.LockInstruction() < 0) {
                         ResourceMessageBox.ShowError(this, "errInstructionReplaceLock");
+                        foreach (var locked in instructions)
+                            locked.UnLockInstruction();
                         return;
                     } else {
                         instructions.Add(inst);
@@ -657,8 +660,12 @@ namespace TalbeVia.SmartControls {
                     if (instr.DocumentBinding == DocumentBindingMode.Default)
                         instr.DocumentBinding = DocumentBindingMode.Brief;
                     WindowManager.OpenNewInstruction(instr, null);
+                    // The opened replacement keeps the lock of the instruction it replaces.
+                    instructions.Remove(inst);
                 }
             }
+            foreach (var locked in instructions)
+                locked.UnLockInstruction();
         }
 
         /// <summary>
