@@ -653,7 +653,7 @@ namespace TalbeVia.SmartControls
                     // Only files under the configured folder are deleted from disk once added. A
                     // file that cannot be deleted stays and is listed. Files from elsewhere are
                     // reported as not unsorted.
-                    if (item.StartsWith(unsortedFolder, true, null))
+                    if (item.StartsWith(unsortedFolder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, true, null))
                     {
                         try
                         {
