@@ -46,5 +46,19 @@ namespace TalbeVia.Tests.Reporting
 
             Assert.Equal(ReportState.Error, report.State);
         }
+
+        [Fact]
+        public void AReportWhosePreparationFailsIsAnsweredCompletedWithError()
+        {
+            var storage = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbStorage>(new Storage());
+            var maket = new MemoryStream(Encoding.UTF8.GetBytes("<Report><Dictionary><MsSqlDataConnection Name=\"Db\" ConnectionString=\"\" /></Dictionary></Report>"));
+            var report = (IReport)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportProxy", true),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { Guid.NewGuid(), maket, new ReportParameter[0], 1L, storage, null }, null);
+            var processor = (IReportsProcessor)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportsProcessor", true));
+
+            var answer = processor.Process(report).Result;
+
+            Assert.Equal(CompletionStatus.CompletedWithError, answer.Status);
+        }
     }
 }
