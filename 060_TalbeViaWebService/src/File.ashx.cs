@@ -95,9 +95,9 @@ namespace TalbeVia.WebService
                             context.Response.SetStatus(HttpStatusCode.BadRequest, Messages.MsgNotFileContent);
                             return;
                         }
-                        // From here the guid text goes through the same conversion and zero check
-                        // as a numeric ID.
-                        fileIdStr = guidStr;
+                        // From here the number the guid holds goes through the same conversion and
+                        // zero check as a numeric ID.
+                        fileIdStr = GuidHelper.GetStringValueFromGuid(guidStr);
                     }
                     CommonUtils.TryConvertTo(fileIdStr, out fileId);
                     // Only the converted value is checked, not what TryConvertTo returns, so an ID
