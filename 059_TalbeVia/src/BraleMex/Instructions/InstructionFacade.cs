@@ -409,7 +409,7 @@ namespace BraleMex.Instructions
 
             // песочница выполнит
             if (mainInstructionRow.AsInt("InstructionTypeID") == (int) WorkFlowTypes.Sandbox &&
-                HasReadAccess4ParentInstruction(connection, instructionId, mainInstructionRow, ui))
+                HasReadAccess4ParentInstruction(connection, instructionId, mainInstructionRow.AsInt("ParentID"), ui))
                 return true;
 
             //исполнители
@@ -427,9 +427,8 @@ namespace BraleMex.Instructions
         /// found gives false.
         /// </summary>
         private static bool HasReadAccess4ParentInstruction(
-            ITalbeViaConnection connection, long instructionId, DataRow mainInstructionRow, UserInfo ui)
+            ITalbeViaConnection connection, long instructionId, int parentID, UserInfo ui)
         {
-            var parentID = mainInstructionRow.AsInt("ParentID");
             DataRow originalInstRow = GetOriginalInstructionRow(connection, instructionId, parentID, true);
             if (originalInstRow == null)
                 return false;
@@ -1023,8 +1022,8 @@ namespace BraleMex.Instructions
             if (IsAnyUser(curentUser.UserId, curentUser.ReceiverDepartments, creator, instructionRow))
                 return;
 
-            if (instructionRow.AsInt("InstructionTypeID") == (int) WorkFlowTypes.Sandbox &&
-                HasReadAccess4ParentInstruction(connection, instructionId, instructionRow, curentUser))
+            if (instructionRow.AsInt("F_INSTRUCTIONTYPE") == (int) WorkFlowTypes.Sandbox &&
+                HasReadAccess4ParentInstruction(connection, instructionId, instructionRow.AsInt("F_ParentID"), curentUser))
                 return;
 
             int orgId = instructionRow.F_RECEIVER.ConvertTo<int>();
