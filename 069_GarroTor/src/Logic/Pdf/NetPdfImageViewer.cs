@@ -35,13 +35,12 @@ namespace GarroTor.Logic.Pdf
             // Page 0 is never the cached page: it shows page 1 afresh, for a newly loaded document.
             page = System.Math.Max(page, 1);
 
-            // The previous bitmap is released before the new one is rendered; if selecting the
-            // page then fails, the viewer keeps pointing at the released image.
-            if(GdImage!=0)
-                Viewer.ReleaseGdPictureImage(GdImage);
-
+            // The previous bitmap is released only once the new page is selected, just before the
+            // new one is rendered; if selecting the page fails, the shown page stays as it is.
             if (GdPicturePdf.SelectPage(page) == GdPictureStatus.OK)
             {
+                if(GdImage!=0)
+                    Viewer.ReleaseGdPictureImage(GdImage);
 				_gdImage = GdPicturePdf.RenderPageToGdPictureImageEx(NetPdfImage.RENDER_RESOLUTION, true);
                 _currentPage = page;
                 Viewer.DisplayFromGdPictureImage(_gdImage);
