@@ -195,9 +195,11 @@ namespace GarroTor.Logic.Net
         /// <param name="image"> изображение</param>
         public override bool InsertPage(int page, Bitmap image)
         {
-            // The image made from the bitmap is not released here after insertion.
+            // The image made from the bitmap is copied into the document, so it is released after insertion.
             var handle = NetImagingCreator.Create(image);
-            return Processor.TiffInsertPageFromGdPictureImage(GdImage, page, handle) == GdPictureStatus.OK;
+            var stat = Processor.TiffInsertPageFromGdPictureImage(GdImage, page, handle);
+            Processor.ReleaseGdPictureImage(handle);
+            return stat == GdPictureStatus.OK;
         }
 
         /// <summary>
