@@ -9,6 +9,7 @@ using System.IO;
 using TalbeVia.BusinessObjects.Interfaces;
 using TalbeVia.CommonTypes.ServerTypes;
 using System.Reflection;
+using TalbeVia.Repository;
 
 namespace TalbeVia.BusinessObjects.Utils.CustomFilter
 {
@@ -77,6 +78,18 @@ namespace TalbeVia.BusinessObjects.Utils.CustomFilter
 					case Operations.Equal: result = result.Eq(condition.AttributeName, condition.Value);
 						break;
 					case Operations.NotEqual: result = result.Not().Eq(condition.AttributeName, condition.Value);
+						break;
+					case Operations.Less: result = result.Op(condition.AttributeName, "<", condition.Value);
+						break;
+					case Operations.NotLess: result = result.Op(condition.AttributeName, ">=", condition.Value);
+						break;
+					case Operations.Great: result = result.Op(condition.AttributeName, ">", condition.Value);
+						break;
+					case Operations.NotGreat: result = result.Op(condition.AttributeName, "<=", condition.Value);
+						break;
+					case Operations.IsNull: result = result.Op(new AttributeConstraint(ConstraintOperations.IsNull, condition.AttributeName, null));
+						break;
+					case Operations.NotIsNull: result = result.Op(new AttributeConstraint(ConstraintOperations.IsNotNull, condition.AttributeName, null));
 						break;
 				}
 				switch (condition.Group)

@@ -337,6 +337,8 @@ namespace TalbeVia.BusinessObjects.Utils.Queries
                                                                comp == CompareResultEnum.FirstGreater;
                 case ConstraintOperations.EG: return comp == CompareResultEnum.Equal;
                 case ConstraintOperations.EG_NOT: return comp != CompareResultEnum.Equal;
+                case ConstraintOperations.IsNull: return value == null;
+                case ConstraintOperations.IsNotNull: return value != null;
                 default: throw new QueryException(log, "Не поддерживаемая операция {0}", oper);
             }
         }
