@@ -14,8 +14,9 @@ namespace TalbeVia.Reporting.Server
 
     /// <summary>
     /// Runs each report on a pool task and answers through a TaskCompletionSource. The answer
-    /// carries the report stream when preparation ends within WaitingTimeout (a failed or
-    /// canceled report gets its status and no stream), otherwise CompletedOnServer. Reports not returned in the answer are handed out through ReportReady.
+    /// carries the report stream when preparation ends within WaitingTimeout (a failed report
+    /// gets its status and no stream), otherwise CompletedOnServer. Reports not returned in the
+    /// answer are handed out through ReportReady.
     /// </summary>
     class ReportsProcessor : IReportsProcessor
     {
@@ -185,7 +186,7 @@ namespace TalbeVia.Reporting.Server
                 Stream reportStream = null;
                 try
                 {
-                    reportStream = report.State == CommonTypes.Reports.ReportState.Ready ? report.GetReportStream() : Stream.Null;
+                    reportStream = report.State == CommonTypes.Reports.ReportState.Error ? Stream.Null : report.GetReportStream();
                     var completionStatus = GetReportCompletionStatus(report);
                     resultIsSeted = context.TrySetResult(completionStatus, reportStream);
                 }
