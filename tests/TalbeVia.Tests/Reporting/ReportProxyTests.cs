@@ -34,13 +34,19 @@ namespace TalbeVia.Tests.Reporting
             }
         }
 
-        [Fact]
-        public void AConnectionThatCannotBeSetEndsPrepareInTheErrorState()
+        /// <summary>A report on one database connection whose connection string cannot be set.</summary>
+        private static IReport ReportWithFailingConnection()
         {
             var storage = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbStorage>(new Storage());
             var maket = new MemoryStream(Encoding.UTF8.GetBytes("<Report><Dictionary><MsSqlDataConnection Name=\"Db\" ConnectionString=\"\" /></Dictionary></Report>"));
-            var report = (IReport)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportProxy", true),
+            return (IReport)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportProxy", true),
                 BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { Guid.NewGuid(), maket, new ReportParameter[0], 1L, storage, null }, null);
+        }
+
+        [Fact]
+        public void AConnectionThatCannotBeSetEndsPrepareInTheErrorState()
+        {
+            var report = ReportWithFailingConnection();
 
             report.Prepare();
 
@@ -50,10 +56,7 @@ namespace TalbeVia.Tests.Reporting
         [Fact]
         public void AReportWhosePreparationFailsIsAnsweredCompletedWithError()
         {
-            var storage = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbStorage>(new Storage());
-            var maket = new MemoryStream(Encoding.UTF8.GetBytes("<Report><Dictionary><MsSqlDataConnection Name=\"Db\" ConnectionString=\"\" /></Dictionary></Report>"));
-            var report = (IReport)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportProxy", true),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { Guid.NewGuid(), maket, new ReportParameter[0], 1L, storage, null }, null);
+            var report = ReportWithFailingConnection();
             var processor = (IReportsProcessor)Activator.CreateInstance(typeof(IReport).Assembly.GetType("TalbeVia.Reporting.Server.ReportsProcessor", true));
 
             var answer = processor.Process(report).Result;
