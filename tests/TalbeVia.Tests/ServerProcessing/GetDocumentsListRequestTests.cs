@@ -1,5 +1,6 @@
 namespace TalbeVia.Tests.ServerProcessing
 {
+    using System.Collections.Generic;
     using System.Linq;
     using Castle.DynamicProxy;
     using TalbeVia.Server.DataLayer;
@@ -13,11 +14,11 @@ namespace TalbeVia.Tests.ServerProcessing
 
         /// <summary>
         /// A database that knows every entity and attribute asked for and holds no rows, so no
-        /// register is open to anyone.
+        /// register is open to anyone; a derived database may give one row.
         /// </summary>
-        private class EmptyDatabase : IInterceptor
+        internal class EmptyDatabase : IInterceptor
         {
-            public void Intercept(IInvocation invocation)
+            public virtual void Intercept(IInvocation invocation)
             {
                 var type = invocation.Method.ReturnType;
                 if (invocation.Method.Name == "get_Name")
@@ -30,12 +31,22 @@ namespace TalbeVia.Tests.ServerProcessing
                     invocation.ReturnValue = System.Activator.CreateInstance(type);
             }
 
-            private static void Answer(DataRequest request, IServerDataReceiver receiver)
+            /// <summary>The one row a read of these columns finds, or null for none.</summary>
+            protected virtual object[] Row(IList<string> columns)
             {
-                var table = receiver.GetDataWriter(0).GetTableWriter(request.DataTableName);
-                foreach (var column in ((IReadQuery)request.Query).Attributes.Select(a => a.Attribute.Name))
+                return null;
+            }
+
+            private void Answer(DataRequest request, IServerDataReceiver receiver)
+            {
+                var table = receiver.GetDataWriter(0).GetTableWriter(request.DataTableName ?? "DATA");
+                var columns = ((IReadQuery)request.Query).Attributes.Select(a => a.Attribute.Name).ToList();
+                foreach (var column in columns)
                     table.AddColumn(column, typeof(string));
                 table.CompleteHeader();
+                var row = Row(columns);
+                if (row != null)
+                    table.LoadDataRow(row);
                 table.FinalFlush();
                 receiver.Completed(0);
             }

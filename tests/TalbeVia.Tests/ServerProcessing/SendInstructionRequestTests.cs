@@ -1,5 +1,6 @@
 namespace TalbeVia.Tests.ServerProcessing
 {
+    using System.Collections.Generic;
     using System.Linq;
     using Castle.DynamicProxy;
     using TalbeVia.Common.Interfaces.Exceptions;
@@ -20,35 +21,22 @@ namespace TalbeVia.Tests.ServerProcessing
         /// A database that knows every entity and attribute asked for. Any object read there is a
         /// mailing group that was not expanded; every other read finds no rows.
         /// </summary>
-        private class MailingGroupDatabase : IInterceptor
+        private class MailingGroupDatabase : GetDocumentsListRequestTests.EmptyDatabase
         {
-            public void Intercept(IInvocation invocation)
+            public override void Intercept(IInvocation invocation)
             {
                 var name = invocation.Method.Name;
-                var type = invocation.Method.ReturnType;
                 if (name == "GetAttribute")
                     invocation.ReturnValue = Proxies.CreateInterfaceProxyWithoutTarget<IServerAttribute>(new SignDocumentRequestTests.Named((string)invocation.Arguments[0]));
                 else if (name == "FindEntityByType")
                     invocation.ReturnValue = null;
-                else if (name == "ProcessRequest")
-                    Answer(invocation.Arguments.OfType<DataRequest>().Single(), invocation.Arguments.OfType<IServerDataReceiver>().Single());
-                else if (type.IsInterface)
-                    invocation.ReturnValue = Proxies.CreateInterfaceProxyWithoutTarget(type, this);
-                else if (type.IsValueType && type != typeof(void))
-                    invocation.ReturnValue = System.Activator.CreateInstance(type);
+                else
+                    base.Intercept(invocation);
             }
 
-            private static void Answer(DataRequest request, IServerDataReceiver receiver)
+            protected override object[] Row(IList<string> columns)
             {
-                var table = receiver.GetDataWriter(0).GetTableWriter(request.DataTableName ?? "DATA");
-                var columns = ((IReadQuery)request.Query).Attributes.Select(a => a.Attribute.Name).ToList();
-                foreach (var column in columns)
-                    table.AddColumn(column, typeof(string));
-                table.CompleteHeader();
-                if (columns.SequenceEqual(new[] { "TypeName" }))
-                    table.LoadDataRow(new object[] { "Mailgroup" });
-                table.FinalFlush();
-                receiver.Completed(0);
+                return columns.SequenceEqual(new[] { "TypeName" }) ? new object[] { "Mailgroup" } : null;
             }
         }
 
