@@ -1232,9 +1232,9 @@ namespace TalbeVia.VisualControls
         /// </summary>
         private void TreeViewElementMouseDoubleClick(object sender, EventArgs e)
         {
-            // In single-select mode a double click closes with OK at once.
+            // In single-select mode a double click takes the focused node as the OK button does.
             if (!LoadMode.MultiSelectMode)
-                DialogResult = DialogResult.OK;
+                buttonOK_Click(sender, e);
             else
                 buttonSelectElement_Click(null, null);
         }
