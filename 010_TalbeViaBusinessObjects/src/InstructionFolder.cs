@@ -860,31 +860,33 @@ namespace TalbeVia.BusinessObjects
             SaveLocally();
 
             // The vocabulary lists are put into bulk update while the new folder is created and
-            // registered. If creation throws, the EndUpdate below is not reached.
+            // registered. The update ends even when creation throws.
             if( State == ObjectState.New ) {
                 ( ( IViewableObject )VocabulariesLists.Instance ).BeginUpdate();
-
-                NameValueCollection attributes = new NameValueCollection();
-                attributes.Add( "Name", ( string ) Attributes[ "Name" ] );
-                attributes[ "ParentID" ] = Attributes.GetLong( "ParentID" ).ToString();
-                long curUser = ObjectManager.Instance.CurrentUser.UserID;
-                attributes[ "OwnerID" ] = curUser.ToString( CultureInfo.InvariantCulture );
-                attributes[ "ID" ] = Attributes.GetLong( "ID" ).ToString( CultureInfo.InvariantCulture );
-                long filterID = Attributes.GetLong( "FILTER" );
-                // FILTER is sent only when it converts to a positive number. Otherwise the new
-                // folder is created without a filter.
-                if( filterID > 0 )
-                    attributes[ "FILTER" ] = filterID.ToString( CultureInfo.InvariantCulture );
-                attributes[ "OperTypes" ] = FolderTypeList;
-                Guid new_id = Guid.Empty;
-                new_id = ( Guid ) BusinessObject.DataSource.CreateObject( OperTypeNewObject, "ABSTRACTINSTRUCTIONFOLDER", attributes );                
-                // An empty Guid from the server is taken as a failed create.
-                if( new_id != Guid.Empty )
-                    DataSaved( new_id );
-                else
-                    throw new LoggedException("Ошибка при создании папки поручений", log);
-
-                ( ( IViewableObject )VocabulariesLists.Instance ).EndUpdate();
+                try {
+                    NameValueCollection attributes = new NameValueCollection();
+                    attributes.Add( "Name", ( string ) Attributes[ "Name" ] );
+                    attributes[ "ParentID" ] = Attributes.GetLong( "ParentID" ).ToString();
+                    long curUser = ObjectManager.Instance.CurrentUser.UserID;
+                    attributes[ "OwnerID" ] = curUser.ToString( CultureInfo.InvariantCulture );
+                    attributes[ "ID" ] = Attributes.GetLong( "ID" ).ToString( CultureInfo.InvariantCulture );
+                    long filterID = Attributes.GetLong( "FILTER" );
+                    // FILTER is sent only when it converts to a positive number. Otherwise the new
+                    // folder is created without a filter.
+                    if( filterID > 0 )
+                        attributes[ "FILTER" ] = filterID.ToString( CultureInfo.InvariantCulture );
+                    attributes[ "OperTypes" ] = FolderTypeList;
+                    Guid new_id = Guid.Empty;
+                    new_id = ( Guid ) BusinessObject.DataSource.CreateObject( OperTypeNewObject, "ABSTRACTINSTRUCTIONFOLDER", attributes );                
+                    // An empty Guid from the server is taken as a failed create.
+                    if( new_id != Guid.Empty )
+                        DataSaved( new_id );
+                    else
+                        throw new LoggedException("Ошибка при создании папки поручений", log);
+                }
+                finally {
+                    ( ( IViewableObject )VocabulariesLists.Instance ).EndUpdate();
+                }
             }
             else
             {
