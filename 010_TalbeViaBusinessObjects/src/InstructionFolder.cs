@@ -1269,15 +1269,16 @@ namespace TalbeVia.BusinessObjects
         protected override StorableObject CreateObjectInstance(string listName, DataRow data) {
             log.Debug("Метод CreateObjectInstance");
             // A new subfolder takes its allowed operation types from the nearest predefined
-            // ancestor, found by walking Parent upward. The walk assumes such an ancestor exists.
+            // ancestor, found by walking Parent upward. Without one it keeps the types of its row.
             if (listName == "SUBFOLDERS") {
                 var newfolder = (InstructionFolder) base.CreateObjectInstance(listName, data);
 
                 InstructionFolder tfolder = this;
-                while (!tfolder.IsPredefinedFolder())
+                while (tfolder != null && !tfolder.IsPredefinedFolder())
                     tfolder = (InstructionFolder)tfolder.Parent;
 
-                newfolder.FolderTypeList = InstructionFolderTypesHelper.FormatTypeList((int)tfolder.ID);
+                if (tfolder != null)
+                    newfolder.FolderTypeList = InstructionFolderTypesHelper.FormatTypeList((int)tfolder.ID);
 
                 return newfolder;
             }
